@@ -1,0 +1,116 @@
+using UnityEngine;
+
+namespace Base
+{
+    // 公会命令基类工具
+    public class GuildNetCommand
+    {
+        protected SystemDelegate.NetDelegate mSucessCallBack;
+        protected SystemDelegate.NetDelegate mFailCallBack;
+        protected SocketNetCommand workCommand;
+
+		public GuildNetCommand(MonoBehaviour mBehavior, short code, SystemDelegate.NetDelegate successCallBack = null, SystemDelegate.NetDelegate failCallBack = null)
+		{
+            Init(mBehavior, code, successCallBack, failCallBack);
+		}
+
+        public GuildNetCommand(short code, SystemDelegate.NetDelegate successCallBack = null, SystemDelegate.NetDelegate failCallBack = null) {
+            Init(null, code, successCallBack, failCallBack);
+        }
+
+        protected void Init(MonoBehaviour mBehavior, short code, SystemDelegate.NetDelegate successCallBack, SystemDelegate.NetDelegate failCallBack)
+        {
+            // The socket command always reports to this wrapper's handlers, which forward to the
+            // stored callbacks.
+            workCommand = new SocketNetCommand(mBehavior, code, HandlerCommnonGuildSuccess, HandlerCommonGuildException);
+            mSucessCallBack = successCallBack;
+            mFailCallBack = failCallBack;
+        }
+
+        public SocketNetCommand GetCommand()
+        {
+            return workCommand;
+        }
+
+        public void SendCommand()
+        {
+            if (workCommand != null)
+            {
+                SocketManager.GetInstance().Send(workCommand);
+            }
+        }
+
+        // 通过获取方法类别来处理某些异常
+        public void HandlerCommonGuildException(JsonValue data)
+        {
+            // Codes that mean the player's guild state is out of sync close the guild UI or reopen
+            // the guild entry screen. The failure callback is skipped for these.
+            if (data.Get("sc").GetInt() == (int)GuildCode.NOT_IN_ANY_GUILD)
+            {
+                BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("has_not_in_any_guild"), true);
+                this.ExitGuildPanel();
+            }
+            else if (data.Get("sc").GetInt() == (int)GuildCode.GUILD_EXISTED)
+            {
+                BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("already_in_guild_tip"), true);
+                this.CreateGuildMainPanel();
+            }
+            else if (data.Get("sc").GetInt() == -1)
+            {
+                this.ExitGuildPanel();
+            }
+            else if (data.Get("sc").GetInt() == (int)GuildCode.GUILD_NOT_SAME)
+            {
+                BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("guild_info_not_same_tip"), true);
+                this.ExitGuildPanel();
+            }
+            else if (data.Get("sc").GetInt() == (int)GuildCode.INVALID_MISSION)
+            {
+                BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("guild_not_permition_tip"), true);
+                CreateGuildMainPanel();
+            }
+            else if (data.Get("sc").GetInt() == (int)GuildCode.GUILD_APPLY_ALREADY_ADEED_TO_GUILD)
+            {
+                BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("guild_already_cancer_apply"), true);
+                CreateGuildMainPanel();
+            }
+            else if (data.Get("sc").GetInt() == (int)GuildCode.GUILD_IS_NOT_EMPTY)
+            {
+                // 公会解散失败 提示玩家公会还有其余玩家
+                BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("tip_guild_have_other_member"), true);
+            }
+            else if (mFailCallBack != null) {
+                mFailCallBack(data);
+            }
+        }
+
+        /// <summary>
+        /// Restores the 3D view and closes all UI except the bottom layer before recreating the
+        /// guild entry panel.
+        /// </summary>
+        private void CreateGuildMainPanel()
+        {
+            // 因为是完全c#刷新，所以因为自身界面问题导致的刷新逻辑不由框架管理
+            EventNotificationCenter.GetInstance().Broadcast("leave_guild_recovery_3d_ui", string.Empty);
+            UIManager.GetInstance().CloseAllUI(true/*bAll*/, true/*bExceptBottom*/);
+            UIManager.GetInstance().camera3D.enabled = true;
+
+            GuildJudgeController.Create();
+        }
+        // 退出
+        private void ExitGuildPanel()
+        {
+            EventNotificationCenter.GetInstance().Broadcast("leave_guild_recovery_3d_ui", string.Empty);
+            UIManager.GetInstance().CloseAllUI(true/*bAll*/, true/*bExceptBottom*/);
+            UIManager.GetInstance().camera3D.enabled = true;
+        }
+
+        public void HandlerCommnonGuildSuccess(JsonValue data)
+        {
+            if (mSucessCallBack != null)
+            {
+                mSucessCallBack(data);
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no behaviour; attaching it only marks the object.
+/// </summary>
+public class BaseBuildPlaneController : MonoBehaviour {
+     
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+using Base;
+using BaseHotFix.Extentions;
+namespace BattleUI
+{
+    /// <summary>
+    /// Screen-break overlay attached to the UI anchor; it holds only its UIComponent.
+    /// </summary>
+    public class BattleBrokenScreenPanelController
+    {
+        protected const string BATTLEEND_PATH = "battle_brokenscreen_panel";
+        protected LSharpBehavior mBehaviour;
+
+        protected UIComponent mRoot;
+
+        public BattleBrokenScreenPanelController(LSharpBehavior behavior)
+        {
+            mBehaviour = behavior;
+        }
+
+        public static BattleBrokenScreenPanelController Create(string prefab)
+        {
+            // The prefab is created by name from the asset bundle and parented before the
+            // controller runs Init.
+            GameObject obj = AssetBundleLoad.Instance.CreateGameObject(prefab);
+            NGUIUtility.SetParent(obj, UIManager.GetInstance().GetUIAnchor());
+            var controller = BaseBehavior.GetControllerObj<BattleBrokenScreenPanelController>(obj);
+            controller.Init(obj);
+
+          
+            return controller;
+        }
+
+        protected void Init(GameObject obj)
+        {
+            mRoot = mBehaviour.GetComponent<UIComponent>();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+public class ShadowCloneableObject : ICloneable
+{
+    public object Clone()
+    {
+        return MemberwiseClone();
+    }
+}

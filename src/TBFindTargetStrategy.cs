@@ -1,0 +1,704 @@
+public class TBFindTargetStrategy
+{
+  protected static TBFindTargetStrategy instance_;
+
+  public TBFindTargetStrategy()
+  {
+  }
+
+  /// <summary>
+  /// A lazily created shared instance. Creation is not guarded against concurrent first calls.
+  /// </summary>
+  public static TBFindTargetStrategy GetInstance()
+  {
+    if (TBFindTargetStrategy.instance_ == null)
+      TBFindTargetStrategy.instance_ = new TBFindTargetStrategy();
+    return TBFindTargetStrategy.instance_;
+  }
+
+  public TBLogicAgent FindAttackTarget(TBLogicAgent agent)
+  {
+    System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = this.FindEnemys(agent);
+    if (tbLogicAgentList == null || tbLogicAgentList.Count == 0)
+      return (TBLogicAgent) null;
+    // Forced-target effects override position. A unit from IsCollectFire is checked across the
+    // whole list before any unit from IsSneer is checked.
+    foreach (TBLogicAgent tbLogicAgent2 in tbLogicAgentList)
+    {
+      if (tbLogicAgent2.IsCollectFire())
+        return tbLogicAgent2;
+    }
+    foreach (TBLogicAgent tbLogicAgent2 in tbLogicAgentList)
+    {
+      if (tbLogicAgent2.IsSneer())
+        return tbLogicAgent2;
+    }
+    // Slots 0 to 2 and 3 to 5 are the two rows, and the same column sits 3 slots apart. For
+    // example, slot 4 maps to column 1.
+    int posIndex = agent.GetPosIndex();
+    if (agent.GetPosIndex() > 2)
+      posIndex -= 3;
+    TBLogicAgent tbLogicAgent3 = this.FilterTargetWithPos(tbLogicAgentList, posIndex);
+    if (tbLogicAgent3 != null)
+      return tbLogicAgent3;
+    // On the first row, search the caster's column and then the nearer neighbour before the far
+    // one. Only if that whole row is empty does the search move to the matching slots on the other
+    // row.
+    switch (posIndex)
+    {
+      case 0:
+        TBLogicAgent tbLogicAgent4 = this.FilterTargetWithPos(tbLogicAgentList, posIndex + 1);
+        if (tbLogicAgent4 != null)
+          return tbLogicAgent4;
+        TBLogicAgent tbLogicAgent5 = this.FilterTargetWithPos(tbLogicAgentList, posIndex + 2);
+        if (tbLogicAgent5 != null)
+          return tbLogicAgent5;
+        break;
+      case 1:
+        TBLogicAgent tbLogicAgent6 = this.FilterTargetWithPos(tbLogicAgentList, posIndex - 1);
+        if (tbLogicAgent6 != null)
+          return tbLogicAgent6;
+        TBLogicAgent tbLogicAgent7 = this.FilterTargetWithPos(tbLogicAgentList, posIndex + 1);
+        if (tbLogicAgent7 != null)
+          return tbLogicAgent7;
+        break;
+      case 2:
+        TBLogicAgent tbLogicAgent8 = this.FilterTargetWithPos(tbLogicAgentList, posIndex - 1);
+        if (tbLogicAgent8 != null)
+          return tbLogicAgent8;
+        TBLogicAgent tbLogicAgent9 = this.FilterTargetWithPos(tbLogicAgentList, posIndex - 2);
+        if (tbLogicAgent9 != null)
+          return tbLogicAgent9;
+        break;
+    }
+    // index1 is always 3 to 5 here, which is the second-row slot of the same column.
+    int index1 = posIndex + 3;
+    TBLogicAgent tbLogicAgent10 = this.FilterTargetWithPos(tbLogicAgentList, index1);
+    if (tbLogicAgent10 != null)
+      return tbLogicAgent10;
+    switch (index1)
+    {
+      case 3:
+        TBLogicAgent tbLogicAgent4 = this.FilterTargetWithPos(tbLogicAgentList, index1 + 1);
+        if (tbLogicAgent4 != null)
+          return tbLogicAgent4;
+        TBLogicAgent tbLogicAgent11 = this.FilterTargetWithPos(tbLogicAgentList, index1 + 2);
+        if (tbLogicAgent11 != null)
+          return tbLogicAgent11;
+        break;
+      case 4:
+        TBLogicAgent tbLogicAgent6 = this.FilterTargetWithPos(tbLogicAgentList, index1 - 1);
+        if (tbLogicAgent6 != null)
+          return tbLogicAgent6;
+        TBLogicAgent tbLogicAgent12 = this.FilterTargetWithPos(tbLogicAgentList, index1 + 1);
+        if (tbLogicAgent12 != null)
+          return tbLogicAgent12;
+        break;
+      case 5:
+        TBLogicAgent tbLogicAgent8 = this.FilterTargetWithPos(tbLogicAgentList, index1 - 1);
+        if (tbLogicAgent8 != null)
+          return tbLogicAgent8;
+        TBLogicAgent tbLogicAgent13 = this.FilterTargetWithPos(tbLogicAgentList, index1 - 2);
+        if (tbLogicAgent13 != null)
+          return tbLogicAgent13;
+        break;
+    }
+    return (TBLogicAgent) null;
+  }
+
+  protected TBLogicAgent FilterTargetWithPos(System.Collections.Generic.List<TBLogicAgent> targets, int posIndex)
+  {
+    foreach (TBLogicAgent target in targets)
+    {
+      if (target.GetPosIndex() == posIndex)
+        return target;
+    }
+    return (TBLogicAgent) null;
+  }
+
+  public virtual System.Collections.Generic.List<TBLogicAgent> FindSkillTargets(TBLogicAgent castAgent, int targetNum, FindTargetType findTargetType)
+  {
+    // Type ranges are compared as enum values, so routing depends on the order in which
+    // FindTargetType is declared. Adding or moving members can send a type to the wrong finder.
+    if (findTargetType >= FindTargetType.self && findTargetType <= FindTargetType.teammateLowestHp || (findTargetType == FindTargetType.teammateBehindRow || findTargetType == FindTargetType.teammateFrontRow || findTargetType <= FindTargetType.teammate6 && findTargetType >= FindTargetType.teammate1))
+      return this.FindTeamMates(castAgent, findTargetType, targetNum);
+    if (findTargetType >= FindTargetType.enemyFront && findTargetType <= FindTargetType.enemyBehindRow)
+      return this.FindEnemys(castAgent, findTargetType, targetNum);
+    // teammateColumn is sent to FindColumnEnemys, so it hits enemies in a column. Unmatched types
+    // return null.
+    return findTargetType == FindTargetType.teammateColumn ? this.FindColumnEnemys(castAgent, findTargetType) : (System.Collections.Generic.List<TBLogicAgent>) null;
+  }
+
+  protected System.Collections.Generic.List<TBLogicAgent> FindColumnEnemys(TBLogicAgent agent, FindTargetType findType)
+  {
+    System.Collections.Generic.List<TBLogicAgent> targets = this.FindEnemys(agent);
+    int posIndex = agent.GetPosIndex();
+    System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = new System.Collections.Generic.List<TBLogicAgent>();
+    // Column hits take the caster's column first and then the others in order of distance. For
+    // example, a caster in column 2 tries columns 2, 1 and then 0. The first column with any
+    // living enemy is returned with both of its rows.
+    switch (posIndex)
+    {
+      case 0:
+      case 3:
+        foreach (TBLogicAgent tbLogicAgent in targets)
+        {
+          if (tbLogicAgent.GetPosIndex() == 0 || tbLogicAgent.GetPosIndex() == 3)
+            tbLogicAgentList.Add(tbLogicAgent);
+        }
+        if (tbLogicAgentList.Count > 0)
+          return tbLogicAgentList;
+        foreach (TBLogicAgent tbLogicAgent in targets)
+        {
+          if (tbLogicAgent.GetPosIndex() == 1 || tbLogicAgent.GetPosIndex() == 4)
+            tbLogicAgentList.Add(tbLogicAgent);
+        }
+        if (tbLogicAgentList.Count > 0)
+          return tbLogicAgentList;
+        foreach (TBLogicAgent tbLogicAgent in targets)
+        {
+          if (tbLogicAgent.GetPosIndex() == 2 || tbLogicAgent.GetPosIndex() == 5)
+            tbLogicAgentList.Add(tbLogicAgent);
+        }
+        if (tbLogicAgentList.Count > 0)
+          return tbLogicAgentList;
+        break;
+      case 1:
+      case 4:
+        foreach (TBLogicAgent tbLogicAgent in targets)
+        {
+          if (tbLogicAgent.GetPosIndex() == 1 || tbLogicAgent.GetPosIndex() == 4)
+            tbLogicAgentList.Add(tbLogicAgent);
+        }
+        if (tbLogicAgentList.Count > 0)
+          return tbLogicAgentList;
+        foreach (TBLogicAgent tbLogicAgent in targets)
+        {
+          if (tbLogicAgent.GetPosIndex() == 0 || tbLogicAgent.GetPosIndex() == 3)
+            tbLogicAgentList.Add(tbLogicAgent);
+        }
+        if (tbLogicAgentList.Count > 0)
+          return tbLogicAgentList;
+        foreach (TBLogicAgent tbLogicAgent in targets)
+        {
+          if (tbLogicAgent.GetPosIndex() == 2 || tbLogicAgent.GetPosIndex() == 5)
+            tbLogicAgentList.Add(tbLogicAgent);
+        }
+        if (tbLogicAgentList.Count > 0)
+          return tbLogicAgentList;
+        break;
+      case 2:
+      case 5:
+        foreach (TBLogicAgent tbLogicAgent in targets)
+        {
+          if (tbLogicAgent.GetPosIndex() == 2 || tbLogicAgent.GetPosIndex() == 5)
+            tbLogicAgentList.Add(tbLogicAgent);
+        }
+        if (tbLogicAgentList.Count > 0)
+          return tbLogicAgentList;
+        foreach (TBLogicAgent tbLogicAgent in targets)
+        {
+          if (tbLogicAgent.GetPosIndex() == 1 || tbLogicAgent.GetPosIndex() == 4)
+            tbLogicAgentList.Add(tbLogicAgent);
+        }
+        if (tbLogicAgentList.Count > 0)
+          return tbLogicAgentList;
+        foreach (TBLogicAgent tbLogicAgent in targets)
+        {
+          if (tbLogicAgent.GetPosIndex() == 0 || tbLogicAgent.GetPosIndex() == 3)
+            tbLogicAgentList.Add(tbLogicAgent);
+        }
+        if (tbLogicAgentList.Count > 0)
+          return tbLogicAgentList;
+        break;
+    }
+    return tbLogicAgentList;
+  }
+
+  public virtual System.Collections.Generic.List<TBLogicAgent> FindSkillTargets(TBLogicAgent castAgent, int targetNum)
+  {
+    return this.FindSkillTargets(castAgent, targetNum, FindTargetType.enemyFront);
+  }
+
+  public System.Collections.Generic.List<TBLogicAgent> FindDeadMates(TBLogicAgent agent, int num)
+  {
+    System.Collections.Generic.List<TBLogicAgent> targets = new System.Collections.Generic.List<TBLogicAgent>();
+    foreach (TBLogicAgent tbLogicAgent in this.GetTeamMember(agent, true))
+    {
+      // Only dead allies who can revive are gathered, never the caster. If more than num qualify,
+      // num are drawn at random.
+      if (tbLogicAgent != null && tbLogicAgent.IsDead() && (!tbLogicAgent.Equals((object) agent) && tbLogicAgent.CanRevive()))
+        targets.Add(tbLogicAgent);
+    }
+    if (targets.Count > num)
+      targets = this.FilterTargetsWithRandom(targets, num);
+    return targets;
+  }
+
+  protected virtual System.Collections.Generic.List<TBLogicAgent> FindTeamMates(TBLogicAgent agent)
+  {
+    System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = new System.Collections.Generic.List<TBLogicAgent>();
+    foreach (TBLogicAgent tbLogicAgent in this.GetTeamMember(agent, true))
+    {
+      if (tbLogicAgent != null && !tbLogicAgent.IsDead())
+        tbLogicAgentList.Add(tbLogicAgent);
+    }
+    return tbLogicAgentList;
+  }
+
+  public System.Collections.Generic.List<TBLogicAgent> FindEnemys(TBLogicAgent agent)
+  {
+    System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = new System.Collections.Generic.List<TBLogicAgent>();
+    foreach (TBLogicAgent tbLogicAgent in this.GetTeamMember(agent))
+    {
+      if (tbLogicAgent != null && !tbLogicAgent.IsDead())
+        tbLogicAgentList.Add(tbLogicAgent);
+    }
+    return tbLogicAgentList;
+  }
+
+  protected System.Collections.Generic.List<TBLogicAgent> FilterTargetWithPos2(System.Collections.Generic.List<TBLogicAgent> targets, bool isFront, int posIndex)
+  {
+    System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = new System.Collections.Generic.List<TBLogicAgent>();
+    foreach (TBLogicAgent target in targets)
+    {
+      // Both the row flag and the slot index must match, so a unit whose IsFront disagrees with
+      // its slot number is never returned.
+      if (target.IsFront() == isFront && target.GetPosIndex() == posIndex)
+      {
+        tbLogicAgentList.Add(target);
+        return tbLogicAgentList;
+      }
+    }
+    return (System.Collections.Generic.List<TBLogicAgent>) null;
+  }
+
+  /// <summary>
+  /// enemyBehind aims at the back row first and falls back to the front row. Every other type aims
+  /// at the front row first and then the back. The column is kept when switching rows, for example
+  /// slot 1 becomes slot 4.
+  /// </summary>
+  protected System.Collections.Generic.List<TBLogicAgent> FilterTargetWithPos3(System.Collections.Generic.List<TBLogicAgent> allEnemys, FindTargetType findType, int PosIndex)
+  {
+    System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = new System.Collections.Generic.List<TBLogicAgent>();
+    int posIndex = PosIndex;
+    if (findType == FindTargetType.enemyBehind)
+    {
+      if (PosIndex <= 2)
+        posIndex = PosIndex + 3;
+      tbLogicAgentList = this.FilterTargetWithPos4(allEnemys, false, posIndex);
+      if (tbLogicAgentList == null)
+      {
+        // Maps the back slot back to the same column on the front row, for example 5 becomes 2.
+        if (posIndex > 2)
+          posIndex -= 3;
+        tbLogicAgentList = this.FilterTargetWithPos4(allEnemys, true, posIndex);
+        return tbLogicAgentList;
+      }
+      return tbLogicAgentList;
+    }
+    if (PosIndex > 2)
+      posIndex = PosIndex - 3;
+    tbLogicAgentList = this.FilterTargetWithPos4(allEnemys, true, posIndex);
+    if (tbLogicAgentList == null)
+    {
+      if (posIndex <= 2)
+        posIndex += 3;
+      tbLogicAgentList = this.FilterTargetWithPos4(allEnemys, false, posIndex);
+      return tbLogicAgentList;
+    }
+    return tbLogicAgentList;
+  }
+
+  /// <summary>
+  /// Looks for a unit in the given slot with the given row flag, then checks its neighbours in that
+  /// row, nearest first. The result holds at most one unit, or is null when none match.
+  /// </summary>
+  protected System.Collections.Generic.List<TBLogicAgent> FilterTargetWithPos4(System.Collections.Generic.List<TBLogicAgent> allEnemys, bool isFront, int PosIndex)
+  {
+    int posIndex = PosIndex;
+    System.Collections.Generic.List<TBLogicAgent> targets1 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex);
+    if (targets1 != null)
+      return targets1;
+    switch (posIndex)
+    {
+      case 0:
+        System.Collections.Generic.List<TBLogicAgent> targets2 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 1);
+        if (targets2 != null)
+          return targets2;
+        System.Collections.Generic.List<TBLogicAgent> targets3 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 2);
+        if (targets3 != null)
+          return targets3;
+        break;
+      case 1:
+        System.Collections.Generic.List<TBLogicAgent> targets4 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 1);
+        if (targets4 != null)
+          return targets4;
+        System.Collections.Generic.List<TBLogicAgent> targets5 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 1);
+        if (targets5 != null)
+          return targets5;
+        break;
+      case 2:
+        System.Collections.Generic.List<TBLogicAgent> targets6 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 1);
+        if (targets6 != null)
+          return targets6;
+        System.Collections.Generic.List<TBLogicAgent> targets7 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 2);
+        if (targets7 != null)
+          return targets7;
+        break;
+      case 3:
+        System.Collections.Generic.List<TBLogicAgent> targets8 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 1);
+        if (targets8 != null)
+          return targets8;
+        System.Collections.Generic.List<TBLogicAgent> targets9 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 2);
+        if (targets9 != null)
+          return targets9;
+        break;
+      case 4:
+        System.Collections.Generic.List<TBLogicAgent> targets10 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 1);
+        if (targets10 != null)
+          return targets10;
+        System.Collections.Generic.List<TBLogicAgent> targets11 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 1);
+        if (targets11 != null)
+          return targets11;
+        break;
+      case 5:
+        System.Collections.Generic.List<TBLogicAgent> targets12 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 1);
+        if (targets12 != null)
+          return targets12;
+        System.Collections.Generic.List<TBLogicAgent> targets13 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 2);
+        if (targets13 != null)
+          return targets13;
+        break;
+    }
+    return (System.Collections.Generic.List<TBLogicAgent>) null;
+  }
+
+  protected System.Collections.Generic.List<TBLogicAgent> FindEnemys(TBLogicAgent agent, FindTargetType findType, int num)
+  {
+    System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList1 = this.FindEnemys(agent);
+    if (findType >= FindTargetType.enemyFront && findType <= FindTargetType.enemyGobal)
+    {
+      // A request for at least as many targets as there are living enemies returns them all, with
+      // no row preference applied.
+      if (num >= tbLogicAgentList1.Count)
+        return tbLogicAgentList1;
+      if (findType == FindTargetType.enemyGobal)
+        return this.FindGlobalEnemys(tbLogicAgentList1, num);
+      System.Collections.Generic.List<TBLogicAgent> targets = this.FilterTargetWithRow(tbLogicAgentList1, findType);
+      if (num == 1)
+      {
+        int posIndex = agent.GetPosIndex();
+        // A single-target skill ignores the row filter above. It aims by the caster's column
+        // through FilterTargetWithPos3 and may return null if no enemy stands on either row.
+        return this.FilterTargetWithPos3(tbLogicAgentList1, findType, posIndex);
+      }
+      if (targets.Count > num)
+        return this.FilterTargetsWithRandom(targets, num);
+      // When the preferred row has too few units, the rest are drawn at random from all living
+      // enemies. Those enemies can include units already in targets, so a unit may appear twice.
+      if (targets.Count < num)
+      {
+        System.Collections.Generic.List<TBLogicAgent> collection = this.FilterTargetsWithRandom(tbLogicAgentList1, num - targets.Count);
+        targets.AddRange((System.Collections.Generic.IEnumerable<TBLogicAgent>) collection);
+      }
+      return targets;
+    }
+    if (findType == FindTargetType.enemyBehindRow || findType == FindTargetType.enemyFrontRow)
+    {
+      System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList2 = this.FilterTargetWithRow(tbLogicAgentList1, findType);
+      // An empty row falls back to the whole living enemy team, so a row skill always hits someone
+      // while anyone is alive.
+      if (tbLogicAgentList2.Count == 0)
+        tbLogicAgentList2 = tbLogicAgentList1;
+      return tbLogicAgentList2;
+    }
+    if (findType == FindTargetType.enemyLowestHp)
+      return this.FilterTargetWithHP(tbLogicAgentList1, num, false);
+    // Any enemy type not handled above is a configuration error and gives null.
+    BJDebug.LogError("skill findTarget Type config error");
+    return (System.Collections.Generic.List<TBLogicAgent>) null;
+  }
+
+  protected System.Collections.Generic.List<TBLogicAgent> FindEnemys(TBLogicAgent agent, FindTargetType findType)
+  {
+    return this.FindEnemys(agent, findType, 1);
+  }
+
+  protected System.Collections.Generic.List<TBLogicAgent> FindTeamMates(TBLogicAgent agent, FindTargetType findType, int num)
+  {
+    System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = (System.Collections.Generic.List<TBLogicAgent>) null;
+    if (findType == FindTargetType.self)
+    {
+      tbLogicAgentList = new System.Collections.Generic.List<TBLogicAgent>();
+      tbLogicAgentList.Add(agent);
+    }
+    else if (findType > FindTargetType.self && findType <= FindTargetType.teammateLowestHp)
+    {
+      System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList1 = this.FindTeamMates(agent);
+      // When num covers all living allies, every one is returned. Otherwise only the teammate and
+      // teammateLowestHp types pick a subset, and any other type in this range gives null.
+      if (tbLogicAgentList1.Count <= num)
+        tbLogicAgentList = tbLogicAgentList1;
+      else if (findType == FindTargetType.teammate)
+        tbLogicAgentList = this.FilterTargetsWithRandom(tbLogicAgentList1, num);
+      else if (findType == FindTargetType.teammateLowestHp)
+        tbLogicAgentList = this.FilterTargetWithHP(tbLogicAgentList1, num, true);
+    }
+    else
+    {
+      if (findType == FindTargetType.teammateBehindRow || findType == FindTargetType.teammateFrontRow)
+      {
+        System.Collections.Generic.List<TBLogicAgent> targets = this.FindTeamMates(agent);
+        System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList1 = this.FilterTargetWithRow(targets, findType);
+        // An empty ally row falls back to all living allies.
+        if (tbLogicAgentList1.Count == 0)
+          tbLogicAgentList1 = targets;
+        return tbLogicAgentList1;
+      }
+      if (findType >= FindTargetType.teammate1 && findType <= FindTargetType.teammate6)
+      {
+        System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList1 = this.FindTeamMates(agent);
+        return TBFindTargetStrategy.SelectPosition(tbLogicAgentList1, findType);
+      }
+    }
+    return tbLogicAgentList;
+  }
+
+  private static System.Collections.Generic.List<TBLogicAgent> SelectPosition(System.Collections.Generic.List<TBLogicAgent> allTeammate, FindTargetType type)
+  {
+    int num1 = -1;
+    switch (type)
+    {
+      case FindTargetType.teammate1:
+        num1 = 0;
+        break;
+      case FindTargetType.teammate2:
+        num1 = 1;
+        break;
+      case FindTargetType.teammate3:
+        num1 = 2;
+        break;
+      case FindTargetType.teammate4:
+        num1 = 3;
+        break;
+      case FindTargetType.teammate5:
+        num1 = 4;
+        break;
+      case FindTargetType.teammate6:
+        num1 = 5;
+        break;
+    }
+    // Any type other than teammate1 to teammate6 gives an empty list, never null.
+    if (num1 == -1)
+      return new System.Collections.Generic.List<TBLogicAgent>();
+    foreach (TBLogicAgent tbLogicAgent in allTeammate)
+    {
+      if (tbLogicAgent.GetPosIndex() == num1)
+      {
+        System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = new System.Collections.Generic.List<TBLogicAgent>();
+        tbLogicAgentList.Add(tbLogicAgent);
+        return tbLogicAgentList;
+      }
+    }
+    return new System.Collections.Generic.List<TBLogicAgent>();
+  }
+
+  protected System.Collections.Generic.List<TBLogicAgent> FindTeamMates(TBLogicAgent agent, FindTargetType findType)
+  {
+    return this.FindTeamMates(agent, findType, 1);
+  }
+
+  protected System.Collections.Generic.List<TBLogicAgent> GetTeamMember(TBLogicAgent agent, bool sameTeam)
+  {
+    TBLogicBattle battle = agent.GetBattle();
+    // A team is chosen by the attack flag. The same team keeps the agent's own flag and the
+    // opposing team takes the inverse.
+    bool isAttack = sameTeam ? agent.IsAttack() : !agent.IsAttack();
+    return battle.GetTeam(isAttack).GetMembers();
+  }
+
+  protected System.Collections.Generic.List<TBLogicAgent> GetTeamMember(TBLogicAgent agent)
+  {
+    return this.GetTeamMember(agent, false);
+  }
+
+  protected System.Collections.Generic.List<TBLogicAgent> FindGlobalEnemys(System.Collections.Generic.List<TBLogicAgent> enemys, int num)
+  {
+    if (enemys.Count <= num)
+      return enemys;
+    return this.FilterTargetsWithRandom(enemys, num);
+  }
+
+  protected TBLogicAgent FilterTarget(System.Collections.Generic.List<TBLogicAgent> enemys, TBActionPlayer actionPlayer, int agentNature)
+  {
+    TBLogicAgent tbLogicAgent1 = (TBLogicAgent) null;
+    foreach (TBLogicAgent tbLogicAgent2 in enemys)
+    {
+      if (tbLogicAgent1 == null)
+      {
+        tbLogicAgent1 = tbLogicAgent2;
+      }
+      else
+      {
+        // An agentNature of -1 turns off nature matching. Otherwise a candidate whose nature
+        // equals agentNature, or is 0, is preferred over one that does not match. A matching
+        // candidate is never replaced by a non-matching one.
+        if (agentNature != -1)
+        {
+          if (agentNature == tbLogicAgent1.GetInfo().GetNature() || tbLogicAgent1.GetInfo().GetNature() == 0)
+          {
+            if (agentNature != tbLogicAgent2.GetInfo().GetNature() && tbLogicAgent2.GetInfo().GetNature() != 0)
+              continue;
+          }
+          else if (agentNature == tbLogicAgent2.GetInfo().GetNature() || tbLogicAgent2.GetInfo().GetNature() == 0)
+          {
+            tbLogicAgent1 = tbLogicAgent2;
+            continue;
+          }
+        }
+        // Between two candidates of equal nature standing, this is a coin flip from the seeded
+        // stream. It replaces the current pick when twice the value scaled by 1000 is over 1000,
+        // so a value of 0.6 gives 600 * 2 = 1200 and switches. One random value is drawn for each
+        // candidate compared.
+        if (BattleParam.GetInt(actionPlayer.GetRandValue() * 1.0 * 1000.0) * 2 > 1000)
+          tbLogicAgent1 = tbLogicAgent2;
+      }
+    }
+    return tbLogicAgent1;
+  }
+
+  protected TBLogicAgent FilterTargetWithRandom(System.Collections.Generic.List<TBLogicAgent> enemys, TBActionPlayer actionPlayer)
+  {
+    // The index is the random value scaled by the list size. For example, 0.7 with 4 units gives
+    // an index of 2 if GetInt rounds down. The value has to stay below 1 for the index to stay in
+    // range.
+    return enemys[BattleParam.GetInt(actionPlayer.GetRandValue() * 1.0 * enemys.Count)];
+  }
+
+  protected System.Collections.Generic.List<TBLogicAgent> FilterTargetsWithRandom(System.Collections.Generic.List<TBLogicAgent> enemys, int num)
+  {
+    if (enemys.Count <= 0)
+      return (System.Collections.Generic.List<TBLogicAgent>) null;
+    System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = new System.Collections.Generic.List<TBLogicAgent>();
+    TBLogicAgent target = (TBLogicAgent) null;
+    // All draws come from the battle's action player, so target choice follows the seeded battle
+    // random stream. Extra or reordered calls here shift every later random result in the battle.
+    TBActionPlayer actionPlayer = enemys[0].GetBattle().GetActionPlayer();
+    // The loop assumes num is no larger than enemys.Count. Every caller shown checks this first,
+    // because drawing from an emptied list would index into nothing.
+    while (num > 0)
+    {
+      target = this.FilterTargetWithRandom(enemys, actionPlayer);
+      tbLogicAgentList.Add(target);
+      // Removing each pick from the caller's list means no unit is chosen twice, but it also
+      // shrinks the list passed in. Callers that pass the list FindEnemys built (such as
+      // FindEnemys with a type, or FindGlobalEnemys) get a list that afterwards holds only the
+      // unpicked units.
+      enemys.Remove(target);
+      --num;
+    }
+    return tbLogicAgentList;
+  }
+
+  protected System.Collections.Generic.List<TBLogicAgent> FilterTargetWithRow(System.Collections.Generic.List<TBLogicAgent> targets, FindTargetType rowPrority)
+  {
+    if (rowPrority == FindTargetType.enemyGobal)
+      return targets;
+    bool isFront = rowPrority == FindTargetType.enemyFront || rowPrority == FindTargetType.enemyFrontRow || rowPrority == FindTargetType.teammateFrontRow;
+    System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = new System.Collections.Generic.List<TBLogicAgent>();
+    foreach (TBLogicAgent target in targets)
+    {
+      if (target.IsFront() == isFront)
+        tbLogicAgentList.Add(target);
+    }
+    return tbLogicAgentList;
+  }
+
+  protected TBLogicAgent FilterTargetWithHP(System.Collections.Generic.List<TBLogicAgent> list, bool isLossHp = false)
+  {
+    TBLogicAgent tbLogicAgent1 = (TBLogicAgent) null;
+    bool flag = false;
+    foreach (TBLogicAgent tbLogicAgent2 in list)
+    {
+      if (tbLogicAgent1 == null)
+      {
+        tbLogicAgent1 = tbLogicAgent2;
+      }
+      else
+      {
+        // With >= and <=, ties go to the later unit in the list. Without isLossHp the lowest
+        // current HP wins, and with it the largest HP loss wins. For example, HP 30, 10, 10 gives
+        // the third unit.
+        flag = isLossHp ? tbLogicAgent1.GetLossHp() <= tbLogicAgent2.GetLossHp() : tbLogicAgent1.GetInfo().GetHp() >= tbLogicAgent2.GetInfo().GetHp();
+        if (flag)
+          tbLogicAgent1 = tbLogicAgent2;
+      }
+    }
+    return tbLogicAgent1;
+  }
+
+  protected System.Collections.Generic.List<TBLogicAgent> FilterTargetWithHP(System.Collections.Generic.List<TBLogicAgent> list, int num, bool isLossHp = false)
+  {
+    // When no more than num units are given, the same list comes back unchanged and unsorted.
+    if (list.Count <= num)
+      return list;
+    System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = new System.Collections.Generic.List<TBLogicAgent>();
+    TBLogicAgent target = (TBLogicAgent) null;
+    while (num > 0)
+    {
+      target = this.FilterTargetWithHP(list, isLossHp);
+      tbLogicAgentList.Add(target);
+      // The chosen unit is removed from the caller's list so the next pass finds the next lowest.
+      // After the loop, list holds only the units that were not chosen.
+      list.Remove(target);
+      --num;
+    }
+    return tbLogicAgentList;
+  }
+
+  public System.Collections.Generic.List<TBLogicAgent> FilterTargetWithFilterType(System.Collections.Generic.List<TBLogicAgent> targets, FilterType filterType, int num = 6)
+  {
+    // With FilterType.none the targets are only trimmed at random to num. Null stays null, while
+    // an empty list goes on to return a new empty list.
+    if (targets != null && filterType == FilterType.none)
+    {
+      if (num < targets.Count)
+        targets = this.FilterTargetsWithRandom(targets, num);
+      return targets;
+    }
+    System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = new System.Collections.Generic.List<TBLogicAgent>();
+    if (targets != null && targets.Count > 0)
+    {
+      if (filterType == FilterType.debuff)
+      {
+        foreach (TBLogicAgent target in targets)
+        {
+          if (!target.IsDead() && target.HasDebuff())
+            tbLogicAgentList.Add(target);
+        }
+      }
+      else if (filterType > FilterType.none && filterType <= FilterType.cannotReborn)
+      {
+        BuffCategory category = this.ConvertBuffCategory(filterType);
+        foreach (TBLogicAgent target in targets)
+        {
+          if (!target.IsDead() && target.HasBuffCategory(category))
+            tbLogicAgentList.Add(target);
+        }
+      }
+      // The default num of 6 matches a full team, so by default nothing is trimmed.
+      if (num < tbLogicAgentList.Count)
+        tbLogicAgentList = this.FilterTargetsWithRandom(tbLogicAgentList, num);
+    }
+    return tbLogicAgentList;
+  }
+
+  public BuffCategory ConvertBuffCategory(FilterType filterType)
+  {
+    BuffCategory buffCategory = BuffCategory.NONE;
+    if (filterType > FilterType.none && filterType <= FilterType.cannotReborn)
+      buffCategory = (BuffCategory) filterType;
+    return buffCategory;
+  }
+}
