@@ -215,6 +215,11 @@ public class BattleExtraProp
         return propVal;
     }
 
+    public static string ConverseRate(float rate)
+    {
+        return ConverseRate(rate, BattleRate);
+    }
+
     //转换成几率
     public static string ConverseRate(float rate, float parm)
     {

@@ -44,4 +44,5 @@ public enum BattlePropEnum
     holyHurt = 19,  
     /// <summary>神圣防御</summary>
     holyArmor = 20, 
+    penetrate,
 }

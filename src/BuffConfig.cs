@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// Plain data row; the getters return the properties unchanged.

@@ -1,4 +1,3 @@
-using baseObj;
 
 /// <summary>
 /// None is 0, World to PrivateChat run 1 to 4, and Cross is 5.
@@ -11,4 +10,5 @@ public enum ChatType
     System,
     PrivateChat,
     Cross = 5,
+    IMPORTANT,
 }

@@ -1,4 +1,3 @@
-using baseObj;
 /// <summary>
 /// 配置文件类型
 /// </summary>

@@ -1,4 +1,3 @@
-using enum2int;
 using UnityEngine;
 
 /// <summary>

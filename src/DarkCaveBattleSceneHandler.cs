@@ -92,7 +92,7 @@ public class DarkCaveBattleSceneHandler
         AudioManager.GetInstance().PlaySoundEffect("Audio/music/win_battle_1");
 
         // Sets the current battle cave id from the current floor.
-        DarkCaveManager.GetInstance().SetCurBattleDarkCaveId(DarkCaveManager.GetInstance().GetCurFloor());
+        Base.DarkCaveManager.GetInstance().SetCurBattleDarkCaveId(Base.DarkCaveManager.GetInstance().GetCurFloor());
 
         RewardManager.GetInstance().ProcessCurrency(json, false, false);
         //使用胜利界面

@@ -59,7 +59,7 @@ public class DungeonBattleSceneHandler
         if (StoryUIManager.GetInstance().GetIsSmallOrBig() == 1)
         {
             JsonValue json = WrapStoryJson();
-            SocketNetCommand command = new SocketNetCommand((short)NetCommandPro.story2DungeonBattleFinish,
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_END_SMALL_BATTLE,
                                                 OnQuitGameSuccess);
             command.SetField(json);
             SocketManager.GetInstance().Send(command);
@@ -67,7 +67,7 @@ public class DungeonBattleSceneHandler
         else if (StoryUIManager.GetInstance().GetIsSmallOrBig() == 3)
         {
             JsonValue json = WrapStoryJson();
-            SocketNetCommand command = new SocketNetCommand((short)NetCommandPro.CondensationStoryBattleFinish,
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_END_BATTLE,
                                                 OnQuitGameSuccess);
             command.SetField(json);
             SocketManager.GetInstance().Send(command);
@@ -98,9 +98,9 @@ public class DungeonBattleSceneHandler
     protected void OnBattleFinish()
     {
         if (StoryUIManager.GetInstance().GetIsSmallOrBig() == 1)
-            BattleHandleManager.GetInstance().SendFinishNetCommand((short)NetCommandPro.story2DungeonBattleFinish, WrapStoryJson());
+            BattleHandleManager.GetInstance().SendFinishNetCommand(NetProtocol.ON_END_SMALL_BATTLE, WrapStoryJson());
         else if (StoryUIManager.GetInstance().GetIsSmallOrBig() == 3)
-            BattleHandleManager.GetInstance().SendFinishNetCommand((short)NetCommandPro.CondensationStoryBattleFinish, WrapStoryJson());
+            BattleHandleManager.GetInstance().SendFinishNetCommand(NetProtocol.ON_END_BATTLE, WrapStoryJson());
     }
 
     protected void HandlerWin(JsonValue json)
@@ -353,7 +353,7 @@ public class DungeonBattleSceneHandler
         if (isCanClick)
         {
             isCanClick = false;
-            SocketNetCommand command = new SocketNetCommand((short)NetCommandPro.story2DungeonBattleStart, BattleSuccess, BattleFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_START_SMALL_BATTLE, BattleSuccess, BattleFail);
             command.AddField("storyId", nextId);
             SocketManager.GetInstance().Send(command);
         }

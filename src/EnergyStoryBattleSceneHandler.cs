@@ -39,7 +39,7 @@ public class EnergyStoryBattleSceneHandler
 
     protected void OnBattleFinish()
     {
-        SocketNetCommand command = new SocketNetCommand((short)NetCommandPro.energyTrialsFinish,
+        SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_ENERGY_STORY_BATTLE_END,
                                                 OnBattleEndResponse);
         command.SetField(WrapStoryJson());
         SocketManager.GetInstance().Send(command);
@@ -66,7 +66,7 @@ public class EnergyStoryBattleSceneHandler
     {
         isQuit = true;
         JsonValue json = WrapStoryJson();
-        SocketNetCommand command = new SocketNetCommand((short)NetCommandPro.energyTrialsFinish,
+        SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_ENERGY_STORY_BATTLE_END,
                                                 OnQuitGameSuccess);
         command.SetField(json);
         SocketManager.GetInstance().Send(command);

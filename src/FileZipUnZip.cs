@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.IO;
-using ICSharpCode.SharpZipLib.Checksums;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib;
 using ICSharpCode.SharpZipLib.Core;
@@ -46,7 +45,7 @@ public class FileZipUnZip
     }
     public IEnumerator UnpackFilesAsync(byte[] bytes, string dir, SystemDelegate.DoubleIntDelegate fileFinishDel)
     {
-        ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = 0;
+        ICSharpCode.SharpZipLib.Zip.ZipStrings.CodePage = 0;
         if (!Directory.Exists(dir))
         {
             Directory.CreateDirectory(dir);
@@ -131,7 +130,7 @@ public class FileZipUnZip
 
     public bool UnpackFiles(byte[] bytes, string dir, SystemDelegate.DoubleIntDelegate fileFinishDel)
     {
-        ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = 0;
+        ICSharpCode.SharpZipLib.Zip.ZipStrings.CodePage = 0;
         if (!Directory.Exists(dir))
         {
             Directory.CreateDirectory(dir);

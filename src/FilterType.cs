@@ -17,4 +17,5 @@ public enum FilterType
     crit,       // 暴击
     dead,       // 死亡
     debuff,     // 降低
+    cannotReborn,
     }

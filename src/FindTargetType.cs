@@ -45,4 +45,6 @@ public enum FindTargetType
     teammate5,
     /// <summary>我方__位</summary>
     teammate6,
+    enemyBeCasterFront,
+    all = teammateLowestHp,
 }

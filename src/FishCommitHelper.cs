@@ -34,7 +34,7 @@ public class FishCommitHelper {
             FishTipPanelController.Create(new SystemDelegate.VoidDelegate(ReturnMainScene), LanguageManager.GetInstance().GetText("fish_commit_faill_tip"));
             return;
         }
-        SocketNetCommand command = new SocketNetCommand((short)FishProtocol.FISHGAMEOVER, OnCommitFish, OnCommitFishFail);
+        SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_FISH_COMMIT, OnCommitFish, OnCommitFishFail);
         var saveInfo = fishInfo_.Save();
         command.AddField("scenId",fishInfo_.GetSceneId());
         command.AddField("id",fishInfo_.GetKey());

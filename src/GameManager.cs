@@ -1,5 +1,3 @@
-using DragonU3DSDK;
-using DragonU3DSDK.Network.API.Define;
 using UnityEngine;
 
 /// <summary>

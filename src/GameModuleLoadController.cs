@@ -1,6 +1,5 @@
 using System.Collections;
 using Newtonsoft.Json;
-using BestHTTP;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,3 @@
-using KnightApp;
-using BestHTTP.JSON;
-using BestHTTP;
 using System.Text;
 using System.Collections.Generic;
 using UnityEngine;

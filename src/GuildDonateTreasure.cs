@@ -1,4 +1,3 @@
-using JsonFx.Json;
 
 // 服务器中保存玩家每日可领取的宝箱 
 public class GuildDonateTreasure

@@ -34,9 +34,9 @@ public class GuildPointBattleSceneHandler {
         battleJson.Add("enemyInfo", enemyJson);
         battleJson.Add("isWin", result);
         JsonValue playJson = new JsonValue();
-        playJson.Add("name", Base.PlayerInfo.GetInstance().GetName());
-        playJson.Add("icon", Base.PlayerInfo.GetInstance().GetIcon());
-        playJson.Add("level", Base.HeroManager.GetInstance().GetLevel());
+        playJson.Add("name", PlayerInfo.GetInstance().GetName());
+        playJson.Add("icon", PlayerInfo.GetInstance().GetIcon());
+        playJson.Add("level", HeroManager.GetInstance().GetLevel());
         battleJson.Add("playerInfo", playJson);
         return battleJson;
     }

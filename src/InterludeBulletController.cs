@@ -1,5 +1,4 @@
 using UnityEngine;
-using Off.Logic;
 
 public class InterludeBulletController : Interlude3DObjController
 {

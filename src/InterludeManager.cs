@@ -511,7 +511,7 @@ public class InterludeManager : MonoBehaviour
                 modelObj.name = data.modelName;
                 modelObj.tag = "Interlude";
 
-                InterludeHeadTipController headTip = InterludeHeadTipController.Create(headObj, modelObj, data);
+                InterludeHeadTipController.Create(headObj, modelObj, data);
                 _AddShadowForModel(modelObj);
 
                 InterludeNpcController ctrl = modelObj.AddComponent<InterludeNpcController>();
@@ -550,7 +550,7 @@ public class InterludeManager : MonoBehaviour
         }
    
         isRefreshingOtherPlayer = true;
-        SocketNetCommand cmd = new SocketNetCommand(this, (short)NetCmdNum.sc20022, RequestSuccess, RequestFail);
+        SocketNetCommand cmd = new SocketNetCommand(this, NetProtocol.ON_REQUEST_OTHER_PLAYER_POS, RequestSuccess, RequestFail);
 
         // Incremental requests send the uids already shown; a full refresh omits the list.
         if (!IsRefreshAll)

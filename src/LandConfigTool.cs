@@ -1,8 +1,6 @@
 using UnityEngine;
-using DataModel;
 using System.Collections.Generic;
 using System.IO;
-using LitJson;
 
 /// <summary>
 /// Editor helper that walks the map's tile children by name ("node" plus an id), marks which are in

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataModel;
 
 /// <summary>
 /// Holds a land's tile container; tiles are found by NODE_PR plus their id.

@@ -1,4 +1,3 @@
-using enumDic;
 using System.Text;
 using UnityEngine;
 

@@ -281,6 +281,44 @@ public class MailInfo
 
 		SystemBackstageMail,
 
+		SystemPushFriendRequest = 3005,
+
+		SystemPushGuildChange = 3010,
+
+		SystemPushMainTaskValChange = 3017,
+
+		SystemPushHonorHeroChange = 3020,
+
+		SystemPushMarriageCouple = 3021,
+
+		SystemPushMarriageReplyCouple = 3022,
+
+		SystemMarriageDivorce = 3023,
+
+		SystemMarriageRedPacketsChange = 3024,
+
+		SystemBackstageRechargeMail,
+
+		SystemPushMonthCardChangeMail,
+
+		SystemPushActivityChange,
+
+		SystemPushActivityReceiveStateChange,
+
+		SystemPushAchieveGetChange,
+
+		SystemPushArenaFightChange,
+
+		SystemPushFriendDonateChange,
+
+		SystemPushActivityDesChange,
+
+		SystemPushNorPrAcCurValChange,
+
+		SystemPushRobChange,
+
+		SystemPushInvitationClose,
+
 		BuySuccess = 4001
 	}
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using com.ootii.Cipher;
 
 public class MiniLoadDLLASync
 {

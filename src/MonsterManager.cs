@@ -39,7 +39,7 @@ public class MonsterManager : MonoBehaviour, IBaseManager
 
 	private void MonsterInit()
 	{
-		RootEntity<List<MonsterConfig>> rootEntity = BenzDataManager.GetInstance().LoadConfig<RootEntity<List<MonsterConfig>>>("GameConfigMonster");
+		RootEntity<List<MonsterConfig>> rootEntity = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<MonsterConfig>>>("GameConfigMonster");
 		List<MonsterConfig> root = rootEntity.root;
 		// A missing root leaves the map empty without an error.
 		if (root != null)

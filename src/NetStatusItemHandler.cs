@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.belderia.network;
 
 /// <summary>
 /// One server status code paired with an optional localized dialog and a delegate chain that gets

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dark.Config;
 using UnityEngine;
 
 

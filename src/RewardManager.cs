@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using enum2int;
 
 /// <summary>
 /// Holds one server reply split into item lists for gains, costs, drops, VIP extras, conversions,
@@ -775,7 +774,7 @@ public class RewardManager : MonoBehaviour
             {
                 // Experience is the only virtual gain that is applied here; other virtual types
                 // only get a tip.
-                if (dropInfo.GetItemType() == (int)enums.ERewardType.EXP)// Exp
+                if (dropInfo.GetItemType() == (int)ERewardType.EXP)// Exp
                 {
                     HeroManager.GetInstance().AddHeroExp(dropInfo.GetOffset());
                 }

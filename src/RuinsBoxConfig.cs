@@ -1,5 +1,4 @@
 using UnityEngine;
-using Logic;
 
 /// <summary>
 /// Row of the ruins stage table, read once from JSON; fields are immutable after construction.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Logic;
 
 /// <summary>
 /// Daily attempt state for ruins exploration, rebuilt from player info on each fetch.

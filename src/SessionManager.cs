@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using KnightApp;
-using BestHTTP.JSON;
-using BestHTTP;
 using System.Text;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using com.belderia.network;
 
 public class SimpleCallableHandler : NetCallableHandler
 {

@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// One preview entry: up to four skill events, each with a before and after state string.

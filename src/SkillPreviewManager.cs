@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LitJson;
 
 /// <summary>
 /// Lazily created singleton that loads every preview event once and links them in config order as a

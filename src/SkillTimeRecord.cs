@@ -90,7 +90,7 @@ public class SkillTimeRecord : MonoBehaviour
     private float mStartTime = -1;
     private void OnSkillEvent(TBSkillEvent skillEvent, bool flag)
     {
-        if (skillEvent == null || skillEvent.GetType() != TBSkillEventType.ShakeScreen)
+        if (skillEvent == null || skillEvent.GetType() != TBEventType.skill)
         {
             return;
         }

@@ -1,8 +1,6 @@
 using UnityEngine;
-using Json;
 using System;
 using System.Collections.Generic;
-using Executors;
 
 /// <summary>
 /// Scene singleton that sends commands to the game server, keeps per-command signs and applies the

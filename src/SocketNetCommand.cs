@@ -1,13 +1,18 @@
 using System;
 using UnityEngine;
-using Json;
-using Executors;
 
 /// <summary>
 /// A command with a status-code handler table: code 0 is success, -2000 is a network error, and
 /// 1003 is added by UseSign.
 /// </summary>
 public class SocketNetCommand : NetCommand{
+
+	public class PROTOCAL
+	{
+		public const short REQ_HEADICON_LIST = NetProtocol.ON_GET_UNLOCK_ICONS;
+		public const short REQ_MODIFY_HEADICON = NetProtocol.ON_MODIFY_HEAD;
+		public const short REQ_MODIFY_NAME = NetProtocol.ON_MODIFY_NAME;
+	}
 	
 	private bool isSign_;
 	protected BlockType mBlockType;
@@ -333,7 +338,7 @@ public class SocketNetCommand : NetCommand{
 
 	public void SetIsBlock(bool isBlock)
 	{
-		mBlockType = isBlock ? BlockType.block : BlockType.no_block;
+		mBlockType = isBlock ? BlockType.no_mask : BlockType.no_block;
 		
 		if(IsBlock())
 		{

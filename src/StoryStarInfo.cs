@@ -1,10 +1,8 @@
 using UnityEngine;
 using System;
-using Kit.LitJson;
 using Random = UnityEngine.Random;
 using Base;
 using ICSharpCode.SharpZipLib.GZip;
-using Module.Log;
 
 /// <summary>
 /// A chapter's star totals for the normal and difficult modes, the reward thresholds already

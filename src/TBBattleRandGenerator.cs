@@ -1,4 +1,5 @@
 using UnityEngine;
+using BJ;
 
 /// <summary>
 /// Two separate seeded streams, so AI draws never shift the order of battle draws.

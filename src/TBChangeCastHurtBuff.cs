@@ -1,4 +1,3 @@
-using enumDic;
 /// <summary>
 /// Changes outgoing damage, optionally only against targets with a matching buff category or any
 /// debuff.

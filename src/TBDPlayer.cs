@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BattleAction = TBLogicEvent;
 /// <summary>
 /// Runs a sequence of battles as one coroutine, each through preStart, start, begin loop, update
 /// loop and end states, and writes a result file once no further battle follows. The constructor

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BattleAction = TBLogicEvent;
 
 /// <summary>
 /// Shows one previewed skill on placeholder units. The caster sits at heroPos, attack fillers get

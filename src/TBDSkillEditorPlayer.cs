@@ -1,5 +1,4 @@
 using UnityEngine;
-using BattleAction = TBLogicEvent;
 
 /// <summary>
 /// Casts skills only when the editor raises a cast event. The listener added in the constructor is

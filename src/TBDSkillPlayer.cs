@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TBClient;
 
 /// <summary>
 /// Root player for one skill event: runs item players in order, tracks remaining hp changes per

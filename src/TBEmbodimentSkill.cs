@@ -1,6 +1,4 @@
-using JSON;
 using UnityEngine;
-using Cross;
 
 
 /// <summary>

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Cross;
-using JSON;
 
 /// <summary>
 /// Skill with no damage of its own that only mounts its buff. It is also the base for damage skills

@@ -87,7 +87,7 @@ public abstract class TBLogicSkill
     /// 是否能触发技能
     /// </summary>
     /// <returns></returns>
-    public virtual bool CanTriggerSkill(TBSkillEvent skillEvent)
+    public virtual bool CanTriggerSkill(TBSkillEvent skillEvent = null)
     {
         if (castNum_ > 0)
         {

@@ -1,7 +1,5 @@
-using JSON;
 using UnityEngine;
 using System.Collections.Generic;
-using Cross;
 
 
 public class TBNormalAttack : TBLogicSkill

@@ -1,7 +1,5 @@
-using JSON;
 using UnityEngine;
 using System.Collections.Generic;
-using Cross;
 
 public class TBNormalSkill : TBEmptySkill
 {
@@ -12,6 +10,9 @@ public class TBNormalSkill : TBEmptySkill
     protected FindTargetType skillFindType_ = FindTargetType.enemyFront;
     protected int skillTargetNum_ = 1;
     protected FilterType skillFilterType_;
+    protected FindTargetType agm { get { return skillFindType_; } set { skillFindType_ = value; } }
+    protected FilterType agn { get { return skillFilterType_; } set { skillFilterType_ = value; } }
+    protected int agl { get { return skillTargetNum_; } set { skillTargetNum_ = value; } }
 
     public TBNormalSkill(TBLogicAgent agent, SkillInfo skillInfo)
         : base(agent, skillInfo)

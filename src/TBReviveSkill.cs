@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using JSON;
-using Cross;
 
 
 public class TBReviveSkill : TBNormalSkill

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using JSON;
 
 /// <summary>
 /// 伤害效果

@@ -1,4 +1,3 @@
-using JSON;
 
 /// <summary>
 /// 改变属性技能效果

@@ -1,4 +1,3 @@
-using JSON;
 
 /// <summary>
 /// 连续攻击技能效果

@@ -1,4 +1,3 @@
-using JSON;
 using System.Collections.Generic;
 
 public class TBSuitSkill : TBLogicSkill

@@ -1,6 +1,4 @@
 using UnityEngine;
-using JSON;
-using Cross;
 public class TBVampireSkill : TBNormalSkill
 {
     /// <summary>

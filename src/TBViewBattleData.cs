@@ -97,7 +97,7 @@ public class TBViewBattleData: MonoBehaviour
 			parent = father;
 			// An artifact slot holds one object only; earlier children are removed before the new
 			// one is added.
-			parent.ClearChildren();
+			NGUIUtility.ClearChildren(parent);
 		}
 		else
 		{

@@ -49,7 +49,7 @@ public class TestLogicBattle
     {
         while (allBattle.HasNextBattle(lastResult))
         {
-            BJDebug.Log("battle stard ---------", "battle");
+            BJDebug.Log("battle stard ---------");
             InitNextBattle(lastResult);
             battle.DoLogic();
 
@@ -58,7 +58,7 @@ public class TestLogicBattle
 
             // A result of 2 is read below as an attacker win.
             lastResult = battle.GetBattleResult();
-            BJDebug.Log("battle end ---------" + (lastResult == 2) + string.Empty, "battle");
+            BJDebug.Log("battle end ---------" + (lastResult == 2) + string.Empty);
         }
 
         JsonValue jsonValue = JsonValue.Object();

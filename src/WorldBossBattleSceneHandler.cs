@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using Base;
-using ObdaVel.GuideDragon.UtilityGlobal;
-using BaseHotFix.Extentions;
 
 /// <summary>
 /// Only finish and pause-quit are registered here; HandlerWin and HandlerLoss are never added to

@@ -71,7 +71,7 @@ namespace Base
 		public void AchievementInit()
 		{
 			// Configs are grouped by task id, so one task can hold several rewards, in file order.
-			RootEntity<List<AchievementConfig>> list = BenzDataManager.GetInstance().LoadConfig<RootEntity<List<AchievementConfig>>>(ACHIEVEMENT_CONFIG_PATH);
+			RootEntity<List<AchievementConfig>> list = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<AchievementConfig>>>(ACHIEVEMENT_CONFIG_PATH);
             List<AchievementConfig> items = list.root;
 
 			if(items != null)

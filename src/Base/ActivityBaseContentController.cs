@@ -1,9 +1,6 @@
 using UnityEngine;
 using SystemDelegate;
 using Base;
-using DataForm;
-using Map;
-using MapLogic;
 
 namespace Base
 {

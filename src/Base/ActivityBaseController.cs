@@ -800,7 +800,7 @@ namespace Base
             ActivityDataManager.instance.RefresnBtn(this.mActivityType);
             if (SignInManager.GetInstance().IsNotif())
             {
-                EventNotificationCenter.GetInstance().Broadcast("notif_ui", (int)UIName.NAV_ACTIVITY, true);
+                EventNotificationCenter.GetInstance().Broadcast("notif_ui", NavigationId.Activity, true);
             }
         }
 

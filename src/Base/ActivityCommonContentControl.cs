@@ -81,7 +81,7 @@ namespace Base
             // claim is sent before the first reply comes back, this value is overwritten.
             mCatchTargetIndex = targetIndex;
 
-            SocketNetCommand mSend = new SocketNetCommand((short)NMGID.PROTOCAL.GET_ACT_REWARD_QAQ, GetRewardSuccess);
+            SocketNetCommand mSend = new SocketNetCommand(NetProtocol.ACTIVITY_RECEIVE, GetRewardSuccess);
             mSend.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             mSend.AddField("eventId", mConfig.eventId);
             mSend.AddField("targetIndex", targetIndex);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using DataConfig;
 using SystemDelegate;
 
 namespace Base

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using DataConfig;
-using Module.Log;
 using Newtonsoft.Json;
 using UnityEngine;
 using SystemDelegate;
-using Module.Manager.Activity;
 
 namespace Base
 {
@@ -91,7 +88,7 @@ namespace Base
             // The success handler appends to mDatas and creates a new row for every target. This
             // request should therefore be sent only once per controller, or the rows will be
             // duplicated.
-            SocketNetCommand command = new SocketNetCommand((short)SocketCommand.requestLimitTimeActivityData, new NetDelegate(RequestActDataSuccess), RequestActDataFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_VENT_DETAILS, new NetDelegate(RequestActDataSuccess), RequestActDataFail);
             // holidayType 1 and eventId 15 must match the values sent in the claim request, and
             // eventId 15 is also the value passed to the notification delegate.
             command.AddField("holidayType", 1);
@@ -378,7 +375,7 @@ namespace Base
             if (isCanClick)
             {
                 isCanClick = false;
-                SocketNetCommand mNetCmd1 = new SocketNetCommand((short)SocketCommand.requestGetLimitTimeActivityReward, new NetDelegate(Success), Fail);
+                SocketNetCommand mNetCmd1 = new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_REWARD, new NetDelegate(Success), Fail);
                 mNetCmd1.AddField("holidayType", 1);
                 mNetCmd1.AddField("eventId", 15);
                 mNetCmd1.AddField("targetIndex", mData.targetIndex);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using SystemDelegate;
-using DataConfig;
 
 namespace Base
 {
@@ -157,12 +156,12 @@ namespace Base
             if (mType == CardType.monthCard)
             {
                 // Only a success handler is given, so a failed claim leaves the button as it is.
-                SocketNetCommand mNetCmd = new SocketNetCommand((short)SocketCommand.requestShopGainMonthCardReward, new NetDelegate(GainRewardSuccess));
+                SocketNetCommand mNetCmd = new SocketNetCommand(NetProtocol.ACTIVITY_MONTH_CARD_REWARD, new NetDelegate(GainRewardSuccess));
                 SocketManager.GetInstance().Send(mNetCmd);
             }
             else if (mType == CardType.finalCard)
             {
-                SocketNetCommand mNetCmd = new SocketNetCommand((short)SocketCommand.requseShopGainPermanentCardReward, new NetDelegate(GainRewardSuccess));
+                SocketNetCommand mNetCmd = new SocketNetCommand(NetProtocol.ACTIVITY_FINAL_CARD_REWARD, new NetDelegate(GainRewardSuccess));
                 SocketManager.GetInstance().Send(mNetCmd);
             }
         }

@@ -85,7 +85,7 @@ namespace Base
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("exchange_num_not_enought"), true);
                 return;
             }
-            SocketNetCommand cmd = new SocketNetCommand((short)CommandType.GEMEXCHANGE, SuccessExchange, FailExchange);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_OTHER_EXCHANGE, SuccessExchange, FailExchange);
             cmd.AddField("holidayType", 1);
             cmd.AddField("eventId", mParentCtr.mEventId);
             cmd.AddField("id", mData.id);

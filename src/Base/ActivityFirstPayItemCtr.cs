@@ -195,7 +195,7 @@ namespace Base
                 mEidolonEdffect.SetActive(true);
                 mReveivedObj.SetActive(false);
             }
-            else if (mState == FirsPayActState.cant_reveive)//state=0未达成
+            else if (mState == FirsPayActState.cant_receive)//state=0未达成
             {
                 mBtnLab.text = LanguageManager.GetInstance().GetText("activity_first_pay_go_to_pay");
                 mGetBtn.SetActive(true);

@@ -1,6 +1,4 @@
 using System;
-using omg;
-using omg.action;
 using System.Collections.Generic;
 
 namespace Base

@@ -1,5 +1,3 @@
-using omg;
-using omg.action;
 
 namespace Base
 {

@@ -1,4 +1,3 @@
-using omg;
 using System.Collections.Generic;
 
 namespace Base

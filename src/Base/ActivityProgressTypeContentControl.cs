@@ -377,7 +377,7 @@ namespace Base
 
             // The normal countdown is used when there is no title prefab or when the type is
             // actionType_normal. Otherwise the new-player day/time layout counts down to endTime.
-            if (null == titleObj || ActionType.actionType_normal == mActData.type)
+            if (null == titleObj || ActivityType.normal == mActData.type)
             {
                 //普通时间
                 TimeDel = NormalTimeDel;

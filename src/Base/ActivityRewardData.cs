@@ -1,8 +1,6 @@
 using System;
-using omg;
 using System.Collections.Generic;
 using UnityEngine;
-using omg.action;
 
 public class ActivityReceiveType
 {

@@ -18,7 +18,7 @@ namespace Base {
         public ActivityTabInfo(ActivityEventData data) {
             // All limited discount gift pack activities collapse into one tab with a fixed key and
             // fixed id, so several such events show as a single tab.
-            if (data.receiveType == DiscountActivityTitleCtrller.ReceiveType.LimitedGiftPackageAct) {//折扣限时礼包活动
+            if (data.receiveType == (int)NMGEventId.EventID.DISCOUNT_GROUP) {//折扣限时礼包活动
                 tabName = DISCOUNT_GROUP_TAB_NAME;
                 tabId = 314159;
             } else {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SheetCode;
-using enum2int;
 using System;
 using Holoville.HOTween;
 
@@ -818,7 +816,7 @@ namespace Base
         /// <param name="go"></param>
         public void RemoveCDTime(GameObject go)
         {
-            CostDialogController.Create(LanguageManager.GetInstance().GetText("arena_remove_cd_time"), arenaHeroInfo_.GetCostRemoveCD(), this.SendRemoveCDTime, KNAPSACK_CURRENCY.DIAMOND).SetAutoClose(true);
+            CostDialogController.Create(LanguageManager.GetInstance().GetText("arena_remove_cd_time"), arenaHeroInfo_.GetCostRemoveCD(), this.SendRemoveCDTime, (int)ITEM_ID.DIAMOND).SetAutoClose(true);
         }
 
         protected void SendRemoveCDTime(GameObject go)
@@ -827,7 +825,7 @@ namespace Base
             // the dialog was open.
             if (!KnapsackManager.GetInstance().IsDiamondEnough(arenaHeroInfo_.GetCostRemoveCD()))
             {
-                BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(GlobalConfig.GetKnapsackNotEnoughTip(KNAPSACK_CURRENCY.DIAMOND)));
+                BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(GlobalConfig.GetKnapsackNotEnoughTip((int)ITEM_ID.DIAMOND)));
                 return;
             }
             SocketNetCommand netcmd = new SocketNetCommand(21306, RemoveCDTimeSuccess);
@@ -1324,11 +1322,11 @@ namespace Base
                     // tip instead of a cost prompt.
                     if (arenaHeroInfo_.GetCostMoney() > KnapsackManager.GetInstance().GetDiamond())
                     {
-                        Currency.CreateNoEnoughCurrencyTip(KNAPSACK_CURRENCY.DIAMOND);
+                        Currency.CreateNoEnoughCurrencyTip((int)ITEM_ID.DIAMOND);
                         return;
                     }
                     int num = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("buyArenaCount"));
-                    CostDialogController costDialog = CostDialogController.Create(string.Format(LanguageManager.GetInstance().GetText("arena_buy_times_tip"), num), arenaHeroInfo_.GetCostMoney(), SendCommandForBuy, KNAPSACK_CURRENCY.DIAMOND);
+                    CostDialogController costDialog = CostDialogController.Create(string.Format(LanguageManager.GetInstance().GetText("arena_buy_times_tip"), num), arenaHeroInfo_.GetCostMoney(), SendCommandForBuy, (int)ITEM_ID.DIAMOND);
                     costDialog.SetAutoClose(true);
                 }
             }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Newtonsoft.Json;
 using System.Text;
-using Cross;
 namespace Base
 {
     public class ArenaLuckyConfig

@@ -1,5 +1,4 @@
 using System.Text;
-using Cross;
 namespace Base
 {
     public class ArenaLuckyInfo

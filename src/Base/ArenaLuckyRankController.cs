@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cross;
 namespace Base
 {
 	public class ArenaLuckyRankController

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using System.Text;
-using Cross;
 namespace Base
 {
     /// <summary>

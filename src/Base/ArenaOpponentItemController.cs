@@ -1,4 +1,3 @@
-using PCustomDataType;
 using UnityEngine;
 
 namespace Base{

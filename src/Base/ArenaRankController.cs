@@ -1,6 +1,4 @@
-using PCustomDataType;
 using System.Text;
-using GUIEnum;
 using UnityEngine;
 
 namespace 	Base{

@@ -1,4 +1,3 @@
-using PCustomDataType;
 
 namespace Base{
 /// <summary>

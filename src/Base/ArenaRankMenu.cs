@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Logic;
-using Module.Log;
 
 namespace Base
 {

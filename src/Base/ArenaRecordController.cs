@@ -1,6 +1,4 @@
 using UnityEngine;
-using Module.Log;
-using Logic;
 
 
 namespace Base

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TbSrv.Protocol;
 using System.Text.RegularExpressions;
 
 namespace Base

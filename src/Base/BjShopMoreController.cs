@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameData;
 
 namespace Base
 {
@@ -103,7 +102,7 @@ namespace Base
 
         private void RequestGoods()
         {
-            SocketNetCommand cmd = new SocketNetCommand((short)SOCKET_CMD.ShopRequest, RequestGoodsSuccess);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_GET_GOODS, RequestGoodsSuccess);
             cmd.SetHost(PlatformMetaData.Instance.slbHost);
             cmd.SetPort(PlatformMetaData.Instance.slbPort);
             cmd.UseSign();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using fogs.proto.msg;
 
 namespace Base
 {

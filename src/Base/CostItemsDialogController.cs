@@ -1,4 +1,3 @@
-using Net;
 using System;
 using System.Collections.Generic;
 
@@ -405,7 +404,7 @@ namespace Base
         private void Buy(UnityEngine.GameObject go)
         {
             // Shop type 1 matches the index used for mBuyItemCountList and the daily mall configs.
-            SocketNetCommand command = new SocketNetCommand((short)(int)SocketCommandIDEnum.MALL_STORE_BUY_ITEM, BuyStoreItemSucceed, BuyStoreItemFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_BUY_MALL_SHOP, BuyStoreItemSucceed, BuyStoreItemFail);
           
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             command.AddField("shopType",1);

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GCGame;
-using GCGame.Table;
-using Module.Log;
 
 namespace Base
 {

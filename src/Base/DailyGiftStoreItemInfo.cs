@@ -1,5 +1,4 @@
 using System;
-using Module.Log;
 
 namespace Base
 {

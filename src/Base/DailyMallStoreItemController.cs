@@ -1,9 +1,4 @@
 using System.Collections.Generic;
-using GameResource;
-using GCGame;
-using GCGame.Table;
-using Module.Log;
-using SystemData;
 using UnityEngine;
 
 namespace Base

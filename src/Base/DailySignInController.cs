@@ -131,7 +131,7 @@ namespace Base
 
         private void LoadNetNotif()
         {
-            var mCommand = new SocketNetCommand((short)PacketType.GET_SIGNIN, new SystemDelegate.NetDelegate(InitNetNotif));
+            var mCommand = new SocketNetCommand(NetProtocol.ON_GET_SIGNIN_INFO, new SystemDelegate.NetDelegate(InitNetNotif));
 
             mCommand.SetBlockType(BlockType.no_mask);
             SocketManager.GetInstance().Send(mCommand);
@@ -298,7 +298,7 @@ namespace Base
                 return;
             }
 
-            var mCommand = new SocketNetCommand((short)PacketType.RECV_COUNT_REWARD, GetBoxSuccess);
+            var mCommand = new SocketNetCommand(NetProtocol.ON_GET_SIGNIN_GIFT, GetBoxSuccess);
 
             mCommand.AddField("id", mBoxId);
             SocketManager.GetInstance().Send(mCommand);
@@ -536,7 +536,7 @@ namespace Base
 
         public void SendSignInRequest(UnityEngine.GameObject go)
         {
-            var mCommand = new SocketNetCommand((short)PacketType.SIGN_IN, GetSignInSucceed, GetSignFail);
+            var mCommand = new SocketNetCommand(NetProtocol.ON_GET_SIGNIN, GetSignInSucceed, GetSignFail);
 
             SocketManager.GetInstance().Send(mCommand);
         }

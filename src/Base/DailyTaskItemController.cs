@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 
-using Core.UI;
 using UnityEngine;
 
 namespace Base
@@ -288,7 +287,7 @@ namespace Base
         {
             // Asks the server to claim the task. Success updates local state and rebuilds the
             // list. Failure resyncs basic data.
-            SocketNetCommand cmd = new SocketNetCommand(EventTypeCode.dailytask_reward_claim, GetSucceed, GetFail);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.GET_EVERYDAYTASK_REWARD, GetSucceed, GetFail);
             cmd.AddField("taskId", mConfig.GetTaskId());
             SocketManager.GetInstance().Send(cmd);
         }

@@ -289,7 +289,7 @@ namespace Base
 
         private void OnLoadDarkCaveInfo()
         {
-            SocketNetCommand command = new SocketNetCommand(SocketMessageId.ID_C2Game_DarkCaveFetchInfoReq, OnLoadOver, OnLoadFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.DARK_CAVE_LOAD_INFO, OnLoadOver, OnLoadFail);
             SocketManager.GetInstance().Send(command);
         }
 
@@ -373,7 +373,7 @@ namespace Base
                 if (DarkCaveManager.GetInstance().GetIsCanBuyRestart())
                 {
                     string buyMessage = LanguageManager.GetInstance().GetText(DarkCaveLanguageKey.dark_cave_dialog_buy_restart_time.ToString());
-                    CostDialogController.Create(buyMessage, cost, OnBuyResetCount, KnapsackItemID.diamondItemId).SetAutoClose(true);
+                    CostDialogController.Create(buyMessage, cost, OnBuyResetCount, (int)ITEM_ID.DIAMOND).SetAutoClose(true);
                 }
                 else
                 {
@@ -392,7 +392,7 @@ namespace Base
             if (canReqSweep == true)
             {
                 canReqSweep = false;
-                SocketNetCommand command = new SocketNetCommand(SocketMessageId.ID_C2Game_DarkCaveStartSweepReq, OnStartSweepSuccess, OnStartSweepFail);
+                SocketNetCommand command = new SocketNetCommand(NetProtocol.DARK_CAVE_AUTO_SWEEP, OnStartSweepSuccess, OnStartSweepFail);
                 command.AddField("caveId", DarkCaveManager.GetInstance().GetCurFloor());
                 SocketManager.GetInstance().Send(command);
             }
@@ -404,7 +404,7 @@ namespace Base
             if (canReqSweep == true)
             {
                 canReqSweep = false;
-                SocketNetCommand command = new SocketNetCommand(SocketMessageId.ID_C2Game_DarkCaveStartSweepReq, OnNextSweepSuccess, OnStartSweepFail);
+                SocketNetCommand command = new SocketNetCommand(NetProtocol.DARK_CAVE_AUTO_SWEEP, OnNextSweepSuccess, OnStartSweepFail);
                 // An automatic step asks for the floor after the current one. A manual start asks
                 // for the current floor itself.
                 command.AddField("caveId", DarkCaveManager.GetInstance().GetCurFloor() + 1);
@@ -453,15 +453,15 @@ namespace Base
             // resets the local sweep times.
             OnLoadDarkCaveInfo();     //服务器返回扫荡失败时，客户端直接请求一次数据
             canReqSweep = true;
-            if (jsonData.Get("sc").GetInt() == (int)SocketServiceErrorID.DarkCaveResetNotEnough)//重置次数不足
+            if (jsonData.Get("sc").GetInt() == NetStatusCode.NO_ENOUGH_REST_TIME)//重置次数不足
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText(DarkCaveErrorKey.no_enough_rest_time.ToString()), true);
             }
-            if (jsonData.Get("sc").GetInt() == (int)SocketServiceErrorID.DarkCaveSweepCaveLimit)
+            if (jsonData.Get("sc").GetInt() == NetStatusCode.DARK_CAVE_SWEEP_CAVE_LIMIT)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText(string.Format(DarkCaveLanguageKey.dark_cave_sweep_cave_limit.ToString(), GlobalConfig.GetInstance().darkCaveSweepCaveLimit)), true);
             }
-            if (jsonData.Get("sc").GetInt() == (int)SocketServiceErrorID.DarkCaveCanNotSweep)
+            if (jsonData.Get("sc").GetInt() == NetStatusCode.DARK_CAVE_CAN_NOT_SWEEP)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText(DarkCaveLanguageKey.dark_cave_can_not_sweep.ToString()), true);
             }
@@ -470,7 +470,7 @@ namespace Base
         //取消扫荡
         private void OnCancleSweep(GameObject go)
         {
-            SocketNetCommand command = new SocketNetCommand(SocketMessageId.ID_C2Game_DarkCaveCancelSweepReq, OnCancleSweepSuccess, OnCancleSweeepFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.DARK_CAVE_CANCLE_SWEEP, OnCancleSweepSuccess, OnCancleSweeepFail);
             command.AddField("caveId", DarkCaveManager.GetInstance().GetCurFloor());
             SocketManager.GetInstance().Send(command);
         }
@@ -489,7 +489,7 @@ namespace Base
         //取消扫荡失败回调
         private void OnCancleSweeepFail(JsonValue jsonData)
         {
-            if (jsonData.Get("sc").GetInt() == (int)SocketServiceErrorID.DarkCaveSweepNotFound)//未找到对应扫荡
+            if (jsonData.Get("sc").GetInt() == NetStatusCode.OUT_OF_SWEEPING)//未找到对应扫荡
             {
 
                 WeakTipController.Create(LanguageManager.GetInstance().GetText(DarkCaveErrorKey.out_of_sweeping.ToString()), true);
@@ -508,7 +508,7 @@ namespace Base
             }
             //立即完成点击后弹出确认框
             string messageT = LanguageManager.GetInstance().GetText(DarkCaveLanguageKey.dark_cave_dialog_use_money_sweep.ToString());
-            CostDialogController.Create(messageT, spendMoney, this.OnFinishSweep, KnapsackItemID.diamondItemId).SetAutoClose(true);
+            CostDialogController.Create(messageT, spendMoney, this.OnFinishSweep, (int)ITEM_ID.DIAMOND).SetAutoClose(true);
         }
         //计算完成扫荡需要钻石数量
         private int CalculationSpendMoney()
@@ -528,7 +528,7 @@ namespace Base
         //立即完成扫荫
         private void OnFinishSweep(GameObject go)
         {
-            SocketNetCommand command = new SocketNetCommand(SocketMessageId.ID_C2Game_DarkCaveFinishNowReq, OnFinishSweepSuccess);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.DARK_CAVE_FINISH_SWEEP, OnFinishSweepSuccess);
             SocketManager.GetInstance().Send(command);
         }
 
@@ -572,7 +572,7 @@ namespace Base
         //重置次数btn
         private void OnBuyResetCount(GameObject go)
         {
-            SocketNetCommand command = new SocketNetCommand(SocketMessageId.ID_C2Game_DarkCaveBuyTimesReq, OnBuyResetCountSuccess, OnBuyResetCountFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.DARK_CAVE_BUY_RESET_COUNT, OnBuyResetCountSuccess, OnBuyResetCountFail);
             SocketManager.GetInstance().Send(command);
         }
 
@@ -588,11 +588,11 @@ namespace Base
         //购买重置次数失败回调
         private void OnBuyResetCountFail(JsonValue jsonData)
         {
-            if (jsonData.Get("sc").GetInt() == (int)SocketServiceErrorID.DarkCaveNoNeedToBuy)
+            if (jsonData.Get("sc").GetInt() == NetStatusCode.HAS_TIME_NO_NEED_TO_BUY)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText(DarkCaveErrorKey.has_time_no_need_to_buy.ToString()), true);
             }
-            if (jsonData.Get("sc").GetInt() == (int)SocketServiceErrorID.DarkCaveNoEnoughBuyTime)//购买重置次数次数不足
+            if (jsonData.Get("sc").GetInt() == NetStatusCode.NO_ENOUGH_BUY_TIME)//购买重置次数次数不足
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText(DarkCaveErrorKey.no_enough_buy_time.ToString()), true);
             }
@@ -601,7 +601,7 @@ namespace Base
         //重置
         public void OnReset(GameObject go)
         {
-            SocketNetCommand command = new SocketNetCommand(SocketMessageId.ID_C2Game_DarkCaveResetReq, OnResetSuccess, OnResetFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.DARK_CAVE_ON_RESET, OnResetSuccess, OnResetFail);
             SocketManager.GetInstance().Send(command);
         }
 
@@ -627,11 +627,11 @@ namespace Base
         //重置失败回调
         private void OnResetFail(JsonValue jsonData)
         {
-            if (jsonData.Get("sc").GetInt() == (int)SocketServiceErrorID.DarkCaveResetByTimesNotEnough)//重置次数不足
+            if (jsonData.Get("sc").GetInt() == NetStatusCode.NO_ENOUGH_RESTART_TIME)//重置次数不足
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText(DarkCaveErrorKey.no_enough_restart_time.ToString()), true);
             }
-            if (jsonData.Get("sc").GetInt() == (int)SocketServiceErrorID.DarkCaveResetBySweepNOTENOUGH)
+            if (jsonData.Get("sc").GetInt() == NetStatusCode.SWEEPING_CAN_NOT_RESTRAT)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText(DarkCaveErrorKey.sweep_can_not_restart.ToString()), true);
             }
@@ -645,7 +645,7 @@ namespace Base
                 WeakTipController.Create(LanguageManager.GetInstance().GetText(DarkCaveErrorKey.no_enough_rest_time.ToString()), true);
                 return;
             }
-            SocketNetCommand command = new SocketNetCommand(SocketMessageId.ID_C2Game_DarkCaveFetchGroupReq, OnLoadEnemyOver);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.DARK_CAVE_ON_LOAD_ENEMY, OnLoadEnemyOver);
             command.AddField("caveId", DarkCaveManager.GetInstance().GetCurFloor());
             SocketManager.GetInstance().Send(command);
         }

@@ -162,7 +162,7 @@ namespace Base
         }
 
         private void InitTrainConfig() {
-            RootEntity<List<DragonTrainConfig>> config = BenzDataManager.GetInstance().LoadConfig<RootEntity<List<DragonTrainConfig>>>(DRAGON_TRAIN_CONFIG_PATH);
+            RootEntity<List<DragonTrainConfig>> config = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<DragonTrainConfig>>>(DRAGON_TRAIN_CONFIG_PATH);
             
             List<DragonTrainConfig> configList = config.root;
             if(configList != null) {
@@ -184,7 +184,7 @@ namespace Base
             
         private void InitAdvanceConfig() {
             RootEntity<List<DragonAdvanceConfig>> config = 
-                BenzDataManager.GetInstance().LoadConfig<RootEntity<List<DragonAdvanceConfig>>>(DRAGON_ADVANCE_CONFIG_PATH);
+                DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<DragonAdvanceConfig>>>(DRAGON_ADVANCE_CONFIG_PATH);
             List<DragonAdvanceConfig> configList = config.root;
             if(configList != null) {
                 for (int i = 0; i < configList.Count; i++) {

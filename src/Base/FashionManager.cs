@@ -202,7 +202,7 @@ namespace Base
 		/// </summary>
 		private void InitFashionConfig()
 		{
-			RootEntity<List<FashionConfig>> root = BenzDataManager.GetInstance().LoadConfig<RootEntity<List<FashionConfig>>>(FASHION_CONFIG_PATH);
+			RootEntity<List<FashionConfig>> root = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<FashionConfig>>>(FASHION_CONFIG_PATH);
 			List<FashionConfig> list = root.root;
 			if (list != null)
 			{
@@ -230,7 +230,7 @@ namespace Base
 		/// </summary>
 		private void InitFashionLvConfig()
 		{
-			RootEntity<List<FashionLevelConfig>> root = BenzDataManager.GetInstance().LoadConfig<RootEntity<List<FashionLevelConfig>>>(FASHION_LV_CONFIG_PATH);
+			RootEntity<List<FashionLevelConfig>> root = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<FashionLevelConfig>>>(FASHION_LV_CONFIG_PATH);
 			List<FashionLevelConfig> list = root.root;
 			if (list != null)
 			{
@@ -318,7 +318,7 @@ namespace Base
 		/// </summary>
 		private void InitFashionExtraConfig()
 		{
-			RootEntity<List<FashionExtraConfig>> root = BenzDataManager.GetInstance().LoadConfig<RootEntity<List<FashionExtraConfig>>>(FASHION_EXTRA_CONFIG_PATH);
+			RootEntity<List<FashionExtraConfig>> root = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<FashionExtraConfig>>>(FASHION_EXTRA_CONFIG_PATH);
 			List<FashionExtraConfig> list = root.root;
 			if (list != null)
 			{
@@ -372,7 +372,7 @@ namespace Base
 		/// </summary>
 		private void InitFashionGroupConfig()
 		{
-			RootEntity<List<FashionGroupConfig>> root = BenzDataManager.GetInstance().LoadConfig<RootEntity<List<FashionGroupConfig>>>(FASHION_GROUP_CONFIG_PATH);
+			RootEntity<List<FashionGroupConfig>> root = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<FashionGroupConfig>>>(FASHION_GROUP_CONFIG_PATH);
 			List<FashionGroupConfig> list = root.root;
 			if (list != null)
 			{

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using enum2int;
 using Newtonsoft.Json;
 
 namespace Base
@@ -71,7 +70,7 @@ namespace Base
 
             // The request carries only the exchange id; the limit check above is a local pre-check
             // before sending.
-            var netCmd = new SocketNetCommand((Int16)CommandCode.activity_festivalexchange, SuccessExchange, FailExchange);
+            var netCmd = new SocketNetCommand(NetProtocol.FESTIVAL_EXCHANGE_REWARD, SuccessExchange, FailExchange);
             netCmd.AddField("id", mData.id);
             SocketManager.GetInstance().Send(netCmd);
         }

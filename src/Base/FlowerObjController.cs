@@ -89,7 +89,7 @@ namespace Base
 			// flower.
 			if (isFirst) {
 				isFirst = false;
-				ObneNix.PurgeChildren (mGrid);
+				BJUtility.PurgeChildren (mGrid, false, false);
 				mFlowerActions = WarehouseManager.GetInstance ().GetFlowerActions ();
 				mFlowerItems = new GameObject[mFlowerActions.Count];
 				int i = 0;
@@ -169,7 +169,7 @@ namespace Base
 
 		private void OnReturn(GameObject go)
 		{
-			mParentctr.ShowRight ();
+			mParentctr.ShowRight (true);
 		}
 
 		private void OnSend(GameObject go)
@@ -192,7 +192,7 @@ namespace Base
 
 		private void ConfirmSend(GameObject go)
 		{
-			SocketNetCommand cmd = new SocketNetCommand((short)RequestCode.BasicFlowerSend, SuccessSend,FailSend);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.SEND_FLOWER_EVENT_ID, SuccessSend,FailSend);
 			cmd.AddField ("id", mCurId);
 			cmd.AddField ("num", mSendItemNum);
 			cmd.AddField ("targetGpId", mParentctr.mConfig.GetGpid());

@@ -1,4 +1,3 @@
-using enum2int;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using enum2int;
 using UnityEngine;
 
 namespace Base {
@@ -132,7 +131,7 @@ namespace Base {
 			//接收好友系统数字提示
 			private void SetTipObj (int id, bool isTip)
 			{
-					if (id == (int)NotifiDef.ID_FRIEND_REQUEST) {
+					if (id == (int)UIType.Friend) {
 							requestTipObj.SetActive (isTip);
 					}
 			}

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Protocol;
-using LitJson;
 using System.IO;
 
 namespace Base

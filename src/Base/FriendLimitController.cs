@@ -1,6 +1,4 @@
 using UnityEngine;
-using Protocol;
-using LitJson;
 using System;
 
 namespace Base

@@ -260,7 +260,7 @@ namespace Base
                 else
                 {
                     string tip = LanguageManager.GetInstance().GetText("select_friend_none_tip");
-                    mTipControl = ListIsNullTipControl.Create(tip, behavior_.gameObject);
+                    mTipControl = ListIsNullTipControl.Create(tip, behavior_.gameObject, true);
                 }
             }            
         }

@@ -93,7 +93,7 @@ namespace Base
                 else
                 {
                     string tip = LanguageManager.GetInstance().GetText("no_friend_request_tip");
-                    mTipControl = ListIsNullTipControl.Create(tip , behavior_.gameObject);
+                    mTipControl = ListIsNullTipControl.Create(tip , behavior_.gameObject, true);
                 }
             }
             

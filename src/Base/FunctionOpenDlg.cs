@@ -145,7 +145,7 @@ namespace Base
 
             // The server receives the whole unsplit id string, and the reply handler GuideEnd does
             // nothing with the response.
-            SocketNetCommand cmd = new SocketNetCommand(GuideManager.Instance, (short)(SocketType.GUIDE_END), GuideEnd);
+            SocketNetCommand cmd = new SocketNetCommand(GuideManager.Instance, NetProtocol.GUIDE_END, GuideEnd);
             cmd.AddField("guideId", gId);
             SocketManager.GetInstance().Send(cmd);
 

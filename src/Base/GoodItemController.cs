@@ -1,6 +1,4 @@
 using UnityEngine;
-using GameData;
-using SystemDelegate = TalraTo.SystemDelegate;
 
 namespace Base
 {
@@ -177,7 +175,7 @@ namespace Base
         private void RequestOrderNumber()
         {
             SocketNetCommand cmd =
-                new SocketNetCommand((short)SOCKET_CMD.ORDER_NUMBER, RequestOrderNumberSuccess, RequestOrderNumberFail);
+                new SocketNetCommand(NetProtocol.ON_GET_ORDER_NO, RequestOrderNumberSuccess, RequestOrderNumberFail);
             cmd.SetHost(PlatformMetaData.Instance.slbHost);
             cmd.SetPort(PlatformMetaData.Instance.slbPort);
             cmd.AddField("loginId", SessionManager.GetInstance().GetLoginId());

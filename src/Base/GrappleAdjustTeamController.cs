@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using LuaInterface;
 
 /// <summary>
 /// 格斗上阵 单个队伍

@@ -83,7 +83,7 @@ namespace Base
         /// </summary>
         private void SendGetOpponentsRequest()
         {
-            SocketNetCommand cmd = new SocketNetCommand((short)CommandID.REQUEST_ENEMY_INFOS, GetOpponentsSuccess);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.GRAPPLE_ENEMYS_INFO, GetOpponentsSuccess);
             SocketManager.GetInstance().Send(cmd);
         }
         /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BestHTTP.JSON;
 
 namespace Base
 {

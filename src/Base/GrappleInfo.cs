@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BestHTTP.JSON;
 using Base;
 
 namespace Base

@@ -1,5 +1,4 @@
 using Base;
-using BestHTTP.JSON;
 
 namespace Base
 {

@@ -1,4 +1,3 @@
-using BestHTTP.JSON;
 using UnityEngine;
 using Base;
 

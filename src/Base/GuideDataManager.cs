@@ -1,6 +1,3 @@
-using JsonFx.Json;
-using ProtoBuf;
-using SPacket;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -85,7 +82,7 @@ namespace Base
             GuideInterface.Instance.Init();
             EventNotificationCenter.GetInstance().AddListener<JsonValue>("fetch_player_info", LoadNetInfo);
             // Tasks are keyed by id; a repeated id keeps the first entry and only logs a warning.
-            RootEntity<List<GuideTaskData>> guideTaskRootData = BenzDataManager.GetInstance().LoadConfig<RootEntity<List<GuideTaskData>>>(GUIDE_TASK_CONFIG_PATH);
+            RootEntity<List<GuideTaskData>> guideTaskRootData = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<GuideTaskData>>>(GUIDE_TASK_CONFIG_PATH);
 
             List<GuideTaskData> guideTaskData = guideTaskRootData.root;
             if(guideTaskData != null)
@@ -104,7 +101,7 @@ namespace Base
                 }
             }
             
-            RootEntity<List<GuideStepData>> guideStepRootData = BenzDataManager.GetInstance().LoadConfig<RootEntity<List<GuideStepData>>>(GUIDE_STEP_CONFIG_PATH);
+            RootEntity<List<GuideStepData>> guideStepRootData = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<GuideStepData>>>(GUIDE_STEP_CONFIG_PATH);
 
             List<GuideStepData> guideStepData = guideStepRootData.root;
             if(guideStepData != null)
@@ -141,7 +138,7 @@ namespace Base
        IEnumerator InitStep()
         {
             yield return 0;
-            RootEntity<List<GuideStepData>> guideStepRootData = BenzDataManager.GetInstance().LoadConfig<RootEntity<List<GuideStepData>>>(GUIDE_STEP_CONFIG_PATH);
+            RootEntity<List<GuideStepData>> guideStepRootData = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<GuideStepData>>>(GUIDE_STEP_CONFIG_PATH);
 
             List<GuideStepData> guideStepData = guideStepRootData.root;
             if (guideStepData != null)

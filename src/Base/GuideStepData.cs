@@ -3,7 +3,6 @@ using System.Collections.Generic;
 namespace Base
 {
     using Newtonsoft.Json;
-    using LitJson;
     /// <summary>
     /// Tutorial step; two steps count as equal when their syncKey matches, whatever the other
     /// fields hold.

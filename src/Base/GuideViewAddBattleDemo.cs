@@ -1,5 +1,4 @@
 using UnityEngine;
-using Unit;
 using System.Collections.Generic;
 
 namespace Base

@@ -1,4 +1,3 @@
-using Telnefen.Code.Logic;
 using UnityEngine;
 namespace Base
 {

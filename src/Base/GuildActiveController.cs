@@ -1,6 +1,4 @@
 using UnityEngine;
-using Net;
-using Shared;
 
 namespace Base
 {

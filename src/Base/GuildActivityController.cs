@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using Net;
-using Shared;
 namespace Base
 {
     /// <summary>
@@ -133,7 +131,7 @@ namespace Base
             // other members get a tip instead.
             if (activityItemController.guildActivityInfo.btnTitleKey.Equals(GuildLanguageString.GetInstance().guild_title_dont_turnon))
             {
-                if (GuildManager.GetInstance().GetPlayerGuildDuty() == Hotfix_LT.GuildDuty.Guild_President)
+                if (GuildManager.GetInstance().GetPlayerGuildDuty() == GuildDuty.GUILD_DUTY_PRESIDENT)
                 {
                     TalraTo.ConfirmDlg.CreateConfirm(OnYesOpenGuildBoss, OnNoOpenGuildBoss,
                         GuildCommonFunc.GetLanguageString(GuildLanguageString.GetInstance().tip_is_sure_open_guild_boss));
@@ -197,7 +195,7 @@ namespace Base
             int sc = jsonValue.Get("sc").GetInt();
 
             //工会没有达到等级
-            if (sc == (short)NetErrorType.GuildBossNotOpenLevel)
+            if (sc == NetStatusCode.GUILD_LEVEL_NOT_ENOUGH)
             {
                 GuildCommonFunc.JudgeWhetherCanOpenModule(GuildManager.GetInstance().GetGuildConfig().guildBossOpenLv, true);
             }
@@ -270,11 +268,11 @@ namespace Base
         private void OpenGuildBossCommandFail(JsonValue jsonValue)
         {
             int sc = jsonValue.Get("sc").GetInt();
-            if (sc == (short)NetErrorType.GuildBossNotInOpenTime)
+            if (sc == NetStatusCode.GUILD_BOSS_NOT_IN_OPEN_TIME)
             {
                 GuildCommonFunc.CreateWeakTipFromKey(GuildLanguageString.GetInstance().tip_guild_boss_not_in_open_time);
             }
-            else if (sc == (short)NetErrorType.GuildBossAlreadyOpen)
+            else if (sc == NetStatusCode.GUILD_BOSS_ACTIVITY_ALREADY_OPEN)
             {
                 GuildCommonFunc.CreateWeakTipFromKey(GuildLanguageString.GetInstance().tip_guild_boss_already_open);
                 // If the boss is already open, the button switches to fight without fetching the

@@ -70,7 +70,7 @@ namespace Base
 
 		protected void SendGetApplyGuildListCommand()
 		{
-			GuildNetCommand command = new GuildNetCommand(mBehavior, (short)SocketCommandID.GUILD_APPLY_LIST,  this.OnGetApplyGuildList);		
+			GuildNetCommand command = new GuildNetCommand(mBehavior, (short)GuildNetCommand.MsgId.GUILD_APPLY_LIST,  this.OnGetApplyGuildList);		
 
 			command.SendCommand();
 		}

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Base;
-using ClientServiceCommand;
 namespace Base{
 	/// <summary>
 	/// Badge picker panel; the grid is filled one frame after creation, when the "NextFrame" event

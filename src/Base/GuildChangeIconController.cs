@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientServiceCommand;
 namespace Base{
 	/// <summary>
 	/// Icon picker with one item per sprite in the logo atlas; the new logo is applied only once

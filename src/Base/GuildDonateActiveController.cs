@@ -1,6 +1,5 @@
 using UnityEngine;
 using Base;
-using ClientServiceCommand;
 namespace Base{
 /// <summary>
 /// Activity reward box on the donation progress bar: placed by its target score, then opened for a

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Base;
-using ClientServiceCommand;
 namespace Base{
 	/// <summary>
 	/// Read-only preview of a box's rewards and its target score; the claim button is always hidden

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using JsonFx.Json;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

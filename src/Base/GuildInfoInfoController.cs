@@ -370,7 +370,7 @@ namespace Base
 					}
 					else
 					{
-						SocketNetCommand command = new SocketNetCommand((short)SocketCommandID.GUILD_LEVEL_UP, this.SuccessLevelUp, this.FailLevelUp);
+						SocketNetCommand command = new SocketNetCommand((short)GuildNetCommand.MsgId.GUILD_LEVEL_UP, this.SuccessLevelUp, this.FailLevelUp);
 
 						SocketManager.GetInstance().Send(command);
 					}
@@ -660,7 +660,7 @@ namespace Base
 
 		protected void SendChangeNotice()
 		{
-			SocketNetCommand request = new SocketNetCommand((short)SocketCommandID.GUILD_CHANGE_NOTICE, OnChangeSuccess);
+			SocketNetCommand request = new SocketNetCommand((short)GuildNetCommand.MsgId.GUILD_CHANGE_NOTICE, OnChangeSuccess);
 			
 			// The notice is escaped before it goes into the JSON request.
 			request.AddField("des", JsonUtility.EscapeJavascriptString(noticeLabel.text));

@@ -1,4 +1,3 @@
-using enum2int;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections;
@@ -524,7 +523,7 @@ namespace Base {
         /// count counts every row, including duplicates.
         /// </summary>
         public void LoadGuildSkillLevelConfig() {
-            RootEntity<List<GuildSkillConfig>> rootEntity = BenzDataManager.GetInstance().LoadConfig<RootEntity<List<GuildSkillConfig>>>(GUILD_SKILL_LEVEL_CONFIG_PATH);
+            RootEntity<List<GuildSkillConfig>> rootEntity = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<GuildSkillConfig>>>(GUILD_SKILL_LEVEL_CONFIG_PATH);
             List<GuildSkillConfig> tempList = rootEntity.root;
             if (tempList != null) {
                 for (int i = 0; i < tempList.Count; i++) {
@@ -555,7 +554,7 @@ namespace Base {
         }
 
         public void LoadGuildSkillUpConfig() {
-            RootEntity<List<GuildSkillUpConfig>> rootEntity = BenzDataManager.GetInstance().LoadConfig<RootEntity<List<GuildSkillUpConfig>>>(GUILD_SKILL_UPPER_CONFIG_PATH);
+            RootEntity<List<GuildSkillUpConfig>> rootEntity = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<GuildSkillUpConfig>>>(GUILD_SKILL_UPPER_CONFIG_PATH);
             List<GuildSkillUpConfig> tempList = rootEntity.root;
             if (tempList != null) {
                 for (int i = 0; i < tempList.Count; i++) {

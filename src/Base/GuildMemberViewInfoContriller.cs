@@ -80,7 +80,7 @@ namespace Base
             FriendAddPanelController.Create(OnAddFriendSuccess, OnAddFriendFail, memberInfo_.GetId());
         }
 
-        private void OnAddFriendFail(fogs.proto.msg.JsonValue json)
+        private void OnAddFriendFail(JsonValue json)
         {
             int result = json.Get("sc").GetInt();
             // Status 2000 is shown as "already a friend" and is compared as a literal, not through
@@ -102,7 +102,7 @@ namespace Base
             }
         }
 
-        private void OnAddFriendSuccess(fogs.proto.msg.JsonValue json)
+        private void OnAddFriendSuccess(JsonValue json)
         {
             WeakTipController.Create(LanguageManager.GetInstance().GetText("tip_friend_send_add_request"), true);
         }

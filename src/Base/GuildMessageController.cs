@@ -77,9 +77,9 @@ namespace Base
         /// 请求成功后返回服务器数据
         /// </summary>
         /// <param name="jsonValue">回应的信息</param>
-        private void OnGetGuildMsg(fogs.proto.msg.JsonValue jsonValue)
+        private void OnGetGuildMsg(JsonValue jsonValue)
         {
-            fogs.proto.msg.JsonValue msgListJson = jsonValue.Get("msgs");
+            JsonValue msgListJson = jsonValue.Get("msgs");
             int msgLength = msgListJson.GetLength();
             // With an empty list the endless list is never set up and mMsgArr stays null, so the
             // panel shows no rows.
@@ -101,7 +101,7 @@ namespace Base
         /// 请求失败后返回服务器数据
         /// </summary>
         /// <param name="jsonValue">回应的信息</param>
-        private void OnGetGuildMsgFail(fogs.proto.msg.JsonValue jsonValue)
+        private void OnGetGuildMsgFail(JsonValue jsonValue)
         {
 			WeakTipController.Create(LanguageManager.GetInstance().GetText(GuildLanguageString.GetInstance().tip_get_guild_msg_fali), true);
         }

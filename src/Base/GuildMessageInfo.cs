@@ -16,7 +16,7 @@ namespace Base
         /// 构造方法，根据JsonValue进行初始化
         /// </summary>
         /// <param name="jsonValue">GuildMessageInfo的json数据</param>
-        public GuildMessageInfo(fogs.proto.msg.JsonValue jsonValue)
+        public GuildMessageInfo(JsonValue jsonValue)
         {
             mContent = jsonValue.Get("content").GetString();
             // The field is read from "createdAt", but the property is named createAt.

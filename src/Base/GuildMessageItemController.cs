@@ -1,6 +1,4 @@
 using UnityEngine;
-using fogs.proto.msg;
-using fogs.proto.config;
 
 ///////////////////工会历史信息界面的消息Item界面
 namespace Base

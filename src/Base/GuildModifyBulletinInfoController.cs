@@ -61,7 +61,7 @@ namespace Base{
 		/// Broadcasts the current input text under "event_refresh_bulletin" so that other views can
 		/// update their bulletin.
 		/// </summary>
-		private void OnModifyBulletin(fogs.proto.msg.JsonValue json)
+		private void OnModifyBulletin(JsonValue json)
 		{
 			EventNotificationCenter.GetInstance().Broadcast("event_refresh_bulletin", bulletinInput.value);
 		}

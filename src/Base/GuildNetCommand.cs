@@ -45,12 +45,12 @@ namespace Base
         {
             // Codes that mean the player's guild state is out of sync close the guild UI or reopen
             // the guild entry screen. The failure callback is skipped for these.
-            if (data.Get("sc").GetInt() == (int)GuildCode.NOT_IN_ANY_GUILD)
+            if (data.Get("sc").GetInt() == NetStatusCode.GUILD_ID_NOT_EXIST)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("has_not_in_any_guild"), true);
                 this.ExitGuildPanel();
             }
-            else if (data.Get("sc").GetInt() == (int)GuildCode.GUILD_EXISTED)
+            else if (data.Get("sc").GetInt() == NetStatusCode.GUILD_ALREADY_JOIN_OTHER_GUILD)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("already_in_guild_tip"), true);
                 this.CreateGuildMainPanel();
@@ -59,22 +59,22 @@ namespace Base
             {
                 this.ExitGuildPanel();
             }
-            else if (data.Get("sc").GetInt() == (int)GuildCode.GUILD_NOT_SAME)
+            else if (data.Get("sc").GetInt() == NetStatusCode.GUILD_PLAYER_INFO_NOT_SANME)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("guild_info_not_same_tip"), true);
                 this.ExitGuildPanel();
             }
-            else if (data.Get("sc").GetInt() == (int)GuildCode.INVALID_MISSION)
+            else if (data.Get("sc").GetInt() == NetStatusCode.GUILD_NO_PERMIT)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("guild_not_permition_tip"), true);
                 CreateGuildMainPanel();
             }
-            else if (data.Get("sc").GetInt() == (int)GuildCode.GUILD_APPLY_ALREADY_ADEED_TO_GUILD)
+            else if (data.Get("sc").GetInt() == NetStatusCode.GUILD_CANCEL_APPLY)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("guild_already_cancer_apply"), true);
                 CreateGuildMainPanel();
             }
-            else if (data.Get("sc").GetInt() == (int)GuildCode.GUILD_IS_NOT_EMPTY)
+            else if (data.Get("sc").GetInt() == NetStatusCode.GUILD_NOT_EMPTY)
             {
                 // 公会解散失败 提示玩家公会还有其余玩家
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("tip_guild_have_other_member"), true);
@@ -111,6 +111,22 @@ namespace Base
             {
                 mSucessCallBack(data);
             }
+        }
+
+        public enum MsgId
+        {
+            SET_CREATE_GUILD,
+            APPLY_GUIlD_C,
+            CANCEL_APPLY_GUILD_C,
+            GUILD_APPLY_LIST,
+            GUILD_LEVEL_UP,
+            GUILD_CHANGE_NOTICE,
+            Guild_Point_Seek_Point,
+            Guild_Point_Target_Some,
+            denotationAttackRequest,
+            gpHelpRecordInfoRequest,
+            revengeResultRequest,
+            Guild_Point_Init = 23401
         }
     }
 }

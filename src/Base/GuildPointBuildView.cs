@@ -32,7 +32,7 @@ namespace Base
 		{
 			mTitleLab.text = LanguageManager.GetInstance().GetText("guild_function_10_text");
 			// The module type is set before IsUnlockBuild runs, which presumably depends on it.
-			mBuildModule = (int)GuildFunctionModuleType.POINT;
+			mBuildModule = GuildSubModule.GuildPoint;
 			mLockIcon.SetActive(!IsUnlockBuild(false));
 		}
 

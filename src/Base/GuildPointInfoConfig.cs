@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using fogs.proto.config;
-using fogs.proto.msg;
 
 namespace Base
 {

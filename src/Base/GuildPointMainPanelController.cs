@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 
 using System.Text;
-using ClientServerCommon;
-using BestHTTP.JSON;
 using UnityEngine;
 
 namespace Base
@@ -173,7 +171,7 @@ namespace Base
             // The time is taken before the request is sent, so the saved log file marks the moment
             // the data was asked for. RefreshPanel does not update this value.
             mRequenstTime = GameManager.GetInstance().GetCurrentTime();
-            SocketNetCommand command = new SocketNetCommand((short)CSCommand.Guild_Point_Init, InitPointSuccess, PointError);
+            SocketNetCommand command = new SocketNetCommand((short)GuildNetCommand.MsgId.Guild_Point_Init, InitPointSuccess, PointError);
             command.AddField("lastBeInvadeLogTime", time);
             SocketManager.GetInstance().Send(command);
         }
@@ -190,7 +188,7 @@ namespace Base
             {
                 time = invadeRecordJson.Get("updateLogTime").GetInt();
             }
-            SocketNetCommand command = new SocketNetCommand((short)CSCommand.Guild_Point_Init, InitPointSuccess, PointError);
+            SocketNetCommand command = new SocketNetCommand((short)GuildNetCommand.MsgId.Guild_Point_Init, InitPointSuccess, PointError);
             command.AddField("lastBeInvadeLogTime", time);
             SocketManager.GetInstance().Send(command);
         }
@@ -252,7 +250,7 @@ namespace Base
             // refresh below, and TargetSomeOneSuccess draws the screen instead.
             if (guildId != null && guildId != string.Empty)
             {
-                SocketNetCommand command = new SocketNetCommand((short)CSCommand.Guild_Point_Target_Some, TargetSomeOneSuccess, PointError);
+                SocketNetCommand command = new SocketNetCommand((short)GuildNetCommand.MsgId.Guild_Point_Target_Some, TargetSomeOneSuccess, PointError);
                 command.AddField("targetGpId", guildId);
                 SocketManager.GetInstance().Send(command);
                 return;
@@ -276,7 +274,7 @@ namespace Base
             // closes and other screens are told. Any other error code is ignored without a
             // message.
             int errorCode = json.Get("sc").GetInt();
-            if (errorCode == (int)ServerCode.NOT_JOIN_ANY_SOCIETY)
+            if (errorCode == NetStatusCode.GUILD_ID_NOT_EXIST)
             {
                 GuildManager.GetInstance().SetGuildPointOfGpId(string.Empty);
                 mBehavior.gameObject.GetComponent<UIComponent>().End();
@@ -438,7 +436,7 @@ namespace Base
                 return;
             }
 
-            SocketNetCommand command = new SocketNetCommand((short)CSCommand.Guild_Point_Seek_Point, SeekPointSuccess, SeekPointFail);
+            SocketNetCommand command = new SocketNetCommand((short)GuildNetCommand.MsgId.Guild_Point_Seek_Point, SeekPointSuccess, SeekPointFail);
             SocketManager.GetInstance().Send(command);
 
         }
@@ -491,7 +489,7 @@ namespace Base
             }
             else
             {
-                SocketNetCommand command = new SocketNetCommand((short)CSCommand.Guild_Point_Init, BackMyPointSuccess, PointError);
+                SocketNetCommand command = new SocketNetCommand((short)GuildNetCommand.MsgId.Guild_Point_Init, BackMyPointSuccess, PointError);
                 SocketManager.GetInstance().Send(command);
             }
         }
@@ -513,7 +511,7 @@ namespace Base
         private void TargetSomeOne(string playerId, string revengeLogId)
         {
             mRevengeLogId = revengeLogId;
-            SocketNetCommand command = new SocketNetCommand((short)CSCommand.Guild_Point_Target_Some, TargetSomeOneSuccess, TarGetSomeOneFail);
+            SocketNetCommand command = new SocketNetCommand((short)GuildNetCommand.MsgId.Guild_Point_Target_Some, TargetSomeOneSuccess, TarGetSomeOneFail);
             command.AddField("targetGpId", playerId);
             // The logId is only sent for revenge. When opening a target from the attack or help
             // records, no log id is passed.

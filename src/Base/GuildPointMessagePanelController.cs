@@ -1,5 +1,3 @@
-using ClientServerCommon;
-using BestHTTP.JSON;
 using UnityEngine;
 
 namespace Base

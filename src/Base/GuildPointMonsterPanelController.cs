@@ -246,7 +246,7 @@ namespace Base
 				return;
 			}
 
-			SocketNetCommand socketNetCommand = new SocketNetCommand ((short)NetMessageID.denotationAttackRequest, new NetDelegate (FightSendSuccess), PointError);
+			SocketNetCommand socketNetCommand = new SocketNetCommand ((short)GuildNetCommand.MsgId.denotationAttackRequest, new NetDelegate (FightSendSuccess), PointError);
 			socketNetCommand.AddField ("id", mPointConfig.GetId ());
 			SocketManager.GetInstance().Send (socketNetCommand);
 		}

@@ -305,7 +305,7 @@ namespace Base
 		
 		private void OnPlayBack(GameObject go)
 		{
-			SocketNetCommand socketNetCommand = new SocketNetCommand ((short)NetMessageID.revengeResultRequest, ReplaySuccess);
+			SocketNetCommand socketNetCommand = new SocketNetCommand ((short)GuildNetCommand.MsgId.revengeResultRequest, ReplaySuccess);
 			// long.Parse throws on an empty id, which is the case for help rows.
 			socketNetCommand.AddField ("id", long.Parse(mRecordId));
 			SocketManager.GetInstance().Send (socketNetCommand);

@@ -81,7 +81,7 @@ namespace Base
 			else
 			{
 				mTitleLab.text = LanguageManager.GetInstance().GetText("guild_point_record_help_title");
-				SocketNetCommand socketNetCommand = new SocketNetCommand((short)NetMessageID.gpHelpRecordInfoRequest ,GetRecordSuccess);
+				SocketNetCommand socketNetCommand = new SocketNetCommand((short)GuildNetCommand.MsgId.gpHelpRecordInfoRequest ,GetRecordSuccess);
 				SocketManager.GetInstance().Send(socketNetCommand);
 			}
 		}

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ClientServiceCommand;
 namespace Base{
 	/// <summary>
 	/// Row for one guild territory: its chapter title, its lords (the first listed is drawn as

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ClientServiceCommand;
 namespace Base{
 	/// <summary>
 	/// One lord row in a territory list: level, name, a lead or normal background, and a mark when

@@ -31,7 +31,7 @@ namespace Base
             mPlayerNameLabel = mBehavior.GetLabel("guild_playername_label");
             mJobLabel = mBehavior.GetLabel("guild_job_label");
 
-            confirmController = new GuildStandConfirmBtnController(mBehavior);
+            confirmController = new GuildStandConfirmBtnController(mBehavior, GuildLanguageString.GetInstance().guild_title_worship);
             confirmController.actConfirmDown = OnConfirm;
             Init();
         }

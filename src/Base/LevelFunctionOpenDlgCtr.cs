@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Telnefen.Code.Logic;
 
 namespace Base
 {

@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using DataConfig;
-using ProtoObject;
-using ProtoPublic;
-using BaseUtility;
 
 namespace Base
 {

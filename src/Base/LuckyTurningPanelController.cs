@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
-using ProtocolBuffer;
 using SystemDelegate;
-using DataTable;
 
 namespace Base
 {
@@ -87,8 +85,8 @@ namespace Base
 			mCallBack               = call;
 			// GetDiscSuccess is the only handler given, so a failed request leaves the panel with
 			// no disc and no countdown.
-			SocketNetCommand cmd    = new SocketNetCommand( (short)HC500Code.REQ_STATICTS_ACTIVITY, GetDiscSuccess );
-			cmd.AddField( "holidayType", (int)ProtoType.HolidayType.TIME_EVENT_TYPE );
+			SocketNetCommand cmd    = new SocketNetCommand( NetProtocol.OTHER_ACTIVITY_GET_VENT_DETAILS, GetDiscSuccess );
+			cmd.AddField( "holidayType", (int)ActThemeType_.summerAct );
 			cmd.AddField( "eventId", 8 );
 
 			SocketManager.GetInstance().Send( cmd );

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ProtocolBuffer;
 using SystemDelegate;
-using DataTable;
 
 namespace Base
 {
@@ -189,8 +187,8 @@ namespace Base
             mLockCollider.SetActive(true);
             mBeginBtn.GetComponent<Animation>().Play();
 
-            SocketNetCommand cmd = new SocketNetCommand((short)HC500Code.LOTTURN_ACTIVITIES3_C, DrawSuccesss, Faill);
-            cmd.AddField("holidayType", (int)ProtoType.HolidayType.TIME_EVENT_TYPE);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_REWARD, DrawSuccesss, Faill);
+            cmd.AddField("holidayType", (int)ActThemeType_.summerAct);
             cmd.AddField("eventId", 8);
             SocketManager.GetInstance().Send(cmd);
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using enum2int;
 using System.Collections;
 
 namespace Base
@@ -141,8 +140,8 @@ namespace Base
                 JsonValue jv = new JsonValue();
                 jv.Add("fromGpId", info.uid);
                 jv.Add("fromName", info.nickName);
-                jv.Add("fromIcon", info.level);
-                jv.Add("fromLevel", info.uid);
+                jv.Add("fromIcon", info.iconId);
+                jv.Add("fromLevel", info.level);
                 jv.Add("type", 3021);
                 mMarryMaills.Add(jv);
                 if (isCanDo)

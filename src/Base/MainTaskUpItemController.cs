@@ -1,6 +1,5 @@
 namespace Base
 {
-	using Security;
 	using UnityEngine;
 
 	/// <summary>
@@ -124,7 +123,7 @@ namespace Base
 			// callback and OnGetSuccess both clear it.
 			if (canGetReward && !getProtect) {
 				getProtect = true;
-				SocketNetCommand cmd = new SocketNetCommand (mBehavior, (short)RequestCode.MainTaskGetAward, OnGetSuccess, (JsonValue json) => {
+				SocketNetCommand cmd = new SocketNetCommand (mBehavior, NetProtocol.ON_GET_MAINTASK_REWARD, OnGetSuccess, (JsonValue json) => {
 					getProtect = false;
 				});
 				cmd.AddField ("id", MainTaskManager.GetInstance ().GetCurrentTaskId ());

@@ -1,6 +1,5 @@
 namespace Base
 {
-	using Security;
 	using UnityEngine;
 
 	/// <summary>
@@ -86,7 +85,7 @@ namespace Base
 				ctr.mMainzonePanelCtr = mParentCtr;
 			}
 			else{			
-				SocketNetCommand cmd = new SocketNetCommand((short)RequestCode.BasicMessageBoardDetail, SuccessOpen,FailOpen);
+				SocketNetCommand cmd = new SocketNetCommand(NetProtocol.SHOW_PLAYER_EVENT_ID, SuccessOpen,FailOpen);
 				cmd.AddField ("targetGpId", mChatInfo.GetFromId());
 				// A page size of 0 asks for profile details without any messages.
 				cmd.AddField ("mbIndex", 0);
@@ -122,7 +121,7 @@ namespace Base
 			// isCanClick blocks duplicate delete requests until a reply arrives.
 			if (isCanClick) {
 				isCanClick = false; 
-				SocketNetCommand cmd = new SocketNetCommand((short)RequestCode.BasicMessageBoardDelete, SuccessDelete,Fail);
+				SocketNetCommand cmd = new SocketNetCommand(NetProtocol.DELETE_MESSAGE_BOARD_NEWS, SuccessDelete,Fail);
 				cmd.AddField ("id", mChatInfo.GetMessageId());
 				SocketManager.GetInstance ().Send (cmd);
 			}

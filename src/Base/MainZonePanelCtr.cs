@@ -119,7 +119,7 @@ namespace Base
         public static MainZonePanelCtr Create(string gpId)
         {
             //引导不满足条件退出
-            NavigationStepData navCfg = NavigationDataManager.instance.GetNavPathConfig((int)NAV_TYPE.MAINZONE_ATTENTION_TYPE);
+            NavigationStepData navCfg = NavigationDataManager.instance.GetNavPathConfig(NavigationId.MainZonePanel);
             // When a guide config exists and its condition is not met, no panel is created and the
             // caller gets null, so callers must null-check the result.
             if (navCfg != null && GuideCondition.IsFulfil(navCfg.conditionConfig, true) == false)  
@@ -137,7 +137,7 @@ namespace Base
         public static MainZonePanelCtr CreateFlower(string gpId)
         {
             //引导不满足条件退出
-            NavigationStepData navCfg = NavigationDataManager.instance.GetNavPathConfig((int)NAV_TYPE.MAINZONE_ATTENTION_TYPE);
+            NavigationStepData navCfg = NavigationDataManager.instance.GetNavPathConfig(NavigationId.MainZonePanel);
             if (navCfg != null && GuideCondition.IsFulfil(navCfg.conditionConfig, true) == false)
             {
                 return null;
@@ -712,7 +712,7 @@ namespace Base
             JsonValue json = new JsonValue();
             // The share is sent as a typed payload, not text, so the chat reader can render it as
             // a profile share.
-            json.Add("t", (int)MessageType.SHARE);
+            json.Add("t", (int)SendType.ChatTypeZone);
             info.SetContent(JsonUtility.ToString(json));
 
             SendTo(info);
@@ -1123,7 +1123,7 @@ namespace Base
             {
                 if (i < mPlayerList.Count)
                 {
-                    jlist.Add(mPlayerList[i]);
+                    jlist.Add(mPlayerList[i].ToJson());
                 }
             }
             BJUtility.WriteJsonToFile(json, mLogPath);

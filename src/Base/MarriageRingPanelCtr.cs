@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DataTable;
-using MapInstance;
 using Holoville.HOTween;
 
 namespace Base {

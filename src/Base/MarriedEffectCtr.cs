@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DataTable;
-using Common.Utils;
 using Holoville.HOTween;
 
 namespace Base {

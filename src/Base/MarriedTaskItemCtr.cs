@@ -1,6 +1,4 @@
 using UnityEngine;
-using MapInstance;
-using Common;
 
 namespace Base
 {

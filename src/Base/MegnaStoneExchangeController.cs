@@ -265,7 +265,7 @@ namespace Base
             {
                 return;
             }
-            SocketNetCommand commend = new SocketNetCommand(mBehavior, (short)SocketCommendId.MEGNA_STONE_EXCHANGE, OnExchangeConfirm);
+            SocketNetCommand commend = new SocketNetCommand(mBehavior, NetProtocol.ON_MEGNA_STONE_EXCHANGE, OnExchangeConfirm);
             commend.AddField("eidolonId", GetTargetId());
             commend.AddField("num", middleNum);
             SocketManager.GetInstance().Send(commend);

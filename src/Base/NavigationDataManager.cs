@@ -198,7 +198,7 @@ namespace Base
         public void NavigationInit()
         {
             //得到 NavigationData
-            RootEntity<List<NavigationData>> bias = BenzDataManager.GetInstance().LoadConfig<RootEntity<List<NavigationData>>>(NAVIGATION_CONFIG);
+            RootEntity<List<NavigationData>> bias = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<NavigationData>>>(NAVIGATION_CONFIG);
             List<NavigationData> list = bias.root;
             if (list != null)
             {
@@ -219,7 +219,7 @@ namespace Base
         public void NavigationStepInit()
         {
             //得到 NavigationStepData
-            RootEntity<List<NavigationStepData>> bias = BenzDataManager.GetInstance().LoadConfig<RootEntity<List<NavigationStepData>>>(NAVIGATION_CONFIG_PATH);
+            RootEntity<List<NavigationStepData>> bias = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<NavigationStepData>>>(NAVIGATION_CONFIG_PATH);
             List<NavigationStepData> list = bias.root;
             if (list != null)
             {

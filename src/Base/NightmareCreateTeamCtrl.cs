@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ContractT;
 namespace Base
 {
     /// <summary>
@@ -377,7 +376,7 @@ namespace Base
             // anything is sent.
             if (config.GetOpenLevel() > HeroManager.GetInstance().GetLevel())
             {
-                WeakTip.WeakTipController.Create(LanguageManager.GetInstance().GetText("no_enough_player_level"), true);
+                WeakTipController.Create(LanguageManager.GetInstance().GetText("no_enough_player_level"), true);
                 return;
             }
             SocketNetCommand command = new SocketNetCommand((short)29700, OnCreateSuccess, NightmareErrorCodeHelper.OnTips);

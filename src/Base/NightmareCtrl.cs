@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using ContractT;
 
 namespace Base
 {
@@ -75,7 +74,7 @@ namespace Base
             // only appears when the player can pay.
             if(needNum > KnapsackManager.GetInstance().GetItemNum(1002))
             {
-                WeakTip.WeakTipController.Create(GlobalConfig.GetKnapsackNotEnoughTip(1002, true), true);
+                WeakTipController.Create(GlobalConfig.GetKnapsackNotEnoughTip(1002, true), true);
                 return;
             }
             CostDialogController.Create(contentStr, needNum, Buy, 1002).SetAutoClose(true);
@@ -101,7 +100,7 @@ namespace Base
             // Only code 8946 gets a specific tip; other failures show nothing here.
             if (sc == 8946)
             {
-                WeakTip.WeakTipController.Create(LanguageManager.GetInstance().GetText("nightmare_buy_count_vip_tip"), true);
+                WeakTipController.Create(LanguageManager.GetInstance().GetText("nightmare_buy_count_vip_tip"), true);
             }
         }
         private void InitData()

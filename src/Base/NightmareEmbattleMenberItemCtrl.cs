@@ -1,6 +1,4 @@
 using UnityEngine;
-using Contract;
-using Global;
 
 namespace Base
 {

@@ -1,4 +1,3 @@
-using Net;
 using UnityEngine;
 
 namespace Base

@@ -1,8 +1,6 @@
-using Bull_Utility;
 using System; 
 using System.Collections.Generic;
 using UnityEngine;
-using LuaInterface;
 
 namespace Base
 {
@@ -146,7 +144,7 @@ namespace Base
 			// The check is strictly less than, so holding exactly the cost counts as not enough
 			// and shows the shortage tip.
 			if(mCurrentCostCoin < KnapsackManager.GetInstance().GetItemNum(1001)){
-                SocketNetCommand m_CommandGetOfflinePlayerReward = new SocketNetCommand((short)CommandType.GET_OFFLINE_PLAYERREWARD, CallOver);
+                SocketNetCommand m_CommandGetOfflinePlayerReward = new SocketNetCommand(NetProtocol.OFFLINE_WELFARE_GET_REWARD, CallOver);
 				m_CommandGetOfflinePlayerReward.AddField("ids",jsonArray);
 				// "isUseMoney" is 0 for coins (item 1001) and 1 for diamonds (item 1002).
 				m_CommandGetOfflinePlayerReward.AddField("isUseMoney",0);
@@ -160,7 +158,7 @@ namespace Base
 		{
 			Debug.Log("CurrentMoney:" + KnapsackManager.GetInstance().GetItemNum(1002));
 			if(mCurrentCostMoney < KnapsackManager.GetInstance().GetItemNum(1002)){
-                SocketNetCommand m_CommandGetOfflinePlayerReward = new SocketNetCommand((short)CommandType.GET_OFFLINE_PLAYERREWARD, CallOver);
+                SocketNetCommand m_CommandGetOfflinePlayerReward = new SocketNetCommand(NetProtocol.OFFLINE_WELFARE_GET_REWARD, CallOver);
 				m_CommandGetOfflinePlayerReward.AddField("ids",jsonArray);
 				m_CommandGetOfflinePlayerReward.AddField("isUseMoney",1);
                 SocketManager.GetInstance().Send(m_CommandGetOfflinePlayerReward);

@@ -1,8 +1,6 @@
-using Bull_Utility;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using LuaInterface;
 using System.Linq;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Base;
-using enum2int;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

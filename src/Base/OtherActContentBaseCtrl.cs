@@ -1,5 +1,4 @@
 using Base;
-using enum2int;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -1,6 +1,4 @@
 using System.Collections;
-using Config;
-using StaticData;
 using UnityEngine;
 using BattleUI;
 

@@ -1,4 +1,3 @@
-using ConfigProto;
 using UnityEngine;
 using BattleUI;
 namespace Base

@@ -227,7 +227,7 @@ namespace Base
         public void OnProfileCreated()
         {
             SocketNetCommand cmd = new SocketNetCommand(
-                (short)MoleDaggerCommandId.CREATE_USER, OnCreatedSuccess, OnCreatedFail);
+                NetProtocol.ON_PROFILE_CREATED, OnCreatedSuccess, OnCreatedFail);
             cmd.AddField("name", GetEscapeName(nameUIInput.value));
             cmd.UnAddGID();
             cmd.AddField("loginId", SessionManager.GetInstance().GetLoginId());
@@ -283,7 +283,7 @@ namespace Base
 
         void OnConfirmDlg(GameObject go)
         {
-            SocketNetCommand cmd2 = new SocketNetCommand((short)MoleDaggerCommandId.LOGIN, LoginOver);
+            SocketNetCommand cmd2 = new SocketNetCommand(NetProtocol.ON_LOGIN, LoginOver);
             cmd2.UnAddGID();
             cmd2.AddField("accountType", SessionManager.GetInstance().GetAccountType()); 
             cmd2.AddField("loginId", SessionManager.GetInstance().GetLoginId());

@@ -1,5 +1,4 @@
 using System;
-using JsonFx.Json;
 using UnityEngine;
 
 namespace Base
@@ -560,12 +559,12 @@ namespace Base
         {
             int sc = jsonData.Get("sc").GetInt();
 
-            if (sc == (int)ScCode.ERR_NONE_PILLAGE_REWARD)
+            if (sc == NetStatusCode.ROB_NULL)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("rob_reward_is_null"), true);
             }
 
-            if (sc == (int)ScCode.ERR_IN_PILLAGE_TIME)
+            if (sc == NetStatusCode.ROB_TIME_IS_GO)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("rob_reward_time_is_go"), true);
             }
@@ -614,12 +613,12 @@ namespace Base
         {
             int sc = jsonData.Get("sc").GetInt();
 
-            if (sc == ( int ) ScCode.ERR_CONVOY_TIMES)
+            if (sc == NetStatusCode.ROB_CONVOYED_COUNT_IS_NULL)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("rob_convoyed_count_is_null"), true);
             }
 
-            if (sc == (int) ScCode.ERR_IN_CONVOY)
+            if (sc == NetStatusCode.ROB_LAST_NOT_COMPELETE)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("rob_last_not_compelete"), true);
             }

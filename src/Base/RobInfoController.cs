@@ -1,5 +1,4 @@
 using Base;
-using JsonFx.Json;
 using UnityEngine;
 
 
@@ -315,12 +314,12 @@ namespace Base
         {
             int sc = jsonData.Get("sc").GetInt();
 
-            if (sc == (int)ScCode.ERR_CONVOY_IN_REVENGE_PROTECT)
+            if (sc == NetStatusCode.ROB_IS_DOWN_OR_NO_ROB)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("rob_is_down_or_no_rob"), true);
             }
 
-            if (sc == (int)ScCode.ERR_IN_CONVOY)
+            if (sc == NetStatusCode.ROB_LAST_NOT_COMPELETE)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("rob_count_is_null"), true);
             }

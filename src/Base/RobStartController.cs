@@ -164,7 +164,7 @@ namespace Base
 
 		private void OnEmbattle(GameObject go)
 		{
-			OwnEmbattleUIController ctrl = OwnEmbattleUIController.Create((int)EmbattleFunctionType.NORMAL_RobPassEmbattle, true);
+			OwnEmbattleUIController ctrl = OwnEmbattleUIController.Create(EmbattleType.robStartTeam, true);
             ctrl.robDel = SetTeamJson;
         }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Module.Log;
 using SystemDelegate;
 using System.Collections.Generic;
 using System.Collections;

@@ -51,7 +51,7 @@ namespace Base
         {
             get
             {
-                NavigationStepData navStep = NavigationDataManager.instance.GetNavPathConfig((int)NavigationConst.IDS.SHOP_ISLAND);
+                NavigationStepData navStep = NavigationDataManager.instance.GetNavPathConfig(NavigationId.Shadow);
                 // Passing false here; the tab controller calls IsFulfil without it, so the two
                 // checks can differ if that flag matters.
                 return GuideCondition.IsFulfil(navStep.conditionConfig, false);

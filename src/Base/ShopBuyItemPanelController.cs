@@ -197,7 +197,7 @@ namespace Base
                 return;
             }
 
-            SocketNetCommand cmd = new SocketNetCommand((short) NetCmd.ShopBuyItem, OnSuccess, OnFail);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_BUY_SHOP_EQUIP, OnSuccess, OnFail);
             cmd.AddField("id", mData.GetId());
             cmd.AddField("buyNum", mBuyItemNum);
 

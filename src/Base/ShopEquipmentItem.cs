@@ -1,9 +1,4 @@
 using UnityEngine;
-using GCGame;
-using GCGame.Table;
-using Module.Log;
-using SystemData;
-using GameResource;
 
 namespace Base
 {

@@ -1,4 +1,3 @@
-using enum2int;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -41,7 +40,7 @@ namespace Base
             instance_ = this;
 
             // Check-in status is fetched from the server each time TASK_INIT fires.
-            EventNotificationCenter.GetInstance().AddListener(EventString.TASK_INIT, LoadNetNotif);
+            EventNotificationCenter.GetInstance().AddListener("TASK_INIT", LoadNetNotif);
         }
 
         public static SignInManager GetInstance()
@@ -51,7 +50,7 @@ namespace Base
 
         void Destroy()
         {
-            EventNotificationCenter.GetInstance().RemoveListener(EventString.TASK_INIT, LoadNetNotif);
+            EventNotificationCenter.GetInstance().RemoveListener("TASK_INIT", LoadNetNotif);
         }
 
         /// <summary>
@@ -156,14 +155,14 @@ namespace Base
             // false to clear it.
             if (infoData_.GetSignStatus() == false)
             {
-                EventNotificationCenter.GetInstance().Broadcast<int, bool>(EventString.notif_ui, (int)UIID.Auto_NewYear_UI, true);
+                EventNotificationCenter.GetInstance().Broadcast<int, bool>("notif_ui", NavigationId.SignIn, true);
             }
         }
 
         void LoadNetNotif()
         {
             // Sent with the no_mask block type as a background request when TASK_INIT fires.
-            SocketNetCommand cmd = new SocketNetCommand(EventTypeCode.sign_in_info, InitNotif);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_GET_SIGNIN_INFO, InitNotif);
             cmd.SetBlockType(BlockType.no_mask);
             SocketManager.GetInstance().Send(cmd);
         }

@@ -71,19 +71,19 @@ namespace Base
             switch (type)
             {
                 case StoreType.NormalStore:
-                    navStep = NavigationDataManager.instance.GetNavPathConfig((int)NavigationConst.IDS.SHOP_MAGIC);
+                    navStep = NavigationDataManager.instance.GetNavPathConfig(NavigationId.NormalStore);
                     mActivityBaseTabLabel.text = mActivityBaseTabUnLabel1.text = mActivityBaseTabUnLabel.text = LanguageManager.GetInstance().GetText("store_title_magicStore_label");
                     break;
                 case StoreType.GuildStore:
                     // Guild store unlocks by guild submodule, not by a navigation step, so it
                     // returns early and skips the story/level check below.
-                    this.isOpen = GuildManager.GetInstance().HasOpenSubModule((int)GuildSubModuleConfig.MODULE.eMysteryShop);
+                    this.isOpen = GuildManager.GetInstance().HasOpenSubModule(GuildSubModule.GuildShop);
                     mActivityBaseTabLabel.text = mActivityBaseTabUnLabel1.text = mActivityBaseTabUnLabel.text = LanguageManager.GetInstance().GetText("guild_function_3_text");
                     if (!this.isOpen)
                     {
                         this.SetLock(true);
                         string str = LanguageManager.GetInstance().GetText("guild_function_open_level");
-                        mLockLab.text = string.Format(str, GuildManager.GetInstance().GetMinOpenLevel((int)GuildSubModuleConfig.MODULE.eMysteryShop));
+                        mLockLab.text = string.Format(str, GuildManager.GetInstance().GetMinOpenLevel(GuildSubModule.GuildShop));
                     }
                     else
                     {
@@ -91,19 +91,19 @@ namespace Base
                     }
                     return;
                 case StoreType.ArenaStore:
-                    navStep = NavigationDataManager.instance.GetNavPathConfig((int)NavigationConst.IDS.SHOP_ARENA);
+                    navStep = NavigationDataManager.instance.GetNavPathConfig(NavigationId.ArenaStore);
                     mActivityBaseTabLabel.text = mActivityBaseTabUnLabel1.text = mActivityBaseTabUnLabel.text = LanguageManager.GetInstance().GetText("store_title_arena_shop");
                     break;
                 case StoreType.HStoryStore:
-                    navStep = NavigationDataManager.instance.GetNavPathConfig((int)NavigationConst.IDS.SHOP_HISTORY);
+                    navStep = NavigationDataManager.instance.GetNavPathConfig(NavigationId.HeroStoryStore);
                     mActivityBaseTabLabel.text = mActivityBaseTabUnLabel1.text = mActivityBaseTabUnLabel.text = LanguageManager.GetInstance().GetText("store_title_hspoint_shop_shop");
                     break;
                 case StoreType.ShadowStore:
-                    navStep = NavigationDataManager.instance.GetNavPathConfig((int)NavigationConst.IDS.SHOP_ISLAND);
+                    navStep = NavigationDataManager.instance.GetNavPathConfig(NavigationId.Shadow);
                     mActivityBaseTabLabel.text = mActivityBaseTabUnLabel1.text = mActivityBaseTabUnLabel.text = LanguageManager.GetInstance().GetText("store_title_shadow_shop");
                     break;
                 case StoreType.EquipStore:
-                    navStep = NavigationDataManager.instance.GetNavPathConfig((int)NavigationConst.IDS.SHOP_EQUIP);
+                    navStep = NavigationDataManager.instance.GetNavPathConfig(NavigationId.DarkCavePanel);
                     mActivityBaseTabLabel.text = mActivityBaseTabUnLabel1.text = mActivityBaseTabUnLabel.text = LanguageManager.GetInstance().GetText("ShopEquipTabTitle");
                     break;
                 case StoreType.EStoneStore:
@@ -113,7 +113,7 @@ namespace Base
                     mActivityBaseTabLabel.text = mActivityBaseTabUnLabel1.text = mActivityBaseTabUnLabel.text = LanguageManager.GetInstance().GetText("E_S_store_name");
                     break;
                 case StoreType.ArtifactStore:
-                    navStep = NavigationDataManager.instance.GetNavPathConfig((int)NavigationConst.IDS.SHOP_FACTION);
+                    navStep = NavigationDataManager.instance.GetNavPathConfig(NavigationId.EidolonGrapple);
                     mActivityBaseTabLabel.text = mActivityBaseTabUnLabel1.text = mActivityBaseTabUnLabel.text = LanguageManager.GetInstance().GetText("artifact_store_name");
                     break;
                     

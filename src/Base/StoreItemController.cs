@@ -369,7 +369,7 @@ namespace Base
             {
                 if(shopType == 1)
                 {
-                    SocketNetCommand cmd = new SocketNetCommand((short)NetCmd.SCS_OPEN_STORE_REQ, BuyStoreItemSucceed, BuyStoreItemFail);
+                    SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_BUY_STONE_SHOP_ITEM, BuyStoreItemSucceed, BuyStoreItemFail);
                     cmd.AddField("shopType", shopType);
                     cmd.AddField("id", mStoreInfo.GetId());
                     cmd.AddField("type", mType);
@@ -377,7 +377,7 @@ namespace Base
                 }
                 else
                 {
-                    SocketNetCommand cmd = new SocketNetCommand((short)NetCmd.SCS_OPEN_STORE_REQ, BuyStoreItemSucceed, BuyStoreItemFail);
+                    SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_BUY_STONE_SHOP_ITEM, BuyStoreItemSucceed, BuyStoreItemFail);
                     cmd.AddField("shopType", shopType);
                     cmd.AddField("id", mStoreInfo.GetId());
                     cmd.AddField("type", mType);
@@ -386,7 +386,7 @@ namespace Base
             }
             else
             {
-                SocketNetCommand cmd = new SocketNetCommand((short)NetCmd.STORE_EXCHANGE_REQ, BuyStoreItemSucceed, BuyStoreItemFail);
+                SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_BUY_STORE_ITEM, BuyStoreItemSucceed, BuyStoreItemFail);
                 cmd.AddField("id", mStoreInfo.GetId());
                 cmd.AddField("type", mType);
                 // Normal stores send the server id of the store currently open in StoreManager, so

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using AheadExportFunction;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -355,7 +354,7 @@ namespace Base
         private void CanGoToDifficul(bool isTip = false)
         {
             EventNotificationCenter.GetInstance().Broadcast<int, bool, SystemDelegate.BoolDelegate>(
-                eventName: EventDefine.NAVIGATION_DATA_STORY_ENOUGH_EVENT,
+                eventName: "NavigationDataStoryEnoughEvent",
                 param1: DIFFICULTY_PATH_ID,
                 param2: isTip,
                 action: SetIsCanToDifficulty);

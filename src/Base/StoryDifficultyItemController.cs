@@ -1,8 +1,6 @@
 using UnityEngine;
-using Kit.LitJson;
 using Base;
 using SystemDelegate;
-using Kit.Base;
 
 namespace Base
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Base;
 using System.Collections.Generic;
-using Kit.LitJson;
 
 namespace Base
 {

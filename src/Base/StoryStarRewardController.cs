@@ -1,5 +1,4 @@
 using UnityEngine;
-using Kit.LitJson;
 using Base;
 using SystemDelegate;
 

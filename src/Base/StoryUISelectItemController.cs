@@ -1,8 +1,6 @@
 using UnityEngine;
-using LitJson;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
-using BehaviorTree;
 
 namespace Base
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using enum2int;
 using UnityEngine;
 
 namespace Base

@@ -105,7 +105,7 @@ namespace Base
 
             // The reply arrives asynchronously, so mConfig stays null until RequestActDataSuccess
             // runs and RefreshUI must not be called before then.
-            SocketNetCommand cmd = new SocketNetCommand((short)CommandType.SUMMERDAYCHARGE, RequestActDataSuccess, RequestActDataFail);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ACTIVITY_SUMMER_DAY_CHARGE, RequestActDataSuccess, RequestActDataFail);
             cmd.AddField("holidayType", 1);
             cmd.AddField("eventId", mEventId);
             SocketManager.GetInstance().Send(cmd);
@@ -270,7 +270,7 @@ namespace Base
         {
             if (mTarget == mConfig.GetTotalPayInfo().GetLength())
             {
-                SocketNetCommand cmd = new SocketNetCommand((short)CommandType.SUMMERCHARGEREWARD, GetRewardSuccess, GetRewardFail);
+                SocketNetCommand cmd = new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_REWARD, GetRewardSuccess, GetRewardFail);
                 cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
                 cmd.AddField("holidayType", 1);
                 cmd.AddField("eventId", mConfig.GetEventId());
@@ -279,7 +279,7 @@ namespace Base
 
                 // Both requests are sent back to back and their replies may arrive in either
                 // order; each updates the record list and rows on its own.
-                SocketNetCommand cmdSix = new SocketNetCommand((short)CommandType.SUMMERCHARGEREWARD, GetRewardSuccessSix, GetRewardFail);
+                SocketNetCommand cmdSix = new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_REWARD, GetRewardSuccessSix, GetRewardFail);
                 cmdSix.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
                 cmdSix.AddField("holidayType", 1);
                 cmdSix.AddField("eventId", mConfig.GetEventId());
@@ -288,7 +288,7 @@ namespace Base
             }
             else
             {
-                SocketNetCommand cmd = new SocketNetCommand((short)CommandType.SUMMERCHARGEREWARD, GetRewardSuccess, GetRewardFail);
+                SocketNetCommand cmd = new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_REWARD, GetRewardSuccess, GetRewardFail);
                 cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
                 cmd.AddField("holidayType", 1);
                 cmd.AddField("eventId", mConfig.GetEventId());

@@ -41,7 +41,7 @@ namespace Base
 			: base(behavior)
 		{
 			mOActType = ActThemeType_.summerAct;
-			mEventId=4;
+			aom=4;
 
 			mBehavior.gameObject.SetActive(false);
 
@@ -94,7 +94,7 @@ namespace Base
 		{
 			SocketNetCommand data=new SocketNetCommand(23012, HandlerData);
 			data.AddField("holidayType",(int)this.mOActType);
-			data.AddField("eventId",this.mEventId);
+			data.AddField("eventId",this.aom);
 			SocketManager.GetInstance().Send(data);
 			data=null;
 		}
@@ -254,7 +254,7 @@ namespace Base
 			}
 			SocketNetCommand data=new SocketNetCommand(23013, BuyCallBack);
 			data.AddField("holidayType",(int)mOActType);
-			data.AddField("eventId",mEventId);
+			data.AddField("eventId",aom);
 			data.AddField("isBuy",1);
 			data.SetBlockType(BlockType.no_mask);
 			SocketManager.GetInstance().Send(data);
@@ -266,7 +266,7 @@ namespace Base
 			mCatchReceivedId=id;
 			SocketNetCommand data=new SocketNetCommand(23013, ReceiveRewardCallBack);
 			data.AddField("holidayType",(int)mOActType);
-			data.AddField("eventId",mEventId);
+			data.AddField("eventId",aom);
 			// The same command as the purchase, with isBuy 0, claims the reward at targetIndex.
 			data.AddField("isBuy",0);
 			data.AddField("targetIndex",id);
@@ -279,8 +279,8 @@ namespace Base
 			if (json.Get("sc").GetInt() == 0)
 			{
 				if(mRefreshCallBack!=null)
-					mRefreshCallBack(true,mEventId);
-				ActivityDataManager.instance.RefreshSingleEventNotif((int)mOActType,mEventId);
+					mRefreshCallBack(true,aom);
+				ActivityDataManager.instance.RefreshSingleEventNotif((int)mOActType,aom);
 				WeakTipController.Create(LanguageManager.GetInstance().GetText("grow_bg_buy_success"),true);
 				// This re-request only updates existing items, because the item dictionary already
 				// exists and is never rebuilt.
@@ -308,11 +308,11 @@ namespace Base
 				{
 					if(v.Value.GetReceiveState()==ActRecStateType.canReceive)
 					{
-						mRefreshCallBack(true,mEventId);
+						mRefreshCallBack(true,aom);
 						return ;
 					}
 				}
-				mRefreshCallBack(false,mEventId);
+				mRefreshCallBack(false,aom);
 			}						
 		}
 

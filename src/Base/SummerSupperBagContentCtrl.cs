@@ -42,7 +42,7 @@ namespace Base
 			:base(behavior)
 		{
 			mOActType=ActThemeType_.summerAct;
-			mEventId=5;
+			aom=5;
 
 			mGiftBagItem=mBehavior.GetCtrl("activityContentItem");
 			mGiftBagItem.SetActive(false);
@@ -68,7 +68,7 @@ namespace Base
 		{
 			SocketNetCommand data=new SocketNetCommand(23012, HandlerData);
 			data.AddField("holidayType",(int)this.mOActType);
-			data.AddField("eventId",this.mEventId);
+			data.AddField("eventId",this.aom);
 			SocketManager.GetInstance().Send(data);
 			data=null;
 		}

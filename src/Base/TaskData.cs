@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 namespace Base
 {
-	using LitJson;
     using Newtonsoft.Json;
 
     /// <summary>

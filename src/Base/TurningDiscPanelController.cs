@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
-using ProtocolBuffer;
 using SystemDelegate;
-using DataTable;
 
 namespace Base
 {
@@ -83,8 +81,8 @@ namespace Base
 		private void Init( SystemDelegate.BoolIntDelegate call )
 		{
 			mCallBack               = call;
-			SocketNetCommand cmd    = new SocketNetCommand( (short)HC500Code.REQ_STATICTS_ACTIVITY, GetDiscSuccess );
-			cmd.AddField( "holidayType", (int)ProtoType.HolidayType.TIME_EVENT_TYPE );
+			SocketNetCommand cmd    = new SocketNetCommand( NetProtocol.OTHER_ACTIVITY_GET_VENT_DETAILS, GetDiscSuccess );
+			cmd.AddField( "holidayType", (int)ActThemeType_.summerAct );
 			cmd.AddField( "eventId", 3);
 
 			SocketManager.GetInstance().Send( cmd );

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Common;
 using Base;
 using System.Collections.Generic;
 using System;

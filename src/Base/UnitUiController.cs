@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using SystemDelegate = TalraTo.SystemDelegate;
 
 namespace Base {
     /// <summary>
@@ -197,7 +196,7 @@ namespace Base {
             {
                 return;
             }
-            SocketNetCommand cmd = new SocketNetCommand((short)SOCKET_CMD.REMOVE, RemoveUnitSuccess);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_REMOVE_UNIT, RemoveUnitSuccess);
             cmd.AddField("id", mModel.GetUnitId());
             SocketManager.GetInstance().Send(cmd);
         }
@@ -208,7 +207,7 @@ namespace Base {
                 return;
             }
 
-            SocketNetCommand cmd = new SocketNetCommand((short)SOCKET_CMD.REMOVE, RemoveUnitSuccess);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_REMOVE_UNIT, RemoveUnitSuccess);
             cmd.AddField("id", mModel.GetUnitId());
             SocketManager.GetInstance().Send(cmd);
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SystemDelegate = TalraTo.SystemDelegate;
 
 namespace Base
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using Object=UnityEngine.Object;
-using Logic;
 namespace Base
 {
     /// <summary>

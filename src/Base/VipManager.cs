@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using LitJson;
 
 namespace Base
 {
@@ -149,7 +148,7 @@ namespace Base
         private void RequestBoughtInfo()
         {
             monthGift_ = null;
-            SocketNetCommand command = new SocketNetCommand(SocketCommandId._21802_CG_REQUEST_USER_BOUGHT_IAP_ID, RequestBoughtInfoSuccess);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_GET_BOUGHT_GOOD, RequestBoughtInfoSuccess);
             command.SetIsConfigRequest(true);
             SocketManager.GetInstance().Send(command);
         }

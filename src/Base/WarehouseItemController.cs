@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using System;
 using ICSharpCode.SharpZipLib.Zip;
-using ResInfo = System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<Dictionary<System.IO.FileInfo, long>>>;
+using ResInfo = System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<System.Collections.Generic.Dictionary<System.IO.FileInfo, long>>>;
 namespace Base
 {
     /// <summary>

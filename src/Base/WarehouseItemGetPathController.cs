@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using ICSharpCode.SharpZipLib.Zip;
-using ResInfo = System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<Dictionary<System.IO.FileInfo, long>>>;
+using ResInfo = System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<System.Collections.Generic.Dictionary<System.IO.FileInfo, long>>>;
 
 namespace Base
 {

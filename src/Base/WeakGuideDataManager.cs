@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Telnefen.Code.Logic;
 
 namespace Base
 {
@@ -73,7 +72,7 @@ namespace Base
             EventNotificationCenter.GetInstance().AddListener("ui_close", DoWeakGuide);
 
             // Duplicate task ids keep the first entry and log a warning.
-            RootEntity<List<GuideTaskData>> rootConfig = BenzDataManager.GetInstance().LoadConfig<RootEntity<List<GuideTaskData>>>(GUIDE_TASK_CONFIG_PATH);
+            RootEntity<List<GuideTaskData>> rootConfig = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<GuideTaskData>>>(GUIDE_TASK_CONFIG_PATH);
             List<GuideTaskData> datas = rootConfig.root;
             if (datas != null)
             {
@@ -91,7 +90,7 @@ namespace Base
                 }
             }
 
-            RootEntity<List<GuideWeakStepData>> stepRootConfig = BenzDataManager.GetInstance().LoadConfig<RootEntity<List<GuideWeakStepData>>>(GUIDE_STEP_CONFIG_PATH);
+            RootEntity<List<GuideWeakStepData>> stepRootConfig = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<GuideWeakStepData>>>(GUIDE_STEP_CONFIG_PATH);
             List<GuideWeakStepData> steps = stepRootConfig.root;
             if (steps != null)
             {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Telnefen.Code.Logic;
 using System.Collections.Generic;
 namespace Base
 {

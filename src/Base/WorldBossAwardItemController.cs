@@ -1,5 +1,4 @@
 using UnityEngine;
-using Logic;
 using System;
 using System.Collections.Generic;
 namespace Base

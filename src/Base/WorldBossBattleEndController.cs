@@ -1,7 +1,4 @@
 using UnityEngine;
-using enumName;
-using Logic;
-using UnityEngine.UI;
 
 namespace Base
 {

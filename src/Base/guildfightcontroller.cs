@@ -1,6 +1,4 @@
-using BW;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Base
 {
@@ -208,7 +206,7 @@ namespace Base
         {
             mTipLabel.text = GuildCommonFunc.GetLanguageString(GuildLanguageString.GetInstance().tip_your_guild_already_sign);
             //团员报名阶段可甩甩布防
-            if (GuildManager.GetInstance().GetPlayerGuildDuty() == EnumGuildMemberDuty.MEMBER)
+            if (GuildManager.GetInstance().GetPlayerGuildDuty() == GuildDuty.GUILD_DUTY_MEMBER)
             {
                 mSetDefenceBtn.SetActive(true);
             }
@@ -285,7 +283,7 @@ namespace Base
 
             // An already-signed-up error is treated as a sign-up, and the panel redraws locally
             // without asking the server again.
-            if (sc == (int)EnumNetCode.GUILD_HAVE_ALREADY_SIGNUP)
+            if (sc == NetStatusCode.GUILD_FIGHT_ALREADY_SIGNUP)
             {
                 mIsSign = true;
                 RefreshStage();

@@ -1,10 +1,6 @@
 using UnityEngine;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
-using LuaInterface;
-using DragonU3DSDK;
-using gprotobuf;
-using LitJson;
 using Base;
 
 namespace BattleUI

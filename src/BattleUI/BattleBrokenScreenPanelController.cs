@@ -1,6 +1,5 @@
 using UnityEngine;
 using Base;
-using BaseHotFix.Extentions;
 namespace BattleUI
 {
     /// <summary>

@@ -5,7 +5,6 @@ using Holoville.HOTween.Core.Easing;
 using Holoville.HOTween.Core;
 using System.Collections;
 using Base;
-using BaseHotFix.Extentions;
 namespace BattleUI
 {
   /// <summary>

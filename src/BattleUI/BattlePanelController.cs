@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
-using SceneStory.Controller;
 using BattleUI;
 using System.Collections.Generic;
-using LorsaRa.StoryText;
 using Holoville.HOTween;
 
 namespace BattleUI

@@ -1,9 +1,4 @@
-using Data;
-using Json;
-using LuaInterface;
 using UnityEngine;
-using BestHTTP;
-using DG.Tweening;
 namespace BattleUI
 {
 public class BattlePausePanelController

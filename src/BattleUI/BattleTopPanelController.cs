@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using TbSrv.Protocol;
 using Base;
 using UnityEngine;
 
@@ -158,7 +157,7 @@ namespace BattleUI
                 {
                     if (Base.StoryUIManager.GetInstance().GetIsSmallOrBig() == 1)
                     {
-                        Base.StoryUIConfig storyUIConfig = Base.StoryUIManager.GetInstance().GetConfig(storyId, true);
+                        StoryUIConfig storyUIConfig = Base.StoryUIManager.GetInstance().GetConfig(storyId, true);
                         if (storyUIConfig != null)
                         {
                             string name = storyUIConfig.GetStoryCompleteName(false);

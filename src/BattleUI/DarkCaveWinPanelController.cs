@@ -1,9 +1,5 @@
-using Data;
-using Json;
-using LuaInterface;
 using UnityEngine;
 using System.Collections.Generic;
-using BestHTTP;
 using System;
 namespace BattleUI
 {
@@ -105,7 +101,7 @@ public class DarkCaveWinPanelController : BaseBattleWinEndController
             if (info.GetItemType() != 1001 && info.GetItemType() != 1002 && info.GetItemType() != 1008)
             {
                 BallteRewardItemController controller =
-                    BallteRewardItemController.Create(preItem, mRewardGird.gameObject, info.GetItemType(), info.GetOffset());
+                    BallteRewardItemController.Create(preItem, mRewardGird.gameObject, info.GetItemType(), info.GetOffset(), false);
             }
 
         }

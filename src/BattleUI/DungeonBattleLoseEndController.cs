@@ -1,6 +1,3 @@
-using Data;
-using Json;
-using LuaInterface;
 using UnityEngine;
 namespace BattleUI
 {

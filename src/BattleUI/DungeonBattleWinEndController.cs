@@ -1,10 +1,6 @@
 using System.Collections;
-using Data;
-using Json;
-using LuaInterface;
 using UnityEngine;
 using System.Collections.Generic;
-using LuaFramework;
 using Base;
 
 namespace BattleUI

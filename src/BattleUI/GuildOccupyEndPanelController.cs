@@ -1,6 +1,4 @@
 using Base;
-using Data;
-using Json;
 using UnityEngine;
 
 namespace BattleUI

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using Base;
 using UnityEngine;
 using BattleUI;
-using UI;
 namespace BattleUI
 {
 	/// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using Base;
 using BattleUI;
 using Newtonsoft.Json;
-using UI;
 
 namespace BattleUI
 {

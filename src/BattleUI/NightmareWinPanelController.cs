@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using Base;
 using UnityEngine;
-using Gray;
 
 namespace BattleUI
 {

@@ -1,5 +1,4 @@
 using System;
-using Game;
 using System.Collections.Generic;
 using UnityEngine;
 using SystemDelegate;

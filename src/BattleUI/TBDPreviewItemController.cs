@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using Game;
-using BaseData;
-using Common;
 
 namespace BattleUI{
 	/// <summary>

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using Newtonsoft.Json;
 using UnityEngine;
-using BehaviourMachine;
-using priralin.unity3d;
 
 namespace BattleUI
 {

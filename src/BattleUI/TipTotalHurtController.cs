@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Newtonsoft.Json;
-using BehaviourMachine;
 using UnityEngine;
 
 namespace BattleUI

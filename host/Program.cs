@@ -1,0 +1,86 @@
+// The host: the engine's player. It builds the startup scene's objects and runs frames.
+using System;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+	// The startup scene's manager object; its GameManager keeps it across level loads.
+	static readonly string[] StartupManagers =
+	{
+		"GameManager", "ApplicationManager", "SessionManager", "GamePlatform", "HTSceneManager", "SocketManager",
+		"PlayerInfo", "AssetBundleLoad", "BJABManager", "AudioManager", "GuideManager", "HeroManager",
+		"EidolonManager", "KnapsackManager", "RewardManager", "UnitManager", "UnitViewManager", "UnitFactory",
+		"SkillManager", "MonsterManager", "NavigationManager", "NotifyContext", "RefEnv", "SeekletManager",
+		"MobileSDKPlatformMsgHandler", "ScreenshotManager", "CaptureScreen", "PicUpload"
+	};
+
+	public static int Main(string[] args)
+	{
+		int frames = 1800;
+		float seconds = -1f;
+		bool fast = false;
+		for (int i = 0; i < args.Length; i++)
+		{
+			switch (args[i])
+			{
+				case "--frames": frames = int.Parse(args[++i]); break;
+				case "--seconds": seconds = float.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture); break;
+				case "--fast": fast = true; break;
+				default:
+					Console.Error.WriteLine("usage: host [--frames N] [--seconds S] [--fast]");
+					return 2;
+			}
+		}
+
+		bool stop = false;
+		Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop = true; };
+
+		StartServer();
+		CreateStartupScene();
+
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		int frame = 0;
+		while (!stop && !Application.isQuitRequested && frame < frames && (seconds < 0f || Time.unscaledTime < seconds))
+		{
+			PlayerLoop.RunFrame();
+			frame++;
+			if (!fast)
+			{
+				int wait = (int)(frame * PlayerLoop.DefaultDeltaTime * 1000f - clock.ElapsedMilliseconds);
+				if (wait > 0) Thread.Sleep(wait);
+			}
+		}
+		Console.WriteLine("[Host] stopped after " + frame + " frames");
+		return 0;
+	}
+
+	static void StartServer()
+	{
+		int port = PlatformMetaData.Instance.slbPort;
+		try
+		{
+			GameServer.GameServerStandIn.Start(port);
+		}
+		catch (System.Net.Sockets.SocketException e)
+		{
+			Debug.LogError("[Host] game server stand-in could not listen on 127.0.0.1:" + port + ": " + e.Message);
+		}
+	}
+
+	static void CreateStartupScene()
+	{
+		GameObject managers = new GameObject("GameManager");
+		managers.SetActive(false);
+		foreach (string name in StartupManagers)
+		{
+			Type t = typeof(SystemStartup).Assembly.GetType(name);
+			if (t != null) managers.AddComponent(t);
+			else Debug.LogWarning("[Host] startup manager " + name + " is not in the build");
+		}
+		managers.SetActive(true);
+
+		GameObject startup = new GameObject("SystemStartup");
+		startup.AddComponent<SystemStartup>();
+	}
+}

@@ -1,0 +1,5 @@
+public enum AccountType
+{
+	unregister,
+	user,
+}

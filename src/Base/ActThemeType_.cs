@@ -1,0 +1,7 @@
+namespace Base
+{
+    public enum ActThemeType_
+    {
+        summerAct = 1
+    }
+}

@@ -1,0 +1,9 @@
+namespace Base
+{
+    public enum BaseEidolonState
+    {
+        normal,
+        busy,
+        dispatched,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Base
+{
+    public enum CardGainState
+    {
+        CanNotGain = 0,
+        CanGain = 1,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Base
+{
+    public enum ChatPanelState
+    {
+        mini,
+        complete
+    }
+}

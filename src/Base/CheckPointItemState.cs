@@ -1,0 +1,9 @@
+namespace Base
+{
+    public enum CheckPointItemState
+    {
+        NEXT_CLOSED,
+        CLOSE,
+        CAN_OPEN,
+    }
+}

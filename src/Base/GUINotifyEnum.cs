@@ -1,0 +1,7 @@
+namespace Base
+{
+    public enum GUINotifyEnum
+    {
+        GUI_TIP_SHOM
+    }
+}

@@ -1,0 +1,8 @@
+namespace Base
+{
+    public enum GiftType
+    {
+        ICON,
+        MARQUEE,
+    }
+}

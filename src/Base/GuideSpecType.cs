@@ -1,0 +1,7 @@
+namespace Base
+{
+    public enum GuideSpecType
+    {
+        G_Battle,
+    }
+}

@@ -1,0 +1,15 @@
+namespace Base
+{
+    public enum GuildLogType
+    {
+        GUILD_LOG_NONE = 0,
+        GUILD_LOG_JOIN_GUILD,
+        GUILD_LOG_QUIT_GUILD,
+        GUILD_LOG_KICKEDOUT_MEMBER,
+        GUILD_LOG_ASSIGNMENT_PRESIDENT,
+        GUILD_LOG_PROMOTION_VICEPRESIDENT,
+        GUILD_LOG_DEMOTE_VICEPRESIDENT,
+        GUILD_LOG_DEVOTE,
+        GUILD_LOG_APPLY_LIMIT
+    }
+}

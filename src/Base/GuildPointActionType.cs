@@ -1,0 +1,10 @@
+namespace Base
+{
+    public enum GuildPointActionType
+    {
+        attack,
+        fight,
+        help,
+        revenge
+    }
+}

@@ -1,0 +1,7 @@
+namespace Base
+{
+    public enum HSshopType
+    {
+        wo_liu,
+    }
+}

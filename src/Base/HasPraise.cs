@@ -1,0 +1,7 @@
+namespace Base
+{
+    public enum HasPraise
+    {
+        YES = 1,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Base
+{
+    public enum INTRODUCE_MOD
+    {
+        ARENA_INTRODUCE,
+        EIDOLON_INTRODUCE,
+        ROB_INTRODUCE,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Base
+{
+    public enum LandOccupyTeamState
+    {
+        TeamNoOccupyTime,
+        TeamFullyOccupied,
+        TeamTheFreezing,
+        TeamOccupationProgress
+    }
+}

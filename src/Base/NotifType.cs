@@ -1,0 +1,7 @@
+namespace Base
+{
+    public enum NotifType
+    {
+        keep = 3,
+    }
+}

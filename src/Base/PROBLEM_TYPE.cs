@@ -1,0 +1,10 @@
+namespace Base
+{
+    public enum PROBLEM_TYPE
+    {
+        BUG,
+        COMPLAINT,
+        ADVISE,
+        OTHER,
+    }
+}

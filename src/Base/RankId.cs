@@ -1,0 +1,13 @@
+namespace Base
+{
+    public enum RankId
+    {
+        level,
+        popularity,
+        combatPower,
+        arena,
+        eidolon,
+        story_star_lv,
+        guild,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Base
+{
+    public enum SceneType
+    {
+        WISH_BUY_DIAMOND = 1001
+    }
+}

@@ -1,0 +1,10 @@
+namespace Base
+{
+    public class SelroVel
+    {
+        public static void LogCG(string msg)
+        {
+            BJDebug.Log(msg);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Base
+{
+    public enum SendType
+    {
+        ChatTypeZone = 1,
+        ChatTypeNightmare = 2
+    }
+}

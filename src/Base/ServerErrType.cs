@@ -1,0 +1,15 @@
+namespace Base
+{
+    public enum ServerErrType
+    {
+        FRIEND_SERVER_FRIEND_EXIST = NetStatusCode.HAS_BEEN_FRIEND,
+        FRIEND_SERVER_REQUEST_EXIST = NetStatusCode.HAS_SEND_FRIEND_REQUEST,
+        FRIEND_SERVER_REACH_MAX = NetStatusCode.FRIEND_COUNT_TO_MAX,
+        CHAT_ADD_FRIEND_SELF = NetStatusCode.CAN_NOT_ADD_SELF,
+        CHAT_HAS_FRIEND_REQUEST = NetStatusCode.HAS_FRIEND_REQUEST_TO_BE_PROCESSED,
+        CHAT_NET_MASK,
+        CHAT_GIFT_MASK,
+        CHAT_SYS_MASK,
+        CHAT_GM_MASK
+    }
+}

@@ -1,0 +1,9 @@
+namespace Base
+{
+    public enum ShopGoodsType
+    {
+        MonthCard,
+        FinalCard,
+        FirstPay,
+    }
+}

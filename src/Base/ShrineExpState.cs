@@ -1,0 +1,9 @@
+namespace Base
+{
+    public enum ShrineExpState
+    {
+        expNotMax,
+        expMax,
+        noExp,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Base
+{
+    public class StoryUIWindow
+    {
+        public enum WndType
+        {
+            Normal = 1,
+            Elite,
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Base
+{
+    public enum ThirdShopType
+    {
+        xsolla,
+        coda,
+        unipin,
+        bluepay,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Base
+{
+    public enum TimeLimitEidolonRewardType
+    {
+        REWARD,
+        BOX,
+        ADDITIONREWARD,
+    }
+}

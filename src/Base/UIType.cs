@@ -1,0 +1,9 @@
+namespace Base
+{
+    public enum UIType
+    {
+        Mail,
+        FriendSupport,
+        Friend = 10006
+    }
+}

@@ -1,0 +1,8 @@
+namespace Base
+{
+    public enum ZoneActionType
+    {
+        CHAT,
+        ADD_FRIEND,
+    }
+}

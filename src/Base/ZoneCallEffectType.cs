@@ -1,0 +1,7 @@
+namespace Base
+{
+    public enum ZoneCallEffectType
+    {
+        SEND_FLOWER,
+    }
+}

@@ -1,0 +1,67 @@
+using UnityEngine;
+
+public class BasePanelController : MonoBehaviour
+{
+    public GameObject offset;
+    public UITable leftTable;
+    public GameObject bottomContainer;
+    public GameObject defaultBottomPanel;
+    public OpAnimation opAnimation;
+
+    private static BasePanelController instance_;
+    private GameObject curBottomPanel_;
+
+    public static BasePanelController GetInstance()
+    {
+        return instance_;
+    }
+
+    void Awake()
+    {
+        instance_ = this;
+    }
+
+    void OnDestroy()
+    {
+        if (instance_ == this)
+        {
+            instance_ = null;
+        }
+    }
+
+    public OpAnimation GetOpAnimation()
+    {
+        return opAnimation;
+    }
+
+    public GameObject GetBottomContainer()
+    {
+        return bottomContainer;
+    }
+
+    public void ChangeBottomPanel(GameObject panel)
+    {
+        if (curBottomPanel_ != null && curBottomPanel_ != panel)
+        {
+            Destroy(curBottomPanel_);
+        }
+        curBottomPanel_ = panel;
+        if (defaultBottomPanel != null)
+        {
+            defaultBottomPanel.SetActive(false);
+        }
+    }
+
+    public void ResetBottomPanel()
+    {
+        if (curBottomPanel_ != null)
+        {
+            Destroy(curBottomPanel_);
+            curBottomPanel_ = null;
+        }
+        if (defaultBottomPanel != null)
+        {
+            defaultBottomPanel.SetActive(true);
+        }
+    }
+}

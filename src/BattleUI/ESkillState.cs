@@ -1,0 +1,8 @@
+namespace BattleUI
+{
+    public enum ESkillState
+    {
+        POSITVE,
+        NEGETIVE,
+    }
+}

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class BetterUI : BaseBehavior
+{
+    public List<Object> m_lstData = new List<Object>();
+
+    public Object Get(string name)
+    {
+        for (int i = 0; i < m_lstData.Count; ++i)
+        {
+            Object obj = m_lstData[i];
+            if (obj != null && obj.name == name)
+            {
+                return obj;
+            }
+        }
+        return null;
+    }
+
+    public void Add(Object obj)
+    {
+        if (obj != null && !m_lstData.Contains(obj))
+        {
+            m_lstData.Add(obj);
+        }
+    }
+}

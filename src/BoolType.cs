@@ -1,0 +1,5 @@
+public enum BoolType
+{
+    boolFalse,
+    boolTrue,
+}

@@ -1,0 +1,5 @@
+public enum ERewardType
+{
+    ITEM,
+    EXP,
+}

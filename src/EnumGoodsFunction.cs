@@ -1,0 +1,4 @@
+public enum EnumGoodsFunction
+{
+    Luancy = 1004,
+}

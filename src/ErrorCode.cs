@@ -1,0 +1,7 @@
+public enum ErrorCode
+{
+	CONVOYED_COUNT_IS_NULL,
+	LAST_NOT_COMPELETE,
+	MAX_TYPE,
+	SERVER_CLOSE = -15,
+}

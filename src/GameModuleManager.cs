@@ -1,0 +1,82 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// The game's data modules: every IBaseManager with a static GetInstance. PreLoad collects them,
+/// LoadConfigs runs their Init one after another with progress in percent, and UnLoad clears
+/// them. PreUnLoad stops a LoadConfigs still running.
+/// </summary>
+public class GameModuleManager
+{
+    private static GameModuleManager instance_ = new GameModuleManager();
+
+    private List<IBaseManager> modules_ = new List<IBaseManager>();
+
+    private bool isStopLoad_;
+
+    public static GameModuleManager GetInstance()
+    {
+        return instance_;
+    }
+
+    public void PreLoad()
+    {
+        modules_.Clear();
+        isStopLoad_ = false;
+        foreach (Type type in typeof(IBaseManager).Assembly.GetTypes())
+        {
+            if (type.IsAbstract || !typeof(IBaseManager).IsAssignableFrom(type))
+            {
+                continue;
+            }
+            MethodInfo method = type.GetMethod("GetInstance", BindingFlags.Public | BindingFlags.Static, null, Type.EmptyTypes, null);
+            if (method == null)
+            {
+                continue;
+            }
+            IBaseManager module = method.Invoke(null, null) as IBaseManager;
+            if (module != null && !(module is UnityEngine.Object && (UnityEngine.Object)module == null))
+            {
+                modules_.Add(module);
+            }
+        }
+    }
+
+    public IEnumerator LoadConfigs(SystemDelegate.IntDelegate progress)
+    {
+        for (int i = 0; i < modules_.Count; i++)
+        {
+            if (isStopLoad_)
+            {
+                yield break;
+            }
+            yield return modules_[i].Init();
+            if (progress != null)
+            {
+                progress((i + 1) * 100 / modules_.Count);
+            }
+        }
+    }
+
+    public void PreUnLoad()
+    {
+        isStopLoad_ = true;
+    }
+
+    public void UnLoad()
+    {
+        for (int i = 0; i < modules_.Count; i++)
+        {
+            modules_[i].Clear();
+        }
+    }
+
+    public void Clear()
+    {
+        UnLoad();
+        modules_.Clear();
+    }
+}

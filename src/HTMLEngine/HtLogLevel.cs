@@ -1,0 +1,10 @@
+namespace HTMLEngine
+{
+    public enum HtLogLevel
+    {
+        Debug,
+        Info,
+        Warning,
+        Error,
+    }
+}

@@ -1,0 +1,4 @@
+namespace HTMLEngine
+{
+    public delegate void ObjectPoolHandler(PoolableObject obj);
+}

@@ -1,0 +1,8 @@
+public enum HandlerSkillMode
+{
+    ManualMode,
+    AutoMode,
+    VideoMode,
+    GuildMode,
+    CastAndPassive,
+}

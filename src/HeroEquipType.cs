@@ -1,0 +1,4 @@
+public enum HeroEquipType
+{
+    EQUIP_TYPE_SUIT,
+}

@@ -1,0 +1,4 @@
+public enum ITEM_ID
+{
+	DIAMOND = 1002,
+}

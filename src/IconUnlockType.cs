@@ -1,0 +1,6 @@
+public enum IconUnlockType
+{
+	NORMAL,
+	SOCIAL,
+	SPECIAL,
+}

@@ -1,0 +1,4 @@
+public enum LanguageBattlePropKey
+{
+    null_key,
+}

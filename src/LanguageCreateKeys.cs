@@ -1,0 +1,4 @@
+public enum LanguageCreateKeys
+{
+    create_null_key,
+}

@@ -1,0 +1,23 @@
+public enum LanguageErrorKey
+{
+    command_sign_error,
+    dialog_server_maintain,
+    dialog_server_unusual,
+    error_state,
+    force_relogin,
+    login_in_other_place,
+    net_maitain_error,
+    net_param_error,
+    net_unknow_error,
+    network_not_reachable,
+    no_enough_exp,
+    no_enough_money,
+    no_enough_physical_power,
+    no_enough_player_level,
+    no_enough_props,
+    no_enough_vip_level,
+    player_basic_data_isnt_sync,
+    server_close,
+    sync_config_error,
+    talent_no_open,
+}

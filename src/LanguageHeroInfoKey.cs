@@ -1,0 +1,21 @@
+public enum LanguageHeroInfoKey
+{
+    null_key,
+    all_Star_Equipment_label,
+    heroInfo_Promote_Clear_Wait_Time,
+    heroInfo_PromotingBtn_Label,
+    heroInfo_PromotingWaitBtn_Label,
+    hero_detail_btn_label,
+    hero_equipmeng_Cannot_AutoPutOn,
+    hero_equipment_alreadyhave_label,
+    hero_equipment_intensify_maxLv,
+    hero_equipment_limitNum,
+    hero_equipment_put_limitLv,
+    hero_equipment_suit_lack_changeShape,
+    hero_monster_detail_btn_label,
+    hero_no_equipment_compare,
+    hero_promote_fail_wish,
+    hero_promote_maxStar,
+    hero_promote_prop_all_desc,
+    null_StarSellEquipment_text,
+}

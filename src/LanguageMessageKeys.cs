@@ -1,0 +1,4 @@
+public enum LanguageMessageKeys
+{
+    null_key,
+}

@@ -1,0 +1,4 @@
+public enum LanguageSignInKeys
+{
+    signIn_null_key,
+}

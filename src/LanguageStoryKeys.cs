@@ -1,0 +1,4 @@
+public enum LanguageStoryKeys
+{
+    null_key,
+}

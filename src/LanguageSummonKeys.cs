@@ -1,0 +1,5 @@
+public enum LanguageSummonKeys
+{
+    summon_null_key,
+    summon_free_tip,
+}

@@ -1,0 +1,4 @@
+public enum LanguageTitleKey
+{
+    null_key,
+}

@@ -1,0 +1,4 @@
+public enum LanguageVipKeys
+{
+    null_key,
+}

@@ -1,0 +1,7 @@
+public enum LeftServerItemType
+{
+	normalServer,
+	recommandServer,
+	NohaveServer,
+	lastLoginServer,
+}

@@ -1,0 +1,8 @@
+public interface NetCallableHandler
+{
+	void SuccessCallback(NetResponse response);
+
+	void FailCallback();
+
+	void FinalCallback();
+}

@@ -1,0 +1,4 @@
+public enum POSITION
+{
+    Artifact = 6,
+}

@@ -1,0 +1,7 @@
+public enum PPType
+{
+	none,
+	buyPp,
+	miniPp,
+	maxPp,
+}

@@ -1,0 +1,12 @@
+public enum PlatformType
+{
+	UnityEditor,
+	Galrotra,
+	Mzyw,
+	Yijie,
+	Kaopu,
+	BJThailand,
+	Indonesia,
+	BJHome,
+	Zhiyou,
+}

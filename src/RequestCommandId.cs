@@ -1,0 +1,4 @@
+public enum RequestCommandId
+{
+    GAMER_CHANGE_POINT,
+}

@@ -1,0 +1,5 @@
+public enum ResErrorCode
+{
+	res_sync_normal,
+	res_sync_time_out,
+}

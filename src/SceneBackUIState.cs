@@ -1,0 +1,6 @@
+public enum SceneBackUIState
+{
+    removeManager,
+    removeContent,
+    storeContent,
+}

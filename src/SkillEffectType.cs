@@ -1,0 +1,10 @@
+public enum SkillEffectType
+{
+    normalAttack,
+    comboAttack,
+    normalSkill,
+    specialSkillAttack,
+    normalCure,
+    vampireCure,
+    changeVar,
+}

@@ -1,0 +1,20 @@
+public enum SkillType
+{
+    attack,
+    normal,
+    empty,
+    turnAttack,
+    counter,
+    cure,
+    attach,
+    baptism,
+    attachCure,
+    talent,
+    revive,
+    halo,
+    embodiment,
+    changeprops,
+    special,
+    buffAddHurt,
+    hero,
+}

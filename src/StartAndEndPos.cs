@@ -1,0 +1,5 @@
+public class StartAndEndPos
+{
+	public int Start;
+	public int End;
+}

@@ -1,0 +1,5 @@
+public enum StoryType
+{
+    normalStory = 1,
+    difficultyStory = 2,
+}

@@ -1,0 +1,19 @@
+public enum TBEventType
+{
+    skill,
+    buffMount,
+    buffUnmount,
+    buffUpdate,
+    buffPlay,
+    buffImmune,
+    haloMount,
+    haloUnmount,
+    die,
+    kill,
+    speical,
+    demo,
+    suitSkill,
+    embodiment,
+    postDefend,
+    castSkill,
+}

@@ -1,0 +1,11 @@
+public enum TBSkillStatue
+{
+    castRightNow,
+    cd,
+    dead,
+    stun,
+    slience,
+    specail,
+    noneCure,
+    noneBaptism,
+}

@@ -1,0 +1,4 @@
+public enum TYPE_CURRENCY_ID
+{
+    GC_CURRENCY_COIN = 1001,
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TileNode : MonoBehaviour
+{
+	public enum TileType
+	{
+		Normal,
+	}
+
+	public int idx;
+}

@@ -1,0 +1,5 @@
+public class UnitPlace
+{
+	public string land;
+	public int node;
+}

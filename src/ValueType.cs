@@ -1,0 +1,7 @@
+public enum ValueType
+{
+    value = 0,
+    hpRate = 15,
+    rate = 102,
+    absolutely,
+}

@@ -1,0 +1,7 @@
+public enum direction
+{
+	leftToRight,
+	rightToLeft,
+	downToUp,
+	upToDown,
+}

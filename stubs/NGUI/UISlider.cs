@@ -1,0 +1,4 @@
+// Stand-in for NGUI (UISlider): a progress bar that can be dragged; holds its value.
+public class UISlider : UIProgressBar
+{
+}

@@ -1,0 +1,411 @@
+// Stand-in for the Unity engine (Animation, Animator, AnimationCurve): values held, Play sets the state.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum WrapMode
+	{
+		Once = 1,
+		Loop = 2,
+		PingPong = 4,
+		Default = 0,
+		ClampForever = 8,
+		Clamp = 1
+	}
+
+	public enum PlayMode
+	{
+		StopSameLayer = 0,
+		StopAll = 4
+	}
+
+	public enum QueueMode
+	{
+		CompleteOthers = 0,
+		PlayNow = 2
+	}
+
+	public enum AnimationBlendMode
+	{
+		Blend = 0,
+		Additive = 1
+	}
+
+	public enum AnimationCullingType
+	{
+		AlwaysAnimate = 0,
+		BasedOnRenderers = 1
+	}
+
+	[Serializable]
+	public struct Keyframe
+	{
+		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
+		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+		public float time { get; set; }
+		public float value { get; set; }
+		public float inTangent { get; set; }
+		public float outTangent { get; set; }
+	}
+
+	[Serializable]
+	public class AnimationCurve
+	{
+		public Keyframe[] keys { get; set; }
+
+		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
+		public AnimationCurve() { keys = new Keyframe[0]; }
+
+		public int length { get { return keys.Length; } }
+		public Keyframe this[int index] { get { return keys[index]; } }
+		public WrapMode preWrapMode { get; set; }
+		public WrapMode postWrapMode { get; set; }
+
+		public float Evaluate(float time)
+		{
+			Keyframe[] k = keys;
+			if (k.Length == 0) return 0f;
+			if (time <= k[0].time) return k[0].value;
+			if (time >= k[k.Length - 1].time) return k[k.Length - 1].value;
+			for (int i = 0; i < k.Length - 1; i++)
+			{
+				Keyframe a = k[i], b = k[i + 1];
+				if (time > b.time) continue;
+				float dt = b.time - a.time;
+				if (dt <= 0f) return b.value;
+				float t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
+				float m0 = a.outTangent * dt, m1 = b.inTangent * dt;
+				if (float.IsInfinity(m0) || float.IsInfinity(m1)) return a.value;
+				return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * m0 + (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * m1;
+			}
+			return k[k.Length - 1].value;
+		}
+		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
+		public int AddKey(Keyframe key)
+		{
+			List<Keyframe> l = keys.ToList();
+			l.Add(key);
+			keys = l.OrderBy(x => x.time).ToArray();
+			return Array.IndexOf(keys, key);
+		}
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			float tan = (valueEnd - valueStart) / (timeEnd - timeStart);
+			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tan), new Keyframe(timeEnd, valueEnd, tan, 0f));
+		}
+		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
+		}
+	}
+
+	public sealed class AnimationEvent
+	{
+		public string functionName { get; set; }
+		public string stringParameter { get; set; }
+		public float floatParameter { get; set; }
+		public int intParameter { get; set; }
+		public Object objectReferenceParameter { get; set; }
+		public float time { get; set; }
+		public AnimationState animationState { get; set; }
+	}
+
+	public class Motion : Object { }
+
+	public class AnimationClip : Motion
+	{
+		readonly List<AnimationEvent> mEvents = new List<AnimationEvent>();
+		public float length { get; set; } = 1f;
+		public float frameRate { get; set; } = 30f;
+		public WrapMode wrapMode { get; set; }
+		public bool legacy { get; set; }
+		public AnimationEvent[] events { get { return mEvents.ToArray(); } set { mEvents.Clear(); if (value != null) mEvents.AddRange(value); } }
+		public void AddEvent(AnimationEvent evt) { mEvents.Add(evt); }
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) { }
+	}
+
+	public class TrackedReference
+	{
+	}
+
+	public sealed class AnimationState : TrackedReference
+	{
+		internal AnimationState(string name, AnimationClip clip) { this.name = name; this.clip = clip; }
+		public string name { get; set; }
+		public AnimationClip clip { get; private set; }
+		public bool enabled { get; set; }
+		public float weight { get; set; }
+		public WrapMode wrapMode { get; set; }
+		public float time { get; set; }
+		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+		public float speed { get; set; } = 1f;
+		public float normalizedSpeed { get; set; } = 1f;
+		public float length { get { return clip != null ? clip.length : 0f; } }
+		public int layer { get; set; }
+		public AnimationBlendMode blendMode { get; set; }
+	}
+
+	public class Animation : Behaviour, IEnumerable
+	{
+		readonly List<AnimationState> mStates = new List<AnimationState>();
+		AnimationState mPlaying;
+
+		public AnimationClip clip { get; set; }
+		public bool playAutomatically { get; set; } = true;
+		public WrapMode wrapMode { get; set; }
+		public bool animatePhysics { get; set; }
+		public AnimationCullingType cullingType { get; set; }
+		public bool isPlaying { get { return mPlaying != null && mPlaying.enabled; } }
+		public Bounds localBounds { get; set; }
+
+		public AnimationState this[string name] { get { return mStates.FirstOrDefault(s => s.name == name); } }
+		public int GetClipCount() { return mStates.Count; }
+		public AnimationClip GetClip(string name) { return this[name]?.clip; }
+		public IEnumerator GetEnumerator() { return mStates.ToArray().GetEnumerator(); }
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			RemoveClip(newName);
+			mStates.Add(new AnimationState(newName, clip));
+		}
+		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName); }
+		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame) { AddClip(clip, newName); }
+		public void RemoveClip(string clipName) { mStates.RemoveAll(s => s.name == clipName); }
+		public void RemoveClip(AnimationClip clip) { mStates.RemoveAll(s => s.clip == clip); }
+
+		public bool Play() { return clip != null ? Play(clip.name) : mStates.Count > 0 && Play(mStates[0].name); }
+		public bool Play(PlayMode mode) { return Play(); }
+		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
+		public bool Play(string animation, PlayMode mode)
+		{
+			AnimationState s = this[animation];
+			if (s == null)
+			{
+				if (clip == null || clip.name != animation) return false;
+				AddClip(clip, animation);
+				s = this[animation];
+			}
+			foreach (AnimationState o in mStates) if (o != s) o.enabled = false;
+			s.enabled = true;
+			s.time = 0f;
+			s.weight = 1f;
+			mPlaying = s;
+			return true;
+		}
+		public void CrossFade(string animation) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation); }
+		public AnimationState PlayQueued(string animation) { Play(animation); return this[animation]; }
+		public AnimationState PlayQueued(string animation, QueueMode queue) { Play(animation); return this[animation]; }
+		public AnimationState CrossFadeQueued(string animation) { Play(animation); return this[animation]; }
+		public AnimationState CrossFadeQueued(string animation, float fadeLength) { Play(animation); return this[animation]; }
+		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { Play(animation); return this[animation]; }
+		public void Blend(string animation) { }
+		public void Blend(string animation, float targetWeight) { }
+		public void Blend(string animation, float targetWeight, float fadeLength) { }
+		public bool IsPlaying(string name) { return mPlaying != null && mPlaying.enabled && mPlaying.name == name; }
+		public void Stop()
+		{
+			foreach (AnimationState s in mStates) s.enabled = false;
+			mPlaying = null;
+		}
+		public void Stop(string name)
+		{
+			AnimationState s = this[name];
+			if (s != null) s.enabled = false;
+		}
+		public void Rewind() { foreach (AnimationState s in mStates) s.time = 0f; }
+		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
+		public void Sample() { }
+
+		internal override void EngineTick()
+		{
+			if (mPlaying == null || !mPlaying.enabled) return;
+			mPlaying.time += Time.deltaTime * mPlaying.speed;
+			WrapMode w = mPlaying.wrapMode != WrapMode.Default ? mPlaying.wrapMode : wrapMode;
+			if (mPlaying.time >= mPlaying.length && w != WrapMode.Loop && w != WrapMode.PingPong && w != WrapMode.ClampForever)
+			{
+				mPlaying.enabled = false;
+				mPlaying.time = 0f;
+			}
+		}
+	}
+
+	public class RuntimeAnimatorController : Object
+	{
+		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+	}
+
+	public class AnimatorOverrideController : RuntimeAnimatorController
+	{
+		readonly Dictionary<string, AnimationClip> mOverrides = new Dictionary<string, AnimationClip>();
+		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+		public AnimationClip this[string name] { get { mOverrides.TryGetValue(name, out AnimationClip c); return c; } set { mOverrides[name] = value; } }
+		public AnimationClip this[AnimationClip clip] { get { return this[clip.name]; } set { this[clip.name] = value; } }
+	}
+
+	public struct AnimatorStateInfo
+	{
+		internal int mName;
+		internal int mTag;
+		internal float mTime;
+		internal float mLength;
+		internal bool mLoop;
+
+		public int fullPathHash { get { return mName; } }
+		public int nameHash { get { return mName; } }
+		public int shortNameHash { get { return mName; } }
+		public int tagHash { get { return mTag; } }
+		public float normalizedTime { get { return mTime; } }
+		public float length { get { return mLength; } }
+		public float speed { get { return 1f; } }
+		public bool loop { get { return mLoop; } }
+		public bool IsName(string name) { return Animator.StringToHash(name) == mName || (name != null && name.Contains(".") && Animator.StringToHash(name.Substring(name.LastIndexOf('.') + 1)) == mName); }
+		public bool IsTag(string tag) { return Animator.StringToHash(tag) == mTag; }
+	}
+
+	public struct AnimatorClipInfo
+	{
+		public AnimationClip clip { get; set; }
+		public float weight { get; set; }
+	}
+
+	public enum AnimatorControllerParameterType
+	{
+		Float = 1,
+		Int = 3,
+		Bool = 4,
+		Trigger = 9
+	}
+
+	public class AnimatorControllerParameter
+	{
+		public string name { get; set; }
+		public int nameHash { get { return Animator.StringToHash(name); } }
+		public AnimatorControllerParameterType type { get; set; }
+		public float defaultFloat { get; set; }
+		public int defaultInt { get; set; }
+		public bool defaultBool { get; set; }
+	}
+
+	public enum AnimatorCullingMode
+	{
+		AlwaysAnimate = 0,
+		CullUpdateTransforms = 1,
+		CullCompletely = 2
+	}
+
+	public enum AnimatorUpdateMode
+	{
+		Normal = 0,
+		AnimatePhysics = 1,
+		UnscaledTime = 2
+	}
+
+	public class Animator : Behaviour
+	{
+		readonly Dictionary<int, object> mParams = new Dictionary<int, object>();
+		readonly Dictionary<int, AnimatorStateInfo> mLayers = new Dictionary<int, AnimatorStateInfo>();
+
+		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+		public float speed { get; set; } = 1f;
+		public bool applyRootMotion { get; set; }
+		public AnimatorCullingMode cullingMode { get; set; }
+		public AnimatorUpdateMode updateMode { get; set; }
+		public Avatar avatar { get; set; }
+		public bool isInitialized { get { return true; } }
+		public int layerCount { get { return 1; } }
+		public AnimatorControllerParameter[] parameters { get { return new AnimatorControllerParameter[0]; } }
+		public int parameterCount { get { return 0; } }
+		public bool hasBoundPlayables { get { return runtimeAnimatorController != null; } }
+
+		public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
+
+		public void SetFloat(string name, float value) { mParams[StringToHash(name)] = value; }
+		public void SetFloat(int id, float value) { mParams[id] = value; }
+		public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
+		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
+		public float GetFloat(int id) { return mParams.TryGetValue(id, out object v) && v is float f ? f : 0f; }
+		public void SetInteger(string name, int value) { mParams[StringToHash(name)] = value; }
+		public void SetInteger(int id, int value) { mParams[id] = value; }
+		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
+		public int GetInteger(int id) { return mParams.TryGetValue(id, out object v) && v is int i ? i : 0; }
+		public void SetBool(string name, bool value) { mParams[StringToHash(name)] = value; }
+		public void SetBool(int id, bool value) { mParams[id] = value; }
+		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+		public bool GetBool(int id) { return mParams.TryGetValue(id, out object v) && v is bool b && b; }
+		public void SetTrigger(string name) { mParams[StringToHash(name)] = true; }
+		public void SetTrigger(int id) { mParams[id] = true; }
+		public void ResetTrigger(string name) { mParams.Remove(StringToHash(name)); }
+		public void ResetTrigger(int id) { mParams.Remove(id); }
+
+		public void Play(string stateName) { Play(stateName, -1, 0f); }
+		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
+		public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
+		public void Play(int stateNameHash) { Play(stateNameHash, -1, 0f); }
+		public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, 0f); }
+		public void Play(int stateNameHash, int layer, float normalizedTime)
+		{
+			int l = layer < 0 ? 0 : layer;
+			mLayers[l] = new AnimatorStateInfo { mName = stateNameHash, mTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime, mLength = 1f };
+		}
+		public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
+		public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
+		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
+		public void CrossFade(int stateNameHash, float transitionDuration) { Play(stateNameHash); }
+		public void CrossFadeInFixedTime(string stateName, float transitionDuration) { Play(stateName); }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { mLayers.TryGetValue(layerIndex, out AnimatorStateInfo s); return s; }
+		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[0]; }
+		public bool IsInTransition(int layerIndex) { return false; }
+		public bool HasState(int layerIndex, int stateID) { return true; }
+		public float GetLayerWeight(int layerIndex) { return 1f; }
+		public void SetLayerWeight(int layerIndex, float weight) { }
+		public string GetLayerName(int layerIndex) { return "Base Layer"; }
+		public int GetLayerIndex(string layerName) { return 0; }
+		public void Update(float deltaTime) { Advance(deltaTime); }
+		public void Rebind() { mLayers.Clear(); }
+		public void StopPlayback() { }
+		public Transform GetBoneTransform(HumanBodyBones humanBoneId) { return null; }
+
+		internal override void EngineTick() { Advance(Time.deltaTime); }
+
+		void Advance(float dt)
+		{
+			foreach (int k in mLayers.Keys.ToArray())
+			{
+				AnimatorStateInfo s = mLayers[k];
+				s.mTime += dt * speed / (s.mLength > 0f ? s.mLength : 1f);
+				mLayers[k] = s;
+			}
+		}
+	}
+
+	public enum HumanBodyBones
+	{
+		Hips = 0,
+		Head = 10,
+		LeftHand = 17,
+		RightHand = 18
+	}
+
+	public class Avatar : Object
+	{
+		public bool isValid { get { return true; } }
+		public bool isHuman { get { return false; } }
+	}
+
+	public abstract class StateMachineBehaviour : ScriptableObject
+	{
+		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
+		public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
+	}
+}

@@ -1,0 +1,57 @@
+// Stand-in for the Unity engine (AudioSource, AudioListener): values held, nothing heard.
+namespace UnityEngine
+{
+	public enum AudioRolloffMode
+	{
+		Logarithmic = 0,
+		Linear = 1,
+		Custom = 2
+	}
+
+	public class AudioSource : Behaviour
+	{
+		bool mPlaying;
+
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public float pitch { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool mute { get; set; }
+		public bool playOnAwake { get; set; } = true;
+		public float time { get; set; }
+		public float priority { get; set; }
+		public float spatialBlend { get; set; }
+		public float minDistance { get; set; } = 1f;
+		public float maxDistance { get; set; } = 500f;
+		public float panStereo { get; set; }
+		public bool ignoreListenerVolume { get; set; }
+		public bool ignoreListenerPause { get; set; }
+		public bool bypassEffects { get; set; }
+		public AudioRolloffMode rolloffMode { get; set; }
+		public bool isPlaying { get { return mPlaying; } }
+
+		public void Play() { mPlaying = true; time = 0f; }
+		public void Play(ulong delay) { Play(); }
+		public void PlayDelayed(float delay) { Play(); }
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public void Stop() { mPlaying = false; }
+		public void Pause() { mPlaying = false; }
+		public void UnPause() { mPlaying = true; }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
+
+		internal override void EngineTick()
+		{
+			if (!mPlaying) return;
+			time += Time.deltaTime * pitch;
+			if (!loop && (clip == null || time >= clip.length)) mPlaying = false;
+		}
+	}
+
+	public class AudioListener : Behaviour
+	{
+		public static float volume { get; set; } = 1f;
+		public static bool pause { get; set; }
+	}
+}

@@ -1,0 +1,68 @@
+// Stand-in for the Unity engine (Font, FontStyle, GUI text types): values held, nothing drawn.
+using System;
+
+namespace UnityEngine
+{
+	public enum FontStyle
+	{
+		Normal = 0,
+		Bold = 1,
+		Italic = 2,
+		BoldAndItalic = 3
+	}
+
+	public struct CharacterInfo
+	{
+		public int index;
+		public float width;
+		public int size;
+		public FontStyle style;
+		public int advance { get; set; }
+		public int glyphWidth { get; set; }
+		public int glyphHeight { get; set; }
+		public int minX { get; set; }
+		public int maxX { get; set; }
+		public int minY { get; set; }
+		public int maxY { get; set; }
+	}
+
+	public sealed class Font : Object
+	{
+		public Font() { }
+		public Font(string name) { this.name = name; }
+		public Material material { get; set; }
+		public bool dynamic { get { return true; } }
+		public int fontSize { get; set; } = 16;
+		public int ascent { get { return fontSize; } }
+		public int lineHeight { get { return fontSize; } }
+		public CharacterInfo[] characterInfo { get; set; } = new CharacterInfo[0];
+		public static event Action<Font> textureRebuilt;
+		public bool HasCharacter(char c) { return true; }
+		public void RequestCharactersInTexture(string characters) { }
+		public void RequestCharactersInTexture(string characters, int size) { }
+		public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
+		public bool GetCharacterInfo(char ch, out CharacterInfo info) { return GetCharacterInfo(ch, out info, fontSize, FontStyle.Normal); }
+		public bool GetCharacterInfo(char ch, out CharacterInfo info, int size) { return GetCharacterInfo(ch, out info, size, FontStyle.Normal); }
+		public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style)
+		{
+			int w = size <= 0 ? fontSize : size;
+			if (ch > 0x2E80) { } else w = w / 2;
+			info = new CharacterInfo { index = ch, size = size, style = style, width = w, advance = w, glyphWidth = w, glyphHeight = size, maxX = w, maxY = size };
+			return true;
+		}
+		public static string[] GetOSInstalledFontNames() { return new string[0]; }
+	}
+
+	public enum TextAnchor
+	{
+		UpperLeft = 0,
+		UpperCenter = 1,
+		UpperRight = 2,
+		MiddleLeft = 3,
+		MiddleCenter = 4,
+		MiddleRight = 5,
+		LowerLeft = 6,
+		LowerCenter = 7,
+		LowerRight = 8
+	}
+}

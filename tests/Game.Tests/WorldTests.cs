@@ -1,0 +1,137 @@
+using System.IO;
+using Base;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("World")]
+    public class WorldTests
+    {
+        static JsonValue Json(string text)
+        {
+            return JsonValue.Parse(text);
+        }
+
+        static void WriteConfig(string name, string text)
+        {
+            string path = BJUtility.GetWritablePath("Data/Config/" + name + ".json");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, text);
+        }
+
+        // Job 14: the dark cave reply fills the manager's floor, record and counts.
+        [Fact]
+        public void DarkCaveFromServerJson()
+        {
+            DarkCaveManager manager = new DarkCaveManager(null);
+            manager.LoadDarkCave(Json("{\"maxCaveId\":12,\"curCaveId\":5,\"reviveCount\":2,\"resetCount\":1,\"availableBuyCount\":3,\"caveResetTimes\":1}"));
+            Assert.Same(manager, DarkCaveManager.GetInstance());
+            Assert.Equal(12, manager.GetMyRecordNum());
+            Assert.Equal(5, manager.GetCurFloor());
+            Assert.Equal(2, manager.GetRestTimes());
+            Assert.Equal(1, manager.GetRestartTimes());
+            Assert.True(manager.HasRestartTime());
+        }
+
+        // Job 15: a store reply becomes the store's items; the store types index the manager's stores.
+        [Fact]
+        public void StoreInfoFromServerJson()
+        {
+            StoreInfo info = new StoreInfo(Json("{\"refreshStoreCount\":2,\"refreshTime\":3600,\"data\":[{\"id\":1},{\"id\":2}]}"));
+            Assert.Equal(2, info.refreshedCount);
+            Assert.Equal(2, info.storeItemInfos.Count);
+            Assert.Equal(8, (int)StoreType.MaxCount);
+            Assert.Equal(6, (int)StoreType.EStoneStore);
+        }
+
+        // Harmless mistake: a store reply without "data" keeps the item list unset.
+        [Fact]
+        public void StoreInfoWithoutDataKeepsNoItems()
+        {
+            StoreInfo info = new StoreInfo(Json("{\"refreshStoreCount\":1}"));
+            Assert.Equal(1, info.refreshedCount);
+            Assert.Null(info.storeItemInfos);
+        }
+
+        // Job 16: the guide's next function is the first level strictly above the player's.
+        [Fact]
+        public void GuideNextFunctionFromConfig()
+        {
+            WriteConfig("GameConfigGuideFunction", "{\"root\":[{\"id\":1,\"icon\":11,\"level\":5,\"desc\":\"f1\"},{\"id\":2,\"icon\":12,\"level\":10,\"desc\":\"f2\"}]}");
+            NavigationDataManager manager = new NavigationDataManager(null);
+            manager.NextFunctionInit();
+            NextFunctionData next = manager.GetNextFunctionData(7);
+            Assert.Equal(2, next.id_);
+            Assert.Equal(10, next.level_);
+            Assert.Equal(-1, manager.GetNextFunctionData(10).id_);
+        }
+
+        // Job 17: a fish group swims its children along the path and is destroyed at the end.
+        [Fact]
+        public void FishGroupSwimsAlongPath()
+        {
+            GameObject pathObj = new GameObject("path");
+            FishPathParam param = pathObj.AddComponent<FishPathParam>();
+            param.itweenPath = pathObj.AddComponent<iTweenPath>();
+            param.itweenPath.nodes = new System.Collections.Generic.List<Vector3> { new Vector3(0, 0, 0), new Vector3(10, 0, 0) };
+            param.range = pathObj.AddComponent<BoxCollider>();
+            param.range.size = Vector3.zero;
+            param.isPermitRevert = false;
+
+            GameObject groupObj = new GameObject("group");
+            FishGroup group = groupObj.AddComponent<FishGroup>();
+            group.moveTime = 1f;
+            GameObject fish = new GameObject("fish");
+            fish.transform.parent = groupObj.transform;
+            fish.transform.localPosition = new Vector3(0, 0, 2);
+            PlayerLoop.RunFrame();
+
+            group.StartSwim(param, 0f, 1f);
+            PlayerLoop.RunSeconds(0.5f);
+            Assert.InRange(fish.transform.position.x, 2f, 8f);
+            Assert.Equal(2f, fish.transform.position.z, 3);
+            PlayerLoop.RunSeconds(0.7f);
+            Assert.True(groupObj == null);
+        }
+
+        // Job 17: a run started from the server reply counts a caught fish, its score and a shot.
+        [Fact]
+        public void FishCatchCounted()
+        {
+            WriteConfig("GameConfigFishScene", "{\"root\":[{\"sceneId\":1,\"bulletMaxCount\":20,\"generateTime\":100,\"sceneSpeedRate\":1,\"sceneDampFactor\":1,\"treasureCount\":0,\"maxFishTime\":60}]}");
+            WriteConfig("GameConfigFish", "{\"root\":[{\"id\":7,\"caughtRate\":1,\"genRate\":1,\"name\":\"carp\",\"score\":30,\"dropRate\":0}]}");
+            WriteConfig("GameConfigFishCannon", "{\"root\":[{\"sceneId\":1,\"caughtRateBegin\":1,\"caughtRateEnd\":1,\"netScale\":1,\"cannonCd\":0.2,\"bulletSpeed\":3}]}");
+
+            GameObject managerObj = new GameObject("FishManager");
+            FishManager manager = managerObj.AddComponent<FishManager>();
+            PlayerLoop.RunFrame();
+            Assert.Same(manager, FishManager.GetInstance());
+            manager.Init(1, "u1");
+            manager.StartGame(Json("{\"id\":\"run1\"}"));
+
+            Fish fish = new GameObject("fish").AddComponent<Fish>();
+            fish.id_ = 7;
+            manager.CaughtFish(fish);
+            manager.Shoot();
+
+            FishInfo info = manager.GetFishInfo();
+            Assert.Equal(1, info.GetFishCount(7));
+            Assert.Equal(30, info.GetScore());
+            Assert.Equal(19, info.GetRemainBullet());
+            Assert.Equal(1, manager.GetSceneId());
+            Object.Destroy(managerObj);
+        }
+
+        // Harmless mistake: a saved run with an impossible cannon rate is read back at rate 1.
+        [Fact]
+        public void FishSaveWithFakeCannonRateIsReset()
+        {
+            FishInfo info = new FishInfo();
+            info.Load(Json("{\"id\":\"k\",\"sceneId\":1,\"score\":10,\"cannonRate\":5,\"remainBullet\":3,\"maxFishTime\":30,\"usedBullet\":1,\"usedFishTime\":2,\"fishs\":{\"7\":2}}"));
+            Assert.Equal(1f, info.GetCannonRate());
+            Assert.Equal(2, info.GetFishCount(7));
+            Assert.Equal(10, info.GetScore());
+        }
+    }
+}
