@@ -10,7 +10,7 @@ public static class Program
 	{
 		"GameManager", "ApplicationManager", "SessionManager", "GamePlatform", "HTSceneManager", "SocketManager",
 		"PlayerInfo", "AssetBundleLoad", "BJABManager", "AudioManager", "GuideManager", "HeroManager",
-		"EidolonManager", "KnapsackManager", "RewardManager", "UnitManager", "UnitViewManager", "UnitFactory",
+		"EidolonManager", "KnapsackManager", "RewardManager", "UnitManager", "UnitFactory",
 		"SkillManager", "MonsterManager", "NavigationManager", "NotifyContext", "RefEnv", "SeekletManager",
 		"MobileSDKPlatformMsgHandler", "ScreenshotManager", "CaptureScreen", "PicUpload"
 	};
@@ -37,6 +37,7 @@ public static class Program
 		Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop = true; };
 
 		StartServer();
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
 		CreateStartupScene();
 
 		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
@@ -68,6 +69,25 @@ public static class Program
 		}
 	}
 
+	// The loading scene holds the login screen; without its prefab the widgets are plain objects.
+	static void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+	{
+		if (scene.name != HTSceneManager.sceneLoadScene || LoginManager.GetInstance() != null)
+			return;
+		GameObject go = new GameObject("LoginPanel");
+		go.SetActive(false);
+		LoginManager login = go.AddComponent<LoginManager>();
+		login.progressTxt = NGUITools.AddChild(go).AddComponent<UILabel>();
+		login.progress = NGUITools.AddChild(go).AddComponent<UISlider>();
+		login.nameText = NGUITools.AddChild(go).AddComponent<UILabel>();
+		login.showServerText = NGUITools.AddChild(go).AddComponent<UILabel>();
+		login.currentServerController = NGUITools.AddChild(go).AddComponent<ServerItemController>();
+		login.currentServerController.serverName = NGUITools.AddChild(login.currentServerController.gameObject).AddComponent<UILabel>();
+		login.currentServerController.serverNumFlag = NGUITools.AddChild(login.currentServerController.gameObject).AddComponent<UISprite>();
+		login.startBtn = NGUITools.AddChild(go);
+		go.SetActive(true);
+	}
+
 	static void CreateStartupScene()
 	{
 		GameObject managers = new GameObject("GameManager");
@@ -78,6 +98,10 @@ public static class Program
 			if (t != null) managers.AddComponent(t);
 			else Debug.LogWarning("[Host] startup manager " + name + " is not in the build");
 		}
+		// The sign key is set on the scene object in the editor; the stand-in server takes any key.
+		SeekletManager seeklet = managers.GetComponent<SeekletManager>();
+		if (seeklet != null)
+			seeklet.ysArray = new SeekletManager.SeekletPair[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = "stand-in" } };
 		managers.SetActive(true);
 
 		GameObject startup = new GameObject("SystemStartup");

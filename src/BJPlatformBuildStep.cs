@@ -1,4 +1,3 @@
-using baseObj;
 
 /// <summary>
 /// The steps are numbered 0 to 3 in the listed order.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using enum2int;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;

@@ -5,7 +5,7 @@ using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
 
-public class BJUtility
+public static class BJUtility
 {
     private const string BATTLE_LOG_FOLDER = "BattleLog/";
     private const string CONFIG_FOLDER = "Data/Config/";
@@ -15,11 +15,11 @@ public class BJUtility
         switch (Application.platform)
         {
             case RuntimePlatform.Android:
-                return "Android";
+                return "Android/";
             case RuntimePlatform.IPhonePlayer:
-                return "iOS";
+                return "iOS/";
             default:
-                return "StandaloneWindows";
+                return "StandaloneWindows/";
         }
     }
 
@@ -259,6 +259,11 @@ public class BJUtility
         return CreateStar(star, "bqx|");
     }
 
+    public static string CreateQualityStar(int star, bool isMini)
+    {
+        return isMini ? CreateQualityStarMini(star) : CreateQualityStar(star);
+    }
+
     public static void RefreshTextPair(LanguageTextPair[] texts)
     {
         if (texts == null)
@@ -319,7 +324,7 @@ public class BJUtility
         return DateTime.Now.ToFileTime();
     }
 
-    public static T AddComponentIfNull<T>(GameObject go) where T : Component
+    public static T AddComponentIfNull<T>(this GameObject go) where T : Component
     {
         T component = go.GetComponent<T>();
         if (component == null)
@@ -329,13 +334,17 @@ public class BJUtility
         return component;
     }
 
-    public static void ChangeLayer(GameObject go, string layerName, bool includeChildren)
+    public static void ChangeLayer(this GameObject go, string layerName, bool includeChildren)
+    {
+        ChangeLayer(go, LayerMask.NameToLayer(layerName), includeChildren);
+    }
+
+    public static void ChangeLayer(this GameObject go, int layer, bool includeChildren)
     {
         if (go == null)
         {
             return;
         }
-        int layer = LayerMask.NameToLayer(layerName);
         go.layer = layer;
         if (includeChildren)
         {

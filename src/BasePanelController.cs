@@ -7,6 +7,7 @@ public class BasePanelController : MonoBehaviour
     public GameObject bottomContainer;
     public GameObject defaultBottomPanel;
     public OpAnimation opAnimation;
+    public InterludeOtherPlayerPanel InterludeOtherPlayer = new InterludeOtherPlayerPanel();
 
     private static BasePanelController instance_;
     private GameObject curBottomPanel_;
@@ -62,6 +63,28 @@ public class BasePanelController : MonoBehaviour
         if (defaultBottomPanel != null)
         {
             defaultBottomPanel.SetActive(true);
+        }
+    }
+
+    [System.Serializable]
+    public class InterludeOtherPlayerPanel
+    {
+        public GameObject mObj;
+        public UILabel mNameLabel;
+        public UILabel mGuildLabel;
+        public FriendInfo mInfo;
+
+        public void Refresh(FriendInfo info)
+        {
+            mInfo = info;
+            if (mNameLabel != null)
+            {
+                mNameLabel.text = info.nickName;
+            }
+            if (mGuildLabel != null)
+            {
+                mGuildLabel.text = info.mGuildName;
+            }
         }
     }
 }

@@ -2,7 +2,6 @@ using UnityEngine;
 using Base;
 using TalraTo;
 using BattleUI;
-using JsonFx.Json;
 
 /// <summary>
 /// Singleton that forwards to each controller's static Create and hands back what it returns.

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 public class BattleProp
 {
     private Dictionary<string, string> mPropMap = new Dictionary<string, string>();
+    public int hp, magicArmor, speed, armor, dodge, hit, crit, attack, defyCrit;
 
     public void Init(JsonValue json)
     {
@@ -67,6 +68,11 @@ public class BattleProp
         return result;
     }
 
+    public string GetPropByEnum(BattlePropEnum prop)
+    {
+        return GetPropByKey(prop.ToString()).ToString();
+    }
+
     public int GetAttack()
     {
         return GetPropByKey(BattlePropEnum.attack.ToString());
@@ -90,6 +96,26 @@ public class BattleProp
     public int GetSpeed()
     {
         return GetPropByKey(BattlePropEnum.speed.ToString());
+    }
+
+    public int GetCrit()
+    {
+        return GetPropByKey(BattlePropEnum.crit.ToString());
+    }
+
+    public int GetDefyCrit()
+    {
+        return GetPropByKey(BattlePropEnum.defyCrit.ToString());
+    }
+
+    public int GetHit()
+    {
+        return GetPropByKey(BattlePropEnum.hit.ToString());
+    }
+
+    public int GetDodge()
+    {
+        return GetPropByKey(BattlePropEnum.dodge.ToString());
     }
 
     public static bool IsShowRate(BattlePropEnum prop)

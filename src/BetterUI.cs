@@ -25,4 +25,26 @@ public class BetterUI : BaseBehavior
             m_lstData.Add(obj);
         }
     }
+
+    public void Remove(string name)
+    {
+        m_lstData.RemoveAll(obj => obj != null && obj.name == name);
+    }
+
+    public void Clear()
+    {
+        m_lstData.Clear();
+    }
+
+    public void RecordUI(Transform root, bool isReplace = false)
+    {
+        foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+        {
+            if (isReplace)
+            {
+                Remove(t.name);
+            }
+            Add(t.gameObject);
+        }
+    }
 }

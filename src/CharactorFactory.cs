@@ -419,7 +419,7 @@ public class CharactorFactory
         }
     }
 
-    public void AdaptToUIShow(GameObject go,bool isSpin)
+    public void AdaptToUIShow(GameObject go,bool isSpin = true)
     {
 		BJUtility.ChangeLayer(go, "GUI", true);
 

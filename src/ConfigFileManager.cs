@@ -130,7 +130,7 @@ public class ConfigFileManager
         {
             Init();
         }
-        md5Json_.Add(path, GetMd5(File.ReadAllBytes(path)));
+        md5Json_.Add(path, GetMd5(File.ReadAllBytes(BJUtility.GetWritablePath(path))));
         Save();
     }
 
@@ -140,11 +140,11 @@ public class ConfigFileManager
         {
             Init();
         }
-        if (!File.Exists(path) || !md5Json_.HasKey(path))
+        if (!File.Exists(BJUtility.GetWritablePath(path)) || !md5Json_.HasKey(path))
         {
             return false;
         }
-        return md5Json_.Get(path).GetString() == GetMd5(File.ReadAllBytes(path));
+        return md5Json_.Get(path).GetString() == GetMd5(File.ReadAllBytes(BJUtility.GetWritablePath(path)));
     }
 
     void Save()

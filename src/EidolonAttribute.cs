@@ -1,4 +1,3 @@
-using LitJson;
 
 // 召唤兽性格属性
 [System.Serializable]

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Spine;
 //精灵管理器
 public class EidolonManager : MonoBehaviour, IBaseManager{
 

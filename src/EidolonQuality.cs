@@ -1,4 +1,3 @@
-using baseObj;
 /// <summary>
 /// Runs from 1 (C) to 5 (SS); no member has the value 0.
 /// </summary>

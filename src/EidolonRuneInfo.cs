@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PureMVC.Patterns;
 
 // 符文信息
 public class EidolonRuneInfo {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PureMVC.Patterns;
 
 // 符文升阶配置信息
 

@@ -34,7 +34,7 @@ public class EidolonStoryBattleSceneHandler
 
     protected void OnBattleFinish()
     {
-        SocketNetCommand command = new SocketNetCommand((short)NetCommandPro.eidolonBattleFinish,
+        SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_EIDOLON_STORY_BATTLE_END,
                                                 OnBattleEndResponse);
         command.SetField(WrapStoryJson());
         SocketManager.GetInstance().Send(command);
@@ -64,7 +64,7 @@ public class EidolonStoryBattleSceneHandler
     {
         isQuit = true;
         JsonValue json = WrapStoryJson();
-        SocketNetCommand command = new SocketNetCommand((short)NetCommandPro.eidolonBattleFinish,
+        SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_EIDOLON_STORY_BATTLE_END,
                                                 OnQuitGameSuccess);
         command.SetField(json);
         SocketManager.GetInstance().Send(command);

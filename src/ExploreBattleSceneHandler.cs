@@ -37,7 +37,7 @@ public class ExploreBattleSceneHandler : BaseBattleSceneHandler
     protected override void SendBattleEndRequest(bool isNormal = true)
     {
         isNormal_ = isNormal;
-        SocketNetCommand command = new SocketNetCommand((short)NetCommandPro.exploreDungeonBattleFinish,
+        SocketNetCommand command = new SocketNetCommand(NetProtocol.EXPLORE_END_BATTLE,
                                                         SunccessResponse,
                                                         FailResponse);
         // Read at send time from the extend data that Wrap filled in.

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class FindObjBJUtility
+public static class FindObjBJUtility
 {
     public static Transform panelParent
     {
@@ -53,7 +53,7 @@ public class FindObjBJUtility
         return trans.parent == parent ? trans.gameObject : null;
     }
 
-    public static GameObject FindChild(GameObject parent, string name)
+    public static GameObject FindChild(this GameObject parent, string name)
     {
         if (parent == null)
         {

@@ -47,7 +47,7 @@ public class FriendManager
 
     public void SendGetFriendRequest()
     {
-        SocketNetCommand cmd = new SocketNetCommand((short)NetCommand.FRIEND_LOGIN, LoadFriendList);
+        SocketNetCommand cmd = new SocketNetCommand((short)NetProtocol.ON_LOAD_FRIEND_INFO, LoadFriendList);
         cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
         SocketManager.GetInstance().Send(cmd);
     }

@@ -22,7 +22,7 @@ public class GuildFightBattleSceneHandler : BaseBattleSceneHandler
     protected override void SendBattleEndRequest(bool isNormal = true)
     {
         isNormal_ = isNormal;
-        SocketNetCommand command = new SocketNetCommand((short)NetCommandPro.guildWarFinish,
+        SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_GUILD_FIGHT_BATTLE_CHECK,
                                                         SunccessResponse,
                                                         FailResponse);
 

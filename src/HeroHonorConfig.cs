@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 /// <summary>
-/// Honor with up to two unlock conditions; HONORLOCK_NULL entries are skipped, and the same type
+/// Honor with up to two unlock conditions; zero (no lock) entries are skipped, and the same type
 /// used twice keeps the second value.
 /// </summary>
 public class HeroHonorConfig
@@ -35,12 +35,12 @@ public class HeroHonorConfig
 		this.mNameKey = json.Get("name").GetString();
 		this.mIconId = json.Get("icon").GetString();
 		this.mUnlockType1 = (HonorLockType)json.Get("unlockType1").GetInt();
-		if (this.mUnlockType1 != HonorLockType.HONORLOCK_NULL)
+		if (this.mUnlockType1 != HonorLockType.zero)
 		{
 			this.mUnlockTypes[this.mUnlockType1] = json.Get("unlockVal1").GetInt();
 		}
 		this.mUnlockType2 = (HonorLockType)json.Get("unlockType2").GetInt();
-		if (this.mUnlockType2 != HonorLockType.HONORLOCK_NULL)
+		if (this.mUnlockType2 != HonorLockType.zero)
 		{
 			this.mUnlockTypes[this.mUnlockType2] = json.Get("unlockVal2").GetInt();
 		}

@@ -1,6 +1,4 @@
-using LuaInterface;
 using UnityEngine;
-using KnightApp;
 
 public class KnapsackBuyFactory
 {

@@ -20,7 +20,7 @@ public class KnapsackItem:IComparable<KnapsackItem>
     public int level { get; set; }
     public int exp { get; set; }
 
-    public static KnapsackItem Create(int type, int offset, int num)
+    public static KnapsackItem Create(int type, int offset = 0, int num = 0)
     {
         KnapsackItem item = new KnapsackItem();
         item.SetItemType(type);

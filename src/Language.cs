@@ -1,4 +1,3 @@
-using baseObj;
 
 
 /// <summary>

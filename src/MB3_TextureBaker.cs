@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Rendering;
 using System.Collections.Generic;
-using DigitalOpus.MB.Core;
 
 /// <summary>
 /// Unity's serializer skips Dictionary fields, so mat2rect_map is not saved with this object.

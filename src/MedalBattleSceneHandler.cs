@@ -1,5 +1,4 @@
 using UnityEngine;
-using Model;
 using Base;
 
 public class MedalBattleSceneHandler {

@@ -54,15 +54,20 @@ public class NGUIUtility
 
     public static UISprite SetAtlas(string atlasName, Transform trans, string spriteName, bool makePixelPerfect = true)
     {
+        GameObject atlasGO = AssetBundleLoad.Instance.LoadObject<GameObject>(atlasName, ".prefab");
+        return SetAtlas(atlasGO != null ? atlasGO.GetComponent<UIAtlas>() : null, trans, spriteName, makePixelPerfect);
+    }
+
+    public static UISprite SetAtlas(UIAtlas atlas, Transform trans, string spriteName, bool makePixelPerfect = true)
+    {
         UISprite sprite = trans.GetComponent<UISprite>();
         if (sprite == null)
         {
             return null;
         }
-        GameObject atlasGO = AssetBundleLoad.Instance.LoadObject<GameObject>(atlasName, ".prefab");
-        if (atlasGO != null)
+        if (atlas != null)
         {
-            sprite.atlas = atlasGO.GetComponent<UIAtlas>();
+            sprite.atlas = atlas;
         }
         sprite.spriteName = spriteName;
         if (makePixelPerfect)

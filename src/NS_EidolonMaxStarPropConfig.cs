@@ -1,5 +1,4 @@
 using UnityEngine; 
-using LitJson;
 
 /// <summary>
 /// @Desc: 英灵最大化加点配置类

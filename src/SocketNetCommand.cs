@@ -12,6 +12,9 @@ public class SocketNetCommand : NetCommand{
 		public const short REQ_HEADICON_LIST = NetProtocol.ON_GET_UNLOCK_ICONS;
 		public const short REQ_MODIFY_HEADICON = NetProtocol.ON_MODIFY_HEAD;
 		public const short REQ_MODIFY_NAME = NetProtocol.ON_MODIFY_NAME;
+		public const short REQ_ICON_UNLOCK = NetProtocol.ON_UNLOCK_ICONS;
+		public const short REQ_PROBLEM_BACK = NetProtocol.ON_SEND_PROBLEM;
+		public const short REQ_TITLE_TYPE = NetProtocol.ON_SET_TITLE_TYPE;
 	}
 	
 	private bool isSign_;

@@ -5,6 +5,8 @@ using System.Collections.Generic;
 /// </summary>
 public class StoryUIConfig
 {
+	public const int QY_TYPE = Base.StoryUIManager.NORMAL_STORY_TYPE;
+	public const int JK_TYPE = Base.StoryUIManager.DIFFICULTY_STORY_TYPE;
 
 	/// <summary>
 	/// Configuration for one story stage; Init must run before chapter, level number or enemy tier

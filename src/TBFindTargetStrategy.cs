@@ -122,7 +122,7 @@ public class TBFindTargetStrategy
     // FindTargetType is declared. Adding or moving members can send a type to the wrong finder.
     if (findTargetType >= FindTargetType.self && findTargetType <= FindTargetType.teammateLowestHp || (findTargetType == FindTargetType.teammateBehindRow || findTargetType == FindTargetType.teammateFrontRow || findTargetType <= FindTargetType.teammate6 && findTargetType >= FindTargetType.teammate1))
       return this.FindTeamMates(castAgent, findTargetType, targetNum);
-    if (findTargetType >= FindTargetType.enemyFront && findTargetType <= FindTargetType.enemyBehindRow)
+    if (findTargetType >= FindTargetType.enemyGobal && findTargetType <= FindTargetType.enemyLowestHp)
       return this.FindEnemys(castAgent, findTargetType, targetNum);
     // teammateColumn is sent to FindColumnEnemys, so it hits enemies in a column. Unmatched types
     // return null.
@@ -377,7 +377,7 @@ public class TBFindTargetStrategy
   protected System.Collections.Generic.List<TBLogicAgent> FindEnemys(TBLogicAgent agent, FindTargetType findType, int num)
   {
     System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList1 = this.FindEnemys(agent);
-    if (findType >= FindTargetType.enemyFront && findType <= FindTargetType.enemyGobal)
+    if (findType >= FindTargetType.enemyGobal && findType <= FindTargetType.enemyBehind)
     {
       // A request for at least as many targets as there are living enemies returns them all, with
       // no row preference applied.

@@ -1,14 +1,8 @@
 using System;
 using Holoville.HOTween;
 using UnityEngine;
-using gprotobuf;
 using Base;
-using ObdaVel.GuideDragon.UtilityGlobal;
 using System.IO;
-using LuaFramework;
-using BJOTA;
-using LitJson;
-using BaseHotFix.Extentions;
 /// <summary>
 /// Routes battle callbacks for a trial battle; every outcome returns the player to the main scene
 /// with one of two panels open.

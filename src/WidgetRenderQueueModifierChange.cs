@@ -21,7 +21,7 @@ public class WidgetRenderQueueModifierChange : MonoBehaviour
     public UIWidget widget;
     private bool mIsDivide = false;
 
-    public static WidgetRenderQueueModifierChange AddIfNull(GameObject go, UIWidget widget, int offset, bool isDivide = false)
+    public static WidgetRenderQueueModifierChange AddIfNull(GameObject go, UIWidget widget, int offset = 0, bool isDivide = false)
     {
         WidgetRenderQueueModifierChange ret = null;
         // Returns null when either argument is null; callers must check before use.

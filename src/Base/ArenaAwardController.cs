@@ -157,7 +157,7 @@ public class ArenaAwardController
     {
         GameObject panelGo = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH); //创建当前界面
 
-        ArenaAwardController awardController = Base.BaseBehavior.GetControllerObj<ArenaAwardController>(panelGo);
+        ArenaAwardController awardController = BaseBehavior.GetControllerObj<ArenaAwardController>(panelGo);
 
         return awardController;
     }
@@ -408,7 +408,7 @@ public class ArenaAwardItem
         GameObject temp = NGUITools.AddChild(parent, preItem);
         temp.SetActive(true);
         ArenaAwardItem temClass =
-                    Base.BaseBehavior.GetControllerObj<ArenaAwardItem>(temp);
+                    BaseBehavior.GetControllerObj<ArenaAwardItem>(temp);
         temClass.Init();
         return temClass;
     }

@@ -976,7 +976,7 @@ namespace Base
                 // loop, so only the newest one keeps toggling tips.
                 mBehavior.StartCoroutine(ShowSignature());
 
-                GuidePause.SetReady(mBehavior.gameObject);
+                GuidePause.SetReady(mBehavior.gameObject, true);
                 isLoadModel = false;
             }
         }
@@ -1161,7 +1161,7 @@ namespace Base
                 mCkYx.SetActive(false);
                 this.mBehavior.StartCoroutine(SetOpponentsInfo());
             });
-            arenaRandomOpponentReqCmd.SetIsConfigRequest();
+            arenaRandomOpponentReqCmd.SetIsConfigRequest(true);
             arenaRandomOpponentReqCmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             arenaRandomOpponentReqCmd.AddField("count", GlobalConfig.GetInstance().GetArenaLogsShowCount());
             arenaRandomOpponentReqCmd.AddField("lastLogTime", GlobalConfig.GetInstance().GetArenaLastLogTime());

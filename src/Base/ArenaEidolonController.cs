@@ -139,7 +139,7 @@ namespace Base
 		public static ArenaEidolonController Create()
 		{
 			GameObject box = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
-			ArenaEidolonController controller = Base.BaseBehavior.GetControllerObj<ArenaEidolonController>(box);
+			ArenaEidolonController controller = BaseBehavior.GetControllerObj<ArenaEidolonController>(box);
 			return controller;
 		}
 

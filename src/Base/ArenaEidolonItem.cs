@@ -35,7 +35,7 @@ namespace Base
 		{
 			GameObject go = NGUITools.AddChild(parent, preItem);
 			go.SetActive(true);
-			ArenaEidolonItem item = Base.BaseBehavior.GetControllerObj<ArenaEidolonItem>(go);
+			ArenaEidolonItem item = BaseBehavior.GetControllerObj<ArenaEidolonItem>(go);
 			return item;
 		}
 		

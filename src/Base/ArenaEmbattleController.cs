@@ -122,7 +122,7 @@ namespace Base
 		public static ArenaEmbattleController Create(ArenaController arenaC)
 		{
 			GameObject box = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
-			ArenaEmbattleController controller = Base.BaseBehavior.GetControllerObj<ArenaEmbattleController>(box);
+			ArenaEmbattleController controller = BaseBehavior.GetControllerObj<ArenaEmbattleController>(box);
 			// Only stores the arena controller; the public Init() that builds the slots is a
 			// separate step.
 			controller.Init(arenaC);

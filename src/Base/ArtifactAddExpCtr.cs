@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using pbdelegate;
 using SystemDelegate;
 using UnityEngine;
 

@@ -162,7 +162,7 @@ namespace Base
         private void ChangeaAssistId(string uid)
         {
             mChangeId = uid;
-            SocketNetCommand command = new SocketNetCommand((short)CommandID.ARTIFACT_ASSIST, SuccessAssist, FailAssist);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ARTIFACT_ASSIST, SuccessAssist, FailAssist);
 			command.AddField("id", uid);
             command.AddField("assistId", curEidolonId);
             SocketManager.GetInstance().Send(command);

@@ -102,7 +102,7 @@ namespace Base
             if (isClickLineup) return;
             isClickLineup = true;
 
-            SocketNetCommand command = new SocketNetCommand((short)CommandID.ARTIFACT_LINEUP, SuccessLineup, FaillLineup);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ARTIFACT_LINEUP, SuccessLineup, FaillLineup);
 			// Sending an empty id removes the current relic from the lineup; any other id puts
 			// this relic in.
 			if (EmbattleManager.GetInstance().lineupArtifact == mArtifactUid)

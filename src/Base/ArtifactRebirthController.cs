@@ -210,7 +210,7 @@ namespace Base
             }
 
             // Success and failure share one handler; it checks sc itself.
-            SocketNetCommand command = new SocketNetCommand((short)NetDataType.ARTIFACT_RECYCLE, new NetDelegate(RecycleSuccess), new NetDelegate(RecycleSuccess));
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ARTIFACT_RECYCLE, new NetDelegate(RecycleSuccess), new NetDelegate(RecycleSuccess));
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             command.AddField("ids", contentJson);
             SocketManager.GetInstance().Send(command);

@@ -416,7 +416,7 @@ namespace Base
 
             // The server reply drives the refresh: success rebuilds from the returned artifact
             // data, and failure re-inits to drop any progress shown only on the client.
-            SocketNetCommand headCmd = new SocketNetCommand((short)NetMsgID.ID.Artifact_StepUp_CS, SuccessEnchant, FailEnchant);
+            SocketNetCommand headCmd = new SocketNetCommand(NetProtocol.ARTIFACT_STEP_UP, SuccessEnchant, FailEnchant);
             headCmd.AddField("id", mArtifactUid);
             headCmd.AddField("materials", data);
             SocketManager.GetInstance().Send(headCmd);

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
-using Steam;
-using DorberioBJNetwork.proto;
 
 namespace Base{
     /// <summary>

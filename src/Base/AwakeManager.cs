@@ -2,9 +2,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using SimpleJSON;
 using System.Collections;
-using DorberioBJNetwork.proto;
 
 namespace Base
 {

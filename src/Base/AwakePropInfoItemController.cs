@@ -1,4 +1,3 @@
-using DorberioBJNetwork.proto;
 using UnityEngine;
 
 namespace Base{

@@ -1,4 +1,3 @@
-using DorberioBJNetwork.proto;
 using System.Collections.Generic;
 
 namespace Base

@@ -1,4 +1,3 @@
-using omg;
 using UnityEngine;
 
 namespace Base

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using LuaInterface;
 
 namespace Base
 {
@@ -30,14 +29,14 @@ namespace Base
 
         protected void ListenerEvent()
         {
-            UIEventListener.Get(air.gameObject).onPress = OnPress;
-            UIEventListener.Get(air.gameObject).onClick = OnClickItem;
+            UIEventListener.Get(behavior_.gameObject).onPress = OnPress;
+            UIEventListener.Get(behavior_.gameObject).onClick = OnClickItem;
         }
 
         public void Init(string equipId)
         {
             ShowInfo(equipId, null);
-            air.gameObject.SetActive(true);
+            behavior_.gameObject.SetActive(true);
             SetItemName(equipId);
         }
 
@@ -50,7 +49,7 @@ namespace Base
                 HeroEquipmentInfo equipInfo = HeroManager.GetInstance().GetHeroInfoById(mInfoId);
                 if (equipInfo != null)
                 {
-                    air.gameObject.name = equipInfo.GetEquipmentId().ToString();
+                    behavior_.gameObject.name = equipInfo.GetEquipmentId().ToString();
                 }
             }
         }
@@ -58,7 +57,7 @@ namespace Base
         public void RefreshView(string equipId)
         {
             ShowInfo(equipId, null);
-            air.gameObject.SetActive(true);
+            behavior_.gameObject.SetActive(true);
             SetItemName(equipId);
         }
 
@@ -71,7 +70,7 @@ namespace Base
                 mStarPressTime = Time.realtimeSinceStartup;
                 // Each press starts a new coroutine; pressing again within the second can trigger
                 // the tip from the first timer.
-                air.StartCoroutine(OnPressYield());
+                behavior_.StartCoroutine(OnPressYield());
             }
         }
 

@@ -7,7 +7,6 @@ namespace Base
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
 
-    using LitJson;
 
     /// <summary>
     /// 引导数据管理器

@@ -1,6 +1,5 @@
 using UnityEngine;
 using SystemDelegate;
-using MelvaVel.Data;
 
 namespace Base
 {

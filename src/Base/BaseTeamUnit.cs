@@ -102,7 +102,7 @@ namespace Base
         {
             GameObject effectObj = AssetBundleLoad.Instance.CreateGameObject(EFFECT_PATH);
             NGUIUtility.SetParent(effectObj, unitIndexObj);
-            CharactorFactory.GetInstance().AdaptToParentShow(go);
+            CharactorFactory.GetInstance().AdaptToParentShow(go, false);
 
             NGUIUtility.SetParent(shadowObj, go);
             Transform sp = go.transform.Find("mainSceneShadowPos");

@@ -72,7 +72,7 @@ namespace Base
             {
                 for (int i = 0; i < items.Length; i++)
                 {
-                    KnapsackItemController.Create(mRewardPreItem, mItemParent.gameObject, items[i], isItemSource: true, useCostSource: true);
+                    KnapsackItemController.Create(mRewardPreItem, mItemParent.gameObject, items[i]);
                 }
                 return;
             }
@@ -86,7 +86,7 @@ namespace Base
                     if (i < items.Length)
                     {
                         mItemParent.transform.GetChild(i).gameObject.SetActive(true);
-                        BaseBehavior.GetControllerObj<KnapsackItemController>(mItemParent.transform.GetChild(i).gameObject).Refresh(items[i], isItemSource: true, useCostSource: true);
+                        BaseBehavior.GetControllerObj<KnapsackItemController>(mItemParent.transform.GetChild(i).gameObject).Refresh(items[i]);
                     }
                     else
                     {
@@ -103,11 +103,11 @@ namespace Base
                     if (i < mItemParent.transform.childCount)
                     {
                         mItemParent.transform.GetChild(i).gameObject.SetActive(true);
-                        BaseBehavior.GetControllerObj<KnapsackItemController>(mItemParent.transform.GetChild(i).gameObject).Refresh(items[i], isItemSource: true, useCostSource: true);
+                        BaseBehavior.GetControllerObj<KnapsackItemController>(mItemParent.transform.GetChild(i).gameObject).Refresh(items[i]);
                     }
                     else
                     {
-                        KnapsackItemController.Create(mRewardPreItem, mItemParent.gameObject, items[i], isItemSource: true, useCostSource: true);
+                        KnapsackItemController.Create(mRewardPreItem, mItemParent.gameObject, items[i]);
                     }
                 }
             }

@@ -1,6 +1,5 @@
 namespace Base
 {
-    using LitJson;
     /// <summary>
     /// Unlock requirements evaluated by GuideCondition.IsFulfil.
     /// </summary>

@@ -83,7 +83,7 @@ namespace Base
         //发送请求掠夺信息
         public void SendSearchPillageObjRequest()
         {
-            SocketNetCommand request = new SocketNetCommand(SocketCommand.Search_Pillage_Info, SearchPillageObjSucceed, SearchPillageObjFail);
+            SocketNetCommand request = new SocketNetCommand(NetProtocol.SEARCH_PLUNDER_OBJ, SearchPillageObjSucceed, SearchPillageObjFail);
             SocketManager.GetInstance().Send(request);
         }
 

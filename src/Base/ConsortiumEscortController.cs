@@ -188,7 +188,7 @@ namespace Base
         //请求升级商人
         public void SendUpgradeLevel()
         {
-            SocketNetCommand request = new SocketNetCommand(SocketCommand.Upgrade_Merchant_Level, UpgradeLevelSucceed);
+            SocketNetCommand request = new SocketNetCommand(NetProtocol.UP_BUSINESSMAN_LEVEL, UpgradeLevelSucceed);
             SocketManager.GetInstance().Send(request);
         }
         //请求升级商人反馈
@@ -241,7 +241,7 @@ namespace Base
         //请求开始护送
         public void SendBeginEscort()
         {
-            SocketNetCommand request = new SocketNetCommand(SocketCommand.Merchant_Pillage, BeginEscortSucceed, BeginEscortFail);
+            SocketNetCommand request = new SocketNetCommand(NetProtocol.ESCORT_GOODS, BeginEscortSucceed, BeginEscortFail);
             SocketManager.GetInstance().Send(request);
         }
 
@@ -416,7 +416,7 @@ namespace Base
         //请求立刻完成护送
         public void SendImmediatelyFinish()
         {
-            SocketNetCommand request = new SocketNetCommand(SocketCommand.Merchant_Immediate_Finish, FinishSucceed, FinishFail);
+            SocketNetCommand request = new SocketNetCommand(NetProtocol.IMMEDIATELY_FINISH, FinishSucceed, FinishFail);
             SocketManager.GetInstance().Send(request);
         }
         //请求立刻完成护送成功

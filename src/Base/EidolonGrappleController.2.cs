@@ -1,11 +1,7 @@
 using UnityEngine;
-using Scorpion.SoccerFootball;
 using SystemDelegate;
-using Scorpion;
 using System.Collections.Generic;
-using enumInt;
 using System;
-using Scorpion.BaseTools;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

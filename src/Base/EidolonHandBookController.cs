@@ -1,4 +1,3 @@
-using enum2int;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using cc.velteria.string_name.client;
 
 namespace Base
 

@@ -3,8 +3,6 @@ namespace Base
     using System;
 	using System.Collections;
     using System.IO;
-	using GameTool;
-	using JsonFx.Json;
 	using UnityEngine;
 
     /// <summary>

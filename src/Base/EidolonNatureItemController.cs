@@ -1,4 +1,3 @@
-using cc.velteria.string_name.client;
 using UnityEngine;
 namespace Base
 {

@@ -222,7 +222,7 @@ namespace Base
 			// An empty list gets a tip shown over the panel instead of an empty grid.
 			if(eidolonArray_.Count == 0)
 			{
-				ListIsNullTipControl.Create(LanguageManager.GetInstance().GetText("no_eidolon_can_reborn"), mBehavior.gameObject);
+				ListIsNullTipControl.Create(LanguageManager.GetInstance().GetText("no_eidolon_can_reborn"), mBehavior.gameObject, true);
 			}
 		}
 		//退出

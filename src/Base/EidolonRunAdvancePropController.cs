@@ -1,5 +1,4 @@
 using UnityEngine;
-using SDK.Lib;
 
 namespace Base
 {

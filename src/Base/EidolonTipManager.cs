@@ -265,7 +265,7 @@ namespace Base
                     }
                     else
                     {
-                        int id = item.Value.GetId();
+                        string id = item.Value.GetId();
                         // Builds a copy at the next step, only to read that step's cost. Only the
                         // first cost entry is checked against the knapsack.
                         HeroEquipmentInfo heroEquipmentInfo = new HeroEquipmentInfo(id, item.Value.GetEquipmentId()

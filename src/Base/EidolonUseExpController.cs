@@ -299,9 +299,9 @@ namespace Base {
 
         private void SendUseExpPotionCommand(int num, int eidolonId) {
             SocketNetCommand cmd = new SocketNetCommand(mBehavior, (short)21111, UseExpPotion, UseExpPotionFail);
-            cmd.AddField<int>("materialType", mItemId);
-            cmd.AddField<int>("num", num);
-            cmd.AddField<int>("eidolonId", eidolonId);
+            cmd.AddField("materialType", mItemId);
+            cmd.AddField("num", num);
+            cmd.AddField("eidolonId", eidolonId);
             SocketManager.GetInstance().Send(cmd);
         }
 

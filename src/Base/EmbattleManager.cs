@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using enum2int;
 using Newtonsoft.Json;
-using strange.extensions.context.impl;
 using UnityEngine;
 
 namespace Base
@@ -100,6 +98,7 @@ namespace Base
                 }
                 isFirstAdd = false;
                 var jsonData = BJUtility.ReadJsonFromFile(CONFIG_PATH);
+                embattlePointJson = jsonData;
 
                 if (jsonData == null)
                 {

@@ -386,11 +386,11 @@ namespace Base
 			short cmd;
 			if(mIsInvade)
 			{
-				cmd = (short)NetCmdType.GUILD_POINT_INVADE_MODIFY_TEAM;
+				cmd = NetProtocol.ON_GUILD_POINT_INVADE_LINEUP;
 			}
 			else
 			{
-				cmd = (short)NetCmdType.GUILD_POINT_RECOVER_MODIFY_TEAM;
+				cmd = NetProtocol.ON_GUILD_POINT_RECOVER_LINEUP;
 			}
 			SocketNetCommand command = new SocketNetCommand((MonoBehaviour)mBehavior,cmd, SuccessChangeBattleVal);
 			command.AddField("team",GetTeamJson());
@@ -626,7 +626,7 @@ namespace Base
 		}
 		protected void SendBuyResurgenceCount(GameObject go)
 		{
-			SocketNetCommand command = new SocketNetCommand((short)NetCmdType.GUILD_POINT_INVADE_BUY_RELIVE_COUNT, BuyResurgenceuccess);
+			SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_HGUILD_POINT_RELIVE, BuyResurgenceuccess);
 			SocketManager.GetInstance().Send(command);
 		}
 		protected void BuyResurgenceuccess(JsonValue json)
@@ -696,7 +696,7 @@ namespace Base
 			if(mIsInvade)
 			{
 				SocketNetCommand cmd = new SocketNetCommand(
-					(short)NetCmdType.GUILD_POINT_INVADE_INVADE_POINT, FightSuccess);
+					NetProtocol.ON_GUILD_POINT_INVADE, FightSuccess);
 				cmd.AddField("targetGpId", mPointInfo.GetPlayerInfoJo().Get("gpId") + "");
 				cmd.AddField("id", mPointInfo.GetId());
 				cmd.AddField("team", GetTeamJson());
@@ -705,7 +705,7 @@ namespace Base
 			else
 			{
 				SocketNetCommand cmd = new SocketNetCommand(
-					(short)NetCmdType.GUILD_POINT_INVADE_RECOVER, FightSuccess);
+					NetProtocol.ON_GUILD_POINT_RECOVER, FightSuccess);
 				// For a point owned by the player, the target id is the player's own id instead of
 				// the point owner's.
 				if(! mPointInfo.IsMine())

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LuaInterface;
 
 namespace Base
 {
@@ -78,7 +77,7 @@ namespace Base
             foreach (KnapsackItem item in costInfo.GetCostItems())
             {
                 // Coins are shown in the label by RefreshCostIconInfo, not as grid items.
-                if (item.GetItemType() == (int)ITEM_TYPE.COIN)
+                if (item.GetItemType() == (int)TYPE_CURRENCY_ID.GC_CURRENCY_COIN)
                 {
                     continue;
                 }
@@ -108,7 +107,7 @@ namespace Base
             foreach (KnapsackItem item in costInfo.GetCostItems())
             {
                 // With several coin entries the last wins; with none the label keeps its old text.
-                if (item.GetItemType() == (int)ITEM_TYPE.COIN)
+                if (item.GetItemType() == (int)TYPE_CURRENCY_ID.GC_CURRENCY_COIN)
                 {
                     moneyVal = item.GetOffset().ToString();
                     if (KnapsackManager.GetInstance().IsItemEnough(item))

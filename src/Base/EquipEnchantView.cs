@@ -255,7 +255,7 @@ namespace Base
                 Refresh(mData.GetEquipId());
                 return;
             }
-            SocketNetCommand command = new SocketNetCommand((short)GameCommand.ENCHANT_COND, SuccessEnchant, FailEnchant);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_EQUIP_ENCHANT, SuccessEnchant, FailEnchant);
             command.AddField("charactorId", mData.GetRole());
             command.AddField("id", mData.GetEquipId());
             command.AddField("materials", data);
@@ -307,7 +307,7 @@ namespace Base
         /// </summary>
         void FailEnchant(JsonValue json)
         {
-            if (json.Get("sc").GetInt() == (int)ExceptionCode.FIVE_ENHANCE_MAX)
+            if (json.Get("sc").GetInt() == NetStatusCode.HAS_HIGHEST_LEVEL_STEP)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("Equip_Enchant_MaxLv"), true);
             }

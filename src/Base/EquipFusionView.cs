@@ -1,7 +1,5 @@
-using Game;
 using System.Collections.Generic;
 using System;
-using BestHTTP.JSON;
 using UnityEngine;
 
 namespace Base{
@@ -210,13 +208,13 @@ namespace Base{
             // each grid is asked to reposition.
             DestoryChild(mCurProp);
             DestoryChild(mNextProp);
-            Dictionary<string, string> curAdditive = mFusionData.GetCurAdditiveProp();
-            Dictionary<string, string>.Enumerator itr1 = curAdditive.GetEnumerator();
+            List<KeyValuePair<string, string>> curAdditive = mFusionData.GetCurAdditiveProp();
+            List<KeyValuePair<string, string>>.Enumerator itr1 = curAdditive.GetEnumerator();
             while (itr1.MoveNext()){
                 HeroIntensifyItemController.Create(mPropItem, mCurProp, itr1.Current.Key, itr1.Current.Value, string.Empty);
             }
             this.mCurProp.GetComponent<UIGrid>().repositionNow = true;
-            Dictionary<string, string> nextAdditive = mFusionData.GetNextAdditiveProp();
+            List<KeyValuePair<string, string>> nextAdditive = mFusionData.GetNextAdditiveProp();
             // One arrow goes next to each next-star stat row. There are only four arrows, so rows
             // past the fourth get none.
             for (int i = 0; i < 4;i++){
@@ -226,7 +224,7 @@ namespace Base{
                     jiantou[i].gameObject.SetActive(false);
                 }
             }
-            Dictionary<string, string>.Enumerator itr2 = nextAdditive.GetEnumerator();
+            List<KeyValuePair<string, string>>.Enumerator itr2 = nextAdditive.GetEnumerator();
             while (itr2.MoveNext()){
                 HeroIntensifyItemController.Create(mPropItem, mNextProp, itr2.Current.Key, itr2.Current.Value, string.Empty);
             }

@@ -532,7 +532,7 @@ namespace Base
 			foreach (KnapsackItem item in costInfo) 
 			{
 				// Coins appear in the cost label, not as a grid item.
-				if(item.GetItemType()==ConstantManager.ItemType.COIN)
+				if(item.GetItemType()==(int)TYPE_CURRENCY_ID.GC_CURRENCY_COIN)
 				{
 					continue;
 				}
@@ -617,7 +617,7 @@ namespace Base
             string costStr;
             // White only when the cost is strictly below owned coins. An exact match is shown in
             // red, yet OnAdvanceMedal still lets it through.
-            if ((currentExp * rate) < KnapsackManager.GetInstance().GetItemNum(ConstantManager.ItemType.COIN))
+            if ((currentExp * rate) < KnapsackManager.GetInstance().GetItemNum((int)TYPE_CURRENCY_ID.GC_CURRENCY_COIN))
             {
                 costStr = GetColorStr(WIHITE, (currentExp * rate).ToString());
             }
@@ -627,7 +627,7 @@ namespace Base
             }
 
             costVal.text = costStr;
-            costIcon.spriteName = ConstantManager.ItemType.COIN.ToString();
+            costIcon.spriteName = ((int)TYPE_CURRENCY_ID.GC_CURRENCY_COIN).ToString();
         }
 
 		/// <summary>
@@ -741,9 +741,9 @@ namespace Base
 			if (IsCannotUpgrade()) {
 				return;
 			}
-			SocketNetCommand cmd = new SocketNetCommand((short)ConstantManager.HeroAction.HERO_EQUIPMENT_INTENSIFY, UpdateDataByIntensify);
-			cmd.AddField<string> ("id", mIntensifyCtrl.GetCurEquipId());
-			cmd.AddField<int> ("charactorId", mIntensifyCtrl.GetRoleId());
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_INTENSIFY_EQUIPMENT, UpdateDataByIntensify);
+			cmd.AddField("id", mIntensifyCtrl.GetCurEquipId());
+			cmd.AddField("charactorId", mIntensifyCtrl.GetRoleId());
 			SocketManager.GetInstance ().Send (cmd);
         }
 
@@ -795,9 +795,9 @@ namespace Base
 			{
 				GetMasterValue(mIntensifyCtrl.GetRoleId());
 			}
-			SocketNetCommand cmd = new SocketNetCommand((short)ConstantManager.HeroAction.HERO_EQUIPMENT_ADD_EXP,UpdateDataByIntensify);
-			cmd.AddField<string> ("id", mIntensifyCtrl.GetCurEquipId());
-			cmd.AddField<int> ("charactorId", mIntensifyCtrl.GetRoleId());
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_EQUIP_UPGRADE,UpdateDataByIntensify);
+			cmd.AddField("id", mIntensifyCtrl.GetCurEquipId());
+			cmd.AddField("charactorId", mIntensifyCtrl.GetRoleId());
 			SocketManager.GetInstance ().Send (cmd);
         }
 
@@ -816,7 +816,7 @@ namespace Base
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("MedalNeedMaterialTip"), true);
                 return;
             }
-            if (mMedalCostCoinVal > KnapsackManager.GetInstance().GetItemNum(ConstantManager.ItemType.COIN))
+            if (mMedalCostCoinVal > KnapsackManager.GetInstance().GetItemNum((int)TYPE_CURRENCY_ID.GC_CURRENCY_COIN))
             {
                 KnapsackBuyFactory.GetInstance().CreateBuyCoin();
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("knapsack_item_1001_not_enough_tip"), true);
@@ -824,11 +824,11 @@ namespace Base
             }
 
 
-            SocketNetCommand cmd = new SocketNetCommand(ProtoIndexDefine.RPG_MEDAL_STAR_ADD_OR_ADVANCE, AdvOver, MedalErrorCode.OnFail);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_ADVANCE_ORNAMENT, AdvOver, MedalErrorCode.OnFail);
 
-            cmd.AddField<string>("id", mIntensifyCtrl.GetMedalInfo().GetId());
-            cmd.AddField<int>("charactorId", mIntensifyCtrl.GetRoleId());
-            cmd.AddField<string>("materialIds", MedalManager.GetInstance().GetAdvanceMaterialJson());
+            cmd.AddField("id", mIntensifyCtrl.GetMedalInfo().GetId());
+            cmd.AddField("charactorId", mIntensifyCtrl.GetRoleId());
+            cmd.AddField("materialIds", MedalManager.GetInstance().GetAdvanceMaterialJson());
             SocketManager.GetInstance().Send(cmd);
         }
 
@@ -895,9 +895,9 @@ namespace Base
 			{
 				GetMasterValue(mIntensifyCtrl.GetRoleId());
 			}
-			SocketNetCommand cmd = new SocketNetCommand((short)ConstantManager.HeroAction.HERO_EQUIPMENT_ONE_KEY_ADD_EXP,UpdateDataByIntensify);
-			cmd.AddField<string> ("id", mIntensifyCtrl.GetCurEquipId());
-			cmd.AddField<int> ("charactorId", mIntensifyCtrl.GetRoleId());
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_ONEKEYINTENSIFY_EQUIPMENT,UpdateDataByIntensify);
+			cmd.AddField("id", mIntensifyCtrl.GetCurEquipId());
+			cmd.AddField("charactorId", mIntensifyCtrl.GetRoleId());
 			SocketManager.GetInstance ().Send (cmd);
         }
 
@@ -1001,7 +1001,7 @@ namespace Base
 				return true;
 			}
 			if (mIntensifyCtrl.IsNotEnoughMoney()) {
-				BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(GlobalConfig.GetKnapsackNotEnoughTip(ConstantManager.ItemType.COIN,true)),true);
+				BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(GlobalConfig.GetKnapsackNotEnoughTip((int)TYPE_CURRENCY_ID.GC_CURRENCY_COIN,true)),true);
 				return true;
 			}
 			return false;

@@ -800,7 +800,7 @@ namespace Base
                                                          {
                                                              CharactorFactory.GetInstance().AdaptToUIShow(timerGo);
                                                              EidolonConfig eidolonConfig = EidolonManager.GetInstance().GetEidolonConfig(id);
-                                                             if (eidolonConfig.GetStatus() == EidolonStatus.NOT_CATCH)
+                                                             if (eidolonConfig.GetStatus() == 2)
                                                              {
                                                                  EidolonInfo eidolonInfo = EidolonManager.GetInstance().GetEidolonInfoMapByEidolonID(id);
                                                                  if (eidolonInfo == null)

@@ -21,14 +21,14 @@ namespace Base
         /// </summary>
         protected override void InitModel()
         {
-            iconMountChildWidget = this.air.GetSprite("EquipTrain_Icon_Sprite");
-            starLabel = this.air.GetLabel("EquipTrain_Star_Label");
-            putedSign = this.air.GetCtrl("EquipTrain_Puted_Sprite");
+            iconMountChildWidget = this.behavior_.GetSprite("EquipTrain_Icon_Sprite");
+            starLabel = this.behavior_.GetLabel("EquipTrain_Star_Label");
+            putedSign = this.behavior_.GetCtrl("EquipTrain_Puted_Sprite");
             this.putedSign.SetActive(false);
-            checkedSign = this.air.GetCtrl("EquipTrain_Selected_Sprite");
+            checkedSign = this.behavior_.GetCtrl("EquipTrain_Selected_Sprite");
             this.checkedSign.SetActive(false);
-            intensifyLv = this.air.GetLabel("EquipTrain_IntensifyLv");
-            this.maskSign = air.GetCtrl("EquipTrain_Icon_Site").GetComponent<UIWidget>();
+            intensifyLv = this.behavior_.GetLabel("EquipTrain_IntensifyLv");
+            this.maskSign = behavior_.GetCtrl("EquipTrain_Icon_Site").GetComponent<UIWidget>();
         }
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace Base
         {
             UnityEngine.GameObject obj = NGUITools.AddChild(parent, preObj);
             obj.SetActive(true);
-            var ctrl = GetControllerObj<EquipTrainItemView>(obj);  
+            var ctrl = BaseBehavior.GetControllerObj<EquipTrainItemView>(obj);  
             return ctrl;
         }
 
@@ -70,12 +70,12 @@ namespace Base
 
         public void HideMe()
         {
-            air.gameObject.SetActive(false);
+            behavior_.gameObject.SetActive(false);
         }
 
         public void ShowMe()
         {
-            air.gameObject.SetActive(true);
+            behavior_.gameObject.SetActive(true);
         }
     }
 }

@@ -16,10 +16,10 @@ namespace Base
 
         protected override void InitModel()
         {
-            iconMountChildWidget = air.GetSprite("Equip_Mat_Icon");
-            starLabel = air.GetLabel("Equip_Mat_Star");
-            intensifyLv = air.GetLabel("Equip_Mat_Intensify_Lab");
-            lightAddSign = air.GetCtrl("Mat_Add_Sign");
+            iconMountChildWidget = behavior_.GetSprite("Equip_Mat_Icon");
+            starLabel = behavior_.GetLabel("Equip_Mat_Star");
+            intensifyLv = behavior_.GetLabel("Equip_Mat_Intensify_Lab");
+            lightAddSign = behavior_.GetCtrl("Mat_Add_Sign");
         }
 
         /// <summary>
@@ -30,7 +30,7 @@ namespace Base
         {
             UnityEngine.GameObject obj = AssetBundleLoad.Instance.CreateGameObject(EQUIP_TRAIN_MAT_PATH);
             NGUIUtility.SetParent(obj, parent);
-            var ctrl = GetControllerObj<EquipTrainMatItemController>(obj);
+            var ctrl = BaseBehavior.GetControllerObj<EquipTrainMatItemController>(obj);
             return ctrl;
         }
         #endregion

@@ -20,12 +20,12 @@ namespace Base
 
         protected override void InitModel()
         {
-            iconMountChildWidget = air.GetSprite("Equip_Target_Icon");
-            starLabel = air.GetLabel("Equip_Target_Star");
-            intensifyLv = air.GetLabel("Equip_Target_Intensify_Lab");
-            lightAddSign = air.GetCtrl("Add_Sign_Light");
-            bgSign = air.GetCtrl("Add_Sign_Bg_1");
-            dieAddSign = air.GetCtrl("Add_Sign_Die");
+            iconMountChildWidget = behavior_.GetSprite("Equip_Target_Icon");
+            starLabel = behavior_.GetLabel("Equip_Target_Star");
+            intensifyLv = behavior_.GetLabel("Equip_Target_Intensify_Lab");
+            lightAddSign = behavior_.GetCtrl("Add_Sign_Light");
+            bgSign = behavior_.GetCtrl("Add_Sign_Bg_1");
+            dieAddSign = behavior_.GetCtrl("Add_Sign_Die");
  
         }
 
@@ -33,7 +33,7 @@ namespace Base
         {
             UnityEngine.GameObject obj = AssetBundleLoad.Instance.CreateGameObject(TARGET_ITEM_PATH);
             NGUIUtility.SetParent(obj, parent);
-            var ctrl = GetControllerObj<EquipTrainTargetItemController>(obj);
+            var ctrl = BaseBehavior.GetControllerObj<EquipTrainTargetItemController>(obj);
             return ctrl;
         }
         #endregion

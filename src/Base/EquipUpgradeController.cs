@@ -277,7 +277,7 @@ namespace Base
             {
                 return true;
             }
-            KnapsackItem[] items = costInfo.GetCostItems();
+            KnapsackItem[] items = costInfo.GetCostItems().ToArray();
             for (int i = 0; i < items.Length; ++i)
             { 
                  if(!KnapsackManager.GetInstance().IsItemEnough(items[i]))

@@ -350,7 +350,7 @@ namespace Base {
 		/// 升级装备请求
 		/// </summary>
 		public void OnUpgrade() {
-			SocketNetCommand cmd = new SocketNetCommand((short)netProtocol.EQUIP_UPGRADE_CS, SuccessNetUpgrade);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_EQUIP_UPGRADE, SuccessNetUpgrade);
 			cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
 			cmd.AddField("ids", mUpgrade.GetMatJsonData());
 			SocketManager.GetInstance().Send(cmd);

@@ -71,9 +71,9 @@ namespace Base {
 
             HeroEquipmentConfig config = HeroManager.GetInstance().GetEquipmentByType(mEquipType);
             SocketNetCommand cmd = new SocketNetCommand((short)25022, this.OnSuccess, this.OnFail);
-            cmd.AddField<int>("suitId", config.GetSuitId());
-            cmd.AddField<int>("category", config.GetCategory());
-            cmd.AddField<int>("num", mBuyKnapsackItemNum);
+            cmd.AddField("suitId", config.GetSuitId());
+            cmd.AddField("category", config.GetCategory());
+            cmd.AddField("num", mBuyKnapsackItemNum);
             SocketManager.GetInstance().Send(cmd);
         }
 

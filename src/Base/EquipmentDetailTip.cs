@@ -477,7 +477,7 @@ namespace Base{
             MedalInfo medalInfo = MedalManager.GetInstance().GetMedalInfoById(mEquipId);
             if (info != null) {
                 
-                NavigationStepData step = NavigationDataManager.instance.GetNavPathConfig((int)NavigationStepID.NAV_NEW_BEGINNER_GUIDE_ID_102);
+                NavigationStepData step = NavigationDataManager.instance.GetNavPathConfig(NavigationId.EquipIntensify);
                 if (step != null && !GuideCondition.IsFulfil(step.conditionConfig, true)) {
                     return false;
                 }

@@ -206,7 +206,7 @@ namespace Base
             // and new battle props side by side.
             GetOldInfo();
             bg.gameObject.SetActive(true);
-            NavigationStepData stepData = NavigationDataManager.instance.GetNavPathConfig(NavigationType.OnePunchMan);
+            NavigationStepData stepData = NavigationDataManager.instance.GetNavPathConfig(NavigationId.EquipIntensify);
             if (stepData != null)
             {
                 // If a guide condition is set up and not met, nothing is sent. The background has
@@ -229,7 +229,7 @@ namespace Base
             // Unlike enhance, upgrade reads the mastery levels before the guide check and passes
             // false rather than true as the second argument.
             GetMasterValue(mRoleId);
-            NavigationStepData stepData = NavigationDataManager.instance.GetNavPathConfig(NavigationType.OnePunchMan);
+            NavigationStepData stepData = NavigationDataManager.instance.GetNavPathConfig(NavigationId.EquipIntensify);
             if (stepData != null)
             {
                 if (!GuideCondition.IsFulfil(stepData.conditionConfig, false))

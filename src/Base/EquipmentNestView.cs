@@ -323,10 +323,10 @@ namespace Base
                 starLabel.gameObject.SetActive(false);
                 SetMedalStar(0, false);
 
-                if (aiq != null)
+                if (iconView_ != null)
                 {
-                    GameObject.Destroy(aiq.gameObject);
-                    aiq = null;
+                    GameObject.Destroy(iconView_.gameObject);
+                    iconView_ = null;
                 }
                 intensifyLv.gameObject.SetActive(false);
                 yield break;
@@ -334,17 +334,17 @@ namespace Base
 
             starLabel.gameObject.SetActive(false);
 
-            if (aiq != null)
+            if (iconView_ != null)
             {
-                GameObject.Destroy(aiq.gameObject);
-                aiq = null;
+                GameObject.Destroy(iconView_.gameObject);
+                iconView_ = null;
             }
 
             // The icon is sized and layered to match the placeholder widget, and the placeholder
             // is then hidden.
-            aiq = KnapsackManager.GetInstance().CreateIconBgView(mCurMedalInfo.GetMedalId(), iconMount);
-            aiq.SetDepth(iconMountChildWidget.depth);
-            aiq.RefreshSize(iconMountChildWidget.width, iconMountChildWidget.height);
+            iconView_ = KnapsackManager.GetInstance().CreateIconBgView(mCurMedalInfo.GetMedalId(), iconMount);
+            iconView_.SetDepth(iconMountChildWidget.depth);
+            iconView_.RefreshSize(iconMountChildWidget.width, iconMountChildWidget.height);
             iconMountChildWidget.gameObject.SetActive(false);
             int starNum = mCurMedalInfo.GetStar();
             SetMedalStar(starNum, true);
@@ -420,10 +420,10 @@ namespace Base
 			intensifyLv.gameObject.SetActive(false);
 			starLabel.gameObject.SetActive(false);
             SetMedalStar(0,false);
-			if(aiq != null)
+			if(iconView_ != null)
 			{
-				GameObject.Destroy(aiq.gameObject);
-				aiq = null;
+				GameObject.Destroy(iconView_.gameObject);
+				iconView_ = null;
 			}
             iconMountChildWidget.gameObject.SetActive(false);
 		}

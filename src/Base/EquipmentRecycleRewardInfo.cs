@@ -1,7 +1,6 @@
 using System.Runtime;
 using System;
 using System.Collections.Generic;
-using Config;
 using System.IO;
 using SystemDelegate; 
 

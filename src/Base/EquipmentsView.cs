@@ -1,6 +1,4 @@
 using UnityEngine;
-using Config;
-using Config.ConfigCsvLoader;
 
 namespace Base
 {

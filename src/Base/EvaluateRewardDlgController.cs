@@ -1,7 +1,5 @@
 namespace Base
 {
-    using GameTool;
-    using JsonFx.Json;
     using System.IO;
     using System.Runtime.CompilerServices;
     using UnityEngine;
@@ -102,7 +100,7 @@ namespace Base
             for (int i = 0; i < this.mRewardInfo.GetItems().Count; i++)
             {
                 GameObject go = KnapsackItemController.Create(this.preTaskItemObj, this.rewardParent, this.mRewardInfo.GetItems()[i], false, false);
-                go.GetComponent<LSharpBehavior>().CallMethod("RefreshSmallAtlas", new object[] { true });
+                go.GetComponent<LSharpBehavior>().CallMethod("RefreshSmallAtlas", true);
             }
             this.rewardParent.GetComponent<UIGrid>().Reposition();
         }

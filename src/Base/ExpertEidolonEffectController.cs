@@ -1,6 +1,5 @@
 namespace Base
 {
-	using GameTool;
 	using UnityEngine;
 
     /// <summary>

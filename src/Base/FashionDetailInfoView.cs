@@ -78,7 +78,7 @@ namespace Base
 			mIconView.Refresh(mData.GetFashionId(),false);
 			// Sprite names are built from the EidolonQuality enum name plus "_small", so quality
 			// values must match that enum.
-			mQualitySprite.spriteName = ((Base.EidolonQuality)mData.GetFashionQuality()).ToString()+"_"+ "small";
+			mQualitySprite.spriteName = ((EidolonQuality)mData.GetFashionQuality()).ToString()+"_"+ "small";
 			mQualitySprite.MakePixelPerfect();
 			mLvLab.text = mData.GetFashionLv().ToString();
 			mQualityLab.text = mData.GetFashionQualityName();

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using SystemDelegate;
 using SDS = SystemDelegate;
-using SMNG = Base.SocketManager;
 using Base;
-using Apollo;
 
 namespace Base
 {

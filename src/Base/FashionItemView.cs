@@ -3,7 +3,6 @@ using UnityEngine;
 using SystemDelegate;
 
 using Base;
-using Apollo;
 
 namespace Base
 {

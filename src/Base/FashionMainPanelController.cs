@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Base;
-using Apollo;
 using SystemDelegate;
 
 namespace Base

@@ -1,5 +1,4 @@
 using UnityEngine;
-using enum2int;
 
 namespace Base
 {

@@ -1,7 +1,6 @@
 namespace Base
 {
 	using System.Collections.Generic;
-	using UI;
 	using UnityEngine;
 
 	/// <summary>

@@ -186,7 +186,7 @@ namespace Base
         /// </summary>
         public void RefreshNetInit()
         {
-            SocketNetCommand cmd = new SocketNetCommand(mBehaivor, (short)NetCommand.FRIEND_LOGIN, LoadFriendInfo);
+            SocketNetCommand cmd = new SocketNetCommand(mBehaivor, (short)NetProtocol.ON_LOAD_FRIEND_INFO, LoadFriendInfo);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             SocketManager.GetInstance().Send(cmd);
         }

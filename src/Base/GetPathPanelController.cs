@@ -2,7 +2,6 @@ namespace Base
 {
     using System.IO;
 	using System.Collections.Generic;
-	using GameTool;
 	using UnityEngine;
 
     /// <summary>

@@ -218,7 +218,7 @@ namespace Base
             if (mGuideViewObj == null)
             {
                 mGuideViewObj = AssetBundleLoad.Instance.CreateGameObject("Panel_NewGuide");
-                GuideView mGuideView = GuideView.GetControllerObj<GuideView>(mGuideViewObj);
+                GuideView mGuideView = BaseBehavior.GetControllerObj<GuideView>(mGuideViewObj);
             }
         }
 

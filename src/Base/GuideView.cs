@@ -564,7 +564,7 @@ namespace Base
         /// for any network command that click sent. isWaitingNet drops repeat clicks until that
         /// finishes.
         /// </summary>
-        public void OnClickStep(GameObject obj)
+        public void OnClickStep(GameObject obj = null)
         {
             if (mGuideViewModel == null)
             {

@@ -170,23 +170,23 @@ namespace Base
             int errorId = json.Get("sc").GetInt();
             // The generic failure text is used for any status code not matched below.
             string text = GuildLanguageString.GetInstance().tip_create_guild_fail;
-            if (errorId == (int)StatusCode.SC_SOCIETY_NAME_SENSITIVE)   //名字是非法敏感词组成的
+            if (errorId == NetStatusCode.GUILD_NAME_HAVE_RISKWORD)   //名字是非法敏感词组成的
             {
                 text = GuildLanguageString.GetInstance().tip_guild_name_contain_sensitive_word;
             }
-            else if (errorId == (int)StatusCode.SC_SOCIETY_DESC_SENSITIVE)  //描述是非法敏感词组成的
+            else if (errorId == NetStatusCode.GUILD_DESC_HAVE_RISKWORD)  //描述是非法敏感词组成的
             {
                 text = GuildLanguageString.GetInstance().tip_guild_desc_contain_sensitive_word;
             }
-            else if (errorId == (int)StatusCode.SC_SOCIETY_HAS_ALREADY_IN) //已经存在公会，不能重复创建
+            else if (errorId == NetStatusCode.GUILD_ALREADY_JOIN_OTHER_GUILD) //已经存在公会，不能重复创建
             {
                 text = GuildLanguageString.GetInstance().tip_you_already_join_guild;
             }
-            else if (errorId == (int)StatusCode.SC_SOCIETY_NAME_REPEAT)  //名字重复
+            else if (errorId == NetStatusCode.GUILD_NAME_EXIST)  //名字重复
             {
                 text = GuildLanguageString.GetInstance().tip_guild_name_repeat;
             }
-            else if (errorId == (int)StatusCode.SC_SOCIETY_NAME_LENGTH_NOT_FIT)// 名字字符数不对
+            else if (errorId == NetStatusCode.GUILD_NAME_LENGTH_NOT_FIT)// 名字字符数不对
             {
                 text = GuildLanguageString.GetInstance().tip_name_length_not_fit;
             }

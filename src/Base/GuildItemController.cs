@@ -324,13 +324,13 @@ namespace Base
             // Any status code other than the two handled below shows the null_key text.
             string text = GuildLanguageString.GetInstance().null_key;
             int errorId = json.Get("sc").GetInt();
-            if (errorId == (int)StatusCode.SC_SOCIETY_IS_FULL)  //已达到最大人数
+            if (errorId == NetStatusCode.GUILD_MEMBER_NUM_LIMIT)  //已达到最大人数
             {
                 // The row is marked full locally, so the button disables without a re-fetch.
                 mGuildSimpleInfo.SetFullMember();
                 RefreshBtn();
                 text = GuildLanguageString.GetInstance().tip_guild_member_already_max;
-            }else if(errorId == (int)StatusCode.SC_COOL_TIME_QUIT_SOCIETY)  //冷却时间内不能入会
+            }else if(errorId == NetStatusCode.GUILD_EXIT_NOT_RECOVER)  //冷却时间内不能入会
             {
                 text = GuildLanguageString.GetInstance().tip_quit_guild_cool_time;
             }

@@ -3,7 +3,6 @@ namespace Base
     using System;
     using System.Collections.Generic;
     using UnityEngine;
-    using Module.Log;
     public class GuildLandOccupyController
     {
         private const string GUI_PATH = "GuildLandOccupyPanel";

@@ -115,17 +115,17 @@ namespace Base
 
         public enum MsgId
         {
-            SET_CREATE_GUILD,
-            APPLY_GUIlD_C,
-            CANCEL_APPLY_GUILD_C,
-            GUILD_APPLY_LIST,
-            GUILD_LEVEL_UP,
-            GUILD_CHANGE_NOTICE,
-            Guild_Point_Seek_Point,
-            Guild_Point_Target_Some,
-            denotationAttackRequest,
+            SET_CREATE_GUILD = NetProtocol.ON_CREATE_GUILD,
+            APPLY_GUIlD_C = NetProtocol.ON_APPLICATION_GUILD,
+            CANCEL_APPLY_GUILD_C = NetProtocol.ON_CANCEL_APPLY_GUILD,
+            GUILD_APPLY_LIST = NetProtocol.ON_GET_APPLY_GUILD_LIST,
+            GUILD_LEVEL_UP = NetProtocol.ON_GUILD_LEVEL_UP,
+            GUILD_CHANGE_NOTICE = NetProtocol.ON_CHANGE_NOTICE_GUILD,
+            Guild_Point_Seek_Point = NetProtocol.ON_GUILD_POINT_SEEK,
+            Guild_Point_Target_Some = NetProtocol.ON_GUILD_POINT_SEEK_SOMEONE,
+            denotationAttackRequest = NetProtocol.ON_BATTLE_GUILD_POINT_BOSS,
             gpHelpRecordInfoRequest,
-            revengeResultRequest,
+            revengeResultRequest = NetProtocol.ON_GUILD_POINT_BACK_PLAY,
             Guild_Point_Init = 23401
         }
     }

@@ -74,7 +74,7 @@ namespace Base
             {
                 // Checks HasLoadGuild first, so the submodule query only runs once guild data
                 // exists.
-                return GuildManager.GetInstance().HasLoadGuild() && GuildManager.GetInstance().HasOpenSubModule((int)(GuildSubModule.GUILD_SUBMODULE_COMBAT));
+                return GuildManager.GetInstance().HasLoadGuild() && GuildManager.GetInstance().HasOpenSubModule(GuildSubModule.GuildShop);
             }
         }
 

@@ -71,7 +71,7 @@ namespace Base
 			if (mBehavior.gameObject != null && mBehavior.gameObject.activeInHierarchy)
 			{
 				mBehavior.RecordUI(mEndliss.transform);
-				GuidePause.SetReady(mBehavior.gameObject);
+				GuidePause.SetReady(mBehavior.gameObject, true);
 			}
 		}
 

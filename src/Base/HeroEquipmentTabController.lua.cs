@@ -71,7 +71,7 @@ namespace Base
 		{
             // Tweens the width over dur seconds to the current width plus targetVal, e.g. 120
             // becomes 170 over 0.2s.
-            Holoville.HOTween.HOTween.To(toggleBg, dur, new Holoville.HOTween.Core.TweenParms().Prop("width", toggleBg.width + targetVal));
+            Holoville.HOTween.HOTween.To(toggleBg, dur, new Holoville.HOTween.TweenParms().Prop("width", toggleBg.width + targetVal));
 		}
 		public  void OnGetEquipmentData(UnityEngine.GameObject go)
 		{

@@ -92,7 +92,7 @@ namespace Base
 			// Equipment setup waits for the "NextFrame" event, so mEquipController stays null
 			// until WaitFrame runs. The tab handlers and RefreshEquipData depend on it.
 			mRoot.AddEventListener("NextFrame", this.WaitFrame, mBehavior.GetInstanceID().ToString());
-			EventNotificationCenter.GetInstance().AddListener(EventTipsKey.hero_tip_change, SetTips);
+			EventNotificationCenter.GetInstance().AddListener(SceneEvent.HERO_TIP_CHANGE, SetTips);
             // This handler is added here but not removed in OnDestroy. RefreshEffect therefore
             // checks mBehavior for null before it touches anything.
             HeroManager.GetInstance().onHeroInfoChangeDelEffect += RefreshEffect;
@@ -101,7 +101,7 @@ namespace Base
         public void OnDestroy()
         {
             // Only the tip listener is removed here.
-            EventNotificationCenter.GetInstance().RemoveListener(EventTipsKey.hero_tip_change, SetTips);
+            EventNotificationCenter.GetInstance().RemoveListener(SceneEvent.HERO_TIP_CHANGE, SetTips);
         }
 
 		private void ListenerEvent()

@@ -30,8 +30,8 @@ namespace Base
             foreach (HeroEquipmentEnum category in Enum.GetValues(typeof(HeroEquipmentEnum))){
             var emptyLst = new List<HeroEquipmentInfo>();
             mKnapsackModel.EquipCategorys[(Int32)category] = emptyLst;}
-            // The Empty slot holds every item, which makes it the all-items category.
-            mKnapsackModel.EquipCategorys[(Int32)HeroEquipmentEnum.Empty] = new List<HeroEquipmentInfo>(mKnapsackModel.Equips);
+            // The all slot holds every item, which makes it the all-items category.
+            mKnapsackModel.EquipCategorys[(Int32)HeroEquipmentEnum.all] = new List<HeroEquipmentInfo>(mKnapsackModel.Equips);
 		}
 		private void RefreshEquipList()
 		{

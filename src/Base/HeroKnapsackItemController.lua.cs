@@ -40,8 +40,8 @@ namespace Base
             if (infoId == String.Empty){
             intensifyLv.gameObject.SetActive(false);
             starLabel.gameObject.SetActive(false);
-            if (aiq != null){
-            aiq.gameObject.SetActive(false);}
+            if (iconView_ != null){
+            iconView_.gameObject.SetActive(false);}
             return ;}
             ShowInfo(infoId, null);
 		}

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine.UI;
-using TopBattle.Scene;
 using SystemDelegate;
 
 namespace Base
@@ -209,7 +207,7 @@ namespace Base
                 // Snapshots the hero before the advance, so the stats can be compared after the
                 // battle.
                 HeroManager.GetInstance().mOldAdvInfo = HeroManager.GetInstance().GetHeroInfo();
-                SocketNetCommand netCommand = new SocketNetCommand((short)TBProtoType.HERO_ADVANCE_3_CS, SuccessPromote, Fail);
+                SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_HERO_PROMOTE, SuccessPromote, Fail);
                 netCommand.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
                 // The fail token is always sent. An empty string stands for a fresh attempt, and a
                 // set token for a retry.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TopBattle.Scene;
 using SystemDelegate;
 
 namespace Base
@@ -81,7 +80,7 @@ namespace Base
             {
                 return;
             }
-            SocketNetCommand netComand = new SocketNetCommand((short)TBProtoType.HERO_ADVANCE_ACCLERATE_WISH_TIME_CS, SuccessWish, FailWish);
+            SocketNetCommand netComand = new SocketNetCommand(NetProtocol.ON_PROMOTE_ADD_WISH, SuccessWish, FailWish);
             netComand.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             SocketManager.GetInstance().Send(netComand);
         }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using TopBattle.Scene;
 using SystemDelegate;
 
 namespace Base
@@ -367,7 +366,7 @@ namespace Base
 
 		private void OnNetClearWaitTime(GameObject go)
 		{
-			SocketNetCommand cmd = new SocketNetCommand((short)TBProtoType.HERO_ADVANCE_4_CLEAR_TIME_CS, SuccessClearWait, FailClearWait);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_HERO_PROMOTE_CLEAR_WAIT_TIME, SuccessClearWait, FailClearWait);
 			cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
 			SocketManager.GetInstance().Send(cmd);
 		}
@@ -482,7 +481,7 @@ namespace Base
 		{
 			// Snapshot used to broadcast the before and after battle stats once the reply arrives.
 			mOldHeroInfo = HeroManager.GetInstance().GetHeroInfo();
-			SocketNetCommand cmd = new SocketNetCommand((short)TBProtoType.HERO_ADVANCE_3_CS, SuccessPromote);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_HERO_PROMOTE, SuccessPromote);
 			cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
 			SocketManager.GetInstance().Send(cmd);
 		}

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using enum2int;
 
 namespace Base
 {

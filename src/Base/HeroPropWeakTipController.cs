@@ -1,7 +1,6 @@
 namespace Base
 {
     using System.IO;
-	using GameTool;
 	using UnityEngine;
 
     /// <summary>

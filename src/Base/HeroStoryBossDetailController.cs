@@ -1,5 +1,4 @@
 using UnityEngine;
-using Guide;
 using SystemDelegate;
 
 namespace Base

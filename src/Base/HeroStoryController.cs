@@ -314,7 +314,7 @@ namespace Base{
 
         private void OnEmBattle(GameObject go)
         {
-            OwnEmbattleUIController.Create((int)Operate_Type.OT_TRIAL, true);
+            OwnEmbattleUIController.Create(EmbattleType.attackTeams, true);
         }
 
         private void OnRule(GameObject go)

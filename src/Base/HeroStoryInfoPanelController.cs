@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SystemDelegate;
-using enum2int;
 
 namespace Base
 {
@@ -469,7 +468,7 @@ namespace Base
 
 		void SendQuickBattleCommand (GameObject btn)
 		{
-			SocketNetCommand cmd = new SocketNetCommand ((short)TCPGameServerCmdId.ID_21215, 
+			SocketNetCommand cmd = new SocketNetCommand (NetProtocol.ON_HEROSTORY_SWEEP, 
 				                       QuickBattleDone, QuickBattleDone);
 			cmd.AddField ("id", mHeroStoryInfo.menuId);
 			cmd.AddField ("storyId", mStoryDetailconfig.GetId ());
@@ -880,7 +879,7 @@ namespace Base
 				return;
 			}
 
-			SocketNetCommand cmd = new SocketNetCommand ((short)TCPGameServerCmdId.ID_21211,
+			SocketNetCommand cmd = new SocketNetCommand (NetProtocol.ON_CHALLENGE_BATTLA,
 				                       BattleSuccess, BattleFail);
 			cmd.AddField ("id", mHeroStoryInfo.menuId);
 			cmd.AddField ("storyId", mStoryDetailconfig.GetId ());

@@ -74,8 +74,8 @@ namespace Base{
 			canPutedSign.gameObject.SetActive (mSuitBLL.IsHaveCanDressEquip ());
 			intensifyLv.gameObject.SetActive (false);
 			starLabel.gameObject.SetActive (false);
-			if(aiq != null)
-				aiq.gameObject.SetActive (false);
+			if(iconView_ != null)
+				iconView_.gameObject.SetActive (false);
 			iconMountChildWidget.gameObject.SetActive (true);
 		}
 		

@@ -1,5 +1,4 @@
 namespace Base {
-    using CSharpCenterClient;
     using UnityEngine;
 
     /// <summary>

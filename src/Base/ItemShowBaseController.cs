@@ -318,7 +318,7 @@ namespace Base
         {
             // The request carries the store entry id, the item id sent as "type", and the current
             // store's server id. The reply goes to one of the two handlers below.
-            SocketNetCommand command = new SocketNetCommand((short)ProtoIndex.STORE_BUY_ITEM,
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_BUY_STORE_ITEM,
                 new SystemDelegate.NetDelegate(BuyStoreItemSucceed),
                 new SystemDelegate.NetDelegate(BuyStoreItemFail));
             command.AddField("id", mStoreInfo.GetId());

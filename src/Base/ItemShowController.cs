@@ -436,7 +436,7 @@ namespace Base
 
         private void SendBuyStoreItemRequest()
         {
-            SocketNetCommand command = new SocketNetCommand((short)ProtoIndex.STORE_BUY_ITEM,
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_BUY_STORE_ITEM,
                 new SystemDelegate.NetDelegate(BuyStoreItemSucceed),
                 new SystemDelegate.NetDelegate(BuyStoreItemFail));
             command.AddField("id", mStoreInfo.GetId());

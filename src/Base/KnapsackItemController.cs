@@ -1,8 +1,4 @@
 using UnityEngine;
-using DataConfig;
-using ProtoObject;
-using ProtoPublic;
-using BaseUtility;
 
 namespace Base {
 	public class KnapsackItemController {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
-using DataConfig;
-using ProtoPublic;
 
 namespace Base
 {

@@ -295,7 +295,7 @@ namespace Base
 		/// </summary>
 		public void OnGetMail(GameObject go)
 		{			
-			SocketNetCommand request = new SocketNetCommand(SocketCommand.MAIL_GET_ATTACHMENT_22107,
+			SocketNetCommand request = new SocketNetCommand(NetProtocol.ON_GET_ALL_MAIL,
 			                                                OnSuccessGetMail, 
 			                                                OnFaiGetMail);
 			request.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
@@ -439,7 +439,7 @@ namespace Base
 		public void SendDeleteMailRequest(bool isDeleteNoRead=false)
 		{
 			mIsDeleteNoRead = isDeleteNoRead;
-			SocketNetCommand request = new SocketNetCommand(SocketCommand.MAIL_DELETE_22108,
+			SocketNetCommand request = new SocketNetCommand(NetProtocol.ON_DELETE_ALL_MAIL,
 				                                                OnSuccessDeleteMail, 
 				                                                OnFailDeleteMail);
 			request.AddField("gpId", PlayerInfo.GetInstance().GetGpId());

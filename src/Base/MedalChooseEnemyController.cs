@@ -92,7 +92,7 @@ namespace Base
         {
             // The request carries the currently selected medal and piece ids, so those must be set
             // in MedalManager before this popup opens.
-            SocketNetCommand command = new SocketNetCommand((short)CommandID.ORNAMENT_SELECT_PLAYER_VALUE, LoadOver, MedalErrorCode.OnFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_LOAD_CAN_ROB_ENEMY, LoadOver, MedalErrorCode.OnFail);
             command.AddField("ornamentId",MedalManager.GetInstance().GetMedalConfig().GetId());
             command.AddField("pieceId", MedalManager.GetInstance().GetCurPieceId());
             SocketManager.GetInstance().Send(command);
@@ -141,7 +141,7 @@ namespace Base
 
         private void CallAddTime(int count)
         {
-            SocketNetCommand command = new SocketNetCommand((short)CommandID.ORNAMENT_ADD_PILLAGE_COUNT_VALUE, AddOver, MedalErrorCode.OnFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_BUY_ROB_TIME, AddOver, MedalErrorCode.OnFail);
             command.AddField("num",count);
             SocketManager.GetInstance().Send(command);
         }

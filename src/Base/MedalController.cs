@@ -185,7 +185,7 @@ namespace Base
         private void LoadMedalMaterial()
         {
             NGUIUtility.SetSprite(MedalManager.GetInstance().GetMedalConfig().GetId().ToString(), targetMedalIcon.transform);
-            SocketNetCommand command = new SocketNetCommand((short)CommandID.ORNAMENT_GET_PIECE_VALUE, OnLoadMaterialOver, MedalErrorCode.OnFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_LOAD_ORNAMENT_FRAGMENT, OnLoadMaterialOver, MedalErrorCode.OnFail);
             command.AddField("ornamentId", MedalManager.GetInstance().GetMedalConfig().GetId());
             SocketManager.GetInstance().Send(command);
         }
@@ -259,7 +259,7 @@ namespace Base
         //合成
         private void Compose()
         {
-            SocketNetCommand command = new SocketNetCommand((short)CommandID.ORNAMENT_COMPOSE_VALUE, ComposeOver, ComposeFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_COMPOSE_ORNAMENT, ComposeOver, ComposeFail);
             command.AddField("ornamentId", MedalManager.GetInstance().GetMedalConfig().GetId());
             SocketManager.GetInstance().Send(command);
         }
@@ -374,7 +374,7 @@ namespace Base
                 Currency.CreateNoEnoughCurrencyTip(GOLD_ITEM_ID);
                 return;
             }
-            SocketNetCommand command = new SocketNetCommand((short)CommandID.ORNAMENT_OPEN_AVOID_WAR_VALUE, OpenOver,MedalErrorCode.OnFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_PROTECT_FOR_BATTLE, OpenOver,MedalErrorCode.OnFail);
             SocketManager.GetInstance().Send(command);
         }
 
@@ -405,7 +405,7 @@ namespace Base
 
         private void CallAddTime(int count)
         {
-            SocketNetCommand command = new SocketNetCommand((short)CommandID.ORNAMENT_ADD_PILLAGE_COUNT_VALUE, AddOver,MedalErrorCode.OnFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_BUY_ROB_TIME, AddOver,MedalErrorCode.OnFail);
             command.AddField("num", count);
             SocketManager.GetInstance().Send(command);
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LitJson;
 using System;
 using System.Linq;
 
@@ -12,6 +11,19 @@ namespace Base
     /// </summary>
     public class OpButton
     {
+        public enum OP_BUTTON_TYPE
+        {
+            UPGRADE,
+        }
+
+        public enum CHOOSE_OP_MENU
+        {
+            MOVE,
+            INFO,
+            DISMANTLE,
+            UPGRADE,
+        }
+
         UIButton mBtn;
         UILabel mTitleLabel;
         UISprite mIconNotif;

@@ -1,10 +1,7 @@
 using UnityEngine;
 using System;
-using StaticData;
-using ConfigProto;
 using System.Collections;
 using System.Collections.Generic;
-using Config;
 using BattleUI;
 
 namespace Base

@@ -2,8 +2,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Knowledge;
-using SimpleJson;
 namespace Base
 {
 
@@ -403,7 +401,7 @@ namespace Base
                     mAwakeTipObj.SetActive(false);
                     return;
                 }
-                mLevelTipObj.SetActive(tipHandler.IsExpUp());
+                mLevelTipObj.SetActive(tipHandler.IsExpPotionCanUse());
                 mStarTipObj.SetActive(tipHandler.IsAdvance());
                 mSkillTipObj.SetActive(tipHandler.IsGiftUp());
                 mRuneTipObj.SetActive(tipHandler.IsRuneUp());

@@ -108,7 +108,7 @@ namespace Base
             {
                 for (int i = 0; i < data.rewards.Length; i++)
                 {
-                    KnapsackItemController.Create(mRewardPreItem, mItemParent.gameObject, data.rewards[i], isItemSource: true, useCostSource: true);
+                    KnapsackItemController.Create(mRewardPreItem, mItemParent.gameObject, data.rewards[i]);
                 }
                 return;
             }
@@ -121,7 +121,7 @@ namespace Base
                     if (i < data.rewards.Length)
                     {
                         mItemParent.transform.GetChild(i).gameObject.SetActive(true);
-                        BaseBehavior.GetControllerObj<KnapsackItemController>(mItemParent.transform.GetChild(i).gameObject).Refresh(data.rewards[i], isItemSource: true, useCostSource: true);
+                        BaseBehavior.GetControllerObj<KnapsackItemController>(mItemParent.transform.GetChild(i).gameObject).Refresh(data.rewards[i]);
                     }
                     else
                     {
@@ -137,11 +137,11 @@ namespace Base
                     if (i < mItemParent.transform.childCount)
                     {
                         mItemParent.transform.GetChild(i).gameObject.SetActive(true);
-                        BaseBehavior.GetControllerObj<KnapsackItemController>(mItemParent.transform.GetChild(i).gameObject).Refresh(data.rewards[i], isItemSource: true, useCostSource: true);
+                        BaseBehavior.GetControllerObj<KnapsackItemController>(mItemParent.transform.GetChild(i).gameObject).Refresh(data.rewards[i]);
                     }
                     else
                     {
-                        KnapsackItemController.Create(mRewardPreItem, mItemParent.gameObject, data.rewards[i], isItemSource: true, useCostSource: true);
+                        KnapsackItemController.Create(mRewardPreItem, mItemParent.gameObject, data.rewards[i]);
                     }
                 }
             }

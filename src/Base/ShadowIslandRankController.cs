@@ -37,7 +37,7 @@ namespace Base
             SocketNetCommand mNetCmd = new SocketNetCommand(SHADOW_ISLAND_RANK_CODE, GetRankSuccess);
             // Requests up to 50 leaderboard entries. The UI is filled when the reply arrives, not
             // at construction.
-            mNetCmd.AddField<int>("num", 50);
+            mNetCmd.AddField("num", 50);
             SocketManager.GetInstance().Send(mNetCmd);
 
             

@@ -2,7 +2,6 @@ namespace Base
 {
     using System.Collections.Generic;
     using UnityEngine;
-    using Common;
 
     /// <summary>
     /// Controller for the creature forum screen: fetches the official review and player reviews for

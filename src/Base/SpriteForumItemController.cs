@@ -1,7 +1,6 @@
 namespace Base
 {
     using UnityEngine;
-    using Common;
     using System;
 
     /// <summary>

@@ -163,7 +163,7 @@ namespace Base
                         return;
                     }
 
-                socketNet.AddField<int>("storyId", last.GetStoryId());
+                socketNet.AddField("storyId", last.GetStoryId());
                 Debug.Log(last.GetStoryId());
                 SocketManager.GetInstance().Send(socketNet);
             }

@@ -2,15 +2,10 @@ using System;
 using Random = UnityEngine.Random;
 using UnityEngine;
 using Newtonsoft.Json;
-using SimpleJson;
-using DataType;
 using System.Diagnostics;
 using System.IO;
 using System.Security.Cryptography;
 using Debug = UnityEngine.Debug;
-using Module.Log;
-using LitJson;
-using AheadExportFunction;
 
 namespace Base
 {
@@ -114,7 +109,7 @@ namespace Base
                 {
                     remainlowNum--;
                     messageLabel.text = remainlowNum.ToString();
-                    SocketNetCommand request = new SocketNetCommand((short)SocketCommand.USE_BAG_PROP, UseItemSucceed, UseItemFail);
+                    SocketNetCommand request = new SocketNetCommand(NetProtocol.ON_USE_PPPOTION, UseItemSucceed, UseItemFail);
                     request.AddField("materialType", (int)Constant.CURRENCY_TYPE_MINIPP);
                     request.AddField("num", 1);
                     SocketManager.GetInstance().Send(request);
@@ -127,7 +122,7 @@ namespace Base
                 {
                     remainhighNum--;
                     messageLabel.text = remainhighNum.ToString();
-                    SocketNetCommand request = new SocketNetCommand((short)SocketCommand.USE_BAG_PROP, UseItemSucceed, UseItemFail);
+                    SocketNetCommand request = new SocketNetCommand(NetProtocol.ON_USE_PPPOTION, UseItemSucceed, UseItemFail);
                     request.AddField("materialType", (int)Constant.CURRENCY_TYPE_MAXPP);
                     request.AddField("num", 1);
                     SocketManager.GetInstance().Send(request);
@@ -162,7 +157,7 @@ namespace Base
         {
             // The server reply is applied to the player's currencies first, so the stamina and
             // item counts read below are already updated.
-            RewardManager.GetInstance().ProcessCurrency(json, IS_MUSIC: true, WITHOUT_POP: false);
+            RewardManager.GetInstance().ProcessCurrency(json, true, false);
             if (mState == 2)
             {
                 // Updates the shared stamina label on the auto-play screen as current over max,

@@ -354,10 +354,10 @@ namespace Base
         private void CanGoToDifficul(bool isTip = false)
         {
             EventNotificationCenter.GetInstance().Broadcast<int, bool, SystemDelegate.BoolDelegate>(
-                eventName: "NavigationDataStoryEnoughEvent",
-                param1: DIFFICULTY_PATH_ID,
-                param2: isTip,
-                action: SetIsCanToDifficulty);
+                "NavigationDataStoryEnoughEvent",
+                DIFFICULTY_PATH_ID,
+                isTip,
+                SetIsCanToDifficulty);
         }
 
         private void SetIsCanToDifficulty(bool isEnough)

@@ -11,6 +11,8 @@ namespace Base
     {
         public const int NORMAL_STORY_TYPE = 1;
         public const int DIFFICULTY_STORY_TYPE = 2;
+        public const int STORY_TYPE_NORMAL = NORMAL_STORY_TYPE;
+        public const int STORY_TYPE_CHALLENGE = DIFFICULTY_STORY_TYPE;
         public const int NORMAL_STORY_SMALL_TYPE = 3;
         public const int MAX_SMALL_STORY_NUM = 130902;
         public const int MAX_STORY_NUM = 13;

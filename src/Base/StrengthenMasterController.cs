@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SystemDelegate;
-using Guide;
 
 
 namespace Base {

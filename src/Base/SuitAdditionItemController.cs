@@ -1,5 +1,4 @@
 using UnityEngine;
-using LitJson;
 
 namespace Base
 {

@@ -172,7 +172,7 @@ namespace Base
 			data.AddField("areaId", SessionManager.GetInstance().GetCurrentServerId());
 			data.AddField("accountType", SessionManager.GetInstance().GetAccountType());
 			data.AddField("goodId", this.mBuyGoodInfo.GetID());
-			data.AddField("storeId", (int)GamePlatform.GetInstance().GetStoreId());
+			data.AddField("storeId", GamePlatform.GetInstance().GetStoreId());
 			data.AddField("roleName",PlayerInfo.GetInstance().GetName());
 			SocketManager.GetInstance().Send(data);
 		}

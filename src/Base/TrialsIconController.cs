@@ -28,7 +28,7 @@ namespace Base
             mParentObj = parentObj;
             mItem = KnapsackItem.Create(mIconId, offset, 0);
             GameObject go = AssetBundleLoad.Instance.LoadObject<GameObject>("BaseNoNameKnapsackItem", ".prefab");
-            KnapsackItemController controller = KnapsackItemController.Create(go, mIconPar, mItem, false, false);
+            GameObject controller = KnapsackItemController.Create(go, mIconPar, mItem, false, false);
         }
 
         private void OnIconBtn(GameObject go)

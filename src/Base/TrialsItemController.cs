@@ -323,7 +323,7 @@ namespace Base
             {
                 // The story message takes priority; the level message shows only when the story
                 // condition passes.
-                if (!GuideCondition.IsStoryId(navigation.conditionConfig.storyId))
+                if (!GuideCondition.IsStoryId(navigation.conditionConfig.storyId, false))
                 {
                     StoryUIConfig storyConfig = StoryUIManager.GetInstance().GetConfig(navigation.conditionConfig.storyId, true);
                     string storyName = LanguageManager.GetInstance().GetText(storyConfig.GetName());
@@ -341,7 +341,7 @@ namespace Base
                     // The format receives the story type, chapter id and stage id in that order.
                     mUnlockLabel.text = string.Format(LanguageManager.GetInstance().GetText("trials_not_story"), storyType, storyConfig.GetChapterId(), storyConfig.GetLittleLevelId());
                 }
-                else if (!GuideCondition.IsLevel(navigation.conditionConfig.level))
+                else if (!GuideCondition.IsLevel(navigation.conditionConfig.level, false))
                 {
                     mUnlockLabel.text = string.Format(LanguageManager.GetInstance().GetText("no_level"), navigation.conditionConfig.level);
                 }

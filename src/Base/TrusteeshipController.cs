@@ -1,7 +1,5 @@
 using UnityEngine;
-using Kopite;
 using System.Collections;
-using BehaviorTree;
 using BattleUI;
 using System.Collections.Generic;
 

@@ -8,9 +8,9 @@ namespace Base
         private int level_;
         private int startExp_;
         private int endExp_;
-        private Base.RewardInfo rewardInfo_;
-        private Base.RewardInfo buyCostInfo_;
-        private Base.RewardInfo buyNormalCostInfo_;
+        private RewardInfo rewardInfo_;
+        private RewardInfo buyCostInfo_;
+        private RewardInfo buyNormalCostInfo_;
         private int giftEidolonId;
         public VipConfig()
         {

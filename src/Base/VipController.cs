@@ -289,7 +289,7 @@ namespace Base
             // opens the offers-gift screen.
             if (GamePlatform.GetInstance().IsBJThailand())
             {
-                ChoosePayOffersGiftCtrl.Create();
+                ChoosePayOffersGiftCtrl.Create(null, false);
             }
             else if (GamePlatform.GetInstance().IsIndonesia())
             {
@@ -297,7 +297,7 @@ namespace Base
             }
             else
             {
-                ChoosePayOffersGiftCtrl.Create();
+                ChoosePayOffersGiftCtrl.Create(null, false);
             }
         }
 

@@ -30,6 +30,11 @@ namespace Base
 
         static int GPP_VIP_ITEM_TYPE = 11;//gpp道具类型
 
+        public enum VIP_ITEM
+        {
+            ELITE_STORY,
+        }
+
         public bool isOpenFinalCard;//是否开启终身月卡
 
 		public VipManager(LSharpBehavior behavior)

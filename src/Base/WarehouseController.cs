@@ -1,4 +1,3 @@
-using SignalPool;
 
 using System;
 using System.Collections.Generic;
@@ -7,9 +6,7 @@ using System.Linq;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 
-using ClientBase.TableCache;
 using SystemDelegate;
-using ClientServiceCommon;
 using UnityEngine;
 
 namespace Base

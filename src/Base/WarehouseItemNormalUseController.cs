@@ -222,8 +222,8 @@ namespace Base
             // reply arrives.
             SocketNetCommand cmd = new SocketNetCommand(20016,
                 UseItemSucceed, UseItemFail);
-            cmd.AddField<int>("materialType", mType);
-            cmd.AddField<int>("num", mBuyKnapsackItemNum);
+            cmd.AddField("materialType", mType);
+            cmd.AddField("num", mBuyKnapsackItemNum);
             SocketManager.GetInstance().Send(cmd);
         }
 

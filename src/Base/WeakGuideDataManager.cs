@@ -365,7 +365,7 @@ namespace Base
         /// </summary>
         private void DoGuideTaskInMain(GuideTaskData taskData)
         {
-            List<GuideStepData> stepArray = taskData.GetStepArray();
+            GuideStepData[] stepArray = taskData.GetStepArray();
             foreach (GuideWeakStepData temp in stepArray)
             {
                 if (mMainPointMap.ContainsKey(temp))
@@ -409,7 +409,7 @@ namespace Base
             {
                 return;
             }
-            List<GuideStepData> stepArray = taskData.GetStepArray();
+            GuideStepData[] stepArray = taskData.GetStepArray();
             foreach (GuideWeakStepData data in stepArray)
             {
                 // Manual steps are shown only when chained after a click.

@@ -129,7 +129,7 @@ namespace GameServer
 		{
 			JsonObject reply = new JsonObject();
 			reply["sc"] = 0;
-			long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds(); // "tc" is in seconds
 			switch (code)
 			{
 				case 304: // version: the client's own version is the newest, so no update is asked for
@@ -181,7 +181,7 @@ namespace GameServer
 				{
 					string loginId = Str(fields, "loginId");
 					if (loginId.Length == 0 && Str(fields, "gpId").Length == 0)
-						return Error(-2);
+						return Error(1014); // NOT_EXISTS_ROW: no player for an empty id
 					JsonObject profile = new JsonObject();
 					profile["gpId"] = "gp_" + (loginId.Length > 0 ? loginId : Str(fields, "gpId"));
 					profile["name"] = loginId;

@@ -10,6 +10,7 @@ public class UICamera : MonoBehaviour
 
 	public static Camera currentCamera;
 	public static Vector2 lastTouchPosition = Vector2.zero;
+	public class MouseOrTouch { public Vector2 pos { get { return lastTouchPosition; } } }
 	public static Vector3 lastWorldPosition = Vector3.zero;
 	public static GameObject hoveredObject;
 	public static VectorDelegate onDrag;

@@ -5,6 +5,7 @@ public class UIDragDropItem : MonoBehaviour
 {
 	protected Transform mTrans;
 	protected bool mDragging = false;
+	protected UICamera.MouseOrTouch mTouch = new UICamera.MouseOrTouch();
 
 	protected virtual void Start()
 	{

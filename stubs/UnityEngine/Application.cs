@@ -145,8 +145,9 @@ namespace UnityEngine
 			string text = message == null ? "Null" : message.ToString();
 			if (type == LogType.Log) Console.WriteLine(text);
 			else Console.WriteLine("[" + type + "] " + text);
-			logMessageReceived?.Invoke(text, stackTrace ?? "", type);
-			logMessageReceivedThreaded?.Invoke(text, stackTrace ?? "", type);
+			// As in the engine, an exception thrown by a log handler does not reach the caller.
+			try { logMessageReceived?.Invoke(text, stackTrace ?? "", type); } catch (Exception) { }
+			try { logMessageReceivedThreaded?.Invoke(text, stackTrace ?? "", type); } catch (Exception) { }
 		}
 
 		internal static void ResetLog()

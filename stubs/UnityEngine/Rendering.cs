@@ -32,10 +32,12 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color color) { mValues[propertyName] = color; }
 		public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
 		public void SetFloat(string propertyName, float value) { mValues[propertyName] = value; }
+		public void SetFloat(int nameID, float value) { mValues["#" + nameID] = value; }
 		public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
 		public void SetInt(string propertyName, int value) { mValues[propertyName] = (float)value; }
 		public int GetInt(string propertyName) { return (int)Get(propertyName, 0f); }
 		public void SetVector(string propertyName, Vector4 vector) { mValues[propertyName] = vector; }
+		public void SetVector(int nameID, Vector4 vector) { mValues["#" + nameID] = vector; }
 		public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
 		public void SetTexture(string propertyName, Texture texture) { mValues[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }

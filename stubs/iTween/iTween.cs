@@ -103,9 +103,13 @@ public class iTween : MonoBehaviour
 					for (int i = 0; i < trans.Length; i++) points[i] = trans[i].position;
 				}
 				else points = (Vector3[])path;
-				mPath = new Vector3[points.Length + 1];
-				mPath[0] = mFrom;
-				System.Array.Copy(points, 0, mPath, 1, points.Length);
+				if (mFrom == points[0]) mPath = points;
+				else
+				{
+					mPath = new Vector3[points.Length + 1];
+					mPath[0] = mFrom;
+					System.Array.Copy(points, 0, mPath, 1, points.Length);
+				}
 				mTo = points[points.Length - 1];
 			}
 			else mTo = mArgs["position"] is Transform ? ((Transform)mArgs["position"]).position : (Vector3)mArgs["position"];

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using JsonCSTool;
 using Xunit;
 
 namespace Game.Tests
@@ -19,7 +20,7 @@ namespace Game.Tests
     {
         internal static string Skill(int id, int castWay, int skillType, string valueData = "{}", int skillCD = 0, int buffType = 0, string buffData = "{}")
         {
-            return "{\"id\":" + id + ",\"name\":\"s" + id + "\",\"level\":1,\"skillCD\":" + skillCD + ",\"castWay\":" + castWay
+            return "{\"id\":" + id + ",\"name\":\"s" + id + "\",\"level\":1,\"powerNeed\":1000,\"skillCD\":" + skillCD + ",\"castWay\":" + castWay
                 + ",\"skillType\":" + skillType + ",\"valueData\":" + valueData + ",\"buffType\":" + buffType + ",\"buffData\":" + buffData + "}";
         }
 
@@ -36,7 +37,7 @@ namespace Game.Tests
 
         internal static string BattleJson(ulong seed, string attackMembers, string defendMembers)
         {
-            return "{\"battleId\":\"b1\",\"battleType\":" + (int)TBBattleType.normalDungeonBattle + ",\"seed\":" + seed + ",\"seedAi\":" + (seed + 7)
+            return "{\"battleId\":\"b1\",\"battleType\":" + (int)TBBattleType.pvpBattle + ",\"seed\":" + seed + ",\"seedAi\":" + (seed + 7)
                 + ",\"attacks\":[{\"members\":[" + attackMembers + "]}],\"defends\":[{\"members\":[" + defendMembers + "]}]"
                 + ",\"param\":{},\"battleInfo\":{\"maxTurns\":30},\"isVideo\":0,\"isRevert\":0}";
         }

@@ -15,6 +15,7 @@ public class EngineTests
 	[Fact]
 	public void DropBoxRunsAwakeStartCoroutineAndDestroysItself()
 	{
+		PlayerLoop.Reset();
 		GameObject box = new GameObject("box");
 		Animation animation = box.AddComponent<Animation>();
 		animation.clip = new AnimationClip { name = "drop", length = 0.5f };

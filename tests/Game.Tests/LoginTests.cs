@@ -1,6 +1,7 @@
 using System.Linq;
 using GameServer;
 using UnityEngine;
+using JsonCSTool;
 using Xunit;
 
 // Shared set-up of the start-up and login tests: the scene managers the host creates, and the game server stand-in.
@@ -19,12 +20,16 @@ static class NetTestSupport
 		if (SocketManager.GetInstance() == null)
 		{
 			GameObject go = new GameObject("Managers");
+			go.SetActive(false);
 			go.AddComponent<ApplicationManager>();
 			go.AddComponent<SessionManager>();
 			go.AddComponent<GamePlatform>();
 			go.AddComponent<HTSceneManager>();
 			go.AddComponent<GameManager>();
 			go.AddComponent<SocketManager>();
+			go.AddComponent<PlayerInfo>();
+			go.AddComponent<SeekletManager>().ysArray = new SeekletManager.SeekletPair[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = "stand-in" } };
+			go.SetActive(true);
 			PlayerLoop.RunFrame();
 		}
 	}
@@ -43,13 +48,26 @@ static class NetTestSupport
 		login.showServerText = new GameObject("showServerText").AddComponent<UILabel>();
 		login.currentServerController = new GameObject("currentServer").AddComponent<ServerItemController>();
 		login.currentServerController.serverName = new GameObject("serverName").AddComponent<UILabel>();
+		login.currentServerController.serverNumFlag = new GameObject("serverNumFlag").AddComponent<UISprite>();
 		login.startBtn = new GameObject("startBtn");
+		// Start begins the login at Init; without the bundle screen's prefab it stops at SyncBundle.
+		go.SetActive(true);
+		RunUntil(() => login.GetState() == LoginState.SyncBundle);
 		return login;
 	}
 
+	// Replies come from the server's threads, so frames are spaced out in real time.
 	public static bool RunUntil(System.Func<bool> condition)
 	{
-		return PlayerLoop.RunUntil(condition, 3000);
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		while (clock.ElapsedMilliseconds < 15000)
+		{
+			if (condition())
+				return true;
+			PlayerLoop.RunFrame();
+			System.Threading.Thread.Sleep(5);
+		}
+		return condition();
 	}
 }
 
@@ -88,7 +106,8 @@ public class LoginTests
 		LoginManager login = NetTestSupport.CreateLoginManager();
 		SocketManager.GetInstance().SetIPAddress("127.0.0.1", port);
 
-		// No login id: the server answers a parameter error and the login goes back to Idle.
+		// No login id: the server finds no player row (1014), a status no global handler takes, so
+		// the login's own fail path sends it back to Idle.
 		SessionManager.GetInstance().SetLoginId(string.Empty);
 		login.UpdateState(LoginState.PlayerLogin);
 		Assert.True(NetTestSupport.RunUntil(() => login.GetState() == LoginState.Idle));
@@ -98,7 +117,8 @@ public class LoginTests
 	public void UnreachableServerGivesNetErrorStatus()
 	{
 		NetTestSupport.CreateManagers();
-		// A port nobody listens on: the call fails and the handler makes the -2000 reply itself.
+		// A port nobody listens on: the call fails and the handler makes the -2000 reply itself;
+		// a non-blocking command hands it to its fail callback without the retry dialog.
 		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 		probe.Start();
 		int freePort = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
@@ -108,6 +128,7 @@ public class LoginTests
 		SocketNetCommand cmd = new SocketNetCommand(304, json => { }, json => failed = json);
 		cmd.SetHost("127.0.0.1");
 		cmd.SetPort(freePort);
+		cmd.SetIsBlock(false);
 		cmd.UnAddGID();
 		SocketManager.GetInstance().Send(cmd);
 		Assert.True(NetTestSupport.RunUntil(() => failed != null));

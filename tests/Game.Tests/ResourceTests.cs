@@ -1,5 +1,6 @@
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
+using JsonCSTool;
 using Xunit;
 
 public class ResourceTests
@@ -50,11 +51,11 @@ public class ResourceTests
 	{
 		ConfigFileManager manager = ConfigFileManager.GetInstance();
 		manager.Init();
-		string path = Path.Combine(UnityEngine.Application.persistentDataPath, "md5-check.json");
-		File.WriteAllText(path, "{\"a\":1}");
+		string path = "md5-check.json";
+		File.WriteAllText(BJUtility.GetWritablePath(path), "{\"a\":1}");
 		manager.AddMd5File(path);
 		Assert.True(manager.IsEqualMd5(path));
-		File.WriteAllText(path, "{\"a\":2}");
+		File.WriteAllText(BJUtility.GetWritablePath(path), "{\"a\":2}");
 		Assert.False(manager.IsEqualMd5(path));
 	}
 }

@@ -1,4 +1,7 @@
+using System.IO;
 using Base;
+using JsonCSTool;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -124,6 +127,155 @@ namespace Game.Tests
             Assert.Equal(MailInfo.MailType.SystemPushNews, new MailInfo(Json("{\"msgId\":\"m2\",\"type\":" + (int)MailInfo.MailType.SystemPushMarriageCouple + ",\"content\":\"{}\"}")).mailType);
             Assert.Equal(MailInfo.MailType.SystemMail, new MailInfo(Json("{\"msgId\":\"m3\",\"type\":2500,\"content\":\"\"}")).mailType);
             Assert.Equal(Base.MailType.ProposeRequest, (int)MailInfo.MailType.SystemPushMarriageCouple);
+        }
+
+        static WorldMapManager CreateWorldMap(out GameObject body)
+        {
+            string config = "{'root':[{'id':3,'modelId':70001,'npcName':'n3','funcDesc':'d3','initPos':'{\\'x\\':4,\\'y\\':0}',"
+                + "'modelName':'npc3','defRotation':90,'funcName':'f3','jumpId':12,'isShow':'[0]'}]}";
+            WriteConfig("GameConfigNpc", config);
+            body = new GameObject("role");
+            GameObject model = new GameObject("model");
+            model.transform.parent = body.transform;
+            WorldMapManager map = new GameObject("WorldMap").AddComponent<WorldMapManager>();
+            map.myRole = model.AddComponent<OtherPlayerController>();
+            // Its Start builds the NPC models, art this run does not have, so the map stays inactive.
+            map.gameObject.SetActive(false);
+            return map;
+        }
+
+        static void WriteConfig(string name, string text)
+        {
+            string path = BJUtility.GetWritablePath("Data/Config/" + name + ".json");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, text.Replace('\'', '"'));
+        }
+
+        static string Member(string gpId, int duty, int online, int power)
+        {
+            return "{'gpId':'" + gpId + "','type':" + duty + ",'name':'m" + gpId + "','level':30,'lastTime':" + online + ",'battleCombat':" + power + ",'devote':5}";
+        }
+
+        // Job 11: the guild reply fills the manager: guild, member list with the player first, the player's duty.
+        [Fact]
+        public void GuildInfoFromServerJsonFillsManager()
+        {
+            NetTestSupport.StartServer();
+            NetTestSupport.CreateManagers();
+            if (SeekletManager.GetInstance() == null)
+            {
+                GameObject seekletObj = new GameObject("Seeklet");
+                seekletObj.SetActive(false);
+                SeekletManager seeklet = seekletObj.AddComponent<SeekletManager>();
+                seeklet.ysArray = new SeekletManager.SeekletPair[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = "stand-in" } };
+                seekletObj.SetActive(true);
+            }
+            WriteConfig("GameConfigSocietyLevel", "{'root':[{'level':1,'exp':0,'maxMemberNum':20,'openModule':'[1,3]'},{'level':2,'exp':100,'maxMemberNum':25,'openModule':'[1,3,4]'}]}");
+            WriteConfig("GameConfigSocietyDevoteTreasure", "{'root':[{'id':1,'score':50},{'id':2,'score':120}]}");
+            PlayerInfo player = PlayerInfo.GetInstance() ?? new GameObject("PlayerInfo").AddComponent<PlayerInfo>();
+            player.SetGpId("100");
+            GuildManager manager = new GuildManager(null);
+            manager.GetGuildLevelConfig();
+            string reply = "{'newSocietyMsgCount':0,'societyDetailInfo':{'id':'g7','name':'Blue','level':2,'lordGpId':'101','treasureScore':60,'members':["
+                + Member("101", (int)GuildDuty.GUILD_DUTY_PRESIDENT, 0, 900) + "," + Member("100", (int)GuildDuty.GUILD_DUTY_MEMBER, 0, 500) + "," + Member("102", (int)GuildDuty.GUILD_DUTY_MEMBER, 3600, 700) + "]}}";
+            manager.OnGetGuildInfoSuccess(Json(reply.Replace('\'', '"')));
+
+            Assert.True(manager.HasLoadGuild());
+            Assert.Equal("g7", manager.GetGuildId());
+            Assert.Equal(GuildDuty.GUILD_DUTY_MEMBER, manager.GetPlayerGuildDuty());
+            Assert.Equal(3, manager.GetGuildMemberCount());
+            Assert.Equal(25, manager.GetGuildMaxMemberCount());
+            Assert.True(manager.HasOpenSubModule(GuildSubModule.GuildPoint));
+            Assert.Equal("Blue", SessionManager.GetInstance().GuildName);
+            Assert.Equal(2, manager.GetLevelByExp(150));
+        }
+
+        // Job 12: the mailbox reply is sorted into system and personal mail and counted as unread.
+        [Fact]
+        public void MailFromServerJsonCountsUnread()
+        {
+            NetTestSupport.CreateManagers();
+            WriteConfig("GameConfigGameValue", "{'root':[{'key':'systemMsgMaxCount','value':'50'},{'key':'playerMsgMaxCount','value':'30'}]}");
+            IEnumeratorRun(GlobalConfig.GetInstance().Init());
+            MailManager manager = new MailManager(null);
+            long now = GameManager.GetInstance().GetCurrentTime();
+            long end = now + 3600;
+            string reply = "{'msgs':[{'msgId':'s1','type':2500,'content':'','vaildEndTime':" + end + "},"
+                + "{'msgId':'p1','type':5,'fromGpId':7,'content':'hi','isRead':1,'vaildEndTime':" + end + "},"
+                + "{'msgId':'p2','type':5,'fromGpId':8,'content':'yo','vaildEndTime':" + end + "},"
+                + "{'msgId':'old','type':5,'fromGpId':9,'content':'late','vaildEndTime':" + (now - 1) + "}],"
+                + "'msgList':[{'msgId':'s1','type':2500,'content':'','vaildEndTime':" + end + "}]}";
+            manager.LoadMailData(Json(reply.Replace('\'', '"')));
+            manager.UpdateNoReadMailCount();
+
+            Assert.Single(manager.GetSystemMailData());
+            Assert.Equal(2, manager.GetPersonalMailData().Count);
+            Assert.Equal(1, manager.GetNoReadSystemMailCount());
+            Assert.Equal(1, manager.GetNoReadPersonMailCount());
+            Assert.Equal(2, manager.GetNoReadMailCount());
+        }
+
+        static void IEnumeratorRun(System.Collections.IEnumerator routine)
+        {
+            while (routine.MoveNext())
+            {
+            }
+        }
+
+        // World map: a task's navigation id walks the role to its NPC, whose chat then opens.
+        [Fact]
+        public void WorldMapWalksRoleToNpcAndOpensChat()
+        {
+            GameObject body;
+            WorldMapManager map = CreateWorldMap(out body);
+            NpcInfo opened = null;
+            EventNotificationCenter.Callback<NpcInfo> onChat = info => opened = info;
+            EventNotificationCenter.GetInstance().AddListener<NpcInfo>(SceneEvent.CHAT_WITH_NPC, onChat);
+            try
+            {
+                Assert.Same(map, WorldMapManager.Instance);
+                Assert.Equal(3, map.GetNpcByNavId(12));
+                map.MovePlayerToTargetNpcPosByNavId(12);
+                Assert.True(PlayerLoop.RunUntil(() => opened != null, 600));
+                Assert.Equal(3, opened.id);
+                // Rotation 90 puts the stop half a unit along x from the NPC at (4, 0).
+                Assert.Equal(4.5, body.transform.position.x, 3);
+            }
+            finally
+            {
+                EventNotificationCenter.GetInstance().RemoveListener<NpcInfo>(SceneEvent.CHAT_WITH_NPC, onChat);
+                Object.Destroy(map.gameObject);
+                Object.Destroy(body);
+                PlayerLoop.RunFrame();
+            }
+        }
+
+        // Harmless mistake: a navigation id no NPC has moves nobody and opens no chat.
+        [Fact]
+        public void WorldMapUnknownNavIdMovesNobody()
+        {
+            GameObject body;
+            WorldMapManager map = CreateWorldMap(out body);
+            bool opened = false;
+            EventNotificationCenter.Callback<NpcInfo> onChat = info => opened = true;
+            EventNotificationCenter.GetInstance().AddListener<NpcInfo>(SceneEvent.CHAT_WITH_NPC, onChat);
+            try
+            {
+                Assert.Equal(-1, map.GetNpcByNavId(99));
+                Assert.Null(map.GetNpcInfoById(-1));
+                map.MovePlayerToTargetNpcPosByNavId(99);
+                PlayerLoop.RunFrames(30);
+                Assert.False(opened);
+                Assert.False(map.myRole.isMoving);
+                Assert.Equal(0.0, body.transform.position.x, 3);
+            }
+            finally
+            {
+                EventNotificationCenter.GetInstance().RemoveListener<NpcInfo>(SceneEvent.CHAT_WITH_NPC, onChat);
+                Object.Destroy(map.gameObject);
+                Object.Destroy(body);
+                PlayerLoop.RunFrame();
+            }
         }
     }
 }

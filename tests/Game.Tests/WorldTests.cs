@@ -1,5 +1,6 @@
 using System.IO;
 using Base;
+using JsonCSTool;
 using UnityEngine;
 using Xunit;
 
@@ -20,10 +21,40 @@ namespace Game.Tests
             File.WriteAllText(path, text);
         }
 
+        // Job 13: the arena's lucky-rank reply is sorted by rank, each entry carrying its configured reward.
+        [Fact]
+        public void ArenaLuckyRankFromServerJson()
+        {
+            WriteConfig("GameConfigArenaLuckyReward", "{\"root\":[{\"id\":1,\"rewardInfo\":\"[{\\\"type\\\":1001,\\\"num\\\":50}]\"},{\"id\":2,\"rewardInfo\":\"[{\\\"type\\\":1001,\\\"num\\\":20}]\"}]}");
+            ArenaManager manager = new ArenaManager(null);
+            System.Collections.IEnumerator init = manager.Init();
+            while (init.MoveNext()) { }
+            manager.InitLuckyRankInfo(Json("{\"luckyRankInfoJa\":[{\"id\":2,\"rank\":30,\"heroId\":1,\"name\":\"b\"},{\"id\":1,\"rank\":10,\"heroId\":2,\"name\":\"a\"}]}"));
+            Assert.Same(manager, ArenaManager.GetInstance());
+            ArenaLuckyInfo first = manager.GetLuckyInfoByTypeAndIndex(0, true);
+            Assert.Equal(10, first.rank);
+            Assert.Equal(50, first.rewardItem.GetOffset());
+            Assert.True(manager.CheckRankLuckyOrNot(30));
+            Assert.False(manager.CheckRankLuckyOrNot(20));
+            Assert.Equal(2, manager.GetLuckyScrollerTotalCount());
+            manager.Clear();
+        }
+
+        // Harmless mistake: a reply without yesterday's list leaves that side empty instead of failing.
+        [Fact]
+        public void ArenaLuckyRankWithoutLastDay()
+        {
+            ArenaManager manager = new ArenaManager(null);
+            manager.InitLuckyRankInfo(Json("{\"luckyRankLastInfoJa\":null}"));
+            Assert.False(manager.CheckLuckyIsHasLastDay());
+            Assert.Null(manager.GetLuckyInfoByTypeAndIndex(0, false));
+        }
+
         // Job 14: the dark cave reply fills the manager's floor, record and counts.
         [Fact]
         public void DarkCaveFromServerJson()
         {
+            new NavigationDataManager(null);
             DarkCaveManager manager = new DarkCaveManager(null);
             manager.LoadDarkCave(Json("{\"maxCaveId\":12,\"curCaveId\":5,\"reviveCount\":2,\"resetCount\":1,\"availableBuyCount\":3,\"caveResetTimes\":1}"));
             Assert.Same(manager, DarkCaveManager.GetInstance());
@@ -38,6 +69,7 @@ namespace Game.Tests
         [Fact]
         public void StoreInfoFromServerJson()
         {
+            NetTestSupport.CreateManagers();
             StoreInfo info = new StoreInfo(Json("{\"refreshStoreCount\":2,\"refreshTime\":3600,\"data\":[{\"id\":1},{\"id\":2}]}"));
             Assert.Equal(2, info.refreshedCount);
             Assert.Equal(2, info.storeItemInfos.Count);
@@ -71,6 +103,7 @@ namespace Game.Tests
         [Fact]
         public void FishGroupSwimsAlongPath()
         {
+            PlayerLoop.Reset();
             GameObject pathObj = new GameObject("path");
             FishPathParam param = pathObj.AddComponent<FishPathParam>();
             param.itweenPath = pathObj.AddComponent<iTweenPath>();

@@ -1,0 +1,8 @@
+namespace Base
+{
+    public enum DiceCategory
+    {
+        Major = 1,
+        Minor = 2
+    }
+}

@@ -1,0 +1,12 @@
+namespace Base
+{
+    public class DisCountActivityConfig
+    {
+        public enum DiscountActivityId
+        {
+            ruins,
+            energy,
+            eidolon
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Base
+{
+    public enum DressState
+    {
+        none,
+        dressed,
+        canPutOn,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Base
+{
+    public enum ESweepCost
+    {
+        EidolonTrials = 1002
+    }
+}

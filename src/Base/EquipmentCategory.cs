@@ -1,0 +1,8 @@
+namespace Base
+{
+    public enum EquipmentCategory
+    {
+        Weapon = 1,
+        Boot = 4,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Base
+{
+    public enum EquipmentTipState
+    {
+        TIP_BASIC,
+    }
+}

@@ -1,0 +1,4 @@
+namespace Base {
+    public class GuildStandItemKindShowController {
+    }
+}

@@ -1,0 +1,13 @@
+namespace Base
+{
+    public enum ItemIdType
+    {
+        None,
+        Currency,
+        Eidolon,
+        Equipment,
+        ExpPotion,
+        PpPotion,
+        HonorItem,
+    }
+}

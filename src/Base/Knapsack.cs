@@ -1,0 +1,10 @@
+namespace Base
+{
+    public class Knapsack
+    {
+        public enum PackType
+        {
+            IMPORTANT_ITEM = 1
+        }
+    }
+}

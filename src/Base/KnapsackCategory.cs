@@ -1,0 +1,7 @@
+namespace Base
+{
+    public enum KnapsackCategory
+    {
+        CATEGORY_ITEM,
+    }
+}

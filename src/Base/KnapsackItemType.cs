@@ -1,0 +1,7 @@
+namespace Base
+{
+    public class KnapsackItemType
+    {
+        public const int FashionTempFrag = 8100;
+    }
+}

@@ -1,0 +1,8 @@
+namespace Base
+{
+    public enum MasterType
+    {
+        Instensive,
+        pithy,
+    }
+}

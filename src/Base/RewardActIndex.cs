@@ -1,0 +1,9 @@
+namespace Base
+{
+    public enum RewardActIndex
+    {
+        BtnAble,
+        BtnUnable,
+        BtnDone,
+    }
+}

@@ -1,0 +1,4 @@
+public enum CommandID
+{
+    GET_SIMPLE_BATTLE_INFO,
+}

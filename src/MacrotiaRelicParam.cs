@@ -1,0 +1,5 @@
+public struct MacrotiaRelicParam
+{
+    public int macrotiaRelicMaxProduceNum;
+    public int macrotiaRelicProduceRateUnitMin;
+}
