@@ -88,7 +88,7 @@ public static class Program
 		go.SetActive(true);
 	}
 
-	static void CreateStartupScene()
+	public static void CreateStartupScene()
 	{
 		GameObject managers = new GameObject("GameManager");
 		managers.SetActive(false);

@@ -17,6 +17,8 @@ public class GameModuleManager
 
     private bool isStopLoad_;
 
+    private GameObject root_;
+
     public static GameModuleManager GetInstance()
     {
         return instance_;
@@ -38,11 +40,28 @@ public class GameModuleManager
                 continue;
             }
             IBaseManager module = method.Invoke(null, null) as IBaseManager;
+            if (module == null && type.GetConstructor(new Type[] { typeof(LSharpBehavior) }) != null)
+            {
+                module = BaseBehavior.Create(CreateModuleObject(type.Name), type.FullName).GetController() as IBaseManager;
+            }
             if (module != null && !(module is UnityEngine.Object && (UnityEngine.Object)module == null))
             {
                 modules_.Add(module);
             }
         }
+    }
+
+    // Managers bound to a behaviour live on their own object, kept across level loads.
+    private GameObject CreateModuleObject(string name)
+    {
+        if (root_ == null)
+        {
+            root_ = new GameObject("GameModules");
+            UnityEngine.Object.DontDestroyOnLoad(root_);
+        }
+        GameObject go = new GameObject(name);
+        go.transform.parent = root_.transform;
+        return go;
     }
 
     public IEnumerator LoadConfigs(SystemDelegate.IntDelegate progress)

@@ -146,6 +146,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EnemySkillTargets_GlobalRowsAndLowestHp()
+        {
+            TBLogicBattle battle = NewBattle(Agent(0, 1000, 10, 10), Agent(0, 1000, 10, 10) + "," + Agent(1, 1000, 10, 10) + "," + Agent(4, 1000, 10, 10));
+            TBLogicAgent caster = battle.GetAgent(0);
+            battle.GetAgent(101).DirectAddHp(-600);
+            TBFindTargetStrategy find = TBFindTargetStrategy.GetInstance();
+
+            Assert.Equal(2, find.FindSkillTargets(caster, 2, FindTargetType.enemyGobal).Count);
+            Assert.Equal(3, find.FindSkillTargets(caster, 6, FindTargetType.enemyFront).Count);
+            Assert.Equal(new[] { 4 }, find.FindSkillTargets(caster, 3, FindTargetType.enemyBehindRow).ConvertAll(a => a.GetPosIndex()));
+            Assert.Equal(1, find.FindSkillTargets(caster, 1, FindTargetType.enemyLowestHp)[0].GetPosIndex());
+        }
+
+        [Fact]
         public void Vampire_CuresPerMilleOfTheHurt()
         {
             TBLogicBattle battle = NewBattle(Agent(0, 2000, 10, 10), Agent(0, 1000, 10, 10));

@@ -116,6 +116,7 @@ public class LoginTests
 	[Fact]
 	public void UnreachableServerGivesNetErrorStatus()
 	{
+		PlayerLoop.Reset();
 		NetTestSupport.CreateManagers();
 		// A port nobody listens on: the call fails and the handler makes the -2000 reply itself;
 		// a non-blocking command hands it to its fail callback without the retry dialog.

@@ -8,15 +8,15 @@ public class StartupTests
 	[Fact]
 	public void StartReachesDestroyStartupScene()
 	{
+		PlayerLoop.Reset();
 		NetTestSupport.StartServer();
-		NetTestSupport.CreateManagers();
+		Program.CreateStartupScene();
 		List<string> logs = new List<string>();
 		Application.LogCallback callback = (condition, stack, type) => logs.Add(condition);
 		Application.logMessageReceived += callback;
 		try
 		{
-			GameObject startup = new GameObject("SystemStartup");
-			startup.AddComponent<SystemStartup>();
+			GameObject startup = GameObject.Find("SystemStartup");
 			Assert.True(NetTestSupport.RunUntil(() => logs.Contains("[SystemStartup] Destroy Startup Scene")));
 			Assert.Contains("[SystemStartup] Start Game", logs);
 			Assert.Equal(HTSceneManager.sceneLoadScene, HTSceneManager.GetInstance().GetCurrentScene().GetName());
@@ -25,6 +25,30 @@ public class StartupTests
 		finally
 		{
 			Application.logMessageReceived -= callback;
+		}
+	}
+
+	// The login's module step builds every manager that a behaviour carries, once.
+	[Fact]
+	public void ModulePreLoadCreatesBehaviourManagers()
+	{
+		PlayerLoop.Reset();
+		Program.CreateStartupScene();
+		try
+		{
+			GameModuleManager.GetInstance().PreLoad();
+			Base.GuildManager guild = Base.GuildManager.GetInstance();
+			Assert.NotNull(guild);
+			Assert.NotNull(Base.EmbattleManager.GetInstance());
+			GameModuleManager.GetInstance().PreLoad();
+			Assert.Same(guild, Base.GuildManager.GetInstance());
+		}
+		finally
+		{
+			// The managers listen for server events; later tests start without them.
+			GameModuleManager.GetInstance().Clear();
+			EventNotificationCenter.GetInstance().Cleanup();
+			PlayerLoop.Reset();
 		}
 	}
 }
