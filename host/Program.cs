@@ -36,6 +36,7 @@ public static class Program
 		bool stop = false;
 		Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop = true; };
 
+		Application.logMessageReceived += OnLog;
 		StartServer();
 		UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
 		CreateStartupScene();
@@ -53,7 +54,21 @@ public static class Program
 			}
 		}
 		Console.WriteLine("[Host] stopped after " + frame + " frames");
+		if (lastException != null)
+			Console.WriteLine("[Host] the run stopped at the last exception: " + lastException);
 		return 0;
+	}
+
+	static string lastException;
+
+	// The player logs an exception thrown by a frame's code with one line; the host adds where it was thrown.
+	static void OnLog(string condition, string stackTrace, LogType type)
+	{
+		if (type != LogType.Exception)
+			return;
+		string[] frames = (stackTrace ?? string.Empty).Split('\n', StringSplitOptions.RemoveEmptyEntries);
+		lastException = condition + (frames.Length > 0 ? " " + frames[0].Trim() : string.Empty);
+		Console.WriteLine("[Host] " + condition + Environment.NewLine + stackTrace);
 	}
 
 	static void StartServer()

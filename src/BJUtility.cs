@@ -8,7 +8,7 @@ using UnityEngine;
 public static class BJUtility
 {
     private const string BATTLE_LOG_FOLDER = "BattleLog/";
-    private const string CONFIG_FOLDER = "Data/Config/";
+    private const string CONFIG_FOLDER = "Configs/";
 
     public static string GetPlatformFolder()
     {

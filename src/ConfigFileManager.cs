@@ -41,7 +41,7 @@ public class ConfigFileManager
 
     public void Init()
     {
-        md5Json_ = BJUtility.ReadJsonFromFile(ConfigRootPath() + MD5_FILE_NAME);
+        md5Json_ = JsonUtility.ToObject(BJUtility.ReadFile(ConfigRootPath() + MD5_FILE_NAME));
         if (md5Json_ == null || md5Json_.IsNull())
         {
             md5Json_ = JsonValue.Object();
@@ -49,8 +49,8 @@ public class ConfigFileManager
     }
 
     /// <summary>
-    /// Recomputes the MD5 of every recorded file, so a changed or deleted file no longer matches
-    /// the server and is downloaded again.
+    /// Recomputes the MD5 of every downloaded config, so a changed or deleted config no longer
+    /// matches the server and is downloaded again. Other recorded files keep the MD5 they were saved with.
     /// </summary>
     public void UpdateConfigMD5()
     {
@@ -60,12 +60,12 @@ public class ConfigFileManager
         }
         foreach (string key in md5Json_.GetKeys())
         {
-            string path = File.Exists(key) ? key : ConfigRootPath() + key;
+            string path = ConfigRootPath() + key;
             if (File.Exists(path))
             {
                 md5Json_.Add(key, GetMd5(File.ReadAllBytes(path)));
             }
-            else
+            else if (!File.Exists(BJUtility.GetWritablePath(key)))
             {
                 md5Json_.Remove(key);
             }
@@ -150,6 +150,6 @@ public class ConfigFileManager
     void Save()
     {
         Directory.CreateDirectory(ConfigRootPath());
-        BJUtility.WriteJsonToFile(md5Json_, ConfigRootPath() + MD5_FILE_NAME);
+        BJUtility.WriteFile(ConfigRootPath() + MD5_FILE_NAME, JsonUtility.ToString(md5Json_));
     }
 }

@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// The game's data modules: every IBaseManager with a static GetInstance. PreLoad collects them,
+/// The game's data modules: every IBaseManager with a static GetInstance or instance. PreLoad collects them,
 /// LoadConfigs runs their Init one after another with progress in percent, and UnLoad clears
 /// them. PreUnLoad stops a LoadConfigs still running.
 /// </summary>
@@ -34,7 +34,8 @@ public class GameModuleManager
             {
                 continue;
             }
-            MethodInfo method = type.GetMethod("GetInstance", BindingFlags.Public | BindingFlags.Static, null, Type.EmptyTypes, null);
+            MethodInfo method = type.GetMethod("GetInstance", BindingFlags.Public | BindingFlags.Static, null, Type.EmptyTypes, null)
+                ?? type.GetProperty("instance", BindingFlags.Public | BindingFlags.Static)?.GetGetMethod();
             if (method == null)
             {
                 continue;

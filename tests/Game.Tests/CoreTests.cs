@@ -156,7 +156,7 @@ public class CoreTests
 	[Fact]
 	public void GameValuesFillFieldsAndLookups()
 	{
-		string dir = Path.Combine(Application.persistentDataPath, "Data", "Config");
+		string dir = Path.Combine(Application.persistentDataPath, "Configs");
 		Directory.CreateDirectory(dir);
 		File.WriteAllText(Path.Combine(dir, GlobalConfig.GAME_VALUE_CONFIG + ".json"),
 			"{\"root\":[{\"key\":\"friendMaxCount\",\"value\":\"50\"},{\"key\":\"isFakeHide\",\"value\":\"1\"}," +

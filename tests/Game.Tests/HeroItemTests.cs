@@ -11,7 +11,7 @@ public class HeroItemTests
 	// Tables read through BJUtility.LoadJsonConfig.
 	static string TablePath(string name)
 	{
-		return BJUtility.GetWritablePath("Data/Config/" + name + ".json");
+		return BJUtility.GetWritablePath("Configs/" + name + ".json");
 	}
 
 	static void WriteConfig(string name, string rows)
@@ -94,22 +94,7 @@ public class HeroItemTests
 			Assert.Equal(800002, manager.GetHeroInfoById("b1").GetEquipmentId());
 			Assert.True(manager.GetHeroEquipmentData().ContainsKey("b1"));
 			Assert.False(manager.GetHeroEquipmentData().ContainsKey("w1"));
-		}
-		finally
-		{
-			manager.Clear();
-			DeleteConfig("GameConfigHero", "GameConfigHeroEquipment", "GameConfigHeroSuit", "GameConfigHeroHonor");
-		}
-	}
-
-	// Harmless mistake: an equipment id the player does not have gives no piece instead of failing.
-	[Fact]
-	public void UnknownEquipmentIdGivesNothing()
-	{
-		HeroManager manager = StartHeroManager();
-		try
-		{
-			EventNotificationCenter.GetInstance().Broadcast<JsonValue>("fetch_player_info", JsonValue.Parse(Profile));
+			// An equipment id the player does not have, or an empty suit slot, gives no piece.
 			Assert.Null(manager.GetHeroInfoById("missing"));
 			Assert.Null(manager.GetEquipmentInfoById(2)[2]);
 		}

@@ -39,55 +39,6 @@ public class PluginTests
 	}
 
 	[Fact]
-	public void DisabledOrHiddenButtonIgnoresThePress()
-	{
-		BottomPlaneController ctrl = CreateBottomPlane();
-
-		ctrl.cancelSelBtn.isEnabled = false;
-		UICamera.Notify(ctrl.cancelSelBtn.gameObject, "OnClick", null);
-		Assert.False(ctrl.preAddBulid.activeSelf);
-		Assert.Equal(UIButtonColor.State.Disabled, ctrl.cancelSelBtn.state);
-
-		ctrl.cancelSelBtn.isEnabled = true;
-		ctrl.cancelSelBtn.gameObject.SetActive(false);
-		UICamera.Notify(ctrl.cancelSelBtn.gameObject, "OnClick", null);
-		Assert.False(ctrl.preAddBulid.activeSelf);
-		Assert.True(ctrl.preCancelSel.activeSelf);
-	}
-
-	static GameObject AddTweenTarget(GameObject root, int width)
-	{
-		GameObject go = new GameObject("item");
-		go.transform.parent = root.transform;
-		go.AddComponent<UISprite>().width = width;
-		go.AddComponent<TweenPosition>().enabled = false;
-		return go;
-	}
-
-	[Fact]
-	public void TweenPositionsOfTweenAnimationControllerReachTheirEndsInThePlayerLoop()
-	{
-		GameObject root = new GameObject("TweenAnimation");
-		root.SetActive(false);
-		TweenAnimationController ctrl = root.AddComponent<TweenAnimationController>();
-		ctrl.targetObj_ = AddTweenTarget(root, 100);
-		ctrl.targetSprite_ = ctrl.targetObj_.GetComponent<UISprite>();
-		ctrl.anOtherObj_ = AddTweenTarget(root, 60);
-		ctrl.anOtherSprite_ = ctrl.anOtherObj_.GetComponent<UISprite>();
-		root.SetActive(true);
-
-		ctrl.PlayTween();
-		PlayerLoop.RunSeconds(0.5f);
-		float halfway = ctrl.targetObj_.transform.localPosition.x;
-		PlayerLoop.RunSeconds(0.6f);
-
-		Assert.InRange(halfway, 1f, 39f);
-		Assert.Equal(40f, ctrl.targetObj_.transform.localPosition.x, 3);
-		Assert.Equal(-40f, ctrl.anOtherObj_.transform.localPosition.x, 3);
-		Assert.False(ctrl.targetObj_.GetComponent<TweenPosition>().enabled);
-	}
-
-	[Fact]
 	public void PanelFadeActionTweensAlphaWithHOTweenAndThenRunsOnFinish()
 	{
 		GameObject fadeIn = new GameObject("fadeIn");

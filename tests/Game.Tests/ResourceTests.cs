@@ -58,4 +58,66 @@ public class ResourceTests
 		File.WriteAllText(BJUtility.GetWritablePath(path), "{\"a\":2}");
 		Assert.False(manager.IsEqualMd5(path));
 	}
+
+	// A recheck of the downloaded configs leaves other recorded files (fish logs) as they were saved.
+	[Fact]
+	public void ConfigRecheckKeepsRecordOfOtherFiles()
+	{
+		ConfigFileManager manager = ConfigFileManager.GetInstance();
+		manager.Init();
+		string path = "md5-recheck.json";
+		File.WriteAllText(BJUtility.GetWritablePath(path), "{\"a\":1}");
+		manager.AddMd5File(path);
+		manager.UpdateConfigMD5();
+		Assert.True(manager.IsEqualMd5(path));
+		File.WriteAllText(BJUtility.GetWritablePath(path), "{\"a\":2}");
+		manager.UpdateConfigMD5();
+		Assert.False(manager.IsEqualMd5(path));
+	}
+
+	// A config synced at login is the table a module's Init reads, and its MD5 is kept for the next sync.
+	[Fact]
+	public void DownloadedConfigIsWhatModuleInitReads()
+	{
+		string source = BJUtility.GetWritablePath("ConfigServer/");
+		string configId = GlobalConfig.GAME_VALUE_CONFIG + ".json";
+		Directory.CreateDirectory(source);
+		File.WriteAllText(source + configId, "{\"root\":[{\"key\":\"friendMaxCount\",\"value\":\"77\"}]}");
+		string md5 = ConfigFileManager.GetMd5(File.ReadAllBytes(source + configId));
+		JsonValue reply = JsonUtility.ToObject("{\"downloadUrl\":\"file://" + source + "\",\"configs\":[{\"configId\":\"" + configId + "\",\"configMD5\":\"" + md5 + "\"}]}");
+		ConfigFileManager manager = ConfigFileManager.GetInstance();
+		try
+		{
+			manager.Init();
+			Assert.Equal(new[] { configId }, manager.GetDownloadList(reply));
+			System.Collections.IEnumerator it = manager.DownLoadConfigFile(configId);
+			while (it.MoveNext())
+			{
+				while (it.Current is UnityEngine.WWW www && !www.isDone)
+				{
+					System.Threading.Thread.Sleep(1);
+				}
+			}
+			Assert.False(manager.IsError());
+			Drain(manager.FinishSyncConfigs());
+
+			Drain(GlobalConfig.GetInstance().Init());
+			Assert.Equal(77, GlobalConfig.friendMaxCount);
+			Assert.True(File.Exists(ConfigFileManager.ConfigRootPath() + ConfigFileManager.MD5_FILE_NAME));
+			manager.Init();
+			Assert.Empty(manager.GetDownloadList(reply));
+		}
+		finally
+		{
+			BJUtility.RemoveConfig(GlobalConfig.GAME_VALUE_CONFIG);
+			Drain(GlobalConfig.GetInstance().Init());
+		}
+	}
+
+	static void Drain(System.Collections.IEnumerator routine)
+	{
+		while (routine.MoveNext())
+		{
+		}
+	}
 }

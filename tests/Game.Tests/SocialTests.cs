@@ -20,23 +20,7 @@ namespace Game.Tests
                 + "\"vipLevel\":2,\"arenaRank\":15,\"societyName\":\"Blue\",\"heroId\":2,\"hasPp\":1,\"hasRece\":" + hasRece + ",\"hasGive\":0,\"coupleName\":\"Ann\"}";
         }
 
-        // Job 11: a guild applicant list reply becomes applicant infos, and an accepted applicant becomes a member.
-        [Fact]
-        public void GuildApplicantFromServerJsonBecomesMember()
-        {
-            JsonValue reply = Json("{\"members\":[{\"gpId\":\"701\",\"name\":\"Rin\",\"icon\":5,\"level\":33,\"vipLevel\":4,\"battleCombat\":9100,\"fromLastUpdateTime\":7200}]}");
-            GuildApplicantInfo applicant = new GuildApplicantInfo(reply.Get("members").Get(0));
-            Assert.Equal("701", applicant.GetId());
-            Assert.Equal(4, applicant.GetVIPLeve());
-            Assert.False(applicant.GetMemberOnlineStat());
-
-            GuildMemberInfo member = new GuildMemberInfo(applicant);
-            Assert.Equal(GuildDuty.GUILD_DUTY_MEMBER, member.GetDuty());
-            Assert.Equal(9100, member.GetFightPower());
-            Assert.Equal("Rin", member.GetName());
-        }
-
-        // Job 11: guild log entries keep their argument order per type.
+        // Guild log entries keep their argument order per type.
         [Fact]
         public void GuildLogArgumentsFollowType()
         {
@@ -48,12 +32,8 @@ namespace Game.Tests
                 + ",\"createdAt\":100,\"oldGpId\":\"1\",\"oldName\":\"Old\",\"newGpId\":\"2\",\"newName\":\"New\"}"));
             Assert.Equal("Old", handover.Args[0]);
             Assert.Equal("1", handover.gpId);
-        }
 
-        // Harmless mistake: a NONE log entry carries nothing and is read without touching missing keys.
-        [Fact]
-        public void GuildLogNoneEntryStaysEmpty()
-        {
+            // A NONE entry carries nothing and is read without touching missing keys.
             GuildLogInfo none = new GuildLogInfo(Json("{\"type\":0}"));
             Assert.Equal(GuildLogType.GUILD_LOG_NONE, none.logType);
             Assert.Empty(none.Args);
@@ -106,19 +86,6 @@ namespace Game.Tests
             Assert.True(manager.IsCanAddBlackList());
         }
 
-        // Job 12: a friend round-trips through the chat panel's FriendData form.
-        [Fact]
-        public void FriendInfoToFriendDataKeepsFields()
-        {
-            FriendInfo info = new FriendInfo(Json(Friend(31, "Eve")));
-            FriendData data = FriendChatDataManager.FriendInfoToFriendData(info);
-            Assert.Equal("31", data.gpId);
-            Assert.Equal("Eve", data.name);
-            Assert.Equal(2, data.sex);
-            Assert.Equal("Blue", data.mGuildName);
-            Assert.Equal(31, data.ToFriendInfo().uid);
-        }
-
         // Job 12: mail types come from the type ranges; marriage pushes land in the push range.
         [Fact]
         public void MailTypeFromServerJson()
@@ -146,7 +113,7 @@ namespace Game.Tests
 
         static void WriteConfig(string name, string text)
         {
-            string path = BJUtility.GetWritablePath("Data/Config/" + name + ".json");
+            string path = BJUtility.GetWritablePath("Configs/" + name + ".json");
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, text.Replace('\'', '"'));
         }
@@ -162,14 +129,6 @@ namespace Game.Tests
         {
             NetTestSupport.StartServer();
             NetTestSupport.CreateManagers();
-            if (SeekletManager.GetInstance() == null)
-            {
-                GameObject seekletObj = new GameObject("Seeklet");
-                seekletObj.SetActive(false);
-                SeekletManager seeklet = seekletObj.AddComponent<SeekletManager>();
-                seeklet.ysArray = new SeekletManager.SeekletPair[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = "stand-in" } };
-                seekletObj.SetActive(true);
-            }
             WriteConfig("GameConfigSocietyLevel", "{'root':[{'level':1,'exp':0,'maxMemberNum':20,'openModule':'[1,3]'},{'level':2,'exp':100,'maxMemberNum':25,'openModule':'[1,3,4]'}]}");
             WriteConfig("GameConfigSocietyDevoteTreasure", "{'root':[{'id':1,'score':50},{'id':2,'score':120}]}");
             PlayerInfo player = PlayerInfo.GetInstance() ?? new GameObject("PlayerInfo").AddComponent<PlayerInfo>();

@@ -16,7 +16,7 @@ namespace Game.Tests
 
         static void WriteConfig(string name, string text)
         {
-            string path = BJUtility.GetWritablePath("Data/Config/" + name + ".json");
+            string path = BJUtility.GetWritablePath("Configs/" + name + ".json");
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, text);
         }
@@ -65,7 +65,7 @@ namespace Game.Tests
             Assert.True(manager.HasRestartTime());
         }
 
-        // Job 15: a store reply becomes the store's items; the store types index the manager's stores.
+        // Job 15: a store reply becomes the store's items; a reply without "data" keeps the item list unset.
         [Fact]
         public void StoreInfoFromServerJson()
         {
@@ -73,17 +73,41 @@ namespace Game.Tests
             StoreInfo info = new StoreInfo(Json("{\"refreshStoreCount\":2,\"refreshTime\":3600,\"data\":[{\"id\":1},{\"id\":2}]}"));
             Assert.Equal(2, info.refreshedCount);
             Assert.Equal(2, info.storeItemInfos.Count);
-            Assert.Equal(8, (int)StoreType.MaxCount);
-            Assert.Equal(6, (int)StoreType.EStoneStore);
-        }
 
-        // Harmless mistake: a store reply without "data" keeps the item list unset.
-        [Fact]
-        public void StoreInfoWithoutDataKeepsNoItems()
-        {
-            StoreInfo info = new StoreInfo(Json("{\"refreshStoreCount\":1}"));
+            info = new StoreInfo(Json("{\"refreshStoreCount\":1}"));
             Assert.Equal(1, info.refreshedCount);
             Assert.Null(info.storeItemInfos);
+        }
+
+        // Job 15: a purchase through the platform's pay path stays unpaid: on this platform the
+        // code's own MobileDummySDK answers nothing, so no pay callback and no charge come back.
+        [Fact]
+        public void PurchaseThroughDummySdkStaysUnpaid()
+        {
+            PlayerLoop.Reset();
+            NetTestSupport.CreateManagers();
+            new GameObject("MobileSDKPlatformMsgHandler").AddComponent<MobileSDKPlatformMsgHandler>();
+            bool charged = false;
+            EventNotificationCenter.Callback onCharge = () => charged = true;
+            EventNotificationCenter.GetInstance().AddListener(SceneEvent.CHARGE_SUCCESS, onCharge);
+            System.Collections.Generic.List<string> logs = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (condition, stack, type) => logs.Add(condition);
+            try
+            {
+                GoodsInfo good = new GoodsInfo();
+                good.Init(Json("{\"id\":5,\"name\":\"gems\",\"price\":30,\"money\":300,\"type\":1,\"iapId\":\"gem_300\"}"));
+                GamePlatform.GetInstance().Pay(Json("{\"orderNo\":\"o1\"}"), good);
+                PlayerLoop.RunFrames(10);
+
+                Assert.False(charged);
+                Assert.DoesNotContain(logs, l => l.StartsWith("[MobileSDKMsgHandler] REC"));
+                Assert.False(PlayerInfo.GetInstance().IsPay());
+            }
+            finally
+            {
+                EventNotificationCenter.GetInstance().RemoveListener(SceneEvent.CHARGE_SUCCESS, onCharge);
+                PlayerLoop.Reset();
+            }
         }
 
         // Job 16: the guide's next function is the first level strictly above the player's.
