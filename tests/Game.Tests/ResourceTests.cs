@@ -89,6 +89,7 @@ public class ResourceTests
 		try
 		{
 			manager.Init();
+			manager.UpdateConfigMD5();
 			Assert.Equal(new[] { configId }, manager.GetDownloadList(reply));
 			System.Collections.IEnumerator it = manager.DownLoadConfigFile(configId);
 			while (it.MoveNext())
