@@ -15,6 +15,8 @@ public static class Program
 		"MobileSDKPlatformMsgHandler", "ScreenshotManager", "CaptureScreen", "PicUpload"
 	};
 
+	static readonly string[] StartupBehaviourManagers = { "Base.GuideDataManager", "Base.WeakGuideDataManager" };
+
 	public static int Main(string[] args)
 	{
 		int frames = 1800;
@@ -118,6 +120,13 @@ public static class Program
 		if (seeklet != null)
 			seeklet.ysArray = new SeekletManager.SeekletPair[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = "stand-in" } };
 		managers.SetActive(true);
+		// The guide managers wait on the scene for the login's guide event; RefEnv binds them by class name.
+		foreach (string name in StartupBehaviourManagers)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = managers.transform;
+			BaseBehavior.Create(go, name);
+		}
 
 		GameObject startup = new GameObject("SystemStartup");
 		startup.AddComponent<SystemStartup>();
