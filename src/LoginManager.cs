@@ -177,11 +177,6 @@ public class LoginManager : MonoBehaviour
         emptyAreaTip_ = tip;
     }
 
-    public string GetEmptyAreaTip()
-    {
-        return emptyAreaTip_;
-    }
-
     public void EnableProgress(bool val)
     {
         progress.gameObject.SetActive(val);

@@ -20,11 +20,6 @@ public class NetCallable
 		request_ = request;
 	}
 
-	public NetRequest GetRequest()
-	{
-		return request_;
-	}
-
 	public NetResponse Call()
 	{
 		Stopwatch watch = Stopwatch.StartNew();

@@ -341,7 +341,7 @@ public class SocketNetCommand : NetCommand{
 
 	public void SetIsBlock(bool isBlock)
 	{
-		mBlockType = isBlock ? BlockType.no_mask : BlockType.no_block;
+		mBlockType = isBlock ? BlockType.block_and_mask : BlockType.no_block;
 		
 		if(IsBlock())
 		{

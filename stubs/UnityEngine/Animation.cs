@@ -28,18 +28,6 @@ namespace UnityEngine
 		PlayNow = 2
 	}
 
-	public enum AnimationBlendMode
-	{
-		Blend = 0,
-		Additive = 1
-	}
-
-	public enum AnimationCullingType
-	{
-		AlwaysAnimate = 0,
-		BasedOnRenderers = 1
-	}
-
 	[Serializable]
 	public struct Keyframe
 	{
@@ -61,8 +49,6 @@ namespace UnityEngine
 
 		public int length { get { return keys.Length; } }
 		public Keyframe this[int index] { get { return keys[index]; } }
-		public WrapMode preWrapMode { get; set; }
-		public WrapMode postWrapMode { get; set; }
 
 		public float Evaluate(float time)
 		{
@@ -105,12 +91,7 @@ namespace UnityEngine
 	public sealed class AnimationEvent
 	{
 		public string functionName { get; set; }
-		public string stringParameter { get; set; }
-		public float floatParameter { get; set; }
-		public int intParameter { get; set; }
-		public Object objectReferenceParameter { get; set; }
 		public float time { get; set; }
-		public AnimationState animationState { get; set; }
 	}
 
 	public class Motion : Object { }
@@ -119,12 +100,9 @@ namespace UnityEngine
 	{
 		readonly List<AnimationEvent> mEvents = new List<AnimationEvent>();
 		public float length { get; set; } = 1f;
-		public float frameRate { get; set; } = 30f;
 		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; }
 		public AnimationEvent[] events { get { return mEvents.ToArray(); } set { mEvents.Clear(); if (value != null) mEvents.AddRange(value); } }
 		public void AddEvent(AnimationEvent evt) { mEvents.Add(evt); }
-		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) { }
 	}
 
 	public class TrackedReference
@@ -142,10 +120,8 @@ namespace UnityEngine
 		public float time { get; set; }
 		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 		public float speed { get; set; } = 1f;
-		public float normalizedSpeed { get; set; } = 1f;
 		public float length { get { return clip != null ? clip.length : 0f; } }
 		public int layer { get; set; }
-		public AnimationBlendMode blendMode { get; set; }
 	}
 
 	public class Animation : Behaviour, IEnumerable
@@ -154,15 +130,11 @@ namespace UnityEngine
 		AnimationState mPlaying;
 
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
-		public bool animatePhysics { get; set; }
-		public AnimationCullingType cullingType { get; set; }
 		public bool isPlaying { get { return mPlaying != null && mPlaying.enabled; } }
 		public Bounds localBounds { get; set; }
 
 		public AnimationState this[string name] { get { return mStates.FirstOrDefault(s => s.name == name); } }
-		public int GetClipCount() { return mStates.Count; }
 		public AnimationClip GetClip(string name) { return this[name]?.clip; }
 		public IEnumerator GetEnumerator() { return mStates.ToArray().GetEnumerator(); }
 
@@ -250,21 +222,15 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		internal int mName;
-		internal int mTag;
 		internal float mTime;
 		internal float mLength;
 		internal bool mLoop;
 
-		public int fullPathHash { get { return mName; } }
 		public int nameHash { get { return mName; } }
-		public int shortNameHash { get { return mName; } }
-		public int tagHash { get { return mTag; } }
 		public float normalizedTime { get { return mTime; } }
 		public float length { get { return mLength; } }
 		public float speed { get { return 1f; } }
 		public bool loop { get { return mLoop; } }
-		public bool IsName(string name) { return Animator.StringToHash(name) == mName || (name != null && name.Contains(".") && Animator.StringToHash(name.Substring(name.LastIndexOf('.') + 1)) == mName); }
-		public bool IsTag(string tag) { return Animator.StringToHash(tag) == mTag; }
 	}
 
 	public struct AnimatorClipInfo
@@ -286,16 +252,6 @@ namespace UnityEngine
 		public string name { get; set; }
 		public int nameHash { get { return Animator.StringToHash(name); } }
 		public AnimatorControllerParameterType type { get; set; }
-		public float defaultFloat { get; set; }
-		public int defaultInt { get; set; }
-		public bool defaultBool { get; set; }
-	}
-
-	public enum AnimatorCullingMode
-	{
-		AlwaysAnimate = 0,
-		CullUpdateTransforms = 1,
-		CullCompletely = 2
 	}
 
 	public enum AnimatorUpdateMode
@@ -312,15 +268,9 @@ namespace UnityEngine
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1f;
-		public bool applyRootMotion { get; set; }
-		public AnimatorCullingMode cullingMode { get; set; }
 		public AnimatorUpdateMode updateMode { get; set; }
 		public Avatar avatar { get; set; }
-		public bool isInitialized { get { return true; } }
-		public int layerCount { get { return 1; } }
 		public AnimatorControllerParameter[] parameters { get { return new AnimatorControllerParameter[0]; } }
-		public int parameterCount { get { return 0; } }
-		public bool hasBoundPlayables { get { return runtimeAnimatorController != null; } }
 
 		public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
 
@@ -356,20 +306,9 @@ namespace UnityEngine
 		public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
 		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
 		public void CrossFade(int stateNameHash, float transitionDuration) { Play(stateNameHash); }
-		public void CrossFadeInFixedTime(string stateName, float transitionDuration) { Play(stateName); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { mLayers.TryGetValue(layerIndex, out AnimatorStateInfo s); return s; }
-		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[0]; }
-		public bool IsInTransition(int layerIndex) { return false; }
-		public bool HasState(int layerIndex, int stateID) { return true; }
-		public float GetLayerWeight(int layerIndex) { return 1f; }
-		public void SetLayerWeight(int layerIndex, float weight) { }
-		public string GetLayerName(int layerIndex) { return "Base Layer"; }
-		public int GetLayerIndex(string layerName) { return 0; }
 		public void Update(float deltaTime) { Advance(deltaTime); }
-		public void Rebind() { mLayers.Clear(); }
-		public void StopPlayback() { }
-		public Transform GetBoneTransform(HumanBodyBones humanBoneId) { return null; }
 
 		internal override void EngineTick() { Advance(Time.deltaTime); }
 
@@ -384,14 +323,6 @@ namespace UnityEngine
 		}
 	}
 
-	public enum HumanBodyBones
-	{
-		Hips = 0,
-		Head = 10,
-		LeftHand = 17,
-		RightHand = 18
-	}
-
 	public class Avatar : Object
 	{
 		public bool isValid { get { return true; } }
@@ -401,11 +332,5 @@ namespace UnityEngine
 	public abstract class StateMachineBehaviour : ScriptableObject
 	{
 		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
-		public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
 	}
 }

@@ -97,7 +97,6 @@ namespace UnityEngine
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\').Replace('\\', '/'); } }
 		public static string streamingAssetsPath { get { return DataFolder.Replace('\\', '/') + "/StreamingAssets"; } }
 		public static string persistentDataPath { get { return Sub("persistent"); } }
-		public static string temporaryCachePath { get { return Sub("cache"); } }
 		static string Sub(string name)
 		{
 			string p = Path.Combine(RunDir, name);
@@ -115,21 +114,11 @@ namespace UnityEngine
 			}
 		}
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
-		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
 		public static string version { get { return "1.0"; } }
-		public static string unityVersion { get { return "5.6.0f3"; } }
 		public static string identifier { get { return "com.game.client"; } }
-		public static string bundleIdentifier { get { return identifier; } }
-		public static string productName { get { return "Game"; } }
-		public static string companyName { get { return "Game"; } }
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.ChineseSimplified;
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
-		public static int loadedLevel { get { return SceneManagement.SceneManager.GetActiveScene().buildIndex; } }
-		public static bool isLoadingLevel { get { return SceneManagement.SceneManager.sLoading > 0; } }
 
 		public static void Quit() { sQuitRequested = true; }
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
@@ -137,8 +126,6 @@ namespace UnityEngine
 		public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
 		public static AsyncOperation LoadLevelAsync(string levelName) { return SceneManagement.SceneManager.LoadSceneAsync(levelName); }
 		public static AsyncOperation LoadLevelAsync(int index) { return SceneManagement.SceneManager.LoadSceneAsync(index); }
-		public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return SceneManagement.SceneManager.LoadSceneAsync(levelName, SceneManagement.LoadSceneMode.Additive); }
-		public static void RegisterLogCallback(LogCallback handler) { logMessageReceived += handler; }
 
 		internal static void Write(LogType type, object message, string stackTrace)
 		{

@@ -11,7 +11,6 @@ namespace UnityEngine
 		internal Object mAsset;
 		internal Object[] mAll = new Object[0];
 		public Object asset { get { return mAsset; } }
-		public Object[] allAssets { get { return mAll; } }
 	}
 
 	public class AssetBundleCreateRequest : AsyncOperation
@@ -24,9 +23,6 @@ namespace UnityEngine
 	{
 		internal string mRoot;
 		internal byte[] mBytes;
-
-		public bool isStreamedSceneAssetBundle { get { return false; } }
-		public Object mainAsset { get { return LoadAsset(name, typeof(Object)); } }
 
 		static AssetBundle FromPath(string path)
 		{
@@ -45,10 +41,6 @@ namespace UnityEngine
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) { return Later(() => FromPath(path)); }
 		public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle { mBytes = binary, mRoot = Application.DataFolder }; }
 		public static AssetBundle LoadFromMemory(byte[] binary, uint crc) { return LoadFromMemory(binary); }
-		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return Later(() => LoadFromMemory(binary)); }
-		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return LoadFromMemory(binary); }
-		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return LoadFromMemoryAsync(binary); }
-		public static AssetBundle CreateFromFile(string path) { return FromPath(path); }
 
 		static AssetBundleCreateRequest Later(Func<AssetBundle> f)
 		{
@@ -100,10 +92,7 @@ namespace UnityEngine
 		}
 		public Object[] LoadAll() { return LoadAllAssets(); }
 		public Object[] LoadAll(Type type) { return LoadAllAssets(type); }
-		public AssetBundleRequest LoadAllAssetsAsync() { return LoadAssetAsync(null, typeof(Object)); }
 		public string[] GetAllAssetNames() { return mRoot != null && Directory.Exists(mRoot) ? Directory.GetFiles(mRoot).Select(f => Path.GetFileName(f).ToLowerInvariant()).ToArray() : new string[0]; }
-		public string[] GetAllScenePaths() { return new string[0]; }
 		public void Unload(bool unloadAllLoadedObjects) { mDestroyed = true; }
-		public static void UnloadAllAssetBundles(bool unloadAllObjects) { }
 	}
 }

@@ -7,16 +7,7 @@ namespace UnityEngine
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; }
 		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; }
-	}
-
-	public enum FilterMode
-	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2
 	}
 
 	public enum TextureWrapMode
@@ -42,8 +33,6 @@ namespace UnityEngine
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; }
 		public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
-		public static Texture2D whiteTexture { get { return new Texture2D(4, 4); } }
-		public static Texture2D blackTexture { get { return new Texture2D(4, 4); } }
 
 		public bool LoadImage(byte[] data) { mData = data ?? new byte[0]; return mData.Length > 0; }
 		public bool LoadImage(byte[] data, bool markNonReadable) { return LoadImage(data); }
@@ -52,17 +41,10 @@ namespace UnityEngine
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-		public Color GetPixel(int x, int y) { return Color.clear; }
-		public Color GetPixelBilinear(float u, float v) { return Color.clear; }
 		public void SetPixel(int x, int y, Color color) { }
-		public Color[] GetPixels() { return new Color[width * height]; }
-		public void SetPixels(Color[] colors) { }
-		public Color32[] GetPixels32() { return new Color32[width * height]; }
-		public void SetPixels32(Color32[] colors) { }
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 		public bool Resize(int width, int height) { this.width = width; this.height = height; return true; }
-		public void Compress(bool highQuality) { }
 	}
 
 	public class Shader : Object
@@ -70,11 +52,7 @@ namespace UnityEngine
 		public static Shader Find(string name) { return new Shader { name = name }; }
 		static readonly System.Collections.Generic.Dictionary<string, object> sGlobals = new System.Collections.Generic.Dictionary<string, object>();
 		public static void SetGlobalInt(string name, int value) { sGlobals[name] = value; }
-		public static void SetGlobalFloat(string name, float value) { sGlobals[name] = value; }
-		public static void SetGlobalColor(string name, Color value) { sGlobals[name] = value; }
-		public static void SetGlobalVector(string name, Vector4 value) { sGlobals[name] = value; }
 		public static int PropertyToID(string name) { return name == null ? 0 : name.GetHashCode(); }
-		public bool isSupported { get { return true; } }
 		public int renderQueue { get; set; }
 	}
 
@@ -83,22 +61,15 @@ namespace UnityEngine
 		public float length { get; set; }
 		public int samples { get; set; }
 		public int channels { get; set; } = 1;
-		public int frequency { get; set; } = 44100;
 	}
 
 	public class Mesh : Object
 	{
 		public Vector3[] vertices { get; set; } = new Vector3[0];
-		public Vector3[] normals { get; set; } = new Vector3[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
 		public Color[] colors { get; set; } = new Color[0];
-		public Color32[] colors32 { get; set; } = new Color32[0];
 		public int[] triangles { get; set; } = new int[0];
 		public Bounds bounds { get; set; }
-		public int vertexCount { get { return vertices.Length; } }
 		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; colors = new Color[0]; }
-		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
-		public void MarkDynamic() { }
 	}
 }

@@ -1,13 +1,6 @@
 // Stand-in for the Unity engine (AudioSource, AudioListener): values held, nothing heard.
 namespace UnityEngine
 {
-	public enum AudioRolloffMode
-	{
-		Logarithmic = 0,
-		Linear = 1,
-		Custom = 2
-	}
-
 	public class AudioSource : Behaviour
 	{
 		bool mPlaying;
@@ -23,16 +16,10 @@ namespace UnityEngine
 		public float spatialBlend { get; set; }
 		public float minDistance { get; set; } = 1f;
 		public float maxDistance { get; set; } = 500f;
-		public float panStereo { get; set; }
-		public bool ignoreListenerVolume { get; set; }
-		public bool ignoreListenerPause { get; set; }
-		public bool bypassEffects { get; set; }
-		public AudioRolloffMode rolloffMode { get; set; }
 		public bool isPlaying { get { return mPlaying; } }
 
 		public void Play() { mPlaying = true; time = 0f; }
 		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { Play(); }
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public void Stop() { mPlaying = false; }

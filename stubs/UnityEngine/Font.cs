@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (Font, FontStyle, GUI text types): values held, nothing drawn.
-using System;
-
 namespace UnityEngine
 {
 	public enum FontStyle
@@ -33,11 +31,6 @@ namespace UnityEngine
 		public Material material { get; set; }
 		public bool dynamic { get { return true; } }
 		public int fontSize { get; set; } = 16;
-		public int ascent { get { return fontSize; } }
-		public int lineHeight { get { return fontSize; } }
-		public CharacterInfo[] characterInfo { get; set; } = new CharacterInfo[0];
-		public static event Action<Font> textureRebuilt;
-		public bool HasCharacter(char c) { return true; }
 		public void RequestCharactersInTexture(string characters) { }
 		public void RequestCharactersInTexture(string characters, int size) { }
 		public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
@@ -50,19 +43,5 @@ namespace UnityEngine
 			info = new CharacterInfo { index = ch, size = size, style = style, width = w, advance = w, glyphWidth = w, glyphHeight = size, maxX = w, maxY = size };
 			return true;
 		}
-		public static string[] GetOSInstalledFontNames() { return new string[0]; }
-	}
-
-	public enum TextAnchor
-	{
-		UpperLeft = 0,
-		UpperCenter = 1,
-		UpperRight = 2,
-		MiddleLeft = 3,
-		MiddleCenter = 4,
-		MiddleRight = 5,
-		LowerLeft = 6,
-		LowerCenter = 7,
-		LowerRight = 8
 	}
 }

@@ -10,23 +10,9 @@ namespace UnityEngine
 		public bool loop { get; set; } = true;
 		public bool playOnAwake { get; set; } = true;
 		public float playbackSpeed { get; set; } = 1f;
-		public float startDelay { get; set; }
-		public float startLifetime { get; set; } = 5f;
-		public float startSpeed { get; set; } = 5f;
-		public float startSize { get; set; } = 1f;
-		public Color startColor { get; set; } = Color.white;
-		public float startRotation { get; set; }
-		public float emissionRate { get; set; } = 10f;
-		public bool enableEmission { get; set; } = true;
 		public float time { get; set; }
-		public int particleCount { get { return 0; } }
-		public int maxParticles { get; set; } = 1000;
-		public float gravityModifier { get; set; }
-		public ParticleSystemSimulationSpace simulationSpace { get; set; }
 		public bool isPlaying { get { return mPlaying; } }
 		public bool isPaused { get { return mPaused; } }
-		public bool isStopped { get { return !mPlaying && !mPaused; } }
-		public bool isEmitting { get { return mPlaying; } }
 
 		public void Play() { Play(true); }
 		public void Play(bool withChildren)
@@ -54,7 +40,6 @@ namespace UnityEngine
 		public void Simulate(float t) { time = t; }
 		public void Simulate(float t, bool withChildren) { time = t; }
 		public void Simulate(float t, bool withChildren, bool restart) { time = t; }
-		public void Emit(int count) { }
 		public bool IsAlive() { return mPlaying; }
 		public bool IsAlive(bool withChildren) { return mPlaying; }
 
@@ -64,27 +49,9 @@ namespace UnityEngine
 		}
 	}
 
-	public enum ParticleSystemSimulationSpace
-	{
-		Local = 0,
-		World = 1
-	}
-
 	public class ParticleSystemRenderer : Renderer
 	{
-		public ParticleSystemRenderMode renderMode { get; set; }
 		public float lengthScale { get; set; }
-		public float velocityScale { get; set; }
-		public float maxParticleSize { get; set; }
 		public Mesh mesh { get; set; }
-	}
-
-	public enum ParticleSystemRenderMode
-	{
-		Billboard = 0,
-		Stretch = 1,
-		HorizontalBillboard = 2,
-		VerticalBillboard = 3,
-		Mesh = 4
 	}
 }

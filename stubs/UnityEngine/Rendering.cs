@@ -23,9 +23,6 @@ namespace UnityEngine
 		public int renderQueue { get; set; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-		public string[] shaderKeywords { get; set; } = new string[0];
 
 		T Get<T>(string key, T def) { return mValues.TryGetValue(key, out object v) && v is T t ? t : def; }
 		public bool HasProperty(string propertyName) { return true; }
@@ -38,19 +35,9 @@ namespace UnityEngine
 		public int GetInt(string propertyName) { return (int)Get(propertyName, 0f); }
 		public void SetVector(string propertyName, Vector4 vector) { mValues[propertyName] = vector; }
 		public void SetVector(int nameID, Vector4 vector) { mValues["#" + nameID] = vector; }
-		public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
 		public void SetTexture(string propertyName, Texture texture) { mValues[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
-		public void SetTextureOffset(string propertyName, Vector2 offset) { mValues[propertyName + "_ST_off"] = offset; }
-		public Vector2 GetTextureOffset(string propertyName) { return Get(propertyName + "_ST_off", Vector2.zero); }
-		public void SetTextureScale(string propertyName, Vector2 scale) { mValues[propertyName + "_ST_scale"] = scale; }
-		public Vector2 GetTextureScale(string propertyName) { return Get(propertyName + "_ST_scale", Vector2.one); }
-		public void SetMatrix(string propertyName, Matrix4x4 matrix) { mValues[propertyName] = matrix; }
-		public void EnableKeyword(string keyword) { }
-		public void DisableKeyword(string keyword) { }
-		public bool IsKeywordEnabled(string keyword) { return false; }
 		public void CopyPropertiesFromMaterial(Material mat) { if (mat != null) foreach (KeyValuePair<string, object> kv in mat.mValues) mValues[kv.Key] = kv.Value; }
-		public bool SetPass(int pass) { return true; }
 	}
 
 	public class Renderer : Component
@@ -58,7 +45,6 @@ namespace UnityEngine
 		Material[] mMaterials = new Material[0];
 
 		public bool enabled { get; set; } = true;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Material material
 		{
 			get
@@ -78,14 +64,6 @@ namespace UnityEngine
 		public Material[] materials { get { return (Material[])mMaterials.Clone(); } set { mMaterials = value ?? new Material[0]; } }
 		public Material[] sharedMaterials { get { return (Material[])mMaterials.Clone(); } set { mMaterials = value ?? new Material[0]; } }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public bool castShadows { get; set; }
-		public bool receiveShadows { get; set; }
-		public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
-		public int lightmapIndex { get; set; } = -1;
-		public bool useLightProbes { get; set; }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -95,9 +73,7 @@ namespace UnityEngine
 		public Mesh sharedMesh { get; set; }
 		public Transform[] bones { get; set; } = new Transform[0];
 		public Transform rootBone { get; set; }
-		public bool updateWhenOffscreen { get; set; }
 		public Bounds localBounds { get; set; }
-		public void BakeMesh(Mesh mesh) { }
 	}
 
 	public class MeshFilter : Component
@@ -109,18 +85,11 @@ namespace UnityEngine
 	public class LineRenderer : Renderer
 	{
 		public void SetPosition(int index, Vector3 position) { }
-		public void SetVertexCount(int count) { }
-		public int positionCount { get; set; }
-		public void SetWidth(float start, float end) { }
-		public void SetColors(Color start, Color end) { }
-		public bool useWorldSpace { get; set; }
 	}
 
 	public class TrailRenderer : Renderer
 	{
 		public float time { get; set; }
-		public float startWidth { get; set; }
-		public float endWidth { get; set; }
 		public void Clear() { }
 	}
 
@@ -135,8 +104,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		static readonly List<Camera> sCameras = new List<Camera>();
-
 		public Camera() { }
 
 		public static Camera main { get { foreach (Camera c in allCameras) if (c.CompareTag("MainCamera")) return c; return null; } }
@@ -150,7 +117,6 @@ namespace UnityEngine
 				return l.ToArray();
 			}
 		}
-		public static int allCamerasCount { get { return allCameras.Length; } }
 
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
@@ -160,25 +126,12 @@ namespace UnityEngine
 		public float depth { get; set; }
 		public float aspect { get { return pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; } set { } }
 		public int cullingMask { get; set; } = -1;
-		public int eventMask { get; set; } = -1;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Color backgroundColor { get; set; }
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } set { } }
 		public int pixelWidth { get { return (int)(rect.width * Screen.width); } }
 		public int pixelHeight { get { return (int)(rect.height * Screen.height); } }
-		public RenderTexture targetTexture { get; set; }
-		public bool useOcclusionCulling { get; set; }
-		public bool hdr { get; set; }
-		public bool allowHDR { get; set; }
-		public DepthTextureMode depthTextureMode { get; set; }
-		public Matrix4x4 worldToCameraMatrix { get { return transform.worldToLocalMatrix; } }
-		public Matrix4x4 cameraToWorldMatrix { get { return transform.localToWorldMatrix; } }
-		public Matrix4x4 projectionMatrix
-		{
-			get { return orthographic ? Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane) : Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane); }
-			set { }
-		}
 
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
@@ -197,7 +150,6 @@ namespace UnityEngine
 		{
 			return new Vector3(pixelWidth > 0 ? (position.x - pixelRect.x) / pixelWidth : 0f, pixelHeight > 0 ? (position.y - pixelRect.y) / pixelHeight : 0f, position.z);
 		}
-		public Vector3 ViewportToScreenPoint(Vector3 position) { return new Vector3(position.x * pixelWidth + pixelRect.x, position.y * pixelHeight + pixelRect.y, position.z); }
 		public Vector3 ViewportToWorldPoint(Vector3 position)
 		{
 			float z = position.z;
@@ -219,18 +171,7 @@ namespace UnityEngine
 			Vector3 far = ViewportToWorldPoint(new Vector3(v.x, v.y, farClipPlane));
 			return new Ray(near, far - near);
 		}
-		public Ray ViewportPointToRay(Vector3 position) { return ScreenPointToRay(ViewportToScreenPoint(position)); }
 		public void Render() { }
-		public void ResetAspect() { }
-		public void ResetProjectionMatrix() { }
-	}
-
-	[Flags]
-	public enum DepthTextureMode
-	{
-		None = 0,
-		Depth = 1,
-		DepthNormals = 2
 	}
 
 	public class RenderTexture : Texture
@@ -239,17 +180,13 @@ namespace UnityEngine
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
-		public bool useMipMap { get; set; }
 		public int antiAliasing { get; set; } = 1;
 		public static RenderTexture active { get; set; }
 		public bool Create() { return true; }
 		public void Release() { }
-		public bool IsCreated() { return true; }
-		public void DiscardContents() { }
 		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture(width, height, depthBuffer, format); }
-		public static void ReleaseTemporary(RenderTexture temp) { }
 	}
 
 	public enum RenderTextureFormat
@@ -275,16 +212,7 @@ namespace UnityEngine
 		public Color color { get; set; } = Color.white;
 		public float intensity { get; set; } = 1f;
 		public float range { get; set; } = 10f;
-		public float spotAngle { get; set; } = 30f;
 		public int cullingMask { get; set; } = -1;
-		public LightShadows shadows { get; set; }
-	}
-
-	public enum LightShadows
-	{
-		None = 0,
-		Hard = 1,
-		Soft = 2
 	}
 
 	public static class Screen
@@ -295,22 +223,8 @@ namespace UnityEngine
 		public static bool fullScreen { get; set; }
 		public static int sleepTimeout { get; set; }
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static bool autorotateToPortrait { get; set; }
-		public static bool autorotateToPortraitUpsideDown { get; set; }
-		public static bool autorotateToLandscapeLeft { get; set; } = true;
-		public static bool autorotateToLandscapeRight { get; set; } = true;
-		public static bool showCursor { get; set; } = true;
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-		public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 		public static void SetResolution(int w, int h, bool full, int preferredRefreshRate) { SetResolution(w, h, full); }
-	}
-
-	public struct Resolution
-	{
-		public int width { get; set; }
-		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 
 	public enum ScreenOrientation
@@ -328,16 +242,5 @@ namespace UnityEngine
 	{
 		public const int NeverSleep = -1;
 		public const int SystemSetting = -2;
-	}
-}
-
-namespace UnityEngine.Rendering
-{
-	public enum ShadowCastingMode
-	{
-		Off = 0,
-		On = 1,
-		TwoSided = 2,
-		ShadowsOnly = 3
 	}
 }

@@ -17,20 +17,16 @@ namespace UnityEngine.SceneManagement
 		public string name { get { return mName ?? ""; } }
 		public int buildIndex { get { return mIndex; } }
 		public bool isLoaded { get { return true; } }
-		public bool IsValid() { return mName != null; }
 		public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
 	}
 
 	public static class SceneManager
 	{
 		static Scene sActive = new Scene { mName = "SystemStartup", mIndex = 0 };
-		internal static int sLoading;
 
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
 		public static Scene GetActiveScene() { return sActive; }
-		public static int sceneCount { get { return 1; } }
-		public static int sceneCountInBuildSettings { get { return 1; } }
 
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 		public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex.ToString(), LoadSceneMode.Single); }
@@ -42,15 +38,12 @@ namespace UnityEngine.SceneManagement
 		static AsyncOperation Load(string sceneName, LoadSceneMode mode)
 		{
 			AsyncOperation op = new AsyncOperation();
-			sLoading++;
 			Engine.sNextFrame.Add(() =>
 			{
-				sLoading--;
 				if (mode == LoadSceneMode.Single)
 				{
 					Engine.DestroySceneObjects();
 					sActive = new Scene { mName = sceneName, mIndex = sActive.mIndex + 1 };
-					Time.LevelLoaded();
 				}
 				Scene s = new Scene { mName = sceneName, mIndex = sActive.mIndex };
 				op.Complete();
@@ -73,7 +66,6 @@ namespace UnityEngine
 		public bool isDone { get { return mDone; } }
 		public float progress { get { return mProgress; } }
 		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 		public event Action<AsyncOperation> completed;
 
 		internal void Complete()

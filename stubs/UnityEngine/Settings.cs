@@ -21,42 +21,21 @@ namespace UnityEngine
 		public static float fogDensity { get; set; } = 0.01f;
 		public static float fogStartDistance { get; set; }
 		public static float fogEndDistance { get; set; } = 300f;
-		public static Color ambientLight { get; set; } = Color.gray;
-		public static Material skybox { get; set; }
 	}
 
 	public static class QualitySettings
 	{
-		public static int GetQualityLevel() { return level; }
 		public static void SetQualityLevel(int index) { level = index; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
 		static int level;
 		public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
-		public static int vSyncCount { get; set; }
 		public static int antiAliasing { get; set; }
-	}
-
-	public enum DeviceType
-	{
-		Unknown = 0,
-		Handheld = 1,
-		Console = 2,
-		Desktop = 3
 	}
 
 	public static class SystemInfo
 	{
 		public static string deviceModel { get { return "Desktop"; } }
-		public static string deviceName { get { return Environment.MachineName; } }
-		public static string deviceUniqueIdentifier { get { return "0000000000000000"; } }
-		public static DeviceType deviceType { get { return DeviceType.Desktop; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 		public static int systemMemorySize { get { return 4096; } }
-		public static int graphicsMemorySize { get { return 1024; } }
-		public static int processorCount { get { return Environment.ProcessorCount; } }
-		public static string graphicsDeviceName { get { return "None"; } }
-		public static bool supportsImageEffects { get { return true; } }
-		public static bool supportsRenderTextures { get { return true; } }
 	}
 
 	public static class PlayerPrefs
@@ -88,8 +67,6 @@ namespace UnityEngine
 		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { return Values.TryGetValue(key, out object v) && v is double d ? (float)d : defaultValue; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 		public static void Save() { File.WriteAllText(sFile ?? Path.Combine(Application.RunDir, "playerprefs.json"), JsonConvert.SerializeObject(Values)); }
 	}
 
@@ -106,7 +83,6 @@ namespace UnityEngine
 		public static bool PlayFullScreenMovie(string path) { return false; }
 		public static bool PlayFullScreenMovie(string path, Color bgColor) { return false; }
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return false; }
-		public static void Vibrate() { }
 	}
 
 	public class GUILayer : Behaviour { }
@@ -126,8 +102,6 @@ namespace UnityEngine
 	{
 		public int fontSize { get; set; }
 		public FontStyle fontStyle { get; set; }
-		public TextAnchor alignment { get; set; }
-		public bool wordWrap { get; set; }
 	}
 
 	public class GUILayoutOption { }
@@ -148,7 +122,6 @@ namespace UnityEngine
 		public static void Box(Rect position, string text) { }
 		public static string TextField(Rect position, string text) { return text; }
 		public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) { return value; }
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
 	}
 
 	public enum ScaleMode
@@ -163,10 +136,6 @@ namespace UnityEngine
 		public static void Label(string text, params GUILayoutOption[] options) { }
 		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
 		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
-		public static void BeginHorizontal(params GUILayoutOption[] options) { }
-		public static void EndHorizontal() { }
-		public static void BeginVertical(params GUILayoutOption[] options) { }
-		public static void EndVertical() { }
 		public static void Space(float pixels) { }
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
@@ -177,10 +146,6 @@ namespace UnityEngine
 		public static Color color { get; set; } = Color.white;
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
 		public static void DrawRay(Vector3 from, Vector3 direction) { }
 	}
 
@@ -232,11 +197,9 @@ namespace UnityEngine.AI
 		public float speed { get; set; } = 3.5f;
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
-		public float stoppingDistance { get; set; }
 		public bool autoTraverseOffMeshLink { get; set; } = true;
 		public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
 		public float remainingDistance { get { return Vector3.Distance(transform.position, destination); } }
-		public bool SetDestination(Vector3 target) { destination = target; return true; }
 	}
 
 	public class NavMeshObstacle : Behaviour
@@ -245,6 +208,5 @@ namespace UnityEngine.AI
 		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
-		public bool carving { get; set; }
 	}
 }

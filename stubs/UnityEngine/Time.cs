@@ -9,22 +9,13 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - sLevelLoadTime; } }
-		public static float fixedTime { get { return time; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static int frameCount { get; private set; }
-		public static int renderedFrameCount { get { return frameCount; } }
-		public static int captureFramerate { get; set; }
 		public static float timeScale
 		{
 			get { return sTimeScale; }
 			set { sTimeScale = value < 0f ? 0f : value; }
 		}
-
-		static float sLevelLoadTime;
 
 		internal static void Advance(float dt)
 		{
@@ -36,14 +27,11 @@ namespace UnityEngine
 			time += deltaTime;
 		}
 
-		internal static void LevelLoaded() { sLevelLoadTime = time; }
-
 		internal static void Reset()
 		{
 			time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
 			frameCount = 0;
 			sTimeScale = 1f;
-			sLevelLoadTime = 0f;
 		}
 	}
 }

@@ -103,19 +103,11 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public bool isDone { get { return Done != null; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public float uploadProgress { get { return isDone ? 1f : 0f; } }
-		public int bytesDownloaded { get { return Done?.bytes?.Length ?? 0; } }
 		public string error { get { return Done?.error; } }
 		public byte[] bytes { get { return Done?.bytes ?? new byte[0]; } }
 		public string text { get { byte[] b = bytes; return b.Length == 0 ? "" : Encoding.UTF8.GetString(b); } }
-		public Dictionary<string, string> responseHeaders { get { return Done?.headers ?? new Dictionary<string, string>(); } }
-		public int threadPriority { get; set; }
 		public AssetBundle assetBundle { get { return isDone && error == null ? AssetBundle.LoadFromMemory(bytes) : null; } }
 		public Texture2D texture { get { Texture2D t = new Texture2D(2, 2); if (isDone) t.LoadImage(bytes); return t; } }
-		public Texture2D textureNonReadable { get { return texture; } }
-		public AudioClip audioClip { get { return new AudioClip(); } }
-		public AudioClip GetAudioClip(bool threeD) { return new AudioClip(); }
-		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 		public void Dispose() { }
 	}
 
