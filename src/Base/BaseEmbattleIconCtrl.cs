@@ -14,7 +14,6 @@ namespace Base
         protected GameObject _gameObject;
         protected int _unitId;
         protected int _nature;
-        protected int _level;
         protected int _realIndx = -1;
         protected string _name = string.Empty;
         protected EmBattleDragScrollView _dragView;
@@ -86,11 +85,6 @@ namespace Base
         public int GetRealIndex()
         {
             return _realIndx;
-        }
-
-        public LSharpBehavior GetBehavior()
-        {
-            return _baseBehavior;
         }
 
         public GameObject GetGameObject()

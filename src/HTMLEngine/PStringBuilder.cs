@@ -24,8 +24,6 @@ namespace HTMLEngine
             sb.Append(value);
         }
 
-        public int Length => sb.Length;
-
         public override string ToString()
         {
             return sb.ToString();
