@@ -10,7 +10,6 @@ public enum ContinuousGesturePhase
 
 public struct ScreenRaycastData
 {
-	public GameObject GameObject;
 }
 
 public abstract class Gesture

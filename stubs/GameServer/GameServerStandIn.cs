@@ -45,8 +45,6 @@ namespace GameServer
 			}
 		}
 
-		public static int Port { get { return port_; } }
-
 		/// <summary>Command codes received so far, with the request's fields, e.g. "304 {...}".</summary>
 		public static string[] GetLog()
 		{

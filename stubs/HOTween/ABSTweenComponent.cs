@@ -21,22 +21,10 @@ namespace Holoville.HOTween.Core
 		float mElapsed;
 		int mCompletedLoops;
 
-		public bool isEmpty { get { return isKilled; } }
-
 		public void Play()
 		{
 			if (isKilled) return;
 			isPaused = false;
-		}
-
-		public void Pause()
-		{
-			isPaused = true;
-		}
-
-		public void Pause(bool pause)
-		{
-			isPaused = pause;
 		}
 
 		public void Kill()

@@ -18,9 +18,5 @@ namespace Holoville.HOTween.Core
 			mTween = p_tween;
 			mParms = p_parms;
 		}
-
-		public ABSTweenComponent tween { get { return mTween; } }
-
-		public object[] parms { get { return mParms; } }
 	}
 }

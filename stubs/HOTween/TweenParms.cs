@@ -49,16 +49,12 @@ namespace Holoville.HOTween
 			return this;
 		}
 
-		public TweenParms Loops(int p_loops) { return Loops(p_loops, HOTween.defLoopType); }
-
 		public TweenParms Loops(int p_loops, LoopType p_loopType)
 		{
 			loops = p_loops;
 			loopType = p_loopType;
 			return this;
 		}
-
-		public TweenParms SpeedBased() { return SpeedBased(true); }
 
 		public TweenParms SpeedBased(bool p_speedBased)
 		{

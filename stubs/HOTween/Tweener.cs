@@ -15,8 +15,6 @@ namespace Holoville.HOTween
 		readonly EaseType mEaseType;
 		readonly List<ABSTweenPlugin> mPlugins = new List<ABSTweenPlugin>();
 
-		public object target { get { return mTarget; } }
-
 		internal Tweener(object p_target, float p_duration, TweenParms p_parms, bool p_isFrom)
 		{
 			mTarget = p_target;

@@ -41,10 +41,4 @@ public class EventDelegate
 		list.Add(del);
 		return del;
 	}
-
-	public static void Add(List<EventDelegate> list, EventDelegate ev)
-	{
-		if (list == null || ev == null || list.Contains(ev)) return;
-		list.Add(ev);
-	}
 }

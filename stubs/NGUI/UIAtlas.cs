@@ -8,8 +8,6 @@ public class UIAtlas : MonoBehaviour
 
 	public UIAtlas replacement;
 
-	public List<UISpriteData> spriteList { get { return mSprites; } set { mSprites = value ?? new List<UISpriteData>(); } }
-
 	public UISpriteData GetSprite(string name)
 	{
 		if (replacement != null) return replacement.GetSprite(name);

@@ -10,8 +10,6 @@ public class UIEventListener : MonoBehaviour
 	public delegate void ObjectDelegate(GameObject go, GameObject obj);
 	public delegate void KeyCodeDelegate(GameObject go, KeyCode key);
 
-	public object parameter;
-
 	public VoidDelegate onSubmit;
 	public VoidDelegate onClick;
 	public VoidDelegate onDoubleClick;

@@ -9,7 +9,6 @@ public class UIInput : MonoBehaviour
 	public UILabel label;
 	public int characterLimit = 0;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
 	string mValue = "";
 	string mDefaultText = "";

@@ -38,7 +38,5 @@ public class UILabel : UIWidget
 
 	public string processedText { get { return mText; } }
 
-	public int lineCount { get { return mText.Length == 0 ? 0 : mText.Split('\n').Length; } }
-
 	public string GetUrlAtPosition(Vector3 worldPos) { return null; }
 }

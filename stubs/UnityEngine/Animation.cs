@@ -12,20 +12,16 @@ namespace UnityEngine
 		Loop = 2,
 		PingPong = 4,
 		Default = 0,
-		ClampForever = 8,
-		Clamp = 1
+		ClampForever = 8
 	}
 
 	public enum PlayMode
 	{
-		StopSameLayer = 0,
-		StopAll = 4
+		StopSameLayer = 0
 	}
 
 	public enum QueueMode
 	{
-		CompleteOthers = 0,
-		PlayNow = 2
 	}
 
 	[Serializable]
@@ -47,9 +43,6 @@ namespace UnityEngine
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
 		public AnimationCurve() { keys = new Keyframe[0]; }
 
-		public int length { get { return keys.Length; } }
-		public Keyframe this[int index] { get { return keys[index]; } }
-
 		public float Evaluate(float time)
 		{
 			Keyframe[] k = keys;
@@ -69,22 +62,12 @@ namespace UnityEngine
 			}
 			return k[k.Length - 1].value;
 		}
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
 		public int AddKey(Keyframe key)
 		{
 			List<Keyframe> l = keys.ToList();
 			l.Add(key);
 			keys = l.OrderBy(x => x.time).ToArray();
 			return Array.IndexOf(keys, key);
-		}
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float tan = (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tan), new Keyframe(timeEnd, valueEnd, tan, 0f));
-		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
 		}
 	}
 
@@ -100,8 +83,6 @@ namespace UnityEngine
 	{
 		readonly List<AnimationEvent> mEvents = new List<AnimationEvent>();
 		public float length { get; set; } = 1f;
-		public WrapMode wrapMode { get; set; }
-		public AnimationEvent[] events { get { return mEvents.ToArray(); } set { mEvents.Clear(); if (value != null) mEvents.AddRange(value); } }
 		public void AddEvent(AnimationEvent evt) { mEvents.Add(evt); }
 	}
 
@@ -118,10 +99,8 @@ namespace UnityEngine
 		public float weight { get; set; }
 		public WrapMode wrapMode { get; set; }
 		public float time { get; set; }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 		public float speed { get; set; } = 1f;
 		public float length { get { return clip != null ? clip.length : 0f; } }
-		public int layer { get; set; }
 	}
 
 	public class Animation : Behaviour, IEnumerable
@@ -132,7 +111,6 @@ namespace UnityEngine
 		public AnimationClip clip { get; set; }
 		public WrapMode wrapMode { get; set; }
 		public bool isPlaying { get { return mPlaying != null && mPlaying.enabled; } }
-		public Bounds localBounds { get; set; }
 
 		public AnimationState this[string name] { get { return mStates.FirstOrDefault(s => s.name == name); } }
 		public AnimationClip GetClip(string name) { return this[name]?.clip; }
@@ -143,13 +121,9 @@ namespace UnityEngine
 			RemoveClip(newName);
 			mStates.Add(new AnimationState(newName, clip));
 		}
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName); }
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame) { AddClip(clip, newName); }
 		public void RemoveClip(string clipName) { mStates.RemoveAll(s => s.name == clipName); }
-		public void RemoveClip(AnimationClip clip) { mStates.RemoveAll(s => s.clip == clip); }
 
 		public bool Play() { return clip != null ? Play(clip.name) : mStates.Count > 0 && Play(mStates[0].name); }
-		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
 		public bool Play(string animation, PlayMode mode)
 		{
@@ -167,29 +141,12 @@ namespace UnityEngine
 			mPlaying = s;
 			return true;
 		}
-		public void CrossFade(string animation) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation); }
-		public AnimationState PlayQueued(string animation) { Play(animation); return this[animation]; }
-		public AnimationState PlayQueued(string animation, QueueMode queue) { Play(animation); return this[animation]; }
-		public AnimationState CrossFadeQueued(string animation) { Play(animation); return this[animation]; }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength) { Play(animation); return this[animation]; }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { Play(animation); return this[animation]; }
-		public void Blend(string animation) { }
-		public void Blend(string animation, float targetWeight) { }
-		public void Blend(string animation, float targetWeight, float fadeLength) { }
 		public bool IsPlaying(string name) { return mPlaying != null && mPlaying.enabled && mPlaying.name == name; }
 		public void Stop()
 		{
 			foreach (AnimationState s in mStates) s.enabled = false;
 			mPlaying = null;
 		}
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null) s.enabled = false;
-		}
-		public void Rewind() { foreach (AnimationState s in mStates) s.time = 0f; }
 		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
 		public void Sample() { }
 
@@ -214,9 +171,7 @@ namespace UnityEngine
 	public class AnimatorOverrideController : RuntimeAnimatorController
 	{
 		readonly Dictionary<string, AnimationClip> mOverrides = new Dictionary<string, AnimationClip>();
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public AnimationClip this[string name] { get { mOverrides.TryGetValue(name, out AnimationClip c); return c; } set { mOverrides[name] = value; } }
-		public AnimationClip this[AnimationClip clip] { get { return this[clip.name]; } set { this[clip.name] = value; } }
 	}
 
 	public struct AnimatorStateInfo
@@ -226,38 +181,27 @@ namespace UnityEngine
 		internal float mLength;
 		internal bool mLoop;
 
-		public int nameHash { get { return mName; } }
-		public float normalizedTime { get { return mTime; } }
 		public float length { get { return mLength; } }
-		public float speed { get { return 1f; } }
 		public bool loop { get { return mLoop; } }
 	}
 
 	public struct AnimatorClipInfo
 	{
 		public AnimationClip clip { get; set; }
-		public float weight { get; set; }
 	}
 
 	public enum AnimatorControllerParameterType
 	{
-		Float = 1,
-		Int = 3,
-		Bool = 4,
-		Trigger = 9
 	}
 
 	public class AnimatorControllerParameter
 	{
 		public string name { get; set; }
-		public int nameHash { get { return Animator.StringToHash(name); } }
-		public AnimatorControllerParameterType type { get; set; }
 	}
 
 	public enum AnimatorUpdateMode
 	{
 		Normal = 0,
-		AnimatePhysics = 1,
 		UnscaledTime = 2
 	}
 
@@ -269,43 +213,29 @@ namespace UnityEngine
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1f;
 		public AnimatorUpdateMode updateMode { get; set; }
-		public Avatar avatar { get; set; }
 		public AnimatorControllerParameter[] parameters { get { return new AnimatorControllerParameter[0]; } }
 
 		public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
 
 		public void SetFloat(string name, float value) { mParams[StringToHash(name)] = value; }
-		public void SetFloat(int id, float value) { mParams[id] = value; }
-		public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
-		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
 		public float GetFloat(int id) { return mParams.TryGetValue(id, out object v) && v is float f ? f : 0f; }
 		public void SetInteger(string name, int value) { mParams[StringToHash(name)] = value; }
-		public void SetInteger(int id, int value) { mParams[id] = value; }
-		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
 		public int GetInteger(int id) { return mParams.TryGetValue(id, out object v) && v is int i ? i : 0; }
 		public void SetBool(string name, bool value) { mParams[StringToHash(name)] = value; }
-		public void SetBool(int id, bool value) { mParams[id] = value; }
 		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
 		public bool GetBool(int id) { return mParams.TryGetValue(id, out object v) && v is bool b && b; }
 		public void SetTrigger(string name) { mParams[StringToHash(name)] = true; }
-		public void SetTrigger(int id) { mParams[id] = true; }
 		public void ResetTrigger(string name) { mParams.Remove(StringToHash(name)); }
-		public void ResetTrigger(int id) { mParams.Remove(id); }
 
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
 		public void Play(int stateNameHash) { Play(stateNameHash, -1, 0f); }
-		public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, 0f); }
 		public void Play(int stateNameHash, int layer, float normalizedTime)
 		{
 			int l = layer < 0 ? 0 : layer;
 			mLayers[l] = new AnimatorStateInfo { mName = stateNameHash, mTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime, mLength = 1f };
 		}
-		public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
-		public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
-		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
-		public void CrossFade(int stateNameHash, float transitionDuration) { Play(stateNameHash); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { mLayers.TryGetValue(layerIndex, out AnimatorStateInfo s); return s; }
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[0]; }
 		public void Update(float deltaTime) { Advance(deltaTime); }
@@ -325,8 +255,6 @@ namespace UnityEngine
 
 	public class Avatar : Object
 	{
-		public bool isValid { get { return true; } }
-		public bool isHuman { get { return false; } }
 	}
 
 	public abstract class StateMachineBehaviour : ScriptableObject

@@ -35,12 +35,8 @@ namespace UnityEngine
 			return b;
 		}
 		public static AssetBundle LoadFromFile(string path) { return FromPath(path); }
-		public static AssetBundle LoadFromFile(string path, uint crc) { return FromPath(path); }
-		public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) { return FromPath(path); }
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return Later(() => FromPath(path)); }
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) { return Later(() => FromPath(path)); }
 		public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle { mBytes = binary, mRoot = Application.DataFolder }; }
-		public static AssetBundle LoadFromMemory(byte[] binary, uint crc) { return LoadFromMemory(binary); }
 
 		static AssetBundleCreateRequest Later(Func<AssetBundle> f)
 		{
@@ -53,10 +49,6 @@ namespace UnityEngine
 			return r;
 		}
 
-		public bool Contains(string name) { return true; }
-		public Object Load(string name) { return LoadAsset(name, typeof(Object)); }
-		public Object Load(string name, Type type) { return LoadAsset(name, type); }
-		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
 		public Object LoadAsset(string name, Type type)
 		{
@@ -76,9 +68,7 @@ namespace UnityEngine
 			});
 			return r;
 		}
-		public AssetBundleRequest LoadAsync(string name, Type type) { return LoadAssetAsync(name, type); }
 		public Object[] LoadAllAssets() { return LoadAllAssets(typeof(Object)); }
-		public T[] LoadAllAssets<T>() where T : Object { return LoadAllAssets(typeof(T)).Cast<T>().ToArray(); }
 		public Object[] LoadAllAssets(Type type)
 		{
 			if (mRoot == null || !Directory.Exists(mRoot)) return new Object[0];
@@ -90,8 +80,6 @@ namespace UnityEngine
 			}
 			return list.ToArray();
 		}
-		public Object[] LoadAll() { return LoadAllAssets(); }
-		public Object[] LoadAll(Type type) { return LoadAllAssets(type); }
 		public string[] GetAllAssetNames() { return mRoot != null && Directory.Exists(mRoot) ? Directory.GetFiles(mRoot).Select(f => Path.GetFileName(f).ToLowerInvariant()).ToArray() : new string[0]; }
 		public void Unload(bool unloadAllLoadedObjects) { mDestroyed = true; }
 	}

@@ -15,25 +15,12 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Application.Write(LogType.Log, message, null); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-		public static void LogFormat(Object context, string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Application.Write(LogType.Warning, message, null); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Application.Write(LogType.Error, message, null); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Application.Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
-		public static void Assert(bool condition) { if (!condition) Application.Write(LogType.Assert, "Assertion failed", null); }
-		public static void Assert(bool condition, object message) { if (!condition) Application.Write(LogType.Assert, message, null); }
-		public static void Assert(bool condition, string message) { if (!condition) Application.Write(LogType.Assert, message, null); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 		public static void Break() { }
 	}
 }

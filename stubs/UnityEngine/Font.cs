@@ -3,10 +3,7 @@ namespace UnityEngine
 {
 	public enum FontStyle
 	{
-		Normal = 0,
-		Bold = 1,
-		Italic = 2,
-		BoldAndItalic = 3
+		Normal = 0
 	}
 
 	public struct CharacterInfo
@@ -18,24 +15,14 @@ namespace UnityEngine
 		public int advance { get; set; }
 		public int glyphWidth { get; set; }
 		public int glyphHeight { get; set; }
-		public int minX { get; set; }
 		public int maxX { get; set; }
-		public int minY { get; set; }
 		public int maxY { get; set; }
 	}
 
 	public sealed class Font : Object
 	{
 		public Font() { }
-		public Font(string name) { this.name = name; }
-		public Material material { get; set; }
-		public bool dynamic { get { return true; } }
 		public int fontSize { get; set; } = 16;
-		public void RequestCharactersInTexture(string characters) { }
-		public void RequestCharactersInTexture(string characters, int size) { }
-		public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
-		public bool GetCharacterInfo(char ch, out CharacterInfo info) { return GetCharacterInfo(ch, out info, fontSize, FontStyle.Normal); }
-		public bool GetCharacterInfo(char ch, out CharacterInfo info, int size) { return GetCharacterInfo(ch, out info, size, FontStyle.Normal); }
 		public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style)
 		{
 			int w = size <= 0 ? fontSize : size;

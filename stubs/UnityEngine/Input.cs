@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		Began = 0,
 		Moved = 1,
-		Stationary = 2,
 		Ended = 3,
 		Canceled = 4
 	}
@@ -16,7 +15,6 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public float deltaTime { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -28,22 +26,12 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get; set; }
 		public static int touchCount { get { return sTouches.Count; } }
-		public static Touch[] touches { get { return sTouches.ToArray(); } }
-		public static Vector3 acceleration { get; set; }
 
 		public static Touch GetTouch(int index) { return sTouches[index]; }
-		public static bool GetKey(KeyCode key) { return sKeys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return sKeys.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetKey(string name) { return false; }
-		public static bool GetKeyDown(string name) { return false; }
-		public static bool GetKeyUp(string name) { return false; }
 		public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && sMouse[button]; }
 		public static bool GetMouseButtonDown(int button) { return GetMouseButton(button); }
 		public static bool GetMouseButtonUp(int button) { return false; }
-		public static bool GetButton(string buttonName) { return false; }
-
-		public static void SetKey(KeyCode key, bool down) { if (down) sKeys.Add(key); else sKeys.Remove(key); }
 
 		internal static void Reset()
 		{

@@ -16,7 +16,6 @@ namespace UnityEngine
 			foreach (KeyValuePair<string, object> kv in source.mValues) mValues[kv.Key] = kv.Value;
 			renderQueue = source.renderQueue;
 		}
-		public Material(string contents) { }
 		Material() { }
 
 		public Shader shader { get; set; }
@@ -30,10 +29,6 @@ namespace UnityEngine
 		public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
 		public void SetFloat(string propertyName, float value) { mValues[propertyName] = value; }
 		public void SetFloat(int nameID, float value) { mValues["#" + nameID] = value; }
-		public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
-		public void SetInt(string propertyName, int value) { mValues[propertyName] = (float)value; }
-		public int GetInt(string propertyName) { return (int)Get(propertyName, 0f); }
-		public void SetVector(string propertyName, Vector4 vector) { mValues[propertyName] = vector; }
 		public void SetVector(int nameID, Vector4 vector) { mValues["#" + nameID] = vector; }
 		public void SetTexture(string propertyName, Texture texture) { mValues[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
@@ -44,7 +39,6 @@ namespace UnityEngine
 	{
 		Material[] mMaterials = new Material[0];
 
-		public bool enabled { get; set; } = true;
 		public Material material
 		{
 			get
@@ -63,43 +57,33 @@ namespace UnityEngine
 		}
 		public Material[] materials { get { return (Material[])mMaterials.Clone(); } set { mMaterials = value ?? new Material[0]; } }
 		public Material[] sharedMaterials { get { return (Material[])mMaterials.Clone(); } set { mMaterials = value ?? new Material[0]; } }
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 
 	public class MeshRenderer : Renderer { }
 
 	public class SkinnedMeshRenderer : Renderer
 	{
-		public Mesh sharedMesh { get; set; }
 		public Transform[] bones { get; set; } = new Transform[0];
 		public Transform rootBone { get; set; }
-		public Bounds localBounds { get; set; }
 	}
 
 	public class MeshFilter : Component
 	{
 		public Mesh mesh { get; set; }
-		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
 	}
 
 	public class LineRenderer : Renderer
 	{
-		public void SetPosition(int index, Vector3 position) { }
 	}
 
 	public class TrailRenderer : Renderer
 	{
-		public float time { get; set; }
-		public void Clear() { }
 	}
 
 	public enum CameraClearFlags
 	{
 		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
+		Depth = 3
 	}
 
 	public class Camera : Behaviour
@@ -107,7 +91,6 @@ namespace UnityEngine
 		public Camera() { }
 
 		public static Camera main { get { foreach (Camera c in allCameras) if (c.CompareTag("MainCamera")) return c; return null; } }
-		public static Camera current { get { return main; } }
 		public static Camera[] allCameras
 		{
 			get
@@ -171,7 +154,6 @@ namespace UnityEngine
 			Vector3 far = ViewportToWorldPoint(new Vector3(v.x, v.y, farClipPlane));
 			return new Ray(near, far - near);
 		}
-		public void Render() { }
 	}
 
 	public class RenderTexture : Texture
@@ -180,39 +162,20 @@ namespace UnityEngine
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
-		public int antiAliasing { get; set; } = 1;
 		public static RenderTexture active { get; set; }
-		public bool Create() { return true; }
-		public void Release() { }
-		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture(width, height, depthBuffer, format); }
 	}
 
 	public enum RenderTextureFormat
 	{
-		ARGB32 = 0,
-		Depth = 1,
-		ARGBHalf = 2,
-		RGB565 = 4,
-		ARGB4444 = 5,
-		Default = 7
 	}
 
 	public enum LightType
 	{
-		Spot = 0,
-		Directional = 1,
 		Point = 2
 	}
 
 	public class Light : Behaviour
 	{
-		public LightType type { get; set; } = LightType.Point;
-		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1f;
-		public float range { get; set; } = 10f;
-		public int cullingMask { get; set; } = -1;
 	}
 
 	public static class Screen
@@ -222,20 +185,12 @@ namespace UnityEngine
 		public static float dpi { get; set; } = 96f;
 		public static bool fullScreen { get; set; }
 		public static int sleepTimeout { get; set; }
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-		public static void SetResolution(int w, int h, bool full, int preferredRefreshRate) { SetResolution(w, h, full); }
 	}
 
 	public enum ScreenOrientation
 	{
-		Unknown = 0,
-		Portrait = 1,
-		PortraitUpsideDown = 2,
-		LandscapeLeft = 3,
-		Landscape = 3,
-		LandscapeRight = 4,
-		AutoRotation = 5
+		LandscapeLeft = 3
 	}
 
 	public sealed class SleepTimeout

@@ -14,7 +14,6 @@ namespace UnityEngine
 		byte[] mBytes;
 
 		public TextAsset() { mBytes = new byte[0]; }
-		public TextAsset(string text) { mBytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes, string name) { mBytes = bytes; this.name = name; }
 
 		public string text
@@ -25,7 +24,6 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(mBytes, skip, mBytes.Length - skip);
 			}
 		}
-		public byte[] bytes { get { return mBytes; } }
 		public override string ToString() { return text; }
 	}
 
@@ -51,7 +49,6 @@ namespace UnityEngine
 			return o;
 		}
 		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 		public static ResourceRequest LoadAsync(string path, Type type)
 		{
 			ResourceRequest r = new ResourceRequest();
@@ -62,8 +59,6 @@ namespace UnityEngine
 			});
 			return r;
 		}
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
 			string dir = Path.Combine(Application.DataFolder, path ?? "");
@@ -84,7 +79,6 @@ namespace UnityEngine
 			return op;
 		}
 		public static void UnloadAsset(Object assetToUnload) { }
-		public static T GetBuiltinResource<T>(string path) where T : Object { return (T)AssetStore.Placeholder(path, typeof(T)); }
 	}
 
 	internal static class AssetStore

@@ -16,8 +16,6 @@ namespace UnityEngine.SceneManagement
 
 		public string name { get { return mName ?? ""; } }
 		public int buildIndex { get { return mIndex; } }
-		public bool isLoaded { get { return true; } }
-		public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
 	}
 
 	public static class SceneManager
@@ -65,7 +63,6 @@ namespace UnityEngine
 
 		public bool isDone { get { return mDone; } }
 		public float progress { get { return mProgress; } }
-		public int priority { get; set; }
 		public event Action<AsyncOperation> completed;
 
 		internal void Complete()

@@ -8,8 +8,6 @@ namespace UnityEngine
 {
 	public enum FogMode
 	{
-		Linear = 1,
-		Exponential = 2,
 		ExponentialSquared = 3
 	}
 
@@ -25,11 +23,8 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		public static void SetQualityLevel(int index) { level = index; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
 		static int level;
-		public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
-		public static int antiAliasing { get; set; }
 	}
 
 	public static class SystemInfo
@@ -58,30 +53,20 @@ namespace UnityEngine
 		}
 
 		public static void SetString(string key, string value) { Values[key] = value; }
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-		public static void SetInt(string key, int value) { Values[key] = (long)value; }
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out object v) && v is long l ? (int)l : defaultValue; }
-		public static void SetFloat(string key, float value) { Values[key] = (double)value; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { return Values.TryGetValue(key, out object v) && v is double d ? (float)d : defaultValue; }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void Save() { File.WriteAllText(sFile ?? Path.Combine(Application.RunDir, "playerprefs.json"), JsonConvert.SerializeObject(Values)); }
 	}
 
 	public enum FullScreenMovieControlMode
 	{
-		Full = 0,
-		Minimal = 1,
 		CancelOnInput = 2,
 		Hidden = 3
 	}
 
 	public static class Handheld
 	{
-		public static bool PlayFullScreenMovie(string path) { return false; }
-		public static bool PlayFullScreenMovie(string path, Color bgColor) { return false; }
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return false; }
 	}
 
@@ -92,16 +77,11 @@ namespace UnityEngine
 	public class GUIContent
 	{
 		public GUIContent() { }
-		public GUIContent(string text) { this.text = text; }
 		public string text { get; set; }
-		public Texture image { get; set; }
-		public string tooltip { get; set; }
 	}
 
 	public class GUIStyle
 	{
-		public int fontSize { get; set; }
-		public FontStyle fontStyle { get; set; }
 	}
 
 	public class GUILayoutOption { }
@@ -109,44 +89,24 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static Color color { get; set; } = Color.white;
-		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color contentColor { get; set; } = Color.white;
-		public static bool enabled { get; set; } = true;
-		public static int depth { get; set; }
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
 		public static void DrawTexture(Rect position, Texture image) { }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
-		public static void Box(Rect position, string text) { }
-		public static string TextField(Rect position, string text) { return text; }
 		public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) { return value; }
 	}
 
 	public enum ScaleMode
 	{
-		StretchToFill = 0,
-		ScaleAndCrop = 1,
-		ScaleToFit = 2
 	}
 
 	public static class GUILayout
 	{
 		public static void Label(string text, params GUILayoutOption[] options) { }
 		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
-		public static void Space(float pixels) { }
-		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 	}
 
 	public static class Gizmos
 	{
 		public static Color color { get; set; } = Color.white;
-		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawRay(Vector3 from, Vector3 direction) { }
 	}
 
 	public class AndroidJavaObject : IDisposable
@@ -154,9 +114,6 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args) { }
 		public void Call(string methodName, params object[] args) { throw new NotSupportedException("AndroidJavaObject is not available on this platform."); }
 		public T Call<T>(string methodName, params object[] args) { throw new NotSupportedException("AndroidJavaObject is not available on this platform."); }
-		public T CallStatic<T>(string methodName, params object[] args) { throw new NotSupportedException("AndroidJavaObject is not available on this platform."); }
-		public void CallStatic(string methodName, params object[] args) { throw new NotSupportedException("AndroidJavaObject is not available on this platform."); }
-		public T Get<T>(string fieldName) { throw new NotSupportedException("AndroidJavaObject is not available on this platform."); }
 		public T GetStatic<T>(string fieldName) { throw new NotSupportedException("AndroidJavaObject is not available on this platform."); }
 		public void Dispose() { }
 	}
@@ -171,12 +128,7 @@ namespace UnityEngine.Rendering
 {
 	public enum RenderQueue
 	{
-		Background = 1000,
-		Geometry = 2000,
-		AlphaTest = 2450,
-		GeometryLast = 2500,
-		Transparent = 3000,
-		Overlay = 4000
+		Transparent = 3000
 	}
 }
 
@@ -184,10 +136,7 @@ namespace UnityEngine.AI
 {
 	public enum ObstacleAvoidanceType
 	{
-		NoObstacleAvoidance = 0,
 		LowQualityObstacleAvoidance = 1,
-		MedQualityObstacleAvoidance = 2,
-		GoodQualityObstacleAvoidance = 3,
 		HighQualityObstacleAvoidance = 4
 	}
 
@@ -196,7 +145,6 @@ namespace UnityEngine.AI
 		public Vector3 destination { get; set; }
 		public float speed { get; set; } = 3.5f;
 		public float radius { get; set; } = 0.5f;
-		public float height { get; set; } = 2f;
 		public bool autoTraverseOffMeshLink { get; set; } = true;
 		public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
 		public float remainingDistance { get { return Vector3.Distance(transform.position, destination); } }
@@ -206,7 +154,5 @@ namespace UnityEngine.AI
 	{
 		public Vector3 size { get; set; } = Vector3.one;
 		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		public float height { get; set; } = 2f;
 	}
 }

@@ -31,13 +31,7 @@ namespace UnityEngine
 			mTask = Task.Run(() => Fetch(url, postData, headers));
 		}
 
-		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
-		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url); }
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
-		public static string EscapeURL(string s, Encoding e) { return Uri.EscapeDataString(s ?? ""); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s ?? ""); }
-		public static string UnEscapeURL(string s, Encoding e) { return Uri.UnescapeDataString(s ?? ""); }
 
 		static async Task<Result> Fetch(string url, byte[] postData, Dictionary<string, string> headers)
 		{
@@ -107,7 +101,6 @@ namespace UnityEngine
 		public byte[] bytes { get { return Done?.bytes ?? new byte[0]; } }
 		public string text { get { byte[] b = bytes; return b.Length == 0 ? "" : Encoding.UTF8.GetString(b); } }
 		public AssetBundle assetBundle { get { return isDone && error == null ? AssetBundle.LoadFromMemory(bytes) : null; } }
-		public Texture2D texture { get { Texture2D t = new Texture2D(2, 2); if (isDone) t.LoadImage(bytes); return t; } }
 		public void Dispose() { }
 	}
 
@@ -118,9 +111,7 @@ namespace UnityEngine
 
 		public void AddField(string fieldName, string value) { AddField(fieldName, value, Encoding.UTF8); }
 		public void AddField(string fieldName, string value, Encoding e) { mFields.Add(new KeyValuePair<string, byte[]>(fieldName, e.GetBytes(value ?? ""))); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 		public void AddBinaryData(string fieldName, byte[] contents) { mFields.Add(new KeyValuePair<string, byte[]>(fieldName, contents)); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents); }
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType) { AddBinaryData(fieldName, contents); }
 
 		public Dictionary<string, string> headers
@@ -151,8 +142,6 @@ namespace UnityEngine
 	public struct Hash128
 	{
 		public uint u0, u1, u2, u3;
-		public Hash128(uint u32_0, uint u32_1, uint u32_2, uint u32_3) { u0 = u32_0; u1 = u32_1; u2 = u32_2; u3 = u32_3; }
-		public bool isValid { get { return (u0 | u1 | u2 | u3) != 0; } }
 		public static Hash128 Parse(string hashString)
 		{
 			Hash128 h = new Hash128();
