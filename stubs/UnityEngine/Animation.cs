@@ -27,7 +27,6 @@ namespace UnityEngine
 	[Serializable]
 	public struct Keyframe
 	{
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
 		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 		public float time { get; set; }
 		public float value { get; set; }
@@ -61,13 +60,6 @@ namespace UnityEngine
 				return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * m0 + (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * m1;
 			}
 			return k[k.Length - 1].value;
-		}
-		public int AddKey(Keyframe key)
-		{
-			List<Keyframe> l = keys.ToList();
-			l.Add(key);
-			keys = l.OrderBy(x => x.time).ToArray();
-			return Array.IndexOf(keys, key);
 		}
 	}
 
@@ -168,12 +160,6 @@ namespace UnityEngine
 		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
 	}
 
-	public class AnimatorOverrideController : RuntimeAnimatorController
-	{
-		readonly Dictionary<string, AnimationClip> mOverrides = new Dictionary<string, AnimationClip>();
-		public AnimationClip this[string name] { get { mOverrides.TryGetValue(name, out AnimationClip c); return c; } set { mOverrides[name] = value; } }
-	}
-
 	public struct AnimatorStateInfo
 	{
 		internal int mName;
@@ -217,20 +203,14 @@ namespace UnityEngine
 
 		public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
 
-		public void SetFloat(string name, float value) { mParams[StringToHash(name)] = value; }
-		public float GetFloat(int id) { return mParams.TryGetValue(id, out object v) && v is float f ? f : 0f; }
 		public void SetInteger(string name, int value) { mParams[StringToHash(name)] = value; }
-		public int GetInteger(int id) { return mParams.TryGetValue(id, out object v) && v is int i ? i : 0; }
 		public void SetBool(string name, bool value) { mParams[StringToHash(name)] = value; }
 		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
 		public bool GetBool(int id) { return mParams.TryGetValue(id, out object v) && v is bool b && b; }
 		public void SetTrigger(string name) { mParams[StringToHash(name)] = true; }
 		public void ResetTrigger(string name) { mParams.Remove(StringToHash(name)); }
 
-		public void Play(string stateName) { Play(stateName, -1, 0f); }
-		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
-		public void Play(int stateNameHash) { Play(stateNameHash, -1, 0f); }
 		public void Play(int stateNameHash, int layer, float normalizedTime)
 		{
 			int l = layer < 0 ? 0 : layer;

@@ -27,7 +27,6 @@ namespace UnityEngine
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; }
 		public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
 
-		public bool LoadImage(byte[] data) { mData = data ?? new byte[0]; return mData.Length > 0; }
 		public byte[] EncodeToPNG() { return mData; }
 		public byte[] EncodeToJPG() { return mData; }
 		public void Apply() { }
@@ -51,10 +50,6 @@ namespace UnityEngine
 
 	public class Mesh : Object
 	{
-		public Vector3[] vertices { get; set; } = new Vector3[0];
-		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Color[] colors { get; set; } = new Color[0];
-		public int[] triangles { get; set; } = new int[0];
 		public Bounds bounds { get; set; }
 	}
 }

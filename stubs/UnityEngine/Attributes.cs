@@ -23,7 +23,6 @@ namespace UnityEngine
 	{
 		public AddComponentMenu(string menuName) { componentMenu = menuName; }
 		public string componentMenu { get; }
-		public int componentOrder { get; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -63,12 +62,6 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public sealed class HeaderAttribute : PropertyAttribute
-	{
-		public readonly string header;
-	}
-
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class SpaceAttribute : PropertyAttribute
 	{
 		public readonly float height;
@@ -95,19 +88,6 @@ namespace UnityEngine
 	{
 		public readonly string menuItem;
 		public ContextMenu(string itemName) { menuItem = itemName; }
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class ContextMenuItemAttribute : PropertyAttribute
-	{
-		public readonly string name;
-		public readonly string function;
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class FormerlySerializedAsAttribute : Attribute
-	{
-		public string oldName { get; }
 	}
 
 	[AttributeUsage(AttributeTargets.Method)]

@@ -8,7 +8,6 @@ namespace UnityEngine
 
 		public bool loop { get; set; } = true;
 		public float playbackSpeed { get; set; } = 1f;
-		public float time { get; set; }
 
 		public void Play() { Play(true); }
 		public void Play(bool withChildren)

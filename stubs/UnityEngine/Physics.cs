@@ -8,7 +8,6 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
 	}
 
@@ -34,12 +33,6 @@ namespace UnityEngine
 
 	public class CharacterController : Collider
 	{
-	}
-
-	[Flags]
-	public enum CollisionFlags
-	{
-		None = 0
 	}
 
 	public enum ForceMode

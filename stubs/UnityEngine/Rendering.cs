@@ -158,20 +158,7 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
-		public int depth { get; set; }
-		public RenderTextureFormat format { get; set; }
 		public static RenderTexture active { get; set; }
-	}
-
-	public enum RenderTextureFormat
-	{
-	}
-
-	public enum LightType
-	{
-		Point = 2
 	}
 
 	public class Light : Behaviour
@@ -183,14 +170,7 @@ namespace UnityEngine
 		public static int width { get; set; } = 1280;
 		public static int height { get; set; } = 720;
 		public static float dpi { get; set; } = 96f;
-		public static bool fullScreen { get; set; }
 		public static int sleepTimeout { get; set; }
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-	}
-
-	public enum ScreenOrientation
-	{
-		LandscapeLeft = 3
 	}
 
 	public sealed class SleepTimeout

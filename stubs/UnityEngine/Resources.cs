@@ -59,19 +59,6 @@ namespace UnityEngine
 			});
 			return r;
 		}
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			string dir = Path.Combine(Application.DataFolder, path ?? "");
-			List<Object> list = new List<Object>();
-			if (!Directory.Exists(dir)) return list.ToArray();
-			foreach (string f in Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal))
-			{
-				string rel = Path.Combine(path ?? "", Path.GetFileNameWithoutExtension(f)).Replace('\\', '/');
-				Object o = AssetStore.ReadFile(f, rel, systemTypeInstance);
-				if (o != null && systemTypeInstance.IsInstanceOfType(o)) list.Add(o);
-			}
-			return list.ToArray();
-		}
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			AsyncOperation op = new AsyncOperation();

@@ -54,8 +54,6 @@ namespace UnityEngine
 
 		public static void SetString(string key, string value) { Values[key] = value; }
 		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-		public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out object v) && v is long l ? (int)l : defaultValue; }
-		public static float GetFloat(string key, float defaultValue) { return Values.TryGetValue(key, out object v) && v is double d ? (float)d : defaultValue; }
 		public static void Save() { File.WriteAllText(sFile ?? Path.Combine(Application.RunDir, "playerprefs.json"), JsonConvert.SerializeObject(Values)); }
 	}
 
@@ -77,7 +75,6 @@ namespace UnityEngine
 	public class GUIContent
 	{
 		public GUIContent() { }
-		public string text { get; set; }
 	}
 
 	public class GUIStyle
