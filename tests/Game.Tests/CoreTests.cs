@@ -45,29 +45,16 @@ public class CoreTests
 		Assert.Equal(replaced, StoredId());
 	}
 
-	static void WriteConfig(string name, string json)
-	{
-		Directory.CreateDirectory(ConfigFileManager.ConfigRootPath());
-		File.WriteAllText(ConfigFileManager.ConfigRootPath() + name + ".json", json);
-	}
-
-	static void Drain(System.Collections.IEnumerator routine)
-	{
-		while (routine.MoveNext())
-		{
-		}
-	}
-
 	[Fact]
 	public void LanguageTableIsLoadedAndKeysLookedUp()
 	{
 		LanguageManager lang = LanguageManager.GetInstance();
 		string prefix = LanguageManager.LANGUAGE_PREFIX_CONFIG_NAME + lang.GetLanguageSuffix() + "_";
-		WriteConfig(LanguageManager.CONFIG_FILE_NAME, "[{\"configId\":\"" + prefix + "1\"},{\"configId\":\"" + prefix + "2\"}]");
-		WriteConfig(prefix + "1", "{\"root\":[{\"key\":\"core_hello\",\"name\":\"Hello\\\\nthere\"},{\"key\":\"0Li\",\"name\":\"Li\"}]}");
-		WriteConfig(prefix + "2", "{\"root\":[{\"key\":\"core_hello\",\"name\":\"Second\"},{\"key\":\"core_part2\",\"name\":\"Two\"}]}");
+		TestSupport.WriteConfig(LanguageManager.CONFIG_FILE_NAME, "[{\"configId\":\"" + prefix + "1\"},{\"configId\":\"" + prefix + "2\"}]");
+		TestSupport.WriteConfig(prefix + "1", "{\"root\":[{\"key\":\"core_hello\",\"name\":\"Hello\\\\nthere\"},{\"key\":\"0Li\",\"name\":\"Li\"}]}");
+		TestSupport.WriteConfig(prefix + "2", "{\"root\":[{\"key\":\"core_hello\",\"name\":\"Second\"},{\"key\":\"core_part2\",\"name\":\"Two\"}]}");
 
-		Drain(lang.Init());
+		TestSupport.Run(lang.Init());
 
 		Assert.Equal("Hello\nthere", lang.GetText("core_hello"));
 		Assert.Equal("Two", lang.GetText("core_part2"));
@@ -77,7 +64,7 @@ public class CoreTests
 		Assert.Equal("0Li", lang.GetRandomSingleName());
 
 		File.Delete(ConfigFileManager.ConfigRootPath() + LanguageManager.CONFIG_FILE_NAME + ".json");
-		Drain(lang.Init());
+		TestSupport.Run(lang.Init());
 		Assert.Equal("core_hello", lang.GetText("core_hello"));
 	}
 
@@ -165,7 +152,7 @@ public class CoreTests
 		GlobalConfig config = GlobalConfig.GetInstance();
 		try
 		{
-			Drain(config.Init());
+			TestSupport.Run(config.Init());
 			Assert.Equal(50, GlobalConfig.friendMaxCount);
 			Assert.True(config.isFakeHide);
 			Assert.Equal(new[] { 1f, 1.5f, 2f }, config.battleSpeedUpRates);
@@ -181,7 +168,7 @@ public class CoreTests
 		finally
 		{
 			File.Delete(Path.Combine(dir, GlobalConfig.GAME_VALUE_CONFIG + ".json"));
-			Drain(config.Init());
+			TestSupport.Run(config.Init());
 		}
 	}
 }

@@ -16,8 +16,7 @@ public class HeroItemTests
 
 	static void WriteConfig(string name, string rows)
 	{
-		Directory.CreateDirectory(Path.GetDirectoryName(TablePath(name)));
-		File.WriteAllText(TablePath(name), "{\"root\":" + rows + "}");
+		TestSupport.WriteConfig(name, "{\"root\":" + rows + "}");
 	}
 
 	static void DeleteConfig(params string[] names)
@@ -38,17 +37,6 @@ public class HeroItemTests
 		BaseBehavior.Create(new GameObject(className), className);
 	}
 
-	static void Run(IEnumerator routine)
-	{
-		while (routine.MoveNext())
-		{
-			if (routine.Current is IEnumerator inner)
-			{
-				Run(inner);
-			}
-		}
-	}
-
 	static HeroManager StartHeroManager()
 	{
 		WriteConfig("GameConfigHero", "[{\"heroId\":2,\"nature\":1,\"isLong\":0,\"desc\":\"d\",\"skills\":\"[]\",\"battleType\":1}]");
@@ -62,7 +50,7 @@ public class HeroItemTests
 		// The host puts HeroManager on the startup scene's manager object; Start makes it the instance.
 		HeroManager manager = new GameObject("HeroManager").AddComponent<HeroManager>();
 		manager.Start();
-		Run(manager.Init());
+		TestSupport.Run(manager.Init());
 		return manager;
 	}
 
@@ -125,7 +113,7 @@ public class HeroItemTests
 		WarehouseManager manager = WarehouseManager.GetInstance();
 		try
 		{
-			Run(manager.Init());
+			TestSupport.Run(manager.Init());
 			EventNotificationCenter.GetInstance().Broadcast<JsonValue>("fetch_player_info", JsonValue.Parse("{\"tempBackpackEndTime\":123456}"));
 			Assert.Equal(123456, manager.GetCountdown());
 			Assert.Equal(50, manager.GetItemPrice(3011));
@@ -174,7 +162,7 @@ public class HeroItemTests
 		FashionManager manager = FashionManager.GetInstance();
 		try
 		{
-			Run(manager.Init());
+			TestSupport.Run(manager.Init());
 			EventNotificationCenter.GetInstance().Broadcast<JsonValue>("fetch_player_info", JsonValue.Parse("{\"fashionInfo\":[{\"fashionId\":830001,\"level\":3}]}"));
 			FashionConfig config = manager.GetFashionConfig(830001);
 			Assert.Equal(2, config.GetType());

@@ -100,9 +100,9 @@ public class ResourceTests
 				}
 			}
 			Assert.False(manager.IsError());
-			Drain(manager.FinishSyncConfigs());
+			TestSupport.Run(manager.FinishSyncConfigs());
 
-			Drain(GlobalConfig.GetInstance().Init());
+			TestSupport.Run(GlobalConfig.GetInstance().Init());
 			Assert.Equal(77, GlobalConfig.friendMaxCount);
 			Assert.True(File.Exists(ConfigFileManager.ConfigRootPath() + ConfigFileManager.MD5_FILE_NAME));
 			manager.Init();
@@ -111,14 +111,7 @@ public class ResourceTests
 		finally
 		{
 			BJUtility.RemoveConfig(GlobalConfig.GAME_VALUE_CONFIG);
-			Drain(GlobalConfig.GetInstance().Init());
-		}
-	}
-
-	static void Drain(System.Collections.IEnumerator routine)
-	{
-		while (routine.MoveNext())
-		{
+			TestSupport.Run(GlobalConfig.GetInstance().Init());
 		}
 	}
 }

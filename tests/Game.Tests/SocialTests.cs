@@ -113,9 +113,7 @@ namespace Game.Tests
 
         static void WriteConfig(string name, string text)
         {
-            string path = BJUtility.GetWritablePath("Configs/" + name + ".json");
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, text.Replace('\'', '"'));
+            TestSupport.WriteConfig(name, text.Replace('\'', '"'));
         }
 
         static string Member(string gpId, int duty, int online, int power)

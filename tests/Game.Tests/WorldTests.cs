@@ -14,18 +14,11 @@ namespace Game.Tests
             return JsonValue.Parse(text);
         }
 
-        static void WriteConfig(string name, string text)
-        {
-            string path = BJUtility.GetWritablePath("Configs/" + name + ".json");
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, text);
-        }
-
         // Job 13: the arena's lucky-rank reply is sorted by rank, each entry carrying its configured reward.
         [Fact]
         public void ArenaLuckyRankFromServerJson()
         {
-            WriteConfig("GameConfigArenaLuckyReward", "{\"root\":[{\"id\":1,\"rewardInfo\":\"[{\\\"type\\\":1001,\\\"num\\\":50}]\"},{\"id\":2,\"rewardInfo\":\"[{\\\"type\\\":1001,\\\"num\\\":20}]\"}]}");
+            TestSupport.WriteConfig("GameConfigArenaLuckyReward", "{\"root\":[{\"id\":1,\"rewardInfo\":\"[{\\\"type\\\":1001,\\\"num\\\":50}]\"},{\"id\":2,\"rewardInfo\":\"[{\\\"type\\\":1001,\\\"num\\\":20}]\"}]}");
             ArenaManager manager = new ArenaManager(null);
             System.Collections.IEnumerator init = manager.Init();
             while (init.MoveNext()) { }
@@ -114,7 +107,7 @@ namespace Game.Tests
         [Fact]
         public void GuideNextFunctionFromConfig()
         {
-            WriteConfig("GameConfigGuideFunction", "{\"root\":[{\"id\":1,\"icon\":11,\"level\":5,\"desc\":\"f1\"},{\"id\":2,\"icon\":12,\"level\":10,\"desc\":\"f2\"}]}");
+            TestSupport.WriteConfig("GameConfigGuideFunction", "{\"root\":[{\"id\":1,\"icon\":11,\"level\":5,\"desc\":\"f1\"},{\"id\":2,\"icon\":12,\"level\":10,\"desc\":\"f2\"}]}");
             NavigationDataManager manager = new NavigationDataManager(null);
             manager.NextFunctionInit();
             NextFunctionData next = manager.GetNextFunctionData(7);
@@ -156,9 +149,9 @@ namespace Game.Tests
         [Fact]
         public void FishCatchCounted()
         {
-            WriteConfig("GameConfigFishScene", "{\"root\":[{\"sceneId\":1,\"bulletMaxCount\":20,\"generateTime\":100,\"sceneSpeedRate\":1,\"sceneDampFactor\":1,\"treasureCount\":0,\"maxFishTime\":60}]}");
-            WriteConfig("GameConfigFish", "{\"root\":[{\"id\":7,\"caughtRate\":1,\"genRate\":1,\"name\":\"carp\",\"score\":30,\"dropRate\":0}]}");
-            WriteConfig("GameConfigFishCannon", "{\"root\":[{\"sceneId\":1,\"caughtRateBegin\":1,\"caughtRateEnd\":1,\"netScale\":1,\"cannonCd\":0.2,\"bulletSpeed\":3}]}");
+            TestSupport.WriteConfig("GameConfigFishScene", "{\"root\":[{\"sceneId\":1,\"bulletMaxCount\":20,\"generateTime\":100,\"sceneSpeedRate\":1,\"sceneDampFactor\":1,\"treasureCount\":0,\"maxFishTime\":60}]}");
+            TestSupport.WriteConfig("GameConfigFish", "{\"root\":[{\"id\":7,\"caughtRate\":1,\"genRate\":1,\"name\":\"carp\",\"score\":30,\"dropRate\":0}]}");
+            TestSupport.WriteConfig("GameConfigFishCannon", "{\"root\":[{\"sceneId\":1,\"caughtRateBegin\":1,\"caughtRateEnd\":1,\"netScale\":1,\"cannonCd\":0.2,\"bulletSpeed\":3}]}");
 
             GameObject managerObj = new GameObject("FishManager");
             FishManager manager = managerObj.AddComponent<FishManager>();
