@@ -5,18 +5,6 @@ using UnityEngine;
 
 public static class Program
 {
-	// The startup scene's manager object; its GameManager keeps it across level loads.
-	static readonly string[] StartupManagers =
-	{
-		"GameManager", "ApplicationManager", "SessionManager", "GamePlatform", "HTSceneManager", "SocketManager",
-		"PlayerInfo", "AssetBundleLoad", "BJABManager", "AudioManager", "GuideManager", "HeroManager",
-		"EidolonManager", "KnapsackManager", "RewardManager", "UnitManager", "UnitFactory",
-		"SkillManager", "MonsterManager", "NavigationManager", "NotifyContext", "RefEnv", "SeekletManager",
-		"MobileSDKPlatformMsgHandler", "ScreenshotManager", "CaptureScreen", "PicUpload"
-	};
-
-	static readonly string[] StartupBehaviourManagers = { "Base.GuideDataManager", "Base.WeakGuideDataManager" };
-
 	public static int Main(string[] args)
 	{
 		int frames = 1800;
@@ -86,49 +74,21 @@ public static class Program
 		}
 	}
 
-	// The loading scene holds the login screen; without its prefab the widgets are plain objects.
+	// A scene's root objects are made when it loads, from Scenes/<name>.json: what the engine's scene file holds.
 	static void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
 	{
-		if (scene.name != HTSceneManager.sceneLoadScene || LoginManager.GetInstance() != null)
-			return;
-		GameObject go = new GameObject("LoginPanel");
-		go.SetActive(false);
-		LoginManager login = go.AddComponent<LoginManager>();
-		login.progressTxt = NGUITools.AddChild(go).AddComponent<UILabel>();
-		login.progress = NGUITools.AddChild(go).AddComponent<UISlider>();
-		login.nameText = NGUITools.AddChild(go).AddComponent<UILabel>();
-		login.showServerText = NGUITools.AddChild(go).AddComponent<UILabel>();
-		login.currentServerController = NGUITools.AddChild(go).AddComponent<ServerItemController>();
-		login.currentServerController.serverName = NGUITools.AddChild(login.currentServerController.gameObject).AddComponent<UILabel>();
-		login.currentServerController.serverNumFlag = NGUITools.AddChild(login.currentServerController.gameObject).AddComponent<UISprite>();
-		login.startBtn = NGUITools.AddChild(go);
-		go.SetActive(true);
+		LoadSceneObjects(scene.name);
+	}
+
+	public static void LoadSceneObjects(string sceneName)
+	{
+		string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Scenes", sceneName + ".json");
+		if (System.IO.File.Exists(file))
+			PrefabFile.InstantiateScene(System.IO.File.ReadAllText(file));
 	}
 
 	public static void CreateStartupScene()
 	{
-		GameObject managers = new GameObject("GameManager");
-		managers.SetActive(false);
-		foreach (string name in StartupManagers)
-		{
-			Type t = typeof(SystemStartup).Assembly.GetType(name);
-			if (t != null) managers.AddComponent(t);
-			else Debug.LogWarning("[Host] startup manager " + name + " is not in the build");
-		}
-		// The sign key is set on the scene object in the editor; the stand-in server takes any key.
-		SeekletManager seeklet = managers.GetComponent<SeekletManager>();
-		if (seeklet != null)
-			seeklet.ysArray = new SeekletManager.SeekletPair[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = "stand-in" } };
-		managers.SetActive(true);
-		// The guide managers wait on the scene for the login's guide event; RefEnv binds them by class name.
-		foreach (string name in StartupBehaviourManagers)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = managers.transform;
-			BaseBehavior.Create(go, name);
-		}
-
-		GameObject startup = new GameObject("SystemStartup");
-		startup.AddComponent<SystemStartup>();
+		LoadSceneObjects("SystemStartup");
 	}
 }

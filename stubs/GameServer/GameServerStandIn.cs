@@ -19,7 +19,7 @@ namespace GameServer
 	/// negative codes carry the field map itself. Every reply is computed from the request's
 	/// fields; "sc" 0 is success.
 	/// </summary>
-	public static class GameServerStandIn
+	public static partial class GameServerStandIn
 	{
 		const byte FLAG_ZIP = 1;
 		const byte FLAG_RESPONSE_ZIP = 2;
@@ -108,6 +108,18 @@ namespace GameServer
 				catch (Exception)
 				{
 				}
+			}
+		}
+
+		// The player's state for the run: read from player.json at the first request; what a request changes is kept.
+		static JsonObject player_;
+		static JsonObject Player
+		{
+			get
+			{
+				if (player_ == null)
+					player_ = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json")));
+				return player_;
 			}
 		}
 
@@ -201,6 +213,12 @@ namespace GameServer
 				case 453: // role created
 					break;
 				default:
+					// Each part's commands are answered in its own file, from the request and the player's state.
+					lock (lock_)
+					{
+						if (AnswerHero(code, fields, reply) || AnswerWorld(code, fields, reply) || AnswerSocial(code, fields, reply) || AnswerStore(code, fields, reply))
+							break;
+					}
 					return Error(-1);
 			}
 			return reply;

@@ -507,7 +507,7 @@ namespace UnityEngine
 			foreach (Component c in src.mComponents)
 			{
 				if (c is Transform || c.mDestroyed) continue;
-				Component nc = (Component)CloneShallow(c);
+				Component nc = c is MonoBehaviour && c.GetType().Assembly != typeof(Engine).Assembly ? CloneSerialized(c) : CloneStandIn(c);
 				nc.mGameObject = go;
 				if (nc is MonoBehaviour mb)
 				{
@@ -544,6 +544,56 @@ namespace UnityEngine
 			object c = sMemberwiseClone.Invoke(o, null);
 			((Object)c).NewId();
 			return c;
+		}
+
+		// The game's behaviours are cloned as Unity does: a new instance, with its serialized fields copied.
+		static Component CloneSerialized(Component c)
+		{
+			Component nc = (Component)Activator.CreateInstance(c.GetType(), true);
+			((Behaviour)nc).mEnabled = ((Behaviour)c).mEnabled;
+			for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(kFlags | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || !IsSerializedType(f.FieldType)) continue;
+					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					f.SetValue(nc, CopyCollection(f.GetValue(c)));
+				}
+			}
+			return nc;
+		}
+
+		static bool IsSerializedType(Type t)
+		{
+			if (t.IsArray) t = t.GetElementType();
+			else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) t = t.GetGenericArguments()[0];
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (typeof(Delegate).IsAssignableFrom(t) || t == typeof(object) || t.IsAbstract || t.IsInterface || t.IsGenericType) return false;
+			return t.IsSerializable || t.Namespace == "UnityEngine";
+		}
+
+		// The plug-ins' components keep their state as it is, with their own lists; event handlers are not serialized.
+		static Component CloneStandIn(Component c)
+		{
+			Component nc = (Component)CloneShallow(c);
+			for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(kFlags | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsLiteral) continue;
+					if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(nc, null);
+					else f.SetValue(nc, CopyCollection(f.GetValue(nc)));
+				}
+			}
+			return nc;
+		}
+
+		static object CopyCollection(object v)
+		{
+			if (v is Array a) return a.Clone();
+			if (v is IList l && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
+				return Activator.CreateInstance(v.GetType(), l);
+			return v;
 		}
 
 		static void RemapFields(Component c, Dictionary<object, object> map)

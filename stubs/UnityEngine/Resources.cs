@@ -81,20 +81,36 @@ namespace UnityEngine
 			return Placeholder(path, type);
 		}
 
-		static string FindFile(string basePath, Type type)
+		internal static string FindFile(string basePath, Type type)
 		{
 			string dir = Path.GetDirectoryName(basePath);
 			string name = Path.GetFileName(basePath);
-			if (!Directory.Exists(dir)) return null;
-			if (typeof(ScriptableObject).IsAssignableFrom(type) || type == typeof(Object))
+			dir = FindDir(dir);
+			if (dir == null) return null;
+			List<string> exts = new List<string>();
+			if (typeof(ScriptableObject).IsAssignableFrom(type) || type == typeof(Object)) exts.Add(".asset");
+			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) exts.Add(".prefab");
+			if (type == typeof(Object) || typeof(TextAsset).IsAssignableFrom(type)) exts.AddRange(kTextExt);
+			string[] files = Directory.GetFiles(dir);
+			foreach (string ext in exts)
 			{
-				if (File.Exists(basePath + ".asset")) return basePath + ".asset";
-			}
-			if (type == typeof(Object) || typeof(TextAsset).IsAssignableFrom(type))
-			{
-				foreach (string ext in kTextExt) if (File.Exists(basePath + ext)) return basePath + ext;
+				string exact = Path.Combine(dir, name + ext);
+				if (File.Exists(exact)) return exact;
+				// The code names its assets in other cases than the files have (asset bundle names are lower case).
+				string other = files.FirstOrDefault(f => string.Equals(Path.GetFileName(f), name + ext, StringComparison.OrdinalIgnoreCase));
+				if (other != null) return other;
 			}
 			return null;
+		}
+
+		static string FindDir(string dir)
+		{
+			if (Directory.Exists(dir)) return dir;
+			string parent = Path.GetDirectoryName(dir);
+			if (string.IsNullOrEmpty(parent) || parent == dir) return null;
+			parent = FindDir(parent);
+			if (parent == null) return null;
+			return Directory.GetDirectories(parent).FirstOrDefault(d => string.Equals(Path.GetFileName(d), Path.GetFileName(dir), StringComparison.OrdinalIgnoreCase));
 		}
 
 		internal static Object ReadFile(string file, string path, Type type)
@@ -104,6 +120,11 @@ namespace UnityEngine
 			{
 				if (!(typeof(ScriptableObject).IsAssignableFrom(type) || type == typeof(Object))) return null;
 				return ReadSettings(File.ReadAllText(file), name, type);
+			}
+			if (file.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase))
+			{
+				GameObject go = PrefabFile.Read(File.ReadAllText(file), name);
+				return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : go;
 			}
 			if (!(type == typeof(Object) || typeof(TextAsset).IsAssignableFrom(type))) return null;
 			return new TextAsset(File.ReadAllBytes(file), name);

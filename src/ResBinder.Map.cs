@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+// The generated half of ResBinder: the shipped prefabs, by lower-case asset name.
+public static partial class ResBinder
+{
+	static ResBinder()
+	{
+		m_mapData = new Dictionary<string, ResBinderManage.ResConfig>();
+		m_mapData["gamebundeldowncontroller"] = new ResBinderManage.ResConfig("gamebundeldowncontroller", "Views/Login/GameBundelDownController", ".prefab");
+		m_mapData["gamebundleinitialize"] = new ResBinderManage.ResConfig("gamebundleinitialize", "GameBundleInitialize", ".prefab");
+		m_mapData["gamebundleloadpanel"] = new ResBinderManage.ResConfig("gamebundleloadpanel", "GameBundleLoadPanel", ".prefab");
+		m_mapData["ui_root"] = new ResBinderManage.ResConfig("ui_root", "Views/Base/UI_Root", ".prefab");
+	}
+}
