@@ -37,7 +37,7 @@ namespace JsonCSTool
         private static object Unwrap(object value)
         {
             JsonValue json = value as JsonValue;
-            if (json != null)
+            if ((object)json != null)
                 return json.value_;
             if (value is int || value is short || value is byte || value is uint || value is sbyte || value is ushort || value is Enum)
                 return Convert.ToInt64(value, CultureInfo.InvariantCulture);
@@ -49,6 +49,19 @@ namespace JsonCSTool
         public bool IsNull()
         {
             return value_ == null;
+        }
+
+        // A missing key reads as JsonNull, which compares equal to null: callers write both Get(key) == null and Get(key).IsNull().
+        public static bool operator ==(JsonValue a, JsonValue b)
+        {
+            bool aNull = (object)a == null || a is JsonNull;
+            bool bNull = (object)b == null || b is JsonNull;
+            return aNull || bNull ? aNull && bNull : ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(JsonValue a, JsonValue b)
+        {
+            return !(a == b);
         }
 
         public bool IsArray()

@@ -9,8 +9,7 @@ namespace GameServer
 		{
 			switch (code)
 			{
-				default:
-					return false;
+				default: return AnswerFish(code, fields, reply);
 			}
 			return true;
 		}

@@ -197,6 +197,12 @@ namespace GameServer
 					profile["name"] = loginId;
 					profile["level"] = 1;
 					profile["areaId"] = Int(fields, "areaId");
+					profile["guidInfo"] = Player["guide"].DeepClone(); // tasks the player has ended; none for a new player, so the first guide task starts
+					profile["usedFishGameCount"] = Player["fish"]["usedFishGameCount"].DeepClone();
+					profile["boughtFishGameCount"] = Player["fish"]["boughtFishGameCount"].DeepClone();
+					reply["curEventStoryId"] = 1; // the festival (navigation 10092) is on for a week from the login
+					reply["eventStoryBeginTime"] = now - 60;
+					reply["eventStoryEndTime"] = now + 7 * 24 * 3600;
 					reply["exist"] = 1;
 					reply["gameProfile"] = profile;
 					break;
