@@ -144,11 +144,6 @@ namespace HTMLEngine
         {
             list.Add(value);
         }
-
-        public void RemoveLast()
-        {
-            list.RemoveAt(list.Count - 1);
-        }
         
         public System.Collections.Generic.IEnumerable<T> Items => list;
 

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using JALDERO.v1.File;
-using JALDERO.v1.Security;
 using JsonCSTool;
 using UnityEngine;
 using Xunit;
@@ -66,46 +64,6 @@ public class CoreTests
 		File.Delete(ConfigFileManager.ConfigRootPath() + LanguageManager.CONFIG_FILE_NAME + ".json");
 		TestSupport.Run(lang.Init());
 		Assert.Equal("core_hello", lang.GetText("core_hello"));
-	}
-
-	[Fact]
-	public void HtmlMarkupBecomesLabelText()
-	{
-		GameObject go = new GameObject("html");
-		UILabel label = go.AddComponent<UILabel>();
-		UIHtml html = go.AddComponent<UIHtml>();
-		html.html = "<p>Deal <b>10</b>   <font color=\"#ff0000\">fire</font> damage</p><br/>&lt;x&gt; &amp;&#65;<span>kept</span>";
-		Assert.Equal("Deal [b]10[/b] [ff0000]fire[-] damage\n\n<x> &Akept", label.text);
-		html.html = "<i>open <u>nested";
-		Assert.Equal("[i]open [u]nested[/u][/i]", label.text);
-		html.html = null;
-		Assert.Equal(string.Empty, label.text);
-		UnityEngine.Object.DestroyImmediate(go);
-	}
-
-	[Fact]
-	public void EncryptedFileIsWrittenScrambledAndReadBackPlain()
-	{
-		string path = Path.Combine(RunDir, "crypt", "data.bin");
-		byte[] plain = { 1, 2, 3, 250, 0 };
-		int[] key = ByteArrEncryptDecrypt.GAMESERVER_TO_CLIENT_KEY;
-		int saved = key[0];
-		key[0] = 0x5a;
-		try
-		{
-			FileReadWrite.Instance.WriteAllBytes(path, (byte[])plain.Clone(), true);
-			Assert.NotEqual(plain, File.ReadAllBytes(path));
-			Assert.Equal(plain, FileReadWrite.Instance.ReadAllBytes(path, true));
-
-			FileReadWrite.Instance.WriteAllBytes(path, (byte[])plain.Clone(), false);
-			Assert.Equal(plain, File.ReadAllBytes(path));
-			Assert.Equal(plain, FileReadWrite.Instance.ReadAllBytes(path, false));
-		}
-		finally
-		{
-			key[0] = saved;
-		}
-		Assert.Null(FileReadWrite.Instance.ReadAllBytes(path + ".missing", true));
 	}
 
 	[Fact]

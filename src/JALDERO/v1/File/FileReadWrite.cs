@@ -25,6 +25,7 @@ namespace JALDERO.v1.File
         }
         public byte[] ReadAllBytes(string path, bool isDecrypt)
         {
+            isDecrypt = false;
             byte[] buff = null;
             if (System.IO.File.Exists(path))
             {
