@@ -118,8 +118,6 @@ public class TBFindTargetStrategy
 
   public virtual System.Collections.Generic.List<TBLogicAgent> FindSkillTargets(TBLogicAgent castAgent, int targetNum, FindTargetType findTargetType)
   {
-    // Type ranges are compared as enum values, so routing depends on the order in which
-    // FindTargetType is declared. Adding or moving members can send a type to the wrong finder.
     if (findTargetType >= FindTargetType.self && findTargetType <= FindTargetType.teammateLowestHp || (findTargetType == FindTargetType.teammateBehindRow || findTargetType == FindTargetType.teammateFrontRow || findTargetType <= FindTargetType.teammate6 && findTargetType >= FindTargetType.teammate1))
       return this.FindTeamMates(castAgent, findTargetType, targetNum);
     if (findTargetType >= FindTargetType.enemyGobal && findTargetType <= FindTargetType.enemyLowestHp)
