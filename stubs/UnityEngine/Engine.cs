@@ -659,7 +659,6 @@ namespace UnityEngine
 		{
 			Engine.Reset();
 			Time.Reset();
-			Input.Reset();
 			Application.ResetLog();
 		}
 	}
