@@ -74,7 +74,7 @@ namespace UnityEngine
 	public class AnimationClip : Motion
 	{
 		readonly List<AnimationEvent> mEvents = new List<AnimationEvent>();
-		public float length { get; set; } = 1f;
+		public float length { get; } = 1f;
 		public void AddEvent(AnimationEvent evt) { mEvents.Add(evt); }
 	}
 

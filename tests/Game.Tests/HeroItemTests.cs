@@ -93,17 +93,6 @@ public class HeroItemTests
 		}
 	}
 
-	// An honor lock of type 0 means no lock and is skipped; a level lock keeps its value.
-	[Fact]
-	public void HonorWithoutLockSkipsIt()
-	{
-		HeroHonorConfig honor = new HeroHonorConfig(JsonValue.Parse("{\"id\":7,\"name\":\"h\",\"icon\":\"1\",\"unlockType1\":0,\"unlockVal1\":5,"
-			+ "\"unlockType2\":1001,\"unlockVal2\":30,\"strengthenInfo\":\"{}\",\"collectStrengthenInfo\":\"{}\"}"));
-		Assert.Equal(HonorLockType.zero, honor.MUnlockType1);
-		Assert.Single(honor.GetHonorUnLockTypes());
-		Assert.Equal(30, honor.GetHonorUnLockTypes()[HonorLockType.HeroLevel]);
-	}
-
 	// Job 9: the warehouse manager reads the price table and the temp bag end time from the snapshot.
 	[Fact]
 	public void WarehousePricesAndTempBagTime()

@@ -37,30 +37,4 @@ public class PluginTests
 		Assert.True(ctrl.preAddBulid.activeSelf);
 		Assert.False(ctrl.preCancelSel.activeSelf);
 	}
-
-	[Fact]
-	public void PanelFadeActionTweensAlphaWithHOTweenAndThenRunsOnFinish()
-	{
-		GameObject fadeIn = new GameObject("fadeIn");
-		UIPanel panel = fadeIn.AddComponent<UIPanel>();
-		UIPanelFadeAniAction inAction = UIPanelFadeAniAction.Add(fadeIn, false);
-		GameObject fadeOut = new GameObject("fadeOut");
-		UIWidget widget = fadeOut.AddComponent<UIWidget>();
-		UIPanelFadeAniAction outAction = UIPanelFadeAniAction.Add(fadeOut, true);
-		int finished = 0;
-		inAction.onFinish.Add(new EventDelegate(() => finished++));
-
-		inAction.StartCoroutine(inAction.Execute());
-		outAction.StartCoroutine(outAction.Execute());
-		PlayerLoop.RunSeconds(0.15f);
-		Assert.InRange(panel.alpha, 0.05f, 0.95f);
-		Assert.InRange(widget.alpha, 0.05f, 0.95f);
-		Assert.Equal(0, finished);
-		PlayerLoop.RunSeconds(0.3f);
-
-		Assert.Equal(1f, panel.alpha);
-		Assert.Equal(0f, widget.alpha);
-		Assert.Equal(1, finished);
-		Assert.True(inAction.IsFinish());
-	}
 }

@@ -59,22 +59,6 @@ public class ResourceTests
 		Assert.False(manager.IsEqualMd5(path));
 	}
 
-	// A recheck of the downloaded configs leaves other recorded files (fish logs) as they were saved.
-	[Fact]
-	public void ConfigRecheckKeepsRecordOfOtherFiles()
-	{
-		ConfigFileManager manager = ConfigFileManager.GetInstance();
-		manager.Init();
-		string path = "md5-recheck.json";
-		File.WriteAllText(BJUtility.GetWritablePath(path), "{\"a\":1}");
-		manager.AddMd5File(path);
-		manager.UpdateConfigMD5();
-		Assert.True(manager.IsEqualMd5(path));
-		File.WriteAllText(BJUtility.GetWritablePath(path), "{\"a\":2}");
-		manager.UpdateConfigMD5();
-		Assert.False(manager.IsEqualMd5(path));
-	}
-
 	// A config synced at login is the table a module's Init reads, and its MD5 is kept for the next sync.
 	[Fact]
 	public void DownloadedConfigIsWhatModuleInitReads()

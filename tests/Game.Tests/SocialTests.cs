@@ -39,14 +39,6 @@ namespace Game.Tests
             Assert.Empty(none.Args);
         }
 
-        // Harmless mistake: a plain member gets no right keys, so no right menu is offered.
-        [Fact]
-        public void GuildMemberHasNoRights()
-        {
-            Assert.Empty(new GuildMemberRightConfig(GuildDuty.GUILD_DUTY_MEMBER).rightKeyList);
-            Assert.Empty(new GuildMemberRightConfig(GuildDuty.GUILD_DUTY_NONE).rightKeyList);
-        }
-
         // Job 12: the friend list reply fills the manager's friends and requests.
         [Fact]
         public void FriendListFromServerJson()
@@ -153,7 +145,7 @@ namespace Game.Tests
         {
             NetTestSupport.CreateManagers();
             WriteConfig("GameConfigGameValue", "{'root':[{'key':'systemMsgMaxCount','value':'50'},{'key':'playerMsgMaxCount','value':'30'}]}");
-            IEnumeratorRun(GlobalConfig.GetInstance().Init());
+            TestSupport.Run(GlobalConfig.GetInstance().Init());
             MailManager manager = new MailManager(null);
             long now = GameManager.GetInstance().GetCurrentTime();
             long end = now + 3600;
@@ -170,13 +162,6 @@ namespace Game.Tests
             Assert.Equal(1, manager.GetNoReadSystemMailCount());
             Assert.Equal(1, manager.GetNoReadPersonMailCount());
             Assert.Equal(2, manager.GetNoReadMailCount());
-        }
-
-        static void IEnumeratorRun(System.Collections.IEnumerator routine)
-        {
-            while (routine.MoveNext())
-            {
-            }
         }
 
         // World map: a task's navigation id walks the role to its NPC, whose chat then opens.

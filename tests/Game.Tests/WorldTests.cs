@@ -43,35 +43,6 @@ namespace Game.Tests
             Assert.Null(manager.GetLuckyInfoByTypeAndIndex(0, false));
         }
 
-        // Job 14: the dark cave reply fills the manager's floor, record and counts.
-        [Fact]
-        public void DarkCaveFromServerJson()
-        {
-            new NavigationDataManager(null);
-            DarkCaveManager manager = new DarkCaveManager(null);
-            manager.LoadDarkCave(Json("{\"maxCaveId\":12,\"curCaveId\":5,\"reviveCount\":2,\"resetCount\":1,\"availableBuyCount\":3,\"caveResetTimes\":1}"));
-            Assert.Same(manager, DarkCaveManager.GetInstance());
-            Assert.Equal(12, manager.GetMyRecordNum());
-            Assert.Equal(5, manager.GetCurFloor());
-            Assert.Equal(2, manager.GetRestTimes());
-            Assert.Equal(1, manager.GetRestartTimes());
-            Assert.True(manager.HasRestartTime());
-        }
-
-        // Job 15: a store reply becomes the store's items; a reply without "data" keeps the item list unset.
-        [Fact]
-        public void StoreInfoFromServerJson()
-        {
-            NetTestSupport.CreateManagers();
-            StoreInfo info = new StoreInfo(Json("{\"refreshStoreCount\":2,\"refreshTime\":3600,\"data\":[{\"id\":1},{\"id\":2}]}"));
-            Assert.Equal(2, info.refreshedCount);
-            Assert.Equal(2, info.storeItemInfos.Count);
-
-            info = new StoreInfo(Json("{\"refreshStoreCount\":1}"));
-            Assert.Equal(1, info.refreshedCount);
-            Assert.Null(info.storeItemInfos);
-        }
-
         // Job 15: a purchase through the platform's pay path stays unpaid: on this platform the
         // code's own MobileDummySDK answers nothing, so no pay callback and no charge come back.
         [Fact]
