@@ -37,6 +37,7 @@ public static class Program
 		{
 			PlayerLoop.RunFrame();
 			frame++;
+			PlayerInput.Frame(fast);
 			if (!fast)
 			{
 				int wait = (int)(frame * PlayerLoop.DefaultDeltaTime * 1000f - clock.ElapsedMilliseconds);
