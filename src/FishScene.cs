@@ -60,10 +60,6 @@ public class FishScene: HTScene
     /// </summary>
     public override void OnPostLoad(HTScene lastScene)
     {
-        if (FishManager.GetInstance() == null)
-        {
-            new GameObject("FishManager").AddComponent<FishManager>();
-        }
         FishManager.GetInstance().Init( fishSceneId_, PlayerInfo.GetInstance().GetGpId() );
         UIManager.GetInstance().DelayEnable2DCamera();
 

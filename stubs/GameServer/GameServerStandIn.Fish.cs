@@ -1,4 +1,4 @@
-// Stand-in for the game server: the guide's end (20010) and the fishing game's start, commit and ranks (29110-29113), answered from the request's fields and the player's state.
+// Stand-in for the game server: the guide's end (20010), the festival screen's data (23016) and the fishing game's start, commit and ranks (29110-29113), answered from the request's fields and the player's state.
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -14,6 +14,9 @@ namespace GameServer
 			{
 				case 20010: // GUIDE_END: the task is kept ended
 					Player["guide"].AsArray().Add(new JsonObject { ["guideId"] = Int(fields, "guideId"), ["guideStep"] = 0, ["guideIsEnd"] = 1 });
+					break;
+				case 23016: // FESTIVAL_REQUEST_DATA: the festival's tasks, none done
+					reply["operateEventJa"] = new JsonArray();
 					break;
 				case 29110: // ON_FISH_START: a new run takes one play
 					if (Str(fish, "run").Length > 0)

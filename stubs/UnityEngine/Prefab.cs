@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's prefab and scene assets: reads the shipped views, JSON object trees.
-// A node is {"name", "active", "components": {"ClassName": {field: value}}, "children": [nodes]}; a node with
+// A node is {"name", "active", "tag", "components": {"ClassName": {field: value}}, "children": [nodes]}; a node with
 // "prefab": "Resources/path" is an instance of that shipped prefab, its other keys added on top. A field of a
 // GameObject, Component or Object type takes a path from the prefab's root ("" the root itself), or else the
 // Resources path of a shipped asset (art is a blank placeholder); lists and arrays likewise.
@@ -66,6 +66,7 @@ namespace UnityEngine
 			if (node["name"] != null) go.name = (string)node["name"];
 			if (node["active"] != null) go.mActiveSelf = (bool)node["active"];
 			if (node["layer"] != null) go.layer = (int)node["layer"];
+			if (node["tag"] != null) go.tag = (string)node["tag"];
 			if (node["position"] != null) go.transform.localPosition = node["position"].ToObject<Vector3>();
 			if (node["components"] is JObject components)
 			{
