@@ -6,7 +6,7 @@ namespace GameServer
 	public static partial class GameServerStandIn
 	{
 		// Player["guide"]: the guidInfo list of the login profile, one {guideId, guideStep, guideIsEnd} a task the player has ended.
-		// Player["fish"]: the day's play counts, the run being played and the best score.
+		// Player["fish"]: the day's play counts, the run being played and the best score (-1: no run committed yet).
 		static bool AnswerFish(short code, JsonObject fields, JsonObject reply)
 		{
 			JsonObject fish = Player["fish"].AsObject();
@@ -46,7 +46,7 @@ namespace GameServer
 				case 29112: // ON_FISH_RANK: the player is the only one ranked, once a run is committed
 					reply["rankInfo"] = new JsonArray();
 					reply["myRank"] = -1;
-					if (Int(fish, "best") > 0)
+					if (Int(fish, "best") >= 0)
 					{
 						reply["rankInfo"].AsArray().Add(new JsonObject { ["name"] = Str(fields, "gpId"), ["score"] = Int(fish, "best") });
 						reply["myRank"] = 1;
