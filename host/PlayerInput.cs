@@ -79,10 +79,15 @@ public static class PlayerInput
 			sReader.Start();
 		}
 		HashSet<GameObject> screens = new HashSet<GameObject>(Screens());
-		foreach (GameObject go in screens) if (!sScreens.Contains(go)) Console.WriteLine("[Screen] " + Path(go.transform));
-		sScreens = screens;
-
 		float now = Time.unscaledTime;
+		foreach (GameObject go in screens) if (!sScreens.Contains(go)) { Console.WriteLine("[Screen] " + Path(go.transform)); sNext = Math.Max(sNext, now + 1f); }
+		sScreens = screens;
+		// The frames settle once no request waits for its reply, the login waits for the player, no scene loads and no screen opened for a second.
+		LoginManager login = LoginManager.GetInstance();
+		if (ExecutionManager.GetInstance() != null && ExecutionManager.GetInstance().HasTask() || login != null && login.GetState() != LoginState.Idle && login.GetState() != LoginState.Login
+			|| HTSceneManager.GetInstance() != null && HTSceneManager.GetInstance().IsLoadingScene())
+			sNext = Math.Max(sNext, now + 1f);
+
 		if (sLine == null && now >= sNext && sLines.TryDequeue(out sLine))
 		{
 			Console.WriteLine("> " + sLine);

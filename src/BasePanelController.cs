@@ -22,6 +22,12 @@ public class BasePanelController : MonoBehaviour
         instance_ = this;
     }
 
+    // The main screen's bottom bar: the base functions, with no unit selected.
+    void Start()
+    {
+        defaultBottomPanel = UnitUIModel.Create(string.Empty).gameObject;
+    }
+
     void OnDestroy()
     {
         if (instance_ == this)

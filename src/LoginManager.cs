@@ -23,7 +23,6 @@ public class LoginManager : MonoBehaviour
     private StateAction curAction_;
     private JsonValue json200Data_;
     private AreaServerInfo selectServer_;
-    private string emptyAreaTip_ = string.Empty;
 
     public static LoginManager GetInstance()
     {
@@ -55,16 +54,10 @@ public class LoginManager : MonoBehaviour
 
     void Start()
     {
-        if (startBtn != null)
-        {
-            UIEventListener.Get(startBtn).onClick = OnClickStart;
-            startBtn.SetActive(false);
-        }
-        if (loginAgainBtn != null)
-        {
-            UIEventListener.Get(loginAgainBtn).onClick = OnClickLoginAgain;
-            loginAgainBtn.SetActive(false);
-        }
+        UIEventListener.Get(startBtn).onClick = OnClickStart;
+        startBtn.SetActive(false);
+        UIEventListener.Get(loginAgainBtn).onClick = OnClickLoginAgain;
+        loginAgainBtn.SetActive(false);
         UpdateState(LoginState.Init);
     }
 
@@ -112,10 +105,7 @@ public class LoginManager : MonoBehaviour
     public void EnterWaitForPlayer()
     {
         EnableProgress(false);
-        if (startBtn != null)
-        {
-            startBtn.SetActive(true);
-        }
+        startBtn.SetActive(true);
     }
 
     // Start needs a chosen server and a logged-in platform; otherwise the login step runs again.
@@ -142,10 +132,7 @@ public class LoginManager : MonoBehaviour
 
     public void CreateLoginAgainButton()
     {
-        if (loginAgainBtn != null)
-        {
-            loginAgainBtn.SetActive(true);
-        }
+        loginAgainBtn.SetActive(true);
     }
 
     public void RefreshPlayerName()
@@ -174,7 +161,6 @@ public class LoginManager : MonoBehaviour
 
     public void SetEmptyAreaTip(string tip)
     {
-        emptyAreaTip_ = tip;
     }
 
     public void EnableProgress(bool val)

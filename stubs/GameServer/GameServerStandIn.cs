@@ -29,11 +29,12 @@ namespace GameServer
 		static readonly object lock_ = new object();
 		static readonly List<string> log_ = new List<string>();
 
-		/// <summary>Starts the server once (port 0 picks a free port) and returns its port.</summary>
+		/// <summary>Starts the server once (port 0 picks a free port) and returns its port; each call starts a new run from the starting player.</summary>
 		public static int Start(int port = 0)
 		{
 			lock (lock_)
 			{
+				player_ = null;
 				if (listener_ != null)
 					return port_;
 				listener_ = new TcpListener(IPAddress.Loopback, port);
@@ -192,10 +193,9 @@ namespace GameServer
 					string loginId = Str(fields, "loginId");
 					if (loginId.Length == 0 && Str(fields, "gpId").Length == 0)
 						return Error(1014); // NOT_EXISTS_ROW: no player for an empty id
-					JsonObject profile = new JsonObject();
+					JsonObject profile = (JsonObject)Player["profile"].DeepClone();
 					profile["gpId"] = "gp_" + (loginId.Length > 0 ? loginId : Str(fields, "gpId"));
 					profile["name"] = loginId;
-					profile["level"] = 1;
 					profile["areaId"] = Int(fields, "areaId");
 					reply["exist"] = 1;
 					reply["gameProfile"] = profile;
@@ -206,6 +206,27 @@ namespace GameServer
 					break;
 				case 301: // shop goods: none
 					reply["goods"] = new JsonArray();
+					break;
+				case 21816: // the login's follow-ups: the player's bought counts, mailbox, events, goods, friends and blacklist
+					reply["buyCount"] = 0;
+					reply["receJa"] = new JsonArray();
+					break;
+				case 22101:
+					reply["msgs"] = new JsonArray();
+					reply["msgList"] = new JsonArray();
+					break;
+				case 23011:
+					reply["eventIds"] = new JsonArray();
+					break;
+				case 21802:
+					reply["boughtGoodIds"] = new JsonArray();
+					break;
+				case 22001:
+					reply["friends"] = new JsonArray();
+					reply["requestFriends"] = new JsonArray();
+					break;
+				case 22014:
+					reply["blacklistInfo"] = new JsonArray();
 					break;
 				case 306: // error log
 				case 308: // push token

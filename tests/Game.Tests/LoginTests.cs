@@ -34,90 +34,48 @@ static class NetTestSupport
 		}
 	}
 
-	// The login screen of the loading scene without its prefab: its widgets are plain objects.
-	public static LoginManager CreateLoginManager()
-	{
-		if (LoginManager.GetInstance() != null)
-			return LoginManager.GetInstance();
-		GameObject go = new GameObject("LoginPanel");
-		go.SetActive(false);
-		LoginManager login = go.AddComponent<LoginManager>();
-		login.progressTxt = new GameObject("progressTxt").AddComponent<UILabel>();
-		login.progress = new GameObject("progress").AddComponent<UISlider>();
-		login.nameText = new GameObject("nameText").AddComponent<UILabel>();
-		login.showServerText = new GameObject("showServerText").AddComponent<UILabel>();
-		login.currentServerController = new GameObject("currentServer").AddComponent<ServerItemController>();
-		login.currentServerController.serverName = new GameObject("serverName").AddComponent<UILabel>();
-		login.currentServerController.serverNumFlag = new GameObject("serverNumFlag").AddComponent<UISprite>();
-		login.startBtn = new GameObject("startBtn");
-		// Start begins the login at Init; without the bundle screen's prefab it stops at SyncBundle.
-		go.SetActive(true);
-		RunUntil(() => login.GetState() == LoginState.SyncBundle);
-		return login;
-	}
-
-	// Replies come from the server's threads, so frames are spaced out in real time.
-	public static bool RunUntil(System.Func<bool> condition)
-	{
-		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-		while (clock.ElapsedMilliseconds < 15000)
-		{
-			if (condition())
-				return true;
-			PlayerLoop.RunFrame();
-			System.Threading.Thread.Sleep(5);
-		}
-		return condition();
-	}
+	public static bool RunUntil(System.Func<bool> condition) { return TestSupport.RunUntil(condition); }
 }
 
 [Collection("net")]
 public class LoginTests
 {
+	// Job 2: from the start, version check, server list, bundle and config sync, quick login, Start, player
+	// data and the main screen, against the game server stand-in.
 	[Fact]
-	public void LoginExchangeWithServerReachesPlayerData()
+	public void QuickLoginAndStartReachTheMainScreen()
 	{
-		int port = NetTestSupport.StartServer();
-		NetTestSupport.CreateManagers();
-		LoginManager login = NetTestSupport.CreateLoginManager();
-
-		// Version check, then the server list from the stand-in, then on to the bundle steps.
-		login.UpdateState(LoginState.VersionCheck);
-		Assert.True(NetTestSupport.RunUntil(() => login.GetState() != LoginState.VersionCheck && login.GetState() != LoginState.LoadServer));
-		Assert.Equal(port, SessionManager.GetInstance().GetCurrentServer().GetPort());
-		Assert.Equal("127.0.0.1", SessionManager.GetInstance().GetCurrentServer().GetHost());
-		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("304 ") && l.Contains("\"versionCode\":" + PlatformMetaData.Instance.versionCode));
-
-		// Player login on the chosen server: the profile the server computed reaches the modules.
-		SocketManager.GetInstance().SetIPAddress("127.0.0.1", port);
-		SessionManager.GetInstance().SetLoginId("tester");
 		JsonValue profile = null;
+		TestSupport.EnterMainScreen();
 		EventNotificationCenter.GetInstance().AddListener<JsonValue>("fetch_player_info", json => profile = json);
-		login.UpdateState(LoginState.PlayerLogin);
-		Assert.True(NetTestSupport.RunUntil(() => profile != null));
-		Assert.Equal("gp_tester", profile.Get("gpId").GetString());
+		string[] log = GameServerStandIn.GetLog();
+		Assert.Contains(log, l => l.StartsWith("304 ") && l.Contains("\"versionCode\":" + PlatformMetaData.Instance.versionCode));
+		Assert.Contains(log, l => l.StartsWith("450 "));
+		Assert.Contains(log, l => l.StartsWith("20002 ") && l.Contains(SessionManager.GetInstance().GetLoginId()));
+		Assert.Equal(HTSceneManager.sceneMain, HTSceneManager.GetInstance().GetCurrentScene().GetName());
+		Assert.Equal("gp_" + SessionManager.GetInstance().GetLoginId(), PlayerInfo.GetInstance().GetGpId());
+		Assert.Null(PlayerInput.Find("InfoDlg(Clone)"));
 	}
 
+	// A login with no account shows the weak tip and the login panel stays.
 	[Fact]
-	public void ServerErrorStatusTakesLoginFailPath()
+	public void LoginWithEmptyAccountShowsTipAndStays()
 	{
-		int port = NetTestSupport.StartServer();
-		NetTestSupport.CreateManagers();
-		LoginManager login = NetTestSupport.CreateLoginManager();
-		SocketManager.GetInstance().SetIPAddress("127.0.0.1", port);
-
-		// No login id: the server finds no player row (1014), a status no global handler takes, so
-		// the login's own fail path sends it back to Idle.
-		SessionManager.GetInstance().SetLoginId(string.Empty);
-		login.UpdateState(LoginState.PlayerLogin);
-		Assert.True(NetTestSupport.RunUntil(() => login.GetState() == LoginState.Idle));
+		TestSupport.StartFresh();
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("loginBtn") != null));
+		PlayerInput.Type("accountInput", string.Empty);
+		PlayerInput.Tap("loginBtn");
+		PlayerLoop.RunFrames(5);
+		Assert.NotNull(PlayerInput.Find("WeakTipPanel"));
+		Assert.NotNull(PlayerInput.Find("loginBtn"));
+		Assert.DoesNotContain(GameServerStandIn.GetLog(), l => l.StartsWith("401 "));
 	}
 
 	[Fact]
 	public void UnreachableServerGivesNetErrorStatus()
 	{
-		PlayerLoop.Reset();
-		NetTestSupport.CreateManagers();
+		TestSupport.StartFresh();
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("quickLoginBtn") != null && !ExecutionManager.GetInstance().HasTask()));
 		// A port nobody listens on: the call fails and the handler makes the -2000 reply itself;
 		// a non-blocking command hands it to its fail callback without the retry dialog.
 		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
@@ -140,8 +98,8 @@ public class LoginTests
 	[Fact]
 	public void BlockingCommandsAnswerInSendOrder()
 	{
-		NetTestSupport.StartServer();
-		NetTestSupport.CreateManagers();
+		TestSupport.StartFresh();
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("quickLoginBtn") != null));
 		System.Collections.Generic.List<int> order = new System.Collections.Generic.List<int>();
 		foreach (short code in new short[] { 304, 20001, 311 })
 		{

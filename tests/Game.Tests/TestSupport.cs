@@ -1,7 +1,11 @@
+using System;
 using System.Collections;
 using System.IO;
+using UnityEngine;
+using Xunit;
 
-// What the tests share: config tables written where the game reads them, coroutines run to their end.
+// What the tests share: config tables written where the game reads them, coroutines run to their end, and a
+// run of the program from its start as a player takes it.
 static class TestSupport
 {
 	public static void WriteConfig(string name, string text)
@@ -19,5 +23,40 @@ static class TestSupport
 				Run(inner);
 			}
 		}
+	}
+
+	// A new player's run: a run folder of its own, the server stand-in with the starting player, the startup scene.
+	public static void StartFresh()
+	{
+		PlayerLoop.Reset();
+		EventNotificationCenter.GetInstance().Cleanup();
+		Environment.SetEnvironmentVariable("GAME_RUN_DIR", Path.Combine(Path.GetTempPath(), "game-run-" + Guid.NewGuid().ToString("N")));
+		NetTestSupport.StartServer();
+		Program.CreateStartupScene();
+	}
+
+	// From the start through quick login and Start to the main screen, by taps.
+	public static void EnterMainScreen()
+	{
+		StartFresh();
+		Assert.True(RunUntil(() => PlayerInput.Find("quickLoginBtn") != null));
+		PlayerInput.Tap("quickLoginBtn");
+		Assert.True(RunUntil(() => PlayerInput.Find("startBtn") != null));
+		PlayerInput.Tap("startBtn");
+		Assert.True(RunUntil(() => PlayerInput.Find("BasePanel/bottomContainer/BottomBasePanel(Clone)") != null));
+	}
+
+	// Replies come from the server's threads, so frames are spaced out in real time.
+	public static bool RunUntil(Func<bool> condition, int milliseconds = 15000)
+	{
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		while (clock.ElapsedMilliseconds < milliseconds)
+		{
+			if (condition())
+				return true;
+			PlayerLoop.RunFrame();
+			System.Threading.Thread.Sleep(2);
+		}
+		return condition();
 	}
 }
