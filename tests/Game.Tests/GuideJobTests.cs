@@ -10,32 +10,31 @@ public class GuideJobTests
 {
 	const string FestivalBtn = "10092/opbtn_container/PreBaseTitle_Btn";
 
+	// As a typed line: once the object has been there a frame (its Start has hooked it), tap it.
+	static void Tap(string path)
+	{
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null));
+		PlayerLoop.RunFrame();
+		PlayerInput.Tap(path);
+	}
+
 	static bool Logged(string start)
 	{
 		return GameServerStandIn.GetLog().Any(l => l.StartsWith(start));
 	}
 
-	// Job 16: the guide opens on the new player's main screen, its dialog and its arrow take a tap each, its end
-	// is kept by the server, and the next login's profile leaves it done.
+	// Job 16: the main screen (TestSupport.EnterMainScreen) takes a new player through the first guide task by taps;
+	// its end is kept by the server, so the next login's profile leaves it done and no task starts again.
 	[Fact]
-	public void NewPlayerGuideTaskRunsToItsEnd()
+	public void NewPlayerGuideTaskEndsAndStaysDone()
 	{
-		TestSupport.StartFresh();
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("quickLoginBtn") != null));
-		PlayerInput.Tap("quickLoginBtn");
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("startBtn") != null));
-		PlayerInput.Tap("startBtn");
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("NewGuide_Dialog/mask_btn") != null));
-		Assert.Equal(1, GuideDataManager.GetInstance().GetTaskData().id);
-		PlayerInput.Tap("NewGuide_Dialog/mask_btn");
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("focus_collider") != null));
-		PlayerInput.Tap("focus_collider");
-		Assert.True(TestSupport.RunUntil(() => !GuideDataManager.GetInstance().IsGuiding() && Logged("20010 ")));
+		TestSupport.EnterMainScreen();
+		Assert.True(TestSupport.RunUntil(() => Logged("20010 ")));
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("20010 ") && l.Contains("\"guideId\":1"));
 
 		HTSceneManager.GetInstance().SyncBasicData();
 		Assert.True(TestSupport.RunUntil(() => GameServerStandIn.GetLog().Count(l => l.StartsWith("20002 ")) == 2));
-		for (int i = 0; i < 10; i++) PlayerLoop.RunFrame();
+		TestSupport.RunUntil(() => false, 300);
 		Assert.True(GuideDataManager.GetInstance().GetTaskDataConfig(1).isEnd);
 		Assert.Null(GuideDataManager.GetInstance().GetNextTaskData());
 	}
@@ -46,14 +45,13 @@ public class GuideJobTests
 	public void FishingRunIsCommittedAndRanked()
 	{
 		TestSupport.EnterMainScreen();
-		PlayerInput.Tap(FestivalBtn);
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("fish_act_btn") != null));
-		PlayerInput.Tap("fish_act_btn");
-		Assert.True(TestSupport.RunUntil(() => Logged("29112 ") && PlayerInput.Find("start_catch_fish_btn") != null));
-		PlayerInput.Tap("start_catch_fish_btn");
+		Tap(FestivalBtn);
+		Tap("fish_act_btn");
+		Assert.True(TestSupport.RunUntil(() => Logged("29112 ")));
+		Tap("start_catch_fish_btn");
 		Assert.True(TestSupport.RunUntil(() => FishManager.GetInstance() != null && FishManager.GetInstance().GetFishHolder().GetComponentInChildren<Fish>() != null));
 
-		PlayerInput.Tap("FishPanel");
+		Tap("FishPanel");
 		Transform tools = FishManager.GetInstance().GetToolHolder();
 		Collider fish = FishManager.GetInstance().GetFishHolder().GetComponentInChildren<Fish>().GetComponent<BoxCollider>();
 		tools.GetComponentInChildren<FishBullet>().OnTriggerEnter(fish);
@@ -62,16 +60,13 @@ public class GuideJobTests
 		for (int i = 0; i < 2; i++)
 		{
 			TestSupport.RunUntil(() => false, 600);
-			PlayerInput.Tap("FishPanel");
+			Tap("FishPanel");
 		}
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("confirmBtn") != null));
+		Tap("confirmBtn");
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("29111 ") && l.Contains("\"score\":10"));
-		PlayerInput.Tap("confirmBtn");
 
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(FestivalBtn) != null));
-		PlayerInput.Tap(FestivalBtn);
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("fish_act_btn") != null));
-		PlayerInput.Tap("fish_act_btn");
+		Tap(FestivalBtn);
+		Tap("fish_act_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("my_score_val")?.GetComponent<UILabel>().text == "10"));
 		Assert.Equal("1", PlayerInput.Find("my_rank_val").GetComponent<UILabel>().text);
 	}

@@ -35,7 +35,7 @@ static class TestSupport
 		Program.CreateStartupScene();
 	}
 
-	// From the start through quick login and Start to the main screen, by taps.
+	// From the start through quick login and Start to the main screen, by taps, past the new player's first guide task.
 	public static void EnterMainScreen()
 	{
 		StartFresh();
@@ -44,6 +44,12 @@ static class TestSupport
 		Assert.True(RunUntil(() => PlayerInput.Find("startBtn") != null));
 		PlayerInput.Tap("startBtn");
 		Assert.True(RunUntil(() => PlayerInput.Find("BasePanel/bottomContainer/BottomBasePanel(Clone)") != null));
+		// A new player's first guide task: its dialog, then its arrow on the festival button; its end is sent as 20010.
+		Assert.True(RunUntil(() => PlayerInput.Find("NewGuide_Dialog/mask_btn") != null));
+		PlayerInput.Tap("NewGuide_Dialog/mask_btn");
+		Assert.True(RunUntil(() => PlayerInput.Find("focus_collider") != null));
+		PlayerInput.Tap("focus_collider");
+		Assert.True(RunUntil(() => !Base.GuideDataManager.GetInstance().IsGuiding()));
 	}
 
 	// Replies come from the server's threads, so frames are spaced out in real time.
