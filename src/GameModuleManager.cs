@@ -5,7 +5,8 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// The game's data modules: every IBaseManager with a static GetInstance or instance. PreLoad collects them,
+/// The game's data modules: every IBaseManager with a static GetInstance or instance. PreLoad collects them
+/// (a module built on an LSharpBehavior is built anew each load, as the bundle init has dropped its listeners),
 /// LoadConfigs runs their Init one after another with progress in percent, and UnLoad clears
 /// them. PreUnLoad stops a LoadConfigs still running.
 /// </summary>
@@ -41,7 +42,7 @@ public class GameModuleManager
                 continue;
             }
             IBaseManager module = method.Invoke(null, null) as IBaseManager;
-            if (module == null && type.GetConstructor(new Type[] { typeof(LSharpBehavior) }) != null)
+            if (type.GetConstructor(new Type[] { typeof(LSharpBehavior) }) != null)
             {
                 module = BaseBehavior.Create(CreateModuleObject(type.Name), type.FullName).GetController() as IBaseManager;
             }

@@ -18,9 +18,10 @@ public class GuideJobTests
 		PlayerInput.Tap(path);
 	}
 
-	static bool Logged(string start)
+	// Requests the server has had in this process, with their fields.
+	static int Count(string start)
 	{
-		return GameServerStandIn.GetLog().Any(l => l.StartsWith(start));
+		return GameServerStandIn.GetLog().Count(l => l.StartsWith(start));
 	}
 
 	// Job 16: the main screen (TestSupport.EnterMainScreen) takes a new player through the first guide task by taps;
@@ -28,12 +29,13 @@ public class GuideJobTests
 	[Fact]
 	public void NewPlayerGuideTaskEndsAndStaysDone()
 	{
+		int ends = Count("20010 {\"guideId\":1,");
 		TestSupport.EnterMainScreen();
-		Assert.True(TestSupport.RunUntil(() => Logged("20010 ")));
-		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("20010 ") && l.Contains("\"guideId\":1"));
+		Assert.True(TestSupport.RunUntil(() => Count("20010 {\"guideId\":1,") == ends + 1));
 
+		int logins = Count("20002 ");
 		HTSceneManager.GetInstance().SyncBasicData();
-		Assert.True(TestSupport.RunUntil(() => GameServerStandIn.GetLog().Count(l => l.StartsWith("20002 ")) == 2));
+		Assert.True(TestSupport.RunUntil(() => Count("20002 ") == logins + 1));
 		TestSupport.RunUntil(() => false, 300);
 		Assert.True(GuideDataManager.GetInstance().GetTaskDataConfig(1).isEnd);
 		Assert.Null(GuideDataManager.GetInstance().GetNextTaskData());
@@ -47,7 +49,7 @@ public class GuideJobTests
 		TestSupport.EnterMainScreen();
 		Tap(FestivalBtn);
 		Tap("fish_act_btn");
-		Assert.True(TestSupport.RunUntil(() => Logged("29112 ")));
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("my_rank_val") != null));
 		Tap("start_catch_fish_btn");
 		Assert.True(TestSupport.RunUntil(() => FishManager.GetInstance() != null && FishManager.GetInstance().GetFishHolder().GetComponentInChildren<Fish>() != null));
 
@@ -63,7 +65,7 @@ public class GuideJobTests
 			Tap("FishPanel");
 		}
 		Tap("confirmBtn");
-		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("29111 ") && l.Contains("\"score\":10"));
+		Assert.Contains("\"score\":10", GameServerStandIn.GetLog().Last(l => l.StartsWith("29111 ")));
 
 		Tap(FestivalBtn);
 		Tap("fish_act_btn");

@@ -28,7 +28,7 @@ public class StartupTests
 		}
 	}
 
-	// The login's module step builds every manager that a behaviour carries, once.
+	// The login's module step builds every manager that a behaviour carries, anew at each load: the bundle init before it has dropped the old one's listeners.
 	[Fact]
 	public void ModulePreLoadCreatesBehaviourManagers()
 	{
@@ -41,7 +41,7 @@ public class StartupTests
 			Assert.NotNull(guild);
 			Assert.NotNull(Base.EmbattleManager.GetInstance());
 			GameModuleManager.GetInstance().PreLoad();
-			Assert.Same(guild, Base.GuildManager.GetInstance());
+			Assert.NotSame(guild, Base.GuildManager.GetInstance());
 		}
 		finally
 		{
