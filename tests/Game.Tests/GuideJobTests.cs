@@ -71,5 +71,11 @@ public class GuideJobTests
 		Tap("fish_act_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("my_score_val")?.GetComponent<UILabel>().text == "10"));
 		Assert.Equal("1", PlayerInput.Find("my_rank_val").GetComponent<UILabel>().text);
+
+		// The day's one free run is used and none can be bought: starting again only shows the code's tip.
+		int starts = Count("29110 ");
+		Tap("start_catch_fish_btn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("catch_fish_no_buy_times_tip")));
+		Assert.Equal(starts, Count("29110 "));
 	}
 }
