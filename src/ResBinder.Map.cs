@@ -6,9 +6,11 @@ public static partial class ResBinder
 	static ResBinder()
 	{
 		m_mapData = new Dictionary<string, ResBinderManage.ResConfig>();
+		m_mapData["basemailknapsackitem"] = new ResBinderManage.ResConfig("basemailknapsackitem", "Views/Social/BaseMailKnapsackItem", ".prefab");
 		m_mapData["gamebundeldowncontroller"] = new ResBinderManage.ResConfig("gamebundeldowncontroller", "Views/Login/GameBundelDownController", ".prefab");
 		m_mapData["gamebundleinitialize"] = new ResBinderManage.ResConfig("gamebundleinitialize", "GameBundleInitialize", ".prefab");
 		m_mapData["gamebundleloadpanel"] = new ResBinderManage.ResConfig("gamebundleloadpanel", "GameBundleLoadPanel", ".prefab");
+		m_mapData["mailpanel"] = new ResBinderManage.ResConfig("mailpanel", "Views/Social/MailPanel", ".prefab");
 		m_mapData["ui_root"] = new ResBinderManage.ResConfig("ui_root", "Views/Base/UI_Root", ".prefab");
 	}
 }

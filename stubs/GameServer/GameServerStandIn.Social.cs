@@ -5,13 +5,61 @@ namespace GameServer
 {
 	public static partial class GameServerStandIn
 	{
+		static JsonObject FindMail(string msgId)
+		{
+			foreach (JsonNode mail in Player["mails"].AsArray())
+				if (mail["msgId"].ToString() == msgId)
+					return mail.AsObject();
+			return null;
+		}
+
 		static bool AnswerSocial(short code, JsonObject fields, JsonObject reply)
 		{
 			switch (code)
 			{
+				case 22101: // the mailbox
+					reply["msgs"] = Player["mails"].DeepClone();
+					break;
+				case 22105: // new mail: none since the mailbox was loaded
+					break;
+				case 22103: // read
+				{
+					JsonObject mail = FindMail(Str(fields, "msgId"));
+					if (mail == null)
+						return Error4501(reply);
+					mail["isRead"] = 1;
+					break;
+				}
+				case 22106: // take the attachment into the bag
+				{
+					JsonObject mail = FindMail(Str(fields, "msgId"));
+					if (mail == null)
+						return Error4501(reply);
+					if ((int)mail["isRecv"] == 1)
+					{
+						reply["sc"] = 4503;
+						break;
+					}
+					mail["isRecv"] = 1;
+					// The starting player holds none of the attached items: the bag then holds just the attachment.
+					reply["rewardInfo"] = mail["rewardInfo"].DeepClone();
+					foreach (JsonNode item in reply["rewardInfo"].AsArray())
+						item["currentNum"] = (int)item["num"];
+					break;
+				}
+				case 22104: // delete
+					foreach (JsonNode id in fields["msgIds"]?.AsArray() ?? new JsonArray())
+						Player["mails"].AsArray().Remove(FindMail(id.ToString()));
+					break;
 				default:
 					return false;
 			}
+			return true;
+		}
+
+		static bool Error4501(JsonObject reply)
+		{
+			reply["sc"] = 4501; // no such mail
 			return true;
 		}
 	}

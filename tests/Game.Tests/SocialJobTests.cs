@@ -1,0 +1,59 @@
+using Base;
+using UnityEngine;
+using Xunit;
+
+[Collection("net")]
+public class SocialJobTests
+{
+	// Until the main screen lands: start, module load, player login (the follow-up commands fill the mailbox).
+	static void EnterGame()
+	{
+		PlayerLoop.Reset();
+		Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) System.Console.WriteLine("DEV " + st); };
+		int port = NetTestSupport.StartServer();
+		Program.CreateStartupScene();
+		Assert.True(NetTestSupport.RunUntil(() => GameObject.Find("SystemStartup") == null));
+		Program.LoadSceneObjects("TestLoadScene");
+		Assert.True(NetTestSupport.RunUntil(() => LoginManager.GetInstance() != null && LoginManager.GetInstance().GetState() == LoginState.Login));
+		GameModuleManager.GetInstance().PreLoad();
+		foreach (IBaseManager m in new IBaseManager[] { GlobalConfig.GetInstance(), MailManager.GetInstance(), KnapsackManager.GetInstance() })
+			TestSupport.Run(m.Init());
+		NavigationDataManager.instance.NavigationStepInit();
+		SocketManager.GetInstance().SetIPAddress("127.0.0.1", port);
+		SessionManager.GetInstance().SetLoginId("tester");
+		LoginManager.GetInstance().UpdateState(LoginState.PlayerLogin);
+		NetTestSupport.RunUntil(() => !string.IsNullOrEmpty(PlayerInfo.GetInstance().GetGpId()) || System.Array.Exists(GameServer.GameServerStandIn.GetLog(), l => l.StartsWith("20002")));
+		for (int i = 0; i < 20; i++) { PlayerLoop.RunFrame(); System.Threading.Thread.Sleep(5); }
+		if (string.IsNullOrEmpty(PlayerInfo.GetInstance().GetGpId())) PlayerInfo.GetInstance().SetGpId("gp_tester");
+		SocketManager.GetInstance().Send(new SocketNetCommand(22101, MailManager.GetInstance().LoadMailData));
+		NetTestSupport.RunUntil(() => MailManager.GetInstance().GetAllMailData().Count > 0);
+		foreach (string l in GameServer.GameServerStandIn.GetLog()) System.Console.WriteLine("DEVLOG " + l);
+		Assert.True(NetTestSupport.RunUntil(() => MailManager.GetInstance().GetAllMailData().Count > 0));
+	}
+
+	// As OpButton.OnClickBtn opens a navigation row's screen.
+	static void Open(int navId)
+	{
+		string path = JsonUtility.ToObjectFromJS(NavigationDataManager.instance.GetNavPathConfig(navId).path).Get(0).GetString();
+		AssetBundleLoad.Instance.CreateGameObject(path);
+	}
+
+	static void Tap(string name)
+	{
+		GameObject go = null;
+		Assert.True(NetTestSupport.RunUntil(() => (go = GameObject.Find(name)) != null), name);
+		UICamera.Notify(go, "OnClick", null);
+		for (int i = 0; i < 30; i++) { PlayerLoop.RunFrame(); System.Threading.Thread.Sleep(5); }
+	}
+
+	[Fact]
+	public void MailReadAndAttachmentTaken()
+	{
+		EnterGame();
+		Open(10007);
+		Tap("mail_item_obj0");
+		Assert.Equal("mail_title_label", GameObject.Find("mail_info_theme_label").GetComponent<UILabel>().text);
+		Tap("mail_for_get_btn");
+		Assert.True(NetTestSupport.RunUntil(() => KnapsackManager.GetInstance().GetItemNum(1101) == 5));
+	}
+}
