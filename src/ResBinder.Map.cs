@@ -10,7 +10,9 @@ public static partial class ResBinder
 		m_mapData["gamebundeldowncontroller"] = new ResBinderManage.ResConfig("gamebundeldowncontroller", "Views/Login/GameBundelDownController", ".prefab");
 		m_mapData["gamebundleinitialize"] = new ResBinderManage.ResConfig("gamebundleinitialize", "GameBundleInitialize", ".prefab");
 		m_mapData["gamebundleloadpanel"] = new ResBinderManage.ResConfig("gamebundleloadpanel", "GameBundleLoadPanel", ".prefab");
+		m_mapData["knapsackiconbgview"] = new ResBinderManage.ResConfig("knapsackiconbgview", "Views/Social/KnapsackIconBgView", ".prefab");
 		m_mapData["mailpanel"] = new ResBinderManage.ResConfig("mailpanel", "Views/Social/MailPanel", ".prefab");
+		m_mapData["rewardtippanel"] = new ResBinderManage.ResConfig("rewardtippanel", "Views/Social/RewardTipPanel", ".prefab");
 		m_mapData["ui_root"] = new ResBinderManage.ResConfig("ui_root", "Views/Base/UI_Root", ".prefab");
 	}
 }

@@ -2,8 +2,8 @@ namespace Base
 {
     public enum UIType
     {
-        Mail,
-        FriendSupport,
+        Mail = 10007,
+        FriendSupport = 1,
         Friend = 10006
     }
 }

@@ -9,6 +9,7 @@ public class SocialJobTests
 	static void EnterGame()
 	{
 		PlayerLoop.Reset();
+		System.AppDomain.CurrentDomain.FirstChanceException += (o, e) => { if (e.Exception is System.NullReferenceException || e.Exception is System.InvalidCastException || e.Exception is System.Collections.Generic.KeyNotFoundException|| e.Exception is System.ArgumentException|| e.Exception is System.FormatException) System.Console.WriteLine("FCE " + e.Exception.GetType().Name + " " + new System.Diagnostics.StackTrace(1, true).ToString().Split('\n')[0]); };
 		Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) System.Console.WriteLine("DEV " + st); };
 		int port = NetTestSupport.StartServer();
 		Program.CreateStartupScene();
@@ -38,11 +39,11 @@ public class SocialJobTests
 		AssetBundleLoad.Instance.CreateGameObject(path);
 	}
 
-	static void Tap(string name)
+	static void Tap(string path)
 	{
-		GameObject go = null;
-		Assert.True(NetTestSupport.RunUntil(() => (go = GameObject.Find(name)) != null), name);
-		UICamera.Notify(go, "OnClick", null);
+		Assert.True(NetTestSupport.RunUntil(() => PlayerInput.Find(path) != null), path);
+		PlayerLoop.RunFrame();
+		PlayerInput.Tap(path);
 		for (int i = 0; i < 30; i++) { PlayerLoop.RunFrame(); System.Threading.Thread.Sleep(5); }
 	}
 
@@ -52,7 +53,7 @@ public class SocialJobTests
 		EnterGame();
 		Open(10007);
 		Tap("mail_item_obj0");
-		Assert.Equal("mail_title_label", GameObject.Find("mail_info_theme_label").GetComponent<UILabel>().text);
+		Assert.Equal("mail_title_label", PlayerInput.Find("mail_info_theme_label").GetComponent<UILabel>().text);
 		Tap("mail_for_get_btn");
 		Assert.True(NetTestSupport.RunUntil(() => KnapsackManager.GetInstance().GetItemNum(1101) == 5));
 	}
