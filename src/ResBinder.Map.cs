@@ -7,6 +7,9 @@ public static partial class ResBinder
 	{
 		m_mapData = new Dictionary<string, ResBinderManage.ResConfig>();
 		m_mapData["basemailknapsackitem"] = new ResBinderManage.ResConfig("basemailknapsackitem", "Views/Social/BaseMailKnapsackItem", ".prefab");
+		m_mapData["friendchatpanel"] = new ResBinderManage.ResConfig("friendchatpanel", "Views/Social/FriendChatPanel", ".prefab");
+		m_mapData["friendchatpanel_friend"] = new ResBinderManage.ResConfig("friendchatpanel_friend", "Views/Social/friendChatPanel_friend", ".prefab");
+		m_mapData["friendchatpanel_request"] = new ResBinderManage.ResConfig("friendchatpanel_request", "Views/Social/friendChatPanel_request", ".prefab");
 		m_mapData["gamebundeldowncontroller"] = new ResBinderManage.ResConfig("gamebundeldowncontroller", "Views/Login/GameBundelDownController", ".prefab");
 		m_mapData["gamebundleinitialize"] = new ResBinderManage.ResConfig("gamebundleinitialize", "GameBundleInitialize", ".prefab");
 		m_mapData["gamebundleloadpanel"] = new ResBinderManage.ResConfig("gamebundleloadpanel", "GameBundleLoadPanel", ".prefab");

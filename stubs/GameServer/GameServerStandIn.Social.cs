@@ -13,6 +13,14 @@ namespace GameServer
 			return null;
 		}
 
+		static JsonNode FindByGpId(JsonArray list, string gpId)
+		{
+			foreach (JsonNode entry in list)
+				if (entry["gpId"].ToString() == gpId)
+					return entry;
+			return null;
+		}
+
 		static bool AnswerSocial(short code, JsonObject fields, JsonObject reply)
 		{
 			switch (code)
@@ -50,6 +58,36 @@ namespace GameServer
 				case 22104: // delete
 					foreach (JsonNode id in fields["msgIds"]?.AsArray() ?? new JsonArray())
 						Player["mails"].AsArray().Remove(FindMail(id.ToString()));
+					break;
+				case 22001: // friends and the requests to the player
+					reply["friends"] = Player["friends"].DeepClone();
+					reply["requestFriends"] = Player["friendRequests"].DeepClone();
+					break;
+				case 22014: // blacklist
+					reply["blacklistInfo"] = new JsonArray();
+					break;
+				case 22004: // agree: each request named in ids becomes a friend
+				{
+					JsonArray added = new JsonArray();
+					foreach (JsonNode id in fields["ids"]?.AsArray() ?? new JsonArray())
+					{
+						JsonNode request = FindByGpId(Player["friendRequests"].AsArray(), id.ToString());
+						if (request == null)
+							continue;
+						Player["friendRequests"].AsArray().Remove(request);
+						Player["friends"].AsArray().Add(request);
+						added.Add(request.DeepClone());
+					}
+					reply["addFriends"] = added;
+					break;
+				}
+				case 22005: // refuse
+					foreach (JsonNode id in fields["ids"]?.AsArray() ?? new JsonArray())
+						Player["friendRequests"].AsArray().Remove(FindByGpId(Player["friendRequests"].AsArray(), id.ToString()));
+					break;
+				case 23200: // chat poll: no new lines from others
+					break;
+				case 23201: // a chat line: sent
 					break;
 				default:
 					return false;

@@ -39,12 +39,30 @@ public class SocialJobTests
 		AssetBundleLoad.Instance.CreateGameObject(path);
 	}
 
+	static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++) { PlayerLoop.RunFrame(); System.Threading.Thread.Sleep(2); }
+	}
+
 	static void Tap(string path)
 	{
 		Assert.True(NetTestSupport.RunUntil(() => PlayerInput.Find(path) != null), path);
-		PlayerLoop.RunFrame();
+		Frames(60);
 		PlayerInput.Tap(path);
-		for (int i = 0; i < 30; i++) { PlayerLoop.RunFrame(); System.Threading.Thread.Sleep(5); }
+		Frames(60);
+	}
+
+	[Fact]
+	public void FriendRequestAcceptedAndListed()
+	{
+		EnterGame();
+		Open(10006);
+		Tap("requestBtn");
+		System.Console.WriteLine(PlayerInput.Show());
+		Tap("friend_three_btn");
+		Tap("friendBtn");
+		System.Console.WriteLine(PlayerInput.Show());
+		Assert.True(FriendManager.GetInstance().IsFrienByGpid(2));
 	}
 
 	[Fact]
