@@ -7,6 +7,8 @@ public static partial class ResBinder
 	{
 		m_mapData = new Dictionary<string, ResBinderManage.ResConfig>();
 		m_mapData["basemailknapsackitem"] = new ResBinderManage.ResConfig("basemailknapsackitem", "Views/Social/BaseMailKnapsackItem", ".prefab");
+		m_mapData["chatpanel"] = new ResBinderManage.ResConfig("chatpanel", "Views/Social/ChatPanel", ".prefab");
+		m_mapData["chatroot"] = new ResBinderManage.ResConfig("chatroot", "Views/Social/ChatRoot", ".prefab");
 		m_mapData["friendchatpanel"] = new ResBinderManage.ResConfig("friendchatpanel", "Views/Social/FriendChatPanel", ".prefab");
 		m_mapData["friendchatpanel_friend"] = new ResBinderManage.ResConfig("friendchatpanel_friend", "Views/Social/friendChatPanel_friend", ".prefab");
 		m_mapData["friendchatpanel_request"] = new ResBinderManage.ResConfig("friendchatpanel_request", "Views/Social/friendChatPanel_request", ".prefab");

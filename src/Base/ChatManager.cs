@@ -262,6 +262,7 @@ namespace Base
 
         public void ChatInit(SystemDelegate.VoidDelegate del, ChatType mChatType, bool mIsHideOther)
         {
+            ChatMain.Create();
             ChatController chat = ChatController.Create(ChatMain.GetInstance().gameObject);
             chat.SetCloseCallBack(del);
             chat.SetChannel(mChatType,mIsHideOther);

@@ -1,4 +1,5 @@
 // Stand-in for the game server: the commands of guild, friends, chat, mail and arena, answered from the request's fields and the player's state.
+using System;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -85,10 +86,25 @@ namespace GameServer
 					foreach (JsonNode id in fields["ids"]?.AsArray() ?? new JsonArray())
 						Player["friendRequests"].AsArray().Remove(FindByGpId(Player["friendRequests"].AsArray(), id.ToString()));
 					break;
-				case 23200: // chat poll: no new lines from others
+				case 23200: // chat poll: the channel lines
+					reply["chat"] = Player["chats"].DeepClone();
 					break;
-				case 23201: // a chat line: sent
+				case 23201: // a chat line: kept with an id and the server's time; a channel line comes back with the channel's lines
+				{
+					JsonNode chat = fields["chat"] is JsonValue text ? JsonNode.Parse(text.ToString()) : fields["chat"]?.DeepClone();
+					if (chat == null)
+					{
+						reply["sc"] = -2;
+						break;
+					}
+					chat["id"] = Player["chats"].AsArray().Count + 1 + string.Empty;
+					chat["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+					if (Int(chat.AsObject(), "type") == 4) // a private line goes to the friend's talk only
+						break;
+					Player["chats"].AsArray().Add(chat);
+					reply["chat"] = Player["chats"].DeepClone();
 					break;
+				}
 				default:
 					return false;
 			}

@@ -17,7 +17,7 @@ public class SocialJobTests
 		Program.LoadSceneObjects("TestLoadScene");
 		Assert.True(NetTestSupport.RunUntil(() => LoginManager.GetInstance() != null && LoginManager.GetInstance().GetState() == LoginState.Login));
 		GameModuleManager.GetInstance().PreLoad();
-		foreach (IBaseManager m in new IBaseManager[] { GlobalConfig.GetInstance(), MailManager.GetInstance(), KnapsackManager.GetInstance() })
+		foreach (IBaseManager m in new IBaseManager[] { GlobalConfig.GetInstance(), ChatManager.GetInstance(), MailManager.GetInstance(), KnapsackManager.GetInstance() })
 			TestSupport.Run(m.Init());
 		NavigationDataManager.instance.NavigationStepInit();
 		SocketManager.GetInstance().SetIPAddress("127.0.0.1", port);
@@ -63,6 +63,18 @@ public class SocialJobTests
 		Tap("friendBtn");
 		System.Console.WriteLine(PlayerInput.Show());
 		Assert.True(FriendManager.GetInstance().IsFrienByGpid(2));
+	}
+
+	[Fact]
+	public void ChatLineShowsInChannel()
+	{
+		EnterGame();
+		EventNotificationCenter.GetInstance().Broadcast<SystemDelegate.VoidDelegate, ChatType, bool>("LoadChat", null, ChatType.World, false);
+		Frames(60);
+		PlayerInput.Type("chat_bottom_input", "hello");
+		Tap("chat_send_btn");
+		Frames(60);
+		System.Console.WriteLine(PlayerInput.Show());
 	}
 
 	[Fact]
