@@ -6,6 +6,7 @@ public static partial class ResBinder
 	static ResBinder()
 	{
 		m_mapData = new Dictionary<string, ResBinderManage.ResConfig>();
+		m_mapData["arenapanel"] = new ResBinderManage.ResConfig("arenapanel", "Views/Social/ArenaPanel", ".prefab");
 		m_mapData["basemailknapsackitem"] = new ResBinderManage.ResConfig("basemailknapsackitem", "Views/Social/BaseMailKnapsackItem", ".prefab");
 		m_mapData["chatpanel"] = new ResBinderManage.ResConfig("chatpanel", "Views/Social/ChatPanel", ".prefab");
 		m_mapData["chatroot"] = new ResBinderManage.ResConfig("chatroot", "Views/Social/ChatRoot", ".prefab");

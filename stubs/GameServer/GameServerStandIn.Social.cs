@@ -22,6 +22,23 @@ namespace GameServer
 			return null;
 		}
 
+		// The rivals and the player, in rank order.
+		static JsonArray ArenaLadder(string gpId)
+		{
+			JsonObject arena = Player["arena"].AsObject();
+			JsonArray ranks = new JsonArray();
+			foreach (JsonNode rival in arena["rivals"].AsArray())
+				ranks.Add(rival.DeepClone());
+			JsonObject self = new JsonObject();
+			self["gpId"] = gpId;
+			self["arenaRank"] = arena["rank"].DeepClone();
+			int at = 0;
+			while (at < ranks.Count && (int)ranks[at]["arenaRank"] < (int)arena["rank"])
+				at++;
+			ranks.Insert(at, self);
+			return ranks;
+		}
+
 		static bool AnswerSocial(short code, JsonObject fields, JsonObject reply)
 		{
 			switch (code)
@@ -103,6 +120,18 @@ namespace GameServer
 						break;
 					Player["chats"].AsArray().Add(chat);
 					reply["chat"] = Player["chats"].DeepClone();
+					break;
+				}
+				case 21300: // arena: the player's standing and the ladder around the player's rank
+				{
+					JsonObject arena = Player["arena"].AsObject();
+					foreach (string key in new[] { "rank", "battleTimes", "myTopRank", "hasBuyTimes", "streakingNum" })
+						reply[key] = arena[key].DeepClone();
+					reply["arenaRecoverTime"] = 0;
+					reply["ranks"] = ArenaLadder(Str(fields, "gpId"));
+					reply["arenaLogs"] = new JsonArray();
+					reply["luckyRankInfoJa"] = new JsonArray();
+					reply["luckyRankLastInfoJa"] = new JsonArray();
 					break;
 				}
 				default:

@@ -17,7 +17,7 @@ public class SocialJobTests
 		Program.LoadSceneObjects("TestLoadScene");
 		Assert.True(NetTestSupport.RunUntil(() => LoginManager.GetInstance() != null && LoginManager.GetInstance().GetState() == LoginState.Login));
 		GameModuleManager.GetInstance().PreLoad();
-		foreach (IBaseManager m in new IBaseManager[] { GlobalConfig.GetInstance(), ChatManager.GetInstance(), MailManager.GetInstance(), KnapsackManager.GetInstance() })
+		foreach (IBaseManager m in new IBaseManager[] { GlobalConfig.GetInstance(), ChatManager.GetInstance(), ArenaManager.GetInstance(), MailManager.GetInstance(), KnapsackManager.GetInstance() })
 			TestSupport.Run(m.Init());
 		NavigationDataManager.instance.NavigationStepInit();
 		SocketManager.GetInstance().SetIPAddress("127.0.0.1", port);
@@ -74,6 +74,17 @@ public class SocialJobTests
 		PlayerInput.Type("chat_bottom_input", "hello");
 		Tap("chat_send_btn");
 		Frames(60);
+		System.Console.WriteLine(PlayerInput.Show());
+	}
+
+	[Fact]
+	public void ArenaRivalOpensEmbattle()
+	{
+		EnterGame();
+		Open(10011);
+		Frames(120);
+		System.Console.WriteLine(PlayerInput.Show());
+		Tap("arena_model_rival1");
 		System.Console.WriteLine(PlayerInput.Show());
 	}
 
