@@ -6,6 +6,7 @@ public static partial class ResBinder
 	static ResBinder()
 	{
 		m_mapData = new Dictionary<string, ResBinderManage.ResConfig>();
+		m_mapData["arenaembattlepanel"] = new ResBinderManage.ResConfig("arenaembattlepanel", "Views/Social/ArenaEmbattlePanel", ".prefab");
 		m_mapData["arenapanel"] = new ResBinderManage.ResConfig("arenapanel", "Views/Social/ArenaPanel", ".prefab");
 		m_mapData["basemailknapsackitem"] = new ResBinderManage.ResConfig("basemailknapsackitem", "Views/Social/BaseMailKnapsackItem", ".prefab");
 		m_mapData["chatpanel"] = new ResBinderManage.ResConfig("chatpanel", "Views/Social/ChatPanel", ".prefab");
@@ -18,7 +19,9 @@ public static partial class ResBinder
 		m_mapData["gamebundleloadpanel"] = new ResBinderManage.ResConfig("gamebundleloadpanel", "GameBundleLoadPanel", ".prefab");
 		m_mapData["knapsackiconbgview"] = new ResBinderManage.ResConfig("knapsackiconbgview", "Views/Social/KnapsackIconBgView", ".prefab");
 		m_mapData["mailpanel"] = new ResBinderManage.ResConfig("mailpanel", "Views/Social/MailPanel", ".prefab");
+		m_mapData["newcosttipdialog"] = new ResBinderManage.ResConfig("newcosttipdialog", "Views/Social/NewCostTipDialog", ".prefab");
 		m_mapData["rewardtippanel"] = new ResBinderManage.ResConfig("rewardtippanel", "Views/Social/RewardTipPanel", ".prefab");
 		m_mapData["ui_root"] = new ResBinderManage.ResConfig("ui_root", "Views/Base/UI_Root", ".prefab");
+		m_mapData["writemailpanel"] = new ResBinderManage.ResConfig("writemailpanel", "Views/Social/WriteMailPanel", ".prefab");
 	}
 }

@@ -134,6 +134,25 @@ namespace GameServer
 					reply["luckyRankLastInfoJa"] = new JsonArray();
 					break;
 				}
+				case 20011: // a rival's look and team
+				{
+					JsonNode rival = FindByGpId(Player["arena"]["rivals"].AsArray(), Str(fields, "targetGpId"));
+					if (rival == null)
+						return false;
+					JsonObject info = rival.DeepClone().AsObject();
+					info["icon"] = 1;
+					info["level"] = 1;
+					reply["targetInfo"] = info;
+					reply["targetTeam"] = new JsonArray(1);
+					JsonObject hero = new JsonObject();
+					hero["charactorId"] = 1;
+					hero["icon"] = 1;
+					hero["level"] = 1;
+					hero["star"] = 1;
+					hero["nature"] = 1;
+					reply["enemyInfo"] = new JsonArray(hero);
+					break;
+				}
 				default:
 					return false;
 			}
