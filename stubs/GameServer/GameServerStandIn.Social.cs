@@ -153,6 +153,44 @@ namespace GameServer
 					reply["enemyInfo"] = new JsonArray(hero);
 					break;
 				}
+				case 21301: // arena fight: the player's team against the rival's; a win swaps the two ranks
+				{
+					JsonObject arena = Player["arena"].AsObject();
+					JsonNode rival = FindByGpId(arena["rivals"].AsArray(), Str(fields, "targetGpId"));
+					if (rival == null)
+						return false;
+					if ((int)arena["battleTimes"] <= 0)
+					{
+						reply["sc"] = -1;
+						break;
+					}
+					arena["battleTimes"] = (int)arena["battleTimes"] - 1;
+					int rank = (int)arena["rank"], rivalRank = (int)rival["arenaRank"];
+					if (rivalRank < rank)
+					{
+						arena["rank"] = rivalRank;
+						rival["arenaRank"] = rank;
+						if (rivalRank < (int)arena["myTopRank"])
+							arena["myTopRank"] = rivalRank;
+					}
+					int seed = Environment.TickCount & 0xffff;
+					JsonObject battle = new JsonObject();
+					battle["battleId"] = "3_" + seed;
+					battle["battleType"] = 3;
+					battle["seed"] = seed;
+					battle["seedAi"] = seed + 7;
+					battle["attacks"] = new JsonArray(new JsonObject { ["members"] = Player["storyTeam"]?.DeepClone() ?? new JsonArray() });
+					battle["defends"] = new JsonArray(new JsonObject { ["members"] = arena["rivalTeam"].DeepClone() });
+					battle["param"] = new JsonObject();
+					battle["battleInfo"] = new JsonObject();
+					battle["isVideo"] = 0;
+					battle["isRevert"] = 0;
+					reply["battleParam"] = battle;
+					reply["isWin"] = 1;
+					reply["rank"] = arena["rank"].DeepClone();
+					reply["rewardInfo"] = new JsonArray();
+					break;
+				}
 				default:
 					return false;
 			}
