@@ -44,4 +44,20 @@ public class SocialJobTests
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("WeakTipPanel") != null));
 		Assert.Null(PlayerInput.Find("MailPanel"));
 	}
+
+	// Job 12, friends: the starting player's friend request accepted, the friend listed, a private line sent to it.
+	[Fact]
+	public void FriendAcceptedListedAndMessaged()
+	{
+		TestSupport.EnterMainScreen();
+		Tap("10006/opbtn_container/PreBaseTitle_Btn");
+		Tap("requestBtn");
+		Tap("friend_three_btn");
+		Tap("friendBtn");
+		Assert.Equal("Ada", PlayerInput.Find("friendPreItem(Clone)/name").GetComponent<UILabel>().text);
+		Tap("friendPreItem(Clone)");
+		Assert.True(PlayerInput.Type("inputArea", "hello"));
+		Tap("sendBtn");
+		Assert.Equal("hello", PlayerInput.Find("rightDialogItem(Clone)/msgLabel").GetComponentInChildren<UILabel>().text);
+	}
 }
