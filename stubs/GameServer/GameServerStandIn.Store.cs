@@ -9,10 +9,59 @@ namespace GameServer
 		{
 			switch (code)
 			{
+				case 22507: // soul crystal shop: its goods, refresh counts
+				{
+					JsonObject shop = (JsonObject)Player["eStoneShop"];
+					foreach (var p in shop)
+						reply[p.Key] = p.Value.DeepClone();
+					break;
+				}
+				case 22506: // buy a soul crystal shop good: its price leaves the bag, the good goes in
+				{
+					JsonObject good = null;
+					foreach (JsonNode row in (JsonArray)Player["eStoneShop"]["data"])
+						if ((int)row["id"] == Int(fields, "id"))
+							good = (JsonObject)row;
+					int cost = good == null ? 0 : (int)good["currency"], currencyType = good == null ? 0 : (int)good["currencyType"];
+					if (good == null || (int)good["isBuy"] == 1 || BagNum(currencyType) < cost)
+					{
+						reply["sc"] = -1; // refused: no such good, bought, or too little currency
+						break;
+					}
+					good["isBuy"] = 1;
+					reply["costInfo"] = new JsonArray(BagAdd(currencyType, -cost));
+					reply["rewardInfo"] = new JsonArray(BagAdd((int)good["type"], (int)good["num"]));
+					break;
+				}
 				default:
 					return false;
 			}
 			return true;
+		}
+
+		static int BagNum(int type)
+		{
+			foreach (JsonNode item in (JsonArray)Player["bag"])
+				if ((int)item["type"] == type)
+					return (int)item["currentNum"];
+			return 0;
+		}
+
+		// Changes the bag's count of a type; returns the change as the client reads it: type, num (the change), currentNum.
+		static JsonObject BagAdd(int type, int num)
+		{
+			JsonArray bag = (JsonArray)Player["bag"];
+			JsonObject item = null;
+			foreach (JsonNode row in bag)
+				if ((int)row["type"] == type)
+					item = (JsonObject)row;
+			if (item == null)
+			{
+				item = new JsonObject { ["type"] = type, ["currentNum"] = 0 };
+				bag.Add(item);
+			}
+			item["currentNum"] = (int)item["currentNum"] + num;
+			return new JsonObject { ["type"] = type, ["num"] = num, ["currentNum"] = item["currentNum"].DeepClone() };
 		}
 	}
 }
