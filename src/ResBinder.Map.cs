@@ -16,6 +16,7 @@ public static partial class ResBinder
 		m_mapData["shopestonepanel"] = new ResBinderManage.ResConfig("shopestonepanel", "Views/Store/ShopEStonePanel", ".prefab");
 		m_mapData["storepanel"] = new ResBinderManage.ResConfig("storepanel", "Views/Store/StorePanel", ".prefab");
 		m_mapData["ui_root"] = new ResBinderManage.ResConfig("ui_root", "Views/Base/UI_Root", ".prefab");
+		m_mapData["vippanel"] = new ResBinderManage.ResConfig("vippanel", "Views/Store/VipPanel", ".prefab");
 		m_mapData["weaktippanel"] = new ResBinderManage.ResConfig("weaktippanel", "Views/Store/WeakTipPanel", ".prefab");
 	}
 }

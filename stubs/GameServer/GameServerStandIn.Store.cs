@@ -33,6 +33,12 @@ namespace GameServer
 					reply["rewardInfo"] = new JsonArray(BagAdd((int)good["type"], (int)good["num"]));
 					break;
 				}
+				case 301: // recharge goods
+					reply["goods"] = Player["goods"].DeepClone();
+					break;
+				case 302: // an order number for a good; the purchase itself stays unpaid
+					reply["orderNo"] = Str(fields, "loginId") + "_" + Str(fields, "goodId");
+					break;
 				default:
 					return false;
 			}
@@ -41,7 +47,7 @@ namespace GameServer
 
 		static int BagNum(int type)
 		{
-			foreach (JsonNode item in (JsonArray)Player["bag"])
+			foreach (JsonNode item in (JsonArray)Player["profile"]["bag"])
 				if ((int)item["type"] == type)
 					return (int)item["currentNum"];
 			return 0;
@@ -50,7 +56,7 @@ namespace GameServer
 		// Changes the bag's count of a type; returns the change as the client reads it: type, num (the change), currentNum.
 		static JsonObject BagAdd(int type, int num)
 		{
-			JsonArray bag = (JsonArray)Player["bag"];
+			JsonArray bag = (JsonArray)Player["profile"]["bag"];
 			JsonObject item = null;
 			foreach (JsonNode row in bag)
 				if ((int)row["type"] == type)

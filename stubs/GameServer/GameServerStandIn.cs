@@ -204,9 +204,6 @@ namespace GameServer
 				case 20001: // time sync / ping
 					reply["tc"] = now;
 					break;
-				case 301: // shop goods: none
-					reply["goods"] = new JsonArray();
-					break;
 				case 306: // error log
 				case 308: // push token
 				case 311: // statistics
