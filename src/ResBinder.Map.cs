@@ -7,13 +7,19 @@ public static partial class ResBinder
 	{
 		m_mapData = new Dictionary<string, ResBinderManage.ResConfig>();
 		m_mapData["activitybase_tab"] = new ResBinderManage.ResConfig("activitybase_tab", "Views/Store/activityBase_tab", ".prefab");
+		m_mapData["activitybasepanel"] = new ResBinderManage.ResConfig("activitybasepanel", "Views/Store/ActivityBasePanel", ".prefab");
+		m_mapData["baseknapsackitem"] = new ResBinderManage.ResConfig("baseknapsackitem", "Views/Store/BaseKnapsackItem", ".prefab");
+		m_mapData["basenonameknapsackitem"] = new ResBinderManage.ResConfig("basenonameknapsackitem", "Views/Store/BaseNoNameKnapsackItem", ".prefab");
 		m_mapData["currencyshow_obj"] = new ResBinderManage.ResConfig("currencyshow_obj", "Views/Store/CurrencyShow_Obj", ".prefab");
 		m_mapData["currencyshowitem_obj"] = new ResBinderManage.ResConfig("currencyshowitem_obj", "Views/Store/CurrencyShowItem_Obj", ".prefab");
 		m_mapData["gamebundeldowncontroller"] = new ResBinderManage.ResConfig("gamebundeldowncontroller", "Views/Login/GameBundelDownController", ".prefab");
 		m_mapData["gamebundleinitialize"] = new ResBinderManage.ResConfig("gamebundleinitialize", "GameBundleInitialize", ".prefab");
 		m_mapData["gamebundleloadpanel"] = new ResBinderManage.ResConfig("gamebundleloadpanel", "GameBundleLoadPanel", ".prefab");
+		m_mapData["itemdetailinfopanel"] = new ResBinderManage.ResConfig("itemdetailinfopanel", "Views/Store/ItemDetailInfoPanel", ".prefab");
 		m_mapData["knapsackiconbg"] = new ResBinderManage.ResConfig("knapsackiconbg", "Views/Store/KnapsackIconBg", ".prefab");
+		m_mapData["openactivitynormal"] = new ResBinderManage.ResConfig("openactivitynormal", "Views/Store/OpenActivityNormal", ".prefab");
 		m_mapData["shopestonepanel"] = new ResBinderManage.ResConfig("shopestonepanel", "Views/Store/ShopEStonePanel", ".prefab");
+		m_mapData["signinpanel"] = new ResBinderManage.ResConfig("signinpanel", "Views/Store/SignInPanel", ".prefab");
 		m_mapData["storepanel"] = new ResBinderManage.ResConfig("storepanel", "Views/Store/StorePanel", ".prefab");
 		m_mapData["ui_root"] = new ResBinderManage.ResConfig("ui_root", "Views/Base/UI_Root", ".prefab");
 		m_mapData["vippanel"] = new ResBinderManage.ResConfig("vippanel", "Views/Store/VipPanel", ".prefab");

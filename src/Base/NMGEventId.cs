@@ -11,7 +11,7 @@ namespace Base
             ACT_SLOT_MACHINE,
             ACT_TOTAL_CHARGE_BONUS,
             DISCOUNT_GROUP,
-            DAILY_REFRESH_SIGN,
+            DAILY_REFRESH_SIGN = 10010,
         }
     }
 }

@@ -34,11 +34,31 @@ namespace GameServer
 					break;
 				}
 				case 301: // recharge goods
-					reply["goods"] = Player["goods"].DeepClone();
+					reply["goods"] = Player["rechargeGoods"].DeepClone();
 					break;
 				case 302: // an order number for a good; the purchase itself stays unpaid
 					reply["orderNo"] = Str(fields, "loginId") + "_" + Str(fields, "goodId");
 					break;
+				case 25200: // sign-in state of the month
+				{
+					JsonObject signIn = (JsonObject)Player["signIn"];
+					foreach (var p in signIn)
+						reply[p.Key] = p.Value.DeepClone();
+					break;
+				}
+				case 25201: // sign in today: the day's reward goes into the bag
+				{
+					JsonObject signIn = (JsonObject)Player["signIn"];
+					if ((int)signIn["todaySignInCount"] > 0)
+					{
+						reply["sc"] = -1; // refused: signed in today already
+						break;
+					}
+					signIn["todaySignInCount"] = 1;
+					signIn["countMonth"] = (int)signIn["countMonth"] + 1;
+					reply["rewardInfo"] = new JsonArray(BagAdd((int)signIn["dayReward"]["type"], (int)signIn["dayReward"]["num"]));
+					break;
+				}
 				default:
 					return false;
 			}
@@ -47,7 +67,7 @@ namespace GameServer
 
 		static int BagNum(int type)
 		{
-			foreach (JsonNode item in (JsonArray)Player["profile"]["bag"])
+			foreach (JsonNode item in (JsonArray)Player["bag"])
 				if ((int)item["type"] == type)
 					return (int)item["currentNum"];
 			return 0;
@@ -56,7 +76,7 @@ namespace GameServer
 		// Changes the bag's count of a type; returns the change as the client reads it: type, num (the change), currentNum.
 		static JsonObject BagAdd(int type, int num)
 		{
-			JsonArray bag = (JsonArray)Player["profile"]["bag"];
+			JsonArray bag = (JsonArray)Player["bag"];
 			JsonObject item = null;
 			foreach (JsonNode row in bag)
 				if ((int)row["type"] == type)
