@@ -67,7 +67,7 @@ namespace GameServer
 
 		static int BagNum(int type)
 		{
-			foreach (JsonNode item in (JsonArray)Player["bag"])
+			foreach (JsonNode item in (JsonArray)Player["profile"]["bag"])
 				if ((int)item["type"] == type)
 					return (int)item["currentNum"];
 			return 0;
@@ -76,7 +76,7 @@ namespace GameServer
 		// Changes the bag's count of a type; returns the change as the client reads it: type, num (the change), currentNum.
 		static JsonObject BagAdd(int type, int num)
 		{
-			JsonArray bag = (JsonArray)Player["bag"];
+			JsonArray bag = (JsonArray)Player["profile"]["bag"];
 			JsonObject item = null;
 			foreach (JsonNode row in bag)
 				if ((int)row["type"] == type)
