@@ -204,9 +204,6 @@ namespace GameServer
 				case 20001: // time sync / ping
 					reply["tc"] = now;
 					break;
-				case 301: // shop goods: none
-					reply["goods"] = new JsonArray();
-					break;
 				case 21816: // the login's follow-ups: the player's bought counts, events and goods (mailbox, friends and blacklist: the social part)
 					reply["buyCount"] = 0;
 					reply["receJa"] = new JsonArray();
