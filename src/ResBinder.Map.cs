@@ -29,7 +29,6 @@ public static partial class ResBinder
 		m_mapData["gamemoduleloadpanel"] = new ResBinderManage.ResConfig("gamemoduleloadpanel", "Views/Login/GameModuleLoadPanel", ".prefab");
 		m_mapData["infodlg"] = new ResBinderManage.ResConfig("infodlg", "GUI/Base/InfoDlg", ".prefab");
 		m_mapData["itemdetailinfopanel"] = new ResBinderManage.ResConfig("itemdetailinfopanel", "Views/Store/ItemDetailInfoPanel", ".prefab");
-		m_mapData["knapsackiconbg"] = new ResBinderManage.ResConfig("knapsackiconbg", "Views/Store/KnapsackIconBg", ".prefab");
 		m_mapData["knapsackiconbgview"] = new ResBinderManage.ResConfig("knapsackiconbgview", "Views/Social/KnapsackIconBgView", ".prefab");
 		m_mapData["loadingmasklayer"] = new ResBinderManage.ResConfig("loadingmasklayer", "Prefab/LoadingMaskLayer", ".prefab");
 		m_mapData["mailpanel"] = new ResBinderManage.ResConfig("mailpanel", "Views/Social/MailPanel", ".prefab");
