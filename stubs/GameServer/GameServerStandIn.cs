@@ -197,6 +197,8 @@ namespace GameServer
 					profile["name"] = loginId;
 					profile["level"] = 1;
 					profile["areaId"] = Int(fields, "areaId");
+					foreach (KeyValuePair<string, JsonNode> part in Player)
+						profile[part.Key] = part.Value?.DeepClone();
 					reply["exist"] = 1;
 					reply["gameProfile"] = profile;
 					break;
