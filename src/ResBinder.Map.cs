@@ -6,6 +6,8 @@ public static partial class ResBinder
 	static ResBinder()
 	{
 		m_mapData = new Dictionary<string, ResBinderManage.ResConfig>();
+		m_mapData["embattleselectsign"] = new ResBinderManage.ResConfig("embattleselectsign", "Views/Hero/EmbattleSelectSign", ".prefab");
+		m_mapData["embattleuipanel"] = new ResBinderManage.ResConfig("embattleuipanel", "Views/Hero/EmbattleUIPanel", ".prefab");
 		m_mapData["equipment_view_item"] = new ResBinderManage.ResConfig("equipment_view_item", "Views/Hero/Equipment_View_Item", ".prefab");
 		m_mapData["equipmentmodel"] = new ResBinderManage.ResConfig("equipmentmodel", "Views/Hero/EquipmentModel", ".prefab");
 		m_mapData["gamebundeldowncontroller"] = new ResBinderManage.ResConfig("gamebundeldowncontroller", "Views/Login/GameBundelDownController", ".prefab");
@@ -14,6 +16,7 @@ public static partial class ResBinder
 		m_mapData["lineup_eidolon_quality_icon"] = new ResBinderManage.ResConfig("lineup_eidolon_quality_icon", "Views/Hero/Lineup_Eidolon_quality_icon", ".prefab");
 		m_mapData["lineupeidolonobj"] = new ResBinderManage.ResConfig("lineupeidolonobj", "Views/Hero/LineupEidolonObj", ".prefab");
 		m_mapData["lineuppanel"] = new ResBinderManage.ResConfig("lineuppanel", "Views/Hero/LineupPanel", ".prefab");
+		m_mapData["naturerestrain"] = new ResBinderManage.ResConfig("naturerestrain", "Views/Hero/NatureRestrain", ".prefab");
 		m_mapData["preproplisttable"] = new ResBinderManage.ResConfig("preproplisttable", "Views/Hero/PrePropListTable", ".prefab");
 		m_mapData["ui_root"] = new ResBinderManage.ResConfig("ui_root", "Views/Base/UI_Root", ".prefab");
 	}

@@ -1,4 +1,6 @@
 // Stand-in for the game server: the commands of heroes, equipment, items, eidolons and team set-up, answered from the request's fields and the player's state.
+using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -7,12 +9,74 @@ namespace GameServer
 	{
 		static bool AnswerHero(short code, JsonObject fields, JsonObject reply)
 		{
+			JsonObject teamInfo = (JsonObject)Player["teamInfo"];
 			switch (code)
 			{
+				case 25103: // save the attack team: team (6 unit ids, the hero among them), index, dragonId
+				{
+					JsonArray team = fields["team"] as JsonArray ?? JsonNode.Parse(Str(fields, "team")) as JsonArray;
+					int index = Int(fields, "index");
+					JsonArray teams = (JsonArray)teamInfo["attackTeams"];
+					if (team == null || team.Count != 6 || index < 0 || index >= teams.Count)
+						return SetError(reply, 1);
+					List<int> ids = team.Select(n => (int)n).ToList();
+					if (!ids.Contains(HeroId()) || ids.Any(id => id != 0 && id != HeroId() && Eidolon(id) == null))
+						return SetError(reply, 1);
+					teams[index] = new JsonArray(ids.Select(id => (JsonNode)id).ToArray());
+					((JsonArray)teamInfo["attackTeamDragonIds"])[index] = Int(fields, "dragonId");
+					reply["teamInfo"] = TeamInfo();
+					break;
+				}
+				case 25105: // auto formation: the hero, then the strongest eidolons
+				{
+					int index = Int(fields, "index");
+					JsonArray teams = (JsonArray)teamInfo["attackTeams"];
+					if (index < 0 || index >= teams.Count)
+						return SetError(reply, 1);
+					List<int> ids = new List<int> { HeroId() };
+					ids.AddRange(((JsonArray)Player["eidolonInfo"]).OrderByDescending(e => (int)e["battleCombat"]).Take(5).Select(e => (int)e["eidolonId"]));
+					while (ids.Count < 6)
+						ids.Add(0);
+					teams[index] = new JsonArray(ids.Select(id => (JsonNode)id).ToArray());
+					reply["teamInfo"] = TeamInfo();
+					break;
+				}
 				default:
 					return false;
 			}
 			return true;
+		}
+
+		static bool SetError(JsonObject reply, int sc)
+		{
+			reply["sc"] = sc;
+			return true;
+		}
+
+		static int HeroId()
+		{
+			return (int)Player["hero"]["heroId"];
+		}
+
+		static JsonObject Eidolon(int id)
+		{
+			return ((JsonArray)Player["eidolonInfo"]).OfType<JsonObject>().FirstOrDefault(e => (int)e["eidolonId"] == id);
+		}
+
+		// The team info with the combat of the default attack team: the sum of its members' combat.
+		static JsonObject TeamInfo()
+		{
+			JsonObject teamInfo = (JsonObject)Player["teamInfo"];
+			int combat = 0;
+			foreach (JsonNode id in (JsonArray)teamInfo["attackTeams"][(int)teamInfo["defauleAttackTeam"]])
+			{
+				if ((int)id == HeroId())
+					combat += (int)Player["hero"]["battleCombat"];
+				else if (Eidolon((int)id) != null)
+					combat += (int)Eidolon((int)id)["battleCombat"];
+			}
+			teamInfo["attackTeamCombat"] = combat;
+			return (JsonObject)teamInfo.DeepClone();
 		}
 	}
 }
