@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -50,6 +51,8 @@ public class GameModuleManager
                 modules_.Add(module);
             }
         }
+        // The game values load first: other modules' Init read them (EidolonManager sizes its level table by eidolonMaxLevel).
+        modules_ = modules_.OrderBy(m => !(m is GlobalConfig)).ToList();
     }
 
     // Managers bound to a behaviour live on their own object, kept across level loads.

@@ -6,6 +6,8 @@ public static partial class ResBinder
 	static ResBinder()
 	{
 		m_mapData = new Dictionary<string, ResBinderManage.ResConfig>();
+		m_mapData["eidolon_info_detail_tab_content"] = new ResBinderManage.ResConfig("eidolon_info_detail_tab_content", "Views/Hero/eidolon_info_detail_tab_content", ".prefab");
+		m_mapData["eidolonpromotepanel"] = new ResBinderManage.ResConfig("eidolonpromotepanel", "Views/Hero/EidolonPromotePanel", ".prefab");
 		m_mapData["embattleselectsign"] = new ResBinderManage.ResConfig("embattleselectsign", "Views/Hero/EmbattleSelectSign", ".prefab");
 		m_mapData["embattleuipanel"] = new ResBinderManage.ResConfig("embattleuipanel", "Views/Hero/EmbattleUIPanel", ".prefab");
 		m_mapData["equipment_view_item"] = new ResBinderManage.ResConfig("equipment_view_item", "Views/Hero/Equipment_View_Item", ".prefab");
@@ -13,11 +15,14 @@ public static partial class ResBinder
 		m_mapData["gamebundeldowncontroller"] = new ResBinderManage.ResConfig("gamebundeldowncontroller", "Views/Login/GameBundelDownController", ".prefab");
 		m_mapData["gamebundleinitialize"] = new ResBinderManage.ResConfig("gamebundleinitialize", "GameBundleInitialize", ".prefab");
 		m_mapData["gamebundleloadpanel"] = new ResBinderManage.ResConfig("gamebundleloadpanel", "GameBundleLoadPanel", ".prefab");
+		m_mapData["heroinfo_rightdetail_obj"] = new ResBinderManage.ResConfig("heroinfo_rightdetail_obj", "Views/Hero/HeroInfo_RightDetail_Obj", ".prefab");
+		m_mapData["heropropweaktip"] = new ResBinderManage.ResConfig("heropropweaktip", "Views/Hero/HeroPropWeakTip", ".prefab");
 		m_mapData["lineup_eidolon_quality_icon"] = new ResBinderManage.ResConfig("lineup_eidolon_quality_icon", "Views/Hero/Lineup_Eidolon_quality_icon", ".prefab");
 		m_mapData["lineupeidolonobj"] = new ResBinderManage.ResConfig("lineupeidolonobj", "Views/Hero/LineupEidolonObj", ".prefab");
 		m_mapData["lineuppanel"] = new ResBinderManage.ResConfig("lineuppanel", "Views/Hero/LineupPanel", ".prefab");
 		m_mapData["naturerestrain"] = new ResBinderManage.ResConfig("naturerestrain", "Views/Hero/NatureRestrain", ".prefab");
 		m_mapData["preproplisttable"] = new ResBinderManage.ResConfig("preproplisttable", "Views/Hero/PrePropListTable", ".prefab");
 		m_mapData["ui_root"] = new ResBinderManage.ResConfig("ui_root", "Views/Base/UI_Root", ".prefab");
+		m_mapData["yxshengji_effect"] = new ResBinderManage.ResConfig("yxshengji_effect", "Views/Hero/yxshengji_effect", ".prefab");
 	}
 }

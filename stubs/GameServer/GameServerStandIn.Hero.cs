@@ -17,11 +17,13 @@ namespace GameServer
 					JsonArray team = fields["team"] as JsonArray ?? JsonNode.Parse(Str(fields, "team")) as JsonArray;
 					int index = Int(fields, "index");
 					JsonArray teams = (JsonArray)teamInfo["attackTeams"];
-					if (team == null || team.Count != 6 || index < 0 || index >= teams.Count)
-						return SetError(reply, 1);
+					if (index < 0 || index >= teams.Count)
+						return SetError(reply, 4101); // TEAM_NOT_EXIST
+					if (team == null || team.Count != 6)
+						return SetError(reply, 4103); // TEAM_MEMBER_NUMNOTFIT
 					List<int> ids = team.Select(n => (int)n).ToList();
 					if (!ids.Contains(HeroId()) || ids.Any(id => id != 0 && id != HeroId() && Eidolon(id) == null))
-						return SetError(reply, 1);
+						return SetError(reply, 4105); // TEAM_MEMBER_NOTEXIST
 					teams[index] = new JsonArray(ids.Select(id => (JsonNode)id).ToArray());
 					((JsonArray)teamInfo["attackTeamDragonIds"])[index] = Int(fields, "dragonId");
 					reply["teamInfo"] = TeamInfo();
@@ -32,13 +34,35 @@ namespace GameServer
 					int index = Int(fields, "index");
 					JsonArray teams = (JsonArray)teamInfo["attackTeams"];
 					if (index < 0 || index >= teams.Count)
-						return SetError(reply, 1);
+						return SetError(reply, 4101);
 					List<int> ids = new List<int> { HeroId() };
 					ids.AddRange(((JsonArray)Player["eidolonInfo"]).OrderByDescending(e => (int)e["battleCombat"]).Take(5).Select(e => (int)e["eidolonId"]));
 					while (ids.Count < 6)
 						ids.Add(0);
 					teams[index] = new JsonArray(ids.Select(id => (JsonNode)id).ToArray());
 					reply["teamInfo"] = TeamInfo();
+					break;
+				}
+				case 21116: // eidolon exp items: materials [{type, num}], eidolonId; exp per item from the game value eidolonExpTypeInfo
+				{
+					JsonObject eidolon = Eidolon(Int(fields, "eidolonId"));
+					JsonObject material = (fields["materials"] as JsonArray)?.FirstOrDefault() as JsonObject;
+					if (eidolon == null || material == null)
+						return SetError(reply, -2); // PARAM_ERROR
+					int type = (int)material["type"], num = (int)material["num"];
+					JsonObject item = BagItem(type);
+					JsonObject expType = ((JsonArray)JsonNode.Parse(GameValue("eidolonExpTypeInfo"))).OfType<JsonObject>().FirstOrDefault(e => (int)e["type"] == type);
+					if (expType == null || num <= 0)
+						return SetError(reply, -2);
+					if (item == null || (int)item["currentNum"] < num)
+						return SetError(reply, 1007); // NOT_ENOUGH_EXP_BOOK
+					item["currentNum"] = (int)item["currentNum"] - num;
+					int exp = (int)eidolon["exp"] + num * (int)expType["exp"];
+					int maxLevel = System.Math.Min((int)Player["hero"]["level"], int.Parse(GameValue("eidolonMaxLevel")));
+					eidolon["exp"] = exp;
+					eidolon["level"] = ConfigRows("GameConfigEidolonLevelExp").Where(r => (int)r["exp"] <= exp && (int)r["level"] <= maxLevel).Max(r => (int)r["level"]);
+					reply["eidolon"] = eidolon.DeepClone();
+					reply["costInfo"] = new JsonArray(new JsonObject { ["type"] = type, ["num"] = -num, ["currentNum"] = (int)item["currentNum"] });
 					break;
 				}
 				default:
@@ -51,6 +75,23 @@ namespace GameServer
 		{
 			reply["sc"] = sc;
 			return true;
+		}
+
+		static JsonObject BagItem(int type)
+		{
+			return ((JsonArray)Player["bag"]).OfType<JsonObject>().FirstOrDefault(i => (int)i["type"] == type);
+		}
+
+		// The client's config tables, shipped in its data folder.
+		static IEnumerable<JsonObject> ConfigRows(string table)
+		{
+			string file = System.IO.Path.Combine(UnityEngine.Application.dataPath, "Resources", table + ".json");
+			return ((JsonArray)JsonNode.Parse(System.IO.File.ReadAllText(file))["root"]).OfType<JsonObject>();
+		}
+
+		static string GameValue(string key)
+		{
+			return (string)ConfigRows("GameConfigGameValue").First(r => (string)r["key"] == key)["value"];
 		}
 
 		static int HeroId()
