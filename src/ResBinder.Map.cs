@@ -6,6 +6,8 @@ public static partial class ResBinder
 	static ResBinder()
 	{
 		m_mapData = new Dictionary<string, ResBinderManage.ResConfig>();
+		m_mapData["base_eidolon_info_panel"] = new ResBinderManage.ResConfig("base_eidolon_info_panel", "Views/Hero/base_eidolon_info_panel", ".prefab");
+		m_mapData["eidolon_info_advance_tab_content"] = new ResBinderManage.ResConfig("eidolon_info_advance_tab_content", "Views/Hero/eidolon_info_advance_tab_content", ".prefab");
 		m_mapData["eidolon_info_detail_tab_content"] = new ResBinderManage.ResConfig("eidolon_info_detail_tab_content", "Views/Hero/eidolon_info_detail_tab_content", ".prefab");
 		m_mapData["eidolonpromotepanel"] = new ResBinderManage.ResConfig("eidolonpromotepanel", "Views/Hero/EidolonPromotePanel", ".prefab");
 		m_mapData["embattleselectsign"] = new ResBinderManage.ResConfig("embattleselectsign", "Views/Hero/EmbattleSelectSign", ".prefab");

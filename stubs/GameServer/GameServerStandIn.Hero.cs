@@ -65,6 +65,33 @@ namespace GameServer
 					reply["costInfo"] = new JsonArray(new JsonObject { ["type"] = type, ["num"] = -num, ["currentNum"] = (int)item["currentNum"] });
 					break;
 				}
+				case 21105: // eidolon star: the costs of GameConfigEidolonAdvanceStar for the next star
+				{
+					JsonObject eidolon = Eidolon(Int(fields, "eidolonId"));
+					if (eidolon == null)
+						return SetError(reply, -2);
+					int star = (int)eidolon["star"] + 1;
+					JsonObject config = ConfigRows("GameConfigEidolonAdvanceStar").FirstOrDefault(r => (int)r["eidolonId"] == (int)eidolon["eidolonId"] && (int)r["star"] == star);
+					if (config == null || (int)eidolon["level"] < (int)config["levelLimit"])
+						return SetError(reply, 1015); // ERROR_STATE
+					JsonArray costs = new JsonArray();
+					foreach (JsonObject cost in (JsonArray)config["costInfo"])
+					{
+						JsonObject item = BagItem((int)cost["type"]);
+						if (item == null || (int)item["currentNum"] < (int)cost["num"])
+							return SetError(reply, 1007);
+					}
+					foreach (JsonObject cost in (JsonArray)config["costInfo"])
+					{
+						JsonObject item = BagItem((int)cost["type"]);
+						item["currentNum"] = (int)item["currentNum"] - (int)cost["num"];
+						costs.Add(new JsonObject { ["type"] = (int)cost["type"], ["num"] = -(int)cost["num"], ["currentNum"] = (int)item["currentNum"] });
+					}
+					eidolon["star"] = star;
+					reply["eidolon"] = eidolon.DeepClone();
+					reply["costInfo"] = costs;
+					break;
+				}
 				default:
 					return false;
 			}
