@@ -9,7 +9,7 @@ namespace GameServer
 	{
 		static bool AnswerHero(short code, JsonObject fields, JsonObject reply)
 		{
-			JsonObject teamInfo = (JsonObject)Player["teamInfo"];
+			JsonObject teamInfo = (JsonObject)Profile["teamInfo"];
 			switch (code)
 			{
 				case 25103: // save the attack team: team (6 unit ids, the hero among them), index, dragonId
@@ -36,7 +36,7 @@ namespace GameServer
 					if (index < 0 || index >= teams.Count)
 						return SetError(reply, 4101);
 					List<int> ids = new List<int> { HeroId() };
-					ids.AddRange(((JsonArray)Player["eidolonInfo"]).OrderByDescending(e => (int)e["battleCombat"]).Take(5).Select(e => (int)e["eidolonId"]));
+					ids.AddRange(((JsonArray)Profile["eidolonInfo"]).OrderByDescending(e => (int)e["battleCombat"]).Take(5).Select(e => (int)e["eidolonId"]));
 					while (ids.Count < 6)
 						ids.Add(0);
 					teams[index] = new JsonArray(ids.Select(id => (JsonNode)id).ToArray());
@@ -58,7 +58,7 @@ namespace GameServer
 						return SetError(reply, 1007); // NOT_ENOUGH_EXP_BOOK
 					item["currentNum"] = (int)item["currentNum"] - num;
 					int exp = (int)eidolon["exp"] + num * (int)expType["exp"];
-					int maxLevel = System.Math.Min((int)Player["hero"]["level"], int.Parse(GameValue("eidolonMaxLevel")));
+					int maxLevel = System.Math.Min((int)Profile["hero"]["level"], int.Parse(GameValue("eidolonMaxLevel")));
 					eidolon["exp"] = exp;
 					eidolon["level"] = ConfigRows("GameConfigEidolonLevelExp").Where(r => (int)r["exp"] <= exp && (int)r["level"] <= maxLevel).Max(r => (int)r["level"]);
 					reply["eidolon"] = eidolon.DeepClone();
@@ -98,6 +98,11 @@ namespace GameServer
 			return true;
 		}
 
+		static JsonObject Profile
+		{
+			get { return (JsonObject)Player["profile"]; }
+		}
+
 		static bool SetError(JsonObject reply, int sc)
 		{
 			reply["sc"] = sc;
@@ -106,7 +111,7 @@ namespace GameServer
 
 		static JsonObject BagItem(int type)
 		{
-			return ((JsonArray)Player["bag"]).OfType<JsonObject>().FirstOrDefault(i => (int)i["type"] == type);
+			return ((JsonArray)Profile["bag"]).OfType<JsonObject>().FirstOrDefault(i => (int)i["type"] == type);
 		}
 
 		// The client's config tables, shipped in its data folder.
@@ -123,23 +128,23 @@ namespace GameServer
 
 		static int HeroId()
 		{
-			return (int)Player["hero"]["heroId"];
+			return (int)Profile["hero"]["heroId"];
 		}
 
 		static JsonObject Eidolon(int id)
 		{
-			return ((JsonArray)Player["eidolonInfo"]).OfType<JsonObject>().FirstOrDefault(e => (int)e["eidolonId"] == id);
+			return ((JsonArray)Profile["eidolonInfo"]).OfType<JsonObject>().FirstOrDefault(e => (int)e["eidolonId"] == id);
 		}
 
 		// The team info with the combat of the default attack team: the sum of its members' combat.
 		static JsonObject TeamInfo()
 		{
-			JsonObject teamInfo = (JsonObject)Player["teamInfo"];
+			JsonObject teamInfo = (JsonObject)Profile["teamInfo"];
 			int combat = 0;
 			foreach (JsonNode id in (JsonArray)teamInfo["attackTeams"][(int)teamInfo["defauleAttackTeam"]])
 			{
 				if ((int)id == HeroId())
-					combat += (int)Player["hero"]["battleCombat"];
+					combat += (int)Profile["hero"]["battleCombat"];
 				else if (Eidolon((int)id) != null)
 					combat += (int)Eidolon((int)id)["battleCombat"];
 			}
