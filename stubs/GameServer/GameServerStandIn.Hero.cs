@@ -66,12 +66,15 @@ namespace GameServer
 					break;
 				}
 				case 21105: // eidolon star: the costs of GameConfigEidolonAdvanceStar for the next star
+				case 25003: // hero star: the costs of GameConfigHeroAdvanceStar
 				{
-					JsonObject eidolon = Eidolon(Int(fields, "eidolonId"));
+					bool hero = code == 25003;
+					JsonObject eidolon = hero ? (JsonObject)Profile["hero"] : Eidolon(Int(fields, "eidolonId"));
 					if (eidolon == null)
 						return SetError(reply, -2);
 					int star = (int)eidolon["star"] + 1;
-					JsonObject config = ConfigRows("GameConfigEidolonAdvanceStar").FirstOrDefault(r => (int)r["eidolonId"] == (int)eidolon["eidolonId"] && (int)r["star"] == star);
+					JsonObject config = hero ? ConfigRows("GameConfigHeroAdvanceStar").FirstOrDefault(r => (int)r["star"] == star)
+						: ConfigRows("GameConfigEidolonAdvanceStar").FirstOrDefault(r => (int)r["eidolonId"] == (int)eidolon["eidolonId"] && (int)r["star"] == star);
 					if (config == null || (int)eidolon["level"] < (int)config["levelLimit"])
 						return SetError(reply, 1015); // ERROR_STATE
 					JsonArray costs = new JsonArray();
@@ -88,7 +91,7 @@ namespace GameServer
 						costs.Add(new JsonObject { ["type"] = (int)cost["type"], ["num"] = -(int)cost["num"], ["currentNum"] = (int)item["currentNum"] });
 					}
 					eidolon["star"] = star;
-					reply["eidolon"] = eidolon.DeepClone();
+					reply[hero ? "hero" : "eidolon"] = eidolon.DeepClone();
 					reply["costInfo"] = costs;
 					break;
 				}

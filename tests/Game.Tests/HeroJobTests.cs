@@ -50,7 +50,7 @@ public class HeroJobTests
 	}
 
 	// Job 10: an exp item raises the eidolon's level (21116); with none left the code's own tip shows
-	// and nothing is sent; the soul stones raise its star (21105).
+	// and nothing is sent; the soul stones raise its star (21105), the hero's stones the hero's (25003).
 	[Fact]
 	public void EidolonLevelAndStarRise()
 	{
@@ -72,5 +72,13 @@ public class HeroJobTests
 		Tap("eidolon_info_advance_button");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("base_eidolon_info_panel") != null));
 		Assert.Equal("bqx|bqx|", Label("EidolonPromotePanel/eidolon_info_star_Label_icon"));
+
+		Tap("eidolon_info_exit_btn");
+		int heroStars = Sent(25003);
+		Tap("awake_bottom_grid/0");
+		Tap("eidolon_info_advance_button");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("base_eidolon_info_panel/eidolonInfo_GridVal_Label")?.GetComponent<UILabel>().text == "3"));
+		Assert.Equal("bqx|bqx|", Label("base_eidolon_info_panel/eidolon_info_star_Label_icon"));
+		Assert.Equal(heroStars + 1, Sent(25003));
 	}
 }
