@@ -47,14 +47,6 @@ public class BattlePlayerScene : HTScene
 	{
 		// The battle starts only once the scene has loaded, using the params given at
 		// construction.
-		if (TBDPlayerModel.GetInstance() == null)
-		{
-			GameObject playerGo = new GameObject("TBDPlayer");
-			CameraManager cameraManager = playerGo.AddComponent<CameraManager>();
-			cameraManager.cameraNode = NGUITools.AddChild(playerGo);
-			cameraManager.camera3D = NGUITools.AddChild(cameraManager.cameraNode).AddComponent<Camera>();
-			playerGo.AddComponent<TBDPlayerModel>().objName = "TBDPlayer";
-		}
 		TBDPlayerModel.GetInstance().StartBattle(mParams);
 	}
 	
