@@ -6,6 +6,7 @@ public static partial class ResBinder
 	static ResBinder()
 	{
 		m_mapData = new Dictionary<string, ResBinderManage.ResConfig>();
+		m_mapData["battle_panel"] = new ResBinderManage.ResConfig("battle_panel", "Views/Battle/battle_panel", ".prefab");
 		m_mapData["battle_win_panel"] = new ResBinderManage.ResConfig("battle_win_panel", "Views/Battle/battle_win_panel", ".prefab");
 		m_mapData["flicker_camera"] = new ResBinderManage.ResConfig("flicker_camera", "Battle/camera/flicker_camera", ".prefab");
 		m_mapData["focus_camera"] = new ResBinderManage.ResConfig("focus_camera", "Battle/camera/focus_camera", ".prefab");
