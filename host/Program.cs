@@ -28,7 +28,6 @@ public static class Program
 
 		Application.logMessageReceived += OnLog;
 		StartServer();
-		UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
 		CreateStartupScene();
 
 		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
@@ -90,6 +89,8 @@ public static class Program
 
 	public static void CreateStartupScene()
 	{
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OnSceneLoaded;
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
 		LoadSceneObjects("SystemStartup");
 	}
 }

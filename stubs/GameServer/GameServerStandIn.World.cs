@@ -31,7 +31,7 @@ namespace GameServer
 						story["id"] = storyId;
 						story["stn"] = 3;
 						story["twc"] = 1;
-						JsonArray unlocked = (JsonArray)Player["unlockStoryInfo"];
+						JsonArray unlocked = (JsonArray)Player["profile"]["unlockStoryInfo"];
 						for (int i = unlocked.Count - 1; i >= 0; i--)
 							if (Int((JsonObject)unlocked[i], "id") == storyId)
 								unlocked.RemoveAt(i);

@@ -197,8 +197,6 @@ namespace GameServer
 					profile["name"] = loginId;
 					profile["level"] = 1;
 					profile["areaId"] = Int(fields, "areaId");
-					foreach (string key in new[] { "unlockStoryInfo", "storyChapterInfoJa" })
-						profile[key] = Player[key].DeepClone();
 					reply["exist"] = 1;
 					reply["gameProfile"] = profile;
 					break;

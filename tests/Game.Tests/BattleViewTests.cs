@@ -20,6 +20,7 @@ namespace Game.Tests
             {
                 BaseBehavior.Create(new GameObject(manager), manager);
             }
+            Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception) System.Console.WriteLine("DBG " + c + st); };
             SocketManager.GetInstance().SetIPAddress("127.0.0.1", port);
             TestSupport.Run(GlobalConfig.GetInstance().Init());
             TestSupport.Run(Base.StoryUIManager.GetInstance().Init());
