@@ -5,9 +5,10 @@ public class BetterUI : BaseBehavior
 {
     public List<Object> m_lstData = new List<Object>();
 
+    // The latest entry of a name wins, so controls recorded from a new copy (RecordUI) are found before the old copy's.
     public Object Get(string name)
     {
-        for (int i = 0; i < m_lstData.Count; ++i)
+        for (int i = m_lstData.Count - 1; i >= 0; --i)
         {
             Object obj = m_lstData[i];
             if (obj != null && obj.name == name)

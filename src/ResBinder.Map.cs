@@ -25,6 +25,7 @@ public static partial class ResBinder
 		m_mapData["storybattleendobj"] = new ResBinderManage.ResConfig("storybattleendobj", "Views/Battle/StoryBattleEndObj", ".prefab");
 		m_mapData["storymapselectpanel"] = new ResBinderManage.ResConfig("storymapselectpanel", "Views/World/StoryMapSelectPanel", ".prefab");
 		m_mapData["storynodes1"] = new ResBinderManage.ResConfig("storynodes1", "Views/World/StoryNodes1", ".prefab");
+		m_mapData["storyuiinfopanel"] = new ResBinderManage.ResConfig("storyuiinfopanel", "Views/World/StoryUIInfoPanel", ".prefab");
 		m_mapData["storyuipanel"] = new ResBinderManage.ResConfig("storyuipanel", "Views/World/StoryUIPanel", ".prefab");
 		m_mapData["tasklefttip"] = new ResBinderManage.ResConfig("tasklefttip", "Views/World/TaskLeftTip", ".prefab");
 		m_mapData["tbdskillsingle"] = new ResBinderManage.ResConfig("tbdskillsingle", "Views/Battle/TBDSkillSingle", ".prefab");

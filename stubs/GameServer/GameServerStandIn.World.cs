@@ -31,6 +31,7 @@ namespace GameServer
 						story["id"] = storyId;
 						story["stn"] = 3;
 						story["twc"] = 1;
+						story["ot"] = 1;
 						JsonArray unlocked = (JsonArray)Player["profile"]["unlockStoryInfo"];
 						for (int i = unlocked.Count - 1; i >= 0; i--)
 							if (Int((JsonObject)unlocked[i], "id") == storyId)

@@ -4,6 +4,7 @@ using Xunit;
 [Collection("net")]
 public class WorldJobTests
 {
+	// A tap once the object is there and its screen has had its first frames.
 	static void Tap(string path)
 	{
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null), path);
@@ -11,7 +12,7 @@ public class WorldJobTests
 		Assert.True(PlayerInput.Tap(path));
 	}
 
-	// From the main screen: the story map, its first stage, the stage's battle to the win panel, back with the stage cleared.
+	// From the main screen: the story map, its first stage, the stage's battle won, back on the stage list with the stage cleared.
 	[Fact]
 	public void StoryStage_BattleWon_StageCleared()
 	{
@@ -21,8 +22,11 @@ public class WorldJobTests
 			Tap("container/10001/opbtn_container/PreBaseTitle_Btn");
 			Tap("arena_btn");
 			Tap("101/story_node_obj");
-			Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("StoryUIInfoPanel(Clone)") != null));
-			System.Console.WriteLine("DBG " + PlayerInput.Show());
+			Tap("storyUI_battle_btn");
+			Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("battle_win_panel") != null, 60000));
+			Tap("confirm_btn");
+			Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("101/story_star: csx|csx|csx|")));
+			Assert.Contains("button UI_Root/Camera/StoryUIPanel/storys_container/StoryNodes1(Clone)/story_node_2/102/story_node_obj", PlayerInput.Show());
 		}
 		finally
 		{
