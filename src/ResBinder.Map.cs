@@ -8,6 +8,7 @@ public static partial class ResBinder
 		m_mapData = new Dictionary<string, ResBinderManage.ResConfig>();
 		m_mapData["activitybase_tab"] = new ResBinderManage.ResConfig("activitybase_tab", "Views/Store/activityBase_tab", ".prefab");
 		m_mapData["activitybasepanel"] = new ResBinderManage.ResConfig("activitybasepanel", "Views/Store/ActivityBasePanel", ".prefab");
+		m_mapData["activityholidaypanel"] = new ResBinderManage.ResConfig("activityholidaypanel", "Views/Fish/ActivityHolidayPanel", ".prefab");
 		m_mapData["arenaembattlepanel"] = new ResBinderManage.ResConfig("arenaembattlepanel", "Views/Social/ArenaEmbattlePanel", ".prefab");
 		m_mapData["arenapanel"] = new ResBinderManage.ResConfig("arenapanel", "Views/Social/ArenaPanel", ".prefab");
 		m_mapData["base_eidolon_info_panel"] = new ResBinderManage.ResConfig("base_eidolon_info_panel", "Views/Hero/base_eidolon_info_panel", ".prefab");
@@ -18,6 +19,7 @@ public static partial class ResBinder
 		m_mapData["battle_panel"] = new ResBinderManage.ResConfig("battle_panel", "Views/Battle/battle_panel", ".prefab");
 		m_mapData["battle_win_panel"] = new ResBinderManage.ResConfig("battle_win_panel", "Views/Battle/battle_win_panel", ".prefab");
 		m_mapData["bottombasepanel"] = new ResBinderManage.ResConfig("bottombasepanel", "Views/Base/BottomBasePanel", ".prefab");
+		m_mapData["catchfishmainpanel"] = new ResBinderManage.ResConfig("catchfishmainpanel", "Views/Fish/CatchFishMainPanel", ".prefab");
 		m_mapData["chatpanel"] = new ResBinderManage.ResConfig("chatpanel", "Views/Social/ChatPanel", ".prefab");
 		m_mapData["chatroot"] = new ResBinderManage.ResConfig("chatroot", "Views/Social/ChatRoot", ".prefab");
 		m_mapData["confirmdlg"] = new ResBinderManage.ResConfig("confirmdlg", "GUI/Base/ConfirmDlg", ".prefab");
@@ -30,6 +32,12 @@ public static partial class ResBinder
 		m_mapData["embattleuipanel"] = new ResBinderManage.ResConfig("embattleuipanel", "Views/Hero/EmbattleUIPanel", ".prefab");
 		m_mapData["equipment_view_item"] = new ResBinderManage.ResConfig("equipment_view_item", "Views/Hero/Equipment_View_Item", ".prefab");
 		m_mapData["equipmentmodel"] = new ResBinderManage.ResConfig("equipmentmodel", "Views/Hero/EquipmentModel", ".prefab");
+		m_mapData["fishbullet"] = new ResBinderManage.ResConfig("fishbullet", "Views/Fish/FishBullet", ".prefab");
+		m_mapData["fishcointip"] = new ResBinderManage.ResConfig("fishcointip", "Views/Fish/FishCoinTip", ".prefab");
+		m_mapData["fishgroup1"] = new ResBinderManage.ResConfig("fishgroup1", "Views/Fish/FishGroup1", ".prefab");
+		m_mapData["fishnet"] = new ResBinderManage.ResConfig("fishnet", "Views/Fish/FishNet", ".prefab");
+		m_mapData["fishtipeffect"] = new ResBinderManage.ResConfig("fishtipeffect", "Views/Fish/FishTipEffect", ".prefab");
+		m_mapData["fishtippanel"] = new ResBinderManage.ResConfig("fishtippanel", "Res/Fish/GUI/FishTipPanel", ".prefab");
 		m_mapData["flicker_camera"] = new ResBinderManage.ResConfig("flicker_camera", "Battle/camera/flicker_camera", ".prefab");
 		m_mapData["focus_camera"] = new ResBinderManage.ResConfig("focus_camera", "Battle/camera/focus_camera", ".prefab");
 		m_mapData["friendchatpanel"] = new ResBinderManage.ResConfig("friendchatpanel", "Views/Social/FriendChatPanel", ".prefab");
@@ -39,6 +47,7 @@ public static partial class ResBinder
 		m_mapData["gamebundleinitialize"] = new ResBinderManage.ResConfig("gamebundleinitialize", "GameBundleInitialize", ".prefab");
 		m_mapData["gamebundleloadpanel"] = new ResBinderManage.ResConfig("gamebundleloadpanel", "GameBundleLoadPanel", ".prefab");
 		m_mapData["gamemoduleloadpanel"] = new ResBinderManage.ResConfig("gamemoduleloadpanel", "Views/Login/GameModuleLoadPanel", ".prefab");
+		m_mapData["guide_view_point"] = new ResBinderManage.ResConfig("guide_view_point", "Views/Guide/guide_view_point", ".prefab");
 		m_mapData["heroinfo_rightdetail_obj"] = new ResBinderManage.ResConfig("heroinfo_rightdetail_obj", "Views/Hero/HeroInfo_RightDetail_Obj", ".prefab");
 		m_mapData["heropropweaktip"] = new ResBinderManage.ResConfig("heropropweaktip", "Views/Hero/HeroPropWeakTip", ".prefab");
 		m_mapData["infodlg"] = new ResBinderManage.ResConfig("infodlg", "GUI/Base/InfoDlg", ".prefab");
@@ -51,7 +60,9 @@ public static partial class ResBinder
 		m_mapData["mailpanel"] = new ResBinderManage.ResConfig("mailpanel", "Views/Social/MailPanel", ".prefab");
 		m_mapData["naturerestrain"] = new ResBinderManage.ResConfig("naturerestrain", "Views/Hero/NatureRestrain", ".prefab");
 		m_mapData["newcosttipdialog"] = new ResBinderManage.ResConfig("newcosttipdialog", "Views/Social/NewCostTipDialog", ".prefab");
+		m_mapData["newguide_dialog"] = new ResBinderManage.ResConfig("newguide_dialog", "Views/Guide/NewGuide_Dialog", ".prefab");
 		m_mapData["openactivitynormal"] = new ResBinderManage.ResConfig("openactivitynormal", "Views/Store/OpenActivityNormal", ".prefab");
+		m_mapData["panel_newguide"] = new ResBinderManage.ResConfig("panel_newguide", "Views/Guide/Panel_NewGuide", ".prefab");
 		m_mapData["player70024"] = new ResBinderManage.ResConfig("player70024", "Views/Battle/player70024", ".prefab");
 		m_mapData["preopbtn_obj"] = new ResBinderManage.ResConfig("preopbtn_obj", "Views/Base/PreOpBtn_Obj", ".prefab");
 		m_mapData["preproplisttable"] = new ResBinderManage.ResConfig("preproplisttable", "Views/Hero/PrePropListTable", ".prefab");
