@@ -210,29 +210,15 @@ namespace GameServer
 				case 20001: // time sync / ping
 					reply["tc"] = now;
 					break;
-				case 301: // shop goods: none
-					reply["goods"] = new JsonArray();
-					break;
-				case 21816: // the login's follow-ups: the player's bought counts, mailbox, events, goods, friends and blacklist
+				case 21816: // the login's follow-ups: the player's bought counts, events and goods (mailbox, friends and blacklist: the social part)
 					reply["buyCount"] = 0;
 					reply["receJa"] = new JsonArray();
-					break;
-				case 22101:
-					reply["msgs"] = new JsonArray();
-					reply["msgList"] = new JsonArray();
 					break;
 				case 23011:
 					reply["eventIds"] = new JsonArray();
 					break;
 				case 21802:
 					reply["boughtGoodIds"] = new JsonArray();
-					break;
-				case 22001:
-					reply["friends"] = new JsonArray();
-					reply["requestFriends"] = new JsonArray();
-					break;
-				case 22014:
-					reply["blacklistInfo"] = new JsonArray();
 					break;
 				case 306: // error log
 				case 308: // push token
