@@ -7,6 +7,7 @@ public static partial class ResBinder
 	{
 		m_mapData = new Dictionary<string, ResBinderManage.ResConfig>();
 		m_mapData["basepanel"] = new ResBinderManage.ResConfig("basepanel", "Views/Base/BasePanel", ".prefab");
+		m_mapData["battle_lose_panel"] = new ResBinderManage.ResConfig("battle_lose_panel", "Views/Battle/battle_lose_panel", ".prefab");
 		m_mapData["battle_panel"] = new ResBinderManage.ResConfig("battle_panel", "Views/Battle/battle_panel", ".prefab");
 		m_mapData["battle_win_panel"] = new ResBinderManage.ResConfig("battle_win_panel", "Views/Battle/battle_win_panel", ".prefab");
 		m_mapData["bottombasepanel"] = new ResBinderManage.ResConfig("bottombasepanel", "Views/Base/BottomBasePanel", ".prefab");
