@@ -24,7 +24,7 @@ public class WorldJobTests
 			Tap("101/story_node_obj");
 			Tap("storyUI_battle_btn");
 			Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("battle_win_panel") != null, 60000));
-			Tap("confirm_btn");
+			Tap("battle_win_panel/confirm_btn");
 			Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("101/story_star: csx|csx|csx|")));
 			Assert.Contains("button UI_Root/Camera/StoryUIPanel/storys_container/StoryNodes1(Clone)/story_node_2/102/story_node_obj", PlayerInput.Show());
 		}
