@@ -41,6 +41,16 @@ namespace GameServer
 					}
 					break;
 				}
+				case 29000: // dark cave: the player's floors and counts
+				{
+					JsonObject cave = (JsonObject)Player["darkCave"];
+					foreach (var pair in cave)
+						reply[pair.Key] = pair.Value.DeepClone();
+					reply["nextSweepTime"] = 0;
+					reply["totalSweepTime"] = 0;
+					reply["finishSweepCount"] = 0;
+					break;
+				}
 				default:
 					return false;
 			}

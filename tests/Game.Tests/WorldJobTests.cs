@@ -34,4 +34,21 @@ public class WorldJobTests
 			TBBattleContext.ReleaseContext();
 		}
 	}
+
+	// From the main screen: the dark cave opens on its first floor, from the server's cave state.
+	[Fact]
+	public void DarkCave_OpensOnTheFirstFloor()
+	{
+		TestSupport.EnterMainScreen();
+		try
+		{
+			Tap("container/10093/opbtn_container/PreBaseTitle_Btn");
+			Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("currentLevelValue: 1")));
+			System.Console.WriteLine("DBG " + PlayerInput.Show());
+		}
+		finally
+		{
+			PlayerLoop.Reset();
+		}
+	}
 }
