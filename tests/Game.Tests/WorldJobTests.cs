@@ -24,7 +24,7 @@ public class WorldJobTests
 			Tap("101/story_node_obj");
 			Tap("storyUI_battle_btn");
 			Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("battle_win_panel") != null, 60000));
-			Tap("confirm_btn");
+			Tap("battle_win_panel/confirm_btn");
 			Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("101/story_star: csx|csx|csx|")));
 			Assert.Contains("button UI_Root/Camera/StoryUIPanel/storys_container/StoryNodes1(Clone)/story_node_2/102/story_node_obj", PlayerInput.Show());
 		}
@@ -32,6 +32,23 @@ public class WorldJobTests
 		{
 			PlayerLoop.Reset();
 			TBBattleContext.ReleaseContext();
+		}
+	}
+
+	// From the main screen: the dark cave opens on its first floor, from the server's cave state.
+	[Fact]
+	public void DarkCave_OpensOnTheFirstFloor()
+	{
+		TestSupport.EnterMainScreen();
+		try
+		{
+			Tap("container/10093/opbtn_container/PreBaseTitle_Btn");
+			Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("currentLevelValue: 1")));
+			System.Console.WriteLine("DBG " + PlayerInput.Show());
+		}
+		finally
+		{
+			PlayerLoop.Reset();
 		}
 	}
 }
