@@ -26,6 +26,7 @@ public static partial class ResBinder
 		m_mapData["loadingmasklayer"] = new ResBinderManage.ResConfig("loadingmasklayer", "Prefab/LoadingMaskLayer", ".prefab");
 		m_mapData["mailpanel"] = new ResBinderManage.ResConfig("mailpanel", "Views/Social/MailPanel", ".prefab");
 		m_mapData["newcosttipdialog"] = new ResBinderManage.ResConfig("newcosttipdialog", "Views/Social/NewCostTipDialog", ".prefab");
+		m_mapData["noticeweakpanel"] = new ResBinderManage.ResConfig("noticeweakpanel", "Views/Social/NoticeWeakPanel", ".prefab");
 		m_mapData["preopbtn_obj"] = new ResBinderManage.ResConfig("preopbtn_obj", "Views/Base/PreOpBtn_Obj", ".prefab");
 		m_mapData["rewardtippanel"] = new ResBinderManage.ResConfig("rewardtippanel", "Views/Social/RewardTipPanel", ".prefab");
 		m_mapData["ui_root"] = new ResBinderManage.ResConfig("ui_root", "Views/Base/UI_Root", ".prefab");

@@ -60,4 +60,18 @@ public class SocialJobTests
 		Tap("sendBtn");
 		Assert.Equal("hello", PlayerInput.Find("rightDialogItem(Clone)/msgLabel").GetComponentInChildren<UILabel>().text);
 	}
+
+	// Job 12, chat: the chat opened as the mini chat strip's entrance opens it (MiniChatController.OnClickedEntrance),
+	// a world line sent shows in the channel.
+	[Fact]
+	public void ChatLineShowsInChannel()
+	{
+		TestSupport.EnterMainScreen();
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(MailBtn) != null));
+		EventNotificationCenter.GetInstance().Broadcast<SystemDelegate.VoidDelegate, ChatType, bool>("LoadChat", null, ChatType.World, false);
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("chat_bottom_input") != null));
+		Assert.True(PlayerInput.Type("chat_bottom_input", "hello"));
+		Tap("chat_send_btn");
+		Assert.True(TestSupport.RunUntil(() => System.Array.Exists(PlayerInput.Find("ChatPanel/Table").GetComponentsInChildren<UILabel>(), l => l.text == "hello")));
+	}
 }
