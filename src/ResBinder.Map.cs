@@ -25,6 +25,7 @@ public static partial class ResBinder
 		m_mapData["confirmdlg"] = new ResBinderManage.ResConfig("confirmdlg", "GUI/Base/ConfirmDlg", ".prefab");
 		m_mapData["currencyshow_obj"] = new ResBinderManage.ResConfig("currencyshow_obj", "Views/Store/CurrencyShow_Obj", ".prefab");
 		m_mapData["currencyshowitem_obj"] = new ResBinderManage.ResConfig("currencyshowitem_obj", "Views/Store/CurrencyShowItem_Obj", ".prefab");
+		m_mapData["denglurenw_effect"] = new ResBinderManage.ResConfig("denglurenw_effect", "Views/Social/denglurenw_effect", ".prefab");
 		m_mapData["eidolon_info_advance_tab_content"] = new ResBinderManage.ResConfig("eidolon_info_advance_tab_content", "Views/Hero/eidolon_info_advance_tab_content", ".prefab");
 		m_mapData["eidolon_info_detail_tab_content"] = new ResBinderManage.ResConfig("eidolon_info_detail_tab_content", "Views/Hero/eidolon_info_detail_tab_content", ".prefab");
 		m_mapData["eidolonpromotepanel"] = new ResBinderManage.ResConfig("eidolonpromotepanel", "Views/Hero/EidolonPromotePanel", ".prefab");
@@ -67,6 +68,8 @@ public static partial class ResBinder
 		m_mapData["player70024"] = new ResBinderManage.ResConfig("player70024", "Views/Battle/player70024", ".prefab");
 		m_mapData["preopbtn_obj"] = new ResBinderManage.ResConfig("preopbtn_obj", "Views/Base/PreOpBtn_Obj", ".prefab");
 		m_mapData["preproplisttable"] = new ResBinderManage.ResConfig("preproplisttable", "Views/Hero/PrePropListTable", ".prefab");
+		m_mapData["pvpbattleendobj"] = new ResBinderManage.ResConfig("pvpbattleendobj", "Views/Social/PvpBattleEndObj", ".prefab");
+		m_mapData["pvpbattleendpanel"] = new ResBinderManage.ResConfig("pvpbattleendpanel", "Views/Social/pvpBattleEndPanel", ".prefab");
 		m_mapData["rewardtippanel"] = new ResBinderManage.ResConfig("rewardtippanel", "Views/Social/RewardTipPanel", ".prefab");
 		m_mapData["shopestonepanel"] = new ResBinderManage.ResConfig("shopestonepanel", "Views/Store/ShopEStonePanel", ".prefab");
 		m_mapData["signinpanel"] = new ResBinderManage.ResConfig("signinpanel", "Views/Store/SignInPanel", ".prefab");

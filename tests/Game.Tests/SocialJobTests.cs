@@ -74,4 +74,21 @@ public class SocialJobTests
 		Tap("chat_send_btn");
 		Assert.True(TestSupport.RunUntil(() => System.Array.Exists(PlayerInput.Find("ChatPanel/Table").GetComponentsInChildren<UILabel>(), l => l.text == "hello")));
 	}
+
+	[Fact]
+	public void ScratchArena()
+	{
+		TestSupport.EnterMainScreen();
+		TestSupport.RunUntil(() => false, 1000);
+		System.Console.WriteLine(PlayerInput.Show());
+		Tap("10011/opbtn_container/PreBaseTitle_Btn");
+		Tap("arena_model_rival1");
+		Tap("arena_start_btn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("pvp_back_to_arena_btn") != null, 60000));
+		Tap("pvp_back_to_arena_btn");
+		TestSupport.RunUntil(() => false, 2000);
+		foreach (string l in GameServer.GameServerStandIn.GetLog()) if (l.StartsWith("213")) System.Console.WriteLine("LOG " + l.Substring(0, 40));
+		foreach (LSharpBehavior b in UnityEngine.Object.FindObjectsOfType(typeof(LSharpBehavior))) if (b.objName == "Base.ArenaController") System.Console.WriteLine("AP " + b.GetInstanceID() + " " + b.gameObject.activeInHierarchy);
+		System.Console.WriteLine(PlayerInput.Show());
+	}
 }
