@@ -9,6 +9,7 @@ public static partial class ResBinder
 		m_mapData["activitybase_tab"] = new ResBinderManage.ResConfig("activitybase_tab", "Views/Store/activityBase_tab", ".prefab");
 		m_mapData["activitybasepanel"] = new ResBinderManage.ResConfig("activitybasepanel", "Views/Store/ActivityBasePanel", ".prefab");
 		m_mapData["baseknapsackitem"] = new ResBinderManage.ResConfig("baseknapsackitem", "Views/Store/BaseKnapsackItem", ".prefab");
+		m_mapData["basemailknapsackitem"] = new ResBinderManage.ResConfig("basemailknapsackitem", "Views/Social/BaseMailKnapsackItem", ".prefab");
 		m_mapData["basenonameknapsackitem"] = new ResBinderManage.ResConfig("basenonameknapsackitem", "Views/Store/BaseNoNameKnapsackItem", ".prefab");
 		m_mapData["basepanel"] = new ResBinderManage.ResConfig("basepanel", "Views/Base/BasePanel", ".prefab");
 		m_mapData["bottombasepanel"] = new ResBinderManage.ResConfig("bottombasepanel", "Views/Base/BottomBasePanel", ".prefab");
@@ -21,10 +22,11 @@ public static partial class ResBinder
 		m_mapData["gamemoduleloadpanel"] = new ResBinderManage.ResConfig("gamemoduleloadpanel", "Views/Login/GameModuleLoadPanel", ".prefab");
 		m_mapData["infodlg"] = new ResBinderManage.ResConfig("infodlg", "GUI/Base/InfoDlg", ".prefab");
 		m_mapData["itemdetailinfopanel"] = new ResBinderManage.ResConfig("itemdetailinfopanel", "Views/Store/ItemDetailInfoPanel", ".prefab");
-		m_mapData["knapsackiconbg"] = new ResBinderManage.ResConfig("knapsackiconbg", "Views/Store/KnapsackIconBg", ".prefab");
+		m_mapData["knapsackiconbgview"] = new ResBinderManage.ResConfig("knapsackiconbgview", "Views/Social/KnapsackIconBgView", ".prefab");
 		m_mapData["loadingmasklayer"] = new ResBinderManage.ResConfig("loadingmasklayer", "Prefab/LoadingMaskLayer", ".prefab");
 		m_mapData["openactivitynormal"] = new ResBinderManage.ResConfig("openactivitynormal", "Views/Store/OpenActivityNormal", ".prefab");
 		m_mapData["preopbtn_obj"] = new ResBinderManage.ResConfig("preopbtn_obj", "Views/Base/PreOpBtn_Obj", ".prefab");
+		m_mapData["rewardtippanel"] = new ResBinderManage.ResConfig("rewardtippanel", "Views/Social/RewardTipPanel", ".prefab");
 		m_mapData["shopestonepanel"] = new ResBinderManage.ResConfig("shopestonepanel", "Views/Store/ShopEStonePanel", ".prefab");
 		m_mapData["signinpanel"] = new ResBinderManage.ResConfig("signinpanel", "Views/Store/SignInPanel", ".prefab");
 		m_mapData["storepanel"] = new ResBinderManage.ResConfig("storepanel", "Views/Store/StorePanel", ".prefab");

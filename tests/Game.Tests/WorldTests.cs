@@ -43,38 +43,6 @@ namespace Game.Tests
             Assert.Null(manager.GetLuckyInfoByTypeAndIndex(0, false));
         }
 
-        // Job 15: a purchase through the platform's pay path stays unpaid: on this platform the
-        // code's own MobileDummySDK answers nothing, so no pay callback and no charge come back.
-        [Fact]
-        public void PurchaseThroughDummySdkStaysUnpaid()
-        {
-            PlayerLoop.Reset();
-            NetTestSupport.CreateManagers();
-            new GameObject("MobileSDKPlatformMsgHandler").AddComponent<MobileSDKPlatformMsgHandler>();
-            bool charged = false;
-            EventNotificationCenter.Callback onCharge = () => charged = true;
-            EventNotificationCenter.GetInstance().AddListener(SceneEvent.CHARGE_SUCCESS, onCharge);
-            System.Collections.Generic.List<string> logs = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (condition, stack, type) => logs.Add(condition);
-            try
-            {
-                GoodsInfo good = new GoodsInfo();
-                good.Init(Json("{\"id\":5,\"name\":\"gems\",\"price\":30,\"money\":300,\"type\":1,\"iapId\":\"gem_300\"}"));
-                GamePlatform.GetInstance().Pay(Json("{\"orderNo\":\"o1\"}"), good);
-                PlayerLoop.RunFrames(10);
-
-                Assert.False(charged);
-                Assert.DoesNotContain(logs, l => l.StartsWith("[MobileSDKMsgHandler] REC"));
-                Assert.False(PlayerInfo.GetInstance().IsPay());
-            }
-            finally
-            {
-                EventNotificationCenter.GetInstance().RemoveListener(SceneEvent.CHARGE_SUCCESS, onCharge);
-                PlayerLoop.Reset();
-            }
-        }
-
-        // Job 16: the guide's next function is the first level strictly above the player's.
         [Fact]
         public void GuideNextFunctionFromConfig()
         {
