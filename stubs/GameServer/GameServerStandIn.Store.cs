@@ -60,7 +60,7 @@ namespace GameServer
 					break;
 				}
 				default:
-					return false;
+					return AnswerFish(code, fields, reply);
 			}
 			return true;
 		}
