@@ -17,14 +17,6 @@ public class StoreJobTests : System.IDisposable
 		PlayerLoop.Reset();
 	}
 
-	// A tap once the object is there, as a typed line waits for it.
-	static void Tap(string path)
-	{
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null));
-		TestSupport.RunUntil(() => false, 300);
-		PlayerInput.Tap(path);
-	}
-
 	static string Text(string path)
 	{
 		return PlayerInput.Find(path).GetComponent<UILabel>().text;
@@ -36,15 +28,15 @@ public class StoreJobTests : System.IDisposable
 	public void StoreBuysAGoodThenTipsWhenTooLittleIsLeft()
 	{
 		TestSupport.EnterMainScreen();
-		Tap("10027/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap("10027/opbtn_container/PreBaseTitle_Btn");
 		string bar = "CurrencyShowItem_Obj/cost_ItemVal_Label";
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(bar) != null && Text(bar) == "100"));
-		Tap(Row + "store_buy_btn");
+		TestSupport.Tap(Row + "store_buy_btn");
 		Assert.True(TestSupport.RunUntil(() => Text(bar) == "20"));
 		Assert.NotNull(PlayerInput.Find(Row + "store_item_sold_label"));
 		Assert.Equal(10, KnapsackManager.GetInstance().GetItemNum(3035));
 
-		PlayerInput.Tap(Row + "store_buy_btn");
+		TestSupport.Tap(Row + "store_buy_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("weaktip_text_label") != null));
 		Assert.Equal("knapsack_item_1_not_enough_tip", Text("weaktip_text_label"));
 		Assert.Single(GameServerStandIn.GetLog(), l => l.StartsWith("22506 "));
@@ -62,7 +54,7 @@ public class StoreJobTests : System.IDisposable
 		Assert.Equal(500, diamonds);
 		// What the diamond "+" of a currency bar does (PlayerMoneyItemController.OnClickRecharge).
 		AssetBundleLoad.Instance.CreateGameObject("VipPanel");
-		Tap("price_btn");
+		TestSupport.Tap("price_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("VipPanel") == null));
 		PlayerLoop.RunSeconds(16f);
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("302 ") && l.Contains("\"goodId\":1"));
@@ -75,10 +67,10 @@ public class StoreJobTests : System.IDisposable
 	public void SignInTodayOnceFromTheActivities()
 	{
 		TestSupport.EnterMainScreen();
-		Tap("10029/opbtn_container/PreBaseTitle_Btn");
-		Tap(Day);
+		TestSupport.Tap("10029/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap(Day);
 		Assert.True(TestSupport.RunUntil(() => KnapsackManager.GetInstance().GetItemNum(1001) == 100));
-		Tap(Day);
+		TestSupport.Tap(Day);
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("ItemDetailInfoPanel") != null));
 		Assert.Equal("100", Text("item_detail_info_num_value"));
 		Assert.Single(GameServerStandIn.GetLog(), l => l.StartsWith("25201 "));
