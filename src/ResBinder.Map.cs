@@ -75,6 +75,7 @@ public static partial class ResBinder
 		m_mapData["rewardtippanel"] = new ResBinderManage.ResConfig("rewardtippanel", "Views/Social/RewardTipPanel", ".prefab");
 		m_mapData["shopestonepanel"] = new ResBinderManage.ResConfig("shopestonepanel", "Views/Store/ShopEStonePanel", ".prefab");
 		m_mapData["signinpanel"] = new ResBinderManage.ResConfig("signinpanel", "Views/Store/SignInPanel", ".prefab");
+		m_mapData["store_nor_content_panel"] = new ResBinderManage.ResConfig("store_nor_content_panel", "Views/Store/store_nor_content_panel", ".prefab");
 		m_mapData["storepanel"] = new ResBinderManage.ResConfig("storepanel", "Views/Store/StorePanel", ".prefab");
 		m_mapData["story_node_effect"] = new ResBinderManage.ResConfig("story_node_effect", "Views/World/story_node_effect", ".prefab");
 		m_mapData["storybattleendobj"] = new ResBinderManage.ResConfig("storybattleendobj", "Views/Battle/StoryBattleEndObj", ".prefab");
@@ -92,5 +93,6 @@ public static partial class ResBinder
 		m_mapData["weaktippanel"] = new ResBinderManage.ResConfig("weaktippanel", "Views/Base/WeakTipPanel", ".prefab");
 		m_mapData["writemailpanel"] = new ResBinderManage.ResConfig("writemailpanel", "Views/Social/WriteMailPanel", ".prefab");
 		m_mapData["yxshengji_effect"] = new ResBinderManage.ResConfig("yxshengji_effect", "Views/Hero/yxshengji_effect", ".prefab");
+		m_mapData["zuanshi_itemicon_effect"] = new ResBinderManage.ResConfig("zuanshi_itemicon_effect", "Views/Store/zuanshi_itemICON_effect", ".prefab");
 	}
 }

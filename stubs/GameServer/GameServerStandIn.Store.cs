@@ -16,6 +16,14 @@ namespace GameServer
 						reply[p.Key] = p.Value.DeepClone();
 					break;
 				}
+				case 22500: // normal store: its goods, refresh count and seconds to the next refresh
+				{
+					JsonObject shop = (JsonObject)Player["normalShop"];
+					foreach (var p in shop)
+						reply[p.Key] = p.Value.DeepClone();
+					reply["shopType"] = Int(fields, "shopType");
+					break;
+				}
 				case 22506: // buy a soul crystal shop good: its price leaves the bag, the good goes in
 				{
 					JsonObject good = null;

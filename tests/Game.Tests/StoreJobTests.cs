@@ -43,22 +43,24 @@ public class StoreJobTests : System.IDisposable
 		Assert.Equal("20", Text(bar));
 	}
 
-	// A purchase from the VIP screen asks for an order (302) and goes to the platform's pay, which on this
-	// platform never grants it: the screen closes and the diamonds stay as they were, past the first recharge check.
+	// The normal store's currency bar shows the diamonds; its "+" opens the VIP screen. A purchase there asks
+	// for an order (302) and goes to the platform's pay, which on this platform never grants it: the screen
+	// closes and the diamonds stay as they were, past the first recharge check.
 	[Fact]
 	public void VipPurchaseLeavesTheDiamondsUnchanged()
 	{
 		TestSupport.EnterMainScreen();
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("10027/opbtn_container/PreBaseTitle_Btn") != null));
-		int diamonds = KnapsackManager.GetInstance().GetDiamond();
-		Assert.Equal(500, diamonds);
-		// What the diamond "+" of a currency bar does (PlayerMoneyItemController.OnClickRecharge).
-		AssetBundleLoad.Instance.CreateGameObject("VipPanel");
+		TestSupport.Tap("10027/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap("StorePanel/Grid/111");
+		string diamonds = "UI_Root/Camera/StorePanel/store_currencypos_go/CurrencyShow_Obj/CurrencyShow_Grid/CurrencyShowItem_Obj/";
+		Assert.True(TestSupport.RunUntil(() => Text(diamonds + "cost_ItemVal_Label") == "500"));
+		TestSupport.Tap(diamonds + "cost_ItemAdd_Sprite");
 		TestSupport.Tap("price_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("VipPanel") == null));
 		PlayerLoop.RunSeconds(16f);
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("302 ") && l.Contains("\"goodId\":1"));
-		Assert.Equal(diamonds, KnapsackManager.GetInstance().GetDiamond());
+		Assert.Equal(500, KnapsackManager.GetInstance().GetDiamond());
+		Assert.Equal("500", Text(diamonds + "cost_ItemVal_Label"));
 	}
 
 	// The activities open on the sign-in tab: tapping today signs in (25201) and its reward is in the bag; a
