@@ -44,7 +44,26 @@ public class WorldJobTests
 		{
 			Tap("container/10093/opbtn_container/PreBaseTitle_Btn");
 			Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("currentLevelValue: 1")));
-			System.Console.WriteLine("DBG " + PlayerInput.Show());
+		}
+		finally
+		{
+			PlayerLoop.Reset();
+		}
+	}
+
+	// From the main screen: the nightmare's five types, then the levels of the type open on the server's weekday.
+	[Fact]
+	public void Nightmare_TodaysTypeOpensItsLevels()
+	{
+		TestSupport.EnterMainScreen();
+		try
+		{
+			Tap("container/10101/opbtn_container/PreBaseTitle_Btn");
+			int[] typeByDay = { 4, 5, 4, 3, 1, 2, 5 };
+			int type = typeByDay[(int)Base.ActivityDataManager.instance.GetNetTimeDate().DayOfWeek];
+			Tap("item_obj_parent/" + type + "/go_btn");
+			Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("nightmare_level_title_label: nightmare_story_name_" + type)));
+			Assert.NotNull(PlayerInput.Find("level_grid/" + (90001 + type * 100)));
 		}
 		finally
 		{
