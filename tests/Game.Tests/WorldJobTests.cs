@@ -4,14 +4,6 @@ using Xunit;
 [Collection("net")]
 public class WorldJobTests
 {
-	// A tap once the object is there and its screen has had its first frames.
-	static void Tap(string path)
-	{
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null), path);
-		TestSupport.RunUntil(() => false, 100);
-		Assert.True(PlayerInput.Tap(path));
-	}
-
 	// From the main screen: the story map, its first stage, the stage's battle won, back on the stage list with the stage cleared.
 	[Fact]
 	public void StoryStage_BattleWon_StageCleared()
@@ -19,12 +11,12 @@ public class WorldJobTests
 		TestSupport.EnterMainScreen();
 		try
 		{
-			Tap("container/10001/opbtn_container/PreBaseTitle_Btn");
-			Tap("arena_btn");
-			Tap("101/story_node_obj");
-			Tap("storyUI_battle_btn");
+			TestSupport.Tap("container/10001/opbtn_container/PreBaseTitle_Btn");
+			TestSupport.Tap("arena_btn");
+			TestSupport.Tap("101/story_node_obj");
+			TestSupport.Tap("storyUI_battle_btn");
 			Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("battle_win_panel") != null, 60000));
-			Tap("battle_win_panel/confirm_btn");
+			TestSupport.Tap("battle_win_panel/confirm_btn");
 			Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("101/story_star: csx|csx|csx|")));
 			Assert.Contains("button UI_Root/Camera/StoryUIPanel/storys_container/StoryNodes1(Clone)/story_node_2/102/story_node_obj", PlayerInput.Show());
 		}
@@ -42,7 +34,7 @@ public class WorldJobTests
 		TestSupport.EnterMainScreen();
 		try
 		{
-			Tap("container/10093/opbtn_container/PreBaseTitle_Btn");
+			TestSupport.Tap("container/10093/opbtn_container/PreBaseTitle_Btn");
 			Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("currentLevelValue: 1")));
 		}
 		finally
@@ -58,10 +50,10 @@ public class WorldJobTests
 		TestSupport.EnterMainScreen();
 		try
 		{
-			Tap("container/10101/opbtn_container/PreBaseTitle_Btn");
+			TestSupport.Tap("container/10101/opbtn_container/PreBaseTitle_Btn");
 			int[] typeByDay = { 4, 5, 4, 3, 1, 2, 5 };
 			int type = typeByDay[(int)Base.ActivityDataManager.instance.GetNetTimeDate().DayOfWeek];
-			Tap("item_obj_parent/" + type + "/go_btn");
+			TestSupport.Tap("item_obj_parent/" + type + "/go_btn");
 			Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("nightmare_level_title_label: nightmare_story_name_" + type)));
 			Assert.NotNull(PlayerInput.Find("level_grid/" + (90001 + type * 100)));
 		}
