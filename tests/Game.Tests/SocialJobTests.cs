@@ -78,9 +78,15 @@ public class SocialJobTests
 	[Fact]
 	public void ScratchArena()
 	{
-		TestSupport.EnterMainScreen();
-		TestSupport.RunUntil(() => false, 1000);
-		System.Console.WriteLine(PlayerInput.Show());
+		TestSupport.StartFresh();
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("quickLoginBtn") != null));
+		PlayerInput.Tap("quickLoginBtn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("startBtn") != null));
+		PlayerInput.Tap("startBtn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("NewGuide_Dialog/mask_btn") != null));
+		PlayerInput.Tap("NewGuide_Dialog/mask_btn");
+		TestSupport.RunUntil(() => PlayerInput.Find("focus_collider") != null);
+		System.Console.WriteLine("ROOTS " + GameObject.Find("/UI_Root") + " " + FindObjBJUtility.Find("UI_Root/Camera/BasePanel/bottomContainer/BottomBasePanel(Clone)/container/10092/opbtn_container/PreBaseTitle_Btn") + " " + FindObjBJUtility.Find("UI_Root/Camera/BasePanel"));
 		Tap("10011/opbtn_container/PreBaseTitle_Btn");
 		Tap("arena_model_rival1");
 		Tap("arena_start_btn");
