@@ -16,6 +16,7 @@ public static partial class ResBinder
 		m_mapData["basemailknapsackitem"] = new ResBinderManage.ResConfig("basemailknapsackitem", "Views/Social/BaseMailKnapsackItem", ".prefab");
 		m_mapData["basenonameknapsackitem"] = new ResBinderManage.ResConfig("basenonameknapsackitem", "Views/Store/BaseNoNameKnapsackItem", ".prefab");
 		m_mapData["basepanel"] = new ResBinderManage.ResConfig("basepanel", "Views/Base/BasePanel", ".prefab");
+		m_mapData["battle_lose_panel"] = new ResBinderManage.ResConfig("battle_lose_panel", "Views/Battle/battle_lose_panel", ".prefab");
 		m_mapData["battle_panel"] = new ResBinderManage.ResConfig("battle_panel", "Views/Battle/battle_panel", ".prefab");
 		m_mapData["battle_win_panel"] = new ResBinderManage.ResConfig("battle_win_panel", "Views/Battle/battle_win_panel", ".prefab");
 		m_mapData["bottombasepanel"] = new ResBinderManage.ResConfig("bottombasepanel", "Views/Base/BottomBasePanel", ".prefab");
@@ -25,6 +26,7 @@ public static partial class ResBinder
 		m_mapData["confirmdlg"] = new ResBinderManage.ResConfig("confirmdlg", "GUI/Base/ConfirmDlg", ".prefab");
 		m_mapData["currencyshow_obj"] = new ResBinderManage.ResConfig("currencyshow_obj", "Views/Store/CurrencyShow_Obj", ".prefab");
 		m_mapData["currencyshowitem_obj"] = new ResBinderManage.ResConfig("currencyshowitem_obj", "Views/Store/CurrencyShowItem_Obj", ".prefab");
+		m_mapData["darkcavepanel"] = new ResBinderManage.ResConfig("darkcavepanel", "Views/World/DarkCavePanel", ".prefab");
 		m_mapData["denglurenw_effect"] = new ResBinderManage.ResConfig("denglurenw_effect", "Views/Social/denglurenw_effect", ".prefab");
 		m_mapData["eidolon_info_advance_tab_content"] = new ResBinderManage.ResConfig("eidolon_info_advance_tab_content", "Views/Hero/eidolon_info_advance_tab_content", ".prefab");
 		m_mapData["eidolon_info_detail_tab_content"] = new ResBinderManage.ResConfig("eidolon_info_detail_tab_content", "Views/Hero/eidolon_info_detail_tab_content", ".prefab");
