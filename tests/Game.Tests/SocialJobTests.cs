@@ -33,7 +33,8 @@ public class SocialJobTests
 		TestSupport.RunUntil(() => false, 500);
 		Assert.True(MailDot());
 		Tap(MailBtn);
-		Tap("mail_item0");
+		// The mail row: named mail_item_obj0 when the list is first made, mail_item0 once it is refreshed.
+		Tap("Grid/" + PlayerInput.Find("MailPanel/Grid").transform.GetChild(1).name);
 		Assert.Equal("mail_title_label", PlayerInput.Find("mail_info_theme_label").GetComponent<UILabel>().text);
 		Tap("mail_for_get_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("RewardTipPanel") != null));
@@ -58,6 +59,7 @@ public class SocialJobTests
 		Tap("friendPreItem(Clone)");
 		Assert.True(PlayerInput.Type("inputArea", "hello"));
 		Tap("sendBtn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("rightDialogItem(Clone)/msgLabel") != null));
 		Assert.Equal("hello", PlayerInput.Find("rightDialogItem(Clone)/msgLabel").GetComponentInChildren<UILabel>().text);
 	}
 
@@ -73,28 +75,5 @@ public class SocialJobTests
 		Assert.True(PlayerInput.Type("chat_bottom_input", "hello"));
 		Tap("chat_send_btn");
 		Assert.True(TestSupport.RunUntil(() => System.Array.Exists(PlayerInput.Find("ChatPanel/Table").GetComponentsInChildren<UILabel>(), l => l.text == "hello")));
-	}
-
-	[Fact]
-	public void ScratchArena()
-	{
-		TestSupport.StartFresh();
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("quickLoginBtn") != null));
-		PlayerInput.Tap("quickLoginBtn");
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("startBtn") != null));
-		PlayerInput.Tap("startBtn");
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("NewGuide_Dialog/mask_btn") != null));
-		PlayerInput.Tap("NewGuide_Dialog/mask_btn");
-		TestSupport.RunUntil(() => PlayerInput.Find("focus_collider") != null);
-		System.Console.WriteLine("ROOTS " + GameObject.Find("/UI_Root") + " " + FindObjBJUtility.Find("UI_Root/Camera/BasePanel/bottomContainer/BottomBasePanel(Clone)/container/10092/opbtn_container/PreBaseTitle_Btn") + " " + FindObjBJUtility.Find("UI_Root/Camera/BasePanel"));
-		Tap("10011/opbtn_container/PreBaseTitle_Btn");
-		Tap("arena_model_rival1");
-		Tap("arena_start_btn");
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("pvp_back_to_arena_btn") != null, 60000));
-		Tap("pvp_back_to_arena_btn");
-		TestSupport.RunUntil(() => false, 2000);
-		foreach (string l in GameServer.GameServerStandIn.GetLog()) if (l.StartsWith("213")) System.Console.WriteLine("LOG " + l.Substring(0, 40));
-		foreach (LSharpBehavior b in UnityEngine.Object.FindObjectsOfType(typeof(LSharpBehavior))) if (b.objName == "Base.ArenaController") System.Console.WriteLine("AP " + b.GetInstanceID() + " " + b.gameObject.activeInHierarchy);
-		System.Console.WriteLine(PlayerInput.Show());
 	}
 }

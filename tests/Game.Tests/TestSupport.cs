@@ -46,6 +46,7 @@ static class TestSupport
 		Assert.True(RunUntil(() => PlayerInput.Find("BasePanel/bottomContainer/BottomBasePanel(Clone)") != null));
 		// A new player's first guide task: its dialog, then its arrow on the festival button; its end is sent as 20010.
 		Assert.True(RunUntil(() => PlayerInput.Find("NewGuide_Dialog/mask_btn") != null));
+		RunUntil(() => false, 1000); // as typed lines are taken: once the screen opening has settled
 		PlayerInput.Tap("NewGuide_Dialog/mask_btn");
 		Assert.True(RunUntil(() => PlayerInput.Find("focus_collider") != null));
 		PlayerInput.Tap("focus_collider");
