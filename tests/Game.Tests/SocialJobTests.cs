@@ -76,4 +76,37 @@ public class SocialJobTests
 		Tap("chat_send_btn");
 		Assert.True(TestSupport.RunUntil(() => System.Array.Exists(PlayerInput.Find("ChatPanel/Table").GetComponentsInChildren<UILabel>(), l => l.text == "hello")));
 	}
+
+	// Job 13, arena: a rival challenged from the arena screen, the fight played through the battle scene, the
+	// rival's rank taken (the end panel shows it).
+	[Fact]
+	public void ArenaFightTakesRivalsRank()
+	{
+		TestSupport.EnterMainScreen();
+		Tap("10011/opbtn_container/PreBaseTitle_Btn");
+		Assert.Equal("20", PlayerInput.Find("arena_rankvalue_label").GetComponent<UILabel>().text);
+		Tap("arena_model_rival1");
+		Assert.Equal("13", PlayerInput.Find("arena_rightrank_label").GetComponent<UILabel>().text);
+		Tap("arena_start_btn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("pvpBattleEndPanel") != null, 60000));
+		Assert.Equal("13", PlayerInput.Find("battle_end_current_value").GetComponent<UILabel>().text);
+	}
+
+	// Harmless mistake: with no battle times left, starting a fight offers the code's cost dialog and sends nothing.
+	[Fact]
+	public void ArenaWithoutBattleTimesOffersPurchase()
+	{
+		TestSupport.EnterMainScreen();
+		for (int i = 0; i < 5; i++)
+		{
+			SocketNetCommand fight = new SocketNetCommand(21301, json => { });
+			fight.AddField("targetGpId", "107");
+			SocketManager.GetInstance().Send(fight);
+		}
+		Tap("10011/opbtn_container/PreBaseTitle_Btn");
+		Tap("arena_model_rival1");
+		Tap("arena_start_btn");
+		Assert.NotNull(PlayerInput.Find("NewCostTipDialog"));
+		Assert.Null(PlayerInput.Find("pvpBattleEndPanel"));
+	}
 }
