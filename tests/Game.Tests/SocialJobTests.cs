@@ -7,13 +7,9 @@ public class SocialJobTests
 {
 	const string MailBtn = "10007/opbtn_container/PreBaseTitle_Btn";
 
-	// A typed line: it waits for its object, a frame on, then taps; the frames after it settle.
-	static void Tap(string path)
+	static string Text(string path)
 	{
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null), path);
-		TestSupport.RunUntil(() => false, 300);
-		PlayerInput.Tap(path);
-		TestSupport.RunUntil(() => false, 500);
+		return PlayerInput.Find(path)?.GetComponent<UILabel>().text;
 	}
 
 	// The mail button's red dot (MailManager broadcasts it under UIType.Mail, the mail navigation id).
@@ -32,11 +28,12 @@ public class SocialJobTests
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(MailBtn) != null));
 		TestSupport.RunUntil(() => false, 500);
 		Assert.True(MailDot());
-		Tap(MailBtn);
+		TestSupport.Tap(MailBtn);
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("MailPanel/Grid")?.transform.childCount > 1));
 		// The mail row: named mail_item_obj0 when the list is first made, mail_item0 once it is refreshed.
-		Tap("Grid/" + PlayerInput.Find("MailPanel/Grid").transform.GetChild(1).name);
-		Assert.Equal("mail_title_label", PlayerInput.Find("mail_info_theme_label").GetComponent<UILabel>().text);
-		Tap("mail_for_get_btn");
+		TestSupport.Tap("Grid/" + PlayerInput.Find("MailPanel/Grid").transform.GetChild(1).name);
+		Assert.True(TestSupport.RunUntil(() => Text("mail_info_theme_label") == "mail_title_label"));
+		TestSupport.Tap("mail_for_get_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("RewardTipPanel") != null));
 		Assert.Equal(5, KnapsackManager.GetInstance().GetItemNum(1101));
 		Assert.False(MailDot());
@@ -51,16 +48,15 @@ public class SocialJobTests
 	public void FriendAcceptedListedAndMessaged()
 	{
 		TestSupport.EnterMainScreen();
-		Tap("10006/opbtn_container/PreBaseTitle_Btn");
-		Tap("requestBtn");
-		Tap("friend_three_btn");
-		Tap("friendBtn");
-		Assert.Equal("Ada", PlayerInput.Find("friendPreItem(Clone)/name").GetComponent<UILabel>().text);
-		Tap("friendPreItem(Clone)");
+		TestSupport.Tap("10006/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap("requestBtn");
+		TestSupport.Tap("friend_three_btn");
+		TestSupport.Tap("friendBtn");
+		Assert.True(TestSupport.RunUntil(() => Text("friendPreItem(Clone)/name") == "Ada"));
+		TestSupport.Tap("friendPreItem(Clone)");
 		Assert.True(PlayerInput.Type("inputArea", "hello"));
-		Tap("sendBtn");
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("rightDialogItem(Clone)/msgLabel") != null));
-		Assert.Equal("hello", PlayerInput.Find("rightDialogItem(Clone)/msgLabel").GetComponentInChildren<UILabel>().text);
+		TestSupport.Tap("sendBtn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("rightDialogItem(Clone)/msgLabel")?.GetComponentInChildren<UILabel>().text == "hello"));
 	}
 
 	// Job 12, chat: the chat opened as the mini chat strip's entrance opens it (MiniChatController.OnClickedEntrance),
@@ -73,7 +69,7 @@ public class SocialJobTests
 		EventNotificationCenter.GetInstance().Broadcast<SystemDelegate.VoidDelegate, ChatType, bool>("LoadChat", null, ChatType.World, false);
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("chat_bottom_input") != null));
 		Assert.True(PlayerInput.Type("chat_bottom_input", "hello"));
-		Tap("chat_send_btn");
+		TestSupport.Tap("chat_send_btn");
 		Assert.True(TestSupport.RunUntil(() => System.Array.Exists(PlayerInput.Find("ChatPanel/Table").GetComponentsInChildren<UILabel>(), l => l.text == "hello")));
 	}
 
@@ -83,13 +79,12 @@ public class SocialJobTests
 	public void ArenaFightTakesRivalsRank()
 	{
 		TestSupport.EnterMainScreen();
-		Tap("10011/opbtn_container/PreBaseTitle_Btn");
-		Assert.Equal("20", PlayerInput.Find("arena_rankvalue_label").GetComponent<UILabel>().text);
-		Tap("arena_model_rival1");
-		Assert.Equal("13", PlayerInput.Find("arena_rightrank_label").GetComponent<UILabel>().text);
-		Tap("arena_start_btn");
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("pvpBattleEndPanel") != null, 60000));
-		Assert.Equal("13", PlayerInput.Find("battle_end_current_value").GetComponent<UILabel>().text);
+		TestSupport.Tap("10011/opbtn_container/PreBaseTitle_Btn");
+		Assert.True(TestSupport.RunUntil(() => Text("arena_rankvalue_label") == "20"));
+		TestSupport.Tap("arena_model_rival1");
+		Assert.True(TestSupport.RunUntil(() => Text("arena_rightrank_label") == "13"));
+		TestSupport.Tap("arena_start_btn");
+		Assert.True(TestSupport.RunUntil(() => Text("battle_end_current_value") == "13", 60000));
 	}
 
 	// Harmless mistake: with no battle times left, starting a fight offers the code's cost dialog and sends nothing.
@@ -103,10 +98,10 @@ public class SocialJobTests
 			fight.AddField("targetGpId", "107");
 			SocketManager.GetInstance().Send(fight);
 		}
-		Tap("10011/opbtn_container/PreBaseTitle_Btn");
-		Tap("arena_model_rival1");
-		Tap("arena_start_btn");
-		Assert.NotNull(PlayerInput.Find("NewCostTipDialog"));
+		TestSupport.Tap("10011/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap("arena_model_rival1");
+		TestSupport.Tap("arena_start_btn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("NewCostTipDialog") != null));
 		Assert.Null(PlayerInput.Find("pvpBattleEndPanel"));
 	}
 }
