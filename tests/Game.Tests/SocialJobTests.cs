@@ -36,7 +36,7 @@ public class SocialJobTests
 		TestSupport.Tap("mail_for_get_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("RewardTipPanel") != null));
 		Assert.Equal(5, KnapsackManager.GetInstance().GetItemNum(1101));
-		Assert.False(MailDot());
+		Assert.True(TestSupport.RunUntil(() => !MailDot()));
 
 		PlayerInput.Tap(MailBtn);
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("WeakTipPanel") != null));
@@ -54,6 +54,7 @@ public class SocialJobTests
 		TestSupport.Tap("friendBtn");
 		Assert.True(TestSupport.RunUntil(() => Text("friendPreItem(Clone)/name") == "Ada"));
 		TestSupport.Tap("friendPreItem(Clone)");
+		Assert.True(TestSupport.RunUntil(() => Text("rightTopName") == "Ada"));
 		Assert.True(PlayerInput.Type("inputArea", "hello"));
 		TestSupport.Tap("sendBtn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("rightDialogItem(Clone)/msgLabel")?.GetComponentInChildren<UILabel>().text == "hello"));
