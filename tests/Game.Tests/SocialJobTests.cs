@@ -7,13 +7,9 @@ public class SocialJobTests
 {
 	const string MailBtn = "10007/opbtn_container/PreBaseTitle_Btn";
 
-	// A typed line: it waits for its object, a frame on, then taps; the frames after it settle.
-	static void Tap(string path)
+	static string Text(string path)
 	{
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null), path);
-		TestSupport.RunUntil(() => false, 300);
-		PlayerInput.Tap(path);
-		TestSupport.RunUntil(() => false, 500);
+		return PlayerInput.Find(path)?.GetComponent<UILabel>().text;
 	}
 
 	// The mail button's red dot (MailManager broadcasts it under UIType.Mail, the mail navigation id).
@@ -32,13 +28,15 @@ public class SocialJobTests
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(MailBtn) != null));
 		TestSupport.RunUntil(() => false, 500);
 		Assert.True(MailDot());
-		Tap(MailBtn);
-		Tap("mail_item0");
-		Assert.Equal("mail_title_label", PlayerInput.Find("mail_info_theme_label").GetComponent<UILabel>().text);
-		Tap("mail_for_get_btn");
+		TestSupport.Tap(MailBtn);
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("MailPanel/Grid")?.transform.childCount > 1));
+		// The mail row: named mail_item_obj0 when the list is first made, mail_item0 once it is refreshed.
+		TestSupport.Tap("Grid/" + PlayerInput.Find("MailPanel/Grid").transform.GetChild(1).name);
+		Assert.True(TestSupport.RunUntil(() => Text("mail_info_theme_label") == "mail_title_label"));
+		TestSupport.Tap("mail_for_get_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("RewardTipPanel") != null));
 		Assert.Equal(5, KnapsackManager.GetInstance().GetItemNum(1101));
-		Assert.False(MailDot());
+		Assert.True(TestSupport.RunUntil(() => !MailDot()));
 
 		PlayerInput.Tap(MailBtn);
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("WeakTipPanel") != null));
@@ -50,15 +48,16 @@ public class SocialJobTests
 	public void FriendAcceptedListedAndMessaged()
 	{
 		TestSupport.EnterMainScreen();
-		Tap("10006/opbtn_container/PreBaseTitle_Btn");
-		Tap("requestBtn");
-		Tap("friend_three_btn");
-		Tap("friendBtn");
-		Assert.Equal("Ada", PlayerInput.Find("friendPreItem(Clone)/name").GetComponent<UILabel>().text);
-		Tap("friendPreItem(Clone)");
+		TestSupport.Tap("10006/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap("requestBtn");
+		TestSupport.Tap("friend_three_btn");
+		TestSupport.Tap("friendBtn");
+		Assert.True(TestSupport.RunUntil(() => Text("friendPreItem(Clone)/name") == "Ada"));
+		TestSupport.Tap("friendPreItem(Clone)");
+		Assert.True(TestSupport.RunUntil(() => Text("rightTopName") == "Ada"));
 		Assert.True(PlayerInput.Type("inputArea", "hello"));
-		Tap("sendBtn");
-		Assert.Equal("hello", PlayerInput.Find("rightDialogItem(Clone)/msgLabel").GetComponentInChildren<UILabel>().text);
+		TestSupport.Tap("sendBtn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("rightDialogItem(Clone)/msgLabel")?.GetComponentInChildren<UILabel>().text == "hello"));
 	}
 
 	// Job 12, chat: the chat opened as the mini chat strip's entrance opens it (MiniChatController.OnClickedEntrance),
@@ -71,24 +70,39 @@ public class SocialJobTests
 		EventNotificationCenter.GetInstance().Broadcast<SystemDelegate.VoidDelegate, ChatType, bool>("LoadChat", null, ChatType.World, false);
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("chat_bottom_input") != null));
 		Assert.True(PlayerInput.Type("chat_bottom_input", "hello"));
-		Tap("chat_send_btn");
+		TestSupport.Tap("chat_send_btn");
 		Assert.True(TestSupport.RunUntil(() => System.Array.Exists(PlayerInput.Find("ChatPanel/Table").GetComponentsInChildren<UILabel>(), l => l.text == "hello")));
 	}
 
+	// Job 13, arena: a rival challenged from the arena screen, the fight played through the battle scene, the
+	// rival's rank taken (the end panel shows it).
 	[Fact]
-	public void ScratchArena()
+	public void ArenaFightTakesRivalsRank()
 	{
 		TestSupport.EnterMainScreen();
-		TestSupport.RunUntil(() => false, 1000);
-		System.Console.WriteLine(PlayerInput.Show());
-		Tap("10011/opbtn_container/PreBaseTitle_Btn");
-		Tap("arena_model_rival1");
-		Tap("arena_start_btn");
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("pvp_back_to_arena_btn") != null, 60000));
-		Tap("pvp_back_to_arena_btn");
-		TestSupport.RunUntil(() => false, 2000);
-		foreach (string l in GameServer.GameServerStandIn.GetLog()) if (l.StartsWith("213")) System.Console.WriteLine("LOG " + l.Substring(0, 40));
-		foreach (LSharpBehavior b in UnityEngine.Object.FindObjectsOfType(typeof(LSharpBehavior))) if (b.objName == "Base.ArenaController") System.Console.WriteLine("AP " + b.GetInstanceID() + " " + b.gameObject.activeInHierarchy);
-		System.Console.WriteLine(PlayerInput.Show());
+		TestSupport.Tap("10011/opbtn_container/PreBaseTitle_Btn");
+		Assert.True(TestSupport.RunUntil(() => Text("arena_rankvalue_label") == "20"));
+		TestSupport.Tap("arena_model_rival1");
+		Assert.True(TestSupport.RunUntil(() => Text("arena_rightrank_label") == "13"));
+		TestSupport.Tap("arena_start_btn");
+		Assert.True(TestSupport.RunUntil(() => Text("battle_end_current_value") == "13", 60000));
+	}
+
+	// Harmless mistake: with no battle times left, starting a fight offers the code's cost dialog and sends nothing.
+	[Fact]
+	public void ArenaWithoutBattleTimesOffersPurchase()
+	{
+		TestSupport.EnterMainScreen();
+		for (int i = 0; i < 5; i++)
+		{
+			SocketNetCommand fight = new SocketNetCommand(21301, json => { });
+			fight.AddField("targetGpId", "107");
+			SocketManager.GetInstance().Send(fight);
+		}
+		TestSupport.Tap("10011/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap("arena_model_rival1");
+		TestSupport.Tap("arena_start_btn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("NewCostTipDialog") != null));
+		Assert.Null(PlayerInput.Find("pvpBattleEndPanel"));
 	}
 }
