@@ -95,6 +95,26 @@ namespace GameServer
 					reply["costInfo"] = costs;
 					break;
 				}
+				case 25001: // put on: the piece id moves from the bag (or another role) into the role's suit; the piece it replaces goes to the bag
+				{
+					JsonObject role = Int(fields, "charactorId") == HeroId() ? (JsonObject)Profile["hero"] : Eidolon(Int(fields, "charactorId"));
+					JsonArray bag = (JsonArray)Profile["equipments"];
+					JsonObject piece = bag.OfType<JsonObject>().FirstOrDefault(e => (string)e["id"] == Str(fields, "id"));
+					if (role == null || piece == null)
+						return SetError(reply, 1014); // NOT_EXISTS_ROW
+					int category = Category(piece);
+					JsonArray suit = (JsonArray)role["suit"];
+					JsonObject worn = suit.OfType<JsonObject>().FirstOrDefault(e => Category(e) == category);
+					bag.Remove(piece);
+					if (worn != null)
+					{
+						suit.Remove(worn);
+						bag.Add(worn);
+					}
+					suit.Add(piece);
+					reply[role == Profile["hero"] ? "hero" : "eidolon"] = role.DeepClone();
+					break;
+				}
 				default:
 					return false;
 			}
@@ -127,6 +147,11 @@ namespace GameServer
 		static string GameValue(string key)
 		{
 			return (string)ConfigRows("GameConfigGameValue").First(r => (string)r["key"] == key)["value"];
+		}
+
+		static int Category(JsonObject piece)
+		{
+			return (int)ConfigRows("GameConfigHeroEquipment").First(r => (int)r["type"] == (int)piece["equipmentId"])["category"];
 		}
 
 		static int HeroId()

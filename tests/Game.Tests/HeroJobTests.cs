@@ -49,6 +49,22 @@ public class HeroJobTests
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EmbattleUIPanel") == null, 500));
 	}
 
+	// Job 9: a tap on the hero's empty nest offers the bag's piece; putting it on (25001) shows it in
+	// the nest and closes the list.
+	[Fact]
+	public void EquipPutsOnPieceFromBag()
+	{
+		TestSupport.EnterMainScreen();
+		Tap("10005/opbtn_container/PreBaseTitle_Btn");
+		Tap("EquipmentGrid/1");
+		Assert.Equal("knapsack_item_800101", Label("common_standpremultiitem_grid/0/item_icon/knapsack_item_name_lab"));
+		Tap("common_standpremultiitem_grid/0/up_btn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EidolonEquipListPanel") == null));
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EquipmentGrid/1/HeroInfo_PuteEquipName") != null));
+		Assert.Equal("knapsack_item_800101", Label("EquipmentGrid/1/HeroInfo_PuteEquipName"));
+		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25001 ") && l.Contains("\"charactorId\":1") && l.Contains("\"id\":\"e1\""));
+	}
+
 	// Job 10: an exp item raises the eidolon's level (21116); with none left the code's own tip shows
 	// and nothing is sent; the soul stones raise its star (21105), the hero's stones the hero's (25003).
 	[Fact]
