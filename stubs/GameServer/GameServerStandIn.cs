@@ -197,6 +197,12 @@ namespace GameServer
 					profile["gpId"] = "gp_" + (loginId.Length > 0 ? loginId : Str(fields, "gpId"));
 					profile["name"] = loginId;
 					profile["areaId"] = Int(fields, "areaId");
+					profile["guidInfo"] = Player["guide"].DeepClone(); // tasks the player has ended; none for a new player, so the first guide task starts
+					profile["usedFishGameCount"] = Player["fish"]["usedFishGameCount"].DeepClone();
+					profile["boughtFishGameCount"] = Player["fish"]["boughtFishGameCount"].DeepClone();
+					reply["curEventStoryId"] = 1; // the festival (navigation 10092) is on for a week from the login
+					reply["eventStoryBeginTime"] = now - 60;
+					reply["eventStoryEndTime"] = now + 7 * 24 * 3600;
 					reply["exist"] = 1;
 					reply["gameProfile"] = profile;
 					break;
@@ -204,29 +210,15 @@ namespace GameServer
 				case 20001: // time sync / ping
 					reply["tc"] = now;
 					break;
-				case 301: // shop goods: none
-					reply["goods"] = new JsonArray();
-					break;
-				case 21816: // the login's follow-ups: the player's bought counts, mailbox, events, goods, friends and blacklist
+				case 21816: // the login's follow-ups: the player's bought counts, events and goods (mailbox, friends and blacklist: the social part)
 					reply["buyCount"] = 0;
 					reply["receJa"] = new JsonArray();
-					break;
-				case 22101:
-					reply["msgs"] = new JsonArray();
-					reply["msgList"] = new JsonArray();
 					break;
 				case 23011:
 					reply["eventIds"] = new JsonArray();
 					break;
 				case 21802:
 					reply["boughtGoodIds"] = new JsonArray();
-					break;
-				case 22001:
-					reply["friends"] = new JsonArray();
-					reply["requestFriends"] = new JsonArray();
-					break;
-				case 22014:
-					reply["blacklistInfo"] = new JsonArray();
 					break;
 				case 306: // error log
 				case 308: // push token
