@@ -33,6 +33,8 @@ public static partial class ResBinder
 		m_mapData["embattleuipanel"] = new ResBinderManage.ResConfig("embattleuipanel", "Views/Hero/EmbattleUIPanel", ".prefab");
 		m_mapData["equipment_view_item"] = new ResBinderManage.ResConfig("equipment_view_item", "Views/Hero/Equipment_View_Item", ".prefab");
 		m_mapData["equipmentmodel"] = new ResBinderManage.ResConfig("equipmentmodel", "Views/Hero/EquipmentModel", ".prefab");
+		m_mapData["fashionlistpanel"] = new ResBinderManage.ResConfig("fashionlistpanel", "Views/Hero/FashionListPanel", ".prefab");
+		m_mapData["fashionmainpanel"] = new ResBinderManage.ResConfig("fashionmainpanel", "Views/Hero/FashionMainPanel", ".prefab");
 		m_mapData["fishbullet"] = new ResBinderManage.ResConfig("fishbullet", "Views/Fish/FishBullet", ".prefab");
 		m_mapData["fishcointip"] = new ResBinderManage.ResConfig("fishcointip", "Views/Fish/FishCoinTip", ".prefab");
 		m_mapData["fishgroup1"] = new ResBinderManage.ResConfig("fishgroup1", "Views/Fish/FishGroup1", ".prefab");
@@ -64,6 +66,7 @@ public static partial class ResBinder
 		m_mapData["newguide_dialog"] = new ResBinderManage.ResConfig("newguide_dialog", "Views/Guide/NewGuide_Dialog", ".prefab");
 		m_mapData["openactivitynormal"] = new ResBinderManage.ResConfig("openactivitynormal", "Views/Store/OpenActivityNormal", ".prefab");
 		m_mapData["panel_newguide"] = new ResBinderManage.ResConfig("panel_newguide", "Views/Guide/Panel_NewGuide", ".prefab");
+		m_mapData["player1"] = new ResBinderManage.ResConfig("player1", "Views/Hero/player1", ".prefab");
 		m_mapData["player70024"] = new ResBinderManage.ResConfig("player70024", "Views/Battle/player70024", ".prefab");
 		m_mapData["preopbtn_obj"] = new ResBinderManage.ResConfig("preopbtn_obj", "Views/Base/PreOpBtn_Obj", ".prefab");
 		m_mapData["preproplisttable"] = new ResBinderManage.ResConfig("preproplisttable", "Views/Hero/PrePropListTable", ".prefab");

@@ -115,6 +115,15 @@ namespace GameServer
 					reply[role == Profile["hero"] ? "hero" : "eidolon"] = role.DeepClone();
 					break;
 				}
+				case 25020: // dress: fashionIds is the hero's whole worn list, of owned fashions
+				{
+					JsonArray ids = fields["fashionIds"] as JsonArray;
+					if (ids == null || ids.Any(id => !((JsonArray)Profile["fashionInfo"]).Any(f => (int)f["fashionId"] == (int)id)))
+						return SetError(reply, 1014);
+					Profile["hero"]["fashionIds"] = ids.DeepClone();
+					reply["hero"] = Profile["hero"].DeepClone();
+					break;
+				}
 				default:
 					return false;
 			}

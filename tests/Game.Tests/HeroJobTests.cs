@@ -13,10 +13,9 @@ public class HeroJobTests
 		PlayerInput.Tap(path);
 	}
 
-	static string Label(string path)
+	static void Shows(string path, string text)
 	{
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null), path);
-		return PlayerInput.Find(path).GetComponent<UILabel>().text;
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path)?.GetComponent<UILabel>().text == text), path + ": " + text);
 	}
 
 	static int Sent(short code)
@@ -31,7 +30,7 @@ public class HeroJobTests
 	{
 		TestSupport.EnterMainScreen();
 		Tap("10005/opbtn_container/PreBaseTitle_Btn");
-		Assert.Equal("3", Label("LineupPanel/1/lineup_player_item_level"));
+		Shows("LineupPanel/1/lineup_player_item_level", "3");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EquipmentGrid/4") != null));
 
 		Tap("EmBattleBtn");
@@ -57,12 +56,26 @@ public class HeroJobTests
 		TestSupport.EnterMainScreen();
 		Tap("10005/opbtn_container/PreBaseTitle_Btn");
 		Tap("EquipmentGrid/1");
-		Assert.Equal("knapsack_item_800101", Label("common_standpremultiitem_grid/0/item_icon/knapsack_item_name_lab"));
+		Shows("common_standpremultiitem_grid/0/item_icon/knapsack_item_name_lab", "knapsack_item_800101");
 		Tap("common_standpremultiitem_grid/0/up_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EidolonEquipListPanel") == null));
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EquipmentGrid/1/HeroInfo_PuteEquipName") != null));
-		Assert.Equal("knapsack_item_800101", Label("EquipmentGrid/1/HeroInfo_PuteEquipName"));
+		Shows("EquipmentGrid/1/HeroInfo_PuteEquipName", "knapsack_item_800101");
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25001 ") && l.Contains("\"charactorId\":1") && l.Contains("\"id\":\"e1\""));
+	}
+
+	// Job 9: fashion: the owned fashion is dressed from the list (25020) and shows as worn.
+	[Fact]
+	public void FashionDressedShowsWorn()
+	{
+		TestSupport.EnterMainScreen();
+		Tap("10099/opbtn_container/PreBaseTitle_Btn");
+		Shows("fashion_detail_site/knapsack_item_name_lab", "none_desc");
+		Tap("fashion_dress_btn");
+		Shows("fashion_item_detail_objs/fashion_item_dress_btn_lab", "hero_equipment_tip_putBtn");
+		Tap("fashion_item_dress_btn_sprite");
+		Shows("fashion_item_detail_objs/fashion_item_dress_btn_lab", "hero_equipment_tip_offBtn");
+		Assert.True(PlayerInput.Find("fashion_list_grid/fashion_item(Clone)/fashion_dress_sign").activeInHierarchy);
+		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25020 ") && l.Contains("\"fashionIds\":[830001]"));
 	}
 
 	// Job 10: an exp item raises the eidolon's level (21116); with none left the code's own tip shows
@@ -73,28 +86,28 @@ public class HeroJobTests
 		TestSupport.EnterMainScreen();
 		Tap("10004/opbtn_container/PreBaseTitle_Btn");
 		Tap("awake_bottom_grid/70001");
-		Assert.Equal("LV.1", Label("eidolon_info_detail_tab_content/CurLevel"));
+		Shows("eidolon_info_detail_tab_content/CurLevel", "LV.1");
 		Tap("eidolon_info_exp_one_btn");
-		Assert.True(TestSupport.RunUntil(() => Label("eidolon_info_detail_tab_content/CurLevel") == "LV.2"));
-		Assert.Equal("0", Label("use_exp_item_obj1/item_num_label"));
+		Shows("eidolon_info_detail_tab_content/CurLevel", "LV.2");
+		Shows("use_exp_item_obj1/item_num_label", "0");
 
 		int sent = Sent(21116);
 		Tap("eidolon_info_exp_one_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("WeakTipPanel") != null));
-		Assert.Equal("no_enough_props", Label("WeakTipPanel/weaktip_text_label"));
+		Shows("WeakTipPanel/weaktip_text_label", "no_enough_props");
 		Assert.Equal(sent, Sent(21116));
 
 		Tap("rising_star_btn");
 		Tap("eidolon_info_advance_button");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("base_eidolon_info_panel") != null));
-		Assert.Equal("bqx|bqx|", Label("EidolonPromotePanel/eidolon_info_star_Label_icon"));
+		Shows("EidolonPromotePanel/eidolon_info_star_Label_icon", "bqx|bqx|");
 
 		Tap("eidolon_info_exit_btn");
 		int heroStars = Sent(25003);
 		Tap("awake_bottom_grid/0");
 		Tap("eidolon_info_advance_button");
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("base_eidolon_info_panel/eidolonInfo_GridVal_Label")?.GetComponent<UILabel>().text == "3"));
-		Assert.Equal("bqx|bqx|", Label("base_eidolon_info_panel/eidolon_info_star_Label_icon"));
+		Shows("base_eidolon_info_panel/eidolonInfo_GridVal_Label", "3");
+		Shows("base_eidolon_info_panel/eidolon_info_star_Label_icon", "bqx|bqx|");
 		Assert.Equal(heroStars + 1, Sent(25003));
 	}
 }
