@@ -39,6 +39,8 @@ public class HeroItemTests
 
 	static HeroManager StartHeroManager()
 	{
+		// Only this test's managers hear the snapshot, not those a run from the start left listening.
+		EventNotificationCenter.GetInstance().Cleanup();
 		WriteConfig("GameConfigHero", "[{\"heroId\":2,\"nature\":1,\"isLong\":0,\"desc\":\"d\",\"skills\":\"[]\",\"battleType\":1}]");
 		WriteConfig("GameConfigHeroEquipment", "[{\"type\":800001,\"category\":1,\"star\":3,\"suitId\":11,\"levelLimit\":1,\"extraPropNum\":0,"
 			+ "\"fusionEquipmentNum\":0,\"recyclingRewardInfo\":\"[]\",\"composeCostInfo\":\"[]\"},"
@@ -97,6 +99,7 @@ public class HeroItemTests
 	[Fact]
 	public void WarehousePricesAndTempBagTime()
 	{
+		EventNotificationCenter.GetInstance().Cleanup();
 		WriteConfig("GameConfigItemPrice", "[{\"itemId\":3011,\"guideIds\":\"\",\"currencyType\":1001,\"price\":50,\"quality\":3,\"levelLimit\":1}]");
 		CreateLSharp("Base.WarehouseManager");
 		WarehouseManager manager = WarehouseManager.GetInstance();
@@ -147,6 +150,7 @@ public class HeroItemTests
 		{
 			File.WriteAllText(ConfigFileManager.ConfigRootPath() + empty + ".json", "{\"root\":[]}");
 		}
+		EventNotificationCenter.GetInstance().Cleanup();
 		CreateLSharp("Base.FashionManager");
 		FashionManager manager = FashionManager.GetInstance();
 		try

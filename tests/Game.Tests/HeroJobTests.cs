@@ -6,13 +6,6 @@ using Xunit;
 [Collection("net")]
 public class HeroJobTests
 {
-	static void Tap(string path)
-	{
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null), path);
-		TestSupport.RunUntil(() => false, 100);
-		PlayerInput.Tap(path);
-	}
-
 	static void Shows(string path, string text)
 	{
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path)?.GetComponent<UILabel>().text == text), path + ": " + text);
@@ -29,22 +22,22 @@ public class HeroJobTests
 	public void LineupShowsHeroAndTeamSetUpSavesDragon()
 	{
 		TestSupport.EnterMainScreen();
-		Tap("10005/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap("10005/opbtn_container/PreBaseTitle_Btn");
 		Shows("LineupPanel/1/lineup_player_item_level", "3");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EquipmentGrid/4") != null));
 
-		Tap("EmBattleBtn");
-		Tap("embattle_dragon_current_obj");
-		Tap("embattle_dragon_obj71001");
+		TestSupport.Tap("EmBattleBtn");
+		TestSupport.Tap("embattle_dragon_current_obj");
+		TestSupport.Tap("embattle_dragon_obj71001");
 		int saves = Sent(25103);
-		Tap("stand_close");
+		TestSupport.Tap("stand_close");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EmbattleUIPanel") == null));
 		Assert.True(Sent(25103) > saves);
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25103 ") && l.Contains("\"dragonId\":71001") && l.Contains("\"team\":[1,70001,0,0,0,0]"));
 
-		Tap("EmBattleBtn");
+		TestSupport.Tap("EmBattleBtn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("embattle_current_sprite")?.GetComponent<UISprite>().spriteName == "71001"));
-		Tap("stand_close");
+		TestSupport.Tap("stand_close");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EmbattleUIPanel") == null, 500));
 	}
 
@@ -54,10 +47,10 @@ public class HeroJobTests
 	public void EquipPutsOnPieceFromBag()
 	{
 		TestSupport.EnterMainScreen();
-		Tap("10005/opbtn_container/PreBaseTitle_Btn");
-		Tap("EquipmentGrid/1");
+		TestSupport.Tap("10005/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap("EquipmentGrid/1");
 		Shows("common_standpremultiitem_grid/0/item_icon/knapsack_item_name_lab", "knapsack_item_800101");
-		Tap("common_standpremultiitem_grid/0/up_btn");
+		TestSupport.Tap("common_standpremultiitem_grid/0/up_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EidolonEquipListPanel") == null));
 		Shows("EquipmentGrid/1/HeroInfo_PuteEquipName", "knapsack_item_800101");
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25001 ") && l.Contains("\"charactorId\":1") && l.Contains("\"id\":\"e1\""));
@@ -68,11 +61,11 @@ public class HeroJobTests
 	public void FashionDressedShowsWorn()
 	{
 		TestSupport.EnterMainScreen();
-		Tap("10099/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap("10099/opbtn_container/PreBaseTitle_Btn");
 		Shows("fashion_detail_site/knapsack_item_name_lab", "none_desc");
-		Tap("fashion_dress_btn");
+		TestSupport.Tap("fashion_dress_btn");
 		Shows("fashion_item_detail_objs/fashion_item_dress_btn_lab", "hero_equipment_tip_putBtn");
-		Tap("fashion_item_dress_btn_sprite");
+		TestSupport.Tap("fashion_item_dress_btn_sprite");
 		Shows("fashion_item_detail_objs/fashion_item_dress_btn_lab", "hero_equipment_tip_offBtn");
 		Assert.True(PlayerInput.Find("fashion_list_grid/fashion_item(Clone)/fashion_dress_sign").activeInHierarchy);
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25020 ") && l.Contains("\"fashionIds\":[830001]"));
@@ -84,28 +77,28 @@ public class HeroJobTests
 	public void EidolonLevelAndStarRise()
 	{
 		TestSupport.EnterMainScreen();
-		Tap("10004/opbtn_container/PreBaseTitle_Btn");
-		Tap("awake_bottom_grid/70001");
+		TestSupport.Tap("10004/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap("awake_bottom_grid/70001");
 		Shows("eidolon_info_detail_tab_content/CurLevel", "LV.1");
-		Tap("eidolon_info_exp_one_btn");
+		TestSupport.Tap("eidolon_info_exp_one_btn");
 		Shows("eidolon_info_detail_tab_content/CurLevel", "LV.2");
 		Shows("use_exp_item_obj1/item_num_label", "0");
 
 		int sent = Sent(21116);
-		Tap("eidolon_info_exp_one_btn");
+		TestSupport.Tap("eidolon_info_exp_one_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("WeakTipPanel") != null));
 		Shows("WeakTipPanel/weaktip_text_label", "no_enough_props");
 		Assert.Equal(sent, Sent(21116));
 
-		Tap("rising_star_btn");
-		Tap("eidolon_info_advance_button");
+		TestSupport.Tap("rising_star_btn");
+		TestSupport.Tap("eidolon_info_advance_button");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("base_eidolon_info_panel") != null));
 		Shows("EidolonPromotePanel/eidolon_info_star_Label_icon", "bqx|bqx|");
 
-		Tap("eidolon_info_exit_btn");
+		TestSupport.Tap("eidolon_info_exit_btn");
 		int heroStars = Sent(25003);
-		Tap("awake_bottom_grid/0");
-		Tap("eidolon_info_advance_button");
+		TestSupport.Tap("awake_bottom_grid/0");
+		TestSupport.Tap("eidolon_info_advance_button");
 		Shows("base_eidolon_info_panel/eidolonInfo_GridVal_Label", "3");
 		Shows("base_eidolon_info_panel/eidolon_info_star_Label_icon", "bqx|bqx|");
 		Assert.Equal(heroStars + 1, Sent(25003));

@@ -39,17 +39,21 @@ static class TestSupport
 	public static void EnterMainScreen()
 	{
 		StartFresh();
-		Assert.True(RunUntil(() => PlayerInput.Find("quickLoginBtn") != null));
-		PlayerInput.Tap("quickLoginBtn");
-		Assert.True(RunUntil(() => PlayerInput.Find("startBtn") != null));
-		PlayerInput.Tap("startBtn");
+		Tap("quickLoginBtn");
+		Tap("startBtn");
 		Assert.True(RunUntil(() => PlayerInput.Find("BasePanel/bottomContainer/BottomBasePanel(Clone)") != null));
 		// A new player's first guide task: its dialog, then its arrow on the festival button; its end is sent as 20010.
-		Assert.True(RunUntil(() => PlayerInput.Find("NewGuide_Dialog/mask_btn") != null));
-		PlayerInput.Tap("NewGuide_Dialog/mask_btn");
-		Assert.True(RunUntil(() => PlayerInput.Find("focus_collider") != null));
-		PlayerInput.Tap("focus_collider");
+		Tap("NewGuide_Dialog/mask_btn");
+		Tap("focus_collider");
 		Assert.True(RunUntil(() => !Base.GuideDataManager.GetInstance().IsGuiding()));
+	}
+
+	// A tap as a player gives it: once the object is there and its screen has settled.
+	public static void Tap(string path)
+	{
+		Assert.True(RunUntil(() => PlayerInput.Find(path) != null), path);
+		RunUntil(() => false, 300);
+		Assert.True(PlayerInput.Tap(path), path);
 	}
 
 	// Replies come from the server's threads, so frames are spaced out in real time.
