@@ -30,11 +30,14 @@ public static partial class ResBinder
 		m_mapData["denglurenw_effect"] = new ResBinderManage.ResConfig("denglurenw_effect", "Views/Social/denglurenw_effect", ".prefab");
 		m_mapData["eidolon_info_advance_tab_content"] = new ResBinderManage.ResConfig("eidolon_info_advance_tab_content", "Views/Hero/eidolon_info_advance_tab_content", ".prefab");
 		m_mapData["eidolon_info_detail_tab_content"] = new ResBinderManage.ResConfig("eidolon_info_detail_tab_content", "Views/Hero/eidolon_info_detail_tab_content", ".prefab");
+		m_mapData["eidolonequiplistpanel"] = new ResBinderManage.ResConfig("eidolonequiplistpanel", "Views/Hero/EidolonEquipListPanel", ".prefab");
 		m_mapData["eidolonpromotepanel"] = new ResBinderManage.ResConfig("eidolonpromotepanel", "Views/Hero/EidolonPromotePanel", ".prefab");
 		m_mapData["embattleselectsign"] = new ResBinderManage.ResConfig("embattleselectsign", "Views/Hero/EmbattleSelectSign", ".prefab");
 		m_mapData["embattleuipanel"] = new ResBinderManage.ResConfig("embattleuipanel", "Views/Hero/EmbattleUIPanel", ".prefab");
 		m_mapData["equipment_view_item"] = new ResBinderManage.ResConfig("equipment_view_item", "Views/Hero/Equipment_View_Item", ".prefab");
 		m_mapData["equipmentmodel"] = new ResBinderManage.ResConfig("equipmentmodel", "Views/Hero/EquipmentModel", ".prefab");
+		m_mapData["fashionlistpanel"] = new ResBinderManage.ResConfig("fashionlistpanel", "Views/Hero/FashionListPanel", ".prefab");
+		m_mapData["fashionmainpanel"] = new ResBinderManage.ResConfig("fashionmainpanel", "Views/Hero/FashionMainPanel", ".prefab");
 		m_mapData["fishbullet"] = new ResBinderManage.ResConfig("fishbullet", "Views/Fish/FishBullet", ".prefab");
 		m_mapData["fishcointip"] = new ResBinderManage.ResConfig("fishcointip", "Views/Fish/FishCoinTip", ".prefab");
 		m_mapData["fishgroup1"] = new ResBinderManage.ResConfig("fishgroup1", "Views/Fish/FishGroup1", ".prefab");
@@ -69,6 +72,7 @@ public static partial class ResBinder
 		m_mapData["noticeweakpanel"] = new ResBinderManage.ResConfig("noticeweakpanel", "Views/Social/NoticeWeakPanel", ".prefab");
 		m_mapData["openactivitynormal"] = new ResBinderManage.ResConfig("openactivitynormal", "Views/Store/OpenActivityNormal", ".prefab");
 		m_mapData["panel_newguide"] = new ResBinderManage.ResConfig("panel_newguide", "Views/Guide/Panel_NewGuide", ".prefab");
+		m_mapData["player1"] = new ResBinderManage.ResConfig("player1", "Views/Hero/player1", ".prefab");
 		m_mapData["player70024"] = new ResBinderManage.ResConfig("player70024", "Views/Battle/player70024", ".prefab");
 		m_mapData["preopbtn_obj"] = new ResBinderManage.ResConfig("preopbtn_obj", "Views/Base/PreOpBtn_Obj", ".prefab");
 		m_mapData["preproplisttable"] = new ResBinderManage.ResConfig("preproplisttable", "Views/Hero/PrePropListTable", ".prefab");
