@@ -124,7 +124,7 @@ namespace Base
             Guild_Point_Seek_Point = NetProtocol.ON_GUILD_POINT_SEEK,
             Guild_Point_Target_Some = NetProtocol.ON_GUILD_POINT_SEEK_SOMEONE,
             denotationAttackRequest = NetProtocol.ON_BATTLE_GUILD_POINT_BOSS,
-            gpHelpRecordInfoRequest,
+            gpHelpRecordInfoRequest = 23417,
             revengeResultRequest = NetProtocol.ON_GUILD_POINT_BACK_PLAY,
             Guild_Point_Init = 23401
         }

@@ -10,7 +10,7 @@ namespace GameServer
 			switch (code)
 			{
 				default:
-					return false;
+					return AnswerGuild(code, fields, reply);
 			}
 			return true;
 		}
