@@ -17,5 +17,6 @@ public static partial class ResBinder
 		m_mapData["guildpanel"] = new ResBinderManage.ResConfig("guildpanel", "Views/Guild/GuildPanel", ".prefab");
 		m_mapData["minipanelobj"] = new ResBinderManage.ResConfig("minipanelobj", "Views/Guild/miniPanelobj", ".prefab");
 		m_mapData["ui_root"] = new ResBinderManage.ResConfig("ui_root", "Views/Base/UI_Root", ".prefab");
+		m_mapData["weaktippanel"] = new ResBinderManage.ResConfig("weaktippanel", "Views/Guild/WeakTipPanel", ".prefab");
 	}
 }
