@@ -15,6 +15,7 @@ public static partial class ResBinder
 		m_mapData["guildjudgepanel"] = new ResBinderManage.ResConfig("guildjudgepanel", "Views/Guild/GuildJudgePanel", ".prefab");
 		m_mapData["guildmainpanel"] = new ResBinderManage.ResConfig("guildmainpanel", "Views/Guild/GuildMainPanel", ".prefab");
 		m_mapData["guildpanel"] = new ResBinderManage.ResConfig("guildpanel", "Views/Guild/GuildPanel", ".prefab");
+		m_mapData["list_is_null_tip_obj"] = new ResBinderManage.ResConfig("list_is_null_tip_obj", "Views/Guild/list_is_null_tip_obj", ".prefab");
 		m_mapData["minipanelobj"] = new ResBinderManage.ResConfig("minipanelobj", "Views/Guild/miniPanelobj", ".prefab");
 		m_mapData["ui_root"] = new ResBinderManage.ResConfig("ui_root", "Views/Base/UI_Root", ".prefab");
 		m_mapData["weaktippanel"] = new ResBinderManage.ResConfig("weaktippanel", "Views/Guild/WeakTipPanel", ".prefab");

@@ -26,9 +26,7 @@ namespace GameServer
 							return SetSc(reply, 3003); // GUILD_ALREADY_JOIN_OTHER_GUILD
 						if (guilds.Any(g => (string)g["name"] == name))
 							return SetSc(reply, 3007); // GUILD_NAME_EXIST
-						string gpId = Str(fields, "gpId");
-						JsonObject member = new JsonObject { ["gpId"] = gpId, ["type"] = 1, ["name"] = gpId.StartsWith("gp_") ? gpId.Substring(3) : gpId, ["level"] = 1, ["lastTime"] = 0 };
-						JsonObject guild = new JsonObject { ["id"] = "g" + (guilds.Count + 1), ["name"] = name, ["logo"] = Int(fields, "logo"), ["des"] = Str(fields, "des"), ["level"] = 1, ["rank"] = guilds.Count + 1, ["maxMemberNum"] = 20, ["lordGpId"] = gpId, ["members"] = new JsonArray(member) };
+						JsonObject guild = new JsonObject { ["id"] = "g" + (guilds.Count + 1), ["name"] = name, ["logo"] = Int(fields, "logo"), ["des"] = Str(fields, "des"), ["level"] = 1, ["rank"] = guilds.Count + 1, ["maxMemberNum"] = 20, ["lordGpId"] = Str(fields, "gpId"), ["members"] = new JsonArray(GuildMember(fields, 1)) };
 						guilds.Add(guild);
 						Player["guild"] = guild["id"].ToString();
 					}
@@ -57,10 +55,24 @@ namespace GameServer
 				case 23320: // the guilds the player applied to
 					reply["societys"] = SimpleGuilds(guilds, applies, g => applies.Any(a => a.ToString() == (string)g["id"]));
 					break;
-				case 23305: // apply
-					if (!applies.Any(a => a.ToString() == Str(fields, "societyId")))
-						applies.Add(Str(fields, "societyId"));
+				case 23305: // apply: a guild with no limit (applyLimitType 0) takes the player at once
+				{
+					JsonNode guild = guilds.FirstOrDefault(g => (string)g["id"] == Str(fields, "societyId"));
+					if (guild == null)
+						return SetSc(reply, 3010); // GUILD_ID_NOT_EXIST
+					if (Player["guild"] != null)
+						return SetSc(reply, 3003); // GUILD_ALREADY_JOIN_OTHER_GUILD
+					if (((JsonArray)guild["members"]).Count >= (int)guild["maxMemberNum"])
+						return SetSc(reply, 3004); // GUILD_MEMBER_NUM_LIMIT
+					if (guild["applyLimitType"] == null || (int)guild["applyLimitType"] == 0)
+					{
+						((JsonArray)guild["members"]).Add(GuildMember(fields, 3));
+						Player["guild"] = (string)guild["id"];
+					}
+					else if (!applies.Any(a => a.ToString() == (string)guild["id"]))
+						applies.Add((string)guild["id"]);
 					break;
+				}
 				case 23319: // cancel an application
 					foreach (JsonNode a in applies.Where(a => a.ToString() == Str(fields, "societyId")).ToList())
 						applies.Remove(a);
@@ -78,6 +90,13 @@ namespace GameServer
 					return false;
 			}
 			return true;
+		}
+
+		// The requesting player as a member of the given duty (1 president, 3 member).
+		static JsonObject GuildMember(JsonObject fields, int duty)
+		{
+			string gpId = Str(fields, "gpId");
+			return new JsonObject { ["gpId"] = gpId, ["type"] = duty, ["name"] = gpId.StartsWith("gp_") ? gpId.Substring(3) : gpId, ["level"] = 1, ["lastTime"] = 0 };
 		}
 
 		static bool SetSc(JsonObject reply, int sc)
