@@ -29,11 +29,12 @@ namespace GameServer
 		static readonly object lock_ = new object();
 		static readonly List<string> log_ = new List<string>();
 
-		/// <summary>Starts the server once (port 0 picks a free port) and returns its port.</summary>
+		/// <summary>Starts the server once (port 0 picks a free port) and returns its port; each call starts a new run from the starting player.</summary>
 		public static int Start(int port = 0)
 		{
 			lock (lock_)
 			{
+				player_ = null;
 				if (listener_ != null)
 					return port_;
 				listener_ = new TcpListener(IPAddress.Loopback, port);
@@ -192,11 +193,16 @@ namespace GameServer
 					string loginId = Str(fields, "loginId");
 					if (loginId.Length == 0 && Str(fields, "gpId").Length == 0)
 						return Error(1014); // NOT_EXISTS_ROW: no player for an empty id
-					JsonObject profile = new JsonObject();
+					JsonObject profile = (JsonObject)Player["profile"].DeepClone();
 					profile["gpId"] = "gp_" + (loginId.Length > 0 ? loginId : Str(fields, "gpId"));
 					profile["name"] = loginId;
-					profile["level"] = 1;
 					profile["areaId"] = Int(fields, "areaId");
+					profile["guidInfo"] = Player["guide"].DeepClone(); // tasks the player has ended; none for a new player, so the first guide task starts
+					profile["usedFishGameCount"] = Player["fish"]["usedFishGameCount"].DeepClone();
+					profile["boughtFishGameCount"] = Player["fish"]["boughtFishGameCount"].DeepClone();
+					reply["curEventStoryId"] = 1; // the festival (navigation 10092) is on for a week from the login
+					reply["eventStoryBeginTime"] = now - 60;
+					reply["eventStoryEndTime"] = now + 7 * 24 * 3600;
 					reply["exist"] = 1;
 					reply["gameProfile"] = profile;
 					break;
@@ -204,8 +210,15 @@ namespace GameServer
 				case 20001: // time sync / ping
 					reply["tc"] = now;
 					break;
-				case 301: // shop goods: none
-					reply["goods"] = new JsonArray();
+				case 21816: // the login's follow-ups: the player's bought counts, events and goods (mailbox, friends and blacklist: the social part)
+					reply["buyCount"] = 0;
+					reply["receJa"] = new JsonArray();
+					break;
+				case 23011:
+					reply["eventIds"] = new JsonArray();
+					break;
+				case 21802:
+					reply["boughtGoodIds"] = new JsonArray();
 					break;
 				case 306: // error log
 				case 308: // push token

@@ -1,0 +1,73 @@
+using System.Linq;
+using Base;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// Jobs 16 and 17: a new player's first guide task, and the festival's fishing game, from the main screen by taps.
+[Collection("net")]
+public class GuideJobTests
+{
+	const string FestivalBtn = "10092/opbtn_container/PreBaseTitle_Btn";
+
+	// As a typed line: once the object has been there a frame (its Start has hooked it), tap it.
+	static void Tap(string path)
+	{
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null));
+		PlayerLoop.RunFrame();
+		PlayerInput.Tap(path);
+	}
+
+	static bool Logged(string start)
+	{
+		return GameServerStandIn.GetLog().Any(l => l.StartsWith(start));
+	}
+
+	// Job 16: the main screen (TestSupport.EnterMainScreen) takes a new player through the first guide task by taps;
+	// its end is kept by the server, so the next login's profile leaves it done and no task starts again.
+	[Fact]
+	public void NewPlayerGuideTaskEndsAndStaysDone()
+	{
+		TestSupport.EnterMainScreen();
+		Assert.True(TestSupport.RunUntil(() => Logged("20010 ")));
+		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("20010 ") && l.Contains("\"guideId\":1"));
+
+		HTSceneManager.GetInstance().SyncBasicData();
+		Assert.True(TestSupport.RunUntil(() => GameServerStandIn.GetLog().Count(l => l.StartsWith("20002 ")) == 2));
+		TestSupport.RunUntil(() => false, 300);
+		Assert.True(GuideDataManager.GetInstance().GetTaskDataConfig(1).isEnd);
+		Assert.Null(GuideDataManager.GetInstance().GetNextTaskData());
+	}
+
+	// Job 17: festival, fishing panel, a run whose hit is followed through the bullet's and the net's triggers, the
+	// commit, and back on the main screen the score in the rank.
+	[Fact]
+	public void FishingRunIsCommittedAndRanked()
+	{
+		TestSupport.EnterMainScreen();
+		Tap(FestivalBtn);
+		Tap("fish_act_btn");
+		Assert.True(TestSupport.RunUntil(() => Logged("29112 ")));
+		Tap("start_catch_fish_btn");
+		Assert.True(TestSupport.RunUntil(() => FishManager.GetInstance() != null && FishManager.GetInstance().GetFishHolder().GetComponentInChildren<Fish>() != null));
+
+		Tap("FishPanel");
+		Transform tools = FishManager.GetInstance().GetToolHolder();
+		Collider fish = FishManager.GetInstance().GetFishHolder().GetComponentInChildren<Fish>().GetComponent<BoxCollider>();
+		tools.GetComponentInChildren<FishBullet>().OnTriggerEnter(fish);
+		tools.GetComponentInChildren<FishNet>().OnTriggerEnter(fish);
+		Assert.True(TestSupport.RunUntil(() => FishManager.GetInstance().GetFishInfo().GetScore() == 10));
+		for (int i = 0; i < 2; i++)
+		{
+			TestSupport.RunUntil(() => false, 600);
+			Tap("FishPanel");
+		}
+		Tap("confirmBtn");
+		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("29111 ") && l.Contains("\"score\":10"));
+
+		Tap(FestivalBtn);
+		Tap("fish_act_btn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("my_score_val")?.GetComponent<UILabel>().text == "10"));
+		Assert.Equal("1", PlayerInput.Find("my_rank_val").GetComponent<UILabel>().text);
+	}
+}
