@@ -29,6 +29,8 @@ public class GameModuleManager
     {
         modules_.Clear();
         isStopLoad_ = false;
+        // Once the modules' object is gone (the engine's objects all destroyed), behaviour-bound managers are made anew.
+        bool isNewRoot = root_ == null;
         foreach (Type type in typeof(IBaseManager).Assembly.GetTypes())
         {
             if (type.IsAbstract || !typeof(IBaseManager).IsAssignableFrom(type))
@@ -42,7 +44,7 @@ public class GameModuleManager
                 continue;
             }
             IBaseManager module = method.Invoke(null, null) as IBaseManager;
-            if (module == null && type.GetConstructor(new Type[] { typeof(LSharpBehavior) }) != null)
+            if ((module == null || isNewRoot) && type.GetConstructor(new Type[] { typeof(LSharpBehavior) }) != null)
             {
                 module = BaseBehavior.Create(CreateModuleObject(type.Name), type.FullName).GetController() as IBaseManager;
             }

@@ -96,7 +96,7 @@ namespace GameServer
 		static JsonObject GuildMember(JsonObject fields, int duty)
 		{
 			string gpId = Str(fields, "gpId");
-			return new JsonObject { ["gpId"] = gpId, ["type"] = duty, ["name"] = gpId.StartsWith("gp_") ? gpId.Substring(3) : gpId, ["level"] = 1, ["lastTime"] = 0 };
+			return new JsonObject { ["gpId"] = gpId, ["type"] = duty, ["name"] = gpId.StartsWith("gp_") ? gpId.Substring(3) : gpId, ["level"] = (int)Player["profile"]["level"], ["lastTime"] = 0 };
 		}
 
 		static bool SetSc(JsonObject reply, int sc)
