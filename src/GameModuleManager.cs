@@ -6,7 +6,8 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// The game's data modules: every IBaseManager with a static GetInstance or instance. PreLoad collects them,
+/// The game's data modules: every IBaseManager with a static GetInstance or instance. PreLoad collects them
+/// (a module built on an LSharpBehavior is built anew each load, as the bundle init has dropped its listeners),
 /// LoadConfigs runs their Init one after another with progress in percent, and UnLoad clears
 /// them. PreUnLoad stops a LoadConfigs still running.
 /// </summary>
@@ -29,8 +30,6 @@ public class GameModuleManager
     {
         modules_.Clear();
         isStopLoad_ = false;
-        // Once the modules' object is gone (the engine's objects all destroyed), behaviour-bound managers are made anew.
-        bool isNewRoot = root_ == null;
         foreach (Type type in typeof(IBaseManager).Assembly.GetTypes())
         {
             if (type.IsAbstract || !typeof(IBaseManager).IsAssignableFrom(type))
@@ -44,7 +43,7 @@ public class GameModuleManager
                 continue;
             }
             IBaseManager module = method.Invoke(null, null) as IBaseManager;
-            if ((module == null || isNewRoot) && type.GetConstructor(new Type[] { typeof(LSharpBehavior) }) != null)
+            if (type.GetConstructor(new Type[] { typeof(LSharpBehavior) }) != null)
             {
                 module = BaseBehavior.Create(CreateModuleObject(type.Name), type.FullName).GetController() as IBaseManager;
             }

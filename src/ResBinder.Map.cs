@@ -16,6 +16,7 @@ public static partial class ResBinder
 		m_mapData["basemailknapsackitem"] = new ResBinderManage.ResConfig("basemailknapsackitem", "Views/Social/BaseMailKnapsackItem", ".prefab");
 		m_mapData["basenonameknapsackitem"] = new ResBinderManage.ResConfig("basenonameknapsackitem", "Views/Store/BaseNoNameKnapsackItem", ".prefab");
 		m_mapData["basepanel"] = new ResBinderManage.ResConfig("basepanel", "Views/Base/BasePanel", ".prefab");
+		m_mapData["battle_lose_panel"] = new ResBinderManage.ResConfig("battle_lose_panel", "Views/Battle/battle_lose_panel", ".prefab");
 		m_mapData["battle_panel"] = new ResBinderManage.ResConfig("battle_panel", "Views/Battle/battle_panel", ".prefab");
 		m_mapData["battle_win_panel"] = new ResBinderManage.ResConfig("battle_win_panel", "Views/Battle/battle_win_panel", ".prefab");
 		m_mapData["bottombasepanel"] = new ResBinderManage.ResConfig("bottombasepanel", "Views/Base/BottomBasePanel", ".prefab");
@@ -25,6 +26,8 @@ public static partial class ResBinder
 		m_mapData["confirmdlg"] = new ResBinderManage.ResConfig("confirmdlg", "GUI/Base/ConfirmDlg", ".prefab");
 		m_mapData["currencyshow_obj"] = new ResBinderManage.ResConfig("currencyshow_obj", "Views/Store/CurrencyShow_Obj", ".prefab");
 		m_mapData["currencyshowitem_obj"] = new ResBinderManage.ResConfig("currencyshowitem_obj", "Views/Store/CurrencyShowItem_Obj", ".prefab");
+		m_mapData["darkcavepanel"] = new ResBinderManage.ResConfig("darkcavepanel", "Views/World/DarkCavePanel", ".prefab");
+		m_mapData["denglurenw_effect"] = new ResBinderManage.ResConfig("denglurenw_effect", "Views/Social/denglurenw_effect", ".prefab");
 		m_mapData["eidolon_info_advance_tab_content"] = new ResBinderManage.ResConfig("eidolon_info_advance_tab_content", "Views/Hero/eidolon_info_advance_tab_content", ".prefab");
 		m_mapData["eidolon_info_detail_tab_content"] = new ResBinderManage.ResConfig("eidolon_info_detail_tab_content", "Views/Hero/eidolon_info_detail_tab_content", ".prefab");
 		m_mapData["eidolonpromotepanel"] = new ResBinderManage.ResConfig("eidolonpromotepanel", "Views/Hero/EidolonPromotePanel", ".prefab");
@@ -69,11 +72,14 @@ public static partial class ResBinder
 		m_mapData["naturerestrain"] = new ResBinderManage.ResConfig("naturerestrain", "Views/Hero/NatureRestrain", ".prefab");
 		m_mapData["newcosttipdialog"] = new ResBinderManage.ResConfig("newcosttipdialog", "Views/Social/NewCostTipDialog", ".prefab");
 		m_mapData["newguide_dialog"] = new ResBinderManage.ResConfig("newguide_dialog", "Views/Guide/NewGuide_Dialog", ".prefab");
+		m_mapData["noticeweakpanel"] = new ResBinderManage.ResConfig("noticeweakpanel", "Views/Social/NoticeWeakPanel", ".prefab");
 		m_mapData["openactivitynormal"] = new ResBinderManage.ResConfig("openactivitynormal", "Views/Store/OpenActivityNormal", ".prefab");
 		m_mapData["panel_newguide"] = new ResBinderManage.ResConfig("panel_newguide", "Views/Guide/Panel_NewGuide", ".prefab");
 		m_mapData["player70024"] = new ResBinderManage.ResConfig("player70024", "Views/Battle/player70024", ".prefab");
 		m_mapData["preopbtn_obj"] = new ResBinderManage.ResConfig("preopbtn_obj", "Views/Base/PreOpBtn_Obj", ".prefab");
 		m_mapData["preproplisttable"] = new ResBinderManage.ResConfig("preproplisttable", "Views/Hero/PrePropListTable", ".prefab");
+		m_mapData["pvpbattleendobj"] = new ResBinderManage.ResConfig("pvpbattleendobj", "Views/Social/PvpBattleEndObj", ".prefab");
+		m_mapData["pvpbattleendpanel"] = new ResBinderManage.ResConfig("pvpbattleendpanel", "Views/Social/pvpBattleEndPanel", ".prefab");
 		m_mapData["rewardtippanel"] = new ResBinderManage.ResConfig("rewardtippanel", "Views/Social/RewardTipPanel", ".prefab");
 		m_mapData["shopestonepanel"] = new ResBinderManage.ResConfig("shopestonepanel", "Views/Store/ShopEStonePanel", ".prefab");
 		m_mapData["signinpanel"] = new ResBinderManage.ResConfig("signinpanel", "Views/Store/SignInPanel", ".prefab");
