@@ -54,6 +54,12 @@ public static partial class ResBinder
 		m_mapData["gamebundleloadpanel"] = new ResBinderManage.ResConfig("gamebundleloadpanel", "GameBundleLoadPanel", ".prefab");
 		m_mapData["gamemoduleloadpanel"] = new ResBinderManage.ResConfig("gamemoduleloadpanel", "Views/Login/GameModuleLoadPanel", ".prefab");
 		m_mapData["guide_view_point"] = new ResBinderManage.ResConfig("guide_view_point", "Views/Guide/guide_view_point", ".prefab");
+		m_mapData["guildbodymodule"] = new ResBinderManage.ResConfig("guildbodymodule", "Views/Guild/GuildBodyModule", ".prefab");
+		m_mapData["guildcreatepanel"] = new ResBinderManage.ResConfig("guildcreatepanel", "Views/Guild/GuildCreatePanel", ".prefab");
+		m_mapData["guildinfopanel"] = new ResBinderManage.ResConfig("guildinfopanel", "Views/Guild/GuildInfoPanel", ".prefab");
+		m_mapData["guildjudgepanel"] = new ResBinderManage.ResConfig("guildjudgepanel", "Views/Guild/GuildJudgePanel", ".prefab");
+		m_mapData["guildmainpanel"] = new ResBinderManage.ResConfig("guildmainpanel", "Views/Guild/GuildMainPanel", ".prefab");
+		m_mapData["guildpanel"] = new ResBinderManage.ResConfig("guildpanel", "Views/Guild/GuildPanel", ".prefab");
 		m_mapData["heroinfo_rightdetail_obj"] = new ResBinderManage.ResConfig("heroinfo_rightdetail_obj", "Views/Hero/HeroInfo_RightDetail_Obj", ".prefab");
 		m_mapData["heropropweaktip"] = new ResBinderManage.ResConfig("heropropweaktip", "Views/Hero/HeroPropWeakTip", ".prefab");
 		m_mapData["infodlg"] = new ResBinderManage.ResConfig("infodlg", "GUI/Base/InfoDlg", ".prefab");
@@ -62,8 +68,10 @@ public static partial class ResBinder
 		m_mapData["lineup_eidolon_quality_icon"] = new ResBinderManage.ResConfig("lineup_eidolon_quality_icon", "Views/Hero/Lineup_Eidolon_quality_icon", ".prefab");
 		m_mapData["lineupeidolonobj"] = new ResBinderManage.ResConfig("lineupeidolonobj", "Views/Hero/LineupEidolonObj", ".prefab");
 		m_mapData["lineuppanel"] = new ResBinderManage.ResConfig("lineuppanel", "Views/Hero/LineupPanel", ".prefab");
+		m_mapData["list_is_null_tip_obj"] = new ResBinderManage.ResConfig("list_is_null_tip_obj", "Views/Guild/list_is_null_tip_obj", ".prefab");
 		m_mapData["loadingmasklayer"] = new ResBinderManage.ResConfig("loadingmasklayer", "Prefab/LoadingMaskLayer", ".prefab");
 		m_mapData["mailpanel"] = new ResBinderManage.ResConfig("mailpanel", "Views/Social/MailPanel", ".prefab");
+		m_mapData["minipanelobj"] = new ResBinderManage.ResConfig("minipanelobj", "Views/Guild/miniPanelobj", ".prefab");
 		m_mapData["naturerestrain"] = new ResBinderManage.ResConfig("naturerestrain", "Views/Hero/NatureRestrain", ".prefab");
 		m_mapData["newcosttipdialog"] = new ResBinderManage.ResConfig("newcosttipdialog", "Views/Social/NewCostTipDialog", ".prefab");
 		m_mapData["newguide_dialog"] = new ResBinderManage.ResConfig("newguide_dialog", "Views/Guide/NewGuide_Dialog", ".prefab");

@@ -192,7 +192,7 @@ namespace GameServer
 					break;
 				}
 				default:
-					return false;
+					return AnswerGuild(code, fields, reply);
 			}
 			return true;
 		}
