@@ -15,21 +15,13 @@ static class NetTestSupport
 		return port;
 	}
 
+	// The startup scene's managers, as the program makes them.
 	public static void CreateManagers()
 	{
 		if (SocketManager.GetInstance() == null)
 		{
-			GameObject go = new GameObject("Managers");
-			go.SetActive(false);
-			go.AddComponent<ApplicationManager>();
-			go.AddComponent<SessionManager>();
-			go.AddComponent<GamePlatform>();
-			go.AddComponent<HTSceneManager>();
-			go.AddComponent<GameManager>();
-			go.AddComponent<SocketManager>();
-			go.AddComponent<PlayerInfo>();
-			go.AddComponent<SeekletManager>().ysArray = new SeekletManager.SeekletPair[] { new SeekletManager.SeekletPair { keyName = "cryptSign", value = "stand-in" } };
-			go.SetActive(true);
+			PlayerLoop.Reset();
+			Program.CreateStartupScene();
 			PlayerLoop.RunFrame();
 		}
 	}
