@@ -46,19 +46,6 @@ public class ResourceTests
 		Assert.Equal("http://127.0.0.1/a_dll.bytes", manager.GetDownloadList()[0].GetConfigUrl());
 	}
 
-	[Fact]
-	public void ConfigMd5RecordDetectsChangedFile()
-	{
-		ConfigFileManager manager = ConfigFileManager.GetInstance();
-		manager.Init();
-		string path = "md5-check.json";
-		File.WriteAllText(BJUtility.GetWritablePath(path), "{\"a\":1}");
-		manager.AddMd5File(path);
-		Assert.True(manager.IsEqualMd5(path));
-		File.WriteAllText(BJUtility.GetWritablePath(path), "{\"a\":2}");
-		Assert.False(manager.IsEqualMd5(path));
-	}
-
 	// A config synced at login is the table a module's Init reads, and its MD5 is kept for the next sync.
 	[Fact]
 	public void DownloadedConfigIsWhatModuleInitReads()

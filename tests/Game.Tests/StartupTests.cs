@@ -8,9 +8,7 @@ public class StartupTests
 	[Fact]
 	public void StartReachesDestroyStartupScene()
 	{
-		PlayerLoop.Reset();
-		NetTestSupport.StartServer();
-		Program.CreateStartupScene();
+		TestSupport.StartFresh();
 		List<string> logs = new List<string>();
 		Application.LogCallback callback = (condition, stack, type) => logs.Add(condition);
 		Application.logMessageReceived += callback;
