@@ -27,6 +27,7 @@ public static partial class ResBinder
 		m_mapData["currencyshow_obj"] = new ResBinderManage.ResConfig("currencyshow_obj", "Views/Store/CurrencyShow_Obj", ".prefab");
 		m_mapData["currencyshowitem_obj"] = new ResBinderManage.ResConfig("currencyshowitem_obj", "Views/Store/CurrencyShowItem_Obj", ".prefab");
 		m_mapData["darkcavepanel"] = new ResBinderManage.ResConfig("darkcavepanel", "Views/World/DarkCavePanel", ".prefab");
+		m_mapData["deletemailconfirmpanel"] = new ResBinderManage.ResConfig("deletemailconfirmpanel", "Views/Social/DeleteMailConfirmPanel", ".prefab");
 		m_mapData["denglurenw_effect"] = new ResBinderManage.ResConfig("denglurenw_effect", "Views/Social/denglurenw_effect", ".prefab");
 		m_mapData["eidolon_info_advance_tab_content"] = new ResBinderManage.ResConfig("eidolon_info_advance_tab_content", "Views/Hero/eidolon_info_advance_tab_content", ".prefab");
 		m_mapData["eidolon_info_detail_tab_content"] = new ResBinderManage.ResConfig("eidolon_info_detail_tab_content", "Views/Hero/eidolon_info_detail_tab_content", ".prefab");

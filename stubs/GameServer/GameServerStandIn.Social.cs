@@ -73,6 +73,40 @@ namespace GameServer
 						item["currentNum"] = (int)item["num"];
 					break;
 				}
+				case 22107: // take every attachment not yet taken
+				{
+					JsonArray taken = new JsonArray();
+					foreach (JsonNode mail in Player["mails"].AsArray())
+					{
+						if ((int)mail["isRecv"] == 1 || mail["rewardInfo"].AsArray().Count == 0)
+							continue;
+						mail["isRecv"] = 1;
+						foreach (JsonNode item in mail["rewardInfo"].AsArray())
+						{
+							JsonNode entry = item.DeepClone();
+							entry["currentNum"] = (int)item["num"];
+							taken.Add(entry);
+						}
+					}
+					if (taken.Count == 0)
+						return Error4501(reply);
+					reply["rewardInfo"] = taken;
+					break;
+				}
+				case 22108: // delete the tab's mails (2 system, 3 personal) that are read, or all with delNoRead, but none with an attachment left to take
+				{
+					int tab = Int(fields, "type");
+					JsonArray mails = Player["mails"].AsArray();
+					for (int i = mails.Count - 1; i >= 0; i--)
+					{
+						int type = (int)mails[i]["type"];
+						bool inTab = tab == 3 ? type <= 1000 : tab == 2 && type > 1000 && type <= 3000;
+						bool untaken = (int)mails[i]["isRecv"] == 0 && mails[i]["rewardInfo"].AsArray().Count > 0;
+						if (inTab && !untaken && ((int)mails[i]["isRead"] == 1 || Int(fields, "delNoRead") == 1))
+							mails.RemoveAt(i);
+					}
+					break;
+				}
 				case 22104: // delete
 					foreach (JsonNode id in fields["msgIds"]?.AsArray() ?? new JsonArray())
 						Player["mails"].AsArray().Remove(FindMail(id.ToString()));
