@@ -31,11 +31,14 @@ public static partial class ResBinder
 		m_mapData["denglurenw_effect"] = new ResBinderManage.ResConfig("denglurenw_effect", "Views/Social/denglurenw_effect", ".prefab");
 		m_mapData["eidolon_info_advance_tab_content"] = new ResBinderManage.ResConfig("eidolon_info_advance_tab_content", "Views/Hero/eidolon_info_advance_tab_content", ".prefab");
 		m_mapData["eidolon_info_detail_tab_content"] = new ResBinderManage.ResConfig("eidolon_info_detail_tab_content", "Views/Hero/eidolon_info_detail_tab_content", ".prefab");
+		m_mapData["eidolonequiplistpanel"] = new ResBinderManage.ResConfig("eidolonequiplistpanel", "Views/Hero/EidolonEquipListPanel", ".prefab");
 		m_mapData["eidolonpromotepanel"] = new ResBinderManage.ResConfig("eidolonpromotepanel", "Views/Hero/EidolonPromotePanel", ".prefab");
 		m_mapData["embattleselectsign"] = new ResBinderManage.ResConfig("embattleselectsign", "Views/Hero/EmbattleSelectSign", ".prefab");
 		m_mapData["embattleuipanel"] = new ResBinderManage.ResConfig("embattleuipanel", "Views/Hero/EmbattleUIPanel", ".prefab");
 		m_mapData["equipment_view_item"] = new ResBinderManage.ResConfig("equipment_view_item", "Views/Hero/Equipment_View_Item", ".prefab");
 		m_mapData["equipmentmodel"] = new ResBinderManage.ResConfig("equipmentmodel", "Views/Hero/EquipmentModel", ".prefab");
+		m_mapData["fashionlistpanel"] = new ResBinderManage.ResConfig("fashionlistpanel", "Views/Hero/FashionListPanel", ".prefab");
+		m_mapData["fashionmainpanel"] = new ResBinderManage.ResConfig("fashionmainpanel", "Views/Hero/FashionMainPanel", ".prefab");
 		m_mapData["fishbullet"] = new ResBinderManage.ResConfig("fishbullet", "Views/Fish/FishBullet", ".prefab");
 		m_mapData["fishcointip"] = new ResBinderManage.ResConfig("fishcointip", "Views/Fish/FishCoinTip", ".prefab");
 		m_mapData["fishgroup1"] = new ResBinderManage.ResConfig("fishgroup1", "Views/Fish/FishGroup1", ".prefab");
@@ -52,6 +55,12 @@ public static partial class ResBinder
 		m_mapData["gamebundleloadpanel"] = new ResBinderManage.ResConfig("gamebundleloadpanel", "GameBundleLoadPanel", ".prefab");
 		m_mapData["gamemoduleloadpanel"] = new ResBinderManage.ResConfig("gamemoduleloadpanel", "Views/Login/GameModuleLoadPanel", ".prefab");
 		m_mapData["guide_view_point"] = new ResBinderManage.ResConfig("guide_view_point", "Views/Guide/guide_view_point", ".prefab");
+		m_mapData["guildbodymodule"] = new ResBinderManage.ResConfig("guildbodymodule", "Views/Guild/GuildBodyModule", ".prefab");
+		m_mapData["guildcreatepanel"] = new ResBinderManage.ResConfig("guildcreatepanel", "Views/Guild/GuildCreatePanel", ".prefab");
+		m_mapData["guildinfopanel"] = new ResBinderManage.ResConfig("guildinfopanel", "Views/Guild/GuildInfoPanel", ".prefab");
+		m_mapData["guildjudgepanel"] = new ResBinderManage.ResConfig("guildjudgepanel", "Views/Guild/GuildJudgePanel", ".prefab");
+		m_mapData["guildmainpanel"] = new ResBinderManage.ResConfig("guildmainpanel", "Views/Guild/GuildMainPanel", ".prefab");
+		m_mapData["guildpanel"] = new ResBinderManage.ResConfig("guildpanel", "Views/Guild/GuildPanel", ".prefab");
 		m_mapData["heroinfo_rightdetail_obj"] = new ResBinderManage.ResConfig("heroinfo_rightdetail_obj", "Views/Hero/HeroInfo_RightDetail_Obj", ".prefab");
 		m_mapData["heropropweaktip"] = new ResBinderManage.ResConfig("heropropweaktip", "Views/Hero/HeroPropWeakTip", ".prefab");
 		m_mapData["infodlg"] = new ResBinderManage.ResConfig("infodlg", "GUI/Base/InfoDlg", ".prefab");
@@ -60,14 +69,19 @@ public static partial class ResBinder
 		m_mapData["lineup_eidolon_quality_icon"] = new ResBinderManage.ResConfig("lineup_eidolon_quality_icon", "Views/Hero/Lineup_Eidolon_quality_icon", ".prefab");
 		m_mapData["lineupeidolonobj"] = new ResBinderManage.ResConfig("lineupeidolonobj", "Views/Hero/LineupEidolonObj", ".prefab");
 		m_mapData["lineuppanel"] = new ResBinderManage.ResConfig("lineuppanel", "Views/Hero/LineupPanel", ".prefab");
+		m_mapData["list_is_null_tip_obj"] = new ResBinderManage.ResConfig("list_is_null_tip_obj", "Views/Guild/list_is_null_tip_obj", ".prefab");
 		m_mapData["loadingmasklayer"] = new ResBinderManage.ResConfig("loadingmasklayer", "Prefab/LoadingMaskLayer", ".prefab");
 		m_mapData["mailpanel"] = new ResBinderManage.ResConfig("mailpanel", "Views/Social/MailPanel", ".prefab");
+		m_mapData["minipanelobj"] = new ResBinderManage.ResConfig("minipanelobj", "Views/Guild/miniPanelobj", ".prefab");
 		m_mapData["naturerestrain"] = new ResBinderManage.ResConfig("naturerestrain", "Views/Hero/NatureRestrain", ".prefab");
 		m_mapData["newcosttipdialog"] = new ResBinderManage.ResConfig("newcosttipdialog", "Views/Social/NewCostTipDialog", ".prefab");
 		m_mapData["newguide_dialog"] = new ResBinderManage.ResConfig("newguide_dialog", "Views/Guide/NewGuide_Dialog", ".prefab");
+		m_mapData["nightmarelevelpanel"] = new ResBinderManage.ResConfig("nightmarelevelpanel", "Views/World/NightmareLevelPanel", ".prefab");
+		m_mapData["nightmarepanel"] = new ResBinderManage.ResConfig("nightmarepanel", "Views/World/NightmarePanel", ".prefab");
 		m_mapData["noticeweakpanel"] = new ResBinderManage.ResConfig("noticeweakpanel", "Views/Social/NoticeWeakPanel", ".prefab");
 		m_mapData["openactivitynormal"] = new ResBinderManage.ResConfig("openactivitynormal", "Views/Store/OpenActivityNormal", ".prefab");
 		m_mapData["panel_newguide"] = new ResBinderManage.ResConfig("panel_newguide", "Views/Guide/Panel_NewGuide", ".prefab");
+		m_mapData["player1"] = new ResBinderManage.ResConfig("player1", "Views/Hero/player1", ".prefab");
 		m_mapData["player70024"] = new ResBinderManage.ResConfig("player70024", "Views/Battle/player70024", ".prefab");
 		m_mapData["preopbtn_obj"] = new ResBinderManage.ResConfig("preopbtn_obj", "Views/Base/PreOpBtn_Obj", ".prefab");
 		m_mapData["preproplisttable"] = new ResBinderManage.ResConfig("preproplisttable", "Views/Hero/PrePropListTable", ".prefab");
@@ -76,6 +90,7 @@ public static partial class ResBinder
 		m_mapData["rewardtippanel"] = new ResBinderManage.ResConfig("rewardtippanel", "Views/Social/RewardTipPanel", ".prefab");
 		m_mapData["shopestonepanel"] = new ResBinderManage.ResConfig("shopestonepanel", "Views/Store/ShopEStonePanel", ".prefab");
 		m_mapData["signinpanel"] = new ResBinderManage.ResConfig("signinpanel", "Views/Store/SignInPanel", ".prefab");
+		m_mapData["store_nor_content_panel"] = new ResBinderManage.ResConfig("store_nor_content_panel", "Views/Store/store_nor_content_panel", ".prefab");
 		m_mapData["storepanel"] = new ResBinderManage.ResConfig("storepanel", "Views/Store/StorePanel", ".prefab");
 		m_mapData["story_node_effect"] = new ResBinderManage.ResConfig("story_node_effect", "Views/World/story_node_effect", ".prefab");
 		m_mapData["storybattleendobj"] = new ResBinderManage.ResConfig("storybattleendobj", "Views/Battle/StoryBattleEndObj", ".prefab");
@@ -93,5 +108,6 @@ public static partial class ResBinder
 		m_mapData["weaktippanel"] = new ResBinderManage.ResConfig("weaktippanel", "Views/Base/WeakTipPanel", ".prefab");
 		m_mapData["writemailpanel"] = new ResBinderManage.ResConfig("writemailpanel", "Views/Social/WriteMailPanel", ".prefab");
 		m_mapData["yxshengji_effect"] = new ResBinderManage.ResConfig("yxshengji_effect", "Views/Hero/yxshengji_effect", ".prefab");
+		m_mapData["zuanshi_itemicon_effect"] = new ResBinderManage.ResConfig("zuanshi_itemicon_effect", "Views/Store/zuanshi_itemICON_effect", ".prefab");
 	}
 }

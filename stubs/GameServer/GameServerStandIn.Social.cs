@@ -226,7 +226,7 @@ namespace GameServer
 					break;
 				}
 				default:
-					return false;
+					return AnswerGuild(code, fields, reply);
 			}
 			return true;
 		}

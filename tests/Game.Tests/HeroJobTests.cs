@@ -6,17 +6,9 @@ using Xunit;
 [Collection("net")]
 public class HeroJobTests
 {
-	static void Tap(string path)
+	static void Shows(string path, string text)
 	{
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null), path);
-		TestSupport.RunUntil(() => false, 100);
-		PlayerInput.Tap(path);
-	}
-
-	static string Label(string path)
-	{
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null), path);
-		return PlayerInput.Find(path).GetComponent<UILabel>().text;
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path)?.GetComponent<UILabel>().text == text), path + ": " + text);
 	}
 
 	static int Sent(short code)
@@ -30,23 +22,53 @@ public class HeroJobTests
 	public void LineupShowsHeroAndTeamSetUpSavesDragon()
 	{
 		TestSupport.EnterMainScreen();
-		Tap("10005/opbtn_container/PreBaseTitle_Btn");
-		Assert.Equal("3", Label("LineupPanel/1/lineup_player_item_level"));
+		TestSupport.Tap("10005/opbtn_container/PreBaseTitle_Btn");
+		Shows("LineupPanel/1/lineup_player_item_level", "3");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EquipmentGrid/4") != null));
 
-		Tap("EmBattleBtn");
-		Tap("embattle_dragon_current_obj");
-		Tap("embattle_dragon_obj71001");
+		TestSupport.Tap("EmBattleBtn");
+		TestSupport.Tap("embattle_dragon_current_obj");
+		TestSupport.Tap("embattle_dragon_obj71001");
 		int saves = Sent(25103);
-		Tap("stand_close");
+		TestSupport.Tap("stand_close");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EmbattleUIPanel") == null));
 		Assert.True(Sent(25103) > saves);
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25103 ") && l.Contains("\"dragonId\":71001") && l.Contains("\"team\":[1,70001,0,0,0,0]"));
 
-		Tap("EmBattleBtn");
+		TestSupport.Tap("EmBattleBtn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("embattle_current_sprite")?.GetComponent<UISprite>().spriteName == "71001"));
-		Tap("stand_close");
+		TestSupport.Tap("stand_close");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EmbattleUIPanel") == null, 500));
+	}
+
+	// Job 9: a tap on the hero's empty nest offers the bag's piece; putting it on (25001) shows it in
+	// the nest and closes the list.
+	[Fact]
+	public void EquipPutsOnPieceFromBag()
+	{
+		TestSupport.EnterMainScreen();
+		TestSupport.Tap("10005/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap("EquipmentGrid/1");
+		Shows("common_standpremultiitem_grid/0/item_icon/knapsack_item_name_lab", "knapsack_item_800101");
+		TestSupport.Tap("common_standpremultiitem_grid/0/up_btn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EidolonEquipListPanel") == null));
+		Shows("EquipmentGrid/1/HeroInfo_PuteEquipName", "knapsack_item_800101");
+		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25001 ") && l.Contains("\"charactorId\":1") && l.Contains("\"id\":\"e1\""));
+	}
+
+	// Job 9: fashion: the owned fashion is dressed from the list (25020) and shows as worn.
+	[Fact]
+	public void FashionDressedShowsWorn()
+	{
+		TestSupport.EnterMainScreen();
+		TestSupport.Tap("10099/opbtn_container/PreBaseTitle_Btn");
+		Shows("fashion_detail_site/knapsack_item_name_lab", "none_desc");
+		TestSupport.Tap("fashion_dress_btn");
+		Shows("fashion_item_detail_objs/fashion_item_dress_btn_lab", "hero_equipment_tip_putBtn");
+		TestSupport.Tap("fashion_item_dress_btn_sprite");
+		Shows("fashion_item_detail_objs/fashion_item_dress_btn_lab", "hero_equipment_tip_offBtn");
+		Assert.True(PlayerInput.Find("fashion_list_grid/fashion_item(Clone)/fashion_dress_sign").activeInHierarchy);
+		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25020 ") && l.Contains("\"fashionIds\":[830001]"));
 	}
 
 	// Job 10: an exp item raises the eidolon's level (21116); with none left the code's own tip shows
@@ -55,30 +77,30 @@ public class HeroJobTests
 	public void EidolonLevelAndStarRise()
 	{
 		TestSupport.EnterMainScreen();
-		Tap("10004/opbtn_container/PreBaseTitle_Btn");
-		Tap("awake_bottom_grid/70001");
-		Assert.Equal("LV.1", Label("eidolon_info_detail_tab_content/CurLevel"));
-		Tap("eidolon_info_exp_one_btn");
-		Assert.True(TestSupport.RunUntil(() => Label("eidolon_info_detail_tab_content/CurLevel") == "LV.2"));
-		Assert.Equal("0", Label("use_exp_item_obj1/item_num_label"));
+		TestSupport.Tap("10004/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap("awake_bottom_grid/70001");
+		Shows("eidolon_info_detail_tab_content/CurLevel", "LV.1");
+		TestSupport.Tap("eidolon_info_exp_one_btn");
+		Shows("eidolon_info_detail_tab_content/CurLevel", "LV.2");
+		Shows("use_exp_item_obj1/item_num_label", "0");
 
 		int sent = Sent(21116);
-		Tap("eidolon_info_exp_one_btn");
+		TestSupport.Tap("eidolon_info_exp_one_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("WeakTipPanel") != null));
-		Assert.Equal("no_enough_props", Label("WeakTipPanel/weaktip_text_label"));
+		Shows("WeakTipPanel/weaktip_text_label", "no_enough_props");
 		Assert.Equal(sent, Sent(21116));
 
-		Tap("rising_star_btn");
-		Tap("eidolon_info_advance_button");
+		TestSupport.Tap("rising_star_btn");
+		TestSupport.Tap("eidolon_info_advance_button");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("base_eidolon_info_panel") != null));
-		Assert.Equal("bqx|bqx|", Label("EidolonPromotePanel/eidolon_info_star_Label_icon"));
+		Shows("EidolonPromotePanel/eidolon_info_star_Label_icon", "bqx|bqx|");
 
-		Tap("eidolon_info_exit_btn");
+		TestSupport.Tap("eidolon_info_exit_btn");
 		int heroStars = Sent(25003);
-		Tap("awake_bottom_grid/0");
-		Tap("eidolon_info_advance_button");
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("base_eidolon_info_panel/eidolonInfo_GridVal_Label")?.GetComponent<UILabel>().text == "3"));
-		Assert.Equal("bqx|bqx|", Label("base_eidolon_info_panel/eidolon_info_star_Label_icon"));
+		TestSupport.Tap("awake_bottom_grid/0");
+		TestSupport.Tap("eidolon_info_advance_button");
+		Shows("base_eidolon_info_panel/eidolonInfo_GridVal_Label", "3");
+		Shows("base_eidolon_info_panel/eidolon_info_star_Label_icon", "bqx|bqx|");
 		Assert.Equal(heroStars + 1, Sent(25003));
 	}
 }

@@ -1,0 +1,57 @@
+using System.Linq;
+using Base;
+using UnityEngine;
+using Xunit;
+
+[Collection("net")]
+public class GuildJobTests
+{
+	const string GuildBtn = "10026/opbtn_container/PreBaseTitle_Btn";
+
+	// A typed line: it waits for its object, a frame on, then taps; the frames after it settle.
+	static void Tap(string path)
+	{
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null), path);
+		TestSupport.RunUntil(() => false, 300);
+		PlayerInput.Tap(path);
+		TestSupport.RunUntil(() => false, 500);
+	}
+
+	static string Text(string path)
+	{
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null), path);
+		return PlayerInput.Find(path).GetComponent<UILabel>().text;
+	}
+
+	// Job 11: the guild list (ranks, applications), a guild created, its main screen, and its member list with the
+	// player as president.
+	[Fact]
+	public void GuildCreatedWithThePlayerAsPresident()
+	{
+		TestSupport.EnterMainScreen();
+		Tap(GuildBtn);
+		Tap("GuildPanel/guild_listtab_go");
+		Assert.Equal("g1", PlayerInput.Find("guild_ranklist_endlesslist").GetComponentsInChildren<UILabel>().First(l => l.name == "guild_name_label").text);
+		Tap("GuildPanel/guild_applylisttab_go");
+		Tap("guild_createguild_btn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Type("guild_nameinput_input", "mine")));
+		Tap("guild_create_btn");
+		Tap("GuildBodyModule");
+		Tap("guild_membertab_go");
+		Assert.Equal(PlayerInfo.GetInstance().GetName(), Text("pre_guild_item(Clone)/1/guild_member_name_label"));
+		Assert.Equal(GuildCommonFunc.GetDutyStringFromDuty(GuildDuty.GUILD_DUTY_PRESIDENT), Text("pre_guild_item(Clone)/1/guild_member_duty_label"));
+	}
+
+	// The harmless mistake: a name no guild has gets the server's not-found status, the code's no_suck_guild tip,
+	// and the guild list stays.
+	[Fact]
+	public void SearchingANameNoGuildHasTipsAndStays()
+	{
+		TestSupport.EnterMainScreen();
+		Tap(GuildBtn);
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Type("guild_find_input", "nobody")));
+		PlayerInput.Tap("guild_findguild_btn");
+		Assert.Equal(LanguageManager.GetInstance().GetText(GuildLanguageString.GetInstance().no_suck_guild), Text("weaktip_text_label"));
+		Assert.NotNull(PlayerInput.Find("GuildPanel"));
+	}
+}
