@@ -60,16 +60,19 @@ public class SocialJobTests
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("rightDialogItem(Clone)/msgLabel")?.GetComponentInChildren<UILabel>().text == "hello"));
 	}
 
-	// Job 12, chat: the chat opened as the mini chat strip's entrance opens it (MiniChatController.OnClickedEntrance),
-	// a world line sent shows in the channel.
+	// Job 12, chat: the guild's mini chat strip opens the chat (MiniChatController.OnClickedEntrance, ChatManager.ChatInit),
+	// a line sent shows in the channel.
 	[Fact]
 	public void ChatLineShowsInChannel()
 	{
 		TestSupport.EnterMainScreen();
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(MailBtn) != null));
-		EventNotificationCenter.GetInstance().Broadcast<SystemDelegate.VoidDelegate, ChatType, bool>("LoadChat", null, ChatType.World, false);
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("chat_bottom_input") != null));
-		Assert.True(PlayerInput.Type("chat_bottom_input", "hello"));
+		TestSupport.Tap("10026/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap("GuildPanel/guild_applylisttab_go");
+		TestSupport.Tap("guild_createguild_btn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Type("guild_nameinput_input", "mine")));
+		TestSupport.Tap("guild_create_btn");
+		TestSupport.Tap("chatEnterCollider");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Type("chat_bottom_input", "hello")));
 		TestSupport.Tap("chat_send_btn");
 		Assert.True(TestSupport.RunUntil(() => System.Array.Exists(PlayerInput.Find("ChatPanel/Table").GetComponentsInChildren<UILabel>(), l => l.text == "hello")));
 	}
