@@ -46,7 +46,8 @@ namespace GameServer
 				case 22101: // the mailbox
 					reply["msgs"] = Player["mails"].DeepClone();
 					break;
-				case 22105: // new mail: none since the mailbox was loaded
+				case 22105: // new mail: the mailbox as it stands (what the client has is skipped)
+					reply["msgs"] = Player["mails"].DeepClone();
 					break;
 				case 22103: // read
 				{

@@ -29,9 +29,7 @@ public class SocialJobTests
 		TestSupport.RunUntil(() => false, 500);
 		Assert.True(MailDot());
 		TestSupport.Tap(MailBtn);
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("MailPanel/Grid")?.transform.childCount > 1));
-		// The mail row: named mail_item_obj0 when the list is first made, mail_item0 once it is refreshed.
-		TestSupport.Tap("Grid/" + PlayerInput.Find("MailPanel/Grid").transform.GetChild(1).name);
+		TestSupport.Tap("mail_item0");
 		Assert.True(TestSupport.RunUntil(() => Text("mail_info_theme_label") == "mail_title_label"));
 		TestSupport.Tap("mail_for_get_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("RewardTipPanel") != null));
