@@ -1,5 +1,6 @@
 // Stand-in for the game server: the commands of guild, friends, chat, mail and arena, answered from the request's fields and the player's state.
 using System;
+using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -26,17 +27,15 @@ namespace GameServer
 		static JsonArray ArenaLadder(string gpId)
 		{
 			JsonObject arena = Player["arena"].AsObject();
-			JsonArray ranks = new JsonArray();
+			List<JsonNode> ranks = new List<JsonNode>();
 			foreach (JsonNode rival in arena["rivals"].AsArray())
 				ranks.Add(rival.DeepClone());
 			JsonObject self = new JsonObject();
 			self["gpId"] = gpId;
 			self["arenaRank"] = arena["rank"].DeepClone();
-			int at = 0;
-			while (at < ranks.Count && (int)ranks[at]["arenaRank"] < (int)arena["rank"])
-				at++;
-			ranks.Insert(at, self);
-			return ranks;
+			ranks.Add(self);
+			ranks.Sort((a, b) => ((int)a["arenaRank"]).CompareTo((int)b["arenaRank"]));
+			return new JsonArray(ranks.ToArray());
 		}
 
 		static bool AnswerSocial(short code, JsonObject fields, JsonObject reply)
