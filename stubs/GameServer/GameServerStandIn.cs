@@ -29,7 +29,7 @@ namespace GameServer
 		static readonly object lock_ = new object();
 		static readonly List<string> log_ = new List<string>();
 
-		/// <summary>Starts the server once (port 0 picks a free port) and returns its port; each call starts a new run from the starting player.</summary>
+		/// <summary>Starts the server once (port 0 picks a free port) and returns its port; each call starts a new run from the run folder's player.</summary>
 		public static int Start(int port = 0)
 		{
 			lock (lock_)
@@ -112,14 +112,16 @@ namespace GameServer
 			}
 		}
 
-		// The player's state for the run: read from player.json at the first request; what a request changes is kept.
+		// The player's state: the starting player of player.json, or what an earlier run under the same run folder
+		// left; what a request changes is kept, and saved there for the next run.
 		static JsonObject player_;
+		static string SavedPlayer { get { return Path.Combine(UnityEngine.Application.RunDir, "server-player.json"); } }
 		static JsonObject Player
 		{
 			get
 			{
 				if (player_ == null)
-					player_ = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json")));
+					player_ = (JsonObject)JsonNode.Parse(File.ReadAllText(File.Exists(SavedPlayer) ? SavedPlayer : Path.Combine(AppContext.BaseDirectory, "GameServer", "player.json")));
 				return player_;
 			}
 		}
@@ -230,7 +232,10 @@ namespace GameServer
 					lock (lock_)
 					{
 						if (AnswerHero(code, fields, reply) || AnswerWorld(code, fields, reply) || AnswerSocial(code, fields, reply) || AnswerStore(code, fields, reply))
+						{
+							File.WriteAllText(SavedPlayer, Player.ToJsonString());
 							break;
+						}
 					}
 					return Error(-1);
 			}
