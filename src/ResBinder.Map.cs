@@ -89,6 +89,7 @@ public static partial class ResBinder
 		m_mapData["rewardtippanel"] = new ResBinderManage.ResConfig("rewardtippanel", "Views/Social/RewardTipPanel", ".prefab");
 		m_mapData["shopestonepanel"] = new ResBinderManage.ResConfig("shopestonepanel", "Views/Store/ShopEStonePanel", ".prefab");
 		m_mapData["signinpanel"] = new ResBinderManage.ResConfig("signinpanel", "Views/Store/SignInPanel", ".prefab");
+		m_mapData["star_box_effect"] = new ResBinderManage.ResConfig("star_box_effect", "Views/World/star_box_effect", ".prefab");
 		m_mapData["store_nor_content_panel"] = new ResBinderManage.ResConfig("store_nor_content_panel", "Views/Store/store_nor_content_panel", ".prefab");
 		m_mapData["storepanel"] = new ResBinderManage.ResConfig("storepanel", "Views/Store/StorePanel", ".prefab");
 		m_mapData["story_node_effect"] = new ResBinderManage.ResConfig("story_node_effect", "Views/World/story_node_effect", ".prefab");

@@ -19,6 +19,13 @@ public class WorldJobTests
 			TestSupport.Tap("battle_win_panel/confirm_btn");
 			Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("101/story_star: csx|csx|csx|")));
 			Assert.Contains("button UI_Root/Camera/StoryUIPanel/storys_container/StoryNodes1(Clone)/story_node_2/102/story_node_obj", PlayerInput.Show());
+
+			// The next stage from the story panel kept over the battle scene: a second battle in the same scene.
+			TestSupport.Tap("102/story_node_obj");
+			TestSupport.Tap("storyUI_battle_btn");
+			Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("battle_win_panel") != null, 60000));
+			TestSupport.Tap("battle_win_panel/confirm_btn");
+			Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("102/story_star: csx|csx|csx|")));
 		}
 		finally
 		{
