@@ -1,5 +1,6 @@
 // Stand-in for the game server: the commands of guild, friends, chat, mail and arena, answered from the request's fields and the player's state.
 using System;
+using System.Collections.Generic;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -26,17 +27,15 @@ namespace GameServer
 		static JsonArray ArenaLadder(string gpId)
 		{
 			JsonObject arena = Player["arena"].AsObject();
-			JsonArray ranks = new JsonArray();
+			List<JsonNode> ranks = new List<JsonNode>();
 			foreach (JsonNode rival in arena["rivals"].AsArray())
 				ranks.Add(rival.DeepClone());
 			JsonObject self = new JsonObject();
 			self["gpId"] = gpId;
 			self["arenaRank"] = arena["rank"].DeepClone();
-			int at = 0;
-			while (at < ranks.Count && (int)ranks[at]["arenaRank"] < (int)arena["rank"])
-				at++;
-			ranks.Insert(at, self);
-			return ranks;
+			ranks.Add(self);
+			ranks.Sort((a, b) => ((int)a["arenaRank"]).CompareTo((int)b["arenaRank"]));
+			return new JsonArray(ranks.ToArray());
 		}
 
 		static bool AnswerSocial(short code, JsonObject fields, JsonObject reply)
@@ -46,7 +45,8 @@ namespace GameServer
 				case 22101: // the mailbox
 					reply["msgs"] = Player["mails"].DeepClone();
 					break;
-				case 22105: // new mail: none since the mailbox was loaded
+				case 22105: // new mail: the mailbox as it stands (what the client has is skipped)
+					reply["msgs"] = Player["mails"].DeepClone();
 					break;
 				case 22103: // read
 				{
@@ -71,6 +71,40 @@ namespace GameServer
 					reply["rewardInfo"] = mail["rewardInfo"].DeepClone();
 					foreach (JsonNode item in reply["rewardInfo"].AsArray())
 						item["currentNum"] = (int)item["num"];
+					break;
+				}
+				case 22107: // take every attachment not yet taken
+				{
+					JsonArray taken = new JsonArray();
+					foreach (JsonNode mail in Player["mails"].AsArray())
+					{
+						if ((int)mail["isRecv"] == 1 || mail["rewardInfo"].AsArray().Count == 0)
+							continue;
+						mail["isRecv"] = 1;
+						foreach (JsonNode item in mail["rewardInfo"].AsArray())
+						{
+							JsonNode entry = item.DeepClone();
+							entry["currentNum"] = (int)item["num"];
+							taken.Add(entry);
+						}
+					}
+					if (taken.Count == 0)
+						return Error4501(reply);
+					reply["rewardInfo"] = taken;
+					break;
+				}
+				case 22108: // delete the tab's mails (2 system, 3 personal) that are read, or all with delNoRead, but none with an attachment left to take
+				{
+					int tab = Int(fields, "type");
+					JsonArray mails = Player["mails"].AsArray();
+					for (int i = mails.Count - 1; i >= 0; i--)
+					{
+						int type = (int)mails[i]["type"];
+						bool inTab = tab == 3 ? type <= 1000 : tab == 2 && type > 1000 && type <= 3000;
+						bool untaken = (int)mails[i]["isRecv"] == 0 && mails[i]["rewardInfo"].AsArray().Count > 0;
+						if (inTab && !untaken && ((int)mails[i]["isRead"] == 1 || Int(fields, "delNoRead") == 1))
+							mails.RemoveAt(i);
+					}
 					break;
 				}
 				case 22104: // delete

@@ -29,9 +29,7 @@ public class SocialJobTests
 		TestSupport.RunUntil(() => false, 500);
 		Assert.True(MailDot());
 		TestSupport.Tap(MailBtn);
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("MailPanel/Grid")?.transform.childCount > 1));
-		// The mail row: named mail_item_obj0 when the list is first made, mail_item0 once it is refreshed.
-		TestSupport.Tap("Grid/" + PlayerInput.Find("MailPanel/Grid").transform.GetChild(1).name);
+		TestSupport.Tap("mail_item0");
 		Assert.True(TestSupport.RunUntil(() => Text("mail_info_theme_label") == "mail_title_label"));
 		TestSupport.Tap("mail_for_get_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("RewardTipPanel") != null));
@@ -60,16 +58,19 @@ public class SocialJobTests
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("rightDialogItem(Clone)/msgLabel")?.GetComponentInChildren<UILabel>().text == "hello"));
 	}
 
-	// Job 12, chat: the chat opened as the mini chat strip's entrance opens it (MiniChatController.OnClickedEntrance),
-	// a world line sent shows in the channel.
+	// Job 12, chat: the guild's mini chat strip opens the chat (MiniChatController.OnClickedEntrance, ChatManager.ChatInit),
+	// a line sent shows in the channel.
 	[Fact]
 	public void ChatLineShowsInChannel()
 	{
 		TestSupport.EnterMainScreen();
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(MailBtn) != null));
-		EventNotificationCenter.GetInstance().Broadcast<SystemDelegate.VoidDelegate, ChatType, bool>("LoadChat", null, ChatType.World, false);
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("chat_bottom_input") != null));
-		Assert.True(PlayerInput.Type("chat_bottom_input", "hello"));
+		TestSupport.Tap("10026/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap("GuildPanel/guild_applylisttab_go");
+		TestSupport.Tap("guild_createguild_btn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Type("guild_nameinput_input", "mine")));
+		TestSupport.Tap("guild_create_btn");
+		TestSupport.Tap("chatEnterCollider");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Type("chat_bottom_input", "hello")));
 		TestSupport.Tap("chat_send_btn");
 		Assert.True(TestSupport.RunUntil(() => System.Array.Exists(PlayerInput.Find("ChatPanel/Table").GetComponentsInChildren<UILabel>(), l => l.text == "hello")));
 	}
