@@ -1,4 +1,4 @@
 public enum RequestCommandId
 {
-    GAMER_CHANGE_POINT,
+    GAMER_CHANGE_POINT = NetProtocol.ON_UP_POS_TO_SERVER,
 }

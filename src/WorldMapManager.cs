@@ -135,6 +135,8 @@ public class WorldMapManager : MonoBehaviour
                 modelObj.tag = "NPC";
                 modelObj.transform.position = npcInfo.GetNpcWorldPos();
                 modelObj.transform.rotation = Quaternion.Euler(0f, npcInfo.rotation, 0f);
+                // A tap on the NPC (NGUI's UICamera on the main camera) chooses it for the role.
+                UIEventListener.Get(modelObj).onClick = (go) => { myRole.Npc = go; };
                 _npcObjDic[npcInfo.id] = modelObj;
             });
         }

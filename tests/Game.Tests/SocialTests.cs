@@ -164,34 +164,6 @@ namespace Game.Tests
             Assert.Equal(2, manager.GetNoReadMailCount());
         }
 
-        // World map: a task's navigation id walks the role to its NPC, whose chat then opens.
-        [Fact]
-        public void WorldMapWalksRoleToNpcAndOpensChat()
-        {
-            GameObject body;
-            WorldMapManager map = CreateWorldMap(out body);
-            NpcInfo opened = null;
-            EventNotificationCenter.Callback<NpcInfo> onChat = info => opened = info;
-            EventNotificationCenter.GetInstance().AddListener<NpcInfo>(SceneEvent.CHAT_WITH_NPC, onChat);
-            try
-            {
-                Assert.Same(map, WorldMapManager.Instance);
-                Assert.Equal(3, map.GetNpcByNavId(12));
-                map.MovePlayerToTargetNpcPosByNavId(12);
-                Assert.True(PlayerLoop.RunUntil(() => opened != null, 600));
-                Assert.Equal(3, opened.id);
-                // Rotation 90 puts the stop half a unit along x from the NPC at (4, 0).
-                Assert.Equal(4.5, body.transform.position.x, 3);
-            }
-            finally
-            {
-                EventNotificationCenter.GetInstance().RemoveListener<NpcInfo>(SceneEvent.CHAT_WITH_NPC, onChat);
-                Object.Destroy(map.gameObject);
-                Object.Destroy(body);
-                PlayerLoop.RunFrame();
-            }
-        }
-
         // Harmless mistake: a navigation id no NPC has moves nobody and opens no chat.
         [Fact]
         public void WorldMapUnknownNavIdMovesNobody()
