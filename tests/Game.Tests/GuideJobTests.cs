@@ -11,13 +11,6 @@ public class GuideJobTests
 	const string FestivalBtn = "10092/opbtn_container/PreBaseTitle_Btn";
 
 	// As a typed line: once the object has been there a frame (its Start has hooked it), tap it.
-	static void Tap(string path)
-	{
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null));
-		PlayerLoop.RunFrame();
-		PlayerInput.Tap(path);
-	}
-
 	// Requests the server has had in this process, with their fields.
 	static int Count(string start)
 	{
@@ -47,13 +40,13 @@ public class GuideJobTests
 	public void FishingRunIsCommittedAndRanked()
 	{
 		TestSupport.EnterMainScreen();
-		Tap(FestivalBtn);
-		Tap("fish_act_btn");
+		TestSupport.Tap(FestivalBtn);
+		TestSupport.Tap("fish_act_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("my_rank_val") != null));
-		Tap("start_catch_fish_btn");
+		TestSupport.Tap("start_catch_fish_btn");
 		Assert.True(TestSupport.RunUntil(() => FishManager.GetInstance() != null && FishManager.GetInstance().GetFishHolder().GetComponentInChildren<Fish>() != null));
 
-		Tap("FishPanel");
+		TestSupport.Tap("FishPanel");
 		Transform tools = FishManager.GetInstance().GetToolHolder();
 		Collider fish = FishManager.GetInstance().GetFishHolder().GetComponentInChildren<Fish>().GetComponent<BoxCollider>();
 		tools.GetComponentInChildren<FishBullet>().OnTriggerEnter(fish);
@@ -62,19 +55,19 @@ public class GuideJobTests
 		for (int i = 0; i < 2; i++)
 		{
 			TestSupport.RunUntil(() => false, 600);
-			Tap("FishPanel");
+			TestSupport.Tap("FishPanel");
 		}
-		Tap("confirmBtn");
+		TestSupport.Tap("confirmBtn");
 		Assert.Contains("\"score\":10", GameServerStandIn.GetLog().Last(l => l.StartsWith("29111 ")));
 
-		Tap(FestivalBtn);
-		Tap("fish_act_btn");
+		TestSupport.Tap(FestivalBtn);
+		TestSupport.Tap("fish_act_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("my_score_val")?.GetComponent<UILabel>().text == "10"));
 		Assert.Equal("1", PlayerInput.Find("my_rank_val").GetComponent<UILabel>().text);
 
 		// The day's one free run is used and none can be bought: starting again only shows the code's tip.
 		int starts = Count("29110 ");
-		Tap("start_catch_fish_btn");
+		TestSupport.Tap("start_catch_fish_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("catch_fish_no_buy_times_tip")));
 		Assert.Equal(starts, Count("29110 "));
 	}

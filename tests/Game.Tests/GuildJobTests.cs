@@ -9,14 +9,6 @@ public class GuildJobTests
 	const string GuildBtn = "10026/opbtn_container/PreBaseTitle_Btn";
 
 	// A typed line: it waits for its object, a frame on, then taps; the frames after it settle.
-	static void Tap(string path)
-	{
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null), path);
-		TestSupport.RunUntil(() => false, 300);
-		PlayerInput.Tap(path);
-		TestSupport.RunUntil(() => false, 500);
-	}
-
 	static string Text(string path)
 	{
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null), path);
@@ -29,15 +21,15 @@ public class GuildJobTests
 	public void GuildCreatedWithThePlayerAsPresident()
 	{
 		TestSupport.EnterMainScreen();
-		Tap(GuildBtn);
-		Tap("GuildPanel/guild_listtab_go");
+		TestSupport.Tap(GuildBtn);
+		TestSupport.Tap("GuildPanel/guild_listtab_go");
 		Assert.Equal("g1", PlayerInput.Find("guild_ranklist_endlesslist").GetComponentsInChildren<UILabel>().First(l => l.name == "guild_name_label").text);
-		Tap("GuildPanel/guild_applylisttab_go");
-		Tap("guild_createguild_btn");
+		TestSupport.Tap("GuildPanel/guild_applylisttab_go");
+		TestSupport.Tap("guild_createguild_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Type("guild_nameinput_input", "mine")));
-		Tap("guild_create_btn");
-		Tap("GuildBodyModule");
-		Tap("guild_membertab_go");
+		TestSupport.Tap("guild_create_btn");
+		TestSupport.Tap("GuildBodyModule");
+		TestSupport.Tap("guild_membertab_go");
 		Assert.Equal(PlayerInfo.GetInstance().GetName(), Text("pre_guild_item(Clone)/1/guild_member_name_label"));
 		Assert.Equal(GuildCommonFunc.GetDutyStringFromDuty(GuildDuty.GUILD_DUTY_PRESIDENT), Text("pre_guild_item(Clone)/1/guild_member_duty_label"));
 	}
@@ -48,7 +40,7 @@ public class GuildJobTests
 	public void SearchingANameNoGuildHasTipsAndStays()
 	{
 		TestSupport.EnterMainScreen();
-		Tap(GuildBtn);
+		TestSupport.Tap(GuildBtn);
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Type("guild_find_input", "nobody")));
 		PlayerInput.Tap("guild_findguild_btn");
 		Assert.Equal(LanguageManager.GetInstance().GetText(GuildLanguageString.GetInstance().no_suck_guild), Text("weaktip_text_label"));

@@ -48,12 +48,14 @@ static class TestSupport
 		Assert.True(RunUntil(() => !Base.GuideDataManager.GetInstance().IsGuiding()));
 	}
 
-	// A tap as a player gives it: once the object is there and its screen has settled.
+	// A tap as a player gives it: once the object is there and its screen has settled; then the reply comes in.
 	public static void Tap(string path)
 	{
 		Assert.True(RunUntil(() => PlayerInput.Find(path) != null), path);
 		RunUntil(() => false, 300);
 		Assert.True(PlayerInput.Tap(path), path);
+		RunUntil(() => false, 300);
+		RunUntil(() => !ExecutionManager.GetInstance().HasTask());
 	}
 
 	// Replies come from the server's threads, so frames are spaced out in real time.
