@@ -32,6 +32,8 @@ namespace GameServer
 				ranks.Add(rival.DeepClone());
 			JsonObject self = new JsonObject();
 			self["gpId"] = gpId;
+			self["name"] = gpId.StartsWith("gp_") ? gpId.Substring(3) : gpId; // the login's name, as 20002 makes the id
+			self["battleCombat"] = Player["profile"]?["hero"]?["battleCombat"]?.DeepClone();
 			self["arenaRank"] = arena["rank"].DeepClone();
 			ranks.Add(self);
 			ranks.Sort((a, b) => ((int)a["arenaRank"]).CompareTo((int)b["arenaRank"]));

@@ -6,6 +6,7 @@ using Xunit;
 public class SocialJobTests
 {
 	const string MailBtn = "10007/opbtn_container/PreBaseTitle_Btn";
+	const string ArenaBtn = "10011/opbtn_container/PreBaseTitle_Btn";
 
 	static string Text(string path)
 	{
@@ -75,18 +76,24 @@ public class SocialJobTests
 		Assert.True(TestSupport.RunUntil(() => System.Array.Exists(PlayerInput.Find("ChatPanel/Table").GetComponentsInChildren<UILabel>(), l => l.text == "hello")));
 	}
 
-	// Job 13, arena: a rival challenged from the arena screen, the fight played through the battle scene, the
-	// rival's rank taken (the end panel shows it).
+	// Job 13, arena: a rival challenged from the arena screen, the fight played through the battle scene (its end
+	// panel shows the rival's rank taken), back on the arena screen and, from the main screen, the new rank.
 	[Fact]
 	public void ArenaFightTakesRivalsRank()
 	{
 		TestSupport.EnterMainScreen();
-		TestSupport.Tap("10011/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap(ArenaBtn);
 		Assert.True(TestSupport.RunUntil(() => Text("arena_rankvalue_label") == "20"));
 		TestSupport.Tap("arena_model_rival1");
 		Assert.True(TestSupport.RunUntil(() => Text("arena_rightrank_label") == "13"));
 		TestSupport.Tap("arena_start_btn");
 		Assert.True(TestSupport.RunUntil(() => Text("battle_end_current_value") == "13", 60000));
+		// Back on the arena screen (still over the battle scene), closing it returns to the main screen, whose arena
+		// button opens the arena anew with the new rank (the panels stored for the battle come back beside it).
+		TestSupport.Tap("pvp_back_to_arena_btn");
+		TestSupport.Tap("close_panel_btn");
+		TestSupport.Tap(ArenaBtn);
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("ArenaPanel/arena_rankvalue_label: 13")));
 	}
 
 	// Harmless mistake: with no battle times left, starting a fight offers the code's cost dialog and sends nothing.
@@ -100,7 +107,7 @@ public class SocialJobTests
 			fight.AddField("targetGpId", "107");
 			SocketManager.GetInstance().Send(fight);
 		}
-		TestSupport.Tap("10011/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap(ArenaBtn);
 		TestSupport.Tap("arena_model_rival1");
 		TestSupport.Tap("arena_start_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("NewCostTipDialog") != null));
