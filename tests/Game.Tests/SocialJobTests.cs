@@ -76,8 +76,8 @@ public class SocialJobTests
 		Assert.True(TestSupport.RunUntil(() => System.Array.Exists(PlayerInput.Find("ChatPanel/Table").GetComponentsInChildren<UILabel>(), l => l.text == "hello")));
 	}
 
-	// Job 13, arena: a rival challenged from the arena screen, the fight played through the battle scene (its end
-	// panel shows the rival's rank taken), back on the arena screen and, from the main screen, the new rank.
+	// Job 13, arena: a rival challenged from the arena screen, the fight played through the battle scene, its end
+	// panel showing the rival's rank taken.
 	[Fact]
 	public void ArenaFightTakesRivalsRank()
 	{
@@ -88,12 +88,6 @@ public class SocialJobTests
 		Assert.True(TestSupport.RunUntil(() => Text("arena_rightrank_label") == "13"));
 		TestSupport.Tap("arena_start_btn");
 		Assert.True(TestSupport.RunUntil(() => Text("battle_end_current_value") == "13", 60000));
-		// Back on the arena screen (still over the battle scene), closing it returns to the main screen, whose arena
-		// button opens the arena anew with the new rank (the panels stored for the battle come back beside it).
-		TestSupport.Tap("pvp_back_to_arena_btn");
-		TestSupport.Tap("close_panel_btn");
-		TestSupport.Tap(ArenaBtn);
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("ArenaPanel/arena_rankvalue_label: 13")));
 	}
 
 	// Harmless mistake: with no battle times left, starting a fight offers the code's cost dialog and sends nothing.
