@@ -6,6 +6,7 @@ using Xunit;
 public class SocialJobTests
 {
 	const string MailBtn = "10007/opbtn_container/PreBaseTitle_Btn";
+	const string ArenaBtn = "10011/opbtn_container/PreBaseTitle_Btn";
 
 	static string Text(string path)
 	{
@@ -75,13 +76,13 @@ public class SocialJobTests
 		Assert.True(TestSupport.RunUntil(() => System.Array.Exists(PlayerInput.Find("ChatPanel/Table").GetComponentsInChildren<UILabel>(), l => l.text == "hello")));
 	}
 
-	// Job 13, arena: a rival challenged from the arena screen, the fight played through the battle scene, the
-	// rival's rank taken (the end panel shows it).
+	// Job 13, arena: a rival challenged from the arena screen, the fight played through the battle scene, its end
+	// panel showing the rival's rank taken.
 	[Fact]
 	public void ArenaFightTakesRivalsRank()
 	{
 		TestSupport.EnterMainScreen();
-		TestSupport.Tap("10011/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap(ArenaBtn);
 		Assert.True(TestSupport.RunUntil(() => Text("arena_rankvalue_label") == "20"));
 		TestSupport.Tap("arena_model_rival1");
 		Assert.True(TestSupport.RunUntil(() => Text("arena_rightrank_label") == "13"));
@@ -100,7 +101,7 @@ public class SocialJobTests
 			fight.AddField("targetGpId", "107");
 			SocketManager.GetInstance().Send(fight);
 		}
-		TestSupport.Tap("10011/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap(ArenaBtn);
 		TestSupport.Tap("arena_model_rival1");
 		TestSupport.Tap("arena_start_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("NewCostTipDialog") != null));
