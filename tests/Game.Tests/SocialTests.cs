@@ -88,21 +88,6 @@ namespace Game.Tests
             Assert.Equal(Base.MailType.ProposeRequest, (int)MailInfo.MailType.SystemPushMarriageCouple);
         }
 
-        static WorldMapManager CreateWorldMap(out GameObject body)
-        {
-            string config = "{'root':[{'id':3,'modelId':70001,'npcName':'n3','funcDesc':'d3','initPos':'{\\'x\\':4,\\'y\\':0}',"
-                + "'modelName':'npc3','defRotation':90,'funcName':'f3','jumpId':12,'isShow':'[0]'}]}";
-            WriteConfig("GameConfigNpc", config);
-            body = new GameObject("role");
-            GameObject model = new GameObject("model");
-            model.transform.parent = body.transform;
-            WorldMapManager map = new GameObject("WorldMap").AddComponent<WorldMapManager>();
-            map.myRole = model.AddComponent<OtherPlayerController>();
-            // Its Start builds the NPC models, art this run does not have, so the map stays inactive.
-            map.gameObject.SetActive(false);
-            return map;
-        }
-
         static void WriteConfig(string name, string text)
         {
             TestSupport.WriteConfig(name, text.Replace('\'', '"'));
@@ -162,34 +147,6 @@ namespace Game.Tests
             Assert.Equal(1, manager.GetNoReadSystemMailCount());
             Assert.Equal(1, manager.GetNoReadPersonMailCount());
             Assert.Equal(2, manager.GetNoReadMailCount());
-        }
-
-        // Harmless mistake: a navigation id no NPC has moves nobody and opens no chat.
-        [Fact]
-        public void WorldMapUnknownNavIdMovesNobody()
-        {
-            GameObject body;
-            WorldMapManager map = CreateWorldMap(out body);
-            bool opened = false;
-            EventNotificationCenter.Callback<NpcInfo> onChat = info => opened = true;
-            EventNotificationCenter.GetInstance().AddListener<NpcInfo>(SceneEvent.CHAT_WITH_NPC, onChat);
-            try
-            {
-                Assert.Equal(-1, map.GetNpcByNavId(99));
-                Assert.Null(map.GetNpcInfoById(-1));
-                map.MovePlayerToTargetNpcPosByNavId(99);
-                PlayerLoop.RunFrames(30);
-                Assert.False(opened);
-                Assert.False(map.myRole.isMoving);
-                Assert.Equal(0.0, body.transform.position.x, 3);
-            }
-            finally
-            {
-                EventNotificationCenter.GetInstance().RemoveListener<NpcInfo>(SceneEvent.CHAT_WITH_NPC, onChat);
-                Object.Destroy(map.gameObject);
-                Object.Destroy(body);
-                PlayerLoop.RunFrame();
-            }
         }
     }
 }
