@@ -51,6 +51,11 @@ namespace GameServer
 					reply["finishSweepCount"] = 0;
 					break;
 				}
+				case 20023: // the role's position on the main map: nothing to answer
+					break;
+				case 20022: // other players on the main map: none in this stand-in
+					reply["playerPointJa"] = new JsonArray();
+					break;
 				default:
 					return false;
 			}

@@ -60,7 +60,7 @@ namespace GameServer
 				TcpClient client;
 				try { client = listener_.AcceptTcpClient(); }
 				catch (Exception) { return; }
-				ThreadPool.QueueUserWorkItem(_ => Serve(client));
+				new Thread(() => Serve(client)) { IsBackground = true }.Start();
 			}
 		}
 

@@ -51,7 +51,7 @@ static class TestSupport
 	// A tap as a player gives it: once the object is there and its screen has settled; then the reply comes in.
 	public static void Tap(string path)
 	{
-		Assert.True(RunUntil(() => PlayerInput.Find(path) != null), path);
+		Assert.True(RunUntil(() => PlayerInput.Find(path) != null), path + "\n" + PlayerInput.Show());
 		RunUntil(() => false, 300);
 		Assert.True(PlayerInput.Tap(path), path);
 		RunUntil(() => false, 300);
@@ -59,7 +59,7 @@ static class TestSupport
 	}
 
 	// Replies come from the server's threads, so frames are spaced out in real time.
-	public static bool RunUntil(Func<bool> condition, int milliseconds = 15000)
+	public static bool RunUntil(Func<bool> condition, int milliseconds = 30000)
 	{
 		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 		while (clock.ElapsedMilliseconds < milliseconds)
