@@ -65,6 +65,7 @@ public static partial class ResBinder
 		m_mapData["heropropweaktip"] = new ResBinderManage.ResConfig("heropropweaktip", "Views/Hero/HeroPropWeakTip", ".prefab");
 		m_mapData["infodlg"] = new ResBinderManage.ResConfig("infodlg", "GUI/Base/InfoDlg", ".prefab");
 		m_mapData["itemdetailinfopanel"] = new ResBinderManage.ResConfig("itemdetailinfopanel", "Views/Store/ItemDetailInfoPanel", ".prefab");
+		m_mapData["knapsack_atlas"] = new ResBinderManage.ResConfig("knapsack_atlas", "Views/Bag/knapsack_atlas", ".prefab");
 		m_mapData["knapsackiconbgview"] = new ResBinderManage.ResConfig("knapsackiconbgview", "Views/Social/KnapsackIconBgView", ".prefab");
 		m_mapData["lineup_eidolon_quality_icon"] = new ResBinderManage.ResConfig("lineup_eidolon_quality_icon", "Views/Hero/Lineup_Eidolon_quality_icon", ".prefab");
 		m_mapData["lineupeidolonobj"] = new ResBinderManage.ResConfig("lineupeidolonobj", "Views/Hero/LineupEidolonObj", ".prefab");
@@ -106,6 +107,9 @@ public static partial class ResBinder
 		m_mapData["ui_root"] = new ResBinderManage.ResConfig("ui_root", "Views/Base/UI_Root", ".prefab");
 		m_mapData["userloginpanel"] = new ResBinderManage.ResConfig("userloginpanel", "Views/Login/UserLoginPanel", ".prefab");
 		m_mapData["vippanel"] = new ResBinderManage.ResConfig("vippanel", "Views/Store/VipPanel", ".prefab");
+		m_mapData["warehouseitemnormalusepanel"] = new ResBinderManage.ResConfig("warehouseitemnormalusepanel", "Views/Bag/WarehouseItemNormalUsePanel", ".prefab");
+		m_mapData["warehouseitemsellpanel"] = new ResBinderManage.ResConfig("warehouseitemsellpanel", "Views/Bag/WarehouseItemSellPanel", ".prefab");
+		m_mapData["warehousepanel"] = new ResBinderManage.ResConfig("warehousepanel", "Views/Bag/WarehousePanel", ".prefab");
 		m_mapData["weaktippanel"] = new ResBinderManage.ResConfig("weaktippanel", "Views/Base/WeakTipPanel", ".prefab");
 		m_mapData["writemailpanel"] = new ResBinderManage.ResConfig("writemailpanel", "Views/Social/WriteMailPanel", ".prefab");
 		m_mapData["yxshengji_effect"] = new ResBinderManage.ResConfig("yxshengji_effect", "Views/Hero/yxshengji_effect", ".prefab");

@@ -231,7 +231,7 @@ namespace GameServer
 					// Each part's commands are answered in its own file, from the request and the player's state.
 					lock (lock_)
 					{
-						if (AnswerHero(code, fields, reply) || AnswerWorld(code, fields, reply) || AnswerSocial(code, fields, reply) || AnswerStore(code, fields, reply))
+						if (AnswerHero(code, fields, reply) || AnswerWorld(code, fields, reply) || AnswerSocial(code, fields, reply) || AnswerStore(code, fields, reply) || AnswerBag(code, fields, reply))
 						{
 							File.WriteAllText(SavedPlayer, Player.ToJsonString());
 							break;
