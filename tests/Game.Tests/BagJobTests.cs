@@ -1,5 +1,3 @@
-using System.Linq;
-using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -34,5 +32,17 @@ public class BagJobTests
 		Assert.Equal("knapsack_item_1001", Text("reward_item(Clone)/knapsack_item_name_lab"));
 		Assert.Equal("1", Text(Num));
 		Assert.Equal(10, KnapsackManager.GetInstance().GetItemNum(1001));
+	}
+
+	// An item with no sell price: its sell button is refused by the code's own tip; no sale dialog opens.
+	[Fact]
+	public void BagRefusesToSellAnItemWithNoPrice()
+	{
+		TestSupport.EnterMainScreen();
+		TestSupport.Tap("10016/opbtn_container/PreBaseTitle_Btn");
+		TestSupport.Tap("warehouse_item_3005");
+		TestSupport.Tap("guild_standconfirm2_btn");
+		Assert.True(TestSupport.RunUntil(() => Text("weaktip_text_label") == "sell_item_fail"));
+		Assert.Null(PlayerInput.Find("WarehouseItemSellPanel"));
 	}
 }
