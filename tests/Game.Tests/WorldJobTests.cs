@@ -1,3 +1,5 @@
+using System.Linq;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -25,7 +27,13 @@ public class WorldJobTests
 			TestSupport.Tap("storyUI_battle_btn");
 			Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("battle_win_panel") != null, 60000));
 			TestSupport.Tap("battle_win_panel/confirm_btn");
-			Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("102/story_star: csx|csx|csx|")));
+			// 102 ends chapter 1: the panel follows into chapter 2, whose hero level limit (4) is above the player's (3).
+			Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("201/story_node_obj") != null));
+			int fights = GameServerStandIn.GetLog().Count(l => l.StartsWith("21201 "));
+			TestSupport.Tap("201/story_node_obj");
+			Assert.Contains("weaktip_text_label: hero_promote_notEnough", PlayerInput.Show());
+			Assert.Null(PlayerInput.Find("storyUI_battle_btn"));
+			Assert.Equal(fights, GameServerStandIn.GetLog().Count(l => l.StartsWith("21201 ")));
 		}
 		finally
 		{
