@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 14: the bag, from the main screen.
+// Job 9: the bag, from the main screen.
 [Collection("net")]
 public class BagJobTests
 {
