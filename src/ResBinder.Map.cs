@@ -37,6 +37,9 @@ public static partial class ResBinder
 		m_mapData["embattleuipanel"] = new ResBinderManage.ResConfig("embattleuipanel", "Views/Hero/EmbattleUIPanel", ".prefab");
 		m_mapData["equipment_view_item"] = new ResBinderManage.ResConfig("equipment_view_item", "Views/Hero/Equipment_View_Item", ".prefab");
 		m_mapData["equipmentmodel"] = new ResBinderManage.ResConfig("equipmentmodel", "Views/Hero/EquipmentModel", ".prefab");
+		m_mapData["equipmenttip_suit_obj"] = new ResBinderManage.ResConfig("equipmenttip_suit_obj", "Views/Hero/EquipmentTip_Suit_Obj", ".prefab");
+		m_mapData["equipmenttippanel"] = new ResBinderManage.ResConfig("equipmenttippanel", "Views/Hero/EquipmentTipPanel", ".prefab");
+		m_mapData["equipsample"] = new ResBinderManage.ResConfig("equipsample", "Views/Hero/EquipSample", ".prefab");
 		m_mapData["fashionlistpanel"] = new ResBinderManage.ResConfig("fashionlistpanel", "Views/Hero/FashionListPanel", ".prefab");
 		m_mapData["fashionmainpanel"] = new ResBinderManage.ResConfig("fashionmainpanel", "Views/Hero/FashionMainPanel", ".prefab");
 		m_mapData["fishbullet"] = new ResBinderManage.ResConfig("fishbullet", "Views/Fish/FishBullet", ".prefab");

@@ -97,21 +97,33 @@ namespace GameServer
 				}
 				case 25001: // put on: the piece id moves from the bag (or another role) into the role's suit; the piece it replaces goes to the bag
 				{
-					JsonObject role = Int(fields, "charactorId") == HeroId() ? (JsonObject)Profile["hero"] : Eidolon(Int(fields, "charactorId"));
-					JsonArray bag = (JsonArray)Profile["equipments"];
-					JsonObject piece = bag.OfType<JsonObject>().FirstOrDefault(e => (string)e["id"] == Str(fields, "id"));
+					JsonObject role = Role(Int(fields, "charactorId"));
+					JsonObject piece = BagPiece(Str(fields, "id"));
 					if (role == null || piece == null)
 						return SetError(reply, 1014); // NOT_EXISTS_ROW
-					int category = Category(piece);
-					JsonArray suit = (JsonArray)role["suit"];
-					JsonObject worn = suit.OfType<JsonObject>().FirstOrDefault(e => Category(e) == category);
-					bag.Remove(piece);
-					if (worn != null)
-					{
-						suit.Remove(worn);
-						bag.Add(worn);
-					}
-					suit.Add(piece);
+					PutOn(role, piece);
+					reply[role == Profile["hero"] ? "hero" : "eidolon"] = role.DeepClone();
+					break;
+				}
+				case 25002: // take off: the role's piece of the category goes back to the bag
+				{
+					JsonObject role = Role(Int(fields, "charactorId"));
+					JsonObject worn = role == null ? null : ((JsonArray)role["suit"]).OfType<JsonObject>().FirstOrDefault(e => Category(e) == Int(fields, "category"));
+					if (worn == null)
+						return SetError(reply, 1014);
+					((JsonArray)role["suit"]).Remove(worn);
+					((JsonArray)Profile["equipments"]).Add(worn);
+					reply[role == Profile["hero"] ? "hero" : "eidolon"] = role.DeepClone();
+					break;
+				}
+				case 25012: // one-tap wear: each of the ids goes from the bag into the role's suit
+				{
+					JsonObject role = Role(Int(fields, "charactorId"));
+					JsonArray ids = fields["ids"] as JsonArray;
+					if (role == null || ids == null || ids.Any(id => BagPiece((string)id) == null))
+						return SetError(reply, 1014);
+					foreach (JsonNode id in ids)
+						PutOn(role, BagPiece((string)id));
 					reply[role == Profile["hero"] ? "hero" : "eidolon"] = role.DeepClone();
 					break;
 				}
@@ -156,6 +168,30 @@ namespace GameServer
 		static string GameValue(string key)
 		{
 			return (string)ConfigRows("GameConfigGameValue").First(r => (string)r["key"] == key)["value"];
+		}
+
+		static JsonObject Role(int id)
+		{
+			return id == HeroId() ? (JsonObject)Profile["hero"] : Eidolon(id);
+		}
+
+		static JsonObject BagPiece(string id)
+		{
+			return ((JsonArray)Profile["equipments"]).OfType<JsonObject>().FirstOrDefault(e => (string)e["id"] == id);
+		}
+
+		// The piece leaves the bag for the role's suit; the role's piece of its category goes to the bag.
+		static void PutOn(JsonObject role, JsonObject piece)
+		{
+			JsonArray bag = (JsonArray)Profile["equipments"], suit = (JsonArray)role["suit"];
+			JsonObject worn = suit.OfType<JsonObject>().FirstOrDefault(e => Category(e) == Category(piece));
+			bag.Remove(piece);
+			if (worn != null)
+			{
+				suit.Remove(worn);
+				bag.Add(worn);
+			}
+			suit.Add(piece);
 		}
 
 		static int Category(JsonObject piece)

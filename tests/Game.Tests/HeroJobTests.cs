@@ -42,7 +42,8 @@ public class HeroJobTests
 	}
 
 	// Job 9: a tap on the hero's empty nest offers the bag's piece; putting it on (25001) shows it in
-	// the nest and closes the list.
+	// the nest and closes the list; its tip takes it off (25002), the list offers it again, and
+	// one-tap wear (25012) puts it back on.
 	[Fact]
 	public void EquipPutsOnPieceFromBag()
 	{
@@ -54,6 +55,16 @@ public class HeroJobTests
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EidolonEquipListPanel") == null));
 		Shows("EquipmentGrid/1/HeroInfo_PuteEquipName", "knapsack_item_800101");
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25001 ") && l.Contains("\"charactorId\":1") && l.Contains("\"id\":\"e1\""));
+
+		TestSupport.Tap("EquipmentGrid/1");
+		TestSupport.Tap("EquipmentTip_getoff_btn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EquipmentTipPanel") == null && PlayerInput.Find("EquipmentGrid/1/HeroInfo_PuteEquipName") == null));
+		TestSupport.Tap("EquipmentGrid/1");
+		Shows("common_standpremultiitem_grid/0/item_icon/knapsack_item_name_lab", "knapsack_item_800101");
+		TestSupport.Tap("exit_bg");
+		TestSupport.Tap("oneKeyDressBtn");
+		Shows("EquipmentGrid/1/HeroInfo_PuteEquipName", "knapsack_item_800101");
+		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25012 ") && l.Contains("\"ids\":[\"e1\"]"));
 	}
 
 	// Job 9: fashion: the owned fashion is dressed from the list (25020) and shows as worn.
