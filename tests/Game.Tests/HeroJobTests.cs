@@ -43,7 +43,7 @@ public class HeroJobTests
 
 	// Job 9: a tap on the hero's empty nest offers the bag's piece; putting it on (25001) shows it in
 	// the nest and closes the list; its tip takes it off (25002), the list offers it again, and
-	// one-tap wear (25012) puts it back on.
+	// one-tap wear (25012) puts it back on; with nothing better the code's tip shows and nothing is sent.
 	[Fact]
 	public void EquipPutsOnPieceFromBag()
 	{
@@ -65,6 +65,10 @@ public class HeroJobTests
 		TestSupport.Tap("oneKeyDressBtn");
 		Shows("EquipmentGrid/1/HeroInfo_PuteEquipName", "knapsack_item_800101");
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25012 ") && l.Contains("\"ids\":[\"e1\"]"));
+		int sent = Sent(25012);
+		TestSupport.Tap("oneKeyDressBtn");
+		Shows("WeakTipPanel/weaktip_text_label", "none_equipment_to_dress");
+		Assert.Equal(sent, Sent(25012));
 	}
 
 	// Job 9: fashion: the owned fashion is dressed from the list (25020) and shows as worn.
