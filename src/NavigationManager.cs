@@ -55,6 +55,13 @@ public class NavigationManager : MonoBehaviour
 			// Waits a frame after the lookup. A step whose object is not found is skipped; a found
 			// one is triggered only once GuidePause reports it ready.
 			yield return 0;
+			// A step naming a panel then takes the open one (under the UI anchor), or else opens
+			// it: the panel's prefab has its name.
+			if (s.Trim('/').IndexOf('/') < 0)
+			{
+				Transform panel = FindObjBJUtility.panelParent.Find(s.Trim('/'));
+				go = panel != null ? panel.gameObject : AssetBundleLoad.Instance.CreateGameObject(s.Trim('/'));
+			}
 			if (go != null)
 			{
 				while (!GuidePause.IsUIReady(go))

@@ -26,6 +26,9 @@ public static partial class ResBinder
 		m_mapData["confirmdlg"] = new ResBinderManage.ResConfig("confirmdlg", "GUI/Base/ConfirmDlg", ".prefab");
 		m_mapData["currencyshow_obj"] = new ResBinderManage.ResConfig("currencyshow_obj", "Views/Store/CurrencyShow_Obj", ".prefab");
 		m_mapData["currencyshowitem_obj"] = new ResBinderManage.ResConfig("currencyshowitem_obj", "Views/Store/CurrencyShowItem_Obj", ".prefab");
+		m_mapData["dark_cave_win_panel"] = new ResBinderManage.ResConfig("dark_cave_win_panel", "Views/World/dark_cave_win_panel", ".prefab");
+		m_mapData["darkcavebattleendobj"] = new ResBinderManage.ResConfig("darkcavebattleendobj", "Views/World/DarkCaveBattleEndObj", ".prefab");
+		m_mapData["darkcaveembattlepanel"] = new ResBinderManage.ResConfig("darkcaveembattlepanel", "Views/World/DarkCaveEmbattlePanel", ".prefab");
 		m_mapData["darkcavepanel"] = new ResBinderManage.ResConfig("darkcavepanel", "Views/World/DarkCavePanel", ".prefab");
 		m_mapData["deletemailconfirmpanel"] = new ResBinderManage.ResConfig("deletemailconfirmpanel", "Views/Social/DeleteMailConfirmPanel", ".prefab");
 		m_mapData["denglurenw_effect"] = new ResBinderManage.ResConfig("denglurenw_effect", "Views/Social/denglurenw_effect", ".prefab");
@@ -33,6 +36,7 @@ public static partial class ResBinder
 		m_mapData["eidolon_info_detail_tab_content"] = new ResBinderManage.ResConfig("eidolon_info_detail_tab_content", "Views/Hero/eidolon_info_detail_tab_content", ".prefab");
 		m_mapData["eidolonequiplistpanel"] = new ResBinderManage.ResConfig("eidolonequiplistpanel", "Views/Hero/EidolonEquipListPanel", ".prefab");
 		m_mapData["eidolonpromotepanel"] = new ResBinderManage.ResConfig("eidolonpromotepanel", "Views/Hero/EidolonPromotePanel", ".prefab");
+		m_mapData["embattle_obj"] = new ResBinderManage.ResConfig("embattle_obj", "Views/World/embattle_obj", ".prefab");
 		m_mapData["embattleselectsign"] = new ResBinderManage.ResConfig("embattleselectsign", "Views/Hero/EmbattleSelectSign", ".prefab");
 		m_mapData["embattleuipanel"] = new ResBinderManage.ResConfig("embattleuipanel", "Views/Hero/EmbattleUIPanel", ".prefab");
 		m_mapData["equipment_view_item"] = new ResBinderManage.ResConfig("equipment_view_item", "Views/Hero/Equipment_View_Item", ".prefab");

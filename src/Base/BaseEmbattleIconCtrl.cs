@@ -69,7 +69,7 @@ namespace Base
 
         public string GetName()
         {
-            return _name;
+            return _gameObject.name;
         }
 
         public int GetUnitId()

@@ -51,6 +51,54 @@ namespace GameServer
 					reply["finishSweepCount"] = 0;
 					break;
 				}
+				case 29010: // dark cave floor's enemy: the monsters' lineup, as a battle on the floor would meet them
+				{
+					JsonArray infos = new JsonArray();
+					JsonArray team = new JsonArray(0, 0, 0, 0, 0, 0);
+					foreach (JsonNode member in (JsonArray)Player["storyMonsters"])
+					{
+						int id = (int)member["connectId"];
+						infos.Add(new JsonObject { ["charactorId"] = id, ["icon"] = id, ["pos"] = member["pos"].DeepClone(), ["star"] = 1, ["level"] = 1, ["nature"] = member["nature"].DeepClone(), ["equipmentIds"] = new JsonArray() });
+						team[(int)member["pos"]] = id;
+					}
+					reply["enemyTeamInfo"] = new JsonObject { ["teamInfo"] = infos, ["team"] = team, ["battleCombat"] = 0 };
+					break;
+				}
+				case 25104: // save the dark cave team: team (6 unit ids), dragonId; the reply carries its combat
+				{
+					JsonArray team = fields["team"] as JsonArray ?? JsonNode.Parse(Str(fields, "team")) as JsonArray;
+					int combat = 0;
+					foreach (JsonNode id in team)
+					{
+						if ((int)id == HeroId())
+							combat += (int)Profile["hero"]["battleCombat"];
+						else if (Eidolon((int)id) != null)
+							combat += (int)Eidolon((int)id)["battleCombat"];
+					}
+					reply["teamInfo"] = new JsonObject { ["darkCaveTeam"] = team.DeepClone(), ["darkCaveTeamCombat"] = combat, ["darkCaveTeamDragonId"] = Int(fields, "dragonId") };
+					break;
+				}
+				case 29002: // dark cave fight on the current floor: the team against the floor's monsters
+				{
+					JsonObject info = new JsonObject();
+					info["maxTurns"] = 30;
+					reply["battleParam"] = Battle(21, info);
+					break;
+				}
+				case 29003: // dark cave fight end: a win clears the floor, the next one is current
+				{
+					JsonObject cave = (JsonObject)Player["darkCave"];
+					bool win = fields["battleResult"] is JsonObject result && Int(result, "isWin") == 1;
+					reply["isWin"] = win ? 1 : 0;
+					reply["rewardInfo"] = new JsonArray();
+					if (win)
+					{
+						int caveId = Int(fields, "caveId");
+						cave["curCaveId"] = caveId + 1;
+						cave["maxCaveId"] = System.Math.Max(caveId, (int)cave["maxCaveId"]);
+					}
+					break;
+				}
 				case 20023: // the role's position on the main map: nothing to answer
 					break;
 				case 20022: // other players on the main map: none in this stand-in

@@ -50,6 +50,30 @@ public class WorldJobTests
 		}
 	}
 
+	// From the main screen: the dark cave's first floor fought through the battle scene, back on the cave with the floor cleared.
+	[Fact]
+	public void DarkCave_FloorWon_NextFloorCurrent()
+	{
+		TestSupport.EnterMainScreen();
+		try
+		{
+			TestSupport.Tap("container/10093/opbtn_container/PreBaseTitle_Btn");
+			TestSupport.Tap("tower_start_battle_btn");
+			TestSupport.Tap("key_embattle");
+			TestSupport.Tap("fight_btn");
+			Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("dark_cave_win_panel") != null, 60000));
+			TestSupport.Tap("dark_cave_win_panel/confirm_btn");
+			Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("currentLevelValue: 2")));
+			Assert.Contains("highestLevelValue: 1", PlayerInput.Show());
+			Assert.NotNull(PlayerInput.Find("dark_cave_tower_2/tower_start_battle_btn"));
+		}
+		finally
+		{
+			PlayerLoop.Reset();
+			TBBattleContext.ReleaseContext();
+		}
+	}
+
 	// From the main screen: the nightmare's five types, then the levels of the type open on the server's weekday.
 	[Fact]
 	public void Nightmare_TodaysTypeOpensItsLevels()
