@@ -10,7 +10,6 @@ public class GuideJobTests
 {
 	const string FestivalBtn = "10092/opbtn_container/PreBaseTitle_Btn";
 
-	// As a typed line: once the object has been there a frame (its Start has hooked it), tap it.
 	// Requests the server has had in this process, with their fields.
 	static int Count(string start)
 	{

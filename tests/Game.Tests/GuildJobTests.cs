@@ -8,11 +8,11 @@ public class GuildJobTests
 {
 	const string GuildBtn = "10026/opbtn_container/PreBaseTitle_Btn";
 
-	// A typed line: it waits for its object, a frame on, then taps; the frames after it settle.
+	// A label's text once it is there.
 	static string Text(string path)
 	{
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path) != null), path);
-		return PlayerInput.Find(path).GetComponent<UILabel>().text;
+		return TestSupport.Text(path);
 	}
 
 	// Job 11: the guild list (ranks, applications), a guild created, its main screen, and its member list with the

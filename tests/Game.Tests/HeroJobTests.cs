@@ -8,12 +8,7 @@ public class HeroJobTests
 {
 	static void Shows(string path, string text)
 	{
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(path)?.GetComponent<UILabel>().text == text), path + ": " + text);
-	}
-
-	static int Sent(short code)
-	{
-		return GameServerStandIn.GetLog().Count(l => l.StartsWith(code + " "));
+		Assert.True(TestSupport.RunUntil(() => TestSupport.Text(path) == text), path + ": " + text);
 	}
 
 	// Jobs 9 and 18: the lineup shows the starting hero; choosing the team's dragon and closing saves
@@ -29,10 +24,10 @@ public class HeroJobTests
 		TestSupport.Tap("EmBattleBtn");
 		TestSupport.Tap("embattle_dragon_current_obj");
 		TestSupport.Tap("embattle_dragon_obj71001");
-		int saves = Sent(25103);
+		int saves = TestSupport.Sent(25103);
 		TestSupport.Tap("stand_close");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EmbattleUIPanel") == null));
-		Assert.True(Sent(25103) > saves);
+		Assert.True(TestSupport.Sent(25103) > saves);
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25103 ") && l.Contains("\"dragonId\":71001") && l.Contains("\"team\":[1,70001,0,0,0,0]"));
 
 		TestSupport.Tap("EmBattleBtn");
@@ -65,10 +60,10 @@ public class HeroJobTests
 		TestSupport.Tap("oneKeyDressBtn");
 		Shows("EquipmentGrid/1/HeroInfo_PuteEquipName", "knapsack_item_800101");
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25012 ") && l.Contains("\"ids\":[\"e1\"]"));
-		int sent = Sent(25012);
+		int sent = TestSupport.Sent(25012);
 		TestSupport.Tap("oneKeyDressBtn");
 		Shows("WeakTipPanel/weaktip_text_label", "none_equipment_to_dress");
-		Assert.Equal(sent, Sent(25012));
+		Assert.Equal(sent, TestSupport.Sent(25012));
 	}
 
 	// Job 9: fashion: the owned fashion is dressed from the list (25020) and shows as worn.
@@ -99,11 +94,11 @@ public class HeroJobTests
 		Shows("eidolon_info_detail_tab_content/CurLevel", "LV.2");
 		Shows("use_exp_item_obj1/item_num_label", "0");
 
-		int sent = Sent(21116);
+		int sent = TestSupport.Sent(21116);
 		TestSupport.Tap("eidolon_info_exp_one_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("WeakTipPanel") != null));
 		Shows("WeakTipPanel/weaktip_text_label", "no_enough_props");
-		Assert.Equal(sent, Sent(21116));
+		Assert.Equal(sent, TestSupport.Sent(21116));
 
 		TestSupport.Tap("rising_star_btn");
 		TestSupport.Tap("eidolon_info_advance_button");
@@ -111,11 +106,11 @@ public class HeroJobTests
 		Shows("EidolonPromotePanel/eidolon_info_star_Label_icon", "bqx|bqx|");
 
 		TestSupport.Tap("eidolon_info_exit_btn");
-		int heroStars = Sent(25003);
+		int heroStars = TestSupport.Sent(25003);
 		TestSupport.Tap("awake_bottom_grid/0");
 		TestSupport.Tap("eidolon_info_advance_button");
 		Shows("base_eidolon_info_panel/eidolonInfo_GridVal_Label", "3");
 		Shows("base_eidolon_info_panel/eidolon_info_star_Label_icon", "bqx|bqx|");
-		Assert.Equal(heroStars + 1, Sent(25003));
+		Assert.Equal(heroStars + 1, TestSupport.Sent(25003));
 	}
 }

@@ -8,11 +8,6 @@ public class SocialJobTests
 	const string MailBtn = "10007/opbtn_container/PreBaseTitle_Btn";
 	const string ArenaBtn = "10011/opbtn_container/PreBaseTitle_Btn";
 
-	static string Text(string path)
-	{
-		return PlayerInput.Find(path)?.GetComponent<UILabel>().text;
-	}
-
 	// The mail button's red dot (MailManager broadcasts it under UIType.Mail, the mail navigation id).
 	static bool MailDot()
 	{
@@ -31,7 +26,7 @@ public class SocialJobTests
 		Assert.True(MailDot());
 		TestSupport.Tap(MailBtn);
 		TestSupport.Tap("mail_item0");
-		Assert.True(TestSupport.RunUntil(() => Text("mail_info_theme_label") == "mail_title_label"));
+		Assert.True(TestSupport.RunUntil(() => TestSupport.Text("mail_info_theme_label") == "mail_title_label"));
 		TestSupport.Tap("mail_for_get_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("RewardTipPanel") != null));
 		Assert.Equal(5, KnapsackManager.GetInstance().GetItemNum(1101));
@@ -51,9 +46,9 @@ public class SocialJobTests
 		TestSupport.Tap("requestBtn");
 		TestSupport.Tap("friend_three_btn");
 		TestSupport.Tap("friendBtn");
-		Assert.True(TestSupport.RunUntil(() => Text("friendPreItem(Clone)/name") == "Ada"));
+		Assert.True(TestSupport.RunUntil(() => TestSupport.Text("friendPreItem(Clone)/name") == "Ada"));
 		TestSupport.Tap("friendPreItem(Clone)");
-		Assert.True(TestSupport.RunUntil(() => Text("rightTopName") == "Ada"));
+		Assert.True(TestSupport.RunUntil(() => TestSupport.Text("rightTopName") == "Ada"));
 		Assert.True(PlayerInput.Type("inputArea", "hello"));
 		TestSupport.Tap("sendBtn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("rightDialogItem(Clone)/msgLabel")?.GetComponentInChildren<UILabel>().text == "hello"));
@@ -83,11 +78,11 @@ public class SocialJobTests
 	{
 		TestSupport.EnterMainScreen();
 		TestSupport.Tap(ArenaBtn);
-		Assert.True(TestSupport.RunUntil(() => Text("arena_rankvalue_label") == "20"));
+		Assert.True(TestSupport.RunUntil(() => TestSupport.Text("arena_rankvalue_label") == "20"));
 		TestSupport.Tap("arena_model_rival1");
-		Assert.True(TestSupport.RunUntil(() => Text("arena_rightrank_label") == "13"));
+		Assert.True(TestSupport.RunUntil(() => TestSupport.Text("arena_rightrank_label") == "13"));
 		TestSupport.Tap("arena_start_btn");
-		Assert.True(TestSupport.RunUntil(() => Text("battle_end_current_value") == "13", 60000));
+		Assert.True(TestSupport.RunUntil(() => TestSupport.Text("battle_end_current_value") == "13", 60000));
 	}
 
 	// Harmless mistake: with no battle times left, starting a fight offers the code's cost dialog and sends nothing.

@@ -17,11 +17,6 @@ public class StoreJobTests : System.IDisposable
 		PlayerLoop.Reset();
 	}
 
-	static string Text(string path)
-	{
-		return PlayerInput.Find(path).GetComponent<UILabel>().text;
-	}
-
 	// The store opens on its soul crystal tab. The first good bought is marked sold, its price leaves the
 	// currency bar and the good is in the bag; the next costs more than is left: the not-enough tip, no request.
 	[Fact]
@@ -30,17 +25,17 @@ public class StoreJobTests : System.IDisposable
 		TestSupport.EnterMainScreen();
 		TestSupport.Tap("10027/opbtn_container/PreBaseTitle_Btn");
 		string bar = "CurrencyShowItem_Obj/cost_ItemVal_Label";
-		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(bar) != null && Text(bar) == "100"));
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find(bar) != null && TestSupport.Text(bar) == "100"));
 		TestSupport.Tap(Row + "store_buy_btn");
-		Assert.True(TestSupport.RunUntil(() => Text(bar) == "20"));
+		Assert.True(TestSupport.RunUntil(() => TestSupport.Text(bar) == "20"));
 		Assert.NotNull(PlayerInput.Find(Row + "store_item_sold_label"));
 		Assert.Equal(10, KnapsackManager.GetInstance().GetItemNum(3035));
 
 		TestSupport.Tap(Row + "store_buy_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("weaktip_text_label") != null));
-		Assert.Equal("knapsack_item_1_not_enough_tip", Text("weaktip_text_label"));
+		Assert.Equal("knapsack_item_1_not_enough_tip", TestSupport.Text("weaktip_text_label"));
 		Assert.Single(GameServerStandIn.GetLog(), l => l.StartsWith("22506 "));
-		Assert.Equal("20", Text(bar));
+		Assert.Equal("20", TestSupport.Text(bar));
 	}
 
 	// The normal store's currency bar shows the diamonds; its "+" opens the VIP screen. A purchase there asks
@@ -53,14 +48,14 @@ public class StoreJobTests : System.IDisposable
 		TestSupport.Tap("10027/opbtn_container/PreBaseTitle_Btn");
 		TestSupport.Tap("StorePanel/Grid/111");
 		string diamonds = "UI_Root/Camera/StorePanel/store_currencypos_go/CurrencyShow_Obj/CurrencyShow_Grid/CurrencyShowItem_Obj/";
-		Assert.True(TestSupport.RunUntil(() => Text(diamonds + "cost_ItemVal_Label") == "500"));
+		Assert.True(TestSupport.RunUntil(() => TestSupport.Text(diamonds + "cost_ItemVal_Label") == "500"));
 		TestSupport.Tap(diamonds + "cost_ItemAdd_Sprite");
 		TestSupport.Tap("price_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("VipPanel") == null));
 		PlayerLoop.RunSeconds(16f);
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("302 ") && l.Contains("\"goodId\":1"));
 		Assert.Equal(500, KnapsackManager.GetInstance().GetDiamond());
-		Assert.Equal("500", Text(diamonds + "cost_ItemVal_Label"));
+		Assert.Equal("500", TestSupport.Text(diamonds + "cost_ItemVal_Label"));
 	}
 
 	// The activities open on the sign-in tab: tapping today signs in (25201) and its reward is in the bag; a
@@ -74,7 +69,7 @@ public class StoreJobTests : System.IDisposable
 		Assert.True(TestSupport.RunUntil(() => KnapsackManager.GetInstance().GetItemNum(1001) == 100));
 		TestSupport.Tap(Day);
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("ItemDetailInfoPanel") != null));
-		Assert.Equal("100", Text("item_detail_info_num_value"));
+		Assert.Equal("100", TestSupport.Text("item_detail_info_num_value"));
 		Assert.Single(GameServerStandIn.GetLog(), l => l.StartsWith("25201 "));
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -56,6 +57,18 @@ static class TestSupport
 		Assert.True(PlayerInput.Tap(path), path);
 		RunUntil(() => false, 300);
 		RunUntil(() => !ExecutionManager.GetInstance().HasTask());
+	}
+
+	// A label's text, or null while it is not there.
+	public static string Text(string path)
+	{
+		return PlayerInput.Find(path)?.GetComponent<UILabel>().text;
+	}
+
+	// How many requests of a command the server has had in this process.
+	public static int Sent(short code)
+	{
+		return GameServer.GameServerStandIn.GetLog().Count(l => l.StartsWith(code + " "));
 	}
 
 	// Replies come from the server's threads, so frames are spaced out in real time.

@@ -29,11 +29,11 @@ public class WorldJobTests
 			TestSupport.Tap("battle_win_panel/confirm_btn");
 			// 102 ends chapter 1: the panel follows into chapter 2, whose hero level limit (4) is above the player's (3).
 			Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("201/story_node_obj") != null));
-			int fights = GameServerStandIn.GetLog().Count(l => l.StartsWith("21201 "));
+			int fights = TestSupport.Sent(21201);
 			TestSupport.Tap("201/story_node_obj");
 			Assert.Contains("weaktip_text_label: hero_promote_notEnough", PlayerInput.Show());
 			Assert.Null(PlayerInput.Find("storyUI_battle_btn"));
-			Assert.Equal(fights, GameServerStandIn.GetLog().Count(l => l.StartsWith("21201 ")));
+			Assert.Equal(fights, TestSupport.Sent(21201));
 		}
 		finally
 		{
