@@ -57,10 +57,11 @@ public class NavigationManager : MonoBehaviour
 			yield return 0;
 			// A step naming a panel then takes the open one (under the UI anchor), or else opens
 			// it: the panel's prefab has its name.
-			if (s.Trim('/').IndexOf('/') < 0)
+			string panelName = s.Trim('/');
+			if (panelName.IndexOf('/') < 0)
 			{
-				Transform panel = FindObjBJUtility.panelParent.Find(s.Trim('/'));
-				go = panel != null ? panel.gameObject : AssetBundleLoad.Instance.CreateGameObject(s.Trim('/'));
+				Transform panel = FindObjBJUtility.panelParent.Find(panelName);
+				go = panel != null ? panel.gameObject : AssetBundleLoad.Instance.CreateGameObject(panelName);
 			}
 			if (go != null)
 			{

@@ -23,10 +23,7 @@ namespace GameServer
 		{
 			JsonNode row = table?[type.ToString()];
 			if (row == null || num <= 0 || BagNum(type) < num)
-			{
-				reply["sc"] = -1;
-				return true;
-			}
+				return SetSc(reply, -1);
 			reply["costInfo"] = new JsonArray(BagAdd(type, -num));
 			reply["rewardInfo"] = new JsonArray(BagAdd((int)row["type"], num * (int)row["num"]));
 			return true;

@@ -18,12 +18,12 @@ namespace GameServer
 					int index = Int(fields, "index");
 					JsonArray teams = (JsonArray)teamInfo["attackTeams"];
 					if (index < 0 || index >= teams.Count)
-						return SetError(reply, 4101); // TEAM_NOT_EXIST
+						return SetSc(reply, 4101); // TEAM_NOT_EXIST
 					if (team == null || team.Count != 6)
-						return SetError(reply, 4103); // TEAM_MEMBER_NUMNOTFIT
+						return SetSc(reply, 4103); // TEAM_MEMBER_NUMNOTFIT
 					List<int> ids = team.Select(n => (int)n).ToList();
 					if (!ids.Contains(HeroId()) || ids.Any(id => id != 0 && id != HeroId() && Eidolon(id) == null))
-						return SetError(reply, 4105); // TEAM_MEMBER_NOTEXIST
+						return SetSc(reply, 4105); // TEAM_MEMBER_NOTEXIST
 					teams[index] = new JsonArray(ids.Select(id => (JsonNode)id).ToArray());
 					((JsonArray)teamInfo["attackTeamDragonIds"])[index] = Int(fields, "dragonId");
 					reply["teamInfo"] = TeamInfo();
@@ -34,7 +34,7 @@ namespace GameServer
 					int index = Int(fields, "index");
 					JsonArray teams = (JsonArray)teamInfo["attackTeams"];
 					if (index < 0 || index >= teams.Count)
-						return SetError(reply, 4101);
+						return SetSc(reply, 4101);
 					List<int> ids = new List<int> { HeroId() };
 					ids.AddRange(((JsonArray)Profile["eidolonInfo"]).OrderByDescending(e => (int)e["battleCombat"]).Take(5).Select(e => (int)e["eidolonId"]));
 					while (ids.Count < 6)
@@ -48,14 +48,14 @@ namespace GameServer
 					JsonObject eidolon = Eidolon(Int(fields, "eidolonId"));
 					JsonObject material = (fields["materials"] as JsonArray)?.FirstOrDefault() as JsonObject;
 					if (eidolon == null || material == null)
-						return SetError(reply, -2); // PARAM_ERROR
+						return SetSc(reply, -2); // PARAM_ERROR
 					int type = (int)material["type"], num = (int)material["num"];
 					JsonObject item = BagItem(type);
 					JsonObject expType = ((JsonArray)JsonNode.Parse(GameValue("eidolonExpTypeInfo"))).OfType<JsonObject>().FirstOrDefault(e => (int)e["type"] == type);
 					if (expType == null || num <= 0)
-						return SetError(reply, -2);
+						return SetSc(reply, -2);
 					if (item == null || (int)item["currentNum"] < num)
-						return SetError(reply, 1007); // NOT_ENOUGH_EXP_BOOK
+						return SetSc(reply, 1007); // NOT_ENOUGH_EXP_BOOK
 					item["currentNum"] = (int)item["currentNum"] - num;
 					int exp = (int)eidolon["exp"] + num * (int)expType["exp"];
 					int maxLevel = System.Math.Min((int)Profile["hero"]["level"], int.Parse(GameValue("eidolonMaxLevel")));
@@ -71,18 +71,18 @@ namespace GameServer
 					bool hero = code == 25003;
 					JsonObject eidolon = hero ? (JsonObject)Profile["hero"] : Eidolon(Int(fields, "eidolonId"));
 					if (eidolon == null)
-						return SetError(reply, -2);
+						return SetSc(reply, -2);
 					int star = (int)eidolon["star"] + 1;
 					JsonObject config = hero ? ConfigRows("GameConfigHeroAdvanceStar").FirstOrDefault(r => (int)r["star"] == star)
 						: ConfigRows("GameConfigEidolonAdvanceStar").FirstOrDefault(r => (int)r["eidolonId"] == (int)eidolon["eidolonId"] && (int)r["star"] == star);
 					if (config == null || (int)eidolon["level"] < (int)config["levelLimit"])
-						return SetError(reply, 1015); // ERROR_STATE
+						return SetSc(reply, 1015); // ERROR_STATE
 					JsonArray costs = new JsonArray();
 					foreach (JsonObject cost in (JsonArray)config["costInfo"])
 					{
 						JsonObject item = BagItem((int)cost["type"]);
 						if (item == null || (int)item["currentNum"] < (int)cost["num"])
-							return SetError(reply, 1007);
+							return SetSc(reply, 1007);
 					}
 					foreach (JsonObject cost in (JsonArray)config["costInfo"])
 					{
@@ -100,7 +100,7 @@ namespace GameServer
 					JsonObject role = Role(Int(fields, "charactorId"));
 					JsonObject piece = BagPiece(Str(fields, "id"));
 					if (role == null || piece == null)
-						return SetError(reply, 1014); // NOT_EXISTS_ROW
+						return SetSc(reply, 1014); // NOT_EXISTS_ROW
 					PutOn(role, piece);
 					reply[role == Profile["hero"] ? "hero" : "eidolon"] = role.DeepClone();
 					break;
@@ -110,7 +110,7 @@ namespace GameServer
 					JsonObject role = Role(Int(fields, "charactorId"));
 					JsonObject worn = role == null ? null : ((JsonArray)role["suit"]).OfType<JsonObject>().FirstOrDefault(e => Category(e) == Int(fields, "category"));
 					if (worn == null)
-						return SetError(reply, 1014);
+						return SetSc(reply, 1014);
 					((JsonArray)role["suit"]).Remove(worn);
 					((JsonArray)Profile["equipments"]).Add(worn);
 					reply[role == Profile["hero"] ? "hero" : "eidolon"] = role.DeepClone();
@@ -121,7 +121,7 @@ namespace GameServer
 					JsonObject role = Role(Int(fields, "charactorId"));
 					JsonArray ids = fields["ids"] as JsonArray;
 					if (role == null || ids == null || ids.Any(id => BagPiece((string)id) == null))
-						return SetError(reply, 1014);
+						return SetSc(reply, 1014);
 					foreach (JsonNode id in ids)
 						PutOn(role, BagPiece((string)id));
 					reply[role == Profile["hero"] ? "hero" : "eidolon"] = role.DeepClone();
@@ -131,7 +131,7 @@ namespace GameServer
 				{
 					JsonArray ids = fields["fashionIds"] as JsonArray;
 					if (ids == null || ids.Any(id => !((JsonArray)Profile["fashionInfo"]).Any(f => (int)f["fashionId"] == (int)id)))
-						return SetError(reply, 1014);
+						return SetSc(reply, 1014);
 					Profile["hero"]["fashionIds"] = ids.DeepClone();
 					reply["hero"] = Profile["hero"].DeepClone();
 					break;
@@ -145,12 +145,6 @@ namespace GameServer
 		static JsonObject Profile
 		{
 			get { return (JsonObject)Player["profile"]; }
-		}
-
-		static bool SetError(JsonObject reply, int sc)
-		{
-			reply["sc"] = sc;
-			return true;
 		}
 
 		static JsonObject BagItem(int type)

@@ -75,24 +75,18 @@ namespace GameServer
 
 		static int BagNum(int type)
 		{
-			foreach (JsonNode item in (JsonArray)Player["profile"]["bag"])
-				if ((int)item["type"] == type)
-					return (int)item["currentNum"];
-			return 0;
+			JsonObject item = BagItem(type);
+			return item == null ? 0 : (int)item["currentNum"];
 		}
 
 		// Changes the bag's count of a type; returns the change as the client reads it: type, num (the change), currentNum.
 		static JsonObject BagAdd(int type, int num)
 		{
-			JsonArray bag = (JsonArray)Player["profile"]["bag"];
-			JsonObject item = null;
-			foreach (JsonNode row in bag)
-				if ((int)row["type"] == type)
-					item = (JsonObject)row;
+			JsonObject item = BagItem(type);
 			if (item == null)
 			{
 				item = new JsonObject { ["type"] = type, ["currentNum"] = 0 };
-				bag.Add(item);
+				((JsonArray)Profile["bag"]).Add(item);
 			}
 			item["currentNum"] = (int)item["currentNum"] + num;
 			return new JsonObject { ["type"] = type, ["num"] = num, ["currentNum"] = item["currentNum"].DeepClone() };
