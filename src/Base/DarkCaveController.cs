@@ -1052,6 +1052,7 @@ namespace Base
                 mTimer.StopTimer();
             }
             EventNotificationCenter.GetInstance().Broadcast("eidolon_info_click_created_prefab");
+            mBehavior.GetComponent<UIComponent>().End();
         }
     }
 

@@ -58,7 +58,7 @@ public class WorldJobTests
 		}
 	}
 
-	// From the main screen: the dark cave's first floor fought through the battle scene, back on the cave with the floor cleared.
+	// From the main screen: the dark cave's first floor fought through the battle scene, back on the cave with the floor cleared, then closed to the main screen.
 	[Fact]
 	public void DarkCave_FloorWon_NextFloorCurrent()
 	{
@@ -74,6 +74,12 @@ public class WorldJobTests
 			Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("currentLevelValue: 2")));
 			Assert.Contains("highestLevelValue: 1", PlayerInput.Show());
 			Assert.NotNull(PlayerInput.Find("dark_cave_tower_2/tower_start_battle_btn"));
+
+			// The cave's close from the battle scene goes back to the main screen, whose bottom bar opens its screens.
+			TestSupport.Tap("DarkCavePanel/CloseBtn");
+			TestSupport.Tap("container/10001/opbtn_container/PreBaseTitle_Btn");
+			Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("StoryMapSelectPanel") != null));
+			Assert.Null(PlayerInput.Find("DarkCavePanel"));
 		}
 		finally
 		{
