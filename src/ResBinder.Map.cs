@@ -84,8 +84,11 @@ public static partial class ResBinder
 		m_mapData["naturerestrain"] = new ResBinderManage.ResConfig("naturerestrain", "Views/Hero/NatureRestrain", ".prefab");
 		m_mapData["newcosttipdialog"] = new ResBinderManage.ResConfig("newcosttipdialog", "Views/Social/NewCostTipDialog", ".prefab");
 		m_mapData["newguide_dialog"] = new ResBinderManage.ResConfig("newguide_dialog", "Views/Guide/NewGuide_Dialog", ".prefab");
+		m_mapData["nightmare_win_panel"] = new ResBinderManage.ResConfig("nightmare_win_panel", "Views/World/nightmare_win_panel", ".prefab");
+		m_mapData["nightmarebattleendobj"] = new ResBinderManage.ResConfig("nightmarebattleendobj", "Views/World/NightmareBattleEndObj", ".prefab");
 		m_mapData["nightmarelevelpanel"] = new ResBinderManage.ResConfig("nightmarelevelpanel", "Views/World/NightmareLevelPanel", ".prefab");
 		m_mapData["nightmarepanel"] = new ResBinderManage.ResConfig("nightmarepanel", "Views/World/NightmarePanel", ".prefab");
+		m_mapData["nightmaresingleembattleuipanel"] = new ResBinderManage.ResConfig("nightmaresingleembattleuipanel", "Views/World/NightmareSingleEmbattleUIPanel", ".prefab");
 		m_mapData["noticeweakpanel"] = new ResBinderManage.ResConfig("noticeweakpanel", "Views/Social/NoticeWeakPanel", ".prefab");
 		m_mapData["openactivitynormal"] = new ResBinderManage.ResConfig("openactivitynormal", "Views/Store/OpenActivityNormal", ".prefab");
 		m_mapData["panel_newguide"] = new ResBinderManage.ResConfig("panel_newguide", "Views/Guide/Panel_NewGuide", ".prefab");

@@ -1,5 +1,6 @@
 // Stand-in for the game server: the commands of story, stages, battles, dark cave, nightmare and the world map, answered from the request's fields and the player's state.
 using System;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -99,6 +100,75 @@ namespace GameServer
 					}
 					break;
 				}
+				case 29722: // nightmare solo fight: the team's hero against the level's monsters, on a level the player has open
+				{
+					int storyId = Int(fields, "storyId");
+					JsonObject level = ConfigRows("GameConfigNightmare").FirstOrDefault(r => (int)r["storyId"] == storyId);
+					if (level == null)
+						return false;
+					if (storyId > NightmareCurStoryId((int)level["storyType"]))
+					{
+						reply["sc"] = 8945; // STORY_NOT_UNLOCK
+						break;
+					}
+					JsonArray team = fields["team"] as JsonArray ?? JsonNode.Parse(Str(fields, "team")) as JsonArray;
+					JsonArray attackers = new JsonArray();
+					for (int pos = 0; pos < team.Count; pos++)
+					{
+						// The stand-in holds a battle form for the hero only (storyTeam): it stands where the team puts it.
+						if ((int)team[pos] != HeroId())
+							continue;
+						foreach (JsonNode member in (JsonArray)Player["storyTeam"])
+						{
+							JsonObject attacker = (JsonObject)member.DeepClone();
+							attacker["pos"] = pos;
+							attackers.Add(attacker);
+						}
+					}
+					JsonObject info = new JsonObject();
+					info["storyId"] = storyId;
+					info["maxTurns"] = 30;
+					JsonObject battle = Battle(22, info);
+					battle["attacks"] = new JsonArray(new JsonObject { ["members"] = attackers });
+					Player["nightmareFight"] = storyId;
+					reply["battleParam"] = battle;
+					reply["isWin"] = 0; // the client plays the fight and its end (29724) tells the result
+					reply["battleRewardInfo"] = new JsonArray();
+					break;
+				}
+				case 29724: // nightmare solo fight end: a win clears the level, the type's next level opens
+				{
+					int storyId = (int)Player["nightmareFight"];
+					bool win = storyId != 0 && fields["battleResult"] is JsonObject result && Int(result, "isWin") == 1;
+					if (win)
+					{
+						string type = ConfigRows("GameConfigNightmare").First(r => (int)r["storyId"] == storyId)["storyType"].ToString();
+						JsonObject cleared = (JsonObject)Profile["nightmareInfo"];
+						cleared[type] = Math.Max(storyId, cleared[type] == null ? 0 : (int)cleared[type]);
+					}
+					else
+						Player["nightmareFight"] = 0;
+					reply["isCheckSuccess"] = 1;
+					reply["isWin"] = win ? 1 : 0;
+					reply["nightmareInfo"] = Profile["nightmareInfo"].DeepClone();
+					reply["nightmareCount"] = Profile["nightmareCount"].DeepClone();
+					reply["nightmareBuyCount"] = Profile["nightmareBuyCount"].DeepClone();
+					reply["battleRewardInfo"] = new JsonArray();
+					break;
+				}
+				case 29721: // nightmare reward of the level won: one of the day's counts used
+				{
+					int remain = (int)Profile["nightmareBuyCount"] + int.Parse(GameValue("nightmareDailyCount")) - (int)Profile["nightmareCount"];
+					if ((int)Player["nightmareFight"] == 0 || remain <= 0)
+					{
+						reply["sc"] = -1;
+						break;
+					}
+					Player["nightmareFight"] = 0;
+					Profile["nightmareCount"] = (int)Profile["nightmareCount"] + 1;
+					reply["nightmareCount"] = Profile["nightmareCount"].DeepClone();
+					break;
+				}
 				case 20023: // the role's position on the main map: nothing to answer
 					break;
 				case 20022: // other players on the main map: none in this stand-in
@@ -108,6 +178,17 @@ namespace GameServer
 					return false;
 			}
 			return true;
+		}
+
+		// The nightmare level the player may fight next in a type: its first level, or the one after the last cleared (GameConfigNightmare's order).
+		static int NightmareCurStoryId(int type)
+		{
+			JsonObject[] levels = ConfigRows("GameConfigNightmare").ToArray();
+			JsonNode cleared = Profile["nightmareInfo"][type.ToString()];
+			int index = cleared == null ? -1 : Array.FindIndex(levels, r => (int)r["storyId"] == (int)cleared);
+			if (index < 0)
+				return levels.Where(r => (int)r["storyType"] == type).Min(r => (int)r["storyId"]);
+			return (int)levels[Math.Min(index + 1, levels.Length - 1)]["storyId"];
 		}
 
 		// A battle's parameters: the player's team (storyTeam) attacks the monsters (storyMonsters), with a fresh seed.

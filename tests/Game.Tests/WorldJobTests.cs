@@ -82,9 +82,10 @@ public class WorldJobTests
 		}
 	}
 
-	// From the main screen: the nightmare's five types, then the levels of the type open on the server's weekday.
+	// From the main screen: the nightmare's five types, the levels of the type open on the server's weekday, its first level
+	// fought through the battle scene, back on the levels with the day's count lowered and the next level open.
 	[Fact]
-	public void Nightmare_TodaysTypeOpensItsLevels()
+	public void Nightmare_TodaysLevelWon_CountLowered()
 	{
 		TestSupport.EnterMainScreen();
 		try
@@ -94,11 +95,30 @@ public class WorldJobTests
 			int type = typeByDay[(int)Base.ActivityDataManager.instance.GetNetTimeDate().DayOfWeek];
 			TestSupport.Tap("item_obj_parent/" + type + "/go_btn");
 			Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("nightmare_level_title_label: nightmare_story_name_" + type)));
-			Assert.NotNull(PlayerInput.Find("level_grid/" + (90001 + type * 100)));
+			int first = 90001 + type * 100;
+			Assert.NotNull(PlayerInput.Find("level_grid/" + first));
+			Assert.Equal("1", TestSupport.Text("NightmareLevelPanel/remain_count_val"));
+
+			// The second level is not open before the first is cleared: the tip, and nothing starts.
+			int fights = TestSupport.Sent(29722);
+			TestSupport.Tap("level_grid/" + (first + 1));
+			TestSupport.Tap("chanllenge_btn");
+			Assert.Equal(LanguageManager.GetInstance().GetText("heroStory_difficulity_no_clear"), TestSupport.Text("weaktip_text_label"));
+			Assert.Null(PlayerInput.Find("NightmareSingleEmbattleUIPanel"));
+			Assert.Equal(fights, TestSupport.Sent(29722));
+
+			TestSupport.Tap("level_grid/" + first);
+			TestSupport.Tap("chanllenge_btn");
+			TestSupport.Tap("battle_btn");
+			Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("nightmare_win_panel") != null, 60000));
+			TestSupport.Tap("nightmare_win_panel/confirm_btn");
+			Assert.True(TestSupport.RunUntil(() => TestSupport.Text("NightmareLevelPanel/remain_count_val") == "0"));
+			Assert.NotNull(PlayerInput.Find("level_grid/" + (first + 1) + "/level_item_label"));
 		}
 		finally
 		{
 			PlayerLoop.Reset();
+			TBBattleContext.ReleaseContext();
 		}
 	}
 }
