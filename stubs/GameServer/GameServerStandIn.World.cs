@@ -100,30 +100,23 @@ namespace GameServer
 					}
 					break;
 				}
-				case 29722: // nightmare solo fight: the team's hero against the level's monsters, on a level the player has open
+				case 29722: // nightmare solo fight on a level the player has open: the team's hero against the monsters (storyMonsters)
 				{
 					int storyId = Int(fields, "storyId");
 					JsonObject level = ConfigRows("GameConfigNightmare").FirstOrDefault(r => (int)r["storyId"] == storyId);
 					if (level == null)
 						return false;
 					if (storyId > NightmareCurStoryId((int)level["storyType"]))
-					{
-						reply["sc"] = 8945; // STORY_NOT_UNLOCK
-						break;
-					}
+						return SetSc(reply, 8945); // STORY_NOT_UNLOCK
 					JsonArray team = fields["team"] as JsonArray ?? JsonNode.Parse(Str(fields, "team")) as JsonArray;
+					// The stand-in holds a battle form for the hero only (storyTeam's hero): it stands where the team puts it.
+					int heroPos = team.Select(id => (int)id).ToList().IndexOf(HeroId());
 					JsonArray attackers = new JsonArray();
-					for (int pos = 0; pos < team.Count; pos++)
+					if (heroPos >= 0)
 					{
-						// The stand-in holds a battle form for the hero only (storyTeam): it stands where the team puts it.
-						if ((int)team[pos] != HeroId())
-							continue;
-						foreach (JsonNode member in (JsonArray)Player["storyTeam"])
-						{
-							JsonObject attacker = (JsonObject)member.DeepClone();
-							attacker["pos"] = pos;
-							attackers.Add(attacker);
-						}
+						JsonObject hero = (JsonObject)((JsonArray)Player["storyTeam"]).First(m => (int)m["isHero"] == 1).DeepClone();
+						hero["pos"] = heroPos;
+						attackers.Add(hero);
 					}
 					JsonObject info = new JsonObject();
 					info["storyId"] = storyId;
@@ -160,10 +153,7 @@ namespace GameServer
 				{
 					int remain = (int)Profile["nightmareBuyCount"] + int.Parse(GameValue("nightmareDailyCount")) - (int)Profile["nightmareCount"];
 					if ((int)Player["nightmareFight"] == 0 || remain <= 0)
-					{
-						reply["sc"] = -1;
-						break;
-					}
+						return SetSc(reply, -1); // no level won, or no count left
 					Player["nightmareFight"] = 0;
 					Profile["nightmareCount"] = (int)Profile["nightmareCount"] + 1;
 					reply["nightmareCount"] = Profile["nightmareCount"].DeepClone();
