@@ -233,7 +233,8 @@ namespace GameServer
 					{
 						if (AnswerHero(code, fields, reply) || AnswerWorld(code, fields, reply) || AnswerSocial(code, fields, reply) || AnswerStore(code, fields, reply) || AnswerBag(code, fields, reply))
 						{
-							File.WriteAllText(SavedPlayer, Player.ToJsonString());
+							File.WriteAllText(SavedPlayer + ".tmp", Player.ToJsonString());
+							File.Move(SavedPlayer + ".tmp", SavedPlayer, true);
 							break;
 						}
 					}
