@@ -24,7 +24,7 @@ public class BagJobTests
 		TestSupport.Tap("guild_standconfirm2_btn");
 		TestSupport.Tap("wis_affirm_sell_btn");
 		Assert.True(TestSupport.RunUntil(() => TestSupport.Text("RewardTipPanel/reward_list/reward_item(Clone)/knapsack_item_num_lab") == "10"));
-		Assert.Equal("knapsack_item_1001", TestSupport.Text("reward_item(Clone)/knapsack_item_name_lab"));
+		Assert.Equal(LanguageManager.GetInstance().GetText("knapsack_item_1001"), TestSupport.Text("reward_item(Clone)/knapsack_item_name_lab"));
 		Assert.Equal("1", TestSupport.Text(Num));
 		Assert.Equal(10, KnapsackManager.GetInstance().GetItemNum(1001));
 	}
@@ -37,7 +37,7 @@ public class BagJobTests
 		TestSupport.Tap("10016/opbtn_container/PreBaseTitle_Btn");
 		TestSupport.Tap("warehouse_item_3005");
 		TestSupport.Tap("guild_standconfirm2_btn");
-		Assert.True(TestSupport.RunUntil(() => TestSupport.Text("weaktip_text_label") == "sell_item_fail"));
+		Assert.True(TestSupport.RunUntil(() => TestSupport.Text("weaktip_text_label") == LanguageManager.GetInstance().GetText("sell_item_fail")));
 		Assert.Null(PlayerInput.Find("WarehouseItemSellPanel"));
 	}
 }

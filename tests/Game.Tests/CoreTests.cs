@@ -26,13 +26,15 @@ public class CoreTests
 		Assert.Equal(replaced, BJUtility.ReadJsonFromFile("AppData").Get("uniqueId").GetString());
 	}
 
-	// Job 7: the language parts load in order (the first part wins a key), texts are unescaped, a key starting
-	// with 0 joins the name pool, and a key no part holds shows as itself.
+	// Job 7: the start loads the shipped part; the language parts load in order (the first part wins a key),
+	// texts are unescaped, a key starting with 0 joins the name pool, and a key no part holds shows as itself.
 	[Fact]
 	public void LanguagePartsLoadAndKeysLookedUp()
 	{
 		TestSupport.StartFresh();
 		LanguageManager lang = LanguageManager.GetInstance();
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("loginBtn") != null));
+		Assert.Equal("请输入账号", lang.GetText(LanguageLoginFailKey.dialog_sign_up_fail_14_notify.ToString()));
 		string prefix = LanguageManager.LANGUAGE_PREFIX_CONFIG_NAME + lang.GetLanguageSuffix() + "_";
 		TestSupport.WriteConfig(LanguageManager.CONFIG_FILE_NAME, "[{\"configId\":\"" + prefix + "1\"},{\"configId\":\"" + prefix + "2\"}]");
 		TestSupport.WriteConfig(prefix + "1", "{\"root\":[{\"key\":\"core_hello\",\"name\":\"Hello\\\\nthere\"},{\"key\":\"0Li\",\"name\":\"Li\"}]}");

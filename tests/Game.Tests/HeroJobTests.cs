@@ -45,24 +45,24 @@ public class HeroJobTests
 		TestSupport.EnterMainScreen();
 		TestSupport.Tap("10005/opbtn_container/PreBaseTitle_Btn");
 		TestSupport.Tap("EquipmentGrid/1");
-		Shows("common_standpremultiitem_grid/0/item_icon/knapsack_item_name_lab", "knapsack_item_800101");
+		Shows("common_standpremultiitem_grid/0/item_icon/knapsack_item_name_lab", LanguageManager.GetInstance().GetText("knapsack_item_800101"));
 		TestSupport.Tap("common_standpremultiitem_grid/0/up_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EidolonEquipListPanel") == null));
-		Shows("EquipmentGrid/1/HeroInfo_PuteEquipName", "knapsack_item_800101");
+		Shows("EquipmentGrid/1/HeroInfo_PuteEquipName", LanguageManager.GetInstance().GetText("knapsack_item_800101"));
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25001 ") && l.Contains("\"charactorId\":1") && l.Contains("\"id\":\"e1\""));
 
 		TestSupport.Tap("EquipmentGrid/1");
 		TestSupport.Tap("EquipmentTip_getoff_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EquipmentTipPanel") == null && PlayerInput.Find("EquipmentGrid/1/HeroInfo_PuteEquipName") == null));
 		TestSupport.Tap("EquipmentGrid/1");
-		Shows("common_standpremultiitem_grid/0/item_icon/knapsack_item_name_lab", "knapsack_item_800101");
+		Shows("common_standpremultiitem_grid/0/item_icon/knapsack_item_name_lab", LanguageManager.GetInstance().GetText("knapsack_item_800101"));
 		TestSupport.Tap("exit_bg");
 		TestSupport.Tap("oneKeyDressBtn");
-		Shows("EquipmentGrid/1/HeroInfo_PuteEquipName", "knapsack_item_800101");
+		Shows("EquipmentGrid/1/HeroInfo_PuteEquipName", LanguageManager.GetInstance().GetText("knapsack_item_800101"));
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25012 ") && l.Contains("\"ids\":[\"e1\"]"));
 		int sent = TestSupport.Sent(25012);
 		TestSupport.Tap("oneKeyDressBtn");
-		Shows("WeakTipPanel/weaktip_text_label", "none_equipment_to_dress");
+		Shows("WeakTipPanel/weaktip_text_label", LanguageManager.GetInstance().GetText("none_equipment_to_dress"));
 		Assert.Equal(sent, TestSupport.Sent(25012));
 	}
 
@@ -76,7 +76,7 @@ public class HeroJobTests
 		TestSupport.Tap("fashion_dress_btn");
 		Shows("fashion_item_detail_objs/fashion_item_dress_btn_lab", "hero_equipment_tip_putBtn");
 		TestSupport.Tap("fashion_item_dress_btn_sprite");
-		Shows("fashion_item_detail_objs/fashion_item_dress_btn_lab", "hero_equipment_tip_offBtn");
+		Shows("fashion_item_detail_objs/fashion_item_dress_btn_lab", LanguageManager.GetInstance().GetText("hero_equipment_tip_offBtn"));
 		Assert.True(PlayerInput.Find("fashion_list_grid/fashion_item(Clone)/fashion_dress_sign").activeInHierarchy);
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25020 ") && l.Contains("\"fashionIds\":[830001]"));
 	}
@@ -97,7 +97,7 @@ public class HeroJobTests
 		int sent = TestSupport.Sent(21116);
 		TestSupport.Tap("eidolon_info_exp_one_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("WeakTipPanel") != null));
-		Shows("WeakTipPanel/weaktip_text_label", "no_enough_props");
+		Shows("WeakTipPanel/weaktip_text_label", LanguageManager.GetInstance().GetText("no_enough_props"));
 		Assert.Equal(sent, TestSupport.Sent(21116));
 
 		TestSupport.Tap("rising_star_btn");

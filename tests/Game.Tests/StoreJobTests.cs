@@ -33,7 +33,7 @@ public class StoreJobTests : System.IDisposable
 
 		TestSupport.Tap(Row + "store_buy_btn");
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("weaktip_text_label") != null));
-		Assert.Equal("knapsack_item_1_not_enough_tip", TestSupport.Text("weaktip_text_label"));
+		Assert.Equal(LanguageManager.GetInstance().GetText("knapsack_item_1_not_enough_tip"), TestSupport.Text("weaktip_text_label"));
 		Assert.Single(GameServerStandIn.GetLog(), l => l.StartsWith("22506 "));
 		Assert.Equal("20", TestSupport.Text(bar));
 	}

@@ -31,7 +31,7 @@ public class WorldJobTests
 			Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("201/story_node_obj") != null));
 			int fights = TestSupport.Sent(21201);
 			TestSupport.Tap("201/story_node_obj");
-			Assert.Contains("weaktip_text_label: hero_promote_notEnough", PlayerInput.Show());
+			Assert.Contains("weaktip_text_label: " + string.Format(LanguageManager.GetInstance().GetText("hero_promote_notEnough"), 4), PlayerInput.Show());
 			Assert.Null(PlayerInput.Find("storyUI_battle_btn"));
 			Assert.Equal(fights, TestSupport.Sent(21201));
 		}
