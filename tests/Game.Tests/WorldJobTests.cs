@@ -1,5 +1,3 @@
-using System.Linq;
-using GameServer;
 using UnityEngine;
 using Xunit;
 
