@@ -128,9 +128,8 @@ public class AgentInfo
         attack_ = info.attack_;
 
         hp_ = info.hp_;
-        // Max hp is taken from the source's current hp, so copying a wounded agent makes its
-        // current hp the new maximum.
-        mMaxHp = info.hp_;
+        // Max hp is taken from the source's max hp; a missing max falls back to the source's hp.
+        mMaxHp = info.mMaxHp == 0 ? info.hp_ : info.mMaxHp;
         
         armor_ = info.armor_;
         magicArmor_ = info.magicArmor_;
