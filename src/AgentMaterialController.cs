@@ -111,15 +111,15 @@ public class AgentMaterialController :MonoBehaviour
         {
             if( renderer == null)
                 continue;
-            for (int i = 0; i < renderer.materials.Length; i++)
+            // renderer.materials returns per-renderer copies, so the blend changes do not alter the shared asset.
+            Material[] materials = renderer.materials;
+            for (int i = 0; i < materials.Length; i++)
             {
-                // Copies each material so the blend changes do not alter the shared asset.
-                renderer.materials[i] = new Material(renderer.materials[i]);
-                if(renderer.materials[i].HasProperty("_SrcBlend"))
+                if(materials[i].HasProperty("_SrcBlend"))
                 {
-                    renderer.materials[i].SetFloat("_SrcBlend",src);
-                    renderer.materials[i].SetFloat("_DstBlend",dst);
-                    renderer.materials[i].renderQueue = (int)RenderQueue.Transparent;
+                    materials[i].SetFloat("_SrcBlend",src);
+                    materials[i].SetFloat("_DstBlend",dst);
+                    materials[i].renderQueue = (int)RenderQueue.Transparent;
                 }
             }
         }
