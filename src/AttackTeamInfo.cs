@@ -103,6 +103,7 @@ public class AttackTeamInfo
         {
             return;
         }
+        System.Array.Clear(mCurAttackTeam, 0, mCurAttackTeam.Length);
         for (int i = 0; i < attackTeam.GetLength(); ++i)
         {
             mCurAttackTeam[i] = attackTeam.Get(i).GetInt();
