@@ -197,8 +197,8 @@ public class AudioManager : MonoBehaviour
     private IEnumerator DelayDestroyEidolonSound(AudioSource audioSource)
     {
         float audioTime = audioSource.clip.length;
-        // Waits the clip length plus 0.5s, scaled by timeScale.
-        yield return new WaitForSeconds((audioTime + 0.5f) * Time.timeScale);
+        // Waits the clip length plus 0.5s in real time.
+        yield return new WaitForSecondsRealtime(audioTime + 0.5f);
         Destroy(audioSource);
         // Clearing these flags after any voice ends also resets state that a newer voice set. A
         // replaced source's coroutine still runs, and Destroy on it is then a no-op.
@@ -279,7 +279,7 @@ public class AudioManager : MonoBehaviour
     IEnumerator DelayDestroySound(AudioSource audioSource)
     {
         float audioTime = audioSource.clip.length;
-        yield return new WaitForSeconds((audioTime + 0.5f) * Time.timeScale);
+        yield return new WaitForSecondsRealtime(audioTime + 0.5f);
         Destroy(audioSource);
     }
 

@@ -75,6 +75,7 @@ namespace UnityEngine
 	public class WaitForSecondsRealtime : CustomYieldInstruction
 	{
 		readonly float mUntil;
+		public WaitForSecondsRealtime(float time) { mUntil = Time.realtimeSinceStartup + time; }
 		public override bool keepWaiting { get { return Time.realtimeSinceStartup < mUntil; } }
 	}
 
