@@ -73,7 +73,7 @@ public class BJLabel : MonoBehaviour
     }
 
     /// <summary>
-    /// Both helpers are static, so the BJLabel initialized last supplies them to every instance.
+    /// Both helpers are static; each BJLabel puts its own in them before it parses its text.
     /// </summary>
     public static UILabel TEMP_LB;
     public static UILabel CLAMP_LB;
@@ -91,6 +91,8 @@ public class BJLabel : MonoBehaviour
     private Color color_ = Color.white;                 //实际颜色
     private float alpha_ = 0f;                          //实际透明度
     List<LabelType> list_ = new List<LabelType>();
+    private UILabel tempLb_;                            //本控件的测量文字
+    private UILabel clampLb_;                           //本控件的截断文字
 
     private int curLineLength_ = 0;						//当前行总文字宽度
     private int curUsedLineLength_ = 0;					//当前行已用文字宽度
@@ -174,6 +176,7 @@ public class BJLabel : MonoBehaviour
     {
         GameObject go = NGUITools.AddChild(staticObj, preLb);
         TEMP_LB = go.GetComponent<UILabel>();
+        tempLb_ = TEMP_LB;
         TEMP_LB.gameObject.gameObject.SetActive(true);
     }
 
@@ -181,6 +184,7 @@ public class BJLabel : MonoBehaviour
     {
         GameObject go = NGUITools.AddChild(staticObj, preLb);
         CLAMP_LB = go.GetComponent<UILabel>();
+        clampLb_ = CLAMP_LB;
         CLAMP_LB.gameObject.gameObject.SetActive(true);
         CLAMP_LB.name = "clampLB";
         // ClampContent makes processedText hold only the part that fits the width.
@@ -202,6 +206,10 @@ public class BJLabel : MonoBehaviour
             Reset();
             content = value;
             text_ = value;
+            if (tempLb_ != null && clampLb_ != null) {
+                TEMP_LB = tempLb_;
+                CLAMP_LB = clampLb_;
+            }
             ParseSymbol(value);
             ShowSymbol(list_);
         }
@@ -262,6 +270,7 @@ public class BJLabel : MonoBehaviour
                 GameObject.DestroyImmediate(lb.gameObject);
             }
             else {
+                lb.transform.parent = null;
                 GameObject.Destroy(lb.gameObject);
             }
         }
@@ -434,6 +443,7 @@ public class BJLabel : MonoBehaviour
                 curLineCount_++;
                 lb.lineCount = curLineCount_;
                 curLineLength_ += lb.length;
+                curUsedLineLength_ = lb.length;
                 list_.Add(lb);
             }
         }
