@@ -181,10 +181,10 @@ public class BJABManager : MonoBehaviour
     {
         var url = ConvertToPath(key);
 
-        if (mDictAssetBundleRefs.ContainsKey(key))
+        if (mDictAssetBundleRefs.ContainsKey(url))
         {
-            StartCoroutine(DelayUnloadAssetBundle(mDictAssetBundleRefs[key].assetBundle));
-            mDictAssetBundleRefs.Remove(key);
+            StartCoroutine(DelayUnloadAssetBundle(mDictAssetBundleRefs[url].assetBundle));
+            mDictAssetBundleRefs.Remove(url);
         }
     }
     public bool HasLoadingABASync()
