@@ -53,7 +53,7 @@ namespace Base
 
 			AchievementManager.GetInstance().DisposeAchievementInfo(json);
 
-			InitInfo (false);
+			RefreshItem (false);
 		}
 
 		void InitInfo (bool isRefresh = false)
