@@ -216,6 +216,7 @@ namespace Base
                 mTabsToggle.Clear();
             }
             BJUtility.ClearChild(mLeftGrid.gameObject);
+            this.GrowthIndex = 0;
 
             if (mDataList != null)
             {
