@@ -92,6 +92,7 @@ namespace Base
         public List<int> recvBCERRecord = new List<int>();
         private Dictionary<int, List<int>> mOtherActNotifListId = new Dictionary<int, List<int>>();
         protected List<int> mOpenActIdList = new List<int>();
+        private bool mIsWaitOpenActIds = false;
         /// <summary>
         /// Only one instance lives at a time. A new one unsubscribes the previous one's listeners
         /// so the handlers don't fire twice.
@@ -260,9 +261,12 @@ namespace Base
                 {
                     mOtherActNotifListId = new Dictionary<int, List<int>>();
                 }
-                // The clear runs inside the loop, so after the loop only the last holidayType's
-                // ids remain. An empty array leaves the old data as it was.
-                mOtherActNotifListId.Clear();
+                // The clear runs only on the first entry, so every holidayType's ids remain.
+                // An empty array leaves the old data as it was.
+                if (i == 0)
+                {
+                    mOtherActNotifListId.Clear();
+                }
                 JsonValue actJson = otherActNotifJa.Get(i);
                 int holidayType = actJson.Get(HOLIDAY_TYPE_KEY).GetInt();
                 JsonValue eventIdListJa = actJson.Get("canRecvEventIdJa");
@@ -309,17 +313,24 @@ namespace Base
         //请求开放的活动列表（目前策划需要求月卡、喂食宠物、每周签到、夏日活动）
         public void RequestOpenActIdList()
         {
-            SocketNetCommand cmd = new SocketNetCommand(23011, RequestActIdCallBack);
+            mIsWaitOpenActIds = true;
+            SocketNetCommand cmd = new SocketNetCommand(23011, RequestActIdCallBack, RequestActIdFailCallBack);
             cmd.AddField(HOLIDAY_TYPE_KEY, 1);
             cmd.SetIsBlock(false);
             SocketManager.GetInstance().Send(cmd);
         }
+        private void RequestActIdFailCallBack(JsonValue json)
+        {
+            mIsWaitOpenActIds = false;
+        }
+
         /// <summary>
         /// Ids 5, 9 and 10 control buttons 10064, 10100 and 10102. A closed button is appended to
         /// closeActNavIds each time, so repeated calls add duplicates.
         /// </summary>
         protected void RequestActIdCallBack(JsonValue json) 
         {
+            mIsWaitOpenActIds = false;
             int sc = json.Get("sc").GetInt();
             if (sc == 0)
             {
@@ -1186,8 +1197,8 @@ namespace Base
             RequestOpenActIdList();
 
             UpdateOtherActNotif();
-            // These frames wait for the open-activity-id reply before buttons refresh. The reply
-            // arrives asynchronously, so nothing guarantees it has come by then.
+            // These frames, and the loop after them, wait for the open-activity-id reply before
+            // buttons refresh.
             yield return 0;
             yield return 0;
             yield return 0;
@@ -1195,6 +1206,8 @@ namespace Base
             yield return 0;
             yield return 0;
             yield return 0;
+            while (mIsWaitOpenActIds)
+                yield return 0;
             RefresnBtn(ActivityType.normal);
             EventNotificationCenter.GetInstance().Broadcast("refresh_activity");
 
