@@ -100,6 +100,11 @@ namespace Base
 			{
 				return;
 			}
+			mFestivalId = ActivityDataManager.instance.mFestivalId;
+			mPartId = ActivityDataManager.instance.mFestivalPartId;
+			mEndTime = ActivityDataManager.instance.mFestivalEndTime;
+			mPartEndTime = ActivityDataManager.instance.mPartEndTime;
+			mTitleTexture.mainTexture = AssetBundleLoad.Instance.LoadObject<Texture>(TITLE_TEXTURE_NAME + mFestivalId, ".png");
 			InitTabsItem();
 			// Assumes a tab with prefab id 1 exists in the grid; without it the dictionary lookup
 			// throws.
