@@ -249,7 +249,7 @@ namespace Base
                     bool dayIsLock = true;
                     // A task with no progress entry stays locked, so it can never become claimable
                     // even with a target of 0.
-                    if (mTaskCurValueMap.ContainsKey(config[i].GetTaskId()))
+                    if (mTaskCurValueMap.ContainsKey(config[i].GetTaskId()) && mConfig.GetTaskTypeByType(config[i].GetTaskType()) != null)
                     {
                         curValue = mTaskCurValueMap[config[i].GetTaskId()];
                         dayIsLock = this.IsDayLock(GetDayById(config[i].GetId()));
