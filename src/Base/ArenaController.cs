@@ -449,9 +449,10 @@ namespace Base
 
             BJUtility.PurgeChildren(rankGrid);
 
-            // The rank text must parse as an integer; a non-numeric rank throws here, unlike in
-            // LoadArenaData where the parse is wrapped in a try.
-            int rank = int.Parse(arenaHeroInfo_.GetHeroRank());
+            // A non-numeric rank text leaves rank at 0, so no config entry matches and no reward
+            // is shown.
+            int rank;
+            int.TryParse(arenaHeroInfo_.GetHeroRank(), out rank);
             int rankStart = 0;
             int rankEnd = 0;
             JsonValue rankRewardJson = BJUtility.LoadJsonConfig(ARENA_AWARD_CONFIG_FILE_NAME).Get("root");
@@ -506,7 +507,8 @@ namespace Base
             int target_rank_show_text = 9999;
             BJUtility.PurgeChildren(target_rank_reward_grid.gameObject);
 
-            int rank = int.Parse(arenaHeroInfo_.GetHeroRank());
+            int rank;
+            int.TryParse(arenaHeroInfo_.GetHeroRank(), out rank);
             int rankStart = 0;
             int rankEnd = 0;
             JsonValue rewardInfoTemp = null;
@@ -751,7 +753,7 @@ namespace Base
 
             #region ==== 初始化数据================================
             // 加载防守队伍的艾尔法
-            LoadAttackEmbatttleInfo();
+            LoadDefendEmbattleInfo(EmbattleManager.GetInstance().GetEmbattleInfo().GetAreaDefendTeam());
 
             // 防守队伍总战力
             defenseFightting = ArenaManager.GetInstance().GetTotalFightting();
