@@ -87,9 +87,8 @@ public class ArenaModelController{
             mPower.text = mOpponentInfo.Get("battleCombat").ToString();
             
         }
-		// This reads mOpponentInfo even when it is null, so the player's own display depends on
-		// how Get behaves on a null receiver.
-		luckyBg.spriteName = mOpponentInfo.Get("gpId").ToString () == PlayerInfo.GetInstance().GetGpId () ? LUCKY_SPRITE_NAME : NORMAL_SPRITE_NAME;
+		// The player's own display (mOpponentInfo null) uses the same sprite as the player's own gpId.
+		luckyBg.spriteName = (mOpponentInfo == null || mOpponentInfo.Get("gpId").ToString () == PlayerInfo.GetInstance().GetGpId ()) ? LUCKY_SPRITE_NAME : NORMAL_SPRITE_NAME;
 
 		// mRank.text may not parse as an integer, so a parse failure hides the lucky tip instead
 		// of aborting Init.
@@ -100,7 +99,10 @@ public class ArenaModelController{
 			luckyTip.SetActive (false);
 		}
 
-		vipLv = mOpponentInfo.Get ("vipLevel").GetInt ();
+		if (mOpponentInfo != null)
+		{
+			vipLv = mOpponentInfo.Get ("vipLevel").GetInt ();
+		}
 
     }
 
