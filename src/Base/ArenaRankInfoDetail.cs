@@ -24,12 +24,14 @@ public class ArenaRankInfoDetail
 
     public void Init(JsonValue json)
     {
-        // New item objects are created on every Init call, so repeated calls add more children to
-        // the grid.
-        arenaEidolonItem = new ArenaEidolonItem[eidolonCount]; 
-        for (int i = 0; i < eidolonCount; i++)
+        // Item objects are created on the first Init call and reused by later calls.
+        if (arenaEidolonItem == null)
         {
-            arenaEidolonItem[i] = ArenaEidolonItem.Create(mPreEidolonItemObj,grid.gameObject);
+            arenaEidolonItem = new ArenaEidolonItem[eidolonCount]; 
+            for (int i = 0; i < eidolonCount; i++)
+            {
+                arenaEidolonItem[i] = ArenaEidolonItem.Create(mPreEidolonItemObj,grid.gameObject);
+            }
         }
         grid.Reposition();
 
