@@ -55,21 +55,27 @@ public class ArenaRankItem
         mJson = json;
         gpId_ = json.Get("gpId").ToString();
         rankValue = json.Get("arenaRank").GetInt();
-		// Medals are only switched on here; rows are recycled, so the block for ranks above 3
+		// Ranks 1 to 3 show only their own medal; rows are recycled, so the block for ranks above 3
 		// switches them back off.
 		if (rankValue == 1) 
 		{
 			rank.gameObject.SetActive (false);
 			firstLab_.gameObject.SetActive (true);
+			secondLab_.gameObject.SetActive (false);
+			thirdLab_.gameObject.SetActive (false);
 		} 
 		else if (rankValue == 2) 
 		{
 			rank.gameObject.SetActive (false);
+			firstLab_.gameObject.SetActive (false);
 			secondLab_.gameObject.SetActive (true);
+			thirdLab_.gameObject.SetActive (false);
 		} 
 		else if(rankValue == 3)
 		{
 			rank.gameObject.SetActive (false);
+			firstLab_.gameObject.SetActive (false);
+			secondLab_.gameObject.SetActive (false);
 			thirdLab_.gameObject.SetActive (true);
 		}else{
 			// rank1 mirrors the number only for ranks of 4 and above; a rank of 0 or less also
