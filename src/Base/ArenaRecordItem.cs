@@ -88,6 +88,7 @@ namespace Base
         public void Init(ArenaLogsInfo info)
         {
             logsInfo = info;
+            mResult = 0;
             battleId_ = info.id;
             string gpId = PlayerInfo.GetInstance().GetGpId();
             battleGpid_ = info.battleGpId;
@@ -100,8 +101,7 @@ namespace Base
                 if (isWin == 1)//如果胜利
                 {
                     // mResult 1 marks a win for the local player, either as attacker or as
-                    // defender. Rows reused from the pool keep their earlier value when this is a
-                    // loss.
+                    // defender. It is reset to 0 at the start of Init, so a loss leaves it at 0.
                     mResult = 1;
                     winAtkObj_.SetActive(true);
                     lostAtkObj_.SetActive(false);
