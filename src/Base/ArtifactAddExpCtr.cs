@@ -147,22 +147,24 @@ namespace Base
                 JsonValue listArray = JsonUtility.ToObjectFromJS(GlobalConfig.GetInstance().GetGameValueByKey("artifactExpTypeInfo"));
                 int type = 0;
                 bool isAllNo = true;
-                // The config is indexed by position in expItemList, so the order of both lists
-                // must stay aligned.
-                for (int i = 0; i < expItemList.Count; i++)
+                // Config entries in the used type range map in order onto expItemList, so the
+                // order of both lists must stay aligned.
+                int n = 0;
+                for (int i = 0; i < listArray.GetLength() && n < expItemList.Count; i++)
                 {
                     type = listArray.Get(i).Get("type").GetInt();
                     if (type < 3111 || type > 3119)
                     {
                         continue;
                     }
-                    expItemList[i].Init(listArray.Get(i));
-                    expItemList[i].GetGameObject().name = "use_exp_item_obj" + (i + 1);
-                    if ((expItemList[i].itemNum > 0) && (isAllNo))
+                    int k = n++;
+                    expItemList[k].Init(listArray.Get(i));
+                    expItemList[k].GetGameObject().name = "use_exp_item_obj" + (i + 1);
+                    if ((expItemList[k].itemNum > 0) && (isAllNo))
                     {
                         isAllNo = false;
-                        expItemList[i].GetGameObject().GetComponent<UIToggle>().value = true;
-                        SetCurrItem(expItemList[i]);
+                        expItemList[k].GetGameObject().GetComponent<UIToggle>().value = true;
+                        SetCurrItem(expItemList[k]);
                     }
                   
                 }
