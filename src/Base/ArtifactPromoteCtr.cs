@@ -30,8 +30,8 @@ namespace Base
 
         private int currentState;
         /// <summary>
-        /// Static and never reset to false in this class, so once Create has run, later instances
-        /// built through the constructor skip InitStart.
+        /// Static; Create sets it while building its instance and clears it afterwards, so later
+        /// instances built through the constructor still run InitStart.
         /// </summary>
         public static bool isOnCreate { get; private set; }
         UIComponent mRoot;
@@ -70,6 +70,7 @@ namespace Base
             ctr.currentState = 1;
             ctr.curId = artifactUid;
             ctr.InitStart();
+            isOnCreate = false;
             return ctr;
         }
         /// <summary>
