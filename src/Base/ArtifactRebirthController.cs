@@ -136,7 +136,8 @@ namespace Base
                         mAllCanRebirthInfos[n + 1] = mInfo;
                         mInfo = null;
                     }
-                    else if (mAllCanRebirthInfos[n].star < mAllCanRebirthInfos[n + 1].star)
+                    else if (mAllCanRebirthInfos[n].exp == mAllCanRebirthInfos[n + 1].exp
+                        && mAllCanRebirthInfos[n].star < mAllCanRebirthInfos[n + 1].star)
                     {
                         ArtifactInfo mInfo = mAllCanRebirthInfos[n];
                         mAllCanRebirthInfos[n] = mAllCanRebirthInfos[n + 1];
@@ -144,7 +145,9 @@ namespace Base
                         mInfo = null;
 
                     }
-                    else if (mAllCanRebirthInfos[n].stepExp < mAllCanRebirthInfos[n + 1].stepExp)
+                    else if (mAllCanRebirthInfos[n].exp == mAllCanRebirthInfos[n + 1].exp
+                        && mAllCanRebirthInfos[n].star == mAllCanRebirthInfos[n + 1].star
+                        && mAllCanRebirthInfos[n].stepExp < mAllCanRebirthInfos[n + 1].stepExp)
                     {
                         ArtifactInfo mInfo = mAllCanRebirthInfos[n];
                         mAllCanRebirthInfos[n] = mAllCanRebirthInfos[n + 1];
