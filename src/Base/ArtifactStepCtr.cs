@@ -312,7 +312,10 @@ namespace Base
             for (int i = 0; i < 6; i++)
             {
                 maxLabs[i].text = string.Format(LanguageManager.GetInstance().GetText("artifact_place_unactive"), i + 1);
-                // The text reset runs before this skip, so slots beyond the configured skills keep
+            }
+            for (int i = 0; i < 6; i++)
+            {
+                // Every slot's text is reset above, so slots beyond the configured skills keep
                 // the inactive text.
                 if (i >= maxConfig.placeSkillInfo.Count)
                 {
