@@ -182,11 +182,12 @@ namespace Base
 			{
 				awakeNum = 1;
 			}
-			if(eidolonInfo_ != null)
+			EidolonInfo curEidolonInfo = type == 2 ? EidolonManager.GetInstance().GetEidolonInfoMapByEidolonID(eiId_) : null;
+			if(curEidolonInfo != null)
 			{
 				// An attribute cannot be awakened past the owner's own level: owner level 30 with
 				// awake level 30 stops here.
-				if(eidolonInfo_.GetLevel() <= info.GetAwakeLevel((int)propType))
+				if(curEidolonInfo.GetLevel() <= info.GetAwakeLevel((int)propType))
 				{
 					if(isClick)
 					{
