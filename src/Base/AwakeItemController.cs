@@ -42,6 +42,7 @@ namespace Base{
         /// it; OnPressStart only accumulates while it is set.
         /// </summary>
         private bool isPress = false;
+        private bool skipClick = false;
         private Timer timer;
         private int costNumTotlePrimary;
         private int costNumTotleSenior;
@@ -101,6 +102,7 @@ namespace Base{
             if (!isPress)
             {
                 isPress = true;
+                skipClick = false;
                 // A fresh timer is created on every press-down; the previous one is only stopped
                 // on release.
                 timer = Timer.Create(behavior_.gameObject, OnPressStart, AFTER_TIME, REPEAT_TIME);
@@ -117,7 +119,11 @@ namespace Base{
                 addLevel.gameObject.SetActive(false);
 				// Sends the accumulated totals and awakeNum - 1 levels. For example, if three
 				// ticks succeeded, awakeNum is 4 and 3 levels are sent.
-				awakeController_.SendAwakeCommand(awake_, info_, costNumTotlePrimary, costNumTotleSenior, awakeNum - 1, false, CreateAwakeEffect);
+				if (awakeNum > 1)
+				{
+					awakeController_.SendAwakeCommand(awake_, info_, costNumTotlePrimary, costNumTotleSenior, awakeNum - 1, false, CreateAwakeEffect);
+					skipClick = true;
+				}
                 // The totals are reset before the next press so that a new hold starts from zero.
                 costNumTotlePrimary = 0;
                 costNumTotleSenior = 0;
@@ -270,6 +276,11 @@ namespace Base{
 
 		private void OnAwakeTarget(GameObject go)
         {
+			if (skipClick)
+			{
+				skipClick = false;
+				return;
+			}
 			awakeController_.SendAwakeCommand(awake_, info_, costNumPrimary, costNumSenior, 1, true, CreateAwakeEffect);
         }
 
