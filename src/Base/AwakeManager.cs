@@ -56,6 +56,7 @@ namespace Base
         {
           	MonitorManager.GetInstance().Remove(this);
             awakeDic_.Clear();
+            awakeSortList_.Clear();
             awakeTipHandlerMap.Clear();
             EventNotificationCenter.GetInstance().RemoveListener<JsonValue>("fetch_player_info", NetLoadInfo);
             EventNotificationCenter.GetInstance().RemoveListener<int[]>("embattle_change_event", DoNetResponseDate);
@@ -96,8 +97,8 @@ namespace Base
 				awakeTipHandlerMap[info.GetId()] = new AwakeTipHandler(info);
 			}
 
-            // Appends without clearing, so receiving player info again adds duplicate ids to the
-            // sort list.
+            // The sort list is rebuilt each time player info is received.
+            awakeSortList_.Clear();
             for (int i = 0; i < teams.GetLength(); i++)
             {
 				awakeSortList_.Add(teams.Get(i).GetInt());
