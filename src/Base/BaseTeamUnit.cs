@@ -69,6 +69,8 @@ namespace Base
             }
 
             //清空对应的数据
+            NGUIUtility.SetParent(shadowObj, mBehavior.gameObject);
+            shadowObj.SetActive(false);
             BJUtility.PurgeChildren(unitIndexObj);
 
             if (playerId <= 0)
@@ -136,7 +138,7 @@ namespace Base
                 mGoCallBack.Invoke(go);
             }
 
-            CharactorFactory.GetInstance().CachedHero(mCurPlayer, HeroManager.GetInstance().GetSuitEquipIds());
+            CharactorFactory.GetInstance().CachedHero(HeroManager.GetInstance().GetHeroInfo().GetCharactorId(), HeroManager.GetInstance().GetSuitEquipIds());
         }
 
         private void SetEidolon(GameObject go)
