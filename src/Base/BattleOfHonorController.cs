@@ -651,6 +651,10 @@ namespace Base
         /// </summary>
         private void InitTimeTick(bool IsSignUp = false)
         {
+            if (mTimer != null)
+            {
+                mTimer.StopTimer();
+            }
             if (IsSignUp)
             {
                 mTimer = Timer.Create(mBehavior.gameObject, SignUpTimeTick, 0f, 1.0f);
