@@ -172,7 +172,7 @@ namespace Base
 
                     int val = battleProp_.GetPropByKey(key);
 
-                    if (val == 0)
+                    if (val == 0 && !itemMap.ContainsKey((int)item))
                     {
                         continue;
                     }
