@@ -118,7 +118,7 @@ namespace Base
                 mPriceIcon.spriteName = costType_.ToString();
             }
             //请求扣除的灵魂之玉数量
-            mPriceNum.text = (this.mBuyItemNum * this.mItemBasePrice).ToString();     
+            mPriceNum.text = (getCostCallback != null ? getCostCallback(this.mBuyItemNum) : this.mBuyItemNum * this.mItemBasePrice).ToString();     
         }
 
         /// <summary>
@@ -128,9 +128,9 @@ namespace Base
         protected void OnClickConfirm(GameObject obj)
         {
             int haveNum = KnapsackManager.GetInstance().GetItem(costType).GetNum();
-            // Checks count times base price against the owned cost items, not the price from
-            // getCostCallback.
-            if (mBuyItemNum * mItemBasePrice > haveNum)
+            int cost = getCostCallback != null ? getCostCallback(mBuyItemNum) : mBuyItemNum * mItemBasePrice;
+            // Checks the total price (from getCostCallback when set) against the owned cost items.
+            if (cost > haveNum)
             {
                 Currency.CreateNoEnoughCurrencyTip(costType);
                 return;
