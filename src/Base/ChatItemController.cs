@@ -325,8 +325,8 @@ namespace Base
 			mDialog.realStr = content;
 
 			if (mData.GetChatType () == ChatType.System || mData.GetFromGpId () == "10000" || mData.GetFromGpId () == PlayerInfo.GetInstance ().GetGpId () || !isShowTsBtn || hideTsBtn) {
-				mTranslateBtn.SetActive (false);
-				mTranslateTip.gameObject.SetActive (false);
+				if (mTranslateBtn) mTranslateBtn.SetActive (false);
+				if (mTranslateBtn) mTranslateTip.gameObject.SetActive (false);
 				mBg.height = 80 + mDialog.height;
 				return;
 			}
@@ -386,6 +386,9 @@ namespace Base
 				mData.SetIsShowTs (true);
 				mData.SetIsTranslated ();
 				mData.SetTSContent(GetMsgStr ());
+				SetMsgLab (mData.GetTSContent ());
+				mChatCtr.RepositionTable ();
+				isOnClickTranslate = false;
 				return;
 			} 
 
