@@ -778,7 +778,7 @@ namespace Base
             List<ChatInfo> ret = new List<ChatInfo>();
             if (chatType == ChatType.World)
             {
-                ret = GetData();
+                ret.AddRange(GetData());
             }
             else if (mapData_.ContainsKey((int)chatType))
             {
