@@ -16,7 +16,7 @@ namespace Base
         private bool mIsSyncData;
         /// <summary>
         /// Holds the callback for the next cheat reply only; Clear resets it to null after each
-        /// success, so a handler must set it before every Request.
+        /// reply, so a handler must set it before every Request.
         /// </summary>
         private SystemDelegate.NetDelegate mCallBackCheat;
 
@@ -92,7 +92,7 @@ namespace Base
 
         /// <summary>
         /// Extra fields merged into the next cheat request; filled by the button handlers and
-        /// emptied after a successful reply, so values can linger if a request fails.
+        /// emptied after each reply, whether it succeeds or fails.
         /// </summary>
         private Dictionary<string, object> mParamMap = new Dictionary<string, object>();
         /// <summary>
@@ -636,14 +636,14 @@ namespace Base
                 mCallBackCheat(jsonData);
             }
 
-            // Clearing happens only on success; after a failure, the callback and parameters stay
-            // queued for the next request.
+            // Clearing happens after every reply, so nothing stays queued for the next request.
             Clear();      
         }
 
         private void OnRquestFail(JsonValue jsonData)
         {
             BasicWidgetFactory.GetInstance().CreateWeakTip("Fail!!!!!!!!!!!!!!!!!!!!!!!", true);
+            Clear();
         }
 
         private void Clear()
