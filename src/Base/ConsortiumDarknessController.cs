@@ -105,7 +105,7 @@ namespace Base
 
         /// <summary>
         /// On the first load, one row is cloned per target. Later loads reuse the existing rows by
-        /// index, so they assume the server returns no more targets than the first load did.
+        /// index and clone new rows for any targets beyond them.
         /// </summary>
         private void LoadPillageInfo(JsonValue json)
         {
@@ -113,7 +113,7 @@ namespace Base
             {
                 PillageTargetsInfo info = new PillageTargetsInfo();
                 info.Init(json.Get(i));
-                if (!mIsFirst)
+                if (i < mItemList.Count)
                 {
                     mItemList[i].Init(info, this);
                 }
