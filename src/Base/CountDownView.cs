@@ -81,6 +81,11 @@ namespace Base
             if (mDiffTime <= 0)
             {
                 mBehavior.gameObject.SetActive(false);
+                timer.StopTimer();
+                if (mReachCallBack != null)
+                {
+                    mReachCallBack();
+                }
             }
             else
             {
