@@ -16,6 +16,7 @@ namespace Base
 
         long mTempTime;
         float mTime;
+        UnityEngine.Coroutine mTimeCoroutine;
         float mTestTime;
 
         public UnityEngine.GameObject signItem_;
@@ -577,8 +578,8 @@ namespace Base
                 mRepairCountVal.text = (GlobalConfig.GetInstance().signInRepairLimitCount - infoData_.GetRepairCount()).ToString();
             }
 
-            // Init runs the whole refresh again, including a new countdown coroutine, while the
-            // earlier countdown coroutines keep running.
+            // Init runs the whole refresh again, including a new countdown coroutine that replaces
+            // the earlier one.
             Init();
         }
 
@@ -591,7 +592,11 @@ namespace Base
             // the server's monthDayCount.
             monthlyNormalItemCount_ = DateTime.DaysInMonth(time.Year, time.Month); //获取当月所有天数;
 
-            behavior_.StartCoroutine(RefreshTimeShow(DailyTaskManager.GetInstance().GetUnixTimestamp(24f)));
+            if (mTimeCoroutine != null)
+            {
+                behavior_.StopCoroutine(mTimeCoroutine);
+            }
+            mTimeCoroutine = behavior_.StartCoroutine(RefreshTimeShow(DailyTaskManager.GetInstance().GetUnixTimestamp(24f)));
 
             mRepairCount.text = LanguageManager.GetInstance().GetText("rest_sign_in_repair_count");
             mRepairCountVal.text = (GlobalConfig.GetInstance().signInRepairLimitCount - infoData_.GetRepairCount()).ToString();
