@@ -703,38 +703,37 @@ namespace Base
 
 
         /// <summary>
-        /// Within a group, id 299 goes last, then tasks with an open navigation target go later,
-        /// then pp tasks go later. The remaining tasks are ordered by type, then by task id, both
-        /// ascending.
+        /// Within a group, id 299 goes first, then tasks with an open navigation target, then pp
+        /// tasks. Tasks alike in these are ordered by type, then by task id, both ascending.
         /// </summary>
         private int CompareVal(DailyTaskConfig config, DailyTaskConfig otherConfig)
         {
-            if (otherConfig.GetTaskId() == 299)
+            if (otherConfig.GetTaskId() == 299 && config.GetTaskId() != 299)
             {
                 return 1;
             }
             
-            if (config.GetTaskId() == 299)
+            if (config.GetTaskId() == 299 && otherConfig.GetTaskId() != 299)
             {
                 return -1;
             }
 
-            if (IsDepartureTo(otherConfig))
+            if (IsDepartureTo(otherConfig) && !IsDepartureTo(config))
             {
                 return 1;
             }
 
-            if (IsDepartureTo(config))
+            if (IsDepartureTo(config) && !IsDepartureTo(otherConfig))
             {
                 return -1;
             }
             
-            if (IsPpTask(otherConfig.GetTaskId()))
+            if (IsPpTask(otherConfig.GetTaskId()) && !IsPpTask(config.GetTaskId()))
             {
                 return 1;
             }
             
-            if (IsPpTask(config.GetTaskId()))
+            if (IsPpTask(config.GetTaskId()) && !IsPpTask(otherConfig.GetTaskId()))
             {
                 return -1;
             }
@@ -755,7 +754,7 @@ namespace Base
                     return -1;
                 }
 
-                return 1;
+                return otherConfig.GetTaskId() < config.GetTaskId() ? 1 : 0;
             }
             
             return -1;
@@ -864,7 +863,7 @@ namespace Base
             // every refresh hour is past, and the caller then schedules no timer.
             for (int i = 0; i < allOpenTimeData.Count; i++)
             {
-                if (GameManager.GetInstance().GetCurrentTime() <= GetUnixTimestamp(allOpenTimeData[i]))
+                if (GameManager.GetInstance().GetCurrentTime() < GetUnixTimestamp(allOpenTimeData[i]))
                 {
                     time = GetWaitTime(allOpenTimeData[i]);
                     // time2 is not used; only the wait in seconds is returned.
