@@ -222,7 +222,7 @@ namespace Base
                 // button. The else branch moves it back to the origin.
                 sweepBtnTrans.localPosition = new Vector3(150, 0, 0);
                 countDownTimeLab.gameObject.SetActive(true);
-                // Every call while sweeping starts another one-second tick timer through
+                // Every call while sweeping restarts the one-second tick timer through
                 // InitTimeTick.
                 InitTimeTick();
             }
@@ -659,6 +659,10 @@ namespace Base
         //扫荡倒计时
         private void InitTimeTick()
         {
+            if (mTimer != null)
+            {
+                mTimer.StopTimer();
+            }
             mTimer = Timer.Create(mBehavior.gameObject, TimeTick, 0, 1.0f);
             mTimer.StartTimer();
         }
@@ -728,7 +732,10 @@ namespace Base
                     int a = endFloor - 1 - i;
                     if (a <= 0)
                     {
-                        arr.Add(1);
+                        if (!arr.Contains(1))
+                        {
+                            arr.Add(1);
+                        }
                         break;
                     }
                     arr.Add(a);
