@@ -84,6 +84,10 @@ namespace Base
 
             // The top three use medal sprites instead of a number; index is zero-based, so index 3
             // shows "4".
+            firstLab_.gameObject.SetActive(false);
+            secondLab_.gameObject.SetActive(false);
+            thirdLab_.gameObject.SetActive(false);
+            rank1.text = (index + 1).ToString();
             if (index == 0)
             {
                 rank.gameObject.SetActive(false);
@@ -114,7 +118,7 @@ namespace Base
                 thirdLab_.gameObject.SetActive(false);
             }
             level.text = json.Get("level").ToString();
-            heroName.text = json.Get("name").ToString();
+            heroName.text = json.Get("name").GetString();
             // maxCaveId is read as an int, so the label shows the bare floor number.
             passValueLabel_.text = json.Get("maxCaveId").GetInt().ToString();
         }
