@@ -718,9 +718,9 @@ namespace Base
                     items[i].gameObject.SetActive(true);
                 }
 
-                // This loop always fills up to three slots, whatever length rewardJson has. The
-                // non-bet path below shows only as many slots as the entries it has.
-                for (int i = hasCostInfoCount; i < REWARD_COUNT; i++)
+                // This loop fills the remaining slots, up to three in all, with the rewardJson
+                // entries there are, as the non-bet path below does.
+                for (int i = hasCostInfoCount; i < REWARD_COUNT && i - hasCostInfoCount < rewardJson.GetLength(); i++)
                 {
                     items[i].AnalyseAwardInfo(rewardJson.Get(i - hasCostInfoCount));
                     items[i].gameObject.SetActive(true);
