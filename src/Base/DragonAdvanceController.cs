@@ -569,6 +569,7 @@ namespace Base
             mCoinIcon.gameObject.SetActive(false);
             if (mNowBLL.GetAdvCostItems().Count > 1)
             {
+                ob.SetActive(true);
                 if (mCoinCostView == null)
                 {
                     mCoinCostView = KnapsackManager.GetInstance().CreateIconBgView(mNowBLL.GetAdvCostItems()[1].GetItemType(), ob, false);
