@@ -236,8 +236,7 @@ namespace Base{
         }
 
         /// <summary>
-        /// For owned creatures this reads the cost of the entry at star+1 with the same step, not
-        /// the GetNextAdvConfig entry.
+        /// For owned creatures this reads the cost of the same entry that GetNextAdvConfig returns.
         /// </summary>
         public int GetAdvNeedCostNum() {
             if(!IsOwned()) {
@@ -250,7 +249,13 @@ namespace Base{
                 step = mDAL.GetInfo().GetDragonStep();
             }
 
-            KnapsackItem item = mDAL.GetAdvCostItem(star + 1, step);
+            if(step < GetNowStarStepCount() - 1) {
+                step = step + 1;
+            } else {
+                star = star + 1;
+                step = 0;
+            }
+            KnapsackItem item = mDAL.GetAdvCostItem(star, step);
             if(item == null) { return 0; }
 
             return item.GetOffset();
@@ -291,9 +296,9 @@ namespace Base{
             if (!IsOwned() || IsMaxStar()) { return false; }
             bool canAdv1 = false;
             bool canAdv2 = false;
-            // Within each group, only the last cost item's sufficiency counts, because later items
-            // overwrite the flag. Both the group-7001 flag and the other-group flag must end up
-            // true.
+            bool allEnough = true;
+            // Every cost item must be enough, and both the group-7001 flag and the other-group
+            // flag must end up true.
             foreach (KnapsackItem cost in GetNextAdvConfig().GetCostInfo())
             {
                 if (KnapsackManager.GetInstance().IsItemEnough(cost))
@@ -309,6 +314,7 @@ namespace Base{
                 }
                 else
                 {
+                    allEnough = false;
                     if (cost.GetGroupId() == 7001)
                     {
                         canAdv1 = false;
@@ -319,7 +325,7 @@ namespace Base{
                     }
                 }
             }
-			return canAdv1 && canAdv2;
+			return canAdv1 && canAdv2 && allEnough;
 		}
 
         public bool IsMaxStar()
