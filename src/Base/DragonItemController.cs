@@ -92,6 +92,7 @@ namespace Base {
         /// label.
         /// </summary>
         public void RefreshStateInfo() {
+            mView.SetAlpha(1f);
             if(mBLL.IsOwned()) {
                 NormalState();
                 return;
