@@ -61,14 +61,14 @@ namespace Base
 
         /// <summary>
         /// The first cell checked through OnCheckedMe sets mCurCheckedItem. After that, any cell
-        /// with a lower weight than the current selection is remembered as the initial pick.
+        /// with a lower weight than the initial pick so far is remembered as the initial pick.
         /// </summary>
         private void RefreshStateCallback(DragonItemBLL bll,DragonItemController item) {
             item.SetListCtrl(this);
             if(mCurCheckedItem == null) {
                 item.OnCheckedMe();
             }
-            if(item.GetCurWeight() < mCurCheckedItem.GetCurWeight()) {
+            if(item.GetCurWeight() < (mInitCheckedItem != null ? mInitCheckedItem : mCurCheckedItem).GetCurWeight()) {
                 mInitCheckedItem = item;
             }
         }
