@@ -191,8 +191,8 @@ namespace Base
         }
 
         /// <summary>
-        /// Controllers are sized by the first reply and reused afterwards, so a later reply with
-        /// more items than that is cut short, and one with fewer would index past mConfigData.
+        /// Controllers are created as replies need them and reused afterwards; rows past a reply's
+        /// items are hidden until a later reply reuses them.
         /// </summary>
         void RefreshView()
         {
@@ -202,9 +202,17 @@ namespace Base
             {
                 itemCs = new StoreItemController[mConfigData.Length];
             }
+            else if (itemCs.Length < mConfigData.Length)
+            {
+                Array.Resize(ref itemCs, mConfigData.Length);
+            }
+            for (int i = mConfigData.Length; i < itemCs.Length; i++)
+            {
+                mStoreItemGrid.transform.GetChild(i).gameObject.SetActive(false);
+            }
             mStoreItem.SetActive(false);
             mStoreItemGrid.GetComponent<UIGrid>().repositionNow = true;
-            for (int i = 0; i < itemCs.Length; i++)
+            for (int i = 0; i < mConfigData.Length; i++)
             {
                 if (itemCs[i] == null)
                 {
