@@ -51,9 +51,8 @@ namespace Base
             valLab.text = expVal.ToString();
             mIconView.Refresh(eidolonId, false);
 
-            // Checks the base class's isShowImmediately_ field, not the parameter. Otherwise the
-            // tip is queued in TipManager instead of playing at once.
-            if (!this.isShowImmediately_)
+            // Unless isShowImmediately is set, the tip is queued in TipManager instead of playing at once.
+            if (!isShowImmediately)
             {
                 TipManager.GetInstance().OnTip(behavior_.gameObject, PlayAnimation);
             }
