@@ -130,6 +130,8 @@ namespace Base
 
         private bool isCreating;
 
+        private int mCreateVersion;
+
         private bool isCanCLick = true;
 
 		public EidolonHandBookController(LSharpBehavior behavior)
@@ -709,8 +711,11 @@ namespace Base
 		{
 			// Waits two frames before touching the grids, so the children removed by ClearChild
 			// are gone before new items are counted in SetPos.
+			int version = ++mCreateVersion;
 			yield return 0;
 			yield return 0;
+			if (version != mCreateVersion)
+				yield break;
             isCreating = true;
 
 			var haveGrid = listItemPar_.GetComponent<UIGrid>();
