@@ -42,13 +42,14 @@ namespace Base
 
 		private void Init(int eidolonId)
         {
-            // The guide is held while the tab content is built and released at the end; the early
-            // return leaves it held.
+            // The guide is held while the tab content is built and released at the end, or before
+            // the early return.
             GuidePause.SetReady(behavior_.gameObject, false);
             mEidolonId = eidolonId;
 			// Ids with no companion config that are not the hero have nothing to show, so the tab
 			// stays empty.
 			if(EidolonManager.GetInstance().GetEidolonConfig (mEidolonId) == null &&  mEidolonId != HeroManager.GetInstance ().GetHeroInfo ().GetCharactorId ()){
+				GuidePause.SetReady(behavior_.gameObject, true);
 				return;
 			}
             // The tab content prefab is created only the first time; later calls reuse the
