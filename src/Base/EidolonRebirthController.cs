@@ -349,8 +349,8 @@ namespace Base
         }
         private void ProcessData()
         {
-            // Clearing this stops any RefreshItems still running at its next check, so items from
-            // the previous mode do not end up in the freshly cleared grids.
+            // The RefreshItems started below takes a new version, which stops any earlier run at
+            // its next check, so items from the previous mode do not end up in the cleared grids.
             isCreateItems = false;
             BJUtility.PurgeChildren(mBaseMatGrid, false, false);
             BJUtility.PurgeChildren(mRuneMatGrid, false, false);
@@ -547,8 +547,10 @@ namespace Base
             EidolonRebirthSuccessPanCtr.Creat();
         }
         bool isCreateItems = false;
+        private int mRefreshVersion = 0;
         private IEnumerator RefreshItems()
         {
+            int version = ++mRefreshVersion;
             isCreateItems = true;
             var panel = mBehavior.GetPanel("Rune_material_scroll_view");
             // The scroll view is hidden while items are built and then faded in after the grids
@@ -565,7 +567,7 @@ namespace Base
             int random = 20;
             for (int i = 0; i < mItemDatas.Count; i++)
             {
-                if (!isCreateItems)
+                if (!isCreateItems || version != mRefreshVersion)
                 {
                     yield break;
                 }
@@ -597,7 +599,7 @@ namespace Base
             mItemDatas = baseReward.GetItems();
             for (int i = 0; i < mItemDatas.Count; i++)
             {
-                if (!isCreateItems)
+                if (!isCreateItems || version != mRefreshVersion)
                 {
                     yield break;
                 }
