@@ -270,7 +270,7 @@ namespace Base
                     {
                         bigThan = tempBigThan;
                     }
-                    else if (bigThan < tempBigThan && unlockStar < tempBigThan)
+                    else if (tempBigThan < bigThan && unlockStar < tempBigThan)
                     {
                         bigThan = tempBigThan;
                     }
@@ -329,8 +329,7 @@ namespace Base
         }
 
         /// <summary>
-        /// Puts target two slots before BObj's index; when BObj is at index 0 or 1 the result is
-        /// negative, which Unity's SetSiblingIndex treats as moving target to the front.
+        /// Puts target at BObj's index, so target sits directly before BObj.
         /// </summary>
         private static void SetAboveBObj(GameObject target, GameObject BObj, GameObject parent)
         {
@@ -344,7 +343,7 @@ namespace Base
                 NGUIUtility.SetParent(BObj, parent);
             }
             int BObjIndex = BObj.transform.GetSiblingIndex();
-            target.transform.SetSiblingIndex(BObjIndex - 2);
+            target.transform.SetSiblingIndex(BObjIndex);
         }
 
         public void GetNewState()
