@@ -256,6 +256,8 @@ namespace Base
 		}
 		void OnClickPromoteBtn(GameObject go)
 		{
+			if(!mIsClick)
+				{return;}
 			DisposeState(true);
 		}
 		//长按加点事件
@@ -344,6 +346,7 @@ namespace Base
 				string jdpropValue = BattleExtraProp.JudgeRate(mPropConfig.GetStrengthen().ToString(),giftType);
 				mAddNatureNumLabel.text = LanguageManager.GetInstance().GetText("battle_prop_"+name);
 				mAddNatureNumLabel.text = mAddNatureNumLabel.text +"+"+ jdpropValue;
+				mAddNatureNumLabel.gameObject.SetActive(true);
 				mAddNatureLabel.text = LanguageManager.GetInstance().GetText("talent_next_level");
 			}
 			else
@@ -487,6 +490,7 @@ namespace Base
 		}
 		void UpgradeFail(JsonValue json)
 		{
+			mPromoteBtn.GetComponent<Collider>().enabled = true;
 			mIsClick = true;
 		}
 		/// <summary>
