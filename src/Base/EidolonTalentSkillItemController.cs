@@ -383,6 +383,7 @@ namespace Base
             }
 
             List<int> valueGrowth = skillLevelConfig.GetValueGrowth();
+            int index = 0;
             for (int i = 0; i < valueGrowth.Count; i++)
             {
                 // Zero growth entries are skipped, so the list only holds values that feed the
@@ -397,12 +398,14 @@ namespace Base
                     }
                     else if (this.tempPressAddNum != this.mPressAddNum && this.mPressAddNum != 1)
                     {
-                        this.mSkillUpNum[i] = (int)this.mSkillUpNum[i] + item;
+                        this.mSkillUpNum[index] = (int)this.mSkillUpNum[index] + item;
                     }
                     else
                     {
                         this.tempPressAddNum = this.mPressAddNum;
                     }
+
+                    index++;
                 }
             }
 
@@ -559,6 +562,7 @@ namespace Base
                 }
 
                 this.SocketSend(this.mPressAddNum);
+                this.mPressAddNum = 0;
             }
         }
 
