@@ -255,13 +255,11 @@ namespace Base
                         return false;
                     }
 
-                    // An equipment step cannot exceed the hero level. A slot at or above it ends
-                    // the check with false.
+                    // An equipment step cannot exceed the hero level. A slot at or above it is
+                    // skipped and the check goes on to the other slots.
                     if (item.Value.GetStep() >= heroLevel)
                     {
-                        mRoalEquipTips[eid] = false;
-                        EventNotificationCenter.GetInstance().Broadcast("equip_tip", eid, mRoalEquipTips[eid]);
-                        return false;
+                        continue;
                     }
                     else
                     {
