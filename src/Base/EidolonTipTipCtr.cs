@@ -13,6 +13,7 @@ namespace Base {
         protected GameObject mWeakTipPanel;
         protected float mTime = 0.0f;
         bool isShow = false;
+        Coroutine mAnimCo;
 
         public EidolonTipTipCtr(LSharpBehavior beh) { 
             mBeh = beh;
@@ -24,7 +25,7 @@ namespace Base {
 			// Unity refuses to start a coroutine on an inactive object; hence the
 			// activeInHierarchy checks.
 			if(isShow && mBeh.gameObject.activeInHierarchy)
-				mBeh.StartCoroutine(InfoContentAnim ());
+				mAnimCo = mBeh.StartCoroutine(InfoContentAnim ());
         }
 
         private void EidolonShowTip(bool arg1)
@@ -36,7 +37,11 @@ namespace Base {
 					mBeh.gameObject.SetActive(arg1);
 
 				if(!mWeakTipPanel.GetComponent<Animation>().isPlaying && mBeh.gameObject.activeInHierarchy)
-				   mBeh.StartCoroutine(InfoContentAnim());
+				{
+				   if (mAnimCo != null)
+				      mBeh.StopCoroutine(mAnimCo);
+				   mAnimCo = mBeh.StartCoroutine(InfoContentAnim());
+				}
 			}
             else
 				mBeh.gameObject.SetActive(arg1);
@@ -47,7 +52,7 @@ namespace Base {
 			BJDebug.Log("enable now");
 			if (isShow)
 			{
-				mBeh.StartCoroutine(InfoContentAnim());
+				mAnimCo = mBeh.StartCoroutine(InfoContentAnim());
 			}
 			else 
 			{
