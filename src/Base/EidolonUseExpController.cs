@@ -41,6 +41,7 @@ namespace Base {
         /// click flushes this count instead of sending a single potion.
         /// </summary>
         private int mPressingNum;
+        private int mSendingNum;
         /// <summary>
         /// Every 10 ticks the interval drops by 0.2 and is floored at 0.1, so 0.3 becomes 0.1 after
         /// the first 10 potions and stays there.
@@ -148,6 +149,7 @@ namespace Base {
                 mCurCheckExpItemController = itemController;
                 mCurAddExpEidolonId = eidolonInfo.GetEidolonID();
                 mIsRecevingEidolonRes = true;
+                mSendingNum = mPressingNum;
                 if (mPressingNum > 0) {
                     BJDebug.LogCG("xxxxx");
                     this.SendUseExpPotionCommand(mPressingNum, mCurAddExpEidolonId);
@@ -208,6 +210,9 @@ namespace Base {
 
                 // The timer uses the current mPressTimes and mUseExpPotionInterval, which are
                 // shortened during a long hold and reset after a server reply.
+                if (mTimer != null) {
+                    mTimer.StopTimer();
+                }
                 mTimer = Timer.Create(mBehavior.gameObject, OnTimerUp, mPressTimes, mUseExpPotionInterval);
                 mTimer.StartTimer();
             }
@@ -310,10 +315,11 @@ namespace Base {
         /// eidolon data then replaces the locally predicted level and exp.
         /// </summary>
         private void UseExpPotion(JsonValue jsonValue) {
-            if (mPressingNum == 0) {
+            if (mSendingNum == 0) {
                 mItemNums--;
             }
-            mPressingNum = 0;
+            mPressingNum -= mSendingNum;
+            mSendingNum = 0;
             mPressTimes = mInitPressTimes;
             mUseExpPotionInterval = mInitUseExpPotionInterval;
 
@@ -326,6 +332,10 @@ namespace Base {
 
             if (mCurCheckExpItemController.eidolonInfo.GetEidolonID() == mCurAddExpEidolonId) {
                 mCurCheckExpItemController.Refresh(null, showUpFx);
+            }
+
+            if (mPressingNum > 0 && !mIsPressing && mEidolonExpPressItem != null) {
+                OnItemClick(mEidolonExpPressItem);
             }
         }
 
