@@ -119,6 +119,8 @@ namespace Base {
 			// Every slot is purged before loading, so a team shorter than six leaves the remaining
 			// slots empty.
 			ClearRoleModle();
+			System.Array.Clear(mPlayerModels, 0, POS_COUNT);
+			System.Array.Clear(mCurTeamIDs, 0, POS_COUNT);
 			mTeamListCount = teamList.Length;
 			// A teamList longer than POS_COUNT overruns mPlayerModels and mCurTeamIDs.
 			for (int i = 0; i < teamList.Length; ++i) {
@@ -129,7 +131,7 @@ namespace Base {
 					mPlayerModels[i] = go;
 				}));
 				// The id is stored after the model finishes loading, so while loading the slot
-				// still reports the old id.
+				// reports 0.
 				mCurTeamIDs[i] = teamList[i];
 			}
 		}
