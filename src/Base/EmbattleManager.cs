@@ -65,6 +65,10 @@ namespace Base
 //        检查是否有未入阵的英灵状态并通知对应按钮
         private void CheckIsNotif()
         {
+            if (mEmbattleInfo == null)
+            {
+                return;
+            }
             // Broadcast is skipped while the tip manager's button tip is active; HasFreeEidolon is
             // still updated either way.
             if (!CheckIsCurAttackEmbattleFull())
@@ -141,7 +145,7 @@ namespace Base
             // The cached object keeps other players' entries; only this player's key is replaced.
             if (embattlePointJson == null)
             {
-                embattlePointJson = new JsonValue();
+                embattlePointJson = BJUtility.ReadJsonFromFile(CONFIG_PATH) ?? new JsonValue();
             }
             if (embattlePointJson.HasKey(JSON_EMBATTLE_POINTS + PlayerInfo.GetInstance().GetGpId()))
             {
