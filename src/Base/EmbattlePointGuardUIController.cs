@@ -362,7 +362,7 @@ namespace Base
                 {
                     break;
                 }
-                if (!GuildManager.GetInstance().IsAlreadyGarrison(one.GetEidolonID()))
+                if (!GuildManager.GetInstance().IsAlreadyGarrison(one.GetEidolonID()) || System.Array.IndexOf(mTempRetEmbattles, one.GetEidolonID()) >= 0)
                 {
                     keyEmbattleList.Add(one.GetEidolonID());
                     index++;
