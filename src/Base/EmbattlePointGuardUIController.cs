@@ -264,10 +264,10 @@ namespace Base
             if (_isReplay)
             {
                 // optionData packs type * 1000 + index; e.g. 12003 gives type 12 and index 3, and
-                // index 0 becomes -1 for "no icon".
+                // type 0 (no unit) gives index -1 for "no icon".
                 int type = _optionData / 1000;
                 int id = _optionData % 1000;
-                id = id == 0 ? -1 : id;
+                id = type == 0 ? -1 : id;
                 mHandler3DCtrl.ChangeTeamPos(selectIndex, type);
                 SetEmbattleData(selectIndex, type, id);
             }

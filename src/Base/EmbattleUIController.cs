@@ -684,8 +684,8 @@ namespace Base
             {
                 int optionID = _optionData / 1000;
                 int replayIndex = _optionData % 1000;
-                // Index 0 becomes -1, so the first icon can never be restored through replay.
-                replayIndex = replayIndex == 0 ? -1 : replayIndex;
+                // With no unit there is no icon to restore, so the index becomes -1.
+                replayIndex = optionID == 0 ? -1 : replayIndex;
                 mHandler3DCtrl.ChangeTeamPos(selectIndex, optionID);
                 SetEmbattleData(selectIndex, optionID,replayIndex);
             }
@@ -803,6 +803,7 @@ namespace Base
             {
                 mRetEmbattles = RobInitTeam();
                 SaveEmbattleTeam();
+                mBehavior.StartCoroutine(InitEmBattle());
                 return;
             }
             SocketNetCommand netCommand = new SocketNetCommand(EmbattleManager.GetInstance().behavior, netKey,
