@@ -200,9 +200,8 @@ namespace Base
             {
                 changeBase = mCurEquipConfig.GetExtraProp().GetPropMap();
             }
-            else
+            else if (mCurMedalStarConfig != null)
             {
-                // Throws if neither current config is set, as happens before any refresh.
                 changeBase = mCurMedalStarConfig.GetBasePropInfo().GetPropMap();
             }            
             foreach (var item in changeBase)

@@ -199,7 +199,9 @@ namespace Base{
                 } else {
                     this.medalNextStarValue.gameObject.SetActive(false);
                 }
-                medalCurStarValue.text = mFusionData.GetCurMedalStarConfig().GetStar().ToString();
+                if (mFusionData.GetCurMedalStarConfig() != null) {
+                    medalCurStarValue.text = mFusionData.GetCurMedalStarConfig().GetStar().ToString();
+                }
                 this.curStar.gameObject.SetActive(false);
                 this.nextStar.gameObject.SetActive(false);
             }
@@ -365,7 +367,7 @@ namespace Base{
             }
             RefreshCostMatInfo(costInfo);
 
-            if (costInfo.GetCostItems().Count > 0){
+            if (costInfo != null && costInfo.GetCostItems().Count > 0){
                 // The offset of a cost item holds its required amount.
                 string costVstr = costInfo.GetCostItems()[0].GetOffset().ToString();
                 // 如果金额足够
