@@ -314,9 +314,9 @@ namespace Base
             }
             int configId = mCurMedalInfo.GetMedalId();
             MedalConfig config = MedalManager.GetInstance().GetMedalConfigById(configId);
-            // With a config found, the next medal is the current one, so no level increase is
-            // shown; a new level +1 is built only when no config is found and no limit is hit.
-            if (config != null)
+            // With no config found, the next medal is the current one, so no level increase is
+            // shown; a new level +1 is built only when a config is found and no limit is hit.
+            if (config == null)
             {
                 mNextMedalInfo = mCurMedalInfo;
               
