@@ -312,6 +312,14 @@ namespace Base
 			// counterparts.
 			objBottom.transform.localPosition = new Vector3(-48f,-182f,0f);
 			doIntensifyBtn.transform.localPosition = new Vector3(-273f,-293f,0f);
+            if (!isFirst)
+            {
+                isFirst = true;
+                mPropPR.gameObject.SetActive(true);
+                mNextPropVal.gameObject.SetActive(true);
+                mCurPropVal.gameObject.SetActive(true);
+                mBehavior.GetCtrl("PropToSprite").SetActive(true);
+            }
             mEquipmentBox.SetActive(true);
             mMedalBox.SetActive(false);
 		}
@@ -644,8 +652,8 @@ namespace Base
 		private void RefreshMedalProp()
 		{
 
-            // Runs once per view instance. It hides the single-value equipment labels that the
-            // medal layout does not use, and they stay hidden even if equipment is shown later.
+            // Runs once until equipment is shown again. It hides the single-value equipment labels
+            // that the medal layout does not use, and ShowEquipObj shows them again.
             if (isFirst)
                 {
                     isFirst = false;
@@ -740,6 +748,11 @@ namespace Base
 			// Only a shortage of money or goods blocks the upgrade request.
 			if (IsCannotUpgrade()) {
 				return;
+			}
+			GetOldInfo();
+			if(mIntensifyCtrl.GetRoleId()!=0)
+			{
+				GetMasterValue(mIntensifyCtrl.GetRoleId());
 			}
 			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_INTENSIFY_EQUIPMENT, UpdateDataByIntensify);
 			cmd.AddField("id", mIntensifyCtrl.GetCurEquipId());
