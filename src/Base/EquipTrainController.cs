@@ -1063,8 +1063,7 @@ namespace Base
 
 
                 bool isFirst = true;
-                // mIntensifyView is used without a null check, so strengthen must have been opened
-                // before this runs.
+                // Only the views that have already been created are refreshed.
                 for (int i = 1; i < 4; i++)
                 {
                     while (isFirst)
@@ -1072,7 +1071,10 @@ namespace Base
                         if (mRoleEquips[i] != null)
                         {
                             mEquipId = mRoleEquips[i].GetId().ToString();
-                            this.mIntensifyView.RefreshIntensifyView(mEquipId);
+                            if (mIntensifyView != null)
+                            {
+                                this.mIntensifyView.RefreshIntensifyView(mEquipId);
+                            }
                             if (mEnchantView != null)
                             {
                                 this.mEnchantView.Refresh(mEquipId);
