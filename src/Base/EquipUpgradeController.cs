@@ -240,13 +240,15 @@ namespace Base
         }
 
         /// <summary>
-        /// Null when no material is held; this assumes a config exists for the current set.
+        /// Null when no material is held or no config exists for the current set.
         /// </summary>
         public RewardInfo GetUpgradeCost()
         {
             if(this.mCurSuit == 0)
                 return null;
             var upInfo = HeroManager.GetInstance().GetEquipUpgradeConfig(this.mCurSuit);
+            if (upInfo == null)
+                return null;
             return upInfo.GetCostInfo();
         }
 
