@@ -34,10 +34,11 @@ namespace Base {
             this.InitModle();
             mType = type;
             mEquipType = HeroManager.GetInstance().GetEquiIdByDebrisType(mType);
-            // A fragment type with no equipment closes the window. Setup still continues after End
+            // A fragment type with no equipment closes the window. Setup stops after End
             // is called.
             if (mEquipType == 0) {
                 mRoot.End();
+                return;
             }
             mItemHeadInfoController = new GuildStandItemHeadInfoController(mBehavior,mEquipType, null);
             this.Refresh();
