@@ -428,12 +428,13 @@ namespace Base{
 					newMedalData.Values.CopyTo(mMedalList,0);
 					break;
 				case 4:
+					mFashionIds.Clear();
 					Dictionary<int, FashionInfo> map=FashionManager.GetInstance().GetFashionInfoMap();
 					List<int> formFashions=HeroManager.GetInstance().GetHeroInfo().GetFashions();
 					foreach(KeyValuePair<int, FashionInfo> pair in map)
 					{
 						// A fashion qualifies when the hero is not wearing it, it is above level
-						// 1, and it is not already listed. mFashionIds only grows here; the
+						// 1, and it is not already listed. mFashionIds is rebuilt here; the
 						// IndexOf check prevents duplicates.
 						if(formFashions.IndexOf(pair.Key)==-1 && mFashionIds.IndexOf(pair.Key)==-1 && pair.Value.GetLv()>1)
 						{
