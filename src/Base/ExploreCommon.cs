@@ -75,6 +75,16 @@ namespace Base
                         mExploreEvent_1 = new ExploreEvent(mExplorePanel_btnlist.transform, d.cmdlst[i], i, CallDel);
                     }
                 }
+                // Buttons left over from a scene with more commands are removed.
+                for (int j = d.cmdlst.Count; ; j++)
+                {
+                    Transform mExtra = mExplorePanel_btnlist.transform.Find("ExplorePanel_btnlist" + j);
+                    if (mExtra == null)
+                    {
+                        break;
+                    }
+                    Object.DestroyImmediate(mExtra.gameObject);
+                }
                 // Repositioned once after all buttons are set, so the grid lays out the final set.
                 mExplorePanel_btnlist.Reposition();
             }
