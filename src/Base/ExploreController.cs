@@ -16,6 +16,7 @@ namespace Base
 		public int mSceneId = -1;
 		private GameObject mPreTitleBtn;
 		public int mTime = 600;
+		private bool mTimeFromServer;
 		private Dictionary<int, ExploreModel> mMapList = new Dictionary<int, ExploreModel>();
 		private OpButton                    mReturnButton;
 		private UIButton                    mNumBtn;
@@ -31,6 +32,7 @@ namespace Base
 		public ExploreController(int sceneId, int availableCount, int time)
 		{
 			mTime = time;
+			mTimeFromServer = time >= 0;
 			BJDebug.LogCG("eventId:" + sceneId);
 			mSceneId = sceneId;
 			mAvailableCount = availableCount;
@@ -187,7 +189,8 @@ namespace Base
 				{
 					// Prison time from config is in minutes; mTime is in seconds. Example: 10
 					// becomes 600.
-					mTime = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("playerLockedTimeByEvilWitch"))*60;
+					if (!mTimeFromServer)
+						mTime = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("playerLockedTimeByEvilWitch"))*60;
 					mExplorePanel_Prison.gameObject.SetActive(true);
 					mExplorePanel_Arrow.gameObject.SetActive(false);
 					mExplorePanel_Content.gameObject.SetActive(false);
@@ -202,6 +205,7 @@ namespace Base
 					
 				}
 			
+				mTimeFromServer = false;
 				mMapList[type].Initialize(exploreData);
 			}
 			else
@@ -343,6 +347,7 @@ namespace Base
 				if (!json.Get("remainingTime").IsNull())//刷新时间
 				{
 					mTime = json.Get("remainingTime").GetInt();
+					mTimeFromServer = true;
 				}
 				
 				// The server's scene replaces the local one before the redraw.
