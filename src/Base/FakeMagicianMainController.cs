@@ -158,10 +158,10 @@ public class FakeMagicianMainController {
 
         mCurMp = TempJsonValue.Get("mp").GetInt();
 
-        // Seconds until the next point: the period minus the time since mpTime. Anything outside 0
-        // to 1 is set to 1, so the first tick almost always comes within a second.
+        // Seconds until the next point: the period minus the time since mpTime. Anything below 0
+        // is set to 1, so an overdue tick comes within a second.
         float temp_delta_time = mFakeMagicianConfig.magicianMpResumPerMin * 60f - (GameManager.GetInstance().GetCurrentTime() - TempJsonValue.Get("mpTime").GetLong());
-        if (temp_delta_time < 0f || temp_delta_time > 1f)
+        if (temp_delta_time < 0f)
         {
             temp_delta_time = 1f;
         }
