@@ -18,6 +18,7 @@ namespace Base
 		{
 			mBehavior = behavior;
 			InitModel();
+			ListenerEvent();
 		}
 		
 		private void InitModel ()
@@ -28,7 +29,7 @@ namespace Base
 		}
 		
 		/// <summary>
-		/// Never called from the shown code, so the toggle's click handler is not hooked up here.
+		/// Hooks up the toggle's click handler.
 		/// </summary>
 		private void ListenerEvent ()
 		{
