@@ -20,10 +20,11 @@ namespace Base
 		{
 			mInfo = FashionManager.GetInstance().GetFashionInfo(id);
 			mConfig = FashionManager.GetInstance().GetFashionConfig(id);
-			// When either info or config is missing, both level configs keep their previous values
-			// and are not cleared.
+			// When either info or config is missing, both level configs are cleared.
 			if(mConfig == null||mInfo == null)
 			{
+				mlvConfig = null;
+				mNextLvConfig = null;
 				return;
 			}
 			mlvConfig = FashionManager.GetInstance().GetLvConfig(mConfig.GetType(),mConfig.GetQuality(),mInfo.GetLv());
