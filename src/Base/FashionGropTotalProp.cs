@@ -64,6 +64,10 @@ namespace Base
             {
                 mNulllab.gameObject.SetActive(true);
             }
+            else
+            {
+                mNulllab.gameObject.SetActive(false);
+            }
         }
 
         public void HandView(bool val)
