@@ -109,9 +109,11 @@ namespace Base
                     mIconMap[ids[i]].Refresh(ids[i]);
                 }
             }
-            // The last icon hides its joining sign. The id list must not be empty, or ids[-1]
-            // throws.
-            mIconMap[ids[ids.Count - 1]].HideAndSign();
+            // The last icon hides its joining sign. An empty id list has no last icon to hide.
+            if(ids.Count > 0)
+            {
+                mIconMap[ids[ids.Count - 1]].HideAndSign();
+            }
         }
     }
 }
