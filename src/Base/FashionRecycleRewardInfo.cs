@@ -15,11 +15,12 @@ namespace Base
         }
 
         /// <summary>
-        /// Rebuilds mConfig and mData for the given outfit, but mReward is never cleared, so a
-        /// second call on the same instance returns the earlier rewards plus the new ones.
+        /// Rebuilds mConfig, mData and mReward for the given outfit, so each call returns only
+        /// the rewards of that outfit.
         /// </summary>
         public List<KnapsackItem> GetFashionRecycleReward(int fashionId)
         {
+            mReward = new List<KnapsackItem>();
             mData = new FashionData();
             mData.RefreshData(fashionId);
             mConfig = FashionManager.GetInstance().GetFashionConfig(fashionId);
