@@ -116,13 +116,14 @@ public class FishLSManager : IBaseManager{
 		}
 		
 		/// <summary>
-		/// catchFishRewardList is not cleared here, so calling Init again appends duplicate rank
+		/// catchFishRewardList is cleared here too, so calling Init again rebuilds the rank
 		/// entries.
 		/// </summary>
 		public void Clear()
 		{
 			MonitorManager.GetInstance().Remove(this);
 			buyCountDic.Clear();
+			catchFishRewardList.Clear();
 			maxBuyCount=0;
 			totalFreeCount=0;
 			boughtFishGameCount=0;
