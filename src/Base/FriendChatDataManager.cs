@@ -142,13 +142,9 @@ namespace Base
 				}
 			}
 
-			// Newest lastTime goes first. Equal times return 1 both ways, so contacts with the
-			// same time end up in no fixed order.
+			// Newest lastTime goes first.
 			recentList.Sort((string a, string b) => {
-				if (lastSaveTimeDic[a] > lastSaveTimeDic[b]) {
-					return -1;
-				}
-				return 1;
+				return lastSaveTimeDic[b].CompareTo(lastSaveTimeDic[a]);
 			});
 			// Contacts past the cap lose their files as well, so the same cap holds on disk across
 			// restarts.
@@ -372,8 +368,8 @@ namespace Base
 		}
 
 		/// <summary>
-		/// Only the file and the recentList entry are removed. dataCache, dialogCache and
-		/// lastSaveTimeDic keep the contact, so it can still turn the red dot on.
+		/// The file, the recentList entry and the contact's entries in dataCache, dialogCache and
+		/// lastSaveTimeDic are removed.
 		/// </summary>
 		public void RemoveARecentContact(string gpId)
 		{
@@ -382,7 +378,9 @@ namespace Base
                 DeleteChatFile(gpId);
 
 				recentList.Remove(gpId);
-				
+				dataCache.Remove(gpId);
+				dialogCache.Remove(gpId);
+				lastSaveTimeDic.Remove(gpId);
 			}
 			else
 			{
