@@ -148,8 +148,8 @@ namespace Base
                 {
                     friendSortedList.Add(friend);
                 }
-                // Sorts from highest battle power down. The comparer never returns 0, so equal
-                // powers come out in no fixed order.
+                // Sorts from highest battle power down. Equal powers compare as 0 and, since the
+                // sort is not stable, come out in no fixed order.
                 friendSortedList.Sort(delegate (FriendData a, FriendData b)
                 {
                     if (a.battlePower > b.battlePower)
@@ -157,7 +157,12 @@ namespace Base
                         return -1;
                     }
 
-                    return 1;
+                    if (a.battlePower < b.battlePower)
+                    {
+                        return 1;
+                    }
+
+                    return 0;
                 });
             }
             return friendSortedList;
