@@ -349,6 +349,7 @@ namespace Base
             middleScroller.ResetPosition();
             middleScroller.UpdatePosition();
 
+            recentBtn.localPosition = recentBtnUpPos;
             totalBtn.localPosition = totalBtnDownPos;
             middleTrans.localPosition = scrollPanelUpPos;
 
@@ -393,6 +394,7 @@ namespace Base
 
             // The friends button stays in its upper position while its list is open. Only the
             // recent list pushes it down.
+            recentBtn.localPosition = recentBtnUpPos;
             totalBtn.localPosition = totalBtnUpPos;
             middleTrans.localPosition = scrollPanelDownPos;
 
