@@ -82,6 +82,7 @@ namespace Base
         /// went to.
         /// </summary>
         private string gpIdCache = string.Empty;
+        private FriendData dataCache;
 
         public FriendChatFriendObjRightController(LSharpBehavior behavior)
         {
@@ -604,6 +605,7 @@ namespace Base
             // The target id and the message are cached before the request, because the reply
             // callback has no other way to know them.
             gpIdCache = mData.gpId;
+            dataCache = mData;
             tempChatInfo = chatinfo;
             SocketNetCommand command = new SocketNetCommand(23201, SendSuccess,SendFailed);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
@@ -623,13 +625,13 @@ namespace Base
             chatJson.Add("time", tempChatInfo.GetTime());
             chatJson.Add("txt", tempChatInfo.GetContent());
             bool isAdd = false;
-            parent.leftPart.currentGpid = gpIdCache;
+            if (gpIdCache == GetCurrentGpId()) parent.leftPart.currentGpid = gpIdCache;
             // isAdd reports whether this message created a new recent contact. If it did, the
             // contact list on the left is rebuilt.
-            FriendChatDataManager.GetInstance().SendOrReceiveMessage(mData.gpId, chatJson,mData,out isAdd);
+            FriendChatDataManager.GetInstance().SendOrReceiveMessage(gpIdCache, chatJson,dataCache,out isAdd);
             BJDebug.LogCG("================================== " + isAdd);           
             if (isAdd) parent.leftPart.InitDynamicPart(2, false);   
-            AddNewMessage(chatJson);
+            if (gpIdCache == GetCurrentGpId()) AddNewMessage(chatJson);
         }
         /// <summary>
         /// 发送消息失败
