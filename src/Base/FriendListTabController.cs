@@ -250,9 +250,11 @@ namespace Base
             }
             else
             {
-                // With no friends, every child is removed, but allItemCtrl and infoList keep their
-                // entries.
+                // With no friends, every child is removed, and allItemCtrl and infoList are
+                // emptied with them.
                 BJUtility.PurgeChildren(itemParent);
+                allItemCtrl.Clear();
+                infoList.Clear();
                 if (mTipControl != null)
                 {
                     mTipControl.ShowTip();
