@@ -63,6 +63,7 @@ namespace Base
             // Removes every row before building again, so a call always shows the full list from
             // the manager.
             BJUtility.ClearChild(container.gameObject);
+            friendObjList_.Clear();
             preFriendItem.SetActive(false);
             allAgreeLabel.Refresh();
             allRefuseLabel.Refresh();
