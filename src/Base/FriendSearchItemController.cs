@@ -23,7 +23,7 @@ namespace Base
         public override void InitStart()
         {
             base.InitStart();
-            UIEventListener.Get(firstBtn).onClick = OnRemoveBlackList;
+            UIEventListener.Get(secondBtn).onClick = OnRemoveBlackList;
             UIEventListener.Get(threeBtn).onClick = OnAdd;
         }
 
