@@ -61,7 +61,7 @@ namespace Base
 			storeDelValObj = mBehavior.GetCtrl("store_discountDelVal_site");
 			storeCronerObj = mBehavior.GetCtrl("store_discountcroner_site");
 			mDiscCurrencyVal = mBehavior.GetLabel("store_dis_currency_val_label");
-			mDiscCurrencyIcon = currencyIcon = mBehavior.GetSprite("store_dis_currency_icon_sprite");
+			mDiscCurrencyIcon = mBehavior.GetSprite("store_dis_currency_icon_sprite");
 			mTitleVipLabel = mBehavior.GetLabel("store_item_name_vip_label");
 			mBuyedBtnObj = mBehavior.GetCtrl("store_buyed_btn");
 			mBuyBtnObj = mBehavior.GetCtrl("store_buy_btn");
