@@ -21,6 +21,7 @@ namespace Base
       int mRateSeconds = 0;
       float mUnitSecondProduction = 0f;
       long mStartTime = 0;
+      bool mRefreshing = false;
       System.Collections.SortedList mUnits = new System.Collections.SortedList();
 
       public GoldPanelController(LSharpBehavior behavior) 
@@ -104,11 +105,13 @@ namespace Base
       // 每秒更新产生量
       private IEnumerator RefreshCurCoin()
       {
+         mRefreshing = true;
          while(mCurNum<maxNumValue_)
          {
             RefreshCurNum();
             yield return new WaitForSeconds(1.0f);
          }
+         mRefreshing = false;
       }
 
       /// <summary>
@@ -125,6 +128,10 @@ namespace Base
          // new snapshot.
          mCurNum = 0f;
          curNumValueLabel_.text = mCurNum.ToString();
+         if (!mRefreshing)
+         {
+            behavior_.StartCoroutine(RefreshCurCoin());
+         }
       }
 
       private void RefreshUnitExtra(JsonValue jsonData)
