@@ -254,11 +254,16 @@ namespace Base
                 // j is the slot position in this team. Hero slots, with ids 1 to 70000, are
                 // skipped. An unplaced companion takes slot j unless the current occupant is at
                 // least as strong, and any companion already placed is skipped without moving j.
+                if (j >= CAN_IN_BATTLE_NUM)
+                {
+                    break;
+                }
                 int nowId = GetTeamItem(j).GetEidolonId();     //当前下标里的id
                 //当前下标里的id 是英雄 则跳到下个下标
                 if (nowId > 0 && nowId < 70001)
                 {
                     j++;
+                    i--;
                 }
                 else
                 {
@@ -268,6 +273,7 @@ namespace Base
                         if (info != null && info.GetBattleCombat() >= infos[i].GetBattleCombat())
                         {
                             j++;
+                            i--;
                             continue;
                         }
                         // Goes through the same broadcast handler as a manual drop, so the power
