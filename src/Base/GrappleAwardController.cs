@@ -165,9 +165,9 @@ namespace Base
                 UILabel rankUILabel = NGUITools.AddChild(awardBG, rankLabelTemp.gameObject).GetComponent<UILabel>();
                 rankUILabel.text = desc;
                 GameObject rankFilluiSprite = NGUITools.AddChild(awardBG, fillSprite);
-                // The fill sprite moves up 92 units for each row index, so row 0 sits at y 7.05
-                // and row 2 at y 191.05.
-                rankFilluiSprite.transform.localPosition = new Vector3(-369f, 7.05f+i*92, 0f);
+                // The fill sprite sits at the same local position in every row; the grid offsets
+                // the rows themselves.
+                rankFilluiSprite.transform.localPosition = new Vector3(-369f, 7.05f, 0f);
                 rankFilluiSprite.SetActive(true);
                 rankUILabel.transform.localPosition = new Vector3(-600.13f, -0.2f, 0f);
                 rankUILabel.gameObject.SetActive(true);
