@@ -23,6 +23,7 @@ namespace Base
         public bool isInit = false;
         private SocketNetCommand mCommand;
         private bool isWaitingNet = false;
+        private bool mIsNetFailed = false;
 
 
         private GameObject guideSpecialTaskObj;
@@ -606,6 +607,7 @@ namespace Base
 
         private IEnumerator OnClickStepImpl(GameObject obj, bool isWithNet = false)
         {
+            mIsNetFailed = false;
             EventNotificationCenter.GetInstance().AddListener<SocketNetCommand>("guide_send_event", OnSendCommand);
             // mIsTriggerGoEvent is true only while the click is replayed, so OnSendCommand records
             // only commands sent by this replay.
@@ -624,14 +626,21 @@ namespace Base
                     yield break;
                 }
             }
-            // Loops until OnReceiveNetCommand sees a reply with sc >= 0. A negative sc keeps the
-            // step waiting.
-            while (mCommand != null)
+            // Loops until OnReceiveNetCommand sees a reply. A negative sc ends the wait without
+            // advancing, so the step can be clicked again.
+            while (mCommand != null && !mIsNetFailed)
             {
                 yield return 1;
             }
             EventNotificationCenter.GetInstance().RemoveListener<SocketNetCommand>("guide_send_event", OnSendCommand);
             EventNotificationCenter.GetInstance().RemoveListener<int, JsonValue>("RESPONSE_EVENT", OnReceiveNetCommand);
+            if (mIsNetFailed)
+            {
+                mIsNetFailed = false;
+                mCommand = null;
+                isWaitingNet = false;
+                yield break;
+            }
             yield return 0;
             OnPostClickStep();
             yield return 0;
@@ -658,6 +667,10 @@ namespace Base
                 {
                     mCommand = null;
                 }   
+                else
+                {
+                    mIsNetFailed = true;
+                }
             }
         }
 
