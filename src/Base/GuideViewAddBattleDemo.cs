@@ -42,8 +42,15 @@ namespace Base
             }
             
 
-            // The listener is added even outside battle, where no event is sent, so the step then
-            // never advances. It is also never removed here.
+            if (!isBattle)
+            {
+                // Nothing plays outside battle, so the step advances at once.
+                GuideView.Instance.OnClickStep(null);
+                return;
+            }
+
+            // The listener is added only in battle, where an event is sent. It is also never
+            // removed here.
             EventNotificationCenter.GetInstance().AddListener<TBSkillEvent, bool>("PLAYING_EFFECT_EVENT", OnFinishEvent);
         }
 
