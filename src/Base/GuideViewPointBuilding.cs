@@ -26,12 +26,11 @@ namespace Base
 		
 		public override void StartGuide(GuideStepData data)
 		{
-			base.StartGuide(data);
-			this.ChangeToNoMask();
 			// Camera is returned to its normal state before positioning, so the target is measured
 			// from the default view.
 			UnitViewManager.GetInstance().GetCamerMove().BackToNormalState();
-            this.Guide();
+			base.StartGuide(data);
+			this.ChangeToNoMask();
             // Assigned with = so any earlier click handler on the collider is replaced.
             UIEventListener.Get(mFocusCollider.gameObject).onClick = BuildingStep;
         }
