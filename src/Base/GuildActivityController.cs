@@ -310,7 +310,7 @@ namespace Base
                 }
                 else
                 {
-                    mGuildBossItemController.RefreshBtnKey(GuildLanguageString.GetInstance().guild_already_finish);
+                    mGuildBossItemController.RefreshBtnKey(GuildLanguageString.GetInstance().guild_title_dont_turnon);
                 }
             }
             else
