@@ -83,7 +83,7 @@ namespace Base
             SetCityBadgeNum(mCityData != null ? mCityData.badgeNum : GuildManager.GetInstance().GetGuildConfig().guildFightCityInitialBadgeNum);
 
             //显示防守人数
-            SetDefencePeopleNum(mCityData == null ? 0 : mCityData.defenceInfo.Count);
+            SetDefencePeopleNum(mCityData == null || mCityData.defenceInfo == null ? 0 : mCityData.defenceInfo.Count);
             //显示自己位置
             ShowSelfPos();
             // Maps every defender gpId to this item; a member in two cities keeps the one
@@ -183,7 +183,7 @@ namespace Base
 
         private void ShowSelfPos()
         {
-            if (mCityData == null)
+            if (mCityData == null || mCityData.defenceInfo == null)
             {
                 return;
             }
