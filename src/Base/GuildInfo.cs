@@ -84,8 +84,11 @@ namespace Base
             }
 
             // The local player is always put back at the front. If the player is not among the
-            // members, null is inserted here and the sort below will throw on it.
-            mGuildMemberList.Insert(0, mPlayerGuildInfo);
+            // members, nothing is inserted here.
+            if (mPlayerGuildInfo != null)
+            {
+                mGuildMemberList.Insert(0, mPlayerGuildInfo);
+            }
 
             // Bubble sort, O(n squared): online members come before offline ones, online members
             // by fight power from high to low, offline members by last login from latest to
@@ -95,7 +98,7 @@ namespace Base
                 for (int j = 0; j < mGuildMemberList.Count - 1; ++j)
                 {
                     if((!mGuildMemberList[j].IsOnline() && mGuildMemberList[j + 1].IsOnline())
-                       || (mGuildMemberList[j].IsOnline()
+                       || (mGuildMemberList[j].IsOnline() && mGuildMemberList[j + 1].IsOnline()
                         && (mGuildMemberList[j].GetFightPower() < mGuildMemberList[j + 1].GetFightPower()))
                        || (!mGuildMemberList[j].IsOnline()
                            && (mGuildMemberList[j].GetLastLoginTime() < mGuildMemberList[j + 1].GetLastLoginTime())))
