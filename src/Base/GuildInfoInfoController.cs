@@ -795,6 +795,8 @@ namespace Base
 		{
 			Hashtable conf = GuildManager.GetInstance().GetMinOpenLevel();
 
+			BJUtility.PurgeChildren(itemParent, false, true);
+
 			// One item is made per feature type, with the lowest guild level that opens it.
 			// Reposition lays the grid out again after the items are added.
 			foreach(int funType in conf.Keys)
