@@ -190,9 +190,12 @@ namespace Base
 
         private void SetTime()
         {
-            // A new timer is created for each countdown. Stopping before starting makes it begin
-            // from a fresh tick.
-            mTimer = Timer.Create(mBehavior.gameObject, refreshTime);
+            // The timer is created once and reused for each countdown. Stopping before starting
+            // makes it begin from a fresh tick.
+            if (mTimer == null)
+            {
+                mTimer = Timer.Create(mBehavior.gameObject, refreshTime);
+            }
             mTimer.StopTimer();
             mTimer.StartTimer();
         }
@@ -349,7 +352,10 @@ namespace Base
         private void SetTime(int time)
         {
             mEndTime = time;
-            mTimer = Timer.Create(mBehavior.gameObject, RefreshTime);
+            if (mTimer == null)
+            {
+                mTimer = Timer.Create(mBehavior.gameObject, RefreshTime);
+            }
             mTimer.StopTimer();
             mTimer.StartTimer();
         }
