@@ -232,6 +232,8 @@ namespace Base
 		private bool mIsTip5 = false;
 		private bool mIsTip13 = false;
 		private bool mIsTip17 = false;
+		private GameObject mWatchDlg = null;
+		private int mEndTimeGen = 0;
 		
 		private bool IsRoomHost = false;
 		
@@ -704,10 +706,10 @@ namespace Base
 			
 			// Non-hosts are offered to watch a battle that is in the response. The host gets it
 			// from the 21505 reply instead.
-			if(!json.Get("battleParam").IsNull() && !IsRoomHost)
+			if(!json.Get("battleParam").IsNull() && !IsRoomHost && mWatchDlg == null)
 			{
 				mBattleParamJson = json;
-				TalraTo.ConfirmDlg.CreateInfo(WatchBattle, LanguageManager.GetInstance().GetText("GuildLandOccupyTeam_tip_6"));
+				mWatchDlg = TalraTo.ConfirmDlg.CreateInfo(WatchBattle, LanguageManager.GetInstance().GetText("GuildLandOccupyTeam_tip_6"));
 			}
 		}
 		
@@ -932,8 +934,14 @@ namespace Base
 		/// </summary>
 		private IEnumerator RefreshEndTime(long time)
 		{
+			int gen = ++mEndTimeGen;
 			while (true)
 			{
+				// A newer countdown replaces this one.
+				if (gen != mEndTimeGen)
+				{
+					yield break;
+				}
 				mFEndTime = float.Parse((time - GameManager.GetInstance().GetCurrentTime()).ToString());
 				if (mFEndTime <= 0)
 				{
