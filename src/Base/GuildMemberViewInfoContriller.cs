@@ -72,7 +72,7 @@ namespace Base
         {
             // The level check runs before the request panel opens, so a player below mAddLevel
             // never reaches the server call.
-            if (!memberInfo_.mLimit.ApplyIsEnough())
+            if (memberInfo_.mLimit != null && !memberInfo_.mLimit.ApplyIsEnough())
             {
                 WeakTipController.Create(string.Format(LanguageManager.GetInstance().GetText("add_friend_lv_limit"), memberInfo_.mLimit.mAddLevel), true);
                 return;
