@@ -476,7 +476,8 @@ namespace Base
 			}
 			if(mJsonPlayerPoint.Get("teamInfoDetail").IsNull())
 			{
-				mJsonPlayerPoint.Add("teamInfoDetail", null);
+				mJsonPlayerPoint.Remove("teamInfoDetail");
+				mJsonPlayerPoint.Add("teamInfoDetail", JsonValue.Object());
 			}
 			mJsonPlayerPoint.Get("teamInfoDetail").Remove("team");
 			mJsonPlayerPoint.Get("teamInfoDetail").Add("team", jsonTeamList);
