@@ -264,9 +264,11 @@ public class GuildPointItemController {
 	private void SetProtectTime( float time)
 	{
 		mProtectTime = time;
-		// A timer is created on every call. It is stopped and restarted so the countdown begins
-		// fresh from the new time.
-		mTimer = Timer.Create (mBehavior.gameObject, RefreshProtectTime);
+		// A timer is created on the first call and reused after that. It is stopped and restarted
+		// so the countdown begins fresh from the new time.
+		if (mTimer == null) {
+			mTimer = Timer.Create (mBehavior.gameObject, RefreshProtectTime);
+		}
 		mTimer.StopTimer ();
 		mTimer.StartTimer ();
 	}
