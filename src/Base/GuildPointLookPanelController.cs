@@ -613,7 +613,10 @@ namespace Base
             // Adds one second because the first tick decrements before display, so the first shown
             // value equals the server full time.
             mFullTime = mPointConfig.GetResourceFullTime() + 1;
-            mTimer = Timer.Create(mBehavior.gameObject, RefreshFullTime);
+            if (mTimer == null)
+            {
+                mTimer = Timer.Create(mBehavior.gameObject, RefreshFullTime);
+            }
             // The timer is stopped before starting so that restarting resets its state.
             mTimer.StopTimer();
             mTimer.StartTimer();
