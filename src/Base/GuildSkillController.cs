@@ -150,9 +150,9 @@ namespace Base{
 			mGuildSkillSkillUpLabel = mBehavior.GetLabel("guild_skill_skill_up_label");
 			// The up-cost arrays are filled by hand from named widgets. Each index pairs one icon
 			// with one name label and one number label, so keep those three slots in step.
-			mUpMoenyLabel[0] = mBehavior.GetLabel("guild_skill_skill_up_money");
+			mUpMoenyLabel[1] = mBehavior.GetLabel("guild_skill_skill_up_money");
 			mUpMoneyNumLabel[1] = mBehavior.GetLabel("guild_skill_skill_up_money_label");
-			mUpMoenyLabel[1] = mBehavior.GetLabel("guild_skill_skill_up_contribute");
+			mUpMoenyLabel[0] = mBehavior.GetLabel("guild_skill_skill_up_contribute");
 			mUpMoneyNumLabel[0] = mBehavior.GetLabel("guild_skill_skill_up_contribute_label");
 			mGuildSkillSkillUpBtnLabel = mBehavior.GetLabel("guild_skill_skill_up_btn_label");
 			
