@@ -76,8 +76,8 @@ namespace Base
         private bool mMoneyEnough = false;
         private bool mDevoteEnough = false;
         /// <summary>
-        /// Starts true and is only ever set to false, so once one refresh finds the condition
-        /// unmet, the potential button stays inert for this item until it is recreated.
+        /// Recomputed on every refresh: false while the required skill's cap is below the
+        /// required level, true otherwise.
         /// </summary>
         private bool mOtherContidion = true;
 
@@ -360,6 +360,7 @@ namespace Base
             GuildSkillUpConfig potentialUpConfig = null;
             var needSocietyLevel = 0;
             GuildSkillUpConditionConfig potentialUpConditionConfig = null;
+            mOtherContidion = true;
 
             if (GuildManager.GetInstance().GetGuildSkillLevelConfigByIdLevelCount(mFiveConfig.GetId()) >
                 mLevelMax)
@@ -373,9 +374,11 @@ namespace Base
                     // the wealth cost label.
                     needSocietyLevel = potentialUpConfig.GetCostSocietyWealth();
                     potentialUpConditionConfig = potentialUpConfig.GetCondition();
-                    // The required level is compared with this skill's own cap, not with the cap
-                    // of condition.skillId, which OnGuildSkillSend checks separately.
-                    if (potentialUpConditionConfig.level > mLevelMax)
+                    // The required level is compared with the cap of condition.skillId.
+                    var conditionIdInfo = GuildManager.GetInstance()
+                        .GetGuildSkillSocietyIdInfo(potentialUpConditionConfig.skillId);
+                    var conditionMaxLevel = conditionIdInfo != null ? conditionIdInfo.GetMaxLevel() : 0;
+                    if (potentialUpConditionConfig.level > conditionMaxLevel)
                     {
                         mOtherContidion = false;
                     }
