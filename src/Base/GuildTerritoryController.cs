@@ -142,7 +142,7 @@ namespace Base
         /// </summary>
         private void UpdateOpenTime(float t)
         {
-            storyOpenTimeTLabel.text = LanguageManager.GetInstance().GetText("guild_story_clse_time");
+            storyOpenTimeTLabel.text = LanguageManager.GetInstance().GetText(canOccupy_ ? "guild_story_clse_time" : "guild_story_open_time");
             TimeSpan ts = TimeSpan.FromSeconds(nextTime_ - GameManager.GetInstance().GetCurrentTime());
             if (ts.Ticks>=0)
             {
