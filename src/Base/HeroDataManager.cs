@@ -237,18 +237,19 @@ public class HeroDataManager:IBaseManager
             {
                 var next = SkillManager.GetInstance().GetNextLevel(item.GetSkillID(), item.GetLevel());
 
-                // A skill counts if any one cost item is in stock and the skill is still below the
+                // A skill counts if every cost item is in stock and the skill is still below the
                 // level cap allowed at the hero's current level.
                 if (!CheckLvMax(item))
                 {
                     var list = next.GetCostReward();
+                    bool isEnough = list.Count > 0;
                     for (int i = 0; i < list.Count; i++)
                     {
-                        var isEnough = KnapsackManager.GetInstance().IsItemEnough(list[i]);
-                        if (isEnough && CheckSkillNowLvMax(item))
-                        {
-                            return true;
-                        }
+                        isEnough &= KnapsackManager.GetInstance().IsItemEnough(list[i]);
+                    }
+                    if (isEnough && CheckSkillNowLvMax(item))
+                    {
+                        return true;
                     }
                 }
             }
