@@ -81,19 +81,24 @@ namespace Base
             }
             else
             {
-                // Reuses items by position; when the id at a position changes, the item is moved
-                // to the new key.
-                for (int i = 0, length = equips.Length; i < length; i++)
+                // Reuses items by position; the map is rebuilt under the new ids and missing
+                // items are created.
+                List<HeroEquipmentTipSuitItemController> items = new List<HeroEquipmentTipSuitItemController>();
+                for (int i = 0; i < oldEquips.Length; i++)
                 {
-                    mSuitItemMap[oldEquips[i]].Init(equips[i]);
-                    if (equips[i] != oldEquips[i])
+                    if (mSuitItemMap.ContainsKey(oldEquips[i]) && !items.Contains(mSuitItemMap[oldEquips[i]]))
                     {
-                        mSuitItemMap[equips[i]] = mSuitItemMap[oldEquips[i]];
-                        mSuitItemMap.Remove(oldEquips[i]);
-                        oldEquips[i] = equips[i];
-
+                        items.Add(mSuitItemMap[oldEquips[i]]);
                     }
                 }
+                mSuitItemMap.Clear();
+                for (int i = 0, length = equips.Length; i < length; i++)
+                {
+                    HeroEquipmentTipSuitItemController equipItem = i < items.Count ? items[i] : HeroEquipmentTipSuitItemController.Create(suitItemObj, suitGrid);
+                    equipItem.Init(equips[i]);
+                    mSuitItemMap[equips[i]] = equipItem;
+                }
+                oldEquips = (int[])equips.Clone();
             }
         }
 
@@ -111,6 +116,7 @@ namespace Base
                     GameObject.Destroy(obj);
                 }
             }
+            mSuitInfoMap.Clear();
             foreach (HeroSuitInfoConfig info in list)
             {
                 HeroEquipmentSuitInfoItem infoItem = HeroEquipmentSuitInfoItem.Create(suitPropParent, suitPropItem);
