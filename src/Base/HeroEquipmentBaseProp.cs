@@ -182,14 +182,14 @@ namespace Base
 		protected void RefreshBaseProp(GameObject itemPre, GameObject list)
 		{
 			ClearChildTransform(list);
+			propList_.Clear();
 			HeroEquipmentInfo equip = GetEquipInfo();
 
 			Dictionary<string, string> basics = mBLL.GetBasicProp();
 			foreach (var item in basics)
 			{
-				// propList_ is only added to and never cleared, so each refresh adds rows on top
-				// of the rows from earlier refreshes, and a later compare also marks those older
-				// rows.
+				// propList_ is cleared above, so it holds only the rows from this refresh and a
+				// later compare marks only those rows.
 				propList_.Add(HeroBasePropItemController.Create(itemPre, list, item.Key, item.Value, propBaseKey_));
 			}
 			list.GetComponent<UIGrid>().Reposition();
