@@ -37,6 +37,7 @@ namespace Base
         {
             mBehavior = behavior;
             InitModel();
+            InitAnim();
             ListenerEvent();
         }
 
@@ -126,7 +127,6 @@ namespace Base
 
         public void ResumeParent()
         {
-            // openObjs is filled only by InitAnim, so nothing is restored unless that has run.
             BJUtility.ResumeParent(openObjs, mBehavior.gameObject);
         }
 
