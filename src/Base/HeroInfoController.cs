@@ -253,7 +253,7 @@ namespace Base
 		{
 			// The detail panel is refreshed only while its tab is visible. mDetailController may
 			// still be null if that tab has never been opened.
-			if (heroDetailTab.activeSelf)
+			if (heroDetailTab.activeSelf && this.mDetailController != null)
 			{
 				this.mDetailController.RefreshDetail();
 			}
