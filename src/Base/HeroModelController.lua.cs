@@ -65,13 +65,14 @@ namespace Base
 		public  void OnDestroy()
 		{
             EventNotificationCenter.GetInstance().RemoveListener("refresh_hero_data", Init);
+            HeroManager.GetInstance().upStarStateChange -= RefreshStarIcon;HeroManager.GetInstance().onHeroInfoChangeDel -= RefreshBattleCombat;
 		}
 		private void Init()
 		{
-            // Each Init call adds RefreshStarIcon and RefreshBattleCombat to HeroManager's events
-            // again, and nothing here removes them. That is why the two handlers guard against a
+            // Each Init call removes RefreshStarIcon and RefreshBattleCombat from HeroManager's events
+            // before adding them again, and OnDestroy removes them. The two handlers still guard against a
             // missing behaviour.
-            mModelBll = new HeroModelInfoBLL();mModelBll.RefreshData();RefreshHeroTextInfo();HeroManager.GetInstance().upStarStateChange += RefreshStarIcon;HeroManager.GetInstance().onHeroInfoChangeDel += RefreshBattleCombat;
+            mModelBll = new HeroModelInfoBLL();mModelBll.RefreshData();RefreshHeroTextInfo();HeroManager.GetInstance().upStarStateChange -= RefreshStarIcon;HeroManager.GetInstance().onHeroInfoChangeDel -= RefreshBattleCombat;HeroManager.GetInstance().upStarStateChange += RefreshStarIcon;HeroManager.GetInstance().onHeroInfoChangeDel += RefreshBattleCombat;
 		}
 		private void RefreshBattleCombat()
 		{
