@@ -181,14 +181,15 @@ namespace Base
 
 		private void RefreshPromoteProgress()
 		{
-			// When the star is not in the promoted-not-max state, a new set of 6 points is created
-			// on every call. The points from earlier calls are not removed.
+			// When the star is not in the promoted-not-max state, a set of 6 points is shown,
+			// reusing the points from earlier calls and creating only the missing ones.
 			if (!mPromoteBLL.IsPromotedNotMaxStar())
 			{
+				HeroPromotingPointItem[] oldPoints = points;
 				points = new HeroPromotingPointItem[PROMOT_STEP_COUNT + 1];
 				for (int i = 0; i < PROMOT_STEP_COUNT + 1; i++)
 				{
-					HeroPromotingPointItem pointItem = HeroPromotingPointItem.Create(ponitsGrid.gameObject, this.pointItem);
+					HeroPromotingPointItem pointItem = i < oldPoints.Length ? oldPoints[i] : HeroPromotingPointItem.Create(ponitsGrid.gameObject, this.pointItem);
 					pointItem.RefreshData(mPromoteBLL, i);
 					points[i] = pointItem;
 				}
