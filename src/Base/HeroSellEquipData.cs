@@ -18,11 +18,11 @@ namespace Base
         }
 
         /// <summary>
-        /// Appends to the existing array, so ids accumulate if RefreshData runs more than once on
-        /// the same instance.
+        /// Starts a new array and fills it with the ids of the current star grade.
         /// </summary>
         private void RefreshStarEquips()
         {
+            mSellModel.StarEquips = JsonValue.Array();
             HeroManager heroManager = HeroManager.GetInstance();
             foreach ( var equip in heroManager.GetHeroEquipmentData().Values )
             {
