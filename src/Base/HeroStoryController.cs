@@ -172,8 +172,7 @@ namespace Base{
                 mItemCtrlList = new List<HeroStoryItemController>();
             }
 
-            // On later refreshes, mItemCtrlList[i] assumes the infos keep the same count and order
-            // as on the first pass. Skipped configs can offset that index.
+            // On later refreshes, the item built on the first pass is looked up by its menuId.
             for (int i = 0; i < heroStoryInfos.Count; i++)
             {
                 int storyId = heroStoryInfos[i].menuId;
@@ -199,7 +198,13 @@ namespace Base{
                 }
                 else
                 {
-                    item = mItemCtrlList[i];
+                    item = mItemCtrlList.Find(delegate(HeroStoryItemController obj) {
+                        return obj.heroStoryInfo.menuId == storyId;
+                    });
+                    if (item == null)
+                    {
+                        continue;
+                    }
                     item.Refresh(heroStoryInfos[i]);
                 }
 
@@ -319,6 +324,10 @@ namespace Base{
 
         private void OnRule(GameObject go)
         {
+            if (HeroStoryManager.GetInstance().curChoseStoryItem == null)
+            {
+                return;
+            }
             HeroStoryRuleController.Create(GuildCommonFunc.GetLanguageString(HeroStoryManager.GetInstance().curChoseStoryItem.GetStoryConfig().GetRule()));
         }
 
