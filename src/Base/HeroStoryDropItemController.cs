@@ -90,11 +90,10 @@ namespace Base
                 bagType = mConfig.GetHeroBagTypeByHeroId(charactorId);
             }
 
-            // The icon view is created once and reused afterwards, refreshed from its own
-            // converted type rather than bagType.
+            // The icon view is created once and reused afterwards, refreshed with bagType.
             if (mIconView != null)
 			{
-				mIconView.Refresh(mIconView.ConvertItemType());
+				mIconView.Refresh(bagType);
 			}
 			else
 			{
