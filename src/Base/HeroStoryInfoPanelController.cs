@@ -902,11 +902,12 @@ namespace Base
 		}
 
 		/// <summary>
-		/// isClickOne is not reset here, so after a failed battle response the battle button stays
-		/// blocked until the controller is rebuilt.
+		/// isClickOne is reset here, so after a failed battle response the battle button accepts
+		/// clicks again.
 		/// </summary>
 		void BattleFail (JsonValue jsonData)
 		{
+			isClickOne = true;
 			int errorCode = GuildCommonFunc.GetIntFromJson ("sc", jsonData);
 
 			// Error 1404 triggers a reload of the story info from the server.
