@@ -86,10 +86,11 @@ namespace Base
             name.text = KnapsackManager.GetInstance().GetItemName(showTypeId);
             desc.text = KnapsackManager.GetInstance().GetItemDesc(showTypeId);
             descTwo.text = KnapsackManager.GetInstance().GetItemDescTwo(showTypeId);
-            // Both bounds are exclusive, so 800001 and 809999 get no level row. Once hidden, that
-            // row is never turned back on.
+            // Both bounds are exclusive, so 800001 and 809999 get no level row. The row is shown
+            // again whenever an item in range is displayed.
             if (showTypeId > 800001 && showTypeId < 809999)
             {
+                limitLv.transform.parent.gameObject.SetActive(true);
                 limitLv.text = HeroManager.GetInstance().GetEquipmentByType(showTypeId).GetLevelLimit().ToString();
             }
             else
