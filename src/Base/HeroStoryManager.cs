@@ -34,6 +34,7 @@ namespace Base
         public Action actGetHeroStoryInfoSuccess;
         public Action actGetSingleStoryInfoSuccess;
         private bool mIsJustUpdateData;
+        private HeroStoryInfo mRequestStoryInfo;
         /// <summary>
         /// 当前选择的章节index
         /// </summary>
@@ -141,6 +142,7 @@ namespace Base
             actGetHeroStoryInfoSuccess = null;
             actGetSingleStoryInfoSuccess = null;
             mIsJustUpdateData = false;
+            mRequestStoryInfo = null;
             if (mHeroStoryInfos != null)
             {
                 mHeroStoryInfos.Clear();
@@ -266,19 +268,24 @@ namespace Base
         }
 
         /// <summary>
-        /// A menuId of 0 means the current item. The cache check always looks at the current item,
-        /// even when another menuId is passed, so a current item must always be set.
+        /// A menuId of 0 means the current item. The cache check looks at the chapter of the
+        /// requested menuId, and a current item must always be set.
         /// </summary>
         public void SendGetSingleStoryInfoCommand(int menuId = 0, bool isJustUpdateData = false, bool isMustUpdateData = false)
         {
+            HeroStoryInfo storyInfo = curChoseStoryItem.heroStoryInfo;
             if (menuId == 0)
             {
-                menuId = curChoseStoryItem.heroStoryInfo.menuId;
+                menuId = storyInfo.menuId;
+            }
+            else if (menuId != storyInfo.menuId)
+            {
+                storyInfo = FindHeroStoryInfo(menuId);
             }
             mIsJustUpdateData = isJustUpdateData;
             // A cached chapter skips the request. With isJustUpdateData the success callback is
             // also held back, so a background refresh does not run UI logic.
-            if (!JudgeGetNewStoryInfo(curChoseStoryItem.heroStoryInfo) && !isMustUpdateData)
+            if (storyInfo != null && !JudgeGetNewStoryInfo(storyInfo) && !isMustUpdateData)
             {
                 if (!isJustUpdateData && actGetSingleStoryInfoSuccess != null)
                 {
@@ -287,10 +294,26 @@ namespace Base
             }
             else
             {
+                mRequestStoryInfo = storyInfo;
                 SocketNetCommand command = new SocketNetCommand(mBehavior, 21213, GetSingleStoryInfo, GetSingleStoryInfoFail);
                 command.AddField("id", menuId);
                 SocketManager.GetInstance().Send(command);
             }
+        }
+
+        private HeroStoryInfo FindHeroStoryInfo(int menuId)
+        {
+            if (mHeroStoryInfos != null)
+            {
+                for (int i = 0; i < mHeroStoryInfos.Count; i++)
+                {
+                    if (mHeroStoryInfos[i].menuId == menuId)
+                    {
+                        return mHeroStoryInfos[i];
+                    }
+                }
+            }
+            return null;
         }
 
         private Boolean JudgeGetNewStoryInfo(HeroStoryInfo heroStoryInfo)
@@ -303,12 +326,14 @@ namespace Base
         }
 
         /// <summary>
-        /// The reply is stored on whatever item is current when it arrives. Changing the selection
-        /// before then writes it to the wrong chapter.
+        /// The reply is stored on the chapter that was requested when the command was sent.
         /// </summary>
         private void GetSingleStoryInfo(JsonValue jsonValue)
         {
-            curChoseStoryItem.heroStoryInfo.SetData(jsonValue);
+            if (mRequestStoryInfo != null)
+            {
+                mRequestStoryInfo.SetData(jsonValue);
+            }
             if (!mIsJustUpdateData && actGetSingleStoryInfoSuccess != null)
             {
                 actGetSingleStoryInfoSuccess();
