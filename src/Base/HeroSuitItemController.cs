@@ -101,6 +101,7 @@ namespace Base{
 		
 		private void PutOnBestEquip(){
 			mPutOffAction = new HeroEquipmentPutOffAction ();
+			mPutOffAction.InitPutOnAction (mSuitBLL.GetBestEquipId (), HeroManager.GetInstance ().GetHeroInfo ().GetCharactorId (), PutOnBestEquipment);
 			mPutOffAction.PutOnEquipment (false);
 		}
 		
