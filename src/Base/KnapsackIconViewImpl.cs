@@ -114,6 +114,10 @@ namespace Base {
                         }
                     }
 
+                    if (eidolon_quality_obj != null)
+                    {
+                        eidolon_quality_obj.SetActive(true);
+                    }
                     var data = EidolonManager.GetInstance().GetEidolonConfig(itemType);
                     if (data != null && eidolon_quality_obj != null)
                     {
@@ -144,6 +148,10 @@ namespace Base {
                 default:
                     RefreshIcon();
                     break;
+            }
+            if (!needCloseQualityObj)
+            {
+                CloseEidolonQuality();
             }
             
             if (mIconView.isMakePixelPerfect_)
