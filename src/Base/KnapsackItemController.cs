@@ -257,6 +257,7 @@ namespace Base {
 			string str_star = BJUtility.CreateQualityStarMini(star);
             if (mStarTxt != null)
             {
+                mStarTxt.gameObject.SetActive(true);
                 mStarTxt.text = str_star;
             }
             if (mNumTxt != null)
