@@ -1012,6 +1012,10 @@ namespace Base
         {
             ArtifactConfig config = EidolonManager.GetInstance().GetArtifactConfigById(info.id);
             ArtifactStarConfig starConf = EidolonManager.GetInstance().GetArtifactStarConfig(info.id, info.star);
+            if (starConf == null)
+            {
+                starConf = new ArtifactStarConfig();
+            }
             if (norSkill == null)
             {
                 norSkill = new BattleSkill();
@@ -1191,12 +1195,9 @@ namespace Base
                 if (mInfo != null)
                 {
                     mBattlePropView.Init(mInfo.GetBattleProp(), mEidolonInfoItemPre);
+                    eiLevelText_.text = "LV." + mInfo.GetLevel().ToString();
+                    fightingLabel.text = mInfo.GetBattleCombat().ToString();
                 }
-
-                // mInfo is used here even when it is null. The null check above guards only the
-                // Init call.
-                eiLevelText_.text = "LV." + mInfo.GetLevel().ToString();
-                fightingLabel.text = mInfo.GetBattleCombat().ToString();
                 mBattlePropView.SetRowLimit(0);
                 mBattlePropView.ResetGrid(new Vector2(315, 42));
                 mNatureTypeText.Refresh();
