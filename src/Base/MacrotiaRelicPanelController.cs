@@ -48,6 +48,7 @@ namespace Base
 			// The server sends production and rate scaled by 10000, so integer division gives
 			// whole units. For example, 25000 shows as 2 and any fraction is dropped.
 			curNumValue_ = jsonData.Get("currProduceChests").GetInt() / 10000;
+			curNumValueLabel_.text = curNumValue_.ToString();
 			int value = jsonData.Get("rate").GetInt() / 10000;
 			curVateValueLabel_.Refresh(value.ToString());
 		}
