@@ -254,7 +254,7 @@ namespace Base
 				MailManager.GetInstance().SetClearSelectMailIndex(false);
 			}
 			// For an empty tab, MailManager is told to update its notification UI before the list
-			// refresh closes the panel.
+			// refresh shows the no-mail tip.
 			if (mailList_.Count <= 0)
 			{
 				MailManager.GetInstance().UpdateNotifUi();
@@ -630,11 +630,7 @@ namespace Base
 			{
 				OnSelectOne();
 			}
-			else
-			{
-				// An empty tab closes the whole mail panel.
-				root_.End();
-			}
+			behavior_.StartCoroutine(NoNomailTip());
 		}
 
 		/// <summary>

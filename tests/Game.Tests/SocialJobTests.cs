@@ -15,7 +15,7 @@ public class SocialJobTests
 	}
 
 	// Job 12, mail: the starting player's mail read and its attachment taken into the bag; then, with no mail left,
-	// the mail button only tips (OpButton.OnClickBtn).
+	// the panel shows its no-mail tip and, once closed, the mail button only tips (OpButton.OnClickBtn).
 	// The red dot goes out once nothing is unread or left to take.
 	[Fact]
 	public void MailReadAndAttachmentTaken()
@@ -31,6 +31,8 @@ public class SocialJobTests
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("RewardTipPanel") != null));
 		Assert.Equal(5, KnapsackManager.GetInstance().GetItemNum(1101));
 		Assert.True(TestSupport.RunUntil(() => !MailDot()));
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("MailPanel/no_mail_tip_obj") != null));
+		TestSupport.Tap("exit_mail_button");
 
 		PlayerInput.Tap(MailBtn);
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("WeakTipPanel") != null));
