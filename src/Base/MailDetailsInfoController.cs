@@ -263,7 +263,7 @@ namespace Base
 		private void InitPersonMailDetailInfo ()
 		{			
 			// Personal mail without attachments turns the get button into a reply button; with
-			// attachments buttonReplyType_ is not set here and keeps its previous value.
+			// attachments it claims the attachments.
 			if (!hasAttachment_) {
 				//置换回复按钮
 				detailGetBtnText_.Replace (LanguageMailKeys.mail_for_reply_btn.ToString ());
@@ -273,6 +273,7 @@ namespace Base
 				detailGetBtnText_.Refresh ();
 				//添加背包
 				AddAttachmentUI (mailInfo_.GetAttachMent ());
+				buttonReplyType_ = 2;
 			}
 		}
 		
