@@ -113,10 +113,10 @@ namespace Base
 		private void RefreshMailNoRead()
 		{
 			if(MailManager.GetInstance().GetNoReadMailCount() > 0) {
-				mainNoSignInIconSprite.gameObject.SetActive(true);
+				mainNoReadSprite.gameObject.SetActive(true);
 			}
 			else {
-				mainNoSignInIconSprite.gameObject.SetActive(false);
+				mainNoReadSprite.gameObject.SetActive(false);
 			}				
 		}
 		
