@@ -68,7 +68,7 @@ namespace Base {
                     if (mBehavior != null && mBehavior.gameObject != null) {
                         // Both labels trigger this when they finish, so Destroy can be started
                         // twice. The null checks keep the second run harmless.
-                        GameManager.GetInstance().StartCoroutine(Destroy());
+                        mBehavior.StartCoroutine(Destroy());
                     }
                 })).Play();
         }
