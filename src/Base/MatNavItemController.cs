@@ -184,16 +184,18 @@ namespace Base
         }
 
         /// <summary>
-        /// GetConfig is not checked for null here, unlike in RefreshStoryText.
+        /// A missing story config counts as neither story type, as in RefreshStoryText.
         /// </summary>
         private bool IsNormalStory()
         {
-            return StoryUIManager.GetInstance().GetConfig(mStepData.id, true).GetStoryType() == 1;
+            StoryUIConfig config = StoryUIManager.GetInstance().GetConfig(mStepData.id, true);
+            return config != null && config.GetStoryType() == 1;
         }
 
         private bool IsDiffcultStory()
         {
-            return StoryUIManager.GetInstance().GetConfig(mStepData.id, true).GetStoryType() == 2;
+            StoryUIConfig config = StoryUIManager.GetInstance().GetConfig(mStepData.id, true);
+            return config != null && config.GetStoryType() == 2;
         }
     }
 }
