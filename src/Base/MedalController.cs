@@ -432,7 +432,11 @@ namespace Base
 
         private void InitTimeTick()
         {
-            // Ticks once per second; each call creates a new Timer on the panel object.
+            // Ticks once per second; each call stops the previous Timer and creates a new one on the panel object.
+            if (mTimer != null)
+            {
+                mTimer.StopTimer();
+            }
             mTimer = Timer.Create(mBehavior.gameObject, TimeTick, 0, 1);
             mTimer.StartTimer();
         }
@@ -466,7 +470,7 @@ namespace Base
             else if (restTimes2 == 0)
             {
                 //刷新一下数据
-                if (MedalManager.GetInstance().GetOrnamentPillageAvailableCount() < 10)
+                if (MedalManager.GetInstance().GetOrnamentPillageAvailableCount() < GlobalConfig.GetInstance().ornamentPillageMaxCount)
                 {
                     mTimer.StopTimer();
                     Refresh();
