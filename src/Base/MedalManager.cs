@@ -301,11 +301,9 @@ namespace Base
             for (int eidolonIndex = 0; eidolonIndex < json.GetLength(); eidolonIndex++)
             {
                 int roleId = json.Get(eidolonIndex).Get("eidolonId").GetInt();
-                Dictionary<int, MedalInfo> data = new Dictionary<int, MedalInfo>();
+                Dictionary<int, MedalInfo> data = new Dictionary<int, MedalInfo>() { { 1, null }, { 2, null } };
                 // Pass 0 fills slot 1 from "medal", and pass 1 fills slot 2 from "amulet". When
-                // "ornamentInfo" is null, neither slot is added, so the map for this role may lack
-                // keys 1 and 2. Code below that indexes [category] directly then throws on that
-                // role.
+                // "ornamentInfo" is null, both slots stay empty.
                 for (int i = 0; i < 2; i++)
                 {
                     if (i == 0)
@@ -325,7 +323,7 @@ namespace Base
                             }
                             else
                             {
-                                data.Add(1, null);
+                                data[1] = null;
                             }
                         }
                     }
@@ -343,7 +341,7 @@ namespace Base
                             }
                             else
                             {
-                                data.Add(2, null);
+                                data[2] = null;
                             }
                         }
                     }
@@ -358,9 +356,9 @@ namespace Base
         public void InitHeroMedalData(JsonValue json)
         {
             int roleId = json.Get("heroId").GetInt();
-            Dictionary<int, MedalInfo> data = new Dictionary<int, MedalInfo>();
+            Dictionary<int, MedalInfo> data = new Dictionary<int, MedalInfo>() { { 1, null }, { 2, null } };
             // This mirrors InitRoleMedalData for the single hero object. The same rules apply:
-            // slots are 1 for "medal" and 2 for "amulet", and slots are missing when
+            // slots are 1 for "medal" and 2 for "amulet", and both stay empty when
             // "ornamentInfo" is null.
             for (int i = 0; i < 2; i++)
             {
@@ -378,7 +376,7 @@ namespace Base
                         }
                         else
                         {
-                            data.Add(1, null);
+                            data[1] = null;
                         }
                     }
                 }
@@ -396,7 +394,7 @@ namespace Base
                         }
                         else
                         {
-                            data.Add(2, null);
+                            data[2] = null;
                         }
                     }
                 }
@@ -590,7 +588,6 @@ namespace Base
             MedalInfo heroMedalInfo = null;
             if (roleMedalDataMap_.ContainsKey(roleId))
             {
-                // This indexer throws if the role's map lacks this category key.
                 heroMedalInfo = roleMedalDataMap_[roleId][category];
             }
             if (heroMedalInfo != null)
