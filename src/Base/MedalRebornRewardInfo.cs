@@ -38,6 +38,7 @@ namespace Base {
         /// </summary>
         private void GetLevelReward() {
             int exp = this.mInfo.GetExp();
+            this.mLevelReward.Clear();
             List<KnapsackItem> source = new List<KnapsackItem>();
             Dictionary<int, int> dictionary = MedalManager.GetInstance().medalExp_[0];
             int[] keys = new int[dictionary.Count];
@@ -69,7 +70,7 @@ namespace Base {
             int num = 1;
             int iD = this.mInfo.GetStar();
             // Cleared so that a second call on the same instance does not add the star costs
-            // twice. mLevelReward is never cleared, so it does keep growing.
+            // twice. mLevelReward is cleared the same way in GetLevelReward.
             this.mStarReward.Clear();
             if (iD != 0) {
                 for (int i = 1; i <= iD; i++) {
