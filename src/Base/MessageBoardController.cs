@@ -89,7 +89,7 @@ namespace Base {
 
         /// <summary>
         /// Each page is appended to the shared cache. The endless list is then set up again using
-        /// only the count of this page.
+        /// the count of the whole cache.
         /// </summary>
         private void LoadMessageSuccess(JsonValue json) {
             if (!JsonUtility.IsNull(json)) {
@@ -100,7 +100,7 @@ namespace Base {
                     info.Init(jsonValue.Get(i));
                     MessageManager.GetInstance().GetData().Add(info);
                 }
-                this.endlessList.Init(new SystemDelegate.InitItemDelegate(this.OnInitItem), jsonValue.GetLength(), this.preItem_);
+                this.endlessList.Init(new SystemDelegate.InitItemDelegate(this.OnInitItem), MessageManager.GetInstance().GetData().Count, this.preItem_);
             }
         }
 
