@@ -120,8 +120,8 @@ namespace Base
         }
         private void RequestChatInfo(float timer)
         {
-            // No request is sent while the strip is hidden in the hierarchy.
-            if (!mBehavior.gameObject.activeInHierarchy)
+            // No request is sent once the strip is torn down or while it is hidden in the hierarchy.
+            if (mBehavior == null || mBehavior.gameObject == null || !mBehavior.gameObject.activeInHierarchy)
             {
                 return;
             }
