@@ -820,7 +820,6 @@ namespace Base
 			                                             OnBattleReqSuccess,
 			                                             (JsonValue json)=>{
 																		NightmareErrorCodeHelper.OnTips(json);
-																		mTimer = null;
 				                                         				isFight = false;
 			                                         				  });
 			SocketManager.GetInstance().Send(into);
