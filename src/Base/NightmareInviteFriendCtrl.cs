@@ -185,13 +185,14 @@ namespace Base
         private void CallOver(JsonValue json)
         {
             // Rows are destroyed immediately so the grid does not reposition around dead children
-            // later this frame. selectedItems is not cleared here, so it can still point at
+            // later this frame. selectedItems is cleared with them, so it never points at
             // destroyed rows.
             friendsList.Clear();
+            selectedItems.Clear();
 
-            foreach (Transform child in parent.transform)
+            for (int i = parent.transform.childCount - 1; i >= 0; i--)
             {
-                GameObject.DestroyImmediate(child.gameObject);
+                GameObject.DestroyImmediate(parent.transform.GetChild(i).gameObject);
             }
 
             JsonValue friends = null;
