@@ -238,7 +238,7 @@ namespace Base
         public void RefreshReward(NightmareConfig config)
         {
             //再次单击同一item不刷新
-            if (mCurConfig != null && mCurConfig.GetStoryId() == config.GetStoryId()) return;
+            if (config == null || (mCurConfig != null && mCurConfig.GetStoryId() == config.GetStoryId())) return;
             mCurConfig = config;
             ResetSelect();
             // Throws if the config's story is not a row of this panel.
@@ -276,7 +276,7 @@ namespace Base
         private void OnTeam(GameObject obj)
         {
             //1、未打副本          
-            if (mCurConfig.GetStoryId() > NightmareManager.GetInstance().GetCurStoryIdByType(mCurConfig.GetStoryType())
+            if (mCurConfig == null || mCurConfig.GetStoryId() > NightmareManager.GetInstance().GetCurStoryIdByType(mCurConfig.GetStoryType())
                 || mCurConfig.GetOpenLevel() > HeroManager.GetInstance().GetLevel())
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("heroStory_difficulity_no_clear"), true);
@@ -289,7 +289,7 @@ namespace Base
         private void OnChanllenge(GameObject obj)
         {
             //1、未打副本          
-            if (mCurConfig.GetStoryId() > NightmareManager.GetInstance().GetCurStoryIdByType(mCurConfig.GetStoryType())
+            if (mCurConfig == null || mCurConfig.GetStoryId() > NightmareManager.GetInstance().GetCurStoryIdByType(mCurConfig.GetStoryType())
                 || mCurConfig.GetOpenLevel() > HeroManager.GetInstance().GetLevel())
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("heroStory_difficulity_no_clear"), true);
