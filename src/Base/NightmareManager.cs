@@ -270,7 +270,7 @@ namespace Base
                 }
                 else
                 {
-                    if (mNightmareConfigList.Count <= config.GetIndex())
+                    if (config == null || mNightmareConfigList.Count <= config.GetIndex())
                     {
                         continue;
                     }
