@@ -107,6 +107,7 @@ namespace Base
                     }
                 }
             }
+            mCurrentCostMoney = costDic.ContainsKey(1002) ? costDic[1002] : 0;
             RefreshRewards();
         }
 
@@ -139,12 +140,12 @@ namespace Base
         }
 
         /// <summary>
-        /// The request is sent only when the player holds more of currency 1002 than
-        /// mCurrentCostMoney; otherwise a not-enough-currency tip appears.
+        /// The request is sent only when the player holds at least mCurrentCostMoney of currency
+        /// 1002; otherwise a not-enough-currency tip appears.
         /// </summary>
         private void OnCostBtn(UnityEngine.GameObject go)
         {
-            if (mCurrentCostMoney < KnapsackManager.GetInstance().GetItemNum(1002))
+            if (mCurrentCostMoney <= KnapsackManager.GetInstance().GetItemNum(1002))
             {
                 // Request 22610 carries every task id on this panel in one call.
                 SocketNetCommand netCommand = new SocketNetCommand(22610, CallOver);
