@@ -325,8 +325,10 @@ namespace Base
 			mDialog.realStr = content;
 
 			if (mData.GetChatType () == ChatType.System || mData.GetFromGpId () == "10000" || mData.GetFromGpId () == PlayerInfo.GetInstance ().GetGpId () || !isShowTsBtn || hideTsBtn) {
-				if (mTranslateBtn) mTranslateBtn.SetActive (false);
-				if (mTranslateBtn) mTranslateTip.gameObject.SetActive (false);
+				if (mTranslateBtn) {
+					mTranslateBtn.SetActive (false);
+					mTranslateTip.gameObject.SetActive (false);
+				}
 				mBg.height = 80 + mDialog.height;
 				return;
 			}

@@ -636,7 +636,6 @@ namespace Base
             EventNotificationCenter.GetInstance().RemoveListener<int, JsonValue>("RESPONSE_EVENT", OnReceiveNetCommand);
             if (mIsNetFailed)
             {
-                mIsNetFailed = false;
                 mCommand = null;
                 isWaitingNet = false;
                 yield break;

@@ -135,11 +135,10 @@ namespace Base
             mEndTime = time;
             // RefreshTime decrements once per tick, so the countdown is only right if the timer
             // ticks once a second.
-            if (mTimer != null)
+            if (mTimer == null)
             {
-                mTimer.StopTimer();
+                mTimer = Timer.Create(mBehavior.gameObject, RefreshTime);
             }
-            mTimer = Timer.Create(mBehavior.gameObject, RefreshTime);
             mTimer.StopTimer();
             mTimer.StartTimer();
         }

@@ -190,10 +190,7 @@ namespace Base
             friendsList.Clear();
             selectedItems.Clear();
 
-            for (int i = parent.transform.childCount - 1; i >= 0; i--)
-            {
-                GameObject.DestroyImmediate(parent.transform.GetChild(i).gameObject);
-            }
+            BJUtility.PurgeChildren(parent.gameObject, true);
 
             JsonValue friends = null;
             if (isShowFriend == true)
