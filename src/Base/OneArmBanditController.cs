@@ -167,6 +167,12 @@ namespace Base
 
         private void RequestActDataFail(JsonValue json)
         {
+            SummerOneArmBtnGray.SetActive(true);
+            SummerOneArmBtn.SetActive(false);
+            if (mDelete != null)
+            {
+                mDelete(false, mEventId);
+            }
         }
 
         private void RefreshUI()
@@ -253,9 +259,6 @@ namespace Base
             SummerOneArmBtn.SetActive(false);
             mInfo.SetSlotAvailableCount(json.Get("slotAvailableCount").GetInt());
             mInfo.SetHasFreeCount(json.Get("hasFreeCount").GetInt());
-            // The free count is set to zero right after the server value is applied, so the server
-            // value never survives.
-            mInfo.SetHasFreeCount(0);
             mNums.Clear();
             mIsShowReward = false;
 
