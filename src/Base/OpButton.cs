@@ -424,6 +424,10 @@ namespace Base
             {
                 mIsConditionEnough = true;
                 SetShowIconState();
+                if (mNavData.btnType == 4)
+                {
+                    EventNotificationCenter.GetInstance().AddListener<int, bool, bool>("disappear_and_iconNotif", DisappearAndIconNotif);
+                }
             }
             SyncNotif();
         }
