@@ -94,8 +94,7 @@ namespace Base {
             }
             Debug.Log("TBBattleContext.GetInstance().IsRevert():" + TBBattleContext.GetInstance().IsRevert());
             // When the context is reversed, attackers go into the right grid and defenders into
-            // the left grid, while the win and loss markers below still follow the fixed left and
-            // right objects.
+            // the left grid, and the win and loss markers below follow the same sides.
             if (TBBattleContext.GetInstance().IsRevert())
             {
                 gridTemp = mRightGrid_;
@@ -113,12 +112,13 @@ namespace Base {
             // final child list.
             mLeftGrid_.GetComponent<UIGrid>().repositionNow = true;
             mRightGrid_.GetComponent<UIGrid>().repositionNow = true;
-            // Exactly one win marker and one loss marker are active: with isAtkWin true, the left
-            // side shows a win and the right side shows a loss.
-            mLeftWinResult.gameObject.SetActive(isAtkWin);
-            mRightWinResult.gameObject.SetActive(!isAtkWin);
-            mLeftLossResult.gameObject.SetActive(!isAtkWin);
-            mRightLossResult.gameObject.SetActive(isAtkWin);
+            // Exactly one win marker and one loss marker are active: the winner's side shows a win
+            // and the other side shows a loss.
+            bool leftWin = isAtkWin != TBBattleContext.GetInstance().IsRevert();
+            mLeftWinResult.gameObject.SetActive(leftWin);
+            mRightWinResult.gameObject.SetActive(!leftWin);
+            mLeftLossResult.gameObject.SetActive(!leftWin);
+            mRightLossResult.gameObject.SetActive(leftWin);
 
         }
     }
