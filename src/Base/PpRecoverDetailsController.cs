@@ -226,12 +226,12 @@ namespace Base
             KnapsackManager.GetInstance().SetLastRecoverTime(json.Get("lastRecoverPpTime").GetLong());
             KnapsackManager.GetInstance().SetHsc(json.Get("hsc").GetInt());
             KnapsackManager.GetInstance().SetHscLastRecoverTime(json.Get("lastRecoverHscTime").GetLong());
+            // Reloading the same type restarts the countdown from the new recovery time.
+            Refresh(mType);
             // Notifies the item only when the value seen before the request was below the current
             // one.
             if(mLastValue<mNowValue && onNotifyRefresh != null)
                 onNotifyRefresh();
-            // Reloading the same type restarts the countdown from the new recovery time.
-            Refresh(mType);
 
         }
 
@@ -248,6 +248,7 @@ namespace Base
                     isTimer = false;
                     mLastValue = mNowValue;
                     this.SendVoidCommand();
+                    yield break;
                 }
                 else
                 {
