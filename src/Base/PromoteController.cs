@@ -422,6 +422,7 @@ namespace Base
         /// </summary>
         private void OnRefreshInfo()
         {
+            int toolInt;
             if (PlayerInfo.GetInstance().GetInterludeFollower() == eiId_)
             {
                 toolInt = 0;
