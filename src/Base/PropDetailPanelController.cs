@@ -168,7 +168,7 @@ namespace Base{
 
             // Runs after the lower panel is initialised and before its grid is reset. PvpInfo
             // needs downItemParent to already have a first child.
-            PvpInfo();
+            PvpInfo(heroDetailBLL.GetBattleProp());
 
             viewPanel.ResetGrid(new Vector2(315, 50));
             viewPanel.ResetGridArragement();
@@ -186,27 +186,25 @@ namespace Base{
         }
 
         /// <summary>
-        /// Appends the crit, hurt, PvP crit and PvP hurt rates in that order. The values always
-        /// come from a fresh HeroDetailBLL, meaning the hero's props, in both views.
+        /// Appends the crit, hurt, PvP crit and PvP hurt rates in that order, from the props the
+        /// view shows.
         /// </summary>
-        void PvpInfo() {
-            var heroDetailBLL = new HeroDetailBLL();
-            heroDetailBLL.RefreshDetailData();
+        void PvpInfo(BattleProp pvpProp) {
             // GetComponentInParent finds downItemParent's own Transform first, so this is its
             // first child. It throws if downItemParent has no children.
             var transform = downItemParent.GetComponentInParent<Transform>().GetChild(0);
             // This yields the enum member name, which is the key GetPropByKey expects.
             string str_btlPropDisplay_crit_name = System.Enum.GetName(typeof(BattlePropEnum), (int)BattlePropEnum.castHurtRate);
-            int int_btlPropDisplay_crit_value = heroDetailBLL.GetBattleProp().GetPropByKey(str_btlPropDisplay_crit_name);
+            int int_btlPropDisplay_crit_value = pvpProp.GetPropByKey(str_btlPropDisplay_crit_name);
             BattlePropItemController.Create(preItem, transform.gameObject, BattlePropEnum.castHurtRate, int_btlPropDisplay_crit_value.ToString(), true);
             string str_btlPropDisplay_3_name = System.Enum.GetName(typeof(BattlePropEnum), (int)BattlePropEnum.hurtRate);
-            int int_btlPropDisplay_3_value = heroDetailBLL.GetBattleProp().GetPropByKey(str_btlPropDisplay_3_name);
+            int int_btlPropDisplay_3_value = pvpProp.GetPropByKey(str_btlPropDisplay_3_name);
             BattlePropItemController.Create(preItem, transform.gameObject, BattlePropEnum.hurtRate, int_btlPropDisplay_3_value.ToString(), true);
             string str_btlPropDisplay_2_name = System.Enum.GetName(typeof(BattlePropEnum), (int)BattlePropEnum.PVPCastHurtRate);
-            int int_btlPropDisplay_2_value = heroDetailBLL.GetBattleProp().GetPropByKey(str_btlPropDisplay_2_name);
+            int int_btlPropDisplay_2_value = pvpProp.GetPropByKey(str_btlPropDisplay_2_name);
             BattlePropItemController.Create(preItem, transform.gameObject, BattlePropEnum.PVPCastHurtRate, int_btlPropDisplay_2_value.ToString(), true);
             string str_btlPropDisplay_4_name = System.Enum.GetName(typeof(BattlePropEnum), (int)BattlePropEnum.PVPHurtRate);
-            int int_btlPropDisplay_4_value = heroDetailBLL.GetBattleProp().GetPropByKey(str_btlPropDisplay_4_name);
+            int int_btlPropDisplay_4_value = pvpProp.GetPropByKey(str_btlPropDisplay_4_name);
             BattlePropItemController.Create(preItem, transform.gameObject, BattlePropEnum.PVPHurtRate, int_btlPropDisplay_4_value.ToString(), true);
         }
 
@@ -272,7 +270,7 @@ namespace Base{
                 viewPanel = BattlePropView.Create(downItemParent);
                 viewPanel.viewType = BattlePropView.ViewType.onlySuperProp;
                 viewPanel.Init(prop, preItem);
-                PvpInfo();
+                PvpInfo(prop);
 
                 viewPanel.ResetGrid(new Vector2(315, 50));
                 viewPanel.ResetGridArragement();
@@ -298,7 +296,7 @@ namespace Base{
                 viewPanel = BattlePropView.Create(downItemParent);
                 viewPanel.viewType = BattlePropView.ViewType.onlySuperProp;
                 viewPanel.Init(info.GetBattleProp(), preItem);
-                PvpInfo();
+                PvpInfo(info.GetBattleProp());
                 viewPanel.ResetGrid(new Vector2(315, 50));
                 viewPanel.ResetGridArragement();
 
