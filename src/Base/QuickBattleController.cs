@@ -266,9 +266,8 @@ namespace Base
                 }
             }
 
-            // The array is sized by the requested times, but the loop below runs over the server's
-            // list length. A longer list would overrun the array.
-            mRewardTimeItemData = new QuickBattleTimesItemController[times];
+            // The array is sized by the server's list length, which the loop below runs over.
+            mRewardTimeItemData = new QuickBattleTimesItemController[jsonData.Get("rewardIndexList").GetLength()];
             bool isOnlyOne = (times == 1);
 
             var rewardIndexList = jsonData.Get("rewardIndexList");
