@@ -225,7 +225,7 @@ namespace Base
             // lock the button for good.
             mCanBuyFight = true;
 
-            if (RobManager.GetInstance().GetPlayerPillageMaxCount() > 0)
+            if (RobManager.GetInstance().GetPlayerPillageMaxCount() <= 0)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("rob_fight_add_cant_buy"), true);
             }
@@ -598,8 +598,8 @@ namespace Base
         void LoadRobGoSuccess(JsonValue jsonData)
         {
             // The counter is stored and the start panel opened only when the returned count is
-            // below the max; otherwise the response is ignored.
-            if (jsonData.Get("convoyedCount").GetInt() < RobManager.GetInstance().GetPlayerConvoyMaxCount())
+            // at most the max; otherwise the response is ignored.
+            if (jsonData.Get("convoyedCount").GetInt() <= RobManager.GetInstance().GetPlayerConvoyMaxCount())
             {
                 RobManager.GetInstance().SetConvoyedCount(jsonData.Get("convoyedCount").GetInt());
 				RobManager.GetInstance().SetCurrentType(jsonData.Get("currentType").GetInt());
