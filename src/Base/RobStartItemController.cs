@@ -120,7 +120,7 @@ namespace Base
         private void OnBuyBtn(GameObject go)
         {
             //弹出购买界面 
-            if (KnapsackManager.GetInstance().GetItemNum(COST_TYPE) >= RobManager.GetInstance().GetRefreshConvoyRewardCoinCost() && mRob.mNoChioseing)
+            if (KnapsackManager.GetInstance().GetItemNum(COST_TYPE) >= RobManager.GetInstance().GetBuyConvoyRewardMoneyCost() && mRob.mNoChioseing)
             {
                 CostDialogController.Create(LanguageManager.GetInstance().GetText("rob_get_high_reaward_label")
                                     , RobManager.GetInstance().GetBuyConvoyRewardMoneyCost()
