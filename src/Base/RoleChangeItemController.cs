@@ -133,7 +133,7 @@ namespace Base
             normalIconTrans.transform.localPosition = tempPos;
             Vector3 vec = tempPos;
             vec.x += 30;
-            HOTween.To(normalIconTrans, 0.5f, "localPosition", vec);
+            HOTween.To(normalIconTrans.transform, 0.5f, "localPosition", vec);
         }
 
         public int id
