@@ -95,6 +95,16 @@ namespace Base
             {
                 JsonValue jv = itemJV.Get(i);
                 int type = jv.Get("type").GetInt();
+                if (type == coinType)
+                {
+                    mCoinAddLabel.text = "+" + jv.Get("num").GetInt();
+                    continue;
+                }
+                if (type == diamonType)
+                {
+                    mDiamonAddLabel.text = "+" + jv.Get("num").GetInt();
+                    continue;
+                }
                 num++;
                 ShowReward(type,jv.Get("num").GetInt());
             }
