@@ -528,6 +528,7 @@ namespace Base
                     // An even id x goes in slot x / 2 - 1, so id 2 goes in slot 0 and id 30 in
                     // slot 14. That same slot index is the dictionary key, and a rebuild
                     // overwrites the earlier entry.
+                    BJUtility.PurgeChildren(mBoxPos[x / 2 - 1], false, false);
                     ShadowIslandBoxController controller = ShadowIslandBoxController.Create(mBoxPreItem, mBoxPos[x / 2 - 1], config, this, x);
                     mBoxItemControllers[x / 2 - 1] = controller;
                 }
