@@ -100,9 +100,9 @@ namespace Base
                 mPlayerAngerRemain.Clear();
                 mPlayerAngerRemain = null;
             }
-            // Removes SyncShadowInfo, but Init registered ShadowInfo. A maintainer changing either
+            // Removes ShadowInfo, the handler Init registered. A maintainer changing either
             // must keep the add and remove handlers matched.
-            EventNotificationCenter.GetInstance().RemoveListener<JsonValue>("fetch_player_info", SyncShadowInfo);
+            EventNotificationCenter.GetInstance().RemoveListener<JsonValue>("fetch_player_info", ShadowInfo);
         }
         /// <summary>
         /// Registers ShadowInfo, so a profile push updates only the reset count and the tip.
@@ -140,11 +140,12 @@ namespace Base
         /// </summary>
         public void SyncShadowInfo(JsonValue profileJson)
         {
-            mShadowIslandInfo = profileJson.Get("shadowIslandInfo");
-            if (mShadowIslandInfo == null || mShadowIslandInfo.IsNull())
+            JsonValue shadowIslandInfo = profileJson.Get("shadowIslandInfo");
+            if (shadowIslandInfo == null || shadowIslandInfo.IsNull())
             {
                 return;
             }
+            mShadowIslandInfo = shadowIslandInfo;
             if (!mShadowIslandInfo.Get("shadowIslandId").IsNull())
             {
                 mCurCheckPointId = mShadowIslandInfo.Get("shadowIslandId").GetInt();
@@ -346,9 +347,9 @@ namespace Base
         public ShadowIslandCheckPointConfig GetCheckPointConfig(int id)
         {
             ShadowIslandCheckPointConfig config = null;
-            // checkPointConfigs is null before the first sync or after Clear, so this throws in
-            // those cases.
-            if (checkPointConfigs.ContainsKey(id))
+            // checkPointConfigs is null before the first sync or after Clear, so it is checked
+            // first.
+            if (checkPointConfigs != null && checkPointConfigs.ContainsKey(id))
             {
                 config = checkPointConfigs[id];
             }
