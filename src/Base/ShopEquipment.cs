@@ -70,6 +70,8 @@ namespace Base
         private GameObject mStoreItem;
         private GameObject mStoreItemGrid;
         UIPanel storeP;
+        private IEnumerator mRefreshRoutine;
+        private bool mRefreshDone;
 
         public ShopEquipmentController(LSharpBehavior behavior)
         {
@@ -89,7 +91,8 @@ namespace Base
             {
                 mBehavior.gameObject.SetActive(true);
             }
-            mBehavior.StartCoroutine(RefreshView());
+            mRefreshRoutine = RefreshView();
+            mBehavior.StartCoroutine(mRefreshRoutine);
         }
 
         void ListenerEvent()
@@ -112,7 +115,12 @@ namespace Base
 
         public void Show()
         {
+            bool wasHidden = !mBehavior.gameObject.activeSelf;
             mBehavior.gameObject.SetActive(true);
+            if (wasHidden && !mRefreshDone && mRefreshRoutine != null)
+            {
+                mBehavior.StartCoroutine(mRefreshRoutine);
+            }
         }
 
         public GameObject GetGameObject()
@@ -146,6 +154,7 @@ namespace Base
             ta.from = 0f;
             ta.to = 1f;
             ta.PlayForward();
+            mRefreshDone = true;
         }
     }
 
