@@ -24,6 +24,7 @@ namespace Base
         private int maxTimeNumber_;
         private int everyExp_;
         private int maxTime_;
+        private int updateVersion_;
 
         public ShrinePanelController(LSharpBehavior behavior)
         {
@@ -94,8 +95,9 @@ namespace Base
             }
             //开启时钟，特效
             SetCanOpenShrine(false);
-            // A new coroutine is started on every load and none is ever stopped, so repeated loads
-            // leave several loops running.
+            // A new coroutine is started on every load; the version bump ends the loop started by
+            // the previous load.
+            updateVersion_++;
             behavior_.StartCoroutine(DoUpdate());
 
         }
@@ -106,9 +108,13 @@ namespace Base
         /// </summary>
         IEnumerator DoUpdate()
         {
-            while (true)
+            int version = updateVersion_;
+            while (version == updateVersion_)
             {
                 yield return 0;
+                if (version != updateVersion_)
+                    break;
+                bool canOpen = false;
                 for (int i = 0; i < jsonList.GetLength(); i++)
                 {
                     // Elapsed seconds since guarding began; dividing by 60 gives whole minutes,
@@ -119,20 +125,22 @@ namespace Base
                     {
                         shrineState_ = ShrineExpState.expNotMax;
                         // SetCanOpenShrine is called once for each slot, so after the loop it
-                        // holds whatever the last slot set.
+                        // is enabled when any slot has earned experience.
+                        canOpen = true;
                         SetCanOpenShrine(true);
                     }
                     else if (lastTime_ >= maxTime_)
                     {
                         shrineState_ = ShrineExpState.expMax;
 
+                        canOpen = true;
                         SetCanOpenShrine(true);
                     }
                     else
                     {
                         shrineState_ = ShrineExpState.noExp;
 
-                        SetCanOpenShrine(false);
+                        SetCanOpenShrine(canOpen);
                     }
                     RefreshShrineItem(i);
                 }
