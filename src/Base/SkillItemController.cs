@@ -31,8 +31,7 @@ namespace Base
         public static SkillItemController Create(GameObject parent, BattleSkill skill, bool isHandBook_ = false, bool canClick = true)
         {
             GameObject go = AssetBundleLoad.Instance.CreateGameObject("PreUISkillItemObj");
-            // The static field keeps only the last created item, shared by every instance, and
-            // GetObj returns that.
+            // The static field keeps only the last created item, shared by every instance.
             skillItemObj = go;
 
             NGUIUtility.SetParent(go, parent);
@@ -140,7 +139,7 @@ namespace Base
 
         public GameObject GetObj()
         {
-            return skillItemObj;
+            return mBehavior.gameObject;
         }
     }
 }
