@@ -305,8 +305,9 @@ namespace Base
             if (act.IsNull())
                 return;
             // Configs are replaced, not merged, so items the server dropped disappear; mCurGoodId
-            // is not reset here.
+            // is reset here and chosen again from the new list.
             mGoodConfigs = new Dictionary<int, SnapUpGoodConfig>();
+            mCurGoodId = -1;
 
             mEventId = act.Get("eventId").GetInt();
             mActStartTime = act.Get("beginTime").GetLong();         // 活动开始时间
