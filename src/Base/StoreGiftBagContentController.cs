@@ -73,6 +73,7 @@ namespace Base
 			//重新显示，清空
 			BJUtility.PurgeChildren(storeItemParent, true, true);
 			mStoreItemCatch.Clear();
+			mGBStoreItemCatch.Clear();
 
 			switch(mStoreType)
 			{
@@ -106,7 +107,7 @@ namespace Base
 
 		public bool CloseItemEffect()
 		{
-			for (int i = 0; i < mStoreItemCatch.Count; i++)
+			for (int i = 0; i < mGBStoreItemCatch.Count; i++)
 			{
 				mGBStoreItemCatch[i].ShowTQEffect(false);
 			}
