@@ -24,6 +24,7 @@ namespace Base {
         private Timer mAutoRefreshTimer;
 
         private List<HSstoreItemController> mStoreItemCatch;
+        private Coroutine mRefreshItemCoroutine;
         private BasicStore mStoreData;
         private int mEidolonGoldNum;
         private int mEidolonGoldBarNum;
@@ -103,7 +104,10 @@ namespace Base {
             if (!mBehavior.gameObject.activeSelf) {
                 mBehavior.gameObject.SetActive(true);
             }
-            mBehavior.StartCoroutine(RefreshStoreItem(mHSstoreType));
+            if (mRefreshItemCoroutine != null) {
+                mBehavior.StopCoroutine(mRefreshItemCoroutine);
+            }
+            mRefreshItemCoroutine = mBehavior.StartCoroutine(RefreshStoreItem(mHSstoreType));
 
             mBehavior.gameObject.SetActive(true);
         }
@@ -148,7 +152,10 @@ namespace Base {
             if (!mBehavior.gameObject.activeSelf) {
                 mBehavior.gameObject.SetActive(true);
             }
-            mBehavior.StartCoroutine(RefreshStoreItem(mHSstoreType));
+            if (mRefreshItemCoroutine != null) {
+                mBehavior.StopCoroutine(mRefreshItemCoroutine);
+            }
+            mRefreshItemCoroutine = mBehavior.StartCoroutine(RefreshStoreItem(mHSstoreType));
         }
 
         /// <summary>
@@ -168,7 +175,7 @@ namespace Base {
 
         /// <summary>
         /// Hides the list, builds the entries one per frame, repositions the grid, then fades the
-        /// list in over 0.4 s. Overlapping calls are not cancelled, and each one clears the grid.
+        /// list in over 0.4 s. A new call cancels the one still running, and each one clears the grid.
         /// </summary>
         IEnumerator RefreshStoreItem(HSshopType shopType) {
             storeSvPanel.alpha = 0.0f;
