@@ -36,6 +36,7 @@ namespace Base
         private UISprite mSdSprite;
         private Vector3 mOpenAniObjOriPos;
         private int refreshCount;
+        private int mRefreshVersion;
 
         public StoreNorContentController(LSharpBehavior behavior)
             : base(behavior)
@@ -221,6 +222,7 @@ namespace Base
 
         IEnumerator RefreshStoreItem()
         {
+            int version = ++mRefreshVersion;
             storeSvPanel.alpha = 0;
             StoreInfo storeInfo = StoreManager.GetInstance().GetStoreInfo(mStoreData.storeType);
             BJUtility.PurgeChildren(storeItemParent);
@@ -239,6 +241,8 @@ namespace Base
                     mStoreItem[i].actBuySuccess = OnBuySuccess;
                     // Creates one item per frame to spread the instantiation cost.
                     yield return 0;
+                    if (version != mRefreshVersion)
+                        yield break;
                 }
             }
 
@@ -255,6 +259,8 @@ namespace Base
 			TweenAlpha ta = BJUtility.AddComponentIfNull<TweenAlpha>(storeSvPanel.gameObject);
 			yield return 0;
 			yield return 0;
+			if (version != mRefreshVersion)
+				yield break;
 			ta.duration = 0.4f;
 			ta.from = 0f;
 			ta.to = 1f;
