@@ -101,9 +101,9 @@ namespace Base
 
             clipLength = mBehaviour.gameObject.GetComponent<Animation>().GetClip("storyChapterUnlock").length;
             // The typing speed spreads the text over the intro clip, the scroll, and 0.5 s. For
-            // example, 120 chars / (3 + 1.5 + 0.5) = 24 per second. Truncation to int can give 0
-            // for short text.
-            effect.charsPerSecond = (int)(descLabel1.text.Length / (upTime + clipLength + 0.5f));
+            // example, 120 chars / (3 + 1.5 + 0.5) = 24 per second. Short text still types at
+            // least 1 per second.
+            effect.charsPerSecond = Mathf.Max(1, (int)(descLabel1.text.Length / (upTime + clipLength + 0.5f)));
 
             mBehaviour.StartCoroutine(RefreshDesc());
         }
