@@ -355,9 +355,8 @@ namespace Base
                         mTrusteeshipBtn.SetActive(mType == StoryUIConfig.QY_TYPE);
                         mCurChapterId =config.GetChapterId();
                         LoadModelStorys();
-                        // The list is read again after the wait. RefreshPanel adds to
-                        // storyDifficulityItems and never clears it, so items from earlier loads
-                        // can still match storyId.
+                        // The list is read again after the wait. RefreshPanel rebuilds
+                        // storyDifficulityItems, so only the current items can match storyId.
                         DifficulityItems = storyDifficulityItems;
                         ShowChapterInfo();
 
@@ -501,6 +500,7 @@ namespace Base
         {
             if (mType == StoryUIConfig.QY_TYPE)
             {
+                mStarRewardBox.SetActive(true);
                 StoryStarsInfo starInfo = StoryUIManager.GetInstance().GetStoryStarsInfo(mCurChapterId, mType);
                 StoryUIChapterConfig chapterConfig = StoryUIManager.GetInstance().GetStoryChapterConfig(mCurChapterId);
                 if (chapterConfig == null)
@@ -733,6 +733,7 @@ namespace Base
             // The effect is always chosen from the hard-mode background name, even in normal mode.
             LoadBgEffect(chapterConfig.GetDifficulityBg());
             BJUtility.ClearChild(mStoryModel);
+            storyDifficulityItems.Clear();
 
             StoryUIInfo info = null;
             int lastStoryId = StoryUIManager.GetInstance().GetLastUnlockStoryId(mType);
@@ -946,13 +947,13 @@ namespace Base
                 StoryUIConfig lastConfig = StoryUIManager.GetInstance().GetLastOpenStoryConfig(type);
                 if (type == StoryUIConfig.QY_TYPE)
                 {
-                    // In both modes this needs a last-open config for the type. Unlike
-                    // LoadModelStorys, there is no null check here.
-                    itemController.SetSelect(storyId == lastConfig.GetStoryId());
+                    // In both modes a stage is selected only when a last-open config exists for
+                    // the type.
+                    itemController.SetSelect(lastConfig != null && storyId == lastConfig.GetStoryId());
                 }
                 if (type == StoryUIConfig.JK_TYPE)
                 {
-                    itemController.SetSelect(storyId == lastConfig.GetStoryId());
+                    itemController.SetSelect(lastConfig != null && storyId == lastConfig.GetStoryId());
                 }
                 itemController.AddClickItemDel(OnClickItem);
                 items.Add(itemController);
