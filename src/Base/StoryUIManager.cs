@@ -116,8 +116,8 @@ namespace Base
         }
 
         /// <summary>
-        /// Resets the state that Init and the server data fill. The star info map and the
-        /// unlocked-id list are not cleared here.
+        /// Resets the state that Init and the server data fill, including the star info map and
+        /// the unlocked-id list.
         /// </summary>
         public void Clear()
         {
@@ -139,6 +139,8 @@ namespace Base
 
             mUnlockStoryOrdinaryInfo.Clear();
             mUnlockStoryDifficultyInfo.Clear();
+            mStarsInfoMap.Clear();
+            unlockId.Clear();
 
             EventNotificationCenter.GetInstance().RemoveListener<JsonValue>("fetch_player_info",
                 GetUnlockStoryInfo);
@@ -1035,6 +1037,7 @@ namespace Base
                 {
                     result = list[chapterId][storyId];
                     result.AddAvailableCount();
+                    countFlag = false;
                     if (result.GetStoryStarNum() < info.GetStoryStarNum())
                     {
                         countFlag = false;
