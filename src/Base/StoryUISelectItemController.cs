@@ -122,7 +122,7 @@ namespace Base
             mStoryUiSelectItemGrayIconNo = mBehavior.GetSprite("story_ui_select_item_gary_icon_no");
             mStoryUiSelectItemIdIconNo = mBehavior.GetSprite("story_ui_select_item_id_icon_no");
             mStoryUiSelectItemBgNo = mBehavior.GetSprite("story_ui_select_item_bg_no");
-            mStoryUiSelectItemGrayIconNo.gameObject.SetActive(true);
+            mStoryUiSelectItemGrayIconNo.gameObject.SetActive(false);
             mStoryUiSelectItemBgNo.gameObject.SetActive(false);
 
             mStoryUiSelectItemSelectNo = mBehavior.GetCtrl("story_ui_select_item_select_no");
@@ -149,6 +149,7 @@ namespace Base
             if (!mIsMax && mIsUnlock)
             {
                 mStoryUiSelectItemGrayIcon.gameObject.SetActive(false);
+                mStoryUiSelectItemGrayIconNo.gameObject.SetActive(false);
                 mStoryUiSelectItemBg.gameObject.SetActive(true);
 
                 mStoryUiSelectItemOpen.SetActive(true);
@@ -157,6 +158,7 @@ namespace Base
             else if (!mIsMax && !mIsUnlock)
             {
                 mStoryUiSelectItemGrayIcon.gameObject.SetActive(true);
+                mStoryUiSelectItemGrayIconNo.gameObject.SetActive(true);
                 mStoryUiSelectItemBg.gameObject.SetActive(false);
 
                 mStoryUiSelectItemOpen.SetActive(false);
@@ -170,6 +172,7 @@ namespace Base
                 if (StoryUIManager.GetInstance().GetFirstLockStoryName(mType) == string.Empty)
                 {
                     mStoryUiSelectItemGrayIcon.gameObject.SetActive(false);
+                    mStoryUiSelectItemGrayIconNo.gameObject.SetActive(false);
                     mStoryUiSelectItemBg.gameObject.SetActive(true);
 
                     mStoryUiSelectItemOpen.SetActive(true);
@@ -178,6 +181,7 @@ namespace Base
                 else
                 {
                     mStoryUiSelectItemGrayIcon.gameObject.SetActive(false);
+                    mStoryUiSelectItemGrayIconNo.gameObject.SetActive(false);
                     mStoryUiSelectItemBg.gameObject.SetActive(false);
 
                     mStoryUiSelectItemOpen.SetActive(true);
