@@ -331,7 +331,10 @@ namespace Base
 
              summonTips.Refresh(result);
            }
-           summon_.canFreeSummonTime -= 1;
+           if (summon_.canFreeSummonTime > 0)
+           {
+             summon_.canFreeSummonTime -= 1;
+           }
          }
          else   // 有限次数免费且有CD
          {
@@ -371,7 +374,10 @@ namespace Base
 
                summonTips.Refresh(result);
              }
-             summon_.canFreeSummonTime -= 1;
+             if (summon_.canFreeSummonTime > 0)
+             {
+               summon_.canFreeSummonTime -= 1;
+             }
            }
          }
        }
