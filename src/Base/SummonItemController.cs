@@ -534,6 +534,10 @@ namespace Base
         private void SetCountdownTime(float time)
         {
             mWaitTime = time;
+            if (mTimer != null)
+            {
+                mTimer.StopTimer();
+            }
             mTimer = Timer.Create(mBehavior.gameObject, RefreshCountdownTime);
             mTimer.StopTimer();
             mTimer.StartTimer();
