@@ -54,6 +54,10 @@ namespace Base
 
         public static void ReleaseSummonManager()
         {
+            if (instance_ != null)
+            {
+                instance_.Destroy();
+            }
             instance_ = null;
         }
 
