@@ -127,11 +127,12 @@ namespace Base
         /// </summary>
         public void ReverseTweens(EventDelegate.Callback callback)
 		{
-            // Every slot of tweenObjs is used, and a TweenPosition is added where one is missing,
-            // so no slot may be null when this runs.
+            // Every assigned slot of tweenObjs is used, and a TweenPosition is added where one is
+            // missing; empty slots are skipped.
             for(int i=0;i	<tweenObjs.Length;i ++)
             {
                 
+                    if (tweenObjs[i] == null) continue;
                     TweenPosition tweenPos = BJUtility.AddComponentIfNull<TweenPosition>(tweenObjs[i]);
                     tweenPos.PlayReverse();
             }
