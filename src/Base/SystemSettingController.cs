@@ -104,9 +104,8 @@ public class SystemSettingController
             //cambia el idioma
             UIEventListener.Get(changeLanguageBtn).onClick = OnChangeLanguage; //si apla en el btn
         }
-        // This line assumes ChangeLanguageBtn exists even though the listener setup above checks
-        // for it.
-        if (!PlatformMetaData.Instance.canChangeLanguage)
+        // This line checks that ChangeLanguageBtn exists, as the listener setup above does.
+        if (changeLanguageBtn && !PlatformMetaData.Instance.canChangeLanguage)
         {
             changeLanguageBtn.SetActive(false);
         }
