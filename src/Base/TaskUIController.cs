@@ -236,9 +236,9 @@ namespace Base
 		private void OpenDailyActiveBox(GameObject go) 
 		{
 			string boxName = go.name;
-			// Only the final character of the name is read, so this parsing works for chest
-			// indices 0 to 9 only. "Object_4" gives index 4 and box id 5.
-			string boxId = boxName.Substring(boxName.Length-1);
+			// The number after "Object_" is read as the chest index. "Object_4" gives index 4 and
+			// box id 5.
+			string boxId = boxName.Substring(BOXNAME.Length);
 			// mBoxId is stored in a field because GetBoxSuccess records the claim using it when
 			// the server replies.
 			mBoxId = int.Parse(boxId)+1;
@@ -377,6 +377,7 @@ namespace Base
 			if(isMoveTab && DailyTaskManager.GetInstance().IsStoryEnough(false))
 			{
 				isMoveTab = false;
+				mDailyTaskBtn.SetActive(true);
 				mAchievementBtn.transform.localPosition += new Vector3(0,-165,0);
 				mGuildTaskBtn.transform.localPosition += new Vector3(0,-165,0);
 			}
