@@ -57,8 +57,7 @@ namespace Base
 			UIEventListener.Get(allPutBtn).onClick  = OnClickAllPutBtn;
 			UIEventListener.Get(closeBtnObj).onClick  = OnClickCloseBtnObj;
 			
-			// Removed only in OnClickCloseBtnObj; closing through ClickCloseThisBtn leaves this
-			// listener registered.
+			// Removed in OnClickCloseBtnObj and in ClickCloseThisBtn.
 			EventNotificationCenter.GetInstance().AddListener("refresh_temp_item",AnewLoad);
 			Init();
 		}
@@ -95,12 +94,11 @@ namespace Base
 			{
 				time_ = float.Parse((tempTime_-GameManager.GetInstance().GetCurrentTime()).ToString());
 				DateTime dateTime = new DateTime(0);
-				dateTime = dateTime.AddSeconds(time_);
+				dateTime = dateTime.AddSeconds(Math.Max(time_, 0f));
 				timeLabel.text = string.Format(dateTime.ToString(DATEFORMATE));
 				
-				// Exact equality: if the difference steps past zero to a negative value, the
-				// reload is skipped and the loop keeps going.
-				if(time_ == 0)
+				// Reload once the difference reaches or steps past zero.
+				if(time_ <= 0)
 				{	
 					yield return new WaitForSeconds(0.2f);
 					AnewLoad();
@@ -158,6 +156,7 @@ namespace Base
 
 		public void ClickCloseThisBtn()
 		{
+			EventNotificationCenter.GetInstance().RemoveListener("refresh_temp_item",AnewLoad);
 			root_.End();
 			if(BasePanelController.GetInstance()!=null)
 			{
