@@ -126,7 +126,6 @@ namespace Base
 			GameObject itemPanel = AssetBundleLoad.Instance.CreateGameObject (ITEM_NAME);
 
 			TimeLimitWarriorController ctrl = BaseBehavior.GetControllerObj<TimeLimitWarriorController> (itemPanel);
-			ctrl.Init ();
 			return ctrl;
 		}
 
