@@ -48,6 +48,8 @@ namespace Base
             if (mSubItemCount < 2)
             {
                 mEndlessList.Init(onInitItem, totalCount, preBuildObj);
+                mTotalCount = totalCount;
+                mTotalBuildinCount = totalCount;
                 // When every item fits in the built rows, refresh walks the small container
                 // instead of the endless update.
                 if (totalCount <= mEndlessList.buildCount)
@@ -105,7 +107,7 @@ namespace Base
         public void RefreshTotalCount(int newValue)
         {
             mTotalCount = newValue;
-            mTotalBuildinCount = GetNeedRowCount(mSubItemCount, mTotalCount);
+            mTotalBuildinCount = mSubItemCount < 2 ? mTotalCount : GetNeedRowCount(mSubItemCount, mTotalCount);
             mEndlessList.Reposition(mTotalBuildinCount);
         }
 
