@@ -343,9 +343,8 @@ namespace Base
 
         private void ClearGiftItems()
         {
-            // All three grids are cleared only when gift icons exist. A level whose only items are
-            // price items would leave those items behind on the next refresh.
-            if (giftItems_.Count == 0)
+            // All three grids are cleared only when gift icons or price items exist.
+            if (giftItems_.Count == 0 && oldObjs.Count == 0 && newObjs.Count == 0)
             {
                 return;
             }
