@@ -121,7 +121,10 @@ namespace Base
                     RefreshCurOwnScore();
 
                 if (vipScore != VipManager.GetInstance().GetVipScore())
+                {
+                    vipScore = VipManager.GetInstance().GetVipScore();
                     RefreshChargeValue();
+                }
             }
         }
 
