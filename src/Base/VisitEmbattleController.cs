@@ -46,6 +46,7 @@ namespace Base
 		{
 			index_ = itemIndex;
 			parentController_ = parentController;
+			ShowInfo ();
 		}
 
 		private void ShowInfo()
@@ -55,6 +56,7 @@ namespace Base
 			if (index_ <= 100) {
 				natureIcon.gameObject.SetActive (false);
 			} else if (index_ >= 70000) {
+				natureIcon.gameObject.SetActive (true);
 				natureIcon.spriteName =  Enum.GetName (typeof(NatureType), (int)config.GetBattleType ());
 			}
 		}
@@ -143,6 +145,7 @@ namespace Base
 		{
 			BJUtility.ClearChild (modelParent);
 			GameObject go = AssetBundleLoad.Instance.CreateGameObject ("player" + modelId);
+			go.transform.SetParent (modelParent.transform, false);
 			BJUtility.ChangeLayer (go, "GUI", true);
 			GetInfo (modelId);
 		}
