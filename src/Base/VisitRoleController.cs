@@ -75,6 +75,7 @@ namespace Base
 		protected void CreateRoleModel(int roleId)
 		{
 			roleModel_ = AssetBundleLoad.Instance.CreateGameObject ("player"+ roleId);
+			roleModel_.transform.SetParent (modelParent.transform, false);
 			BJUtility.ChangeLayer(roleModel_, "GUI", true);
 		}
 
@@ -121,7 +122,6 @@ namespace Base
 			modelParent = behavior_.GetCtrl ("VisitRole_RoleEidolonModel_Obj");
 
 			UIEventListener.Get (detailBtn).onClick = OnDetail;
-			ShowInfo ();
 		}
 
 		override protected void ShowInfo()
@@ -150,6 +150,7 @@ namespace Base
 		{
 			info_ = info;
 			config_ = EidolonManager.GetInstance ().GetEidolonConfig (info_.GetEidolonID ());
+			ShowInfo ();
 		}
 	}
 }
