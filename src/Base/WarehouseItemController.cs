@@ -149,6 +149,8 @@ namespace Base
             mStarLab.gameObject.SetActive(isShow);
             if (isShow)
             {
+                mMaskGlass.SetActive(true);
+                mBehavior.gameObject.GetComponent<BoxCollider>().enabled = true;
                 // Equipment and medals show stars instead of a count, and mItemId becomes the id
                 // returned by GetRealHeroEquipmentId rather than the raw one.
                 if (KnapsackManager.GetInstance().IsEquipmentKnapsack(itemId) == true || WarehouseController.IsMedalInfo(itemId) == true)
