@@ -427,6 +427,7 @@ namespace Base
                     if (targetObj != null && targetObj.active)
                     {
                         WeakGuidePoint guidePoint = WeakGuidePoint.Create(targetObj, data);
+                        mCurStepPoint = guidePoint;
                         SetGuiding(guidePoint);
                     }
                     // The loop stops at the first eligible step even when its target is missing or
