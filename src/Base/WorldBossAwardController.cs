@@ -105,8 +105,8 @@ namespace Base
 			mControler.mRewardConfig = BossPVEManager.GetInstance().GetTargetConfig(eInfo.GetId());
 			mControler.mSortPerSonConfigIndex = new List<int>();
 			mControler.mSortBossConfigIndex = new List<int>();
-			// The rank info stays null until SetRankList runs, so tab clicks before the reply can
-			// throw in NetRefresh.
+			// The rank info stays null until SetRankList runs; NetRefresh skips the damage value
+			// until then.
 			mControler.SendGetRankList();
 			return mControler;
 		}
@@ -263,7 +263,10 @@ namespace Base
 			case RewardType.Preson_Hurt:
 				rank_title_label.text = LanguageManager.GetInstance().GetText("world_person_hurt_title");
 				my_rank_label.text = LanguageManager.GetInstance().GetText("world_total_hurt_lab");
-				my_rank_value_label.text = mBossRankInfo.myDemage + string.Empty;
+				if(mBossRankInfo != null)
+				{
+					my_rank_value_label.text = mBossRankInfo.myDemage + string.Empty;
+				}
 				HideAll(mPersonHide);
 				break;
 			}
