@@ -174,10 +174,13 @@ namespace Base
 		}
 
 		/// <summary>
-		/// Reads mBossRankInfo, so if a tab is clicked before the first reply has arrived this line
-		/// dereferences a null.
+		/// Reads mBossRankInfo; until the first reply has arrived it does nothing, and SetRankList
+		/// redraws the selected tab later.
 		/// </summary>
 		private void NetRefresh(){	
+			if (mBossRankInfo == null) {
+				return;
+			}
 			switch (rankType) {
 				case RankType.Guild_Rank:
 					rank_title_label.text = LanguageManager.GetInstance().GetText ("world_guild_title");
