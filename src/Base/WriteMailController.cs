@@ -39,8 +39,7 @@ namespace Base
         public GameObject   mSelectOkBtn;                       //多选确认按钮
 
         /// <summary>
-        /// Built up only in SendMailRequest and never cleared, so a second send from the same
-        /// controller carries the earlier recipients again as well.
+        /// Rebuilt in SendMailRequest from mToGpidList on each send.
         /// </summary>
         public JsonValue mToGpids       = JsonValue.Array();
         private string fromName_;
@@ -331,6 +330,7 @@ namespace Base
             // With no picked friends the toGpId field is left out entirely.
             if(mToGpidList.Count > 0)
             {
+                mToGpids = JsonValue.Array();
                 for(int index = 0 ;index < mToGpidList.Count ; index++)
                 {
                     mToGpids.Add(mToGpidList[index]);
