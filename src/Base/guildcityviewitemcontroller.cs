@@ -48,6 +48,7 @@ namespace Base
                 OnDataNull();
                 return;
             }
+            RefreshPlayerInfo(teamData.Get("targetInfo"));
             JsonValue jsonHeroList = teamData.Get("enemyInfo");
 
             int len = jsonHeroList.GetLength();
