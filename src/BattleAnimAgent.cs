@@ -80,7 +80,8 @@ public class BattleAnimAgent : MonoBehaviour {
             NGUIUtility.SetParent(gb1,target);
             gb1.transform.localPosition = new Vector3(2.5f,0f,0f);
             gb1.transform.localEulerAngles = new Vector3(0,180,0);
-            StartCoroutine(DestroyCopy(gb, gb1));
+            Destroy(gb, 1.5f);//一次攻击时间1.5秒
+            Destroy(gb1, 1.5f);
         }
         // Any model name containing this prefix is reactivated if hidden and hidden again 3.5
         // seconds after each trigger.
@@ -98,13 +99,6 @@ public class BattleAnimAgent : MonoBehaviour {
        
        mAnimator.SetTrigger(triggleName);
    }
-
-    private IEnumerator DestroyCopy(GameObject copy, GameObject copy1)
-    {
-        yield return new WaitForSeconds(1.5f);//一次攻击时间1.5秒
-        DestroyImmediate(copy);
-        DestroyImmediate(copy1);
-    }
 
     private IEnumerator DelayHideArtifact()
     {
