@@ -35,9 +35,14 @@ public class BattleParam
 
     public BattleParam(JsonValue json)
     {
-        // With null JSON, fields keep their initializers, but timePerTurn and countPerTurn stay 0
-        // because the 0.15 fallback is applied only below.
-        if (JsonUtility.IsNull(json)) return;
+        // With null JSON, fields keep their initializers, and timePerTurn and countPerTurn take the
+        // 0.15 fallback.
+        if (JsonUtility.IsNull(json))
+        {
+            timePerTurn = 0.15f;
+            countPerTurn = (int)(timePerTurn * 100);
+            return;
+        }
         baseAddPriority = JsonUtility.GetInt(json, "baseAddPriority", baseAddPriority);
         attachAddPriority = JsonUtility.GetInt(json, "attachAddPriority", attachAddPriority);
         cureHpRate = JsonUtility.GetInt(json, "cureHpRate", cureHpRate);
