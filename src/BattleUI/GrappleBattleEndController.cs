@@ -146,7 +146,7 @@ namespace BattleUI
 
         /// <summary>
         /// Hides the battle camera, closes all UI, reopens the grapple panel and switches back to
-        /// main scene music. This panel is deactivated rather than destroyed.
+        /// main scene music. This panel is then destroyed.
         /// </summary>
         public void OnGrapple(GameObject o)
         {
@@ -161,7 +161,7 @@ namespace BattleUI
             NavigationManager.Instance.OpenPage(newData);
 
             AudioManager.GetInstance().ChangeToMainScenceMusic();
-            mBehaviour.gameObject.SetActive(false);
+            Object.Destroy(mBehaviour.gameObject);
         }
 
         /// <summary>
