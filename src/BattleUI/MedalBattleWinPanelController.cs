@@ -115,6 +115,11 @@ namespace BattleUI
         {
             if (!isAniFinish)
                 return;
+            FinishConfirm();
+        }
+
+        private void FinishConfirm()
+        {
 
             // Unlike the story panel, this checks the camera node for null, but it still expects a
             // CameraManager instance.
@@ -180,21 +185,20 @@ namespace BattleUI
         }
 
         /// <summary>
-        /// The panel always ends. When the repeat does not happen, it also runs the full confirm
-        /// flow, which tries to end the panel again.
+        /// The panel always ends. When the repeat does not happen, it runs the full confirm
+        /// flow, which ends the panel once.
         /// </summary>
         private void Callback(bool isOnceMore)
         {
-            if (mBehaviour != null)
+            if (mBehaviour != null && isOnceMore)
             {
-                // This ends the panel before OnConfirm runs; OnConfirm returns early if the
-                // animation has not finished.
+                // The repeat ends the panel directly; the confirm flow ends it otherwise.
                 mBehaviour.GetComponent<UIComponent>().End();
             }
 
             if (!isOnceMore)
             {
-                OnConfirm(null);
+                FinishConfirm();
             }
         }
 
