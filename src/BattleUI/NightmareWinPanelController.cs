@@ -66,8 +66,9 @@ namespace BattleUI
             if (!isAniFinish)
                 return;
 
-            // There is no null check here, so a missing camera node throws before the panel ends.
-            CameraManager.GetInstance().cameraNode.SetActive(false);
+            // The camera node is hidden only when it exists, then the panel ends.
+            if (CameraManager.GetInstance().cameraNode != null)
+                CameraManager.GetInstance().cameraNode.SetActive(false);
             mRoot.End();
             if (mConfirmDele != null)
                 mConfirmDele();
