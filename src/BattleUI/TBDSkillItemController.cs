@@ -88,7 +88,7 @@ namespace BattleUI
         /// <summary>
         ///     Buff的数组
         /// </summary>
-        private Dictionary<int, BattleSkillItemBuffController> buffDic = new Dictionary<int, BattleSkillItemBuffController>();
+        protected Dictionary<int, BattleSkillItemBuffController> buffDic = new Dictionary<int, BattleSkillItemBuffController>();
 
         protected GameObject itemParent;
 
@@ -589,6 +589,7 @@ namespace BattleUI
                 mSelectBorder.gameObject.SetActive(false);
                 SetCanPlayLoop(false);
                 BJUtility.ClearChild(itemParent);
+                buffDic.Clear();
             }
         }
 

@@ -149,6 +149,7 @@ namespace BattleUI
                 mSelectBorder.gameObject.SetActive(false);
                 SetCanPlayLoop(false);
                 BJUtility.ClearChild(itemParent);
+                buffDic.Clear();
             }
         }
 
