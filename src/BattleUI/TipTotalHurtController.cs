@@ -59,6 +59,7 @@ namespace BattleUI
         {
             GameObject totalObj = NGUITools.AddChild(mParent, lab_.gameObject);
             totalObj.SetActive(true);
+            this.lab_ = totalObj.GetComponent<UILabel>();
             mBattleSign.SetActive(true);
             bgSprite.SetActive(true);
             mOldVal = 0;
@@ -155,6 +156,7 @@ namespace BattleUI
 
         private void PlayExit()
         {
+            UnityEngine.Object.Destroy(this.lab_.gameObject);
             UnityEngine.Object.Destroy(this.mBehaviour.gameObject);
         }
     }  
