@@ -54,10 +54,10 @@ public class CameraOrbit : MonoBehaviour {
 	void Awake()
 	{
 		Vector3 angles = transform.eulerAngles;
-		targetX = x = angles.x;
-		// Euler x is stored in x and Euler y in y here, the reverse of RefreshCameraParam and
+		targetX = x = angles.y;
+		// Euler y is stored in x and Euler x in y here, matching RefreshCameraParam and
 		// LateUpdate, which use x as yaw and y as pitch.
-		targetY = y = ClampAngle(angles.y, yMinLimit, yMaxLimit);
+		targetY = y = ClampAngle(angles.x, yMinLimit, yMaxLimit);
 		mTargetDistance = distance;
 
 		if (mCameraMove == null)
@@ -126,7 +126,7 @@ public class CameraOrbit : MonoBehaviour {
 
 		// Undoing the rotation puts the camera offset in orbit space: its -z is the distance and
 		// its y the vertical offset LateUpdate adds back.
-		Vector3 offSetV3 = Quaternion.Euler(-y, -x, 0) * (transform.position - mCameraMove.transform.position);
+		Vector3 offSetV3 = Quaternion.Inverse(Quaternion.Euler(y, x, 0)) * (transform.position - mCameraMove.transform.position);
 		distance = mTargetDistance = -offSetV3.z;
 		mStartDisOffsetY = offSetV3.y;
 
