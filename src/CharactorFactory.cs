@@ -308,7 +308,7 @@ public class CharactorFactory
                 {
                     if (mFashionType.ContainsKey(fashionId) && mFashionType[fashionId] != (int)HeroEquipType.EQUIP_TYPE_SUIT)
                     {
-                        if (mFashionModel.ContainsKey(fashionId))
+                        if (heroModel != null && mFashionModel.ContainsKey(fashionId))
                         {
                             int resourceId = mFashionModel[fashionId];
                             Equip(heroModel, resourceId);
@@ -493,14 +493,14 @@ public class CharactorFactory
         }
 
         GameObject go = LoadCharactor(modelId, parent);
-        HeroModel heroModel = go.GetComponent<HeroModel>();
+        HeroModel heroModel = go != null ? go.GetComponent<HeroModel>() : null;
         foreach (int id in fashionList)
         {
             if (mFashionType.ContainsKey(id) && mFashionType[id] != (int)HeroEquipType.EQUIP_TYPE_SUIT)
             {
                 if (mFashionType.ContainsKey(id) && mFashionType[id] != (int)HeroEquipType.EQUIP_TYPE_SUIT)
                 {
-                    if (mFashionModel.ContainsKey(id))
+                    if (heroModel != null && mFashionModel.ContainsKey(id))
                     {
                         int resourceId = mFashionModel[id];
                         Equip(heroModel, resourceId);
