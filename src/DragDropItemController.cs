@@ -27,7 +27,7 @@ public class DragDropItemController : UIDragDropItem
             // parsed as the slot index and a name that is not a number also gives -1.
             if (!surface.name.Equals("list_container"))
             {
-                int.TryParse(surface.name, out embattleIndex);
+                if (!int.TryParse(surface.name, out embattleIndex)) embattleIndex = -1;
             }
             EventNotificationCenter.GetInstance().Broadcast<int, int, int>("grapple_embattle_refresh", DragId, embattleIndex,dragIndex);
 		}
