@@ -127,6 +127,10 @@ public class DrawLandLineController : MonoBehaviour {
                     }
                 }
             }
+            if (state == GetLineDataState.start)
+            {
+                lineDataMap[rowIndex][listIndex].EndNode = GetNodeId(rowIndex, josub.GetLength() - 1);
+            }
 
             rowIndex++;
         }
@@ -151,9 +155,9 @@ public class DrawLandLineController : MonoBehaviour {
                 n += loop.Value[m].LineLength;
             }
             cacheLineDataMap[loop.Key] = loop.Value;
-            if (n < lastIndex)
+            if (n < lastIndex && lineDataMap.ContainsKey(loop.Key - 1))
             {
-                // Assumes row key-1 exists; only rows with at least one line are in the map.
+                // Only rows with at least one line are in the map, so row key-1 may be absent.
                 cacheLineDataMap[loop.Key] = ChangeLineOffset(lineDataMap[loop.Key - 1]);
             }
             lastIndex = n;
