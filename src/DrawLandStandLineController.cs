@@ -73,6 +73,7 @@ public class DrawLandStandLineController : MonoBehaviour {
                     {
                         MapLine line = new MapLine();
                         line.StartNode = nodeId;
+                        line.EndNode = nodeId;
                         line.LineLength = 1;
                         lineList.Add(line);
                         standLineDataMap[i] = lineList;
@@ -91,6 +92,7 @@ public class DrawLandStandLineController : MonoBehaviour {
                     {
                         MapLine line = new MapLine();
                         line.StartNode = nodeId;
+                        line.EndNode = nodeId;
                         line.LineLength = 1;
                         lineList.Add(line);
                         standLineDataMap[i] = lineList;
@@ -128,7 +130,7 @@ public class DrawLandStandLineController : MonoBehaviour {
                 n += loop.Value[m].LineLength;
             }
             cacheLineDataMap[loop.Key] = loop.Value;
-            if (n < lastIndex)
+            if (n < lastIndex && standLineDataMap.ContainsKey(loop.Key - 1))
             {
                 cacheLineDataMap[loop.Key] = ChangeLineOffset(standLineDataMap[loop.Key - 1]);
             }
