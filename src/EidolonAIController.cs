@@ -46,6 +46,7 @@ public class EidolonAIController : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
+        refreshState = true;
         InvokeRepeating("RandomAction", 2f, 3f);
     }
 
