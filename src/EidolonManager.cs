@@ -712,6 +712,9 @@ public class EidolonManager : MonoBehaviour, IBaseManager{
         // values. For example, 1500 at the next level minus 1000 at this one gives a span of 500,
         // and exp 1200 gives 0.4.
         int totalCurrentLevelExp = nextConfig.GetExp() - currentConfig.GetExp();
+        if (totalCurrentLevelExp == 0) {
+            return 1;
+        }
         if (totalCurrentLevelExp >= 0) {
             currentExpPercent = ((currentExp - currentConfig.GetExp()) * 1.0f / totalCurrentLevelExp * 1.0f);
         }
