@@ -56,7 +56,7 @@ public class FishGroupManager : MonoBehaviour {
 
     public GameObject GetGroup(int selectFish)
     {
-        if (!fishToGroupMap_.ContainsKey(selectFish))
+        if (!fishToGroupMap_.ContainsKey(selectFish) || fishToGroupMap_[selectFish].Count == 0)
         {
             BJDebug.LogError("[error] no fish group models found " + selectFish);
             // An unknown fish id falls back to the first model, so groupsModels must not be empty.
