@@ -41,7 +41,7 @@ public class FishInfo {
         remainBullet_ = fishSceneConfig.bulletMaxCount_;
         remainBullet_ = Encode(remainBullet_);
         cannonRate_ = cannonRate;
-        score_ = Encode(score_);
+        score_ = Encode(0);
         treasureCount_ = fishSceneConfig.treasureCount_;
         remainTime_ = Encode((float)fishSceneConfig.maxFishTime_);
         // This is computed from the value after it went through Encode, so Init starts with zero
