@@ -45,6 +45,7 @@ public class FishMaterialConfigManager : MonoBehaviour
         JsonValue info = BJUtility.LoadJsonConfig(MATERIAL_CONFIG_PATH).Get("root");
         FishMaterialRewardConfig mrc = new FishMaterialRewardConfig();
         mrc.Load();
+        materialConfig_ = mrc;
     }
 
     public void SetMaterialNull()
