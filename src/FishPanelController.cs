@@ -131,6 +131,11 @@ public class FishPanelController : UIComponent
 
 	public void OnPress(bool isPress)
 	{
+		if (!isPress)
+		{
+			return;
+		}
+
 		// A press is ignored when no bullets remain or when the cannon cooldown (cannonCD_, in
 		// seconds) has not passed since the last shot.
 		float interval = FishManager.GetInstance().GetFishCannonConfig().cannonCD_;
