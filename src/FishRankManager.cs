@@ -18,7 +18,7 @@ public class FishRankManager : MonoBehaviour
     {
 		if (instance_ == null) 
 		{
-			instance_ = new FishRankManager();
+			instance_ = new GameObject("FishRankManager").AddComponent<FishRankManager>();
 		}
 
 		return instance_;
