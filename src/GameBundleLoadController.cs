@@ -88,6 +88,13 @@ public class GameBundleLoadController : MonoBehaviour
             if (www.error != null)
             {
                 BJDebug.LogCG("download file:" + downloadName + " fail --" + www.error);
+                mIsNotifDone = false;
+                BasicWidgetFactory.GetInstance().CreateInfoDlg(InfoFinish, www.error);
+
+                while (!mIsNotifDone)
+                {
+                    yield return 1;
+                }
             }
             else
             {
