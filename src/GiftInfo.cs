@@ -45,8 +45,7 @@ public class GiftInfo{
 	}
 
 	public int GetRemainDay(){
-		// Takes the day-of-month of the begin-to-end span run through the Unix time conversion, so
-		// a span of 31 days or more does not give the number of days.
-		return GlobalConfig.GetInstance().ConvertUnixTimeToDateTime(endtime_ - begintime_).Day;
+		// Converts begin and end to dates and takes the whole days between them.
+		return (GlobalConfig.GetInstance().ConvertUnixTimeToDateTime(endtime_) - GlobalConfig.GetInstance().ConvertUnixTimeToDateTime(begintime_)).Days;
 	}
 }
