@@ -51,9 +51,9 @@ public class GiftManager : MonoBehaviour, IBaseManager {
 	}
 
 	public void SetGifts(JsonValue jsonData){
-		// Clear also removes the fetch_player_info listener, so player info events are no longer
-		// received after a gift update.
-		Clear();
+		// Reset only empties the cached gifts, so player info events are still received after a
+		// gift update.
+		Reset();
 		if(jsonData.IsNull()) return;
 		for(int i = 0; i < jsonData.GetLength(); i++){
 			GiftInfo gift = new GiftInfo();
