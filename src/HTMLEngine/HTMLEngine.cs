@@ -85,7 +85,7 @@ namespace HTMLEngine
     
     internal class PIgnoreCaseDictionary<V> : PoolableObject
     {
-        private readonly System.Collections.Generic.Dictionary<string, V> dict = new System.Collections.Generic.Dictionary<string, V>();
+        private readonly System.Collections.Generic.Dictionary<string, V> dict = new System.Collections.Generic.Dictionary<string, V>(System.StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
         /// Reading a missing key returns default(V) instead of throwing. The setter adds or
