@@ -44,6 +44,11 @@ public class HeadTip : MonoBehaviour
         sindex = index;
     }
 
+    void OnDestroy()
+    {
+        OnDestory();
+    }
+
     public void TestRegisterEvent()
     {
         UIEventListener.Get(gameObject).onHover = ShowAgentInfo;
