@@ -177,8 +177,8 @@ public class IniFile {
 	}
 	
 	/// <summary>
-	/// Reads through WWW from the APK asset path and busy-waits on the calling thread until it
-	/// finishes. On error it returns an empty IniFile with IsFileExist false.
+	/// Reads through WWW from the streaming assets URL (the APK on Android) and busy-waits on the
+	/// calling thread until it finishes. On error it returns an empty IniFile with IsFileExist false.
 	/// </summary>
 	public static IniFile LoadSysCfg ( string fileName ) {
 		
@@ -313,10 +313,12 @@ public class IniFile {
 	
 	public static string GetAppDirPath () {
 		
-		// The first assignment is overwritten, so this always returns the Android jar URL form.
-		string path = Application.dataPath + "/StreamingAssets";
+		// On Android this returns the jar URL form; elsewhere a file URL to the streaming assets folder.
+		string path = "file://" + Application.streamingAssetsPath;
 		
-		path = "jar:file://" + Application.dataPath + "!/assets";
+		if ( Application.platform == RuntimePlatform.Android ) {
+			path = "jar:file://" + Application.dataPath + "!/assets";
+		}
 
 		return path;
 	}

@@ -39,7 +39,7 @@ public class SystemConfig
 	}
 
 	/// <summary>
-	/// Save writes to the path LoadSysCfg used, which is a jar: URL.
+	/// Save writes to the path LoadSysCfg used, which is a URL (jar: on Android).
 	/// </summary>
 	public static void SaveSysCfg () 
 	{
