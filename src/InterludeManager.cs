@@ -193,8 +193,17 @@ public class InterludeManager : MonoBehaviour
     /// </summary>
     public void RefreshMyModel()
     {
+        Vector2 oldPos = _mCharacter.mapPos;
+        if (_mCharacter.follower != null)
+        {
+            Destroy(_mCharacter.follower.gameObject);
+        }
+        _characterList.Remove(_mCharacter.uniqueId);
         Destroy(_heroModel.gameObject);
         _CreateMyCharacter();
+        _mCharacter.mapPos = oldPos;
+        _mCharacter.Update();
+        RefreshFollower(PlayerInfo.GetInstance().GetInterludeFollower());
     }
 
     public void CreateNpcCharacter(List<InterludeNpcData> data)
@@ -654,23 +663,28 @@ public class InterludeManager : MonoBehaviour
             return;
         }
 
-        // If the refresh coroutine is stopped here, isRefreshingOtherPlayer stays true, so no
-        // further requests are sent.
+        // If the refresh coroutine is stopped here, isRefreshingOtherPlayer is cleared so later
+        // requests can still be sent.
         if (otherPlayerCoroutine != null)
         {
             StopCoroutine(otherPlayerCoroutine);
+            otherPlayerCoroutine = null;
+            isRefreshingOtherPlayer = false;
         }
         StartCoroutine(RemoveAllOtherPlayer());
     }
 
     IEnumerator RemoveAllOtherPlayer()
     {
-        foreach (InterludeOtherPlayerController ctrl in _otherPlayerDic.Values)
+        foreach (string k in new List<string>(_otherPlayerDic.Keys))
         {
-            Destroy(ctrl.gameObject);
+            if (_otherPlayerDic.ContainsKey(k))
+            {
+                Destroy(_otherPlayerDic[k].gameObject);
+                _otherPlayerDic.Remove(k);
+            }
             yield return 1;
         }
-        _otherPlayerDic.Clear();
         _assistOtherPlayer.Clear();
     }
 
