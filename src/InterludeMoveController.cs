@@ -73,6 +73,7 @@ public class InterludeMoveController : MonoBehaviour
         _realMoveStep = dir * fSpeed;
         onMoveEnd = moveFunc;
         _time = 0;
+        forceMoveEnd = false;
 
         if (!isMoving && onMoveStart != null)
         {
