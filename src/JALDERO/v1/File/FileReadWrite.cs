@@ -25,7 +25,6 @@ namespace JALDERO.v1.File
         }
         public byte[] ReadAllBytes(string path, bool isDecrypt)
         {
-            isDecrypt = false;
             byte[] buff = null;
             if (System.IO.File.Exists(path))
             {
