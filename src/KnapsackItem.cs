@@ -176,14 +176,18 @@ public class KnapsackItem:IComparable<KnapsackItem>
         }
     }
     /// <summary>
-    /// Group 7001 sorts first, then 2001, then ascending type. Equal types within one group never
+    /// Group 7001 sorts first, then 2001, then ascending type. Equal types within one group
     /// return 0.
     /// </summary>
     public int CompareTo(KnapsackItem other)
     {
         if (GetGroupId() == other.GetGroupId())
         {
-            if (GetItemType() >= other.GetItemType())
+            if (GetItemType() == other.GetItemType())
+            {
+                return 0;
+            }
+            if (GetItemType() > other.GetItemType())
             {
                 return 1;
             }
