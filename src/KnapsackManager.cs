@@ -214,7 +214,7 @@ public class KnapsackManager : MonoBehaviour, IBaseManager
 
     /// <summary>
     /// When the count drops to 0 or less, or the item moves between bags, the old entry is zeroed
-    /// in its own bag and the method returns. The new bag is not filled on this call; basis
+    /// in its own bag, and a positive count is then stored in the new bag; basis
     /// currencies skip this step.
     /// </summary>
     public void Refresh(KnapsackItem k)
@@ -226,7 +226,10 @@ public class KnapsackManager : MonoBehaviour, IBaseManager
             KnapsackDataContainer pack = oldItem.IsTempBagItem() ? backUpPack_ : pack_;
             oldItem.SetNum(0);
             pack.Refresh(oldItem);
-            return;
+            if (k.GetNum() <= 0)
+            {
+                return;
+            }
         }
 
         if (k.IsTempBagItem())
