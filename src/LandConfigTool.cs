@@ -159,8 +159,8 @@ public class LandConfigTool : MonoBehaviour {
 		int lastLen = 0;
 		Vector3 lastPos = new Vector3();
 		StartAndEndPos lastStartAndEnd = new StartAndEndPos();
-		// The previous group starts as an empty StartAndEndPos, so the first group is treated as
-		// if lastStartIndex were 0 and goes through the first branch.
+		bool hasLast = false;
+		// No previous group exists yet for the first group, so it goes through the first branch.
 		foreach(KeyValuePair<int,int> kvp in lineColLenMap_){
 			StartAndEndPos crtStartAndEnd = lineColStartAndEndPos[kvp.Key];
 
@@ -172,7 +172,7 @@ public class LandConfigTool : MonoBehaviour {
 			// If groups line up at either end, or the previous one is missing, the current line
 			// keeps its length or takes the longer previous length. Otherwise it is stretched to
 			// span both groups.
-			if(crtStartIndex == lastStartIndex || crtEndIndex == lastEndIndex || lastStartIndex == 0 || lastEndIndex == 0){
+			if(crtStartIndex == lastStartIndex || crtEndIndex == lastEndIndex || !hasLast){
 				//如果高度大于之前，那么扩展高度，位置待改变，如果高度小于之前，直接截取
 				if(lastLen >= kvp.Value){
 					lineColMap_[kvp.Key].transform.localScale = new Vector3(0.1f,lastLen,1);
@@ -204,6 +204,7 @@ public class LandConfigTool : MonoBehaviour {
 			lastLen = kvp.Value;
 			lastPos = lineColPosMap_[kvp.Key];
 			lastStartAndEnd = lineColStartAndEndPos[kvp.Key];
+			hasLast = true;
 		}
 	}
 
@@ -235,7 +236,9 @@ public class LandConfigTool : MonoBehaviour {
 					int crtNodeId = i*y + nodeId;
 					if(landMapNav.transform.Find("node" + crtNodeId) != null){
 						if(!isNotInBreak){
-							endRowLine_ = landMapNav.transform.Find("node" + crtNodeId).gameObject;
+							if(endValue == 0){
+								endRowLine_ = landMapNav.transform.Find("node" + crtNodeId).gameObject;
+							}
 							crtLineRowLen ++;
 							breakStAndEndPos.End = crtNodeId;
 						}else{
