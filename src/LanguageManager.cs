@@ -217,6 +217,8 @@ public class LanguageManager : IBaseManager {
     }
 
     public bool IsChinese() {
+        string suffix = GetLanguageSuffix();
+        isChinese_ = suffix == LANGUAGE_SUFFIX_ZH_CN || suffix == LANGUAGE_SUFFIX_TW;
         return isChinese_;
     }
 
