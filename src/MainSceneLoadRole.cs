@@ -32,7 +32,6 @@ public class MainSceneLoadRole : MonoBehaviour {
 		}
 
 		AssetBundleLoad.Instance.ChangePriority(BJABPriority.player,BJABPriority.normal);
-		StartCoroutine(AddCharactorToScene(mVisitParam.HeroId, mDefaultLand,true));
 		StartCoroutine(InitEidolonPos());
 
 		AssetBundleUnLoad.Create(BJABPriority.scene);
@@ -89,6 +88,7 @@ public class MainSceneLoadRole : MonoBehaviour {
 
 	private IEnumerator InitEidolonPos()
 	{
+		yield return StartCoroutine(AddCharactorToScene(mVisitParam.HeroId, mDefaultLand,true));
 		if(!mVisitParam.IsVisit){
 			mVisitParam.EidolonList = new List<int>(EidolonManager.GetInstance().GetEidolonInfoMap().Keys);
 			mVisitParam.LandData = UnitManager.GetInstance().GetLandData();
