@@ -278,5 +278,9 @@ public class MapCameraHandler : MonoBehaviour {
 		}
 	}
 
+	void OnDestroy() {
+		OnDestory();
+	}
+
 
 }
