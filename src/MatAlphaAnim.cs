@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 using Holoville.HOTween;
 
 /// <summary>
@@ -30,12 +31,15 @@ public class MatAlphaAnim : MonoBehaviour  {
 	
 	public Renderer[] renderers;
 	MatModel[] matModels_ = new MatModel[]{};	
+	List<Material> matCopies_ = new List<Material>();
 	
     void Start () 
     {		
 		foreach (Renderer r in renderers){
-			// The model is not kept in matModels_; the running tween holds the only reference.
+			// The model is kept in matModels_ so its tween can be killed on destroy.
 			MatModel mModel = new MatModel(); 
+			Array.Resize(ref matModels_, matModels_.Length + 1);
+			matModels_[matModels_.Length - 1] = mModel;
 			mModel.renderer = r;
 			InitMat(mModel);		
 		}
@@ -43,8 +47,20 @@ public class MatAlphaAnim : MonoBehaviour  {
 	
 	void InitMat(MatModel model){
 		// Copies the shared material so the fade changes this renderer only.
-		model.renderer.material = new Material(model.renderer.sharedMaterial);
+		Material copy = new Material(model.renderer.sharedMaterial);
+		matCopies_.Add(copy);
+		model.renderer.material = copy;
 		model.MainColor = from;
 		HOTween.To(model, animTime, new TweenParms().Prop("MainColor", to).Ease(EaseType.Linear).Loops(loopCount,loopType)).Play();
+	}
+	
+	void OnDestroy(){
+		foreach (MatModel m in matModels_){
+			HOTween.Kill(m);
+		}
+		foreach (Material mat in matCopies_){
+			Destroy(mat);
+		}
+		matCopies_.Clear();
 	}
 }

@@ -50,6 +50,19 @@ namespace Holoville.HOTween
 			return count;
 		}
 
+		public static int Kill(object p_target)
+		{
+			int count = 0;
+			foreach (ABSTweenComponent tw in tweens.ToArray())
+			{
+				Tweener t = tw as Tweener;
+				if (t == null || t.target != p_target) continue;
+				t.Kill();
+				count++;
+			}
+			return count;
+		}
+
 		static void AddTween(ABSTweenComponent tw)
 		{
 			NewTweenInstance();

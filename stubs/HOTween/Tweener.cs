@@ -15,6 +15,8 @@ namespace Holoville.HOTween
 		readonly EaseType mEaseType;
 		readonly List<ABSTweenPlugin> mPlugins = new List<ABSTweenPlugin>();
 
+		internal object target { get { return mTarget; } }
+
 		internal Tweener(object p_target, float p_duration, TweenParms p_parms, bool p_isFrom)
 		{
 			mTarget = p_target;
