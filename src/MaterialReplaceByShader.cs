@@ -38,13 +38,14 @@ public class MaterialReplaceByShader{
 				{
 					Texture mainTexture = renderer.materials[i].mainTexture;//记录原材质的主贴图
 
-					// Renderer.materials returns a copy of the array, so this assignment to an
-					// element does not reach the renderer. The lines that follow act on another
-					// fresh copy.
-					renderer.materials[i] = new Material(matToReplaced.shader);
-					renderer.materials[i].shader = matToReplaced.shader;  //这步主要是为了从unity原始shader继承一些渲染队列等其它参数
-					renderer.materials[i].CopyPropertiesFromMaterial(matToReplaced); //将matToReplaced中有的属性复制
-					renderer.materials[i].mainTexture = mainTexture;
+					// Renderer.materials returns a copy of the array, so the element is set on
+					// that copy, which is then assigned back to the renderer.
+					Material[] materials = renderer.materials;
+					materials[i] = new Material(matToReplaced.shader);
+					materials[i].shader = matToReplaced.shader;  //这步主要是为了从unity原始shader继承一些渲染队列等其它参数
+					materials[i].CopyPropertiesFromMaterial(matToReplaced); //将matToReplaced中有的属性复制
+					materials[i].mainTexture = mainTexture;
+					renderer.materials = materials;
 				}
 			}
 		}
