@@ -41,13 +41,15 @@ public class NavigationManager : MonoBehaviour
 	private IEnumerator Execute()
 	{
 		GameObject go = null;
+		JsonValue jsonPath = this.mJsonPath;
 		int i = 0;
-		while (i < this.mJsonPath.GetLength())
+		while (i < jsonPath.GetLength())
 		{
-			JsonValue curPath = this.mJsonPath.Get(i);
+			JsonValue curPath = jsonPath.Get(i);
 			string str = curPath.GetString();
 			this.mCode = this.GetCode(str);
-			this.mPara = this.GetPara(str);
+			string para = this.GetPara(str);
+			this.mPara = para;
 			string s = this.GetPath(str);
 			BJDebug.LogCG("Para:" + this.mPara);
 			BJDebug.LogCG("s:" + s);
@@ -70,7 +72,7 @@ public class NavigationManager : MonoBehaviour
 					BJDebug.Log("..........wait init obj.name = " + go.name);
 					yield return 1;
 				}
-				FindObjBJUtility.TriggerEvent(go, this.mPara);
+				FindObjBJUtility.TriggerEvent(go, para);
 			}
 			i++;
 		}
