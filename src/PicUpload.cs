@@ -28,6 +28,7 @@ public class PicUpload : MonoBehaviour {
 	private string headerTemplate="Content-Disposition: form-data; name=\"{0}\"; filename=\"{1}\"\r\nContent-Type: {2}\r\n\r\n";
 	private Queue<string> fileQueue = new Queue<string>();
 	private string fileName = string.Empty;
+	private readonly Queue<System.Action> pendingMainThread = new Queue<System.Action>();
 	
 
 	
@@ -40,6 +41,23 @@ public class PicUpload : MonoBehaviour {
 	void Awake ()
 	{
 		Instance = this;
+	}
+
+	void Update ()
+	{
+		while (true)
+		{
+			System.Action action;
+			lock (pendingMainThread)
+			{
+				if (pendingMainThread.Count == 0)
+				{
+					return;
+				}
+				action = pendingMainThread.Dequeue();
+			}
+			action();
+		}
 	}
 
 	/// <summary>
@@ -142,16 +160,33 @@ public class PicUpload : MonoBehaviour {
 	private void EndGetResponseCallBack(IAsyncResult ar)
 	{
 		FtpWebRequest ftpWeb = (FtpWebRequest)ar.AsyncState;
-		FtpWebResponse response = (FtpWebResponse)ftpWeb.EndGetResponse(ar);
+		FtpWebResponse response = null;
+		try
+		{
+			response = (FtpWebResponse)ftpWeb.EndGetResponse(ar);
+		}
+		catch (WebException)
+		{
+		}
+		bool succeeded = ar.IsCompleted && response != null;
+		SystemDelegate.VoidDelegate onSuccess = OnUploadSuess;
 		
-		// A success callback is required for the success branch; with none set, the failure tip is
-		// shown even after a completed upload.
-		if (ar.IsCompleted && OnUploadSuess != null)
+		// This runs on a thread-pool thread, so the result is handled in Update on the main thread.
+		lock (pendingMainThread)
 		{
-			OnUploadSuess();
-		}else
-		{
-			BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("upload_fail"), true);
+			pendingMainThread.Enqueue(delegate()
+			{
+				if (succeeded)
+				{
+					if (onSuccess != null)
+					{
+						onSuccess();
+					}
+				}else
+				{
+					BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("upload_fail"), true);
+				}
+			});
 		}
 			
 	}
