@@ -57,6 +57,7 @@ public class PlayerBattlePlaySceneHandler
 
     protected void HandlerWin(JsonValue json)
     {
+        mBattleResult = true;
         Base.PlayerBattleEndPanelCtr.Create(mBattleResult);
     }
     #region 按钮回调
