@@ -159,7 +159,7 @@ public class PlotDialogController
             // Shows line 0 and leaves the index at 1, so the first click shows the second line.
             Refresh(mCurrentIndex++);
         }
-        SetCanSkip(inCanSkip);
+        SetCanSkip(inCanSkip, mSkipCallBack);
     }
 
     // 外部调用刷新对话
