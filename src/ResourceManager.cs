@@ -222,8 +222,11 @@ public class ResourceManager : MonoBehaviour
 		if (bytesFromMe != null)
 		{
 			AssetBundle bundle = BJUtility.LoadABFromMemory(bytesFromMe);
-			mLocalResConfig = bundle.LoadAsset("resConfig", typeof(ResConfig)) as ResConfig;
-			bundle.Unload(false);
+			if (bundle != null)
+			{
+				mLocalResConfig = bundle.LoadAsset("resConfig", typeof(ResConfig)) as ResConfig;
+				bundle.Unload(false);
+			}
 		}
 		// 卸载AB资源
 		if (textAsset != null)
