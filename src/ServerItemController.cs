@@ -52,13 +52,13 @@ public class ServerItemController : MonoBehaviour
             if (!isServerName)
             {
                 serverName.text = String.Format(LanguageManager.GetInstance().GetText(LanguageBasicKey.title_xarea_now.ToString()),
-                    (serverInfo.GetOrder() / 20) * 20 + 1,
-                    (serverInfo.GetOrder() / 20) * 20 + 1 + 19);
+                    ((serverInfo.GetOrder() - 1) / 20) * 20 + 1,
+                    ((serverInfo.GetOrder() - 1) / 20) * 20 + 1 + 19);
                 if (mUnServerName != null)
                 {
                     mUnServerName.text = String.Format(LanguageManager.GetInstance().GetText(LanguageBasicKey.title_xarea_now.ToString()),
-                    (serverInfo.GetOrder() / 20) * 20 + 1,
-                    (serverInfo.GetOrder() / 20) * 20 + 1 + 19);
+                    ((serverInfo.GetOrder() - 1) / 20) * 20 + 1,
+                    ((serverInfo.GetOrder() - 1) / 20) * 20 + 1 + 19);
                 }
             }
             else

@@ -102,9 +102,9 @@ public class ServerSelectController : MonoBehaviour
         List<AreaServerInfo> serverInfoList = SessionManager.GetInstance().GetServers();
         foreach (var temp in serverInfoList)
         {
-            if (!itemNum.Contains(temp.GetOrder() / NUM_SERVER * NUM_SERVER + 1) && temp.GetIsAudit() == 0)
+            if (!itemNum.Contains((temp.GetOrder() - 1) / NUM_SERVER * NUM_SERVER + 1) && temp.GetIsAudit() == 0)
             {
-                itemNum.Add(temp.GetOrder() / NUM_SERVER * NUM_SERVER + 1);
+                itemNum.Add((temp.GetOrder() - 1) / NUM_SERVER * NUM_SERVER + 1);
                 preLeftServerItem.name = numServer.ToString();
                 ServerItemController item = ServerItemController.Create(
                    preLeftServerItem, serverareaGrid.gameObject, temp, LeftServerItemType.normalServer);
@@ -243,7 +243,7 @@ public class ServerSelectController : MonoBehaviour
                 {
                     isLatest = false;
                 }
-                if (v.GetOrder() >= serverInfo.GetOrder() / NUM_SERVER * NUM_SERVER + 1 && v.GetOrder() < serverInfo.GetOrder() / NUM_SERVER * NUM_SERVER + 1 + NUM_SERVER)
+                if (v.GetOrder() >= (serverInfo.GetOrder() - 1) / NUM_SERVER * NUM_SERVER + 1 && v.GetOrder() < (serverInfo.GetOrder() - 1) / NUM_SERVER * NUM_SERVER + 1 + NUM_SERVER)
                 {
                     if (!v.IsDeleted() && v.GetIsAudit() == 0)
                     {
