@@ -28,7 +28,7 @@ public class StateAction
     }
 
     //------------------------------------------------------------------
-    public void OnUpdate()
+    public virtual void OnUpdate()
     {
     }
 
