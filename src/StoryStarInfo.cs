@@ -17,6 +17,8 @@ public class StoryStarInfo
     private JsonValue difficultJson;
     private bool isCanOpen;
     private JsonValue starConfigJson;
+    private JsonValue normalConfigJson;
+    private JsonValue difficultConfigJson;
     private bool isNormalTrue;
     private bool isDifficulTrue;
     public StoryStarInfo(JsonValue json)
@@ -88,6 +90,7 @@ public class StoryStarInfo
      public void RefreshNormalCanOpen(JsonValue json)
      {
          starConfigJson = json;
+         normalConfigJson = json;
          if (normalStarCount <= 0)
          {
              isCanOpen = false;
@@ -101,6 +104,7 @@ public class StoryStarInfo
      public void RefreshDifficulCanOpen(JsonValue json)
      {
          starConfigJson = json;
+         difficultConfigJson = json;
          // This gate checks the normal star count even in the difficult refresh. With zero normal
          // stars, the difficult flag is left unchanged.
          if (normalStarCount <= 0)
@@ -194,6 +198,7 @@ public class StoryStarInfo
             mStarCount = difficultyStarCount;
         }
 
+        JsonValue starConfigJson = (type == 1 ? normalConfigJson : difficultConfigJson) ?? this.starConfigJson;
         int starConfigJsonLength = starConfigJson.GetLength();
 
         float progressValue = 0f;
