@@ -84,8 +84,8 @@ public class TBAttachSkill : TBNormalSkill
         TBSkillEvent response = HandlerSkill(false);
         if (response != null)
         {
-            // For AOE, attach result i is merged into source target i, so both target lists must
-            // line up in the same order and count.
+            // For AOE, each attach result is merged into the source target entry for the same
+            // agent.
             if (!skillEvent.IsAoe())
             {
                 InitHandSkill(response, skillEvent);
@@ -94,7 +94,15 @@ public class TBAttachSkill : TBNormalSkill
             {
                 for (int i = 0; i < response.GetTargetDatas().Count; ++i)
                 {
-                    InitHandSkill(response.GetTargetDatas()[i], skillEvent.GetTargetDatas()[i]);
+                    TBSkillEvent attachData = response.GetTargetDatas()[i];
+                    foreach (TBSkillEvent sourceData in skillEvent.GetTargetDatas())
+                    {
+                        if (sourceData.GetTarget() == attachData.GetTarget())
+                        {
+                            InitHandSkill(attachData, sourceData);
+                            break;
+                        }
+                    }
                 }
             }
         }
