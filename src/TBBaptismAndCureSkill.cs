@@ -33,6 +33,24 @@ public class TBBaptismAndCureSkill : TBBaptismSkill
         return targets;
     }
 
+    protected override List<TBLogicAgent> GetMaybeTargets()
+    {
+        List<TBLogicAgent> targets = base.GetMaybeTargets();
+
+        if (targets != null)
+        {
+            for (int i = targets.Count - 1; i >= 0; --i)
+            {
+                if (targets[i].IsFullHP())
+                {
+                    targets.RemoveAt(i);
+                }
+            }
+        }
+
+        return targets;
+    }
+
     protected override TBSkillEvent HandlerSkill(bool sendEvent = true)
     {
         // Clears buffs on the chosen targets without sending the cleanse event, so only the cure

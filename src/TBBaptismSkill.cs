@@ -31,10 +31,10 @@ public class TBBaptismSkill : TBNormalSkill
 
     // 主要是玩家提示用得到
     // to notice player
-    protected List<TBLogicAgent> GetMaybeTargets()
+    protected virtual List<TBLogicAgent> GetMaybeTargets()
     {
-        // The trigger check uses the wide 6-target search, so the skill can trigger even when the
-        // agl-limited cast search might differ.
+        // The trigger check uses the wide 6-target search, which draws no random value; the cure
+        // variant also leaves out full-HP allies here, as its cast search does.
         List<TBLogicAgent> targets = TBFindTargetStrategy.GetInstance().FindSkillTargets(agent_, 6, agm);
         if (agn != FilterType.none)
         {
