@@ -117,8 +117,8 @@ public class TBBattleContext {
     aiBattleSeed_ = battleJsonData_.Get(BATTLE_AI_SEED).GetULong();
     battleExtendInfo_ = battleJsonData_.Get(BATTLE_EXTEND_INFO);
     if (battleExtendInfo_ != null) {
-        // maxTurns is only set when battleInfo is present; otherwise it keeps its previous value,
-        // which starts at 0.
+        // maxTurns is only set when battleInfo is present; otherwise it keeps the value set by
+        // ResetData.
         maxTurns = JsonUtility.GetInt(battleExtendInfo_, "maxTurns", 30);
     }
     // For example, with 3 attack teams and 2 defend teams this gives 4 fights.
@@ -136,9 +136,10 @@ public class TBBattleContext {
     
     HandleSpeedUpRates();
     
-    speedUpIndex_ = 1;
-    // Index 1 assumes the rate list holds at least two entries; the default list holds three.
-    Time.timeScale = speedUpRatesList_[speedUpIndex_];
+    speedUpIndex_ = Math.Min(1, speedUpRatesList_.Count - 1);
+    // Index 1, or index 0 when the rate list holds a single entry; the default list holds three.
+    speedRate_ = speedUpRatesList_[speedUpIndex_];
+    Time.timeScale = speedRate_;
     JsonValue sessionJson = battleJsonData_.Get(SESSION_KEY);
     if (!sessionJson.IsNull()) {
       isAuto_ = sessionJson.Get(IS_AUTO_KEY).GetInt() > 0;
@@ -156,17 +157,17 @@ public class TBBattleContext {
       speedRate_ = speedUpRatesList_[speedUpIndex_];
       Time.timeScale = speedRate_;
     }
-    // Guide and try battles are forced to auto at rate index 1, overriding any saved session; gvg
-    // only forces auto.
+    // Guide and try battles are forced to auto at rate index 1 (index 0 with a single rate),
+    // overriding any saved session; gvg only forces auto.
     if (battleType_ == TBBattleType.guideBattle) {
       isAuto_ = true;
-      speedRate_ = speedUpRatesList_[1];
+      speedRate_ = speedUpRatesList_[Math.Min(1, speedUpRatesList_.Count - 1)];
       Time.timeScale = speedRate_;
     } else if ((battleType_ == TBBattleType.gvgBattle)) {
         isAuto_ = true;
     } else if (battleType_ == TBBattleType.tryBattle) {
       isAuto_ = true;
-      speedRate_ = speedUpRatesList_[1];
+      speedRate_ = speedUpRatesList_[Math.Min(1, speedUpRatesList_.Count - 1)];
       Time.timeScale = speedRate_;
     }
     
@@ -514,6 +515,7 @@ public class TBBattleContext {
 
   protected void ResetData() {
     totalBattleCount_ = 1;
+    maxTurns = 30;
     curMaxBattleTime_ = 120;
     curBattleCount_ = -1;
     attackIndex_ = 0;
