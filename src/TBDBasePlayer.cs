@@ -147,7 +147,7 @@ public class TBDBasePlayer
 			AgentProxy transformAgentProxy = transformAgent.GetAgentProxy();
 			mSuitModelId  = transformAgentProxy.GetModelId();
 			skillPlayer = (TBDSkillPlayer)transformAgent.DoDemo (tbEvent);
-			mIsNeedWait = true;
+			mIsNeedWait = skillPlayer != null;
 			break;
 		default:
 			break;
