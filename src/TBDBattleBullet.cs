@@ -75,7 +75,7 @@ public class TBDBattleBullet : MonoBehaviour
 			this.targetOffset.z = -this.targetOffset.z;
 		}
 		
-		endPos = inEndPos;
+		endPos = target_ != null ? target_.GetModel().GetShotPoint() + targetOffset : inEndPos;
 		this.transform.position = shotPointObj.transform.position + offset;
 		// Parenting lets the offset be added again along the shot point's own axes. startPos is
 		// the result of both additions.
