@@ -42,7 +42,7 @@ public class TBDCameraLayerPlayer : TBDSkillItemPlayer
 		
 		if (isRecoveryCamera)
 		{
-			if(!isNoDisableBuff)
+			if(!isNoDisableBuff && cast != null)
 			{
 				cast.ShowBuff(true);
 			}
@@ -50,7 +50,7 @@ public class TBDCameraLayerPlayer : TBDSkillItemPlayer
 		}
 		else
 		{
-			if(!isNoDisableBuff)
+			if(!isNoDisableBuff && cast != null)
 			{
 				cast.ShowBuff(false);
 			}
