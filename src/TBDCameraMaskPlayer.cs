@@ -51,7 +51,7 @@ public class TBDCameraMaskPlayer : TBDSkillItemPlayer
 		{
 			if (isRecoveryCamera)
 			{
-				if(!isNoDisableBuff)
+				if(!isNoDisableBuff && cast != null)
 				{
 					cast.ShowBuff(true);
 				}
@@ -60,7 +60,7 @@ public class TBDCameraMaskPlayer : TBDSkillItemPlayer
 			}
 			else
 			{
-				if(!isNoDisableBuff)
+				if(!isNoDisableBuff && cast != null)
 				{
 					cast.ShowBuff(false);
 				}
