@@ -493,11 +493,11 @@ public class TBDPlayer : TBDBasePlayer
         }
 
         // The fast start runs one logic step per frame per unit of timeScale. A timeScale below 1
-        // makes passFrame 0, and the modulo then throws.
+        // still runs one logic step per frame.
         if (GlobalConfig.IsBattleStartSpeedUp)
         {
             // Example: timeScale 3 runs 3 logic steps before each yield.
-            int passFrame = (int)Time.timeScale;
+            int passFrame = Mathf.Max(1, (int)Time.timeScale);
             int curCount = 0;
             while (!IsLogicWaitAnim())
             {
