@@ -409,13 +409,13 @@ public class TBDPlayerModel : MonoBehaviour
 		{
 			BJDebug.LogCG(id + " the agent is null" + agentsMap_.Count);
 			// An unknown id falls back to the side's default agent, with ids over 100 treated as
-			// defenders; a negative default gives null. If the default id is itself missing, the
-			// lookup recurses on the same default and never ends.
+			// defenders; a negative default gives null. If the default id is itself missing, null
+			// is returned.
 			int defaultId = defaultAttackAgentId;
 			if(id > 100)
 				defaultId = defaultDefendAgentId;
 			
-			if(defaultId < 0)
+			if(defaultId < 0 || (defaultId != 880000 && defaultId != 880001 && !agentsMap_.ContainsKey(defaultId)))
 				return null;
 			else
 				return GetViewAgent(defaultId);
@@ -455,8 +455,8 @@ public class TBDPlayerModel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A second agent with the same id destroys the old view agent and replaces it in the map, but
-	/// the old one stays in its side list.
+	/// A second agent with the same id destroys the old view agent and replaces it in the map, and
+	/// the old one is removed from its side list.
 	/// </summary>
 	public void AddMember(TBDViewAgent viewAgent)
 	{
@@ -465,6 +465,7 @@ public class TBDPlayerModel : MonoBehaviour
 		if (agentsMap_.ContainsKey(id))
 		{
 			agentsMap_[id].Destroy();
+			RemvoeMember(id);
 		}
 
 		agentsMap_[id] = viewAgent;
