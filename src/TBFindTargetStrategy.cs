@@ -394,9 +394,11 @@ public class TBFindTargetStrategy
       if (targets.Count > num)
         return this.FilterTargetsWithRandom(targets, num);
       // When the preferred row has too few units, the rest are drawn at random from all living
-      // enemies. Those enemies can include units already in targets, so a unit may appear twice.
+      // enemies. Units already in targets are left out of that draw, so no unit appears twice.
       if (targets.Count < num)
       {
+        foreach (TBLogicAgent tbLogicAgent in targets)
+          tbLogicAgentList1.Remove(tbLogicAgent);
         System.Collections.Generic.List<TBLogicAgent> collection = this.FilterTargetsWithRandom(tbLogicAgentList1, num - targets.Count);
         targets.AddRange((System.Collections.Generic.IEnumerable<TBLogicAgent>) collection);
       }
