@@ -32,7 +32,7 @@ public class TBArmorShieldBuff : TBLogicBuff
     /// </summary>
     protected int GetArmorShieldValue(int rate)
     {
-        int result = value_;
+        int result = rate;
         if (!isValue_)
         {
             result = BattleParam.GetInt((double)mountAgent_.GetAttributeByType((AgentAttributeType)mValueType, true) * ((double)rate * 1.0 / 1000.0));

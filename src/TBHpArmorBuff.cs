@@ -52,7 +52,7 @@ public class TBHpArmorBuff : TBLogicBuff
 
     protected int GetHpArmor(int rate)
     {
-        int result = value_;
+        int result = rate;
         if (!isValue_)
         {
             if (mValueType == ValueType.hpRate)
