@@ -370,7 +370,7 @@ public class TBLogicAgent
 	{
 		// Buff 91 blocks the whole attack: it returns null, casts no skill and grants no rage, so
 		// callers must handle a null event.
-		foreach (TBLogicBuff buff in buffList_) 
+		foreach (TBLogicBuff buff in realAgent_.buffList_) 
 		{
 			if (buff.GetId() == 91) 
 			{
@@ -1769,9 +1769,9 @@ public class TBLogicAgent
 	 */ 
 	public void RecordSkillForAnger()
 	{
-		if (IsAvailableAnger()) 
+		if (IsAvailableAnger() && realAgent_.mainSkill_ != null) 
 		{
-			battle_.RecordSkillForAnger(mainSkill_.GetAgent(), mainSkill_.GetSkillInfo().GetId());
+			battle_.RecordSkillForAnger(realAgent_.mainSkill_.GetAgent(), realAgent_.mainSkill_.GetSkillInfo().GetId());
 		}
 	}
 
