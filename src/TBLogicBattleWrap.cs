@@ -140,15 +140,15 @@ public class TBLogicBattleWrap
         // a loss advances the attack index.
         if (isAttack)
         {
-            // Post-increment: the team data is looked up by the index from before the advance.
-            // HasNextBattle checks index + 1, so the two can disagree.
-            index = curDefendIndex_++;
+            // Pre-increment: the team data is looked up by the index after the advance,
+            // matching the index + 1 that HasNextBattle checks.
+            index = ++curDefendIndex_;
             team = battle_.GetAttackTeam();
             artifact = battle_.GetArtifact(isAttack);
         }
         else
         {
-            index = curAttackIndex_++;
+            index = ++curAttackIndex_;
             team = battle_.GetDefendTeam();
             artifact = battle_.GetArtifact(isAttack);
         }
