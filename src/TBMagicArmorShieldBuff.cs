@@ -25,7 +25,7 @@ public class TBMagicArmorShieldBuff:TBLogicBuff
 	}
 
 	protected int GetArmorShieldValue(int rate){
-		int magicArmorVal = value_;
+		int magicArmorVal = rate;
 		if (!isValue_){
 			// Rate is per mille, e.g. attribute 5000 at rate 200 gives a shield of 1000.
 			magicArmorVal = BattleParam.GetInt(mountAgent_.GetAttributeByType((AgentAttributeType)mValueType,true)*rate*1.0/1000);
