@@ -654,6 +654,7 @@ public class TBSkillEvent
         ret_data.SetDeadSkillEvent(isDeadSkillEvent);
         ret_data.SetNatureHurtType(natureHurtType);
         ret_data.SetImmune(isImmune);
+        ret_data.SetImmuneNum(immuneNum);
         ret_data.SetIsAttach(isAttachEvent);
         ret_data.SetRemoveBuffId(removeBuffId);
         ret_data.SetReboundDead(isReboundDead);
