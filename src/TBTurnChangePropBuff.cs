@@ -28,6 +28,9 @@ public class TBTurnChangePropBuff:TBLogicBuff
 	protected override bool OnSettleBuffImpl(){
 		// Counts turns from 1. A turn with no entry changes nothing.
 		mTurnCount ++;
+		if(mPropUpsJson == null){
+			return false;
+		}
 		JsonValue turnData = mPropUpsJson.Get(mTurnCount.ToString());
 		if(turnData.IsNull()){
 			return false;
