@@ -10,7 +10,7 @@ public class ToolsSetMapPos : MonoBehaviour {
         int dx = x / 2;
         int dy = y / 2;
         // Index of the middle node row; the node there is moved to the origin and raised slightly.
-        int id = (x * dy + dy);
+        int id = (x * dy + dx);
         print(id);
         transform.position -= GameObject.Find("node" + id).transform.localPosition;
         transform.position += new Vector3(0, 0.1f, 0);
