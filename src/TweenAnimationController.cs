@@ -32,14 +32,14 @@ public class TweenAnimationController : MonoBehaviour {
 
     public void RefreshTarget()
     {
-        // X starts at 0 and y keeps the current world y, though tweens may use local space.
-        targetTween_.from = new Vector3(0f, targetObj_.transform.position.y, 0f);
+        // X starts at 0 and y keeps the current local y, matching the tween's local space.
+        targetTween_.from = new Vector3(0f, targetObj_.transform.localPosition.y, 0f);
         // Each moves a quarter of the combined width, so they end half that apart; widths 100 and
         // 60 give +40 and -40, 80 apart.
-        targetTween_.to = new Vector3((targetWide_ + anOtherWide_) / 4f, targetObj_.transform.position.y, 0f);
+        targetTween_.to = new Vector3((targetWide_ + anOtherWide_) / 4f, targetObj_.transform.localPosition.y, 0f);
 
-        anOtherTween_.from = new Vector3(0f, anOtherObj_.transform.position.y, 0f);
-        anOtherTween_.to = new Vector3(-(targetWide_ + anOtherWide_) / 4f, anOtherObj_.transform.position.y, 0f);
+        anOtherTween_.from = new Vector3(0f, anOtherObj_.transform.localPosition.y, 0f);
+        anOtherTween_.to = new Vector3(-(targetWide_ + anOtherWide_) / 4f, anOtherObj_.transform.localPosition.y, 0f);
       
     }
 
