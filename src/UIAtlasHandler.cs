@@ -79,8 +79,8 @@ public class UIAtlasHandler : MonoBehaviour
                 if (!tmpAtlasDic.ContainsKey(atlasRef.atlasName))
                 {
                     GameObject atlasGO = null;
-                    // With no AssetBundleLoad instance atlasGO stays null, and the GetComponent
-                    // call below then fails.
+                    // With no AssetBundleLoad instance atlasGO stays null, and no atlas is
+                    // assigned.
                     if (AssetBundleLoad.Instance == null)
                     {
                     }
@@ -88,7 +88,7 @@ public class UIAtlasHandler : MonoBehaviour
                     {
                         atlasGO = AssetBundleLoad.Instance.LoadObject<GameObject>(atlasRef.atlasName, ".prefab");
                     }
-                    tmpAtlasDic[atlasRef.atlasName] = atlasGO.GetComponent<UIAtlas>();
+                    tmpAtlasDic[atlasRef.atlasName] = atlasGO != null ? atlasGO.GetComponent<UIAtlas>() : null;
                 }
                 tmpAtlas = tmpAtlasDic[atlasRef.atlasName];
                 go.GetComponent<UISprite>().atlas = tmpAtlas;
