@@ -5,6 +5,12 @@ public class UIButtonAnimOnClick : UIButtonAnim
 {
     private List<EventDelegate> mClickDels = new List<EventDelegate>();
 
+    private UIButton GetButton()
+    {
+        UIButton btn = target.GetComponent<UIButton>();
+        return btn != null ? btn : GetComponent<UIButton>();
+    }
+
     void Start()
     {
         base.Init();
@@ -21,14 +27,15 @@ public class UIButtonAnimOnClick : UIButtonAnim
     /// </summary>
     protected override void HandleEvent()
     {
-        // Assumes target has a UIButton; without one this throws.
-        if (target.GetComponent<UIButton>().onClick.Count > 0)
+        // Uses the UIButton on target, or the one on this object when target has none.
+        UIButton button = GetButton();
+        if (button.onClick.Count > 0)
         {
-            foreach (var del in target.GetComponent<UIButton>().onClick)
+            foreach (var del in button.onClick)
             {
                 mClickDels.Add(del);
             }
-            target.GetComponent<UIButton>().onClick.Clear();
+            button.onClick.Clear();
         }
     }
 
@@ -43,7 +50,7 @@ public class UIButtonAnimOnClick : UIButtonAnim
             EventDelegate.Execute(mClickDels);
             foreach (var del in mClickDels)
             {
-                target.GetComponent<UIButton>().onClick.Add(del);
+                GetButton().onClick.Add(del);
             }
             mClickDels.Clear();
         }
