@@ -140,7 +140,7 @@ public class UIEndlessList : MonoBehaviour
         }
         else
         {
-            target.y = itemSize * index - target.y;
+            target.y = itemSize * index + target.y;
         }
         var spring = BJUtility.AddComponentIfNull<SpringPanel>(scrollView.gameObject);
         spring.target = target;
