@@ -74,11 +74,11 @@ public class UIMoveToItemAction : MonoBehaviour {
 		}
 
 		//如果在最下面也不动了	
-		if( itemIndex > listCount_ - pageItemCount_ /2 )			
+		if( itemIndex > listCount_ - pageItemCount_ + 1 )			
 		{
 			// Clamped so the list does not scroll past its end, e.g. 20 items with 5 per page
-			// gives index 18.
-			itemIndex = (int)(listCount_ - pageItemCount_ / 2)+1;
+			// gives index 16.
+			itemIndex = Mathf.Max((int)(listCount_ - pageItemCount_)+1, 1);
 		}
 
 		UIScrollView scrollView=moveHelper_.scrollView;
