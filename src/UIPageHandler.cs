@@ -51,8 +51,8 @@ public class UIPageHandler : MonoBehaviour {
         float count = NGUIUtility.GetListRowCount(container);
 
         int targetPage = startPage + 1;
-        // Truncated: 9 rows of 120 in a 500 view give 2.16, so the last index is 2.
-        int totalPage = (int)(count * itemSize_ / moveHelper_.GetScrollViewSize());
+        // Rounded up less one: 9 rows with 4 per page give 3 pages, so the last index is 2.
+        int totalPage = Mathf.CeilToInt(count / pageItemCount_) - 1;
         if (targetPage > totalPage)
             return;
 
