@@ -18,6 +18,9 @@ public class UnitMoveAction : UnitViewAction
     private UnitController sureController_;
     private string sureLand_;
     private int sureNode_;
+    private Vector3 sureStartPosition_;
+    private string sureStartLand_;
+    private int sureStartNode_;
 
     ///点击移动格子时调用，将原来格子设为可放置
     private UnitInfo dragStarInfo_;
@@ -71,6 +74,9 @@ public class UnitMoveAction : UnitViewAction
         sureController_ = selectController_;
         sureLand_ = curLand_;
         sureNode_ = putNode_;
+        sureStartPosition_ = starPosition_;
+        sureStartLand_ = starLand_;
+        sureStartNode_ = startNode_;
         SocketManager.GetInstance().Send(cmd);
     }
 
@@ -92,7 +98,9 @@ public class UnitMoveAction : UnitViewAction
     {
         // On a server error the building goes back to where the move started and its old cells are
         // marked taken again.
-        ResetUnitPos();
+        sureController_.ClickOtherUnitCanNotPut(sureStartPosition_);
+        UnitManager.GetInstance().UpdateLandMapInfo(new UnitInfo(sureController_.GetUnitId(), sureController_.GetUnitType(), sureStartNode_, sureStartLand_), 2);
+        sureController_.GetUnitBox().ControllerNav(true);
     }
 
     private void ResetUnitPos()
@@ -240,7 +248,7 @@ public class UnitMoveAction : UnitViewAction
     public override void OnDragEnd(DragGesture gesture)
     {
         var hitObj = gesture.Selection;
-        var tileNodeCon = hitObj.GetComponent<TileNode>();
+        var tileNodeCon = hitObj != null ? hitObj.GetComponent<TileNode>() : null;
 
         if (!isReady_)
         {
