@@ -13,7 +13,11 @@ public class UnitNormalAction : UnitViewAction
     {
         if (unitController != UnitViewManager.GetInstance().GetCurUnit())
         {
-            UnitViewManager.GetInstance().GetCurUnit().UnSelected();
+            var curUnit = UnitViewManager.GetInstance().GetCurUnit();
+            if (curUnit != null)
+            {
+                curUnit.UnSelected();
+            }
             Selected(unitController);
         }
     }
