@@ -263,9 +263,14 @@ public class UnitViewManager : MonoBehaviour {
 		SetAllLandCollider ();
 		ResetAllUnitUnSelected();
 		//设置新建筑 set curunit_
+		SetCurUnitController(null);
 		CreateNewBuild(unitType);
-		// If CreateNewBuild found neither a free node nor a ground hit, curUnitController_ may
-		// still be null or stale here.
+		// If CreateNewBuild found neither a free node nor a ground hit, curUnitController_ stays
+		// null and adding stops here.
+		if (curUnitController_ == null) {
+			ResetStartIgnoreLayer();
+			return;
+		}
 		curUnitController_.GetUnitBox().InitAddUnit();
 		
         OnFocusTargetByCreatUnit();
@@ -519,10 +524,6 @@ public class UnitViewManager : MonoBehaviour {
         } else {
             OnFocusTarget(GetCurUnit(), GetCurUnit().cameraSite);
         }
-        
-        // Focuses again after the branch; when OnUnitByType found no unit, GetCurUnit may be null
-        // here.
-        OnFocusTarget(GetCurUnit(), GetCurUnit().cameraSite);
 	}
 
 	/// <summary>
