@@ -275,6 +275,7 @@ public class UserLoginController : MonoBehaviour
     }
     void QuickLoginFail(JsonValue jsonData)
     {
+        RegisterController.CreateVelneViaFailTip(jsonData);
     }
 
 
