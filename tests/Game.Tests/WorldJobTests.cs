@@ -40,6 +40,34 @@ public class WorldJobTests
 		}
 	}
 
+	// A cleared stage won again with no more stars counts once among the unlocked stages.
+	[Fact]
+	public void StoryStage_WonAgain_CountedOnce()
+	{
+		TestSupport.EnterMainScreen();
+		try
+		{
+			TestSupport.Tap("container/10001/opbtn_container/PreBaseTitle_Btn");
+			TestSupport.Tap("arena_btn");
+			int ends = TestSupport.Sent(21209);
+			for (int i = 0; i < 2; i++)
+			{
+				TestSupport.Tap("101/story_node_obj");
+				TestSupport.Tap("storyUI_battle_btn");
+				Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("battle_win_panel") != null, 60000));
+				TestSupport.Tap("battle_win_panel/confirm_btn");
+				Assert.True(TestSupport.RunUntil(() => PlayerInput.Show().Contains("101/story_star: csx|csx|csx|")));
+			}
+			Assert.Equal(ends + 2, TestSupport.Sent(21209));
+			Assert.Equal(1, Base.StoryUIManager.GetInstance().GetStoryInfoCount(StoryUIConfig.QY_TYPE));
+		}
+		finally
+		{
+			PlayerLoop.Reset();
+			TBBattleContext.ReleaseContext();
+		}
+	}
+
 	// From the main screen: the dark cave opens on its first floor, from the server's cave state.
 	[Fact]
 	public void DarkCave_OpensOnTheFirstFloor()
