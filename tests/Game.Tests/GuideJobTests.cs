@@ -51,11 +51,15 @@ public class GuideJobTests
 		tools.GetComponentInChildren<FishBullet>().OnTriggerEnter(fish);
 		tools.GetComponentInChildren<FishNet>().OnTriggerEnter(fish);
 		Assert.True(TestSupport.RunUntil(() => FishManager.GetInstance().GetFishInfo().GetScore() == 10));
-		for (int i = 0; i < 2; i++)
-		{
-			TestSupport.RunUntil(() => false, 600);
-			TestSupport.Tap("FishPanel");
-		}
+		// A tap held past the cannon's cooldown: the press fires, the release does not.
+		TestSupport.RunUntil(() => false, 600);
+		GameObject panel = PlayerInput.Find("FishPanel");
+		UICamera.Notify(panel, "OnPress", true);
+		TestSupport.RunUntil(() => false, 600);
+		UICamera.Notify(panel, "OnPress", false);
+		Assert.Equal(1, FishManager.GetInstance().GetFishInfo().GetRemainBullet());
+		TestSupport.RunUntil(() => false, 600);
+		TestSupport.Tap("FishPanel");
 		TestSupport.Tap("confirmBtn");
 		Assert.Contains("\"score\":10", GameServerStandIn.GetLog().Last(l => l.StartsWith("29111 ")));
 
