@@ -160,6 +160,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EnemyFrontSkill_FillsFromTheOtherRow_WithoutRepeats()
+        {
+            TBLogicBattle battle = NewBattle(Agent(0, 1000, 10, 10), Agent(0, 1000, 10, 10) + "," + Agent(3, 1000, 10, 10) + "," + Agent(4, 1000, 10, 10) + "," + Agent(5, 1000, 10, 10));
+            TBLogicAgent caster = battle.GetAgent(0);
+
+            for (int i = 0; i < 10; i++)
+            {
+                List<TBLogicAgent> targets = TBFindTargetStrategy.GetInstance().FindSkillTargets(caster, 3, FindTargetType.enemyFront);
+                Assert.Equal(3, new HashSet<TBLogicAgent>(targets).Count);
+            }
+        }
+
+        [Fact]
         public void Vampire_CuresPerMilleOfTheHurt()
         {
             TBLogicBattle battle = NewBattle(Agent(0, 2000, 10, 10), Agent(0, 1000, 10, 10));
