@@ -198,6 +198,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ShieldBuff_MergedWithANewShieldOfTheSameKind_TakesTheNewValue()
+        {
+            string first = Skill(5001, (int)SkillCastWay.postAttack, (int)SkillType.normal, "{}", 0, (int)BuffType.magicArmorShield, "{\"value\":300,\"buff_kind\":7,\"life\":3}");
+            string second = Skill(5002, (int)SkillCastWay.postAttack, (int)SkillType.normal, "{}", 0, (int)BuffType.magicArmorShield, "{\"value\":500,\"buff_kind\":7,\"life\":3}");
+            TBLogicBattle battle = NewBattle(Agent(0, 2000, 10, 10, first + "," + second), Agent(0, 1000, 10, 10));
+            TBLogicAgent agent = battle.GetAgent(0);
+            var shield = (TBMagicArmorShieldBuff)TBLogicBuffFactory.GetInstance().CreateBuff(agent.GetSkillById(5001));
+            agent.MountBuff(shield);
+            agent.MountBuff(TBLogicBuffFactory.GetInstance().CreateBuff(agent.GetSkillById(5002)));
+
+            Assert.Single(agent.GetBuffList());
+            Assert.Equal(500, shield.OnChangeHurt(1000));
+        }
+
+        [Fact]
         public void Revive_OnlyDeadAgentsCanRevive_AndReviveClearsDeath()
         {
             TBLogicBattle battle = NewBattle(Agent(0, 1000, 10, 10) + "," + Agent(1, 1000, 10, 10), Agent(0, 1000, 10, 10));
