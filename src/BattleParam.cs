@@ -35,14 +35,11 @@ public class BattleParam
 
     public BattleParam(JsonValue json)
     {
-        // With null JSON, fields keep their initializers, and timePerTurn and countPerTurn take the
-        // 0.15 fallback.
-        if (JsonUtility.IsNull(json))
-        {
-            timePerTurn = 0.15f;
-            countPerTurn = (int)(timePerTurn * 100);
-            return;
-        }
+        timePerTurn = JsonUtility.GetFloat(json, "timePerTurn", 0.15f);
+        // The value is truncated, so 0.15 gives 15.
+        countPerTurn = (int)(timePerTurn * 100);
+        // With null JSON, the other fields keep their initializers.
+        if (JsonUtility.IsNull(json)) return;
         baseAddPriority = JsonUtility.GetInt(json, "baseAddPriority", baseAddPriority);
         attachAddPriority = JsonUtility.GetInt(json, "attachAddPriority", attachAddPriority);
         cureHpRate = JsonUtility.GetInt(json, "cureHpRate", cureHpRate);
@@ -65,9 +62,6 @@ public class BattleParam
         critCoef = 0;
         blockhurtCoef = 0;
         dodgeCoef = 0;
-        timePerTurn = JsonUtility.GetFloat(json, "timePerTurn", 0.15f);
-        // The value is truncated, so 0.15 gives 15.
-        countPerTurn = (int)(timePerTurn * 100);
         skillPlayTime = JsonUtility.GetFloat(json, "skillPlayTime", skillPlayTime);
         attackHurtRandRange = JsonUtility.GetInt(json, "attackHurtRandRange", attackHurtRandRange);
     }

@@ -38,15 +38,10 @@ public class HeadTip : MonoBehaviour
  
     }
 
-    void OnDestory()
+    void OnDestroy()
     {
         Debug.Log("OnDestory........");
         sindex = index;
-    }
-
-    void OnDestroy()
-    {
-        OnDestory();
     }
 
     public void TestRegisterEvent()

@@ -198,8 +198,7 @@ public class InterludeManager : MonoBehaviour
         {
             Destroy(_mCharacter.follower.gameObject);
         }
-        _characterList.Remove(_mCharacter.uniqueId);
-        Destroy(_heroModel.gameObject);
+        _RemoveACharacter(_mCharacter);
         _CreateMyCharacter();
         _mCharacter.mapPos = oldPos;
         _mCharacter.Update();

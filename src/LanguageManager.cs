@@ -23,7 +23,6 @@ public class LanguageManager : IBaseManager {
     public const string LANGUAGE_ID = "id";
 
     private static LanguageManager instance_;
-    private bool isChinese_;
     private string languageSuffix_ = LANGUAGE_SUFFIX_ZH_CN;
     protected int LanguageLength_ = 0;
     
@@ -218,8 +217,7 @@ public class LanguageManager : IBaseManager {
 
     public bool IsChinese() {
         string suffix = GetLanguageSuffix();
-        isChinese_ = suffix == LANGUAGE_SUFFIX_ZH_CN || suffix == LANGUAGE_SUFFIX_TW;
-        return isChinese_;
+        return suffix == LANGUAGE_SUFFIX_ZH_CN || suffix == LANGUAGE_SUFFIX_TW;
     }
 
     public string GetLanguage() {

@@ -272,14 +272,10 @@ public class MapCameraHandler : MonoBehaviour {
 		}
 	}
 	
-	void OnDestory() {
+	void OnDestroy() {
 		if (!hasDestory) {
 			Destory();
 		}
-	}
-
-	void OnDestroy() {
-		OnDestory();
 	}
 
 

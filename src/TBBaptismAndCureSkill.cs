@@ -16,17 +16,7 @@ public class TBBaptismAndCureSkill : TBBaptismSkill
         // Up to 6 candidates are gathered before full-HP members are dropped, and only then is the
         // agl limit applied by the filter.
         List<TBLogicAgent> targets = TBFindTargetStrategy.GetInstance().FindSkillTargets(agent_, 6, agm);
-
-        if (targets != null)
-        {
-            for (int i = targets.Count - 1; i >= 0; --i)
-            {
-                if (targets[i].IsFullHP())
-                {
-                    targets.RemoveAt(i);
-                }
-            }
-        }
+        RemoveFullHP(targets);
 
         targets = TBFindTargetStrategy.GetInstance().FilterTargetWithFilterType(targets, agn, agl);
 
@@ -36,7 +26,12 @@ public class TBBaptismAndCureSkill : TBBaptismSkill
     protected override List<TBLogicAgent> GetMaybeTargets()
     {
         List<TBLogicAgent> targets = base.GetMaybeTargets();
+        RemoveFullHP(targets);
+        return targets;
+    }
 
+    private static void RemoveFullHP(List<TBLogicAgent> targets)
+    {
         if (targets != null)
         {
             for (int i = targets.Count - 1; i >= 0; --i)
@@ -47,8 +42,6 @@ public class TBBaptismAndCureSkill : TBBaptismSkill
                 }
             }
         }
-
-        return targets;
     }
 
     protected override TBSkillEvent HandlerSkill(bool sendEvent = true)

@@ -136,7 +136,8 @@ public class TBBattleContext {
     
     HandleSpeedUpRates();
     
-    speedUpIndex_ = Math.Min(1, speedUpRatesList_.Count - 1);
+    int defaultSpeedUpIndex = Math.Min(1, speedUpRatesList_.Count - 1);
+    speedUpIndex_ = defaultSpeedUpIndex;
     // Index 1, or index 0 when the rate list holds a single entry; the default list holds three.
     speedRate_ = speedUpRatesList_[speedUpIndex_];
     Time.timeScale = speedRate_;
@@ -161,13 +162,13 @@ public class TBBattleContext {
     // overriding any saved session; gvg only forces auto.
     if (battleType_ == TBBattleType.guideBattle) {
       isAuto_ = true;
-      speedRate_ = speedUpRatesList_[Math.Min(1, speedUpRatesList_.Count - 1)];
+      speedRate_ = speedUpRatesList_[defaultSpeedUpIndex];
       Time.timeScale = speedRate_;
     } else if ((battleType_ == TBBattleType.gvgBattle)) {
         isAuto_ = true;
     } else if (battleType_ == TBBattleType.tryBattle) {
       isAuto_ = true;
-      speedRate_ = speedUpRatesList_[Math.Min(1, speedUpRatesList_.Count - 1)];
+      speedRate_ = speedUpRatesList_[defaultSpeedUpIndex];
       Time.timeScale = speedRate_;
     }
     

@@ -598,16 +598,15 @@ public class TBDViewAgent : MonoBehaviour {
         vPair.buffObj = buffObj;
         if (buffObj != null) {
           NGUITools.SetLayer(buffObj, suitMount.layer);
-        }
 
-        // The offsets below are fixed world-space positions relative to the health bar mount. They
-        // apply only when buffObj is not null.
-        if(buffObj != null && buffId == 2) {
+        // The offsets below are fixed world-space positions relative to the health bar mount.
+        if(buffId == 2) {
           buffObj.transform.position = model_.battleUIMountObj.transform.position + new Vector3(-1.19f, -0.11f, 0f);
-        }else if (buffObj != null && buffId == 3) {//sp buff
+        }else if (buffId == 3) {//sp buff
           buffObj.transform.position = model_.battleUIMountObj.transform.position + new Vector3(-0.55f, -0.09f, 0f);
-        }else if (buffObj != null && buffId == 18) {//恐惧buff
+        }else if (buffId == 18) {//恐惧buff
           buffObj.transform.position = model_.battleUIMountObj.transform.position + new Vector3(-0.55f, -0.09f, 0f);
+        }
         }
       }
     }

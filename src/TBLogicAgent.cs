@@ -1769,9 +1769,10 @@ public class TBLogicAgent
 	 */ 
 	public void RecordSkillForAnger()
 	{
-		if (IsAvailableAnger() && realAgent_.mainSkill_ != null) 
+		TBLogicSkill mainSkill = GetMainSkill();
+		if (IsAvailableAnger() && mainSkill != null) 
 		{
-			battle_.RecordSkillForAnger(realAgent_.mainSkill_.GetAgent(), realAgent_.mainSkill_.GetSkillInfo().GetId());
+			battle_.RecordSkillForAnger(mainSkill.GetAgent(), mainSkill.GetSkillInfo().GetId());
 		}
 	}
 

@@ -9,7 +9,7 @@ public class ToolsSetMapPos : MonoBehaviour {
         int y = mapNav.nodesYCount;
         int dx = x / 2;
         int dy = y / 2;
-        // Index of the middle node row; the node there is moved to the origin and raised slightly.
+        // Index of the middle node (row dy, column dx); it is moved to the origin and raised slightly.
         int id = (x * dy + dx);
         print(id);
         transform.position -= GameObject.Find("node" + id).transform.localPosition;

@@ -48,9 +48,10 @@ public class UIButtonAnimOnClick : UIButtonAnim
         if (mClickDels.Count > 0)
         {
             EventDelegate.Execute(mClickDels);
+            UIButton button = GetButton();
             foreach (var del in mClickDels)
             {
-                GetButton().onClick.Add(del);
+                button.onClick.Add(del);
             }
             mClickDels.Clear();
         }

@@ -98,17 +98,15 @@ public class UnitMoveAction : UnitViewAction
     {
         // On a server error the building goes back to where the move started and its old cells are
         // marked taken again.
-        sureController_.ClickOtherUnitCanNotPut(sureStartPosition_);
-        UnitManager.GetInstance().UpdateLandMapInfo(new UnitInfo(sureController_.GetUnitId(), sureController_.GetUnitType(), sureStartNode_, sureStartLand_), 2);
-        sureController_.GetUnitBox().ControllerNav(true);
+        ResetUnitPos(sureController_, sureStartPosition_, sureStartNode_, sureStartLand_);
     }
 
-    private void ResetUnitPos()
+    private void ResetUnitPos(UnitController unit, Vector3 startPosition, int startNode, string startLand)
     {
-        selectController_.ClickOtherUnitCanNotPut(starPosition_);
-        dragStarInfo_ = new UnitInfo(selectController_.GetUnitId(), selectController_.GetUnitType(), startNode_, starLand_);
+        unit.ClickOtherUnitCanNotPut(startPosition);
+        dragStarInfo_ = new UnitInfo(unit.GetUnitId(), unit.GetUnitType(), startNode, startLand);
         UnitManager.GetInstance().UpdateLandMapInfo(dragStarInfo_, 2);
-        selectController_.GetUnitBox().ControllerNav(true);
+        unit.GetUnitBox().ControllerNav(true);
 
     }
     public void SubmitChange()
@@ -119,7 +117,7 @@ public class UnitMoveAction : UnitViewAction
         }
         else
         {
-            ResetUnitPos();
+            ResetUnitPos(selectController_, starPosition_, startNode_, starLand_);
         }
 
     }

@@ -85,7 +85,7 @@ public class ArenaModelController{
             mArenaRank = mOpponentInfo.Get("arenaRank").GetInt();
             mName.text = mOpponentInfo.Get("name").ToString();
             mPower.text = mOpponentInfo.Get("battleCombat").ToString();
-            
+            vipLv = mOpponentInfo.Get ("vipLevel").GetInt ();
         }
 		// The player's own display (mOpponentInfo null) uses the same sprite as the player's own gpId.
 		luckyBg.spriteName = (mOpponentInfo == null || mOpponentInfo.Get("gpId").ToString () == PlayerInfo.GetInstance().GetGpId ()) ? LUCKY_SPRITE_NAME : NORMAL_SPRITE_NAME;
@@ -97,11 +97,6 @@ public class ArenaModelController{
 		}	
 		catch(Exception){
 			luckyTip.SetActive (false);
-		}
-
-		if (mOpponentInfo != null)
-		{
-			vipLv = mOpponentInfo.Get ("vipLevel").GetInt ();
 		}
 
     }

@@ -651,21 +651,19 @@ namespace Base
         /// </summary>
         private void InitTimeTick(bool IsSignUp = false)
         {
-            if (mTimer != null)
+            if (mTimer == null)
             {
-                mTimer.StopTimer();
+                mTimer = Timer.Create(mBehavior.gameObject, TimeTick, 0f, 1.0f);
             }
             if (IsSignUp)
             {
-                mTimer = Timer.Create(mBehavior.gameObject, SignUpTimeTick, 0f, 1.0f);
+                mTimer.StartTimer(mBehavior.gameObject, SignUpTimeTick);
             }
             else
             {
-                mTimer = Timer.Create(mBehavior.gameObject, TimeTick, 0f, 1.0f);
+                mTimer.StartTimer(mBehavior.gameObject, TimeTick);
                 betCountDownTime.gameObject.SetActive(true);
             }
-                
-            mTimer.StartTimer();
         }
 
         /// <summary>

@@ -118,7 +118,7 @@ namespace Base
                 mPriceIcon.spriteName = costType_.ToString();
             }
             //请求扣除的灵魂之玉数量
-            mPriceNum.text = (getCostCallback != null ? getCostCallback(this.mBuyItemNum) : this.mBuyItemNum * this.mItemBasePrice).ToString();     
+            mPriceNum.text = GetTotalCost().ToString();     
         }
 
         /// <summary>
@@ -128,9 +128,8 @@ namespace Base
         protected void OnClickConfirm(GameObject obj)
         {
             int haveNum = KnapsackManager.GetInstance().GetItem(costType).GetNum();
-            int cost = getCostCallback != null ? getCostCallback(mBuyItemNum) : mBuyItemNum * mItemBasePrice;
             // Checks the total price (from getCostCallback when set) against the owned cost items.
-            if (cost > haveNum)
+            if (GetTotalCost() > haveNum)
             {
                 Currency.CreateNoEnoughCurrencyTip(costType);
                 return;
@@ -220,16 +219,18 @@ namespace Base
                 this.mBuyItemNum = KnapsackManager.GetInstance().GetItemNum(costType);
             }
             this.mNumLab.text = mBuyItemNum.ToString();
+            this.mPriceNum.text = GetTotalCost().ToString();
+        }
+
+        private int GetTotalCost()
+        {
             //如果有记录计算价钱的Callback,则通过Callback 计算价钱
             if (getCostCallback != null)
             {
-                this.mPriceNum.text = getCostCallback(this.mBuyItemNum).ToString();
+                return getCostCallback(this.mBuyItemNum);
             }
-            else
-            {
-                //最终请求花费奇遇金币或替代灵魂之玉数量
-                this.mPriceNum.text = (this.mItemBasePrice * this.mBuyItemNum).ToString();
-            }
+            //最终请求花费奇遇金币或替代灵魂之玉数量
+            return this.mItemBasePrice * this.mBuyItemNum;
         }
 
         #endregion

@@ -29,7 +29,6 @@ namespace Base
 
         private SystemDelegate.VoidDelegate mCallBackClose;
 
-        private bool mIsFirst = true;
         private List<PillageItemController> mItemList = new List<PillageItemController>();
 
 		public ConsortiumDarknessController(LSharpBehavior behavior)
@@ -129,7 +128,6 @@ namespace Base
                     mItemList.Add(controller);
                 }
             }
-            mIsFirst = false;
             // The grid repositions on its next update, which picks up newly added rows.
             pillageParent.GetComponent<UIGrid>().repositionNow = true;
         }

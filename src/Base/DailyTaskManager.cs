@@ -718,12 +718,14 @@ namespace Base
                 return -1;
             }
 
-            if (IsDepartureTo(otherConfig) && !IsDepartureTo(config))
+            bool isDeparture = IsDepartureTo(config);
+            bool isOtherDeparture = IsDepartureTo(otherConfig);
+            if (isOtherDeparture && !isDeparture)
             {
                 return 1;
             }
 
-            if (IsDepartureTo(config) && !IsDepartureTo(otherConfig))
+            if (isDeparture && !isOtherDeparture)
             {
                 return -1;
             }

@@ -659,11 +659,10 @@ namespace Base
         //扫荡倒计时
         private void InitTimeTick()
         {
-            if (mTimer != null)
+            if (mTimer == null)
             {
-                mTimer.StopTimer();
+                mTimer = Timer.Create(mBehavior.gameObject, TimeTick, 0, 1.0f);
             }
-            mTimer = Timer.Create(mBehavior.gameObject, TimeTick, 0, 1.0f);
             mTimer.StartTimer();
         }
 
@@ -732,10 +731,7 @@ namespace Base
                     int a = endFloor - 1 - i;
                     if (a <= 0)
                     {
-                        if (!arr.Contains(1))
-                        {
-                            arr.Add(1);
-                        }
+                        // Floor 1 is already in the list, as the last a counted down to it.
                         break;
                     }
                     arr.Add(a);

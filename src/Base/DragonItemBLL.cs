@@ -242,23 +242,10 @@ namespace Base{
             if(!IsOwned()) {
                 return UnlockCoseNum();
             }
-            int star = 0;
-            int step = 0;
-            if(mDAL.GetInfo() != null) {
-                star = mDAL.GetInfo().GetDragonStar();
-                step = mDAL.GetInfo().GetDragonStep();
-            }
+            DragonAdvanceConfig config = GetNextAdvConfig();
+            if(config == null) { return 0; }
 
-            if(step < GetNowStarStepCount() - 1) {
-                step = step + 1;
-            } else {
-                star = star + 1;
-                step = 0;
-            }
-            KnapsackItem item = mDAL.GetAdvCostItem(star, step);
-            if(item == null) { return 0; }
-
-            return item.GetOffset();
+            return config.GetCostInfo()[0].GetOffset();
         }
 
         public int GetAdvCostItemId() {
@@ -296,7 +283,6 @@ namespace Base{
             if (!IsOwned() || IsMaxStar()) { return false; }
             bool canAdv1 = false;
             bool canAdv2 = false;
-            bool allEnough = true;
             // Every cost item must be enough, and both the group-7001 flag and the other-group
             // flag must end up true.
             foreach (KnapsackItem cost in GetNextAdvConfig().GetCostInfo())
@@ -314,18 +300,10 @@ namespace Base{
                 }
                 else
                 {
-                    allEnough = false;
-                    if (cost.GetGroupId() == 7001)
-                    {
-                        canAdv1 = false;
-                    }
-                    else
-                    {
-                        canAdv2 = false;
-                    }
+                    return false;
                 }
             }
-			return canAdv1 && canAdv2 && allEnough;
+			return canAdv1 && canAdv2;
 		}
 
         public bool IsMaxStar()

@@ -254,6 +254,8 @@ namespace Base
                 // j is the slot position in this team. Hero slots, with ids 1 to 70000, are
                 // skipped. An unplaced companion takes slot j unless the current occupant is at
                 // least as strong, and any companion already placed is skipped without moving j.
+                // Stops once slot positions 0..2 have been handled, so quick fill never
+                // touches positions 3..5.
                 if (j >= CAN_IN_BATTLE_NUM)
                 {
                     break;
@@ -280,12 +282,6 @@ namespace Base
                         // update and the placement rules still apply.
                         EventNotificationCenter.GetInstance().Broadcast<int, int, int>("grapple_embattle_refresh", infos[i].GetEidolonID(), teamIndex + j, -1);
                         j++;
-                    }
-                    // Stops once slot positions 0..2 have been handled, so quick fill never
-                    // touches positions 3..5.
-                    if (j >= CAN_IN_BATTLE_NUM)
-                    {
-                        break;
                     }
                 }
             }

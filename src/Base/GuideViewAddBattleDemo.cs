@@ -40,9 +40,7 @@ namespace Base
                 mSkillEvent.SetGuide(true);
                 TBDPlayerModel.GetInstance().SendEvent(mSkillEvent);
             }
-            
-
-            if (!isBattle)
+            else
             {
                 // Nothing plays outside battle, so the step advances at once.
                 GuideView.Instance.OnClickStep(null);

@@ -242,12 +242,7 @@ public class HeroDataManager:IBaseManager
                 if (!CheckLvMax(item))
                 {
                     var list = next.GetCostReward();
-                    bool isEnough = list.Count > 0;
-                    for (int i = 0; i < list.Count; i++)
-                    {
-                        isEnough &= KnapsackManager.GetInstance().IsItemEnough(list[i]);
-                    }
-                    if (isEnough && CheckSkillNowLvMax(item))
+                    if (list.Count > 0 && next.CostEnough() && CheckSkillNowLvMax(item))
                     {
                         return true;
                     }

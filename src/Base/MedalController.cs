@@ -432,12 +432,11 @@ namespace Base
 
         private void InitTimeTick()
         {
-            // Ticks once per second; each call stops the previous Timer and creates a new one on the panel object.
-            if (mTimer != null)
+            // Ticks once per second; the Timer is created on the panel object once and restarted on each call.
+            if (mTimer == null)
             {
-                mTimer.StopTimer();
+                mTimer = Timer.Create(mBehavior.gameObject, TimeTick, 0, 1);
             }
-            mTimer = Timer.Create(mBehavior.gameObject, TimeTick, 0, 1);
             mTimer.StartTimer();
         }
 

@@ -109,11 +109,11 @@ namespace Base
         IEnumerator DoUpdate()
         {
             int version = updateVersion_;
-            while (version == updateVersion_)
+            while (true)
             {
                 yield return 0;
                 if (version != updateVersion_)
-                    break;
+                    yield break;
                 bool canOpen = false;
                 for (int i = 0; i < jsonList.GetLength(); i++)
                 {
@@ -124,26 +124,22 @@ namespace Base
                     if (lastTime_ >= everyTime_ && lastTime_ < maxTime_)
                     {
                         shrineState_ = ShrineExpState.expNotMax;
-                        // SetCanOpenShrine is called once for each slot, so after the loop it
-                        // is enabled when any slot has earned experience.
                         canOpen = true;
-                        SetCanOpenShrine(true);
                     }
                     else if (lastTime_ >= maxTime_)
                     {
                         shrineState_ = ShrineExpState.expMax;
 
                         canOpen = true;
-                        SetCanOpenShrine(true);
                     }
                     else
                     {
                         shrineState_ = ShrineExpState.noExp;
-
-                        SetCanOpenShrine(canOpen);
                     }
                     RefreshShrineItem(i);
                 }
+                // Enabled when any slot has earned experience.
+                SetCanOpenShrine(canOpen);
                 
                 
             }

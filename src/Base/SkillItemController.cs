@@ -17,7 +17,6 @@ namespace Base
         private bool isHandBook_;
         private bool isDragon = false;
 
-        private static GameObject skillItemObj;
         private bool canShowBook = true;
         
         public SkillItemController(LSharpBehavior behavior)
@@ -31,9 +30,6 @@ namespace Base
         public static SkillItemController Create(GameObject parent, BattleSkill skill, bool isHandBook_ = false, bool canClick = true)
         {
             GameObject go = AssetBundleLoad.Instance.CreateGameObject("PreUISkillItemObj");
-            // The static field keeps only the last created item, shared by every instance.
-            skillItemObj = go;
-
             NGUIUtility.SetParent(go, parent);
             SkillItemController controller = BaseBehavior.GetControllerObj<SkillItemController>(go);
 

@@ -104,10 +104,7 @@ namespace Base {
             if (!mBehavior.gameObject.activeSelf) {
                 mBehavior.gameObject.SetActive(true);
             }
-            if (mRefreshItemCoroutine != null) {
-                mBehavior.StopCoroutine(mRefreshItemCoroutine);
-            }
-            mRefreshItemCoroutine = mBehavior.StartCoroutine(RefreshStoreItem(mHSstoreType));
+            StartRefreshStoreItem();
 
             mBehavior.gameObject.SetActive(true);
         }
@@ -152,10 +149,7 @@ namespace Base {
             if (!mBehavior.gameObject.activeSelf) {
                 mBehavior.gameObject.SetActive(true);
             }
-            if (mRefreshItemCoroutine != null) {
-                mBehavior.StopCoroutine(mRefreshItemCoroutine);
-            }
-            mRefreshItemCoroutine = mBehavior.StartCoroutine(RefreshStoreItem(mHSstoreType));
+            StartRefreshStoreItem();
         }
 
         /// <summary>
@@ -171,6 +165,13 @@ namespace Base {
                     }
                 }
             }
+        }
+
+        void StartRefreshStoreItem() {
+            if (mRefreshItemCoroutine != null) {
+                mBehavior.StopCoroutine(mRefreshItemCoroutine);
+            }
+            mRefreshItemCoroutine = mBehavior.StartCoroutine(RefreshStoreItem(mHSstoreType));
         }
 
         /// <summary>

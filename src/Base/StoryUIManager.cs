@@ -1040,7 +1040,6 @@ namespace Base
                     countFlag = false;
                     if (result.GetStoryStarNum() < info.GetStoryStarNum())
                     {
-                        countFlag = false;
                         result.Refresh(info);
                         return;
                     }

@@ -528,17 +528,16 @@ namespace Base
         }
 
         /// <summary>
-        /// A new timer is created for each countdown; it is stopped before starting so it begins
-        /// from a clean state.
+        /// The timer is created for the first countdown and reused; it is stopped before starting so
+        /// it begins from a clean state.
         /// </summary>
         private void SetCountdownTime(float time)
         {
             mWaitTime = time;
-            if (mTimer != null)
+            if (mTimer == null)
             {
-                mTimer.StopTimer();
+                mTimer = Timer.Create(mBehavior.gameObject, RefreshCountdownTime);
             }
-            mTimer = Timer.Create(mBehavior.gameObject, RefreshCountdownTime);
             mTimer.StopTimer();
             mTimer.StartTimer();
         }

@@ -14,7 +14,7 @@ namespace GameServer
 			{
 				case 25103: // save the attack team: team (6 unit ids, the hero among them), index, dragonId
 				{
-					JsonArray team = fields["team"] as JsonArray ?? JsonNode.Parse(Str(fields, "team")) as JsonArray;
+					JsonArray team = Team(fields);
 					int index = Int(fields, "index");
 					JsonArray teams = (JsonArray)teamInfo["attackTeams"];
 					if (index < 0 || index >= teams.Count)
@@ -196,6 +196,12 @@ namespace GameServer
 		static int HeroId()
 		{
 			return (int)Profile["hero"]["heroId"];
+		}
+
+		// A team's unit ids, sent as an array or as its JSON text.
+		static JsonArray Team(JsonObject fields)
+		{
+			return fields["team"] as JsonArray ?? JsonNode.Parse(Str(fields, "team")) as JsonArray;
 		}
 
 		static JsonObject Eidolon(int id)

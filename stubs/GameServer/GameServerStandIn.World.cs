@@ -67,7 +67,7 @@ namespace GameServer
 				}
 				case 25104: // save the dark cave team: team (6 unit ids), dragonId; the reply carries its combat
 				{
-					JsonArray team = fields["team"] as JsonArray ?? JsonNode.Parse(Str(fields, "team")) as JsonArray;
+					JsonArray team = Team(fields);
 					int combat = 0;
 					foreach (JsonNode id in team)
 					{
@@ -108,7 +108,7 @@ namespace GameServer
 						return false;
 					if (storyId > NightmareCurStoryId((int)level["storyType"]))
 						return SetSc(reply, 8945); // STORY_NOT_UNLOCK
-					JsonArray team = fields["team"] as JsonArray ?? JsonNode.Parse(Str(fields, "team")) as JsonArray;
+					JsonArray team = Team(fields);
 					// The stand-in holds a battle form for the hero only (storyTeam's hero): it stands where the team puts it.
 					int heroPos = team.Select(id => (int)id).ToList().IndexOf(HeroId());
 					JsonArray attackers = new JsonArray();
