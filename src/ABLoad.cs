@@ -234,7 +234,7 @@ public class ABLoadResources : ABCache
             }
         }
 
-        return obj as T;
+        return obj;
     }
     public override IEnumerator LoadGameObjectAsync(string assetName)
     {

@@ -144,7 +144,7 @@ public class AssetBundleLoad : MonoBehaviour
         float launchTime = Time.realtimeSinceStartup - time;
         time = Time.realtimeSinceStartup;
         // The copy is named after the requested asset, so it carries no "(Clone)" suffix.
-        GameObject instance_ = GameObject.Instantiate(prefabObj) as GameObject;
+        GameObject instance_ = GameObject.Instantiate(prefabObj);
         instance_.name = assetName;
 
         return instance_;

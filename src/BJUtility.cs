@@ -425,7 +425,7 @@ public static class BJUtility
 
     public static GameObject BuildPrefabImpl(GameObject prefab, Transform parent)
     {
-        GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+        GameObject go = UnityEngine.Object.Instantiate(prefab);
         if (parent != null)
         {
             go.transform.parent = parent;

@@ -299,7 +299,7 @@ public class BaseUI : BetterUI {
 			return;
 		}
 		// Includes obj itself but skips inactive children; an empty result refreshes nothing.
-		UIPanel[] panels = (UIPanel[])obj.GetComponentsInChildren<UIPanel>();
+		UIPanel[] panels = obj.GetComponentsInChildren<UIPanel>();
 		if(panels == null || panels.Length <= 0) {
 			return;
 		}

@@ -222,7 +222,7 @@ public class BattleParam
     public int CalMagicAttackLossHp(int skillValue, int castHurtRate, int hurtRate, bool isCrit, double randValue, int natureHurtType)
     {
         int lossHp = GetInt(attackHurtRandRange * randValue);
-        double doubleLossHp = (double)skillValue;
+        double doubleLossHp = skillValue;
         if (isCrit)
         {
             doubleLossHp *= GetRate(critRate);
@@ -266,7 +266,7 @@ public class BattleParam
     /// </summary>
     public int CalCuerAddHp(int beCureRate, int skillValue)
     {
-        double doubleAddHp = (double)skillValue;
+        double doubleAddHp = skillValue;
         doubleAddHp *= GetRate(PRECISION_FACTOR + beCureRate);
         return (int)doubleAddHp;
     }

@@ -374,7 +374,7 @@ public class CharactorFactory
         else
         {
             float start = Time.realtimeSinceStartup;
-            resultGo = GameObject.Instantiate(preGo) as GameObject;
+            resultGo = GameObject.Instantiate(preGo);
             BJDebug.LogCR(Time.realtimeSinceStartup + "Create GameObject  " + (Time.realtimeSinceStartup - start));
         }
 
@@ -529,7 +529,7 @@ public class CharactorFactory
             yield break;
         }
 
-        GameObject equipObj = GameObject.Instantiate(equipPre) as GameObject;
+        GameObject equipObj = GameObject.Instantiate(equipPre);
         EquipModel equipModel = equipObj.GetComponent<EquipModel>();
 
         // Parts with no EquipModel are treated as weapons, which HeroModel attaches straight to

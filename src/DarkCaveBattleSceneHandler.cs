@@ -96,7 +96,7 @@ public class DarkCaveBattleSceneHandler
 
         RewardManager.GetInstance().ProcessCurrency(json, false, false);
         //使用胜利界面
-        BattleUI.DarkCaveWinPanelController view = BattleUI.DarkCaveWinPanelController.Create() as BattleUI.DarkCaveWinPanelController;
+        BattleUI.DarkCaveWinPanelController view = BattleUI.DarkCaveWinPanelController.Create();
         view.RefreshInfo(json);
         view.AddConfirmDele(GoToDarkCavePanel);
     }
@@ -105,7 +105,7 @@ public class DarkCaveBattleSceneHandler
     {
         AudioManager.GetInstance().SetMusicPause(true);
         AudioManager.GetInstance().PlaySoundEffect("Audio/music/lose_battle_b_1");
-        BattleUI.DungeonBattleLoseEndController view = BattleUI.DungeonBattleLoseEndController.Create() as BattleUI.DungeonBattleLoseEndController;
+        BattleUI.DungeonBattleLoseEndController view = BattleUI.DungeonBattleLoseEndController.Create();
         view.AddConfirmDele(GoToDarkCavePanel);
     }
 

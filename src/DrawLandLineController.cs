@@ -214,7 +214,7 @@ public class DrawLandLineController : MonoBehaviour {
         Vector3 vec = line.IsBottom ? new Vector3(0, 0, landMapNav.tileSize / 2f) : new Vector3(0, 0, -landMapNav.tileSize / 2f);
         obj.transform.position = obj.transform.position - vec;
         // Length is in node units along the prefab's y scale.
-        obj.transform.localScale = new Vector3(0.05f, (float)line.LineLength, 1f);   // 0.05f is line's width
+        obj.transform.localScale = new Vector3(0.05f, line.LineLength, 1f);   // 0.05f is line's width
         obj.transform.rotation = mLineObj.transform.rotation;
     }
 

@@ -187,7 +187,7 @@ public class DrawLandStandLineController : MonoBehaviour {
         // Offsets half a tile on x: -x for IsBottom lines, +x otherwise.
         Vector3 vec = standLine.IsBottom ? new Vector3(landMapNav.tileSize / 2f, 0, 0) : new Vector3(-landMapNav.tileSize / 2f, 0, 0);
         obj.transform.position = obj.transform.position - vec;
-        obj.transform.localScale = new Vector3(0.05f, (float)standLine.LineLength, 1f);   // 0.05f is obj's width
+        obj.transform.localScale = new Vector3(0.05f, standLine.LineLength, 1f);   // 0.05f is obj's width
         obj.transform.rotation = mStandObj.transform.rotation;
     }
 }

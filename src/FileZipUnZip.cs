@@ -111,7 +111,7 @@ public class FileZipUnZip
                 index++;
                 if (fileFinishDel != null)
                 {
-                    fileFinishDel(index, (int)count);
+                    fileFinishDel(index, count);
                 }
                 yield return 1;
             }

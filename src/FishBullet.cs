@@ -16,7 +16,7 @@ public class FishBullet : MonoBehaviour {
     /// </summary>
     public static FishBullet Create(GameObject preFishCannon,GameObject cannonObj)
     { 
-        GameObject fishBul = GameObject.Instantiate(preFishCannon) as GameObject;
+        GameObject fishBul = GameObject.Instantiate(preFishCannon);
         FishBullet bulComp = fishBul.GetComponent<FishBullet>();
         bulComp.Init(cannonObj);
         return bulComp;

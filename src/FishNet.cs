@@ -34,7 +34,7 @@ public class FishNet : MonoBehaviour
 
         // Scales the prefab's own scale by the cannon setting, e.g. 1.0 by 1.5 gives 1.5, applied
         // after reparenting so the tool holder does not change it.
-        Vector3 localScale = transform.localScale * (float)fishCannonConfig_.netScale_;
+        Vector3 localScale = transform.localScale * fishCannonConfig_.netScale_;
         transform.parent = FishManager.GetInstance().GetToolHolder();
         transform.localScale = localScale;
         transform.position = fishBullet_.transform.position;

@@ -47,7 +47,7 @@ public class FriendManager
 
     public void SendGetFriendRequest()
     {
-        SocketNetCommand cmd = new SocketNetCommand((short)NetProtocol.ON_LOAD_FRIEND_INFO, LoadFriendList);
+        SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_LOAD_FRIEND_INFO, LoadFriendList);
         cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
         SocketManager.GetInstance().Send(cmd);
     }
@@ -69,7 +69,7 @@ public class FriendManager
 
     public void SendGetFriendBackListRequest()
     {
-        SocketNetCommand cmd = new SocketNetCommand((short)22014, LoadFriendBackList);
+        SocketNetCommand cmd = new SocketNetCommand(22014, LoadFriendBackList);
         cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
         SocketManager.GetInstance().Send(cmd);
     }
@@ -86,7 +86,7 @@ public class FriendManager
 
     public void SendAddBlackList(int gpId)
     {
-        SocketNetCommand cmd = new SocketNetCommand((short)22015, (JsonValue json) =>
+        SocketNetCommand cmd = new SocketNetCommand(22015, (JsonValue json) =>
         {
             DeleteFriendByUid(gpId);
             SendGetFriendBackListRequest();

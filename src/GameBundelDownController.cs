@@ -48,7 +48,7 @@ public class GameBundelDownController : MonoBehaviour
     // 处理需要走后台上下载的文件
     void RequestDownloadUrl()
     {
-        var command = new SocketNetCommand(this, (short)200, GetServerConfigInfoSuccess, GetServerConfigInfoFail);
+        var command = new SocketNetCommand(this, 200, GetServerConfigInfoSuccess, GetServerConfigInfoFail);
         command.SetHost(PlatformMetaData.Instance.slbHost);
         command.SetPort(PlatformMetaData.Instance.slbPort);
         command.AddField("versionCode", PlatformMetaData.Instance.versionCode);

@@ -19,7 +19,7 @@ public class GameBundleInitController : MonoBehaviour
 
     public static GameBundleInitController Create()
     {
-        GameObject go = GameObject.Instantiate(Resources.Load("GameBundleInitialize") as GameObject) as GameObject;
+        GameObject go = GameObject.Instantiate(Resources.Load("GameBundleInitialize") as GameObject);
         GameBundleInitController ctrl = go.GetComponent<GameBundleInitController>();
         ctrl.Init();
         return ctrl;

@@ -60,7 +60,7 @@ public class GameBundleLoadController : MonoBehaviour
     private double mCurDownloadSize;
     private void RequestDownloadUrl()
     {
-        SocketNetCommand getDownloadUrl = new SocketNetCommand(this,(short)200, GetDownloadUrlSuccess, GetDownloadUrlFail);
+        SocketNetCommand getDownloadUrl = new SocketNetCommand(this,200, GetDownloadUrlSuccess, GetDownloadUrlFail);
         getDownloadUrl.SetHost(PlatformMetaData.Instance.slbHost);
         getDownloadUrl.SetPort(PlatformMetaData.Instance.slbPort);
         getDownloadUrl.AddField("versionCode", PlatformMetaData.Instance.versionCode);

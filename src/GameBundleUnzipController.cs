@@ -81,7 +81,7 @@ public class GameBundleUnzipController : MonoBehaviour
         if (mIsStart)
         {
             mProgressTxt.text = LanguageManager.GetInstance().GetText(LanguageBasicKey.unzip_ab_intro.ToString());
-            mProgress.value = (float)mIndex / (float)mCount;
+            mProgress.value = mIndex / (float)mCount;
         }
         else if (!mIsDone && mFzuz != null )
         {

@@ -42,7 +42,7 @@ public class GameModuleLoadController : MonoBehaviour
 
     private void SendGetSeverConfigInfo()
     {
-        SocketNetCommand getServerConfigInfo = new SocketNetCommand((short)20017, GetServerConfigInfoSuccess, GetServerConfigInfoFail);
+        SocketNetCommand getServerConfigInfo = new SocketNetCommand(20017, GetServerConfigInfoSuccess, GetServerConfigInfoFail);
 		getServerConfigInfo.SetDoGlobalHandle(false);
 		getServerConfigInfo.UnAddGID();
         SocketManager.GetInstance().Send(getServerConfigInfo);
@@ -68,7 +68,7 @@ public class GameModuleLoadController : MonoBehaviour
                                                       i,
                                                       downloadConfigList.Count);
 
-            SetProgress((float)i / (float)downloadConfigList.Count, configProgressTxt);
+            SetProgress(i / (float)downloadConfigList.Count, configProgressTxt);
             yield return StartCoroutine(ConfigFileManager.GetInstance().DownLoadConfigFile(downloadFile));
                 
             if (ConfigFileManager.GetInstance().IsError())
@@ -107,7 +107,7 @@ public class GameModuleLoadController : MonoBehaviour
 
     private void SetLoadManagerProgress(int percent)
     {        
-        float slide = (float)percent / 100.0f;
+        float slide = percent / 100.0f;
         SetProgress(slide, LanguageManager.GetInstance().GetText(LanguageBasicKey.load_config_progress.ToString()));
     }
     

@@ -33,8 +33,8 @@ public class GamePlatform : MonoBehaviour
   {
     // A second instance logs an error but still replaces the first, so GetInstance always returns
     // the most recent Awake.
-    if((bool)((UnityEngine.Object)GamePlatform.instance_))
-      Debug.LogError((object) "Constructor twice!!!");
+    if((bool)instance_)
+      Debug.LogError("Constructor twice!!!");
     GamePlatform.instance_ = this;
     // Init must run before any MobileSDK call, because MobileSDK.Init creates the backend that
     // every other MobileSDK method dereferences.
@@ -114,7 +114,7 @@ public class GamePlatform : MonoBehaviour
   {
     if (PlatformMetaData.Instance.IsThirdSDK())
     {
-      if ((UnityEngine.Object) LoginManager.GetInstance() != (UnityEngine.Object) null)
+      if (LoginManager.GetInstance() != null)
         LoginManager.GetInstance().CreateLoginAgainButton();
       MobileSDK.Login();
     }
@@ -125,7 +125,7 @@ public class GamePlatform : MonoBehaviour
       if (GamePlatform.GetInstance().IsBJThailand() && MobileSDK.IsLogined())
         MobileSDK.Logout();
       // Looking the panel up by name keeps repeated Login calls from opening a second login panel.
-      if ((UnityEngine.Object) GameObject.Find("UserLoginPanel") == (UnityEngine.Object) null)
+      if (GameObject.Find("UserLoginPanel") == null)
         UserLoginController.Create();
     }
   }
@@ -246,7 +246,7 @@ public class GamePlatform : MonoBehaviour
     jsonValue.Add("roleId", PlayerInfo.GetInstance().GetGpId());
     jsonValue.Add("roleName", PlayerInfo.GetInstance().GetName());
     // Falls back to level 1 when no hero is loaded yet, so the payload always carries a roleLevel.
-    if ((UnityEngine.Object) HeroManager.GetInstance() != (UnityEngine.Object) null && HeroManager.GetInstance().GetHeroInfo() != null)
+    if (HeroManager.GetInstance() != null && HeroManager.GetInstance().GetHeroInfo() != null)
       jsonValue.Add("roleLevel", HeroManager.GetInstance().GetHeroInfo().GetLevel());
     else
       jsonValue.Add("roleLevel", 1);

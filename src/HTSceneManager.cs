@@ -303,7 +303,7 @@ public class HTSceneManager : MonoBehaviour
 		
 		Resources.UnloadUnusedAssets();
 
-		yield return (int)2;
+		yield return 2;
 
 		GC.Collect();
 

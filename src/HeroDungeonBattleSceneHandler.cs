@@ -40,7 +40,7 @@ public class HeroDungeonBattleSceneHandler {
         // Must be set before WrapStoryJson, because that flag is written into battleResult.
         isQuit = true;
         JsonValue param = WrapStoryJson();
-        var socketNetCommand = new SocketNetCommand((short)21212, OnQuitGameSuccess);
+        var socketNetCommand = new SocketNetCommand(21212, OnQuitGameSuccess);
         socketNetCommand.SetField(param);
         SocketManager.GetInstance().Send(socketNetCommand);
     }

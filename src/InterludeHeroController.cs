@@ -38,7 +38,7 @@ public class InterludeHeroController : InterludeCharacterController
 
     void SendMyPosToServer()
     {
-        var cmd = new SocketNetCommand((short)20023, UpSuccess);
+        var cmd = new SocketNetCommand(20023, UpSuccess);
         cmd.AddField("point", mapPos.ToString());
         cmd.SetBlockType(BlockType.no_mask);
         SocketManager.GetInstance().Send(cmd);

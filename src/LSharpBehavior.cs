@@ -6,7 +6,7 @@ public class LSharpBehavior:BaseUI {
 
 	public static  LSharpBehavior Load(Transform t ,string tagName,string className,bool isUpdate)
 	{
-		GameObject obj = (GameObject )UnityEngine.Object .Instantiate(AssetBundleLoad.Instance.LoadObject<GameObject>( tagName , ".prefab"));
+		GameObject obj = UnityEngine.Object .Instantiate(AssetBundleLoad.Instance.LoadObject<GameObject>( tagName , ".prefab"));
 		obj.name = tagName;
 		obj.transform.parent = t;
 		obj.transform.localScale = Vector3.one;

@@ -12,7 +12,7 @@ public class LoadingMaskLayerController : MonoBehaviour {
     public static LoadingMaskLayerController Create()
     {
         GameObject objPrefab =  (GameObject)Resources.Load("Prefab/LoadingMaskLayer");
-        GameObject obj = Instantiate(objPrefab) as GameObject;
+        GameObject obj = Instantiate(objPrefab);
         LoadingMaskLayerController component = obj.GetComponent<LoadingMaskLayerController>();
         return component;
     }

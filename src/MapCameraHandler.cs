@@ -91,7 +91,7 @@ public class MapCameraHandler : MonoBehaviour {
 
 	protected static void CreateMap() {
 		GameObject obj = AssetBundleLoad.Instance.LoadObject<GameObject>(MAP_OBJ, ".prefab");
-		obj = (GameObject)Instantiate(obj);
+		obj = Instantiate(obj);
 		sInstance = obj.GetComponentInChildren<MapCameraHandler>();
 	}
 

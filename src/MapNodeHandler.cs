@@ -147,7 +147,7 @@ public class MapNodeHandler : MonoBehaviour {
 		GameObject preGo = AssetBundleLoad.Instance.LoadObject<GameObject> (playerName, ".prefab");
 		AssetBundleLoad.Instance.SetObjPriority(BJABPriority.common,preGo.name);
 
-		modelObj = GameObject.Instantiate (preGo) as GameObject;	
+		modelObj = GameObject.Instantiate (preGo);	
 		if (modelObj != null) {
 			modelObj.name = playerName;
 			// The model's own collider is turned off so map raycasts hit the node collider, not

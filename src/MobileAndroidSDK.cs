@@ -68,7 +68,7 @@ public class MobileAndroidSDK : MobileSDKInterface
   public void Init(int sdkType)
   {
     AndroidJavaClass cls = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-    AndroidJavaObject jObj = (AndroidJavaObject)cls.GetStatic<AndroidJavaObject>("currentActivity");
+    AndroidJavaObject jObj = cls.GetStatic<AndroidJavaObject>("currentActivity");
     // sdkType is passed boxed as int, so the Java U3dInitSDK must take an int parameter.
     jObj.Call("U3dInitSDK", new object[]{sdkType});
   }

@@ -80,7 +80,7 @@ public class RegisterController : MonoBehaviour
 
     public void Bind(string account, string password)
     {
-        SocketNetCommand command = new SocketNetCommand(this, (short)402, BindSuccess,
+        SocketNetCommand command = new SocketNetCommand(this, 402, BindSuccess,
             VelneViaSignUpFail);
         command.UnAddGID();
         command.SetHost(PlatformMetaData.Instance.slbHost);
@@ -112,7 +112,7 @@ public class RegisterController : MonoBehaviour
 
     public void VelneViaSignUp(string account, string password)
     {
-        SocketNetCommand command = new SocketNetCommand(this, (short)400, VelneViaSignUpSuccess,
+        SocketNetCommand command = new SocketNetCommand(this, 400, VelneViaSignUpSuccess,
             VelneViaSignUpFail);
         command.UnAddGID();
         command.SetHost(PlatformMetaData.Instance.slbHost);

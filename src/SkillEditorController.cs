@@ -151,7 +151,7 @@ public class SkillEditorController : MonoBehaviour {
         }
 
         firstEnemy = defends[0];
-        hero = CreateViewAgent(0, attackJson, true) as TBDViewAgent;
+        hero = CreateViewAgent(0, attackJson, true);
         player.AddMember(hero);
 
         Init(hero.GetAgentInfo());

@@ -40,7 +40,7 @@ public class SocialShareController : UIComponent
 
     public static SocialShareController Create(Texture2D shareTex, string fileName, string defaultText)
     {
-        GameObject obj = (GameObject)Instantiate((GameObject)Resources.Load(GUI_PATH));
+        GameObject obj = Instantiate((GameObject)Resources.Load(GUI_PATH));
         SocialShareController gc = obj.GetComponent<SocialShareController>();
         gc.Init(shareTex, fileName, defaultText);
         return gc;

@@ -16,7 +16,7 @@ public class SplashController : MonoBehaviour {
 	//工厂方法 创建本对象
 	public static SplashController Create()
 	{
-		GameObject newObj = (GameObject)Object.Instantiate((GameObject)Resources.Load(GUI_PATH));
+		GameObject newObj = Object.Instantiate((GameObject)Resources.Load(GUI_PATH));
 		SplashController controller = newObj.GetComponent<SplashController>();
 		return controller;
 	}

@@ -105,8 +105,8 @@ public class StoryUIChapterConfig
         // Both parsed reward blocks are gathered into one array so the loop below can sort them by
         // their own storyType rather than by field order.
         starRewardJson_ = JsonValue.Array();
-        starRewardJson_.Add((object)sri1);
-        starRewardJson_.Add((object)sri2);
+        starRewardJson_.Add(sri1);
+        starRewardJson_.Add(sri2);
 
         // The raw strings are dropped once parsed; only the parsed JSON is used afterwards.
         starRewardInfo1 = null;

@@ -141,7 +141,7 @@ public class TBAIHandler
             {
                 return skills[0];
             }
-            int index = BattleParam.GetInt((double)battle_.GetActionPlayer().GetAIRandValue() * 1.0 * (double)skills.Count);
+            int index = BattleParam.GetInt((double)battle_.GetActionPlayer().GetAIRandValue() * 1.0 * skills.Count);
             return skills[index];
         }
         return null;

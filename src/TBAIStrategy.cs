@@ -34,7 +34,7 @@ public abstract class TBAIStrategy
             {
                 return skills[0];
             }
-            int index = BattleParam.GetInt((double)battle_.GetActionPlayer().GetAIRandValue() * 1.0 * (double)skills.Count);
+            int index = BattleParam.GetInt((double)battle_.GetActionPlayer().GetAIRandValue() * 1.0 * skills.Count);
             return skills[index];
         }
         return null;

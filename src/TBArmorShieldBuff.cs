@@ -35,7 +35,7 @@ public class TBArmorShieldBuff : TBLogicBuff
         int result = rate;
         if (!isValue_)
         {
-            result = BattleParam.GetInt((double)mountAgent_.GetAttributeByType((AgentAttributeType)mValueType, true) * ((double)rate * 1.0 / 1000.0));
+            result = BattleParam.GetInt(mountAgent_.GetAttributeByType((AgentAttributeType)mValueType, true) * (rate * 1.0 / 1000.0));
         }
         return result;
     }

@@ -106,13 +106,13 @@ public class TBDBasePlayer
 				mIsNeedWait = true;
 				break;
 		case TBEventType.demo:
-			skillPlayer = (TBDSkillPlayer)model_.GetViewAgent (tbEvent.GetCastId ()).DoDemo (tbEvent);
+			skillPlayer = model_.GetViewAgent (tbEvent.GetCastId ()).DoDemo (tbEvent);
 			mIsNeedWait = skillPlayer != null;
 			break;
 		case TBEventType.buffPlay :
 		case TBEventType.postDefend:
 			// Buff plays are shown on the target, not on the caster.
-			skillPlayer = (TBDSkillPlayer)model_.GetViewAgent (tbEvent.GetTarget ()).DoBuffPlay (tbEvent);
+			skillPlayer = model_.GetViewAgent (tbEvent.GetTarget ()).DoBuffPlay (tbEvent);
 			mIsNeedWait = skillPlayer != null;
 			break;
 		case TBEventType.buffMount:
@@ -146,7 +146,7 @@ public class TBDBasePlayer
 			TBDViewAgent transformAgent = model_.GetViewAgent (tbEvent.GetCastId ());
 			AgentProxy transformAgentProxy = transformAgent.GetAgentProxy();
 			mSuitModelId  = transformAgentProxy.GetModelId();
-			skillPlayer = (TBDSkillPlayer)transformAgent.DoDemo (tbEvent);
+			skillPlayer = transformAgent.DoDemo (tbEvent);
 			mIsNeedWait = skillPlayer != null;
 			break;
 		default:

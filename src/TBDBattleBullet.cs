@@ -35,7 +35,7 @@ public class TBDBattleBullet : MonoBehaviour
 	{
 		// The prefab must carry TBDBattleBullet. EffectDelayActive hides its children until the
 		// frame after Init has placed the bullet.
-		GameObject bulletObj = (GameObject)UnityEngine.Object.Instantiate(preBullet);
+		GameObject bulletObj = UnityEngine.Object.Instantiate(preBullet);
 		TBDBattleBullet battleBullet = bulletObj.GetComponent<TBDBattleBullet>();
 		bulletObj.AddComponent<EffectDelayActive>();
 
@@ -46,7 +46,7 @@ public class TBDBattleBullet : MonoBehaviour
 
 	public static TBDBattleBullet Create(GameObject shotPointObj, Vector3 offset, float shotTime, Vector3 targetPoint, GameObject preBullet)
 	{
-		GameObject bulletObj = (GameObject)UnityEngine.Object.Instantiate(preBullet);
+		GameObject bulletObj = UnityEngine.Object.Instantiate(preBullet);
 		TBDBattleBullet battleBullet = bulletObj.GetComponent<TBDBattleBullet>();
 		bulletObj.AddComponent<EffectDelayActive>();
 		//初始化
@@ -176,7 +176,7 @@ public class TBDBattleBullet : MonoBehaviour
 		}
 		// The explosion spawns at endPos rather than at the bullet's position, and the bullet is
 		// destroyed right after. The default delayTime is negative, so there is no wait.
-		GameObject explosion = (GameObject)UnityEngine.Object.Instantiate(preExplosion);
+		GameObject explosion = UnityEngine.Object.Instantiate(preExplosion);
 		explosion.transform.position = endPos;
 		
 		UnityEngine.Object.Destroy(this.gameObject);

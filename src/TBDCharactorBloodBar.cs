@@ -44,7 +44,7 @@ public class TBDCharactorBloodBar : TBDCharactorProgressBar
     public virtual void RefreshBlood(int hp)
     {
         // Negative hp clamps to 0; hp above max is not clamped. Example: 30 of 120 gives 0.25.
-        float percent = (float)hp / (float)agent.GetAgentInfo().GetMaxHp();
+        float percent = hp / (float)agent.GetAgentInfo().GetMaxHp();
         percent = percent < 0 ? 0 : percent;
         Refresh(percent, true);
     }

@@ -109,7 +109,7 @@ public class TBDCharactorMulBloodBar : TBDCharactorBloodBar
             // remain 0.5: one layer of 0.333 is used up, leaving 0.167/0.333, so percent is 0.5
             // within the current layer.
             int deltaCount = 0;
-            float percent = (float)hp / (float)agent.GetAgentInfo().GetMaxHp();
+            float percent = hp / (float)agent.GetAgentInfo().GetMaxHp();
             float remain = 1 - percent;
             foreach (var item in percents)
             {

@@ -686,7 +686,7 @@ public class TBDPlayer : TBDBasePlayer
         }
         else
         {
-            TBSkillStatue state = skill == null ? TBSkillStatue.castRightNow: (TBSkillStatue)skill.GetTriggerState();
+            TBSkillStatue state = skill == null ? TBSkillStatue.castRightNow: skill.GetTriggerState();
             mainSkillProxy.SetState(state);
         }
     }

@@ -20,7 +20,7 @@ public class TBFindTargetStrategy
   {
     System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = this.FindEnemys(agent);
     if (tbLogicAgentList == null || tbLogicAgentList.Count == 0)
-      return (TBLogicAgent) null;
+      return null;
     // Forced-target effects override position. A unit from IsCollectFire is checked across the
     // whole list before any unit from IsSneer is checked.
     foreach (TBLogicAgent tbLogicAgent2 in tbLogicAgentList)
@@ -103,7 +103,7 @@ public class TBFindTargetStrategy
           return tbLogicAgent13;
         break;
     }
-    return (TBLogicAgent) null;
+    return null;
   }
 
   protected TBLogicAgent FilterTargetWithPos(System.Collections.Generic.List<TBLogicAgent> targets, int posIndex)
@@ -113,7 +113,7 @@ public class TBFindTargetStrategy
       if (target.GetPosIndex() == posIndex)
         return target;
     }
-    return (TBLogicAgent) null;
+    return null;
   }
 
   public virtual System.Collections.Generic.List<TBLogicAgent> FindSkillTargets(TBLogicAgent castAgent, int targetNum, FindTargetType findTargetType)
@@ -124,7 +124,7 @@ public class TBFindTargetStrategy
       return this.FindEnemys(castAgent, findTargetType, targetNum);
     // teammateColumn is sent to FindColumnEnemys, so it hits enemies in a column. Unmatched types
     // return null.
-    return findTargetType == FindTargetType.teammateColumn ? this.FindColumnEnemys(castAgent, findTargetType) : (System.Collections.Generic.List<TBLogicAgent>) null;
+    return findTargetType == FindTargetType.teammateColumn ? this.FindColumnEnemys(castAgent, findTargetType) : null;
   }
 
   protected System.Collections.Generic.List<TBLogicAgent> FindColumnEnemys(TBLogicAgent agent, FindTargetType findType)
@@ -225,7 +225,7 @@ public class TBFindTargetStrategy
     {
       // Only dead allies who can revive are gathered, never the caster. If more than num qualify,
       // num are drawn at random.
-      if (tbLogicAgent != null && tbLogicAgent.IsDead() && (!tbLogicAgent.Equals((object) agent) && tbLogicAgent.CanRevive()))
+      if (tbLogicAgent != null && tbLogicAgent.IsDead() && (!tbLogicAgent.Equals(agent) && tbLogicAgent.CanRevive()))
         targets.Add(tbLogicAgent);
     }
     if (targets.Count > num)
@@ -268,7 +268,7 @@ public class TBFindTargetStrategy
         return tbLogicAgentList;
       }
     }
-    return (System.Collections.Generic.List<TBLogicAgent>) null;
+    return null;
   }
 
   /// <summary>
@@ -369,7 +369,7 @@ public class TBFindTargetStrategy
           return targets13;
         break;
     }
-    return (System.Collections.Generic.List<TBLogicAgent>) null;
+    return null;
   }
 
   protected System.Collections.Generic.List<TBLogicAgent> FindEnemys(TBLogicAgent agent, FindTargetType findType, int num)
@@ -400,7 +400,7 @@ public class TBFindTargetStrategy
         foreach (TBLogicAgent tbLogicAgent in targets)
           tbLogicAgentList1.Remove(tbLogicAgent);
         System.Collections.Generic.List<TBLogicAgent> collection = this.FilterTargetsWithRandom(tbLogicAgentList1, num - targets.Count);
-        targets.AddRange((System.Collections.Generic.IEnumerable<TBLogicAgent>) collection);
+        targets.AddRange(collection);
       }
       return targets;
     }
@@ -417,7 +417,7 @@ public class TBFindTargetStrategy
       return this.FilterTargetWithHP(tbLogicAgentList1, num, false);
     // Any enemy type not handled above is a configuration error and gives null.
     BJDebug.LogError("skill findTarget Type config error");
-    return (System.Collections.Generic.List<TBLogicAgent>) null;
+    return null;
   }
 
   protected System.Collections.Generic.List<TBLogicAgent> FindEnemys(TBLogicAgent agent, FindTargetType findType)
@@ -427,7 +427,7 @@ public class TBFindTargetStrategy
 
   protected System.Collections.Generic.List<TBLogicAgent> FindTeamMates(TBLogicAgent agent, FindTargetType findType, int num)
   {
-    System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = (System.Collections.Generic.List<TBLogicAgent>) null;
+    System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = null;
     if (findType == FindTargetType.self)
     {
       tbLogicAgentList = new System.Collections.Generic.List<TBLogicAgent>();
@@ -532,7 +532,7 @@ public class TBFindTargetStrategy
 
   protected TBLogicAgent FilterTarget(System.Collections.Generic.List<TBLogicAgent> enemys, TBActionPlayer actionPlayer, int agentNature)
   {
-    TBLogicAgent tbLogicAgent1 = (TBLogicAgent) null;
+    TBLogicAgent tbLogicAgent1 = null;
     foreach (TBLogicAgent tbLogicAgent2 in enemys)
     {
       if (tbLogicAgent1 == null)
@@ -579,9 +579,9 @@ public class TBFindTargetStrategy
   protected System.Collections.Generic.List<TBLogicAgent> FilterTargetsWithRandom(System.Collections.Generic.List<TBLogicAgent> enemys, int num)
   {
     if (enemys.Count <= 0)
-      return (System.Collections.Generic.List<TBLogicAgent>) null;
+      return null;
     System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = new System.Collections.Generic.List<TBLogicAgent>();
-    TBLogicAgent target = (TBLogicAgent) null;
+    TBLogicAgent target = null;
     // All draws come from the battle's action player, so target choice follows the seeded battle
     // random stream. Extra or reordered calls here shift every later random result in the battle.
     TBActionPlayer actionPlayer = enemys[0].GetBattle().GetActionPlayer();
@@ -617,7 +617,7 @@ public class TBFindTargetStrategy
 
   protected TBLogicAgent FilterTargetWithHP(System.Collections.Generic.List<TBLogicAgent> list, bool isLossHp = false)
   {
-    TBLogicAgent tbLogicAgent1 = (TBLogicAgent) null;
+    TBLogicAgent tbLogicAgent1 = null;
     bool flag = false;
     foreach (TBLogicAgent tbLogicAgent2 in list)
     {
@@ -644,7 +644,7 @@ public class TBFindTargetStrategy
     if (list.Count <= num)
       return list;
     System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = new System.Collections.Generic.List<TBLogicAgent>();
-    TBLogicAgent target = (TBLogicAgent) null;
+    TBLogicAgent target = null;
     while (num > 0)
     {
       target = this.FilterTargetWithHP(list, isLossHp);

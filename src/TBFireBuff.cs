@@ -41,7 +41,7 @@ public class TBFireBuff : TBLogicBuff
         if (mValueType == ValueType.rate)
         {
             // In rate mode the halo total scales the value, then the base value is added.
-            damage = BattleParam.GetInt((double)value_ * battle_.GetBattleParam().GetRate(damage)) + value_;
+            damage = BattleParam.GetInt(value_ * battle_.GetBattleParam().GetRate(damage)) + value_;
         }
         else
         {

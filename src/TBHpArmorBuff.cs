@@ -57,11 +57,11 @@ public class TBHpArmorBuff : TBLogicBuff
         {
             if (mValueType == ValueType.hpRate)
             {
-                result = BattleParam.GetInt((double)mountAgent_.GetAttributeByType(AgentAttributeType.hp, false) * ((double)rate * 1.0 / 1000.0));
+                result = BattleParam.GetInt(mountAgent_.GetAttributeByType(AgentAttributeType.hp, false) * (rate * 1.0 / 1000.0));
             }
             else
             {
-                result = BattleParam.GetInt((double)mountAgent_.GetAttributeByType((AgentAttributeType)mValueType, true) * (double)rate * 1.0 / 1000.0);
+                result = BattleParam.GetInt(mountAgent_.GetAttributeByType((AgentAttributeType)mValueType, true) * (double)rate * 1.0 / 1000.0);
             }
         }
         return result;

@@ -56,7 +56,7 @@ public class TBHurtConverseCureBuff : TBLogicBuff
         }
         else
         {
-            cure += BattleParam.GetInt((double)mountAgent_.GetAttributeByType((AgentAttributeType)extraValueType, true) * ((double)extraValue * 1.0 / 1000.0));
+            cure += BattleParam.GetInt(mountAgent_.GetAttributeByType((AgentAttributeType)extraValueType, true) * (extraValue * 1.0 / 1000.0));
         }
         mountAgent_.DirectAddHp(cure);
         if (skillEvent != null)

@@ -107,7 +107,7 @@ public class TBLogicArtifactAgent : TBLogicAgent
     public TBSkillEvent DoAttack()
     {
         TBLogicSkill attackSkill = ChooseAttackSkill();
-        TBSkillEvent skillEvent = (TBSkillEvent)attackSkill.DoCast();
+        TBSkillEvent skillEvent = attackSkill.DoCast();
         // Chance-based attack skills cast by an artifact are flagged so they cannot set off a
         // follow-up on the event.
         if (attackSkill.GetSkillInfo().GetCastWay() == SkillCastWay.attack && skillEvent != null)

@@ -601,7 +601,7 @@ public class TBLogicBattle
         if (result > 0)
         {
             agent.AddAttackPrority();
-            agent = (TBLogicAgent) other;
+            agent = other;
         }
         else if (result == 0)
         {

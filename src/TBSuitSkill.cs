@@ -11,7 +11,7 @@ public class TBSuitSkill : TBLogicSkill
         suitData_ = skillInfo_.GetSkillValueData().Get("extraData");
         // A hero suit skill only converts; other types also wrap a normal skill built from the
         // same info and attach its event.
-        if((SkillType)skillInfo_.GetSkillType() != SkillType.hero)
+        if(skillInfo_.GetSkillType() != SkillType.hero)
         {
             normalSkill_ = TBLogicSkillFactory.GetInstance().CreateSkill(skillInfo, agent);
         }

@@ -45,7 +45,7 @@ public class UIComponent : MonoBehaviour
 
     public static UIComponent Create(GameObject preObj)
     {
-        GameObject go = GameObject.Instantiate(preObj) as GameObject;
+        GameObject go = GameObject.Instantiate(preObj);
         go.SetActive(true);
         UIComponent cpn = go.GetComponent<UIComponent>();
         return cpn;

@@ -66,19 +66,19 @@ public class UnitBoxController
 		UnityEngine.Vector3 vector = UnityEngine.Vector3.zero;
 		if (this.mRow % 2f != 0f)
 		{
-			vector += new UnityEngine.Vector3(0f, 0f, (float)(this.mConfig.GetRow() / 2));
+			vector += new UnityEngine.Vector3(0f, 0f, this.mConfig.GetRow() / 2);
 		}
 		else
 		{
-			vector += new UnityEngine.Vector3(0f, 0f, (float)this.mConfig.GetRow() / 2f - 0.5f);
+			vector += new UnityEngine.Vector3(0f, 0f, this.mConfig.GetRow() / 2f - 0.5f);
 		}
 		if (this.mCol % 2f != 0f)
 		{
-			vector += new UnityEngine.Vector3((float)(this.mConfig.GetCol() / 2), 0f, 0f);
+			vector += new UnityEngine.Vector3(this.mConfig.GetCol() / 2, 0f, 0f);
 		}
 		else
 		{
-			vector += new UnityEngine.Vector3((float)this.mConfig.GetCol() / 2f - 0.5f, 0f, 0f);
+			vector += new UnityEngine.Vector3(this.mConfig.GetCol() / 2f - 0.5f, 0f, 0f);
 		}
 		// The same offset is added to the drag box parent, collider and obstacle so all three stay
 		// lined up. It is added, not assigned, so this must run only once per object.

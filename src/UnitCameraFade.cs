@@ -41,14 +41,14 @@ public class UnitCameraFade : MonoBehaviour
 	{
 		// Only alpha counts here; GUI.color channels above 1 are treated as full white.
 		GUI.color = new Color(255f, 255f, 255f, this.alpha);
-		GUI.DrawTexture(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), this.mFadeTex);
+		GUI.DrawTexture(new Rect(0f, 0f, Screen.width, Screen.height), this.mFadeTex);
 	}
 
 	private void Update()
 	{
 		// Alpha moves by dir per second over 0.8 seconds, so a full fade takes 0.8 s. The clamp
 		// keeps it in 0..1.
-		this.alpha += (float)this.dir * Time.deltaTime / 0.8f;
+		this.alpha += dir * Time.deltaTime / 0.8f;
 		this.alpha = Mathf.Clamp01(this.alpha);
 	}
 

@@ -88,7 +88,7 @@ public class UnitNodePos : MonoBehaviour
 
     private void BuildNodeObj(GameObject parent, int id, float x, float z)
     {
-        GameObject go = (GameObject)GameObject.Instantiate(preTileNodeObj);
+        GameObject go = GameObject.Instantiate(preTileNodeObj);
         go.transform.parent = parent.transform;
         var tileNode = go.GetComponent<TileNode>();
         tileNode.idx = id;

@@ -24,7 +24,7 @@ public class WorldBossBattleSceneHandler
     {
         // start wrap;
         BaseBattleSceneHandler.Wrap(battleParam);
-        battleParam.Add("isVideo", (int)1);
+        battleParam.Add("isVideo", 1);
         JsonValue battleInfo = battleParam.Get("battleInfo");
         // Both checks are needed: Get may return null or a JSON null value.
         if (battleInfo == null || battleInfo.IsNull())

@@ -392,7 +392,7 @@ namespace Base
 
         public ActivityExtraInfo(JsonValue json)
         {
-            SocketNetCommand command = new SocketNetCommand((short)21816, Success);
+            SocketNetCommand command = new SocketNetCommand(21816, Success);
             command.SetIsBlock(false);
             SocketManager.GetInstance().Send(command);
             JsonValue levelRewaradschange = json.Get("levelRewardRecvStat");

@@ -36,7 +36,7 @@ namespace Base
 
         public static ArenaLuckyRankItemController Create(GameObject preObj, GameObject parent)
         {
-            GameObject go = GameObject.Instantiate(preObj) as GameObject;
+            GameObject go = GameObject.Instantiate(preObj);
             NGUIUtility.SetParent(go, parent);
             ArenaLuckyRankItemController ctrl = BaseBehavior.GetControllerObj<ArenaLuckyRankItemController>(go);
             return ctrl;

@@ -100,7 +100,7 @@ namespace Base
             sliderLab_.text = own + "/" + need;
             // Progress is own/need, e.g. 30 of 50 shards gives 0.6; a need of 0 gives a float
             // infinity or NaN rather than an exception.
-            stoneSlider_.value = (float)own / (float)need;
+            stoneSlider_.value = own / (float)need;
 
             // Summon and get buttons are exclusive: summon when shards suffice, otherwise a path
             // to obtain them.

@@ -287,12 +287,12 @@ namespace Base
                             mUpLab.text = LanguageManager.GetInstance().GetText("already_assist_tip");
                             // Label colours are RGB in 0..1; for example 50/255 ≈ 0.196 and
                             // 130/255 ≈ 0.51.
-                            mUpLab.color = new Color(0.16867469f, (float)50 / (float)255, (float)130 / (float)255);
+                            mUpLab.color = new Color(0.16867469f, 50 / (float)255, 130 / (float)255);
                         } else if (EmbattleManager.GetInstance().lineupArtifact == info_.uid)
                         {
                             mUpObj.GetComponent<UISprite>().spriteName = "common_yishangzhen";
                             mUpLab.text = LanguageManager.GetInstance().GetText("embattle_title_already_in_embattle");
-                            mUpLab.color = new Color((float)132 / (float)255, (float)50 / (float)255, (float)0 / (float)255);
+                            mUpLab.color = new Color(132 / (float)255, 50 / (float)255, 0 / (float)255);
                         }
                             
                     }

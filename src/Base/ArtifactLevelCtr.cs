@@ -206,7 +206,7 @@ namespace Base
                 int curExp = curInfo.exp - curLevel.needExp;
                 int nextExp = nextLevel.needExp - curLevel.needExp;
                 mExpLabel.text = curExp + "/" + nextExp;
-                mExpSlider.value = (float)curExp / (float)nextExp;
+                mExpSlider.value = curExp / (float)nextExp;
             }
         }
 

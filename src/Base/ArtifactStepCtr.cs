@@ -107,7 +107,7 @@ namespace Base
                 ArtifactConfig config = EidolonManager.GetInstance().GetArtifactConfigById(mInfo.id);
                 int mLvNeedExp = EidolonManager.GetInstance().GetArtifactStepConfig(config.id, mInfo.step + 1).needExp;
                 // Fraction toward the next rank, e.g. 320 of 500 exp sets the slider to 0.64.
-                mExpSlider.value = (float)mInfo.stepExp / (float)mLvNeedExp;
+                mExpSlider.value = mInfo.stepExp / (float)mLvNeedExp;
                 mExpValue.text = mInfo.stepExp + "/" + mLvNeedExp;
             }
             mStepLab.text = "Lv." + mInfo.step.ToString();

@@ -225,7 +225,7 @@ namespace Base
 			playEffectFun_ = playEffectFun;
 			info_ = info;
 			newType_ = propType;
-			SocketNetCommand cmd = new SocketNetCommand((short)25401, new NetDelegate(AwakeSuccess));
+			SocketNetCommand cmd = new SocketNetCommand(25401, new NetDelegate(AwakeSuccess));
 			cmd.AddField("battlePropType",(int)propType);
 			cmd.AddField("type", type);
 			// The companion id is added only when type is 2.

@@ -34,7 +34,7 @@ namespace Base
 
         public static BaseTeamUnit Create(GameObject parent, GameObject unit)
         {
-            GameObject obj = GameObject.Instantiate(unit) as GameObject;
+            GameObject obj = GameObject.Instantiate(unit);
 
             NGUIUtility.SetParent(obj, parent);
             obj.SetActive(true);

@@ -448,7 +448,7 @@ namespace Base
 			}
 			else
 			{
-				SocketNetCommand cmd = new SocketNetCommand((short) 29110, OnStartFish, StartFishFail);
+				SocketNetCommand cmd = new SocketNetCommand(29110, OnStartFish, StartFishFail);
 				cmd.AddField("sceneId", 1);
 				SocketManager.GetInstance().Send(cmd);
 			}

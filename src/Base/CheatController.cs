@@ -224,7 +224,7 @@ namespace Base
                 {
                     // Uses its own command id with an empty reply handler, bypassing the shared
                     // Request path and its callback.
-                    SocketNetCommand command = new SocketNetCommand(GuideManager.Instance, (short)20010, delegate(JsonValue json) { });
+                    SocketNetCommand command = new SocketNetCommand(GuideManager.Instance, 20010, delegate(JsonValue json) { });
                     command.AddField("guideId", index);
                     SocketManager.GetInstance().Send(command);
                 }
@@ -262,7 +262,7 @@ namespace Base
         {
             // The gift code is sent as entered; success and failure are reported by the two
             // handlers below.
-            SocketNetCommand netCommand = new SocketNetCommand((short)21810, SuccessConvert, FailConvert);
+            SocketNetCommand netCommand = new SocketNetCommand(21810, SuccessConvert, FailConvert);
             netCommand.AddField("code", code);
             SocketManager.GetInstance().Send(netCommand);
         }
@@ -469,7 +469,7 @@ namespace Base
         private void SyncData(JsonValue json)
         {
             // Requests fresh player data; the reply handler broadcasts its gameProfile.
-            SocketNetCommand netCommand = new SocketNetCommand((short)20002, SyncBasicOver);
+            SocketNetCommand netCommand = new SocketNetCommand(20002, SyncBasicOver);
             SocketManager.GetInstance().Send(netCommand);
 
         }
@@ -589,7 +589,7 @@ namespace Base
         private void Request(string command)
         {
             // All cheats share command id 40; the specific cheat is named in the "action" field.
-            SocketNetCommand netCommand = new SocketNetCommand((short)40, OnRequestSuccess, OnRquestFail);
+            SocketNetCommand netCommand = new SocketNetCommand(40, OnRequestSuccess, OnRquestFail);
             netCommand.AddField(COMMAND, command);
 
             //扩展

@@ -35,7 +35,7 @@ namespace Base
             // Request 21812 buys a daily VIP gift pack; the reply goes to BuyStoreItemSucceed or
             // BuyStoreItemFail.
             SocketNetCommand cmd = new SocketNetCommand(
-                    (short)21812, 
+                    21812, 
                     new SystemDelegate.NetDelegate(BuyStoreItemSucceed), 
                     new SystemDelegate.NetDelegate(BuyStoreItemFail));
             

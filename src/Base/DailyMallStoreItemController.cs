@@ -301,7 +301,7 @@ namespace Base
             }
             else
             {
-                itemNameLabel1.text = KnapsackManager.GetInstance().GetItemName((int)mStoreInfo.GetItems()[0].GetItemType());
+                itemNameLabel1.text = KnapsackManager.GetInstance().GetItemName(mStoreInfo.GetItems()[0].GetItemType());
                 return itemNameLabel1.text;
             }
         }
@@ -338,7 +338,7 @@ namespace Base
         {
             // Request 22504 with shopType 1 buys mBuyNum units of mall item id.
             SocketNetCommand cmd = new SocketNetCommand(
-                    (short)22504, 
+                    22504, 
                     new SystemDelegate.NetDelegate(BuyStoreItemSucceed), 
                     new SystemDelegate.NetDelegate(BuyStoreItemFail));
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());

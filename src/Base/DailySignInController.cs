@@ -170,7 +170,7 @@ namespace Base
 
             // This value is never read; the third milestone count is read again below as
             // thirdCountPoint.
-            float point = (float)SignInManager.GetInstance().GetSignInCountRewardConfig(
+            float point = SignInManager.GetInstance().GetSignInCountRewardConfig(
                 infoData_.GetMonth(), (int)ActiveScoreType.third).GetCount() / 1.0f;
 
             int fristCountPoint = SignInManager.GetInstance().GetSignInCountRewardConfig(

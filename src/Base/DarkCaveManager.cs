@@ -96,7 +96,7 @@ namespace Base
             {
                 yield break;
             }
-            json = (JsonValue)json.Get("root");
+            json = json.Get("root");
             for (int i = 0; i < json.GetLength(); i++)
             {
                 DarkCaveInfo info = new DarkCaveInfo();

@@ -86,7 +86,7 @@ namespace Base
         void OnGetReward(GameObject go)
         {
             // The request carries no fields; the server knows which rewards are pending.
-            SocketNetCommand command = new SocketNetCommand((short)29005, OnGetRewardSuccess, OnGetRewardFail);
+            SocketNetCommand command = new SocketNetCommand(29005, OnGetRewardSuccess, OnGetRewardFail);
             SocketManager.GetInstance().Send(command);
         }
 

@@ -78,7 +78,7 @@ namespace Base
         public static DarkCaveTowerController Create(GameObject preObj, GameObject parent,int darkCaveId,DarkCaveTowerDelegate callback)
         {
             // Init runs after parenting because positions read the parent's offset.
-            GameObject towerObj = GameObject.Instantiate(preObj) as GameObject;
+            GameObject towerObj = GameObject.Instantiate(preObj);
             NGUIUtility.SetParent(towerObj, parent);
             DarkCaveTowerController ctrl = BaseBehavior.GetControllerObj<DarkCaveTowerController>(towerObj);
             ctrl.Init(darkCaveId, parent,callback);

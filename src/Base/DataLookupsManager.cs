@@ -113,7 +113,7 @@ namespace Base
         /// </summary>
         public static BattleOfHonorItem Create(GameObject prefab, GameObject parent, BetInfo betInfo, int index, SystemDelegate.GoDelegate CallBack, bool IsLastSession, int betCost)
         {
-            GameObject go = Object.Instantiate(prefab) as GameObject;
+            GameObject go = Object.Instantiate(prefab);
             NGUIUtility.SetParent(go, parent);
             go.SetActive(true);
 
@@ -544,7 +544,7 @@ namespace Base
 
         public static BattleOfHonorRecordItem Create(GameObject prefab, GameObject parent, JsonValue json)
         {
-            GameObject go = Object.Instantiate(prefab) as GameObject;
+            GameObject go = Object.Instantiate(prefab);
             NGUIUtility.SetParent(go, parent);
             go.SetActive(true);
 
@@ -658,7 +658,7 @@ namespace Base
 
         public static BattleOfHonorRewardItem Create(GameObject prefab, GameObject parent, JsonValue json, bool isBet)
         {
-            GameObject go = Object.Instantiate(prefab) as GameObject;
+            GameObject go = Object.Instantiate(prefab);
             go.SetActive(true);
             NGUIUtility.SetParent(go, parent);
 

@@ -1005,7 +1005,7 @@ namespace Base
 
                     if (item.GetGroupId() == 7001)
                     {
-                        advanceSlider.value = (float)mNowBLL.OwnStoneNum() / (float)item.GetOffset();
+                        advanceSlider.value = mNowBLL.OwnStoneNum() / (float)item.GetOffset();
                         advanceSliderLab.text = mNowBLL.OwnStoneNum() + "/" + item.GetOffset();
 
                         mEidolonAdvanceConsumeNum.text = itemNumsText;

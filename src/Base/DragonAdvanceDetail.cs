@@ -252,7 +252,7 @@ namespace Base
 
             // Float division gives the slider fill, which is 0.6 for 30/50. If the needed count is
             // 0, the result is infinity or NaN, not a fraction.
-            stoneSlider.value = (float)mBLL.OwnStoneNum() / (float)mBLL.GetAdvNeedCostNum();
+            stoneSlider.value = mBLL.OwnStoneNum() / (float)mBLL.GetAdvNeedCostNum();
         }
 
 

@@ -442,7 +442,7 @@ namespace Base
         /// </summary>
         void SendTrainCommon(int trainNum)
         {
-            SocketNetCommand netCommand = new SocketNetCommand((Int16)25054, TrainCallBack, TrainCallBack);
+            SocketNetCommand netCommand = new SocketNetCommand(25054, TrainCallBack, TrainCallBack);
             netCommand.AddField("dragonId", mDragonId);
             netCommand.AddField("num", trainNum);
             SocketManager.GetInstance().Send(netCommand);
@@ -556,7 +556,7 @@ namespace Base
                 long exp = mBLL.GetDragonExp() - mNowLevConfig.GetExp();
                 long nextNeedExp = mNextLevConfig.GetExp() - mNowLevConfig.GetExp();
                 mTrainProgressLabel.text = exp + "/" + nextNeedExp;
-                mTrainProgressBar.value = (float)exp / (float)nextNeedExp;
+                mTrainProgressBar.value = exp / (float)nextNeedExp;
             }
         }
     }

@@ -68,7 +68,7 @@ namespace Base
                 // so it is never shown as a row.
                 GameObject go = NGUITools.AddChild(mRankParent, mRankItem);
                 // Rows are stacked downward 110 units apart: row 0 at y 0, row 2 at y -220.
-                go.transform.localPosition = new Vector3(0, (float)(-i * 110), 0);
+                go.transform.localPosition = new Vector3(0, -i * 110, 0);
                 go.SetActive(true);
                 OnInitItem(go, i);
             }

@@ -76,7 +76,7 @@ namespace Base
         /// </summary>
         public IEnumerator Init()
         {
-            MonitorManager.GetInstance().Add(this as IBaseManager);
+            MonitorManager.GetInstance().Add(this);
             LoadBuffConfig();
             yield return 1;
             LoadFightAwardConfig();
@@ -525,7 +525,7 @@ namespace Base
         /// </summary>
         public void Clear()
         {
-            MonitorManager.GetInstance().Remove(this as IBaseManager);
+            MonitorManager.GetInstance().Remove(this);
             EventNotificationCenter.GetInstance().RemoveListener<JsonValue>("fetch_player_info", LoadGrappleLogs);
             mLogsInfoList.Clear();
         }

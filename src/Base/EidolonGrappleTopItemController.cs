@@ -89,10 +89,10 @@ namespace Base
                     if (eidolonId > 0)
                     {
                         // Using >= means that on equal combat power, the later slot wins.
-                        if (jMemberInfo.Get(((int)eidolonId).ToString()).Get("battleCombat").GetInt() >= mHighBattleCom)
+                        if (jMemberInfo.Get(eidolonId.ToString()).Get("battleCombat").GetInt() >= mHighBattleCom)
                         {
-                            mHighBattleCom = jMemberInfo.Get(((int)eidolonId).ToString()).Get("battleCombat").GetInt();
-                            mPlayerId = jMemberInfo.Get(((int)eidolonId).ToString()).Get("icon").GetInt();
+                            mHighBattleCom = jMemberInfo.Get(eidolonId.ToString()).Get("battleCombat").GetInt();
+                            mPlayerId = jMemberInfo.Get(eidolonId.ToString()).Get("icon").GetInt();
                         }
                     }
                 }

@@ -165,7 +165,7 @@ namespace Base
          if(mMoveAction.itemSize!=0)
          {
             // Current row from scroll offset: y 250 with itemSize 100 gives row 3.
-            curItemNum=(int)(((Component)mMoveAction).transform.localPosition.y/mMoveAction.itemSize)+1;
+            curItemNum=(int)(mMoveAction.transform.localPosition.y/mMoveAction.itemSize)+1;
 
          }
          int realNum=curItemNum+pageItemCount;

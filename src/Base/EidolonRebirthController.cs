@@ -571,7 +571,7 @@ namespace Base
                 {
                     yield break;
                 }
-                var go = GameObject.Instantiate(mPreItem) as GameObject;
+                var go = GameObject.Instantiate(mPreItem);
                 NGUIUtility.SetParent(go, mBaseMatGrid);
                 KnapsackItemController itemController = BaseBehavior.GetControllerObj<KnapsackItemController>(go);
                 itemController.Refresh(mItemDatas[i], false, false);
@@ -604,7 +604,7 @@ namespace Base
                     yield break;
                 }
 
-                var go = GameObject.Instantiate(mPreItem) as GameObject;
+                var go = GameObject.Instantiate(mPreItem);
                 NGUIUtility.SetParent(go, mRuneMatGrid);
                 KnapsackItemController itemController = BaseBehavior.GetControllerObj<KnapsackItemController>(go);
                 itemController.Refresh(mItemDatas[i], false, false);

@@ -175,7 +175,7 @@ namespace Base
             if (connectId != 0)
             {
                 RefreshItem(enemyInfo.Get("connectId").GetInt(), enemyInfo.Get("level").GetInt(), enemyInfo.Get("star").GetInt(), enemyInfo.Get("nature").GetInt()
-                    , (float)enemyInfo.Get("hp").GetInt() / (float)enemyInfo.Get("maxHp").GetInt());
+                    , enemyInfo.Get("hp").GetInt() / (float)enemyInfo.Get("maxHp").GetInt());
             }
             else
             {

@@ -227,7 +227,7 @@ namespace Base
 					int heroId = heroInfoJo.Get("charactorId").GetInt();
 					// Stored as a fraction of max health, e.g. hp 300 of maxHp 1200 gives 0.25. A
 					// maxHp of 0 in the reply would give NaN or infinity under float division.
-					float hp = (float)heroInfoJo.Get("hp").GetInt()/(float)heroInfoJo.Get("maxHp").GetInt();
+					float hp = heroInfoJo.Get("hp").GetInt()/(float)heroInfoJo.Get("maxHp").GetInt();
 					GuildManager.GetInstance().playerHpRemain[heroId] = hp;
 				}
 				
@@ -272,7 +272,7 @@ namespace Base
 		{
 			GameObject embattleobj = AssetBundleLoad.Instance.LoadObject<GameObject>(SI_3D_EMBATTLE_PATH,".prefab");
 			
-			modelObject = UnityEngine.Object.Instantiate(embattleobj) as GameObject;
+			modelObject = UnityEngine.Object.Instantiate(embattleobj);
 			
 			GameObject ownObj = null;
 			
@@ -392,7 +392,7 @@ namespace Base
 			{
 				cmd = NetProtocol.ON_GUILD_POINT_RECOVER_LINEUP;
 			}
-			SocketNetCommand command = new SocketNetCommand((MonoBehaviour)mBehavior,cmd, SuccessChangeBattleVal);
+			SocketNetCommand command = new SocketNetCommand(mBehavior,cmd, SuccessChangeBattleVal);
 			command.AddField("team",GetTeamJson());
 			SocketManager.GetInstance().Send(command);
 		}

@@ -74,7 +74,7 @@ namespace Base{
 
         private void InitModel(){
             for(int i = 0; i < 4; i++){
-                jiantou[i] = (UISprite)mBehavior.GetSprite("jiantou" + i);
+                jiantou[i] = mBehavior.GetSprite("jiantou" + i);
             }
             mIconView = mBehavior.GetCtrl("IconBox").GetComponent<KnapsackIconView>();
             mIconView1 = mBehavior.GetCtrl("IconBox1").GetComponent<KnapsackIconView>();

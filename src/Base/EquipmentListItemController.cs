@@ -157,7 +157,7 @@ namespace Base
 
 				// Truncates the icon position to whole units on both axes, e.g. (12.6, -40.3)
 				// becomes (12, -40).
-				mEquipKnapsack.transform.localPosition = new Vector3 ((int)mEquipKnapsack.transform.localPosition.x, (float)((int)mEquipKnapsack.transform.localPosition.y), 0);
+				mEquipKnapsack.transform.localPosition = new Vector3 ((int)mEquipKnapsack.transform.localPosition.x, (int)mEquipKnapsack.transform.localPosition.y, 0);
 				
 				KnapsackIconView knapsackIcon = mEquipKnapsack.GetComponentInChildren<KnapsackIconView>();
 				if(knapsackIcon != null)

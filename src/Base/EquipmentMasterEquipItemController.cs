@@ -70,7 +70,7 @@ namespace Base
 			GameObject box = KnapsackItemController.Create(mItem, mBehavior.gameObject, item, false, false);
 			// Places the icon at the slot position truncated to whole units, e.g. (30.7, 5.2)
 			// becomes (30, 5).
-			box.transform.localPosition = new Vector3((int)(mItem.transform.localPosition.x), (float)((int)mItem.transform.localPosition.y), 0);
+			box.transform.localPosition = new Vector3((int)(mItem.transform.localPosition.x), (int)mItem.transform.localPosition.y, 0);
 			mKnapsackStarLab = box.transform.Find ("knapsack_equip_star_lab").gameObject.GetComponent<UILabel> ();
 			mKnaCtr = BaseBehavior.GetControllerObj<KnapsackItemController>(box);
 			mKnaCtr.RefreshEquipmentStar (equipInfo.GetStar (), "xx|");
@@ -181,7 +181,7 @@ namespace Base
 		{
 			mSliderSpr.spriteName = "jingdu_jinglian";
 			mKnapsackStarLab.pivot = UIWidget.Pivot.Left;
-			mKnapsackStarLab.gameObject.transform.localPosition = new Vector3((float)220,(float)61,0);
+			mKnapsackStarLab.gameObject.transform.localPosition = new Vector3(220,61,0);
 			mLevelLab.text = string.Empty;
 			// Star progress is capped the same way, e.g. 3 stars toward 4 shows 3/4 and 0.75.
 			int star = (mEquipInfo.GetStar() < mStarStep) ? mEquipInfo.GetStar() : mStarStep;
@@ -193,7 +193,7 @@ namespace Base
 		{
 			mSliderSpr.spriteName = "jingdu_fumo";
 			mKnapsackStarLab.pivot = UIWidget.Pivot.Right;
-			mKnapsackStarLab.gameObject.transform.localPosition = new Vector3((float)67,(float)-44,0);
+			mKnapsackStarLab.gameObject.transform.localPosition = new Vector3(67,-44,0);
 			mLevelLab.text = "Lv."+mEquipInfo.GetEnchantLv();
 			int enchant = (mEquipInfo.GetEnchantLv() < mEnchant) ? mEquipInfo.GetEnchantLv() : mEnchant;
 			mRateLab.text = enchant+"/"+mEnchant;

@@ -122,7 +122,7 @@ namespace Base
 			
 		public void SetPosition(int x, int y)
 		{
-			mBehavior.gameObject.transform.localPosition = new Vector3((float)x, (float)y, 0);
+			mBehavior.gameObject.transform.localPosition = new Vector3(x, y, 0);
 		}
 	}
 

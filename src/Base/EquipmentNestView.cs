@@ -225,7 +225,7 @@ namespace Base
 
 		void SetNotif(bool isNotif)
 		{
-			var sn = mBehavior.GetCtrl("CanAdvNotifSprite") as GameObject;
+			var sn = mBehavior.GetCtrl("CanAdvNotifSprite");
 			if (sn != null)
 			{
 				sn.SetActive(isNotif);

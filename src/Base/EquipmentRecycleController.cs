@@ -294,7 +294,7 @@ namespace Base{
 		{
 			mPreItem.SetActive(true);
 			for( int i = 0 ; i < list.Count ; i++ ){
-				GameObject obj = UnityEngine.GameObject.Instantiate(mPreItem) as GameObject;
+				GameObject obj = UnityEngine.GameObject.Instantiate(mPreItem);
 				NGUIUtility.SetParent(obj,mBaseMatGrid);
 				KnapsackItemController ctrl = BaseBehavior.GetControllerObj<KnapsackItemController>(obj);
 				ctrl.Refresh(list[i],false,false);

@@ -51,8 +51,8 @@ namespace Base
         /// </summary>
         private Vector3 ConvertWidgetToScale(int width, int height)
         {
-            float num = (float)width * 1f / CONVERT_RATE;
-            float num2 = (float)height * 1f / CONVERT_RATE;
+            float num = width * 1f / CONVERT_RATE;
+            float num2 = height * 1f / CONVERT_RATE;
             return new Vector3(num, num2, num2);
         }
     }

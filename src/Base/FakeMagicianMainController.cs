@@ -93,7 +93,7 @@ public class FakeMagicianMainController {
     public void Refresh()
     {
         mMagicValueDesc.text = (mCurMp.ToString() + "/" + mFakeMagicianConfig.magicianMaxMp.ToString());
-        mMagicValueBar.value = (float)mCurMp / (float)mFakeMagicianConfig.magicianMaxMp;
+        mMagicValueBar.value = mCurMp / (float)mFakeMagicianConfig.magicianMaxMp;
     }
 
     private string GetMagicicanWelcomeTalk()

@@ -99,7 +99,7 @@ namespace Base
 
         void FailExchange(JsonValue json)
         { 
-             int sc = (int)json.Get("sc").GetInt();
+             int sc = json.Get("sc").GetInt();
            
             // The server code 2801 means the limit is reached; the local count is set to the limit
             // so the button and remaining label agree with the server even if the count was
@@ -151,7 +151,7 @@ namespace Base
             // blank.
             if (mData.reward.GetItems().Count > 0)
             {
-                var rewardItemGo = UnityEngine.GameObject.Instantiate(mPreItem) as UnityEngine.GameObject;
+                var rewardItemGo = UnityEngine.GameObject.Instantiate(mPreItem);
                 NGUIUtility.SetParent(rewardItemGo, mRewardPos);
                 var rewardItem = BaseBehavior.GetControllerObj<KnapsackItemController>(rewardItemGo);
                 rewardItem.Refresh(mData.reward.GetItems()[0], false, false);
@@ -159,7 +159,7 @@ namespace Base
 			
             if (mData.reward.GetCostItems().Count > 0)
             {
-                var rewardItemGo = UnityEngine.GameObject.Instantiate(mPreItem) as UnityEngine.GameObject;
+                var rewardItemGo = UnityEngine.GameObject.Instantiate(mPreItem);
                 NGUIUtility.SetParent(rewardItemGo, mCostPos);
                 var rewardItem = BaseBehavior.GetControllerObj<KnapsackItemController>(rewardItemGo);
                 rewardItem.Refresh(mData.reward.GetCostItems()[0], false, false);

@@ -82,7 +82,7 @@ namespace Base
 
             foreach (var data in mFestivalExchangeData)
             {
-                var go = UnityEngine.GameObject.Instantiate(mPreItem) as UnityEngine.GameObject;
+                var go = UnityEngine.GameObject.Instantiate(mPreItem);
                 var item = FestivalExchangeItemController.Create(this, data, go, mListGrid);
                 mItems.Add(item);
             }
@@ -97,7 +97,7 @@ namespace Base
         {
             // The end time and GetCurrentTime are compared as whole seconds, so both are taken to
             // use the same time base.
-            mEndTime = (long)ActivityDataManager.instance.mFestivalEndTime;
+            mEndTime = ActivityDataManager.instance.mFestivalEndTime;
             // The timer is attached to this panel's game object, so it lives only as long as the
             // panel.
             Timer.Create(mBehavior.gameObject, RefreshTime).StartTimer();

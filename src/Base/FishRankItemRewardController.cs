@@ -56,7 +56,7 @@ namespace Base
             mPreRewardItem.SetActive(true);
             for (int i = 0; i < rewardList_.Count; i++)
             {
-                var rewardItemGo = UnityEngine.GameObject.Instantiate(mPreRewardItem) as UnityEngine.GameObject;
+                var rewardItemGo = UnityEngine.GameObject.Instantiate(mPreRewardItem);
                 // Each reward clone is named by its index so UIGrid, which can sort children by
                 // name, keeps the list order.
                 rewardItemGo.name = i.ToString();

@@ -583,7 +583,7 @@ namespace Base
         {
             FriendInfo newInfo = mData.ToFriendInfo();
             newInfo.isFriend = parent.IsFriend(mData.gpId);
-            FriendInfoPanelController.Create(newInfo, (FriendItemController)null, this);
+            FriendInfoPanelController.Create(newInfo, null, this);
         }
         /// <summary>
         /// 点击了发送消息

@@ -186,7 +186,7 @@ namespace Base
         /// </summary>
         public void RefreshNetInit()
         {
-            SocketNetCommand cmd = new SocketNetCommand(mBehaivor, (short)NetProtocol.ON_LOAD_FRIEND_INFO, LoadFriendInfo);
+            SocketNetCommand cmd = new SocketNetCommand(mBehaivor, NetProtocol.ON_LOAD_FRIEND_INFO, LoadFriendInfo);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             SocketManager.GetInstance().Send(cmd);
         }

@@ -74,7 +74,7 @@ namespace Base
         /// </summary>
         public void RefreshRecommendList(GameObject noUse)
         {
-            SocketNetCommand cmd = new SocketNetCommand(mBehavior, (short)NetProtocol.ON_LOAD_PUSH_FRIEND_LIST, OnGetRecommendFriends);
+            SocketNetCommand cmd = new SocketNetCommand(mBehavior, NetProtocol.ON_LOAD_PUSH_FRIEND_LIST, OnGetRecommendFriends);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             SocketManager.GetInstance().Send(cmd);
         }
@@ -92,7 +92,7 @@ namespace Base
             {
                 return;
             }
-            SocketNetCommand cmd = new SocketNetCommand(mBehavior, (short)NetProtocol.ON_SEARCH_FRIEND_BYNAME, OnSearchFriendMsg, OnSearchFail);
+            SocketNetCommand cmd = new SocketNetCommand(mBehavior, NetProtocol.ON_SEARCH_FRIEND_BYNAME, OnSearchFriendMsg, OnSearchFail);
             cmd.AddField("name", inputStr.text);
             // The result count is capped at the friend limit.
             cmd.AddField("topN", FriendManager.GetInstance().GetFriendMaxCount());

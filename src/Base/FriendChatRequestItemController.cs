@@ -102,7 +102,7 @@ namespace Base
                 return;
             }
             // The server takes an array of ids even when accepting one request.
-            SocketNetCommand cmd = new SocketNetCommand((short)NetProtocol.ON_AGREE_FRIEND_REQUEST, OnAgreeSuccess, OnAgreeFail);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_AGREE_FRIEND_REQUEST, OnAgreeSuccess, OnAgreeFail);
             JsonValue array = JsonValue.Array();
             array.Add(friendInfo_.uid);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
@@ -112,7 +112,7 @@ namespace Base
 
         public void OnRefuse(GameObject go)
         {
-            SocketNetCommand cmd = new SocketNetCommand((short)NetProtocol.ON_REFUSE_FRIEND_REQUEST, OnRefuseSuccess);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_REFUSE_FRIEND_REQUEST, OnRefuseSuccess);
             JsonValue array = JsonValue.Array();
             array.Add(friendInfo_.uid);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());

@@ -194,7 +194,7 @@ namespace Base
         {
             // Asks the server for the target's attack team; the reply builds the team view under
             // teamInfoPos.
-            SocketNetCommand teamInfoNetCmd = new SocketNetCommand((short)NetProtocol.ON_GET_TARGET_EMBATTLEINFO_REQUEST, OnGetInfoSuccess);
+            SocketNetCommand teamInfoNetCmd = new SocketNetCommand(NetProtocol.ON_GET_TARGET_EMBATTLEINFO_REQUEST, OnGetInfoSuccess);
             teamInfoNetCmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             teamInfoNetCmd.AddField("targetGpId", mGpid);
             teamInfoNetCmd.AddField("teamKey", "attackTeam");
@@ -261,7 +261,7 @@ namespace Base
 
         void ToFightWithFriend()
         {
-            SocketNetCommand send = new SocketNetCommand((short)NetProtocol.ON_FRIENDSPLAY_BATTLE, SuccessFriendsPlay);
+            SocketNetCommand send = new SocketNetCommand(NetProtocol.ON_FRIENDSPLAY_BATTLE, SuccessFriendsPlay);
             send.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             send.AddField("friendGpId", mInfo.uid.ToString());
             SocketManager.GetInstance().Send(send);
@@ -385,7 +385,7 @@ namespace Base
             }
             else
             {
-                SocketNetCommand cmd = new SocketNetCommand((short)NetProtocol.ON_DELETE_FRIEND_RELATION, OnGetDeleteFriendMsg);
+                SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_DELETE_FRIEND_RELATION, OnGetDeleteFriendMsg);
                 cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
                 cmd.AddField("id", mGpid);
                 SocketManager.GetInstance().Send(cmd);

@@ -113,7 +113,7 @@ namespace Base
             // only the "full" tip is shown.
             if (FriendManager.GetInstance().GetRecePpNum() <= 30)
             {
-                SocketNetCommand cmd = new SocketNetCommand((short)NetProtocol.ON_FRIEND_VITALITY_GET,SuccessGet);
+                SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_FRIEND_VITALITY_GET,SuccessGet);
                 cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
                 cmd.AddField("friendGpId", GetFriendItemUid());
                 SocketManager.GetInstance().Send(cmd);
@@ -144,7 +144,7 @@ namespace Base
 
         public void OnSendV(GameObject obj)
         {
-            SocketNetCommand cmd = new SocketNetCommand((short)NetProtocol.ON_FRIEND_VITALITY_SEND, SuccessSend);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_FRIEND_VITALITY_SEND, SuccessSend);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             cmd.AddField("friendGpId", GetFriendItemUid());
             SocketManager.GetInstance().Send(cmd);
@@ -173,7 +173,7 @@ namespace Base
 
         public void SendDeleteFriend()
         {
-            SocketNetCommand cmd = new SocketNetCommand((short)NetProtocol.ON_DELETE_FRIEND_RELATION, OnGetDeleteFriendMsg);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_DELETE_FRIEND_RELATION, OnGetDeleteFriendMsg);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             cmd.AddField("id", friendInfo_.uid);
             SocketManager.GetInstance().Send(cmd);

@@ -196,7 +196,7 @@ namespace Base
             {
                 mLimitLevel = int.Parse(mLevelInterLab.text);
             }
-            SocketNetCommand cmd = new SocketNetCommand((short)NetProtocol.ON_ADD_FRIEND_LIMIT, ConfirmSuffect);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_ADD_FRIEND_LIMIT, ConfirmSuffect);
             cmd.AddField("type", mLimitType);
             cmd.AddField("combat", mLimitLevel);
             SocketManager.GetInstance().Send(cmd);

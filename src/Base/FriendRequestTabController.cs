@@ -71,7 +71,7 @@ namespace Base
             List<FriendInfo> friendRequestList = FriendManager.GetInstance().GetRequestFriendList();
             foreach (FriendInfo info in friendRequestList)
             {
-                GameObject friendObj = UnityEngine.GameObject.Instantiate(preFriendItem) as GameObject;
+                GameObject friendObj = UnityEngine.GameObject.Instantiate(preFriendItem);
                 friendObj.transform.parent = container.gameObject.transform;
                 friendObj.transform.localScale = Vector3.one;
                 friendObj.SetActive(true);

@@ -197,7 +197,7 @@ namespace Base
 			{
 				KnapsackItem costItem = new KnapsackItem();
 				costItem.SetItemType(mCurrencyType);
-				costItem.SetOffset((int)GetResultValue());
+				costItem.SetOffset(GetResultValue());
 				CostItemsDialogController.Create(
 					mStoreInfo.GetItems(),
 					costItem,
@@ -221,7 +221,7 @@ namespace Base
 		protected virtual void SendBuyStoreItemRequest()
 		{
 			SocketNetCommand request = new SocketNetCommand(
-				(short)21807,
+				21807,
 				new SystemDelegate.NetDelegate(BuyStoreItemSucceed),
 				new SystemDelegate.NetDelegate(BuyStoreItemFail)
 				);

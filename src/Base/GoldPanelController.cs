@@ -83,7 +83,7 @@ namespace Base
          mRateSeconds = GlobalConfig.GetInstance().GetGoldParam().goldMineUnitSeconds;
          // Coins per second, e.g. rate 3600 over 3600 unit seconds gives 1 per second.
          // goldMineUnitSeconds must not be zero.
-         mUnitSecondProduction = (float)mRate / (float)mRateSeconds;
+         mUnitSecondProduction = mRate / mRateSeconds;
       }
 
       private void RefreshCurNum()
@@ -91,7 +91,7 @@ namespace Base
          // Count from the snapshot: init 100, 1/s, 50 s since it was taken gives 150, capped at
          // maxNumValue_.
          long gap = GameManager.GetInstance().GetCurrentTime() - mStartTime;
-         float diff = mUnitSecondProduction * ((float)gap * 1f);
+         float diff = mUnitSecondProduction * (gap * 1f);
          mCurNum = mInitNum + diff;
          if (mCurNum >= maxNumValue_)
          {

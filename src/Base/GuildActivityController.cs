@@ -165,7 +165,7 @@ namespace Base
         private void SendGetGuildBossInfo()
         {
             SocketNetCommand command = new SocketNetCommand(mBehavior,
-                                                                (Int16)NetProtocol.ON_GUILD_GET_GUILDBOSS_INFO,
+                                                                NetProtocol.ON_GUILD_GET_GUILDBOSS_INFO,
                                                                  GetGuildBossInfo,
                                                                  GetGuildBossInfoFail);
             SocketManager.GetInstance().Send(command);
@@ -251,7 +251,7 @@ namespace Base
         private void SendOpenGuildBossCommand()
         {
             SocketNetCommand command = new SocketNetCommand(mBehavior,
-                                                                (Int16)NetProtocol.ON_GUILD_OPEN_GUILDBOSS_ACTIVITY,
+                                                                NetProtocol.ON_GUILD_OPEN_GUILDBOSS_ACTIVITY,
                                                                  OpenGuildBossCommand,
                                                                  OpenGuildBossCommandFail);
             SocketManager.GetInstance().Send(command);
@@ -322,7 +322,7 @@ namespace Base
         private void SendGuildBossFightCommand()
         {
             SocketNetCommand command = new SocketNetCommand(mBehavior,
-                                                                (Int16)NetProtocol.ON_GUILD_BOSS_FIGHT,
+                                                                NetProtocol.ON_GUILD_BOSS_FIGHT,
                                                                  GuildBossFightCommand,
                                                                  GuildBossFightCommandFail);
             SocketManager.GetInstance().Send(command);

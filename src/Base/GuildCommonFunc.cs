@@ -84,7 +84,7 @@ namespace Base
             if (time < 60)
             {
 		        key = GuildLanguageString.GetInstance().guild_second_ago;
-                value = (int)time;
+                value = time;
             }
             else if (time <= 3600)
             {

@@ -37,7 +37,7 @@ namespace Base
 
         public static GuildConfirmController Creat(string str)
         {
-            GameObject obj = (GameObject)AssetBundleLoad.Instance.CreateGameObject("GuildConfirmPanel");
+            GameObject obj = AssetBundleLoad.Instance.CreateGameObject("GuildConfirmPanel");
             GuildConfirmController controller = BaseBehavior.GetControllerObj<GuildConfirmController>(obj);
             controller.Init(str);
             return controller;

@@ -257,7 +257,7 @@ namespace Base
 
 			noticeInput = behavior_.GetUIInput("guild_notice_input");
 
-			exitBtn = (GameObject)behavior_.GetCtrl("guild_close_btn");
+			exitBtn = behavior_.GetCtrl("guild_close_btn");
 
 			canInputSprite = behavior_.GetCtrl("guild_input_sprite");
 

@@ -113,7 +113,7 @@ namespace Base
             // duplicates them.
             for (int i = 0; i < mCount; i++)
             {
-                GameObject obj = GameObject.Instantiate(GuildLandOccupyRecordItem) as GameObject;
+                GameObject obj = GameObject.Instantiate(GuildLandOccupyRecordItem);
                 NGUIUtility.SetParent(obj, RecordGrid);
                 obj.SetActive(true);
                 OnInitItem(obj, i);

@@ -887,7 +887,7 @@ namespace Base
 			mFullyOccupied.SetActive(false);
 			mTheFreezing.SetActive(true);
 			mOccupationProgress.SetActive(false);
-			long tTime = (long)mOccupyOpenTime;
+			long tTime = mOccupyOpenTime;
 			BJDebug.LogCG("tTime = " + tTime);
 			mBehavior.StartCoroutine(RefreshTime(tTime));
 			mGuildCoolingBattleBtn.SetActive(true);
@@ -904,7 +904,7 @@ namespace Base
 			mTheFreezing.SetActive(false);
 			mOccupationProgress.SetActive(true);
 			long surplusTime = long.Parse(( GlobalConfig.GetInstance().GetGameIntByKey("fullyOccupyTimeMinSpan", 0) * 60 ).ToString());
-			long tTime = (long)mOccupyTime + surplusTime;
+			long tTime = mOccupyTime + surplusTime;
 			
 			BJDebug.LogCG("tTime = " + tTime);
 			InitTimeTick();
@@ -1331,7 +1331,7 @@ namespace Base
 		{
 			// Counts down one hour from occupyTime and clamps at 0. For example, occupyTime 1000
 			// and now 2000 give 2600 s. The timer stops at 0.
-			leftTime = (long)mOccupyTime + (1 * 60 * 60) - GameManager.GetInstance().GetCurrentTime();
+			leftTime = mOccupyTime + (1 * 60 * 60) - GameManager.GetInstance().GetCurrentTime();
 			
 			if (leftTime < 0)
 			{

@@ -186,7 +186,7 @@ namespace Base
 
         private void SendGetLickDemonInfo()
         {
-            SocketNetCommand netCommand = new SocketNetCommand(mBehavior, (short)23329, GetLockDemonInfo, GetLockDemonInfoFail);
+            SocketNetCommand netCommand = new SocketNetCommand(mBehavior, 23329, GetLockDemonInfo, GetLockDemonInfoFail);
             SocketManager.GetInstance().Send(netCommand);
         }
         private void GetLockDemonInfo(JsonValue jsonValue)
@@ -201,7 +201,7 @@ namespace Base
 
         private void SendJoinLickDemon()
         {
-            SocketNetCommand netCommand = new SocketNetCommand(mBehavior, (short)23330, JoinLockDemon, JoinLockDemonFail);
+            SocketNetCommand netCommand = new SocketNetCommand(mBehavior, 23330, JoinLockDemon, JoinLockDemonFail);
             SocketManager.GetInstance().Send(netCommand);
         }
         private void JoinLockDemon(JsonValue jsonValue)
@@ -216,7 +216,7 @@ namespace Base
 
         private void SendCallMemberCommand()
         {
-            SocketNetCommand netCommand = new SocketNetCommand(mBehavior, (short)23331, CallMember, CallMemberFail);
+            SocketNetCommand netCommand = new SocketNetCommand(mBehavior, 23331, CallMember, CallMemberFail);
             SocketManager.GetInstance().Send(netCommand);
         }
         private void CallMember(JsonValue jsonValue)

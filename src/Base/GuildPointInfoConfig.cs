@@ -322,7 +322,7 @@ namespace Base
 
 			// The elapsed time is converted to whole units first. For example, 150 s with unit 60
 			// and rate 3 gives 2*3 = 6 added.
-			long product = mProduct + (long)((int)GameManager.GetInstance().GetCurrentTime()  - mProductBeginTime) 
+			long product = mProduct + ((int)GameManager.GetInstance().GetCurrentTime()  - mProductBeginTime) 
 					/ (long)mResourceUnitTime * mResourceRate;
 			// A negative result, as from a clock behind the start time, is also set to the
 			// maximum.
@@ -560,7 +560,7 @@ namespace Base
 		//获取资源进度条
 		public float GetResourseProgress()
 		{
-			return (float)ProductResource() / (float)mResourceGainMaxNum;
+			return ProductResource() / (float)mResourceGainMaxNum;
 		}
 		//获取保护时间剩余
 		public int GetProtectTime()

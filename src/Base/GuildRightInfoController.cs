@@ -113,7 +113,7 @@ public class GuildRightInfoController
 	/// </summary>
 	void KickOutGuild()
 	{
-		SocketNetCommand command = new SocketNetCommand(behavior_, (short)23310,
+		SocketNetCommand command = new SocketNetCommand(behavior_, 23310,
 			OnKickOutGuild, OnKickOutGuildFail);
 		command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
 		command.AddField("sGpId", memberInfo_.GetId());

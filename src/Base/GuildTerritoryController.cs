@@ -78,7 +78,7 @@ namespace Base
 
         private void OnRequestInfo()
         {
-            SocketNetCommand socketNetCommand = new SocketNetCommand((short)(NetProtocol.ON_GET_GUILD_SHADOW_INFO), OnRequestSuccess, OnRequestFail);
+            SocketNetCommand socketNetCommand = new SocketNetCommand(NetProtocol.ON_GET_GUILD_SHADOW_INFO, OnRequestSuccess, OnRequestFail);
             SocketManager.GetInstance().Send(socketNetCommand);
         }
         /// <summary>

@@ -123,7 +123,7 @@ namespace Base {
 			{
 				GetMasterValue(mRoleId);
 				GetHeroinfo();
-				SocketNetCommand command = new SocketNetCommand(HeroManager.GetInstance(), (short)25012, SuccessAutoPutOn);
+				SocketNetCommand command = new SocketNetCommand(HeroManager.GetInstance(), 25012, SuccessAutoPutOn);
 				command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
 				command.AddField("charactorId", mRoleId);
 				command.AddField("ids", mEquipArray);
@@ -138,7 +138,7 @@ namespace Base {
 			{
 				GetMasterValue(mRoleId);
 				GetHeroinfo();
-				SocketNetCommand command = new SocketNetCommand((short)29802, new SystemDelegate.NetDelegate(SuccessAutoPutOn));
+				SocketNetCommand command = new SocketNetCommand(29802, new SystemDelegate.NetDelegate(SuccessAutoPutOn));
 				command.AddField("ids", mEquipArray);
 				command.AddField("charactorId", mRoleId);
 				SocketManager.GetInstance().Send(command);
@@ -238,7 +238,7 @@ namespace Base {
 			{
 				HeroEquipmentInfo equip = HeroManager.GetInstance().GetHeroInfoById(mInfoId);
 				
-				SocketNetCommand command = new SocketNetCommand( HeroManager.GetInstance(), (short)25001, SuccessPutOn);
+				SocketNetCommand command = new SocketNetCommand( HeroManager.GetInstance(), 25001, SuccessPutOn);
 				command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
 				command.AddField("charactorId", mRoleId);
 				command.AddField("fromCharactorId", HeroManager.GetInstance().FindRoleByEquip (equip.GetId()));
@@ -251,7 +251,7 @@ namespace Base {
 
 				JsonValue ids = JsonValue.Array();
 				ids.Add(medal.GetId());
-				SocketNetCommand command = new SocketNetCommand((short)29802, new SystemDelegate.NetDelegate(SuccessPutOn));
+				SocketNetCommand command = new SocketNetCommand(29802, new SystemDelegate.NetDelegate(SuccessPutOn));
 				command.AddField("ids", ids);
 				command.AddField("charactorId", mRoleId);
 				SocketManager.GetInstance().Send(command);
@@ -331,7 +331,7 @@ namespace Base {
 					return;
 				}
 
-				SocketNetCommand command = new SocketNetCommand(HeroManager.GetInstance(), (short)25002, SuccessGetOff);
+				SocketNetCommand command = new SocketNetCommand(HeroManager.GetInstance(), 25002, SuccessGetOff);
 				command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
 				command.AddField("category", equip.GetEquipmentCategroyInt());
 				command.AddField("charactorId", mRoleId);
@@ -345,7 +345,7 @@ namespace Base {
 				{
 					return;
 				}
-				SocketNetCommand command = new SocketNetCommand(HeroManager.GetInstance(), (short)29803, SuccessGetOff);
+				SocketNetCommand command = new SocketNetCommand(HeroManager.GetInstance(), 29803, SuccessGetOff);
 				command.AddField("category", medal.GetCategroyInt());
 				command.AddField("charactorId", mRoleId);
 				SocketManager.GetInstance().Send(command);

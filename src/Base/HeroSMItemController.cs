@@ -44,7 +44,7 @@ namespace Base
             mEquipStepLabel.text = (mEquiInfo.GetStep()) + "/" + targetStep;
             // Slider value is the step ratio, e.g. 3/5 gives 0.6; a target of 0 would give
             // infinity or NaN.
-            mStepSlider.value =  (float)(mEquiInfo.GetStep()) / (float)targetStep;
+            mStepSlider.value = mEquiInfo.GetStep() / (float)targetStep;
             mEquitItemContr.Refresh( mEquiInfo.GetEquipmentConfig().GetCategory() );
             mBehaviour.gameObject.SetActive( true );
         }

@@ -167,7 +167,7 @@ namespace Base
         /// </summary>
         public void ReplaceEidolonInfo(EidolonInfo newInfo)
         {
-            info_ = newInfo as EidolonInfo;
+            info_ = newInfo;
         }
 
         /// <summary>

@@ -314,7 +314,7 @@ namespace Base
             }
             // Local state changes only in the success callback. Until the server answers,
             // lineupArtifact keeps its old value.
-            SocketNetCommand snc = new SocketNetCommand((short)30105, delegate(JsonValue json)
+            SocketNetCommand snc = new SocketNetCommand(30105, delegate(JsonValue json)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("b_w_lineup_success"),true);
                 EmbattleManager.GetInstance().lineupArtifact = str;
@@ -897,7 +897,7 @@ namespace Base
             {
                 for (int i = 0; i < 6; i++)
                 {
-                    UILabel go = UnityEngine.Object.Instantiate(mArtifactStepLab) as UILabel;
+                    UILabel go = UnityEngine.Object.Instantiate(mArtifactStepLab);
                     NGUIUtility.SetParent(go.gameObject, parent.gameObject);
                     go.gameObject.SetActive(true);
                     labs.Add(go);

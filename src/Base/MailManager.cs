@@ -417,7 +417,7 @@ namespace Base
         /// <param name="json"></param>
         private void SendGetMailDataRequest(JsonValue json)
         {
-            SocketNetCommand netCommand = new SocketNetCommand((short)NetProtocol.ON_LOAD_MAILL_INFO, LoadMailData);
+            SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_LOAD_MAILL_INFO, LoadMailData);
             // This is marked as a config request, unlike the other mail requests here.
             netCommand.SetIsConfigRequest(true);
             netCommand.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
@@ -432,7 +432,7 @@ namespace Base
         /// </summary>
         public void SendGetNewMailRequest()
         {
-            SocketNetCommand netCommand = new SocketNetCommand((short)NetProtocol.ON_GET_NEW_MAIL, (json) =>
+            SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_GET_NEW_MAIL, (json) =>
             {
                 SetLastSendTime();
                 BJDebug.Log(JsonUtility.ToStringForJS(json));
@@ -761,7 +761,7 @@ namespace Base
                     }
                     else if (mailType == (int)MailInfo.MailType.SystemPushGuildChange)//公会系统消息
                     {
-                        SocketNetCommand netCommand = new SocketNetCommand((short)NetProtocol.ON_GET_GUILD_SYS_MAIL, GetGuildSysSuccess);
+                        SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_GET_GUILD_SYS_MAIL, GetGuildSysSuccess);
                         netCommand.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
                         SocketManager.GetInstance().Send(netCommand);
                     }
@@ -987,7 +987,7 @@ namespace Base
                 accept = 0;
             }
 
-            SocketNetCommand netCommand = new SocketNetCommand((short)NetProtocol.ON_DEAL_PROPOSE_REQUEST, OnSuccess, OnFaill);
+            SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_DEAL_PROPOSE_REQUEST, OnSuccess, OnFaill);
             netCommand.AddField("targetGpId", mMarryMaills[0].Get("fromGpId").GetInt());
             netCommand.AddField("isAccept", accept);
 
@@ -1027,7 +1027,7 @@ namespace Base
            // in the server callback.
            if(PlayerInfo.GetInstance().TitleType_!=type)
             {
-                SocketNetCommand netCommand = new SocketNetCommand((short)NetProtocol.ON_SET_TITLE_TYPE, (jon) =>
+                SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_SET_TITLE_TYPE, (jon) =>
                 {
                     PlayerInfo.GetInstance().TitleType_ = type;
                 });
@@ -1056,7 +1056,7 @@ namespace Base
 
         private void OnRefuse(GameObject go)
         {
-            SocketNetCommand netCommand = new SocketNetCommand((short)NetProtocol.ON_DEAL_PROPOSE_REQUEST, (json) =>
+            SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_DEAL_PROPOSE_REQUEST, (json) =>
             {
             });
             netCommand.AddField("targetGpId", mMarryMaills[0].Get("fromGpId").GetInt());
@@ -1127,7 +1127,7 @@ namespace Base
             {
                 return;
             }        
-            SocketNetCommand netCommand = new SocketNetCommand((short)NetProtocol.ON_READ_MAIL, (json) =>
+            SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_READ_MAIL, (json) =>
             {
                 BJDebug.Log("已读：" + inMailInfo.title);
                 SetReadMail(inMailInfo);

@@ -71,7 +71,7 @@ namespace Base
 
             Vector3 posVect = mBehavior.transform.localPosition;
             UIManager.GetInstance().CreateTopLayer(mBehavior.transform);
-            ((UIPanel)mBehavior.transform.GetComponent<UIPanel>()).depth = 799;
+            mBehavior.transform.GetComponent<UIPanel>().depth = 799;
             posVect.z = -1e+4f;
             mBehavior.transform.localPosition = posVect;
         }

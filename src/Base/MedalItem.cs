@@ -32,7 +32,7 @@ namespace Base
         {
 
             //初始化外观
-            GameObject medalItem_ = GameObject.Instantiate(prefab) as GameObject;
+            GameObject medalItem_ = GameObject.Instantiate(prefab);
             medalItem_.SetActive(true);
             NGUIUtility.SetParent(medalItem_, parent);
                 

@@ -153,7 +153,7 @@ namespace Base
         /// </summary>
         public static MedalMaterialChooseItem Create(GameObject prefab, GameObject parent, MedalInfo medalInfo, SystemDelegate.GoDelegate Callback)
         {
-            GameObject lContain = GameObject.Instantiate(prefab) as GameObject;
+            GameObject lContain = GameObject.Instantiate(prefab);
             lContain.SetActive(true);
             NGUIUtility.SetParent(lContain, parent);
             MedalMaterialChooseItem ctrl = BaseBehavior.GetControllerObj<MedalMaterialChooseItem>(lContain);
@@ -290,7 +290,7 @@ namespace Base
         /// </summary>
         public static MedalMaterialNestItem Create(GameObject prefab, GameObject parent, SystemDelegate.VoidDelegate CallBack, int category, EquipIntensifyController ctr)
         {
-            GameObject lContain = GameObject.Instantiate(prefab) as GameObject;
+            GameObject lContain = GameObject.Instantiate(prefab);
             lContain.SetActive(true);
             NGUIUtility.SetParent(lContain, parent);
             MedalMaterialNestItem ctrl = BaseBehavior.GetControllerObj<MedalMaterialNestItem>(lContain);

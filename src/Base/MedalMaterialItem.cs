@@ -38,7 +38,7 @@ namespace Base {
         /// animation.
         /// </summary>
         public static MedalMaterialItem Create(GameObject prefab, GameObject parent, KnapsackItem k, SystemDelegate.IntDelegate callback) {
-            GameObject obj2 = UnityEngine.Object.Instantiate(prefab) as GameObject;
+            GameObject obj2 = UnityEngine.Object.Instantiate(prefab);
             obj2.SetActive(true);
             NGUIUtility.SetParent(obj2, parent);
             MedalMaterialItem controllerObj = BaseBehavior.GetControllerObj<MedalMaterialItem>(obj2);

@@ -58,7 +58,7 @@ namespace Base {
         }
 
         public static MedalRobEnemyItem Create(GameObject prefab, GameObject parent, JsonValue json, SystemDelegate.VoidDelegate CallBack, int index, SystemDelegate.GoDelegate CloseCallBack) {
-            GameObject obj2 = UnityEngine.Object.Instantiate(prefab) as GameObject;
+            GameObject obj2 = UnityEngine.Object.Instantiate(prefab);
             obj2.SetActive(true);
             NGUIUtility.SetParent(obj2, parent);
             MedalRobEnemyItem controllerObj = BaseBehavior.GetControllerObj<MedalRobEnemyItem>(obj2);

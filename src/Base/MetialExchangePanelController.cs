@@ -176,7 +176,7 @@ namespace Base
                     this.mExchangeCostItems = new UnityEngine.GameObject[this.costTypes.Count];
                     foreach (int costItemType in this.costTypes)
                     {
-                        UnityEngine.GameObject costItemObj = UnityEngine.Object.Instantiate(this.mExchangeCostItem) as UnityEngine.GameObject;
+                        UnityEngine.GameObject costItemObj = UnityEngine.Object.Instantiate(this.mExchangeCostItem);
                         NGUIUtility.SetParent(costItemObj, this.mExchangeCostItemGrid);
                         costItemObj.SetActive(true);
                         costItemObj.GetComponent<KnapsackIconView>().Refresh(costItemType, false);
@@ -641,7 +641,7 @@ namespace Base
             this.mPreRewardItem.SetActive(true);
             for (int i = 0; i < items.Count; i++)
             {
-                UnityEngine.GameObject rewardItem = UnityEngine.GameObject.Instantiate(this.mPreRewardItem) as UnityEngine.GameObject;
+                UnityEngine.GameObject rewardItem = UnityEngine.GameObject.Instantiate(this.mPreRewardItem);
                 rewardItem.name = i.ToString();
                 NGUIUtility.SetParent(rewardItem, this.mGrid);
                 KnapsackItemController itemCtr = BaseBehavior.GetControllerObj<KnapsackItemController>(rewardItem);
@@ -894,11 +894,11 @@ namespace Base
                 UnityEngine.GameObject createObject;
                 if (data.festivalType == (int)ActivityIncomeType.BUY_ITEM)
                 {
-                    createObject = UnityEngine.Object.Instantiate(this.mPreBuyItem) as UnityEngine.GameObject;
+                    createObject = UnityEngine.Object.Instantiate(this.mPreBuyItem);
                 }
                 else
                 {
-                    createObject = UnityEngine.Object.Instantiate(this.mPreActivityItem) as UnityEngine.GameObject;
+                    createObject = UnityEngine.Object.Instantiate(this.mPreActivityItem);
                 }
 
                 createObject.SetActive(true);

@@ -145,7 +145,7 @@ namespace Base
         /// </summary>
         private void CreateHeadItem(GameObject grid, GameObject headItem, int type, int num)
         {
-            GameObject icon = UnityEngine.Object.Instantiate(headItem) as GameObject;
+            GameObject icon = UnityEngine.Object.Instantiate(headItem);
             icon.transform.parent = grid.transform;
             icon.transform.localScale = Vector3.one;
             icon.SetActive(true);

@@ -82,7 +82,7 @@ namespace Base
 
         private void Buy(GameObject go)
         {
-            SocketNetCommand command = new SocketNetCommand((short)29723, OnBuySuccess, OnBuyFail);
+            SocketNetCommand command = new SocketNetCommand(29723, OnBuySuccess, OnBuyFail);
             SocketManager.GetInstance().Send(command);
         }
 

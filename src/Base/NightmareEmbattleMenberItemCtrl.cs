@@ -36,7 +36,7 @@ namespace Base
 
         public static NightmareEmbattleMenberItemCtrl Create(GameObject preObj, GameObject parent, NightmareTeamMenberInfo info)
         {
-            GameObject item = GameObject.Instantiate(preObj) as GameObject;
+            GameObject item = GameObject.Instantiate(preObj);
             NGUIUtility.SetParent(item, parent);
             NightmareEmbattleMenberItemCtrl ctrl = BaseBehavior.GetControllerObj<NightmareEmbattleMenberItemCtrl>(item);
             ctrl.Init(info);

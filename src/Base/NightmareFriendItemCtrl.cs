@@ -42,7 +42,7 @@ namespace Base
         /// </summary>
         public static NightmareFriendItemCtrl Create(GameObject prefab, GameObject parent, FriendInfo info, SystemDelegate.GoDelegate callBack)
         {
-            GameObject go = GameObject.Instantiate(prefab) as GameObject;
+            GameObject go = GameObject.Instantiate(prefab);
             go.SetActive(true);
             NGUIUtility.SetParent(go, parent);
             NightmareFriendItemCtrl c = go.GetControllerObj<NightmareFriendItemCtrl>();

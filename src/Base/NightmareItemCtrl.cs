@@ -120,7 +120,7 @@ namespace Base
                     minId = v.Key;
                 minId = Mathf.Min(minId, v.Key);
             }
-            NightmareConfig c = data[minId] as NightmareConfig;
+            NightmareConfig c = data[minId];
             return c.GetOpenLevel();
         }
 

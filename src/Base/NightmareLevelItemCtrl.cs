@@ -33,7 +33,7 @@ namespace Base
 
         public static NightmareLevelItemCtrl Create(GameObject preObj, GameObject parent, NightmareConfig config, NightmareLevelItemDelegate callback)
         {
-            GameObject go = GameObject.Instantiate(preObj) as GameObject;
+            GameObject go = GameObject.Instantiate(preObj);
             // The object is named after the story id so NightmareLevelCtrl can find and reuse it
             // with transform.Find.
             go.name = config.GetStoryId().ToString();

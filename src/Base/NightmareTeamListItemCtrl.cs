@@ -32,7 +32,7 @@ namespace Base{
 
         public static NightmareTeamListItemCtrl Create(GameObject preObj, GameObject parent, NightmareTeamInfo info)
         {
-            GameObject go = Object.Instantiate(preObj) as GameObject;
+            GameObject go = Object.Instantiate(preObj);
             NGUIUtility.SetParent(go, parent);
             NightmareTeamListItemCtrl ctrl = BaseBehavior.GetControllerObj<NightmareTeamListItemCtrl>(go);
             ctrl.Init(info);

@@ -23,7 +23,7 @@ namespace Base{
         }
 
         public static NightmareTeamMemberCtrl Create(GameObject preObj, GameObject parent, NightmareTeamMenberInfo info){
-            GameObject go = Object.Instantiate(preObj) as GameObject;
+            GameObject go = Object.Instantiate(preObj);
             NGUIUtility.SetParent(go, parent);
             NightmareTeamMemberCtrl ctrl = BaseBehavior.GetControllerObj<NightmareTeamMemberCtrl>(go);
             ctrl.Init(info);

@@ -44,7 +44,7 @@ namespace Base
 		/// </summary>
 		public static NightmareTeamTopItemCtrl Create(GameObject preObj, GameObject parent)
 		{
-			GameObject obj = GameObject.Instantiate(preObj) as GameObject;
+			GameObject obj = GameObject.Instantiate(preObj);
 			NGUIUtility.SetParent(obj, parent);
 			NightmareTeamTopItemCtrl ctrl = BaseBehavior.GetControllerObj<NightmareTeamTopItemCtrl>(obj);
 			return ctrl;

@@ -34,7 +34,7 @@ namespace Base
         public static OffersGiftItem Create(GameObject prefab, PromotionInfo info, SystemDelegate.DoubleStrDelegate Callback)
         {
 
-            GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+            GameObject obj = GameObject.Instantiate(prefab);
 
             OffersGiftItem controller = BaseBehavior.GetControllerObj<OffersGiftItem>(obj);
 

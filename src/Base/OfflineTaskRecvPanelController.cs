@@ -43,7 +43,7 @@ namespace Base
             mBehavior.GetLabel("cost_confirm_btn_label").text = LanguageManager.GetInstance().GetText("equip_select_confirm_btn_lab");
 
             mBehavior.GetLabel("OfflineTaskPanelTitleLab").text = LanguageManager.GetInstance().GetText("offline_welfare_res_recv_title");
-            mRoot = ((UnityEngine.Component) mBehavior).gameObject.GetComponent<UIComponent>();
+            mRoot = mBehavior.gameObject.GetComponent<UIComponent>();
 
             mParent = mBehavior.GetCtrl("reward_items_grid");
             mRewardIconPrefab = mBehavior.GetCtrl("offlineKnapsackItem");

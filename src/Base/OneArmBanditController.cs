@@ -151,7 +151,7 @@ namespace Base
         private void RequestActivityData(int eventId)
         {
             mEventId = eventId;
-            SocketNetCommand cmd = new SocketNetCommand((short)23012, RequestActDataSuccess, RequestActDataFail);
+            SocketNetCommand cmd = new SocketNetCommand(23012, RequestActDataSuccess, RequestActDataFail);
             cmd.AddField("holidayType", 1);
             cmd.AddField("eventId", mEventId);
             SocketManager.GetInstance().Send(cmd);
@@ -210,7 +210,7 @@ namespace Base
 			mActiveCutOffValLab.text = string.Format("{0}-{1}", startTime, endTime);
             SummerDayChargeActTimeTip.text = LanguageManager.GetInstance().GetText("SummerDayChargeActTimeTip");
             // 计时器
-            Timer.Create(((MonoBehaviour)mBehavior).gameObject, RefreshTime).StartTimer();
+            Timer.Create(mBehavior.gameObject, RefreshTime).StartTimer();
         }
 
         private void RefreshTime(float noUse)
@@ -233,7 +233,7 @@ namespace Base
 
         private void OnPlay(GameObject go)
         {
-            SocketNetCommand cmd = new SocketNetCommand((short)23023, GetRewardSuccess, GetRewardFail);
+            SocketNetCommand cmd = new SocketNetCommand(23023, GetRewardSuccess, GetRewardFail);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             cmd.AddField("holidayType", 1);
             cmd.AddField("eventId", mInfo.GetEventId());
@@ -313,7 +313,7 @@ namespace Base
 
         private void CallPlay()
         {
-            SocketNetCommand cmd = new SocketNetCommand((short)23007, CallOver, CallFail);
+            SocketNetCommand cmd = new SocketNetCommand(23007, CallOver, CallFail);
             SocketManager.GetInstance().Send(cmd);
         }
 

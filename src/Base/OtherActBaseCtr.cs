@@ -97,7 +97,7 @@ namespace Base
         /// </summary>
         protected void RequestOpenActIdList()
         {
-            SocketNetCommand command = new SocketNetCommand((short) 23011,
+            SocketNetCommand command = new SocketNetCommand(23011,
                 RequestActIdCallBack);
             command.AddField(HOLIDAY_TYPE_KEY, (int) mOActType);
             SocketManager.GetInstance().Send(command);

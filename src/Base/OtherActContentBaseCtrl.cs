@@ -47,7 +47,7 @@ namespace Base
         /// </summary>
         protected string GetTimeStr(long time, string format)
         {
-            return BJUtility.ToDataTime((long) time*1000).ToLocalTime().ToString(format);
+            return BJUtility.ToDataTime(time*1000).ToLocalTime().ToString(format);
         }
 
         public void OnDestroy()

@@ -359,7 +359,7 @@ namespace Base
                     {
                         nameCount += 1;
                     }
-                    if (nameCount <= (int)nameUIInput.characterLimit)
+                    if (nameCount <= nameUIInput.characterLimit)
                         reValue += value;
                     else
                     {

@@ -605,7 +605,7 @@ namespace Base
             if (realIndex == 0)
             {
                 var heroCtrl = BaseBehavior.GetControllerObj<PromoteItemController>(itemObj);
-                heroCtrl.InitH((HeroManager.GetInstance().GetHeroInfo() as HeroInfo), this);
+                heroCtrl.InitH(HeroManager.GetInstance().GetHeroInfo(), this);
             }
             else
             {

@@ -64,7 +64,7 @@ namespace Base
         
         private void InitModle()
         {
-            mRoot = ((Component)mBehavior).gameObject.GetComponent<UIComponent>();
+            mRoot = mBehavior.gameObject.GetComponent<UIComponent>();
             yesSpriteObj = mBehavior.GetCtrl("p_r_cen_check_btn_yes_sprite");
             yesBtnObj = mBehavior.GetCtrl("p_r_bot_yes_btn");
             checkBtnObj = mBehavior.GetCtrl("p_r_cen_check_btn");

@@ -100,7 +100,7 @@ namespace Base
 			// The list is rebuilt on every request, so duplicates are filtered only within one
 			// server reply.
 			mlogs = new List<RedPacketLog> ();
-			SocketNetCommand cmd = new SocketNetCommand ((short)NetProtocol.RED_PACKET_LOG,
+			SocketNetCommand cmd = new SocketNetCommand (NetProtocol.RED_PACKET_LOG,
 				                       SuccessRequest, FailRequest);
 			cmd.AddField ("count", 50);
 			// mLastTime is never advanced here, so every request asks for logs from the same
@@ -179,7 +179,7 @@ namespace Base
 
 		private void SendRedPacket(int num)
 		{
-			SocketNetCommand cmd = new SocketNetCommand((short)NetProtocol.SEND_RED_PACKET,OnSendSuccess,OnSendFail);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.SEND_RED_PACKET,OnSendSuccess,OnSendFail);
 			cmd.AddField("money",num);
 			// Stored so the success callback can add the amount sent to the weekly total.
 			moneyNum = num;

@@ -74,7 +74,7 @@ namespace Base
 				WeakTipController.Create (LanguageManager.GetInstance ().GetText ("RingPropPointNotEnough"),true);
 				return;
 			}
-			SocketNetCommand cmd = new SocketNetCommand ((short)NetProtocol.ON_ADD_RING_POINT_REQUEST,OnLevelUpSuccess,OnLevelUpFail);
+			SocketNetCommand cmd = new SocketNetCommand (NetProtocol.ON_ADD_RING_POINT_REQUEST,OnLevelUpSuccess,OnLevelUpFail);
 			cmd.AddField ("id", mConfig.id_);
 			SocketManager.GetInstance ().Send(cmd);
 		}

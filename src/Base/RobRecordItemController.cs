@@ -53,7 +53,7 @@ namespace Base
 		/// </summary>
 		public static RobRecordItemController Create(GameObject parent, GameObject item, JsonValue logJson)
 		{
-			GameObject robObj = UnityEngine.Object.Instantiate(item) as GameObject;
+			GameObject robObj = UnityEngine.Object.Instantiate(item);
 			
 			RobRecordItemController objCtrl = BaseBehavior.GetControllerObj<RobRecordItemController>(robObj);
 

@@ -164,8 +164,8 @@ namespace Base
         {
             // Sets the size to the atlas pixel size times the factor, truncated to an int. A
             // sprite missing from the atlas would throw here.
-            sprite.width = (int)((float)sprite.GetAtlasSprite().width * size);
-            sprite.height = (int)((float)sprite.GetAtlasSprite().height * size);
+            sprite.width = (int)(sprite.GetAtlasSprite().width * size);
+            sprite.height = (int)(sprite.GetAtlasSprite().height * size);
         }
 
         #endregion

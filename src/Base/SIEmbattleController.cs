@@ -264,7 +264,7 @@ namespace Base
 		/// </summary>
 		protected void ChangeBattleVal()
 		{
-			SocketNetCommand cmd = new SocketNetCommand (mBehavior, (short)28401, SuccessChangeBattleVal);
+			SocketNetCommand cmd = new SocketNetCommand (mBehavior, 28401, SuccessChangeBattleVal);
 			cmd.AddField("team", GetTeamJson());
 			if (dragonCurId != 0)
 			{
@@ -534,7 +534,7 @@ namespace Base
 		protected void Init3DModel()
 		{
 			GameObject embattleObj3D = AssetBundleLoad.Instance.LoadObject<GameObject>(SI_3D_EMBATTLE_PATH, ".prefab");
-			modelObject = GameObject.Instantiate(embattleObj3D) as GameObject;
+			modelObject = GameObject.Instantiate(embattleObj3D);
 			GameObject tempOwn = null;
 			GameObject tempEnemy = null;
 			Transform root = modelObject.transform;
@@ -734,7 +734,7 @@ namespace Base
 				WeakTipController.Create(LanguageManager.GetInstance().GetText(tips[1]), true);
 				return;
 			}
-			SocketNetCommand cmd = new SocketNetCommand (mBehavior, (short)28402, StartFightSucess, StartFightFail);
+			SocketNetCommand cmd = new SocketNetCommand (mBehavior, 28402, StartFightSucess, StartFightFail);
 			cmd.AddField("team", GetTeamJson());
 			if (dragonCurId != 0)
 			{
@@ -775,7 +775,7 @@ namespace Base
 				int charId = temp.Get("charactorId").GetInt();
 				// Integer health divided as floats. For example, hp 300 and maxHp 1200 give 0.25.
 				// A maxHp of 0 gives NaN or Infinity.
-				float hpPercent = (float)temp.Get("hp").GetInt() / (float)temp.Get("maxHp").GetInt();
+				float hpPercent = temp.Get("hp").GetInt() / (float)temp.Get("maxHp").GetInt();
 				ShadowIslandManager.GetInstance().playerHpRemain[charId] = hpPercent;
 			}
 			// Energy is read from the same "playerHpInfo" array, using its mp and maxMp fields.
@@ -823,8 +823,8 @@ namespace Base
 			info.star = data.Get("star").GetInt();
 			info.level = data.Get("level").GetInt();
 			info.nature = data.Get ("nature").GetInt();
-			info.hpPercent = (float)data.Get("hp").GetInt() / (float)data.Get ("maxHp").GetInt();
-			info.mpPercent = (float)data.Get("mp").GetInt() / (float)data.Get ("maxMp").GetInt();
+			info.hpPercent = data.Get("hp").GetInt() / (float)data.Get ("maxHp").GetInt();
+			info.mpPercent = data.Get("mp").GetInt() / (float)data.Get ("maxMp").GetInt();
 			// enemyEquipData is reset to null before the enemy loop, so it takes the first enemy's
 			// "equipmentIds" and is replaced by a later enemy's only while the current one is
 			// empty.
@@ -924,7 +924,7 @@ namespace Base
 		{
 			// Sent without callbacks while the screen closes; the local copy is updated at once
 			// instead of waiting for a reply.
-			SocketNetCommand cmd = new SocketNetCommand (mBehavior, (short)28401, null, null);
+			SocketNetCommand cmd = new SocketNetCommand (mBehavior, 28401, null, null);
 			cmd.AddField("team", GetTeamJson());
 			if (dragonCurId != 0)
 			{

@@ -164,10 +164,10 @@ namespace Base
 		private void SetTitleType(int t)
 		{
 			tempT = t;
-			SocketNetCommand command = new SocketNetCommand((short)(SocketNetCommand.PROTOCAL.REQ_TITLE_TYPE),
+			SocketNetCommand command = new SocketNetCommand(SocketNetCommand.PROTOCAL.REQ_TITLE_TYPE,
 			                                                OnSuccess,
 			                                                OnFail);
-			command.AddField("type",(int)t);
+			command.AddField("type",t);
 			SocketManager.GetInstance().Send(command);
 
 		}

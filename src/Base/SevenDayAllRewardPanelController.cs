@@ -88,11 +88,11 @@ namespace Base
 			mActiveBarPreSpr.width = 1120;
 			// Progress is received tasks over that maximum, e.g. 3 of 7 gives 0.428, shown as 42%;
 			// a zero maximum gives Infinity or NaN.
-			mActiveBar.value = (float)mReceiveTaskCount / (float)maxActive;
+			mActiveBar.value = mReceiveTaskCount / (float)maxActive;
 			mActiveProgressLab.text = (int)(mActiveBar.value * 100)+"%";
 			// Box spacing per progress unit: with width 1120 and maximum 7, (1120 - 30) / 7 is
 			// about 155.7 pixels.
-			float boxgap = (float)(mActiveBarPreSpr.width - 30) / (float)maxActive;
+			float boxgap = (mActiveBarPreSpr.width - 30) / (float)maxActive;
 			mAllRewardItems = new SevenDayAllRewardItemController[mTaskRewardAllCount];
 			for(int i = 0 ; i < mTaskRewardAllCount ; i ++){
 				mAllRewardItems[i] = SevenDayAllRewardItemController.Create(mActiveBoxParent,mActiveBoxItem,allTask[i],boxgap,maxActive);
@@ -145,7 +145,7 @@ namespace Base
 		/// <param name="go">Go.</param>
 		private void OnReceive(GameObject go)
 		{
-			SocketNetCommand cmd = new SocketNetCommand((short)27102,ReceiveSuccess);
+			SocketNetCommand cmd = new SocketNetCommand(27102,ReceiveSuccess);
 			SocketManager.GetInstance().Send(cmd);
 		}
 		

@@ -244,7 +244,7 @@ namespace Base
         /// </summary>
         public static SIModelInfoController Create(GameObject preItem, GameObject parent, Camera camera, bool us)
         {
-            GameObject go = GameObject.Instantiate(preItem) as GameObject;
+            GameObject go = GameObject.Instantiate(preItem);
             go.SetActive(true);
             var ctrl         = BaseBehavior.GetControllerObj<SIModelInfoController>(go);
             FindObjBJUtility.SetObjParent(go, FindObjBJUtility.panelParent);

@@ -55,7 +55,7 @@ namespace Base
         public ShopBuyItemPanelController(LSharpBehavior behavior)
         {
             mBehavior = behavior;
-            mRoot = ((Component)mBehavior).gameObject.GetComponent<UIComponent>();
+            mRoot = mBehavior.gameObject.GetComponent<UIComponent>();
         }
 
         public static ShopBuyItemPanelController Create(int id)
@@ -233,7 +233,7 @@ namespace Base
                     mData.GetCostInfo().GetCostItems().Count];
                 foreach (var v in mData.GetCostInfo().GetCostItems())
                 {
-                    GameObject obj = Object.Instantiate(mCostItem) as GameObject;
+                    GameObject obj = Object.Instantiate(mCostItem);
                     NGUIUtility.SetParent(obj,mCostItemGrid);
                     obj.SetActive(true);
                     obj.GetComponent<KnapsackIconView>().Refresh(v.GetItemType(), false);

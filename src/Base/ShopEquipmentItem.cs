@@ -149,10 +149,10 @@ namespace Base
 			mCostObj = new GameObject[mData.GetCostInfo().GetCostItems().Count];
 			foreach (var item in mData.GetCostInfo().GetCostItems())
 			{
-				GameObject go = GameObject.Instantiate(mCostItem) as GameObject;
+				GameObject go = GameObject.Instantiate(mCostItem);
 				NGUIUtility.SetParent(go, mCostGrid);
 				go.SetActive(true);
-				go.GetComponentInChildren<KnapsackIconView>().Refresh((int)item.GetItemType(), false);
+				go.GetComponentInChildren<KnapsackIconView>().Refresh(item.GetItemType(), false);
 				// Clones are named after their item type so they can be told apart in the
 				// hierarchy.
 				go.name = item.GetItemType().ToString();

@@ -396,7 +396,7 @@ namespace Base
                 mSliderValLab.text = mGoodConfigs[mCurGoodId].curScore + "/" + mGoodConfigs[mCurGoodId].needScore;
                 // needScore is assumed non-zero; the float division gives the fill from 0 to 1,
                 // e.g. 30/120 = 0.25.
-                mSlider.value = (float)mGoodConfigs[mCurGoodId].curScore / (float)mGoodConfigs[mCurGoodId].needScore;
+                mSlider.value = mGoodConfigs[mCurGoodId].curScore / (float)mGoodConfigs[mCurGoodId].needScore;
                 mSnapUpProgressLab.gameObject.SetActive(true);
                 mSlider.gameObject.SetActive(true);
                 mSnapUpBuyBtn.SetActive(true);

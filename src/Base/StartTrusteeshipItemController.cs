@@ -110,7 +110,7 @@ namespace Base
                     remainlowNum--;
                     messageLabel.text = remainlowNum.ToString();
                     SocketNetCommand request = new SocketNetCommand(NetProtocol.ON_USE_PPPOTION, UseItemSucceed, UseItemFail);
-                    request.AddField("materialType", (int)Constant.CURRENCY_TYPE_MINIPP);
+                    request.AddField("materialType", Constant.CURRENCY_TYPE_MINIPP);
                     request.AddField("num", 1);
                     SocketManager.GetInstance().Send(request);
                 }
@@ -123,7 +123,7 @@ namespace Base
                     remainhighNum--;
                     messageLabel.text = remainhighNum.ToString();
                     SocketNetCommand request = new SocketNetCommand(NetProtocol.ON_USE_PPPOTION, UseItemSucceed, UseItemFail);
-                    request.AddField("materialType", (int)Constant.CURRENCY_TYPE_MAXPP);
+                    request.AddField("materialType", Constant.CURRENCY_TYPE_MAXPP);
                     request.AddField("num", 1);
                     SocketManager.GetInstance().Send(request);
                 }
@@ -178,7 +178,7 @@ namespace Base
         /// </summary>
         private void HaveHighPp()
         {
-            if (KnapsackManager.GetInstance().GetItemNum((int)Constant.CURRENCY_TYPE_MAXPP) == 0)
+            if (KnapsackManager.GetInstance().GetItemNum(Constant.CURRENCY_TYPE_MAXPP) == 0)
             {
                 ensureBtn.GetComponent<UIButton>().state = UIButtonColor.State.Disabled;
                 ensureBtn.GetComponent<BoxCollider>().enabled = false;
@@ -195,7 +195,7 @@ namespace Base
         /// </summary>
         private void HaveLowPp()
         {
-            if (KnapsackManager.GetInstance().GetItemNum((int)Constant.CURRENCY_TYPE_MINIPP) == 0)
+            if (KnapsackManager.GetInstance().GetItemNum(Constant.CURRENCY_TYPE_MINIPP) == 0)
             {
                 ensureBtn.GetComponent<UIButton>().state = UIButtonColor.State.Disabled;
                 ensureBtn.GetComponent<BoxCollider>().enabled = false;

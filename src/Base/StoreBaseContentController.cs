@@ -28,7 +28,7 @@ namespace Base
 
         public GameObject GetGameObject()
         {
-            return ((Component) mBehavior).gameObject;
+            return mBehavior.gameObject;
         }
 
         /// <summary>
@@ -38,10 +38,10 @@ namespace Base
         public virtual void SetHide()
         {
             storeSv.DisableSpring();
-            ((Component) storeSvPanel).transform.localPosition = Vector3.zero;
+            storeSvPanel.transform.localPosition = Vector3.zero;
             this.storeSvPanel.clipOffset = Vector2.zero;
 
-            ((Component) mBehavior).gameObject.SetActive(false);
+            mBehavior.gameObject.SetActive(false);
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace Base
         {
             if (mBehavior != null)
             {
-                Object.Destroy((Object) ((Component) mBehavior).gameObject);
+                Object.Destroy(mBehavior.gameObject);
             }
         }
     }

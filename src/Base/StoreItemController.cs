@@ -391,7 +391,7 @@ namespace Base
                 cmd.AddField("type", mType);
                 // Normal stores send the server id of the store currently open in StoreManager, so
                 // the open store must match this row.
-                cmd.AddField("shopType",(int)StoreManager.GetInstance().curStoreData.storeServerId);
+                cmd.AddField("shopType",StoreManager.GetInstance().curStoreData.storeServerId);
                 SocketManager.GetInstance().Send(cmd);
             }
         }

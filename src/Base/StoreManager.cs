@@ -248,15 +248,15 @@ namespace Base
                 // Keyed by knapsackType, so two rows with the same knapsackType leave only the
                 // last one in this map.
                 mDailyMallNameIconMaps[configJson.Get(i).Get("knapsackType").GetInt()] = configJson.Get(i);
-                vipCountInfoJson.Add("index", (int)configJson.Get(i).Get("id").GetInt());
+                vipCountInfoJson.Add("index", configJson.Get(i).Get("id").GetInt());
                 int knapsackType = configJson.Get(i).Get("knapsackType").GetInt();
                 int shopType = configJson.Get(i).Get("shopType").GetInt();
 
                 JsonValue item = new JsonValue();
-                item.Add("type", (int)configJson.Get(i).Get("currencyType").GetInt());
+                item.Add("type", configJson.Get(i).Get("currencyType").GetInt());
                 // The currency field is itself a JSON string; only its first element is used as
                 // the price.
-                item.Add("num", (int)JsonUtility.ToObjectFromJS(configJson.Get(i).Get("currency").GetString()).Get(0).GetInt());
+                item.Add("num", JsonUtility.ToObjectFromJS(configJson.Get(i).Get("currency").GetString()).Get(0).GetInt());
                 costList.Add(item);
                 // The same price item goes into both cost lists.
                 buyNormalCostList.Add(item);  
@@ -284,8 +284,8 @@ namespace Base
                             }
                             else
                             {
-                                reItem.Add("type", (int)rewardJson.Get(j).Get("knapsackType").GetInt());
-                                reItem.Add("num", (int)rewardJson.Get(j).Get("dropNum").GetInt());
+                                reItem.Add("type", rewardJson.Get(j).Get("knapsackType").GetInt());
+                                reItem.Add("num", rewardJson.Get(j).Get("dropNum").GetInt());
                                 rewardInfo.Add(reItem);
                             }
                         }
@@ -294,16 +294,16 @@ namespace Base
                 else
                 {
                     JsonValue reItem = new JsonValue();
-                    reItem.Add("type", (int)knapsackType);
-                    reItem.Add("num", (int)configJson.Get(i).Get("num").GetInt());
+                    reItem.Add("type", knapsackType);
+                    reItem.Add("num", configJson.Get(i).Get("num").GetInt());
                     rewardInfo.Add(reItem);
                 }
-                vipCountInfoJson.Add("rewardInfo", (JsonCSTool.JsonValue)rewardInfo);
-                vipCountInfoJson.Add("currencyType", (int)configJson.Get(i).Get("currencyType").GetInt());
-                vipCountInfoJson.Add("currency", (JsonCSTool.JsonValue)configJson.Get(i).Get("currency"));
-                vipCountInfoJson.Add("vipCountInfo", (JsonCSTool.JsonValue)configJson.Get(i).Get("vipCountInfo"));
-                vipCountInfoJson.Add("costInfo", (JsonCSTool.JsonValue)costList);
-                vipCountInfoJson.Add("buyNormalCostInfo", (JsonCSTool.JsonValue)buyNormalCostList);
+                vipCountInfoJson.Add("rewardInfo", rewardInfo);
+                vipCountInfoJson.Add("currencyType", configJson.Get(i).Get("currencyType").GetInt());
+                vipCountInfoJson.Add("currency", configJson.Get(i).Get("currency"));
+                vipCountInfoJson.Add("vipCountInfo", configJson.Get(i).Get("vipCountInfo"));
+                vipCountInfoJson.Add("costInfo", costList);
+                vipCountInfoJson.Add("buyNormalCostInfo", buyNormalCostList);
                 DailyGiftConfig dailyGiftConfig = new DailyGiftConfig(vipCountInfoJson, true);
 
                 mDailyMallGiftBagConfigMaps[shopType][configJson.Get(i).Get("id").GetInt()] = dailyGiftConfig;

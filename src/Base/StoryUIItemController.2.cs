@@ -185,7 +185,7 @@ namespace Base
 
 		protected void SendRewardBoxCommand ()
 		{
-			SocketNetCommand cmd = new SocketNetCommand ((short)21207, GetStoryBoxSuccess);
+			SocketNetCommand cmd = new SocketNetCommand (21207, GetStoryBoxSuccess);
 			cmd.AddField ("storyId", mConfig.GetStoryId ());
 			SocketManager.GetInstance ().Send (cmd);
 		}

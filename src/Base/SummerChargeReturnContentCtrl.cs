@@ -76,7 +76,7 @@ namespace Base
         /// </summary>
         private void RequestEventData()
         {
-            SocketNetCommand command = new SocketNetCommand((short) 23012, HandlerData);
+            SocketNetCommand command = new SocketNetCommand(23012, HandlerData);
             command.AddField("holidayType", (int) mOActType);
             command.AddField("eventId", aom);
             SocketManager.GetInstance().Send(command);

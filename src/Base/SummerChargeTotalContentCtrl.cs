@@ -59,7 +59,7 @@ namespace Base
         public static SummerChargeTotalContentCtrl Create(GameObject parent, SystemDelegate.BoolIntDelegate cb)
         {
             GameObject obj = AssetBundleLoad.Instance.LoadObject<GameObject>(GUI_PATH, ".prefab");
-            GameObject go = NGUITools.AddChild(parent, obj) as GameObject;
+            GameObject go = NGUITools.AddChild(parent, obj);
             SummerChargeTotalContentCtrl ctr = BaseBehavior.GetControllerObj<SummerChargeTotalContentCtrl>(go);
             ctr.Init(cb);
             return ctr;
@@ -73,7 +73,7 @@ namespace Base
 
         private void RequestEventData()
         {
-            SocketNetCommand command = new SocketNetCommand((short) 23012, HandlerData);
+            SocketNetCommand command = new SocketNetCommand(23012, HandlerData);
             command.AddField("holidayType", (int) mOActType);
             command.AddField("eventId", aom);
             SocketManager.GetInstance().Send(command);
@@ -226,7 +226,7 @@ namespace Base
         protected virtual void SendNormalGetReward(int targetIndex)
         {
             mCatchTargetIndex = targetIndex;
-            SocketNetCommand command = new SocketNetCommand((short) 23013, GetRewardSuccess);
+            SocketNetCommand command = new SocketNetCommand(23013, GetRewardSuccess);
             command.AddField("holidayType", (int) mOActType);
             command.AddField("eventId", this.mActData.eventId);
             command.AddField("targetIndex", targetIndex);

@@ -133,7 +133,7 @@ namespace Base
         {
             // Command 301 is sent to the slb host and port with a signature, and the store id
             // picks which goods list comes back.
-            SocketNetCommand net = new SocketNetCommand((short)301,RequestGoodsSuccess);
+            SocketNetCommand net = new SocketNetCommand(301,RequestGoodsSuccess);
             net.SetHost(PlatformMetaData.Instance.slbHost);
             net.SetPort(PlatformMetaData.Instance.slbPort);
             net.UseSign();

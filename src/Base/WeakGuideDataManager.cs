@@ -151,7 +151,7 @@ namespace Base
         {
             // A step marked as completing its task ends the task, removes it from candidates and
             // reports it to the server.
-            GuideWeakStepData data = (GuideWeakStepData)point.GetWeakData();
+            GuideWeakStepData data = point.GetWeakData();
             if (data.complete == GuideManager.GuideComplete.G_Complete_Task)
             {
                 GuideTaskData taskData = GetTaskDataConfig(data.id);
@@ -179,7 +179,7 @@ namespace Base
         private void SendGuideTaskFinish(GuideTaskData guideTask)
         {
             // Command 20010 with the guide id; the reply is ignored and no input mask is shown.
-            SocketNetCommand tempCmd = new SocketNetCommand(GuideManager.Instance, (short)20010, delegate(JsonValue json) { });
+            SocketNetCommand tempCmd = new SocketNetCommand(GuideManager.Instance, 20010, delegate(JsonValue json) { });
             tempCmd.SetBlockType(BlockType.no_mask);
             tempCmd.AddField("guideId", guideTask.id);
             SocketManager.GetInstance().Send(tempCmd);
@@ -352,7 +352,7 @@ namespace Base
         {
             // Reference comparison; the current step is cleared only when its own point is
             // destroyed.
-            if ((object)point == mCurStepPoint)
+            if (point == mCurStepPoint)
             {
                 mCurStepPoint = null;
                 mArriveStep = 0;

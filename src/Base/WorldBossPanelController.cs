@@ -705,7 +705,7 @@ namespace Base
                         // Turns remaining health into a percentage with one decimal place: the
                         // ratio is rounded to three decimals and then multiplied by 100. For
                         // example, remainHp 620 and totalHp 1000 give 0.620, which becomes 62.0.
-                        decimal count = (totalHp == 0) ? 0 : ((decimal)remainHp)/decimal.Parse(totalHp.ToString());
+                        decimal count = (totalHp == 0) ? 0 : remainHp / decimal.Parse(totalHp.ToString());
                         count = decimal.Round(count,3)*100;
                         string temp = string.Empty;
 

@@ -190,7 +190,7 @@ namespace Base
                     go.SetActive(true);
 
                     WriteMailFriendItemController itemController
-                        = (WriteMailFriendItemController)BaseBehavior.GetControllerObj<WriteMailFriendItemController>(go);
+                        = BaseBehavior.GetControllerObj<WriteMailFriendItemController>(go);
                     
                     itemController.Init(friendInfo);
 
@@ -233,7 +233,7 @@ namespace Base
         public void OnClickSetFriendNameToInput(GameObject go)
         {
             bool canAdd = true;
-            WriteMailFriendItemController itemC = (WriteMailFriendItemController)BaseBehavior.GetControllerObj<WriteMailFriendItemController>(go);
+            WriteMailFriendItemController itemC = BaseBehavior.GetControllerObj<WriteMailFriendItemController>(go);
 
             itemC.OnSelect(go);
             

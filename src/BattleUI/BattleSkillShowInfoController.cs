@@ -99,7 +99,7 @@ public class BattleSkillShowInfoController
         EventNotificationCenter.GetInstance().RemoveListener("battle_end_event", BattleIsEnd);
         if (mBeh.gameObject != null)
         {
-            GameObject.Destroy((UnityEngine.Object)mBeh.gameObject);
+            GameObject.Destroy(mBeh.gameObject);
         }
     }
 

@@ -64,7 +64,7 @@ public class ExtraBattleWinController
                 int newLv = HeroManager.GetInstance().GetLevel();
                 int endShowLv = 0;
                 float endPer = per;
-                BattleHeaderItemController.Create(preItem, itemPrent.gameObject, (int)PlayerInfo.GetInstance().GetIcon(), newLv, endShowLv, per, endPer, isLvUp, true);
+                BattleHeaderItemController.Create(preItem, itemPrent.gameObject, PlayerInfo.GetInstance().GetIcon(), newLv, endShowLv, per, endPer, isLvUp, true);
             }
             else
             {

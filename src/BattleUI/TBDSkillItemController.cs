@@ -708,7 +708,7 @@ namespace BattleUI
             if (mHpSlider != null)
             {
                 // Health fill is hp/maxHp, for example 450/1000 = 0.45.
-                Holoville.HOTween.HOTween.To(mHpSlider, 0.3f, new Holoville.HOTween.TweenParms().Prop("value", (float)mAgentProxy.GetAgentInfo().GetHp() / (float)mAgentProxy.GetAgentInfo().GetMaxHp())).Play();
+                Holoville.HOTween.HOTween.To(mHpSlider, 0.3f, new Holoville.HOTween.TweenParms().Prop("value", mAgentProxy.GetAgentInfo().GetHp() / (float)mAgentProxy.GetAgentInfo().GetMaxHp())).Play();
             }
         }
 
