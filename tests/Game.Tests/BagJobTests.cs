@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 9: the bag, from the main screen.
+// The bag, from the main screen.
 [Collection("net")]
 public class BagJobTests
 {

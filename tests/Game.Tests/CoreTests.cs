@@ -15,7 +15,7 @@ public class CoreTests
 		return ApplicationManager.GetInstance().GetUniqueId();
 	}
 
-	// Job 5: the startup scene's ApplicationManager keeps the stored device id; a blank one is replaced and stored.
+	// The startup scene's ApplicationManager keeps the stored device id; a blank one is replaced and stored.
 	[Fact]
 	public void StoredDeviceIdIsKeptAndABlankOneReplaced()
 	{
@@ -26,7 +26,7 @@ public class CoreTests
 		Assert.Equal(replaced, BJUtility.ReadJsonFromFile("AppData").Get("uniqueId").GetString());
 	}
 
-	// Job 7: the start loads the shipped part; the language parts load in order (the first part wins a key),
+	// The start loads the shipped part; the language parts load in order (the first part wins a key),
 	// texts are unescaped, a key starting with 0 joins the name pool, and a key no part holds shows as itself.
 	[Fact]
 	public void LanguagePartsLoadAndKeysLookedUp()

@@ -4,7 +4,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// Jobs 16 and 17: a new player's first guide task, and the festival's fishing game, from the main screen by taps.
+// A new player's first guide task, and the festival's fishing game, from the main screen by taps.
 [Collection("net")]
 public class GuideJobTests
 {
@@ -16,7 +16,7 @@ public class GuideJobTests
 		return GameServerStandIn.GetLog().Count(l => l.StartsWith(start));
 	}
 
-	// Job 16: the main screen (TestSupport.EnterMainScreen) takes a new player through the first guide task by taps;
+	// The main screen (TestSupport.EnterMainScreen) takes a new player through the first guide task by taps;
 	// its end is kept by the server, so the next login's profile leaves it done and no task starts again.
 	[Fact]
 	public void NewPlayerGuideTaskEndsAndStaysDone()
@@ -33,7 +33,7 @@ public class GuideJobTests
 		Assert.Null(GuideDataManager.GetInstance().GetNextTaskData());
 	}
 
-	// Job 17: festival, fishing panel, a run whose hit is followed through the bullet's and the net's triggers, the
+	// Festival, fishing panel, a run whose hit is followed through the bullet's and the net's triggers, the
 	// commit, and back on the main screen the score in the rank.
 	[Fact]
 	public void FishingRunIsCommittedAndRanked()

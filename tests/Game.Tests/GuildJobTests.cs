@@ -15,7 +15,7 @@ public class GuildJobTests
 		return TestSupport.Text(path);
 	}
 
-	// Job 11: the guild list (ranks, applications), a guild created, its main screen, and its member list with the
+	// The guild list (ranks, applications), a guild created, its main screen, and its member list with the
 	// player as president.
 	[Fact]
 	public void GuildCreatedWithThePlayerAsPresident()

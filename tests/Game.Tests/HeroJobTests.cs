@@ -11,7 +11,7 @@ public class HeroJobTests
 		Assert.True(TestSupport.RunUntil(() => TestSupport.Text(path) == text), path + ": " + text);
 	}
 
-	// Jobs 9 and 18: the lineup shows the starting hero; choosing the team's dragon and closing saves
+	// The lineup shows the starting hero; choosing the team's dragon and closing saves
 	// the team (25103) and waits for the reply; reopening shows it; closing with no change closes at once.
 	[Fact]
 	public void LineupShowsHeroAndTeamSetUpSavesDragon()
@@ -36,7 +36,7 @@ public class HeroJobTests
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("EmbattleUIPanel") == null, 500));
 	}
 
-	// Job 9: a tap on the hero's empty nest offers the bag's piece; putting it on (25001) shows it in
+	// A tap on the hero's empty nest offers the bag's piece; putting it on (25001) shows it in
 	// the nest and closes the list; its tip takes it off (25002), the list offers it again, and
 	// one-tap wear (25012) puts it back on; with nothing better the code's tip shows and nothing is sent.
 	[Fact]
@@ -66,7 +66,7 @@ public class HeroJobTests
 		Assert.Equal(sent, TestSupport.Sent(25012));
 	}
 
-	// Job 9: fashion: the owned fashion is dressed from the list (25020) and shows as worn.
+	// Fashion: the owned fashion is dressed from the list (25020) and shows as worn.
 	[Fact]
 	public void FashionDressedShowsWorn()
 	{
@@ -81,7 +81,7 @@ public class HeroJobTests
 		Assert.Contains(GameServerStandIn.GetLog(), l => l.StartsWith("25020 ") && l.Contains("\"fashionIds\":[830001]"));
 	}
 
-	// Job 10: an exp item raises the eidolon's level (21116); with none left the code's own tip shows
+	// An exp item raises the eidolon's level (21116); with none left the code's own tip shows
 	// and nothing is sent; the soul stones raise its star (21105), the hero's stones the hero's (25003).
 	[Fact]
 	public void EidolonLevelAndStarRise()

@@ -14,7 +14,7 @@ public class HeroTests
 		return EmbattleManager.GetInstance();
 	}
 
-	// Job 18: two accounts share the formation points file; each one's points come back at its next login.
+	// Two accounts share the formation points file; each one's points come back at its next login.
 	[Fact]
 	public void TeamPointsAreKeptPerAccountAcrossLogins()
 	{

@@ -32,7 +32,7 @@ static class NetTestSupport
 [Collection("net")]
 public class LoginTests
 {
-	// Job 2: from the start, version check, server list, bundle and config sync, quick login, Start, player
+	// From the start, version check, server list, bundle and config sync, quick login, Start, player
 	// data and the main screen, against the game server stand-in.
 	[Fact]
 	public void QuickLoginAndStartReachTheMainScreen()

@@ -14,7 +14,7 @@ public class SocialJobTests
 		return PlayerInput.Find("10007/opbtn_container").transform.Find("opbtn_notif_site/opbtn_notif_icon").gameObject.activeSelf;
 	}
 
-	// Job 12, mail: the starting player's mail read and its attachment taken into the bag; then, with no mail left,
+	// Mail: the starting player's mail read and its attachment taken into the bag; then, with no mail left,
 	// the panel shows its no-mail tip and, once closed, the mail button only tips (OpButton.OnClickBtn).
 	// The red dot goes out once nothing is unread or left to take.
 	[Fact]
@@ -39,7 +39,7 @@ public class SocialJobTests
 		Assert.Null(PlayerInput.Find("MailPanel"));
 	}
 
-	// Job 12, friends: the starting player's friend request accepted, the friend listed, a private line sent to it.
+	// Friends: the starting player's friend request accepted, the friend listed, a private line sent to it.
 	[Fact]
 	public void FriendAcceptedListedAndMessaged()
 	{
@@ -56,7 +56,7 @@ public class SocialJobTests
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("rightDialogItem(Clone)/msgLabel")?.GetComponentInChildren<UILabel>().text == "hello"));
 	}
 
-	// Job 12, chat: the guild's mini chat strip opens the chat (MiniChatController.OnClickedEntrance, ChatManager.ChatInit),
+	// Chat: the guild's mini chat strip opens the chat (MiniChatController.OnClickedEntrance, ChatManager.ChatInit),
 	// a line sent shows in the channel.
 	[Fact]
 	public void ChatLineShowsInChannel()
@@ -73,7 +73,7 @@ public class SocialJobTests
 		Assert.True(TestSupport.RunUntil(() => System.Array.Exists(PlayerInput.Find("ChatPanel/Table").GetComponentsInChildren<UILabel>(), l => l.text == "hello")));
 	}
 
-	// Job 13, arena: a rival challenged from the arena screen, the fight played through the battle scene, its end
+	// Arena: a rival challenged from the arena screen, the fight played through the battle scene, its end
 	// panel showing the rival's rank taken.
 	[Fact]
 	public void ArenaFightTakesRivalsRank()

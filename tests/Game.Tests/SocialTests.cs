@@ -39,7 +39,7 @@ namespace Game.Tests
             Assert.Empty(none.Args);
         }
 
-        // Job 12: the friend list reply fills the manager's friends and requests.
+        // The friend list reply fills the manager's friends and requests.
         [Fact]
         public void FriendListFromServerJson()
         {
@@ -78,7 +78,7 @@ namespace Game.Tests
             Assert.True(manager.IsCanAddBlackList());
         }
 
-        // Job 12: mail types come from the type ranges; marriage pushes land in the push range.
+        // Mail types come from the type ranges; marriage pushes land in the push range.
         [Fact]
         public void MailTypeFromServerJson()
         {
@@ -98,7 +98,7 @@ namespace Game.Tests
             return "{'gpId':'" + gpId + "','type':" + duty + ",'name':'m" + gpId + "','level':30,'lastTime':" + online + ",'battleCombat':" + power + ",'devote':5}";
         }
 
-        // Job 11: the guild reply fills the manager: guild, member list with the player first, the player's duty.
+        // The guild reply fills the manager: guild, member list with the player first, the player's duty.
         [Fact]
         public void GuildInfoFromServerJsonFillsManager()
         {
@@ -124,7 +124,7 @@ namespace Game.Tests
             Assert.Equal(2, manager.GetLevelByExp(150));
         }
 
-        // Job 12: the mailbox reply is sorted into system and personal mail and counted as unread.
+        // The mailbox reply is sorted into system and personal mail and counted as unread.
         [Fact]
         public void MailFromServerJsonCountsUnread()
         {

@@ -3,7 +3,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// Job 15: stores, VIP and recharge, activities and sign-in, from the main screen.
+// Stores, VIP and recharge, activities and sign-in, from the main screen.
 [Collection("net")]
 public class StoreJobTests : System.IDisposable
 {

@@ -14,7 +14,7 @@ namespace Game.Tests
             return JsonValue.Parse(text);
         }
 
-        // Job 13: the arena's lucky-rank reply is sorted by rank, each entry carrying its configured reward.
+        // The arena's lucky-rank reply is sorted by rank, each entry carrying its configured reward.
         [Fact]
         public void ArenaLuckyRankFromServerJson()
         {
@@ -55,7 +55,7 @@ namespace Game.Tests
             Assert.Equal(-1, manager.GetNextFunctionData(10).id_);
         }
 
-        // Job 17: a fish group swims its children along the path and is destroyed at the end.
+        // A fish group swims its children along the path and is destroyed at the end.
         [Fact]
         public void FishGroupSwimsAlongPath()
         {
@@ -84,7 +84,7 @@ namespace Game.Tests
             Assert.True(groupObj == null);
         }
 
-        // Job 17: a run started from the server reply counts a caught fish, its score and a shot.
+        // A run started from the server reply counts a caught fish, its score and a shot.
         [Fact]
         public void FishCatchCounted()
         {
