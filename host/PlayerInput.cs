@@ -75,7 +75,7 @@ public static class PlayerInput
 	{
 		if (sReader == null)
 		{
-			sReader = new Thread(() => { string l; while ((l = Console.ReadLine()) != null) sLines.Enqueue(l); }) { IsBackground = true };
+			sReader = new Thread(() => { string line; while ((line = Console.ReadLine()) != null) sLines.Enqueue(line); }) { IsBackground = true };
 			sReader.Start();
 		}
 		HashSet<GameObject> screens = new HashSet<GameObject>(Screens());
@@ -104,16 +104,16 @@ public static class PlayerInput
 	// A line acts once its object has been there a frame (so its Start has run; `show`: once a screen is open), or when the wait is over.
 	static bool Act(string line, bool giveUp)
 	{
-		string[] w = line.Trim().Split(' ', 2);
-		string path = w.Length > 1 ? w[1].Trim() : "", text = "";
-		if (w[0] == "show")
+		string[] words = line.Trim().Split(' ', 2);
+		string path = words.Length > 1 ? words[1].Trim() : "", text = "";
+		if (words[0] == "show")
 		{
 			if (!giveUp && !Screens().Any()) return false;
 			Console.Write(Show());
 			return true;
 		}
-		if (w[0] == "type" && path.Contains(' ')) { text = path.Substring(path.IndexOf(' ') + 1); path = path.Remove(path.IndexOf(' ')); }
-		if (w[0] != "tap" && w[0] != "type" || path == "")
+		if (words[0] == "type" && path.Contains(' ')) { text = path.Substring(path.IndexOf(' ') + 1); path = path.Remove(path.IndexOf(' ')); }
+		if (words[0] != "tap" && words[0] != "type" || path == "")
 		{
 			Console.WriteLine("[Input] lines: tap <path>, type <path> <text>, show");
 			return true;
@@ -121,7 +121,7 @@ public static class PlayerInput
 		GameObject go = Find(path);
 		if (!giveUp && (go == null || go != sSeen)) { sSeen = go; return false; }
 		sSeen = null;
-		if (w[0] == "tap") Tap(path);
+		if (words[0] == "tap") Tap(path);
 		else Type(path, text);
 		return true;
 	}

@@ -56,10 +56,10 @@ namespace Game.Tests
 
         static (int result, int turns, string hps) Fight(ulong seed)
         {
-            var test = new SeededLogicBattle(true);
-            test.InitBattleWrap(JsonValue.Parse(BattleJson(seed, TeamA(), TeamB())));
-            test.StartBattle();
-            TBLogicBattle battle = test.Battle;
+            var testBattle = new SeededLogicBattle(true);
+            testBattle.InitBattleWrap(JsonValue.Parse(BattleJson(seed, TeamA(), TeamB())));
+            testBattle.StartBattle();
+            TBLogicBattle battle = testBattle.Battle;
             bool attackWin = battle.GetBattleResult() == 2;
             return (battle.GetBattleResult(), battle.GetTurn(), battle.GetTeam(attackWin).GetTeamHPs().ToJson());
         }
