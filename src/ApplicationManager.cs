@@ -157,7 +157,7 @@ public class ApplicationManager : MonoBehaviour
     {
         // Command 306 is sent unblocked and outside global handling, so a report never blocks the
         // UI or triggers the shared error handling. Its reply is ignored.
-        SocketNetCommand command = new SocketNetCommand(306, SendErrorLogSuccess);
+        SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_LOG, SendErrorLogSuccess);
         command.SetIsBlock(false);
         command.SetDoGlobalHandle(false);
         command.SetHost(PlatformMetaData.Instance.slbHost);

@@ -294,7 +294,7 @@ public class AchievementItemController
 		if (isCanClick)
 		{
 			isCanClick = false;
-			SocketNetCommand scmd = new SocketNetCommand(27001, GetSucceed, GetFail);
+			SocketNetCommand scmd = new SocketNetCommand(NetProtocol.ON_GET_ACHIEVEMENT_REWARD, GetSucceed, GetFail);
 			scmd.AddField("id", mConfig.GetId());
 			SocketManager.GetInstance().Send(scmd);
 		}

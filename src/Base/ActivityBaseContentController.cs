@@ -83,7 +83,7 @@ public abstract class ActivityBaseContentController
 		// Remembered so the reply handler knows which target was claimed; a second claim sent
 		// before the reply overwrites it.
 		any = targetIndex;
-		SocketNetCommand snc = new SocketNetCommand(23003, GetRewardSuccess);
+		SocketNetCommand snc = new SocketNetCommand(NetProtocol.ACTIVITY_RECEIVE, GetRewardSuccess);
 		snc.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
 		snc.AddField("eventId", mConfig.eventId);
 		snc.AddField("targetIndex", targetIndex);
@@ -93,7 +93,7 @@ public abstract class ActivityBaseContentController
 	protected virtual void SendExtraActGetReward(int targetIndex)
 	{
 		any = targetIndex;
-		SocketNetCommand snc = new SocketNetCommand(21811, GetRewardSuccess);
+		SocketNetCommand snc = new SocketNetCommand(NetProtocol.ACTIVITY_RECEIVE_STAND, GetRewardSuccess);
 		snc.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
 		snc.AddField("type", mConfig.eventId);
 		snc.AddField("id", targetIndex);

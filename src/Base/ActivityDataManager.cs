@@ -314,7 +314,7 @@ namespace Base
         public void RequestOpenActIdList()
         {
             mIsWaitOpenActIds = true;
-            SocketNetCommand cmd = new SocketNetCommand(23011, RequestActIdCallBack, RequestActIdFailCallBack);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_OPEN_EVENT_ID, RequestActIdCallBack, RequestActIdFailCallBack);
             cmd.AddField(HOLIDAY_TYPE_KEY, 1);
             cmd.SetIsBlock(false);
             SocketManager.GetInstance().Send(cmd);
@@ -859,7 +859,7 @@ namespace Base
         /// </summary>
         private void UpdateNPData()
         {
-            SocketNetCommand cmd = new SocketNetCommand(27100, GetNPDataCallBack);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ACTIVITY_NP_DATA, GetNPDataCallBack);
             cmd.SetIsBlock(false);
             SocketManager.GetInstance().Send(cmd);
         }
@@ -1279,7 +1279,7 @@ namespace Base
             // callback is registered for both. That stops UpdateAllType from spinning forever on
             // an error.
             isWaitSeverCallBack = true;
-            SocketNetCommand cmd = new SocketNetCommand(23002, ActicityDataHandler, ActicityDataHandler);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ACTIVITY_LOAD, ActicityDataHandler, ActicityDataHandler);
             cmd.SetIsBlock(false);
             cmd.AddField("eventType", (int)type);
             cmd.SetBlockType(BlockType.no_mask);
@@ -1368,7 +1368,7 @@ namespace Base
         {
             if (IsActiveOpen())
             {
-                SocketNetCommand cmd = new SocketNetCommand(23019, SuccessRequestExchangeData, SuccessRequestExchangeData);
+                SocketNetCommand cmd = new SocketNetCommand(NetProtocol.FESTIVAL_EXCHANGE_DATA, SuccessRequestExchangeData, SuccessRequestExchangeData);
                 cmd.SetIsBlock(false);
                 SocketManager.GetInstance().Send(cmd);
             }
@@ -1392,7 +1392,7 @@ namespace Base
         {
             if (IsActiveOpen())
             {
-                SocketNetCommand cmd = new SocketNetCommand(23016, SuccessRequest, SuccessRequest);
+                SocketNetCommand cmd = new SocketNetCommand(NetProtocol.FESTIVAL_REQUEST_DATA, SuccessRequest, SuccessRequest);
                 cmd.SetIsBlock(false);
                 SocketManager.GetInstance().Send(cmd);
             }  

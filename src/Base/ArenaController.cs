@@ -830,7 +830,7 @@ namespace Base
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(GlobalConfig.GetKnapsackNotEnoughTip((int)ITEM_ID.DIAMOND)));
                 return;
             }
-            SocketNetCommand netcmd = new SocketNetCommand(21306, RemoveCDTimeSuccess);
+            SocketNetCommand netcmd = new SocketNetCommand(NetProtocol.ON_REMOVE_CD_TIME, RemoveCDTimeSuccess);
             SocketManager.GetInstance().Send(netcmd);
         }
 
@@ -1154,7 +1154,7 @@ namespace Base
         {
             // On reply the ranks are replaced and the view is reset to the non-long mode before
             // opponents are rebuilt.
-            SocketNetCommand arenaRandomOpponentReqCmd = new SocketNetCommand(mBehavior, 21300, delegate (JsonValue json)
+            SocketNetCommand arenaRandomOpponentReqCmd = new SocketNetCommand(mBehavior, NetProtocol.ON_LOAD_ARENA_INFO, delegate (JsonValue json)
             {
                 // 刷新幸运排行榜信息
                 ArenaManager.GetInstance().InitLuckyRankInfo(json);
@@ -1338,7 +1338,7 @@ namespace Base
 
         protected void SendCommandForBuy(GameObject go)
         {
-            SocketNetCommand netcmd = new SocketNetCommand(21305, SuccessArenaBuyCount);
+            SocketNetCommand netcmd = new SocketNetCommand(NetProtocol.ON_ARENA_BUY_COUNT_REQUEST, SuccessArenaBuyCount);
             netcmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             SocketManager.GetInstance().Send(netcmd);
         }

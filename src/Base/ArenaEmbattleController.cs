@@ -159,7 +159,7 @@ namespace Base
 			UIEventListener.Get(mCloseBtn).onClick = OnExit;
 			// The target id must be set with SetTargetGpId before Init, since it is sent in this
 			// request.
-			var socketCmd = new SocketNetCommand(mBehavior, 20011, LoadTargetEmbattleInfo);
+			var socketCmd = new SocketNetCommand(mBehavior, NetProtocol.ON_GET_TARGET_EMBATTLEINFO_REQUEST, LoadTargetEmbattleInfo);
 			socketCmd.AddField("targetGpId", targetGpid_);
 			socketCmd.AddField("teamKey", "attackTeam");
 			SocketManager.GetInstance().Send(socketCmd);
@@ -322,7 +322,7 @@ namespace Base
 			if(isClickFirst)
 			{
 				isClickFirst = false;
-				SocketNetCommand socketCommand = new SocketNetCommand(mBehavior, 21301, BattleSuccess, BattleFail);
+				SocketNetCommand socketCommand = new SocketNetCommand(mBehavior, NetProtocol.ON_ARENA_BATTLE_REQUEST, BattleSuccess, BattleFail);
 				socketCommand.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
 				socketCommand.AddField("targetGpId", targetGpid_);
 				SocketManager.GetInstance().Send(socketCommand);

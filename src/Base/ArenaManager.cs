@@ -131,7 +131,7 @@ namespace Base
             requestSucessFun = fun;
             // When no log time has been seen yet, the global last-log time serves as the starting
             // point for the server.
-            SocketNetCommand command = new SocketNetCommand(mBehavior, 21300, InitArenaHeroInfo);
+            SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_LOAD_ARENA_INFO, InitArenaHeroInfo);
             command.SetIsConfigRequest(true);
             command.AddField("count", GlobalConfig.GetInstance().GetArenaLogsShowCount());
             if (mLastLogTime != 0)

@@ -149,7 +149,7 @@ public class ArenaRankController
     public void SendGetRankList()
     {
         // Requests the first 50 entries starting at index 0; SetRankList handles the reply.
-        SocketNetCommand command =new SocketNetCommand(mBehavior ,21303 , SetRankList);
+        SocketNetCommand command =new SocketNetCommand(mBehavior ,NetProtocol.ON_LOAD_ARENA_RANKLIST , SetRankList);
         command.AddField("start", 0);
         command.AddField("num", 50);
         SocketManager.GetInstance().Send(command);

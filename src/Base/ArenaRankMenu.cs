@@ -102,7 +102,7 @@ namespace Base
         /// </summary>
         private void InitText()                                    //发送网络请求获取信息
         {
-            SocketNetCommand command = new SocketNetCommand(20011,OnGetInfoSuccess);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_GET_TARGET_EMBATTLEINFO_REQUEST,OnGetInfoSuccess);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             command.AddField("targetGpId", gpId_);
             command.AddField("teamKey", "attackTeam");
@@ -255,7 +255,7 @@ namespace Base
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("player_info_has_praise_tip"));
                 return;
             }
-            SocketNetCommand command = new SocketNetCommand(20012 ,OnPraiseSuccess);          
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_PRAISE_PLAYER ,OnPraiseSuccess);          
             command.AddField("targetGpId", targetGpId_);
             SocketManager.GetInstance().Send(command);
         }

@@ -136,7 +136,7 @@ namespace Base
                 powerValueLabel_.text = info.defendPower.ToString();
 
                 // This command is only built, never sent.
-                SocketNetCommand command = new SocketNetCommand(mBehavior, 25000, (JsonValue json) =>
+                SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_GET_HEROINFO, (JsonValue json) =>
                 {
                     string targetgpId = json.Get("gpId").GetString();
                 });
@@ -214,7 +214,7 @@ namespace Base
 
         public void SendReviewBattleRequest(GameObject go)                       //复盘请求
         {
-            SocketNetCommand command = new SocketNetCommand(mBehavior, 21302, ReviewBattle);
+            SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_ARENA_RECORD_REVIEW, ReviewBattle);
             //	参数	    说明
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());			//玩家ID
             command.AddField("id", GetBattleId());										//战报ID

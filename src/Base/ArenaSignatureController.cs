@@ -94,7 +94,7 @@ namespace Base
 
         private void ConvertCode(string code)
         {
-            SocketNetCommand command = new SocketNetCommand(21307, SuccessConvert, FailConvert);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_SET_ARENA_SIGN, SuccessConvert, FailConvert);
 
             // 添加 网络请求 所需要的参数
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());

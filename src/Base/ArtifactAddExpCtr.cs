@@ -251,7 +251,7 @@ namespace Base
 
                     // Request 30101 spends the items on this artifact; UseExpSuccess applies the
                     // result.
-                    var socketCommand = new SocketNetCommand(mBehavior, 30101, UseExpSuccess);
+                    var socketCommand = new SocketNetCommand(mBehavior, NetProtocol.ARTIFACT_LEVEL_UP, UseExpSuccess);
                     socketCommand.AddField("materials", json);
                     socketCommand.AddField("id", mArtifactUid);
                     SocketManager.GetInstance().Send(socketCommand);

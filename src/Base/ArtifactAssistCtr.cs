@@ -224,7 +224,7 @@ namespace Base
         {
             // Command 30104 carries the artifact uid and the new assistant id; failures are
             // ignored in FailAssist.
-            SocketNetCommand command = new SocketNetCommand(30104, SuccessAssist, FailAssist);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ARTIFACT_ASSIST, SuccessAssist, FailAssist);
             command.AddField("id", mArtifactUid);
             command.AddField("assistId", value);
             SocketManager.GetInstance().Send(command);

@@ -208,7 +208,7 @@ namespace Base
             // Shards are checked again on click, as counts may change while the cell is shown.
             if (KnapsackManager.GetInstance().IsItemEnough(config_.costInfo[0]))
             {
-                SocketNetCommand command = new SocketNetCommand(30106, SuccessSummon, FailSummon);
+                SocketNetCommand command = new SocketNetCommand(NetProtocol.ARTIFACT_SUMMON, SuccessSummon, FailSummon);
                 command.AddField("artifactId", config_.id);
                 SocketManager.GetInstance().Send(command);
             }

@@ -131,7 +131,7 @@ namespace Base
 		private void ChangeaAssistId(string uid)
 		{
 			this.mChangeId = uid;
-			SocketNetCommand socketNetCommand = new SocketNetCommand(30104, new SystemDelegate.NetDelegate(this.SuccessAssist), new SystemDelegate.NetDelegate(this.FailAssist));
+			SocketNetCommand socketNetCommand = new SocketNetCommand(NetProtocol.ARTIFACT_ASSIST, new SystemDelegate.NetDelegate(this.SuccessAssist), new SystemDelegate.NetDelegate(this.FailAssist));
 			socketNetCommand.AddField("id", uid);
 			socketNetCommand.AddField("assistId", this.mEidolonId);
 			SocketManager.GetInstance().Send(socketNetCommand);
@@ -192,7 +192,7 @@ namespace Base
 			{
 				return;
 			}
-			SocketNetCommand socketNetCommand = new SocketNetCommand(30104, delegate(JsonValue json)
+			SocketNetCommand socketNetCommand = new SocketNetCommand(NetProtocol.ARTIFACT_ASSIST, delegate(JsonValue json)
 			{
 				// isDown must be set before SuccessAssist, which checks it to skip the redraw.
 				this.isDown = true;

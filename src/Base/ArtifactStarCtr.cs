@@ -294,7 +294,7 @@ namespace Base
 					return;
 				}
 			}
-			SocketNetCommand socketNetCommand = new SocketNetCommand(30102, new SystemDelegate.NetDelegate(this.SuccessStar), new SystemDelegate.NetDelegate(this.FailStar));
+			SocketNetCommand socketNetCommand = new SocketNetCommand(NetProtocol.ARTIFACT_STAR_UP, new SystemDelegate.NetDelegate(this.SuccessStar), new SystemDelegate.NetDelegate(this.FailStar));
 			socketNetCommand.AddField("id", this.mArtifactUid);
 			SocketManager.GetInstance().Send(socketNetCommand);
 		}

@@ -225,7 +225,7 @@ namespace Base
 			playEffectFun_ = playEffectFun;
 			info_ = info;
 			newType_ = propType;
-			SocketNetCommand cmd = new SocketNetCommand(25401, new NetDelegate(AwakeSuccess));
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_SEND_AWAKE, new NetDelegate(AwakeSuccess));
 			cmd.AddField("battlePropType",(int)propType);
 			cmd.AddField("type", type);
 			// The companion id is added only when type is 2.

@@ -215,7 +215,7 @@ namespace Base
         public void OnMainPanel(GameObject go)
         {
             OnClickTab(go);
-            SocketNetCommand netCommandData = new SocketNetCommand(30001, CallOver);
+            SocketNetCommand netCommandData = new SocketNetCommand(NetProtocol.BATTLE_OF_HONOR_LOAD, CallOver);
             SocketManager.GetInstance().Send(netCommandData);
         }
 
@@ -458,7 +458,7 @@ namespace Base
         public void OnMyBattles(GameObject go)
         {
             OnClickTab(go);
-            SocketNetCommand netCommandData = new SocketNetCommand(30004, LoadOver);
+            SocketNetCommand netCommandData = new SocketNetCommand(NetProtocol.BATTLE_OF_HONOR_MY_BATTLES, LoadOver);
             // A value of 0 is sent as the log time for the request.
             netCommandData.AddField("lastLogTime", 0);
             SocketManager.GetInstance().Send(netCommandData);
@@ -502,7 +502,7 @@ namespace Base
         public void OnLastSession(GameObject go)
         {
             OnClickTab(go);
-            SocketNetCommand netCommandData = new SocketNetCommand(30003, LoadLastSessionOver);
+            SocketNetCommand netCommandData = new SocketNetCommand(NetProtocol.BATTLE_OF_HONOR_LASTSESSION, LoadLastSessionOver);
             SocketManager.GetInstance().Send(netCommandData);
         }
 
@@ -562,7 +562,7 @@ namespace Base
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("no_enough_coin"), true);
                 return;
             }
-            SocketNetCommand netCommandData = new SocketNetCommand(30000, OnSignUpOver);
+            SocketNetCommand netCommandData = new SocketNetCommand(NetProtocol.BATTLE_OF_HONOR_SIGN_UP, OnSignUpOver);
             SocketManager.GetInstance().Send(netCommandData);
         }
 

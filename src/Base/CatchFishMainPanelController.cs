@@ -448,7 +448,7 @@ namespace Base
 			}
 			else
 			{
-				SocketNetCommand cmd = new SocketNetCommand(29110, OnStartFish, StartFishFail);
+				SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_FISH_START, OnStartFish, StartFishFail);
 				cmd.AddField("sceneId", 1);
 				SocketManager.GetInstance().Send(cmd);
 			}

@@ -537,7 +537,7 @@ namespace Base
         /// </summary>
         private void RequestChatInfo()
         {
-            SocketNetCommand cmd = new SocketNetCommand(23200, null);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_GET_CHAT, null);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             // A lastRecvChatTime of 0 asks for the whole recent history every time. That is why
             // UpdateChatItemListData has to remove duplicates.
@@ -1083,7 +1083,7 @@ namespace Base
 
         public void SendTo(ChatInfo info)
         {
-            SocketNetCommand cmd = new SocketNetCommand(23201, SendCallBack, SendCallBack);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_SEND_CHAT, SendCallBack, SendCallBack);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             cmd.AddField("chat", info.ToJson());
 

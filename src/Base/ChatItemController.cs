@@ -85,7 +85,7 @@ namespace Base
 		}
 
 		void SendGetTeamInfo(){
-			SocketNetCommand cmd = new SocketNetCommand (20011, OnGetInfoSuccess);
+			SocketNetCommand cmd = new SocketNetCommand (NetProtocol.ON_GET_TARGET_EMBATTLEINFO_REQUEST, OnGetInfoSuccess);
 			cmd.AddField ("gpId", PlayerInfo.GetInstance().GetGpId());
 			cmd.AddField ("targetGpId", GetFromGpId());
 			cmd.AddField ("teamKey", "attackTeam");
@@ -264,7 +264,7 @@ namespace Base
 		private void CallJoinTeam(){
 			// The flag is cleared before the join request goes out.
 			NightmareManager.GetInstance ().isTeamBattle = false;
-			SocketNetCommand cmd = new SocketNetCommand (29712,JoinOver,JoinFail);
+			SocketNetCommand cmd = new SocketNetCommand (NetProtocol.ON_NIGHTMARE_JOIN_FLOOR,JoinOver,JoinFail);
 			cmd.AddField ("teamId", mTeamId);
 			cmd.AddField ("storyId", mStoryId);
 			SocketManager.GetInstance ().Send (cmd);

@@ -224,7 +224,7 @@ namespace Base
                 {
                     // Uses its own command id with an empty reply handler, bypassing the shared
                     // Request path and its callback.
-                    SocketNetCommand command = new SocketNetCommand(GuideManager.Instance, 20010, delegate(JsonValue json) { });
+                    SocketNetCommand command = new SocketNetCommand(GuideManager.Instance, NetProtocol.GUIDE_END, delegate(JsonValue json) { });
                     command.AddField("guideId", index);
                     SocketManager.GetInstance().Send(command);
                 }
@@ -469,7 +469,7 @@ namespace Base
         private void SyncData(JsonValue json)
         {
             // Requests fresh player data; the reply handler broadcasts its gameProfile.
-            SocketNetCommand netCommand = new SocketNetCommand(20002, SyncBasicOver);
+            SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_LOGIN, SyncBasicOver);
             SocketManager.GetInstance().Send(netCommand);
 
         }
@@ -589,7 +589,7 @@ namespace Base
         private void Request(string command)
         {
             // All cheats share command id 40; the specific cheat is named in the "action" field.
-            SocketNetCommand netCommand = new SocketNetCommand(40, OnRequestSuccess, OnRquestFail);
+            SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_CHEAT, OnRequestSuccess, OnRquestFail);
             netCommand.AddField(COMMAND, command);
 
             //扩展

@@ -138,7 +138,7 @@ namespace Base
 
         public void SendPlaybackRequest()
         {
-            SocketNetCommand tSocket = new SocketNetCommand(28508, PlaybackSucceed);
+            SocketNetCommand tSocket = new SocketNetCommand(NetProtocol.PLAYBACK_BATTLE, PlaybackSucceed);
             tSocket.AddField("logId", mLogInfo.GetLogId());
             SocketManager.GetInstance().Send(tSocket);
         }

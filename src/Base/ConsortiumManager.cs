@@ -94,7 +94,7 @@ namespace Base
         /// </summary>
         public void SendLoadLogInfo(bool isCurrConvoy = false)
         {
-            SocketNetCommand socket = new SocketNetCommand(28507, GetLogInfoSucceed);
+            SocketNetCommand socket = new SocketNetCommand(NetProtocol.LOOK_LOG_RECORD, GetLogInfoSucceed);
             if (isCurrConvoy)
             {
                 socket.AddField("isCurrConvoy", 1);

@@ -35,7 +35,7 @@ namespace Base
             // Request 21812 buys a daily VIP gift pack; the reply goes to BuyStoreItemSucceed or
             // BuyStoreItemFail.
             SocketNetCommand cmd = new SocketNetCommand(
-                    21812, 
+                    NetProtocol.ON_BUY_VIP_DAILY_GIFT, 
                     new SystemDelegate.NetDelegate(BuyStoreItemSucceed), 
                     new SystemDelegate.NetDelegate(BuyStoreItemFail));
             

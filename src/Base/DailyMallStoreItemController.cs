@@ -338,7 +338,7 @@ namespace Base
         {
             // Request 22504 with shopType 1 buys mBuyNum units of mall item id.
             SocketNetCommand cmd = new SocketNetCommand(
-                    22504, 
+                    NetProtocol.ON_BUY_MALL_SHOP, 
                     new SystemDelegate.NetDelegate(BuyStoreItemSucceed), 
                     new SystemDelegate.NetDelegate(BuyStoreItemFail));
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());

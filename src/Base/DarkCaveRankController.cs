@@ -134,7 +134,7 @@ namespace Base
 
         public void SendGetRankList()
         {
-            SocketNetCommand net = new SocketNetCommand(mBehavior, 29006, SetRankList);
+            SocketNetCommand net = new SocketNetCommand(mBehavior, NetProtocol.DARK_CAVE_LOAD_RANK, SetRankList);
             // Always asks for the first 50 entries; there is no paging past that.
             net.AddField("start", 0);
             net.AddField("num", 50);
