@@ -104,7 +104,7 @@ public class AchievementItemController
 
 		achievementIconDepth.spriteName = mConfig.GetIcon().ToString();
 
-		GameObject job;
+		GameObject rewardObj;
 
 		// The template is shown while cloning so clones start active, then it is hidden again
 		// after the loop.
@@ -116,8 +116,8 @@ public class AchievementItemController
 				delayObjList[m].SetActive (true);
 				continue;
 			}
-			job = NGUITools.AddChild(rewardParent, preTaskItemObj);
-			delayObjList.Add (job);
+			rewardObj = NGUITools.AddChild(rewardParent, preTaskItemObj);
+			delayObjList.Add (rewardObj);
 			delayObjList [m].SetActive (true);
 		}
 

@@ -129,16 +129,16 @@ namespace Base
         /// </summary>
         public void Refresh()
         {
-            bool temp = false;
+            bool canReceive = false;
             foreach (var item in mLists)
             {
                 // OR-ing the flags gives true if at least one row is claimable. With no rows it
                 // reports false.
-                temp |= item.isCanReceive;
+                canReceive |= item.isCanReceive;
             }
             if (mNotifDel != null)
             {
-                mNotifDel(temp,15);
+                mNotifDel(canReceive,15);
             }
             mGrid.repositionNow = true;
         }

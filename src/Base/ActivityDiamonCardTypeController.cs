@@ -180,7 +180,7 @@ namespace Base
 
         private void OnBuyCard(GameObject go)
         {
-            var go1= AssetBundleLoad.Instance.CreateGameObject("VipPanel");
+            var vipPanel= AssetBundleLoad.Instance.CreateGameObject("VipPanel");
         }
     }
 }

@@ -238,8 +238,8 @@ namespace Base
 		{
 			if ((mEndTime - GameManager.GetInstance().GetCurrentTime()) > 0)
 			{
-				long temp1 = mEndTime - GameManager.GetInstance().GetCurrentTime();
-				TimeSpan ts1 = TimeSpan.FromSeconds(temp1);
+				long remainSeconds = mEndTime - GameManager.GetInstance().GetCurrentTime();
+				TimeSpan ts1 = TimeSpan.FromSeconds(remainSeconds);
 				mDaySprite.text = ts1.Days.ToString();
 				string daysTip = LanguageManager.GetInstance().GetText("remain_days_format");
 
@@ -248,8 +248,8 @@ namespace Base
 
 				if ((mPartEndTime - GameManager.GetInstance().GetCurrentTime()) > 0)
 				{
-					long temp2 = mPartEndTime - GameManager.GetInstance().GetCurrentTime();
-					TimeSpan ts2 = TimeSpan.FromSeconds(temp2);
+					long partRemainSeconds = mPartEndTime - GameManager.GetInstance().GetCurrentTime();
+					TimeSpan ts2 = TimeSpan.FromSeconds(partRemainSeconds);
 					mPartDayLab.text = string.Format(daysTip, ts2.Days);
 
 					mPartEndLab.text = string.Format("{0:D2}:{1:D2}:{2:D2}", ts2.Hours, ts2.Minutes, ts2.Seconds);

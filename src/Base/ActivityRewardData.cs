@@ -251,15 +251,15 @@ namespace Base
 
         public int GetReachTargetNum()
         {
-            int num = 0;
+            int reachCount = 0;
             for (int i = 0; i < ItemLst.Count; i++)
             {
                 if (ItemLst[i].recState != ActRecStateType.cantReceive_noReach)
                 {
-                    num++;
+                    reachCount++;
                 }
             }
-            return num;
+            return reachCount;
         }
 
         /// <summary>

@@ -330,21 +330,21 @@ public class ArenaAwardController
             // it was created with.
             for (int key2 = 0; key2 < rewardInfoJson.GetLength(); key2++)
             {
-                ArenaAwardItem temp =
+                ArenaAwardItem awardItem =
                     ArenaAwardItem.Create(this.awardItemObj, bgSpriteObj);
-                temp.AnalyseAwardInfo(rewardInfoJson.Get(key2));
-                temp.gameObject.name += key2;
+                awardItem.AnalyseAwardInfo(rewardInfoJson.Get(key2));
+                awardItem.gameObject.name += key2;
                 if (key2 == 0)
                 {
-                    temp.gameObject.transform.localPosition = new Vector3(-190.0f, -6.2f, 0);
+                    awardItem.gameObject.transform.localPosition = new Vector3(-190.0f, -6.2f, 0);
                 }
                 if (key2 == 1)
                 {
-                    temp.gameObject.transform.localPosition = new Vector3(57.4f, -6.2f, 0);
+                    awardItem.gameObject.transform.localPosition = new Vector3(57.4f, -6.2f, 0);
                 }
                 if (key2 == 2)
                 {
-                    temp.gameObject.transform.localPosition = new Vector3(344.82f, -6.2f, 0);
+                    awardItem.gameObject.transform.localPosition = new Vector3(344.82f, -6.2f, 0);
                 }
             }
             awardTable.Reposition();
@@ -357,24 +357,24 @@ public class ArenaAwardController
             {
                 for (int key2 = 0; key2 < rewardInfoJson.GetLength(); key2++)
                 {
-                    ArenaAwardItem temp =
+                    ArenaAwardItem awardItem =
                         ArenaAwardItem.Create(this.awardItemObj, rankNowBG);
-                    temp.gameObject.name += key2;
+                    awardItem.gameObject.name += key2;
                     // The current-rank row fills its slots in reverse order. With 3 rewards, key2
                     // 0 shows reward 2 in the rightmost slot, so the order on screen still matches
                     // the rule rows.
-                    temp.AnalyseAwardInfo(rewardInfoJson.Get(rewardInfoJson.GetLength() - key2-1)); //显示顺序是倒着来的，所以dataindex要-key2
+                    awardItem.AnalyseAwardInfo(rewardInfoJson.Get(rewardInfoJson.GetLength() - key2-1)); //显示顺序是倒着来的，所以dataindex要-key2
                     if (key2 == 2)
                     {
-                        temp.gameObject.transform.localPosition = new Vector3(-191.8f , -1.9f, 0);
+                        awardItem.gameObject.transform.localPosition = new Vector3(-191.8f , -1.9f, 0);
                     }
                     if (key2 == 1)
                     {
-                        temp.gameObject.transform.localPosition = new Vector3(55.7f, -1.9f, 0);
+                        awardItem.gameObject.transform.localPosition = new Vector3(55.7f, -1.9f, 0);
                     }
                     if (key2 == 0)
                     {
-                        temp.gameObject.transform.localPosition = new Vector3(341.7f, -1.9f, 0);
+                        awardItem.gameObject.transform.localPosition = new Vector3(341.7f, -1.9f, 0);
                     }
                 }
                 temTable.Reposition();
@@ -405,12 +405,12 @@ public class ArenaAwardItem
     /// </summary>
     public static ArenaAwardItem Create(GameObject preItem, GameObject parent)
     {
-        GameObject temp = NGUITools.AddChild(parent, preItem);
-        temp.SetActive(true);
-        ArenaAwardItem temClass =
-                    BaseBehavior.GetControllerObj<ArenaAwardItem>(temp);
-        temClass.Init();
-        return temClass;
+        GameObject itemObj = NGUITools.AddChild(parent, preItem);
+        itemObj.SetActive(true);
+        ArenaAwardItem awardItem =
+                    BaseBehavior.GetControllerObj<ArenaAwardItem>(itemObj);
+        awardItem.Init();
+        return awardItem;
     }
 
     /// <summary>

@@ -1327,8 +1327,8 @@ namespace Base
                         Currency.CreateNoEnoughCurrencyTip((int)ITEM_ID.DIAMOND);
                         return;
                     }
-                    int num = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("buyArenaCount"));
-                    CostDialogController costDialog = CostDialogController.Create(string.Format(LanguageManager.GetInstance().GetText("arena_buy_times_tip"), num), arenaHeroInfo_.GetCostMoney(), SendCommandForBuy, (int)ITEM_ID.DIAMOND);
+                    int buyCount = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("buyArenaCount"));
+                    CostDialogController costDialog = CostDialogController.Create(string.Format(LanguageManager.GetInstance().GetText("arena_buy_times_tip"), buyCount), arenaHeroInfo_.GetCostMoney(), SendCommandForBuy, (int)ITEM_ID.DIAMOND);
                     costDialog.SetAutoClose(true);
                 }
             }

@@ -109,14 +109,14 @@ namespace Base
                     lostDefObj_.SetActive(false);
                     // Rank gain for a win as attacker, clamped at zero. For example, rank 50
                     // beating rank 20 shows 30, and 20 beating 50 shows 0.
-                    int num = battleRank - targetRank;
-                    if (num < 0)
+                    int rankGain = battleRank - targetRank;
+                    if (rankGain < 0)
                     {
-                        num = 0;
+                        rankGain = 0;
                     }
-                    BJDebug.LogCG("=========================================================" + num);
+                    BJDebug.LogCG("=========================================================" + rankGain);
                     myRank = targetRank;
-                    mAtWinLab.text = num.ToString();//逻辑发来多少，显示多少
+                    mAtWinLab.text = rankGain.ToString();//逻辑发来多少，显示多少
                 }
                 else if (isWin == 0)
                 {
@@ -158,9 +158,9 @@ namespace Base
                     }
                     else
                     {
-                        int num = targetRank - battleRank;
+                        int rankDrop = targetRank - battleRank;
                         myRank = battleRank;
-                        mDeLostLab.text = num >= 0 ? num.ToString() : (-num).ToString();//逻辑发来多少，显示多少
+                        mDeLostLab.text = rankDrop >= 0 ? rankDrop.ToString() : (-rankDrop).ToString();//逻辑发来多少，显示多少
                     }
                 }
                 else if (isWin == 0)

@@ -374,11 +374,11 @@ namespace Base
             }
             else
             {
-                int flag = IsCanAddOneLv();
-                if ((flag == 1) || (flag == 0))
+                int addLvState = IsCanAddOneLv();
+                if ((addLvState == 1) || (addLvState == 0))
                 {
                     SetBtnExpAdd10(false);
-                    if (flag == 0)
+                    if (addLvState == 0)
                     {
                         SetBtnExpAdd1(true);
                     }

@@ -275,16 +275,16 @@ namespace Base
             {
                 for (int j = 0; j < list.Count - 1 - i; j++)
                 {
-                    bool b1 = list[j].uid == EmbattleManager.GetInstance().lineupArtifact;
-                    if (b1)
+                    bool isLineup = list[j].uid == EmbattleManager.GetInstance().lineupArtifact;
+                    if (isLineup)
                     {
                         //j优先级高于j+1，则不处理
                         continue;
                     }
                     else
                     {
-                        bool b2 = list[j + 1].uid == EmbattleManager.GetInstance().lineupArtifact;
-                        if (b2)
+                        bool isNextLineup = list[j + 1].uid == EmbattleManager.GetInstance().lineupArtifact;
+                        if (isNextLineup)
                         {
                             //j+1的优先级高，将j+1的顺序替换到前面
                             temp = list[j];
@@ -295,14 +295,14 @@ namespace Base
                         }
                     }
 
-                    bool b3 = list[j].assistId != 0;
-                    bool b4 = list[j + 1].assistId != 0;
+                    bool isAssist = list[j].assistId != 0;
+                    bool isNextAssist = list[j + 1].assistId != 0;
 
-                    if (b3 == true && b4 == false)
+                    if (isAssist == true && isNextAssist == false)
                     {
                         continue;
                     }
-                    else if (b3 == false && b4 == true)
+                    else if (isAssist == false && isNextAssist == true)
                     {
                         temp = list[j];
                         list[j] = list[j + 1];

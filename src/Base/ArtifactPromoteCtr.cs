@@ -261,8 +261,8 @@ namespace Base
             }
 
             this.endlessList = mBehavior.GetCtrl("eidolon_list_panel_obj").GetComponent<UIEndlessList>();
-            int num = allInfos.Count;
-            endlessList.Init(OnInitItem, (num > 4) ? num : 5, artifactItem);
+            int infoCount = allInfos.Count;
+            endlessList.Init(OnInitItem, (infoCount > 4) ? infoCount : 5, artifactItem);
         }
         /// <summary>
         /// Bubble sort in place, using this priority: the lineup artifact first, then assisting

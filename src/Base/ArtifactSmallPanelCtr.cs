@@ -83,12 +83,12 @@ namespace Base
 					while (enumerator.MoveNext())
 					{
 						KeyValuePair<string, int> keyValuePair = enumerator.Current;
-						GameObject gameObject = NGUITools.AddChild(this.mPropParent, this.mPropItem);
-						gameObject.SetActive(true);
-						BattlePropItem controllerObj = BaseBehavior.GetControllerObj<BattlePropItem>(gameObject);
+						GameObject propObj = NGUITools.AddChild(this.mPropParent, this.mPropItem);
+						propObj.SetActive(true);
+						BattlePropItem propCtrl = BaseBehavior.GetControllerObj<BattlePropItem>(propObj);
 						// assistRate is in thousandths, with integer division that truncates: a
 						// value of 250 at rate 300 shows 250 * 300 / 1000 = 75.
-						controllerObj.Refresh(keyValuePair.Key, (keyValuePair.Value * artifactStarConfig.assistRate / 1000).ToString());
+						propCtrl.Refresh(keyValuePair.Key, (keyValuePair.Value * artifactStarConfig.assistRate / 1000).ToString());
 					}
 				}
 				UIEventListener.Get(this.mDownBtn).onClick = new UIEventListener.VoidDelegate(this.OnDown);
@@ -101,21 +101,21 @@ namespace Base
 				this.mPromoteBtn.transform.localPosition = new Vector3(0f, -107f, 0f);
 				this.mChangeBtn.SetActive(false);
 				this.mDownBtn.SetActive(false);
-				ArtifactStarConfig artifactStarConfig2 = EidolonManager.GetInstance().GetArtifactStarConfig(artifactInfo.id, artifactInfo.star);
-				if (artifactStarConfig2 == null)
+				ArtifactStarConfig artifactStarConfig = EidolonManager.GetInstance().GetArtifactStarConfig(artifactInfo.id, artifactInfo.star);
+				if (artifactStarConfig == null)
 				{
-					artifactStarConfig2 = new ArtifactStarConfig();
+					artifactStarConfig = new ArtifactStarConfig();
 				}
-				Dictionary<string, int> battlePropIntMap2 = artifactInfo.GetBattlePropIntMap();
-				using (Dictionary<string, int>.Enumerator enumerator2 = battlePropIntMap2.GetEnumerator())
+				Dictionary<string, int> battlePropIntMap = artifactInfo.GetBattlePropIntMap();
+				using (Dictionary<string, int>.Enumerator enumerator = battlePropIntMap.GetEnumerator())
 				{
-					while (enumerator2.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						KeyValuePair<string, int> keyValuePair2 = enumerator2.Current;
-						GameObject gameObject2 = NGUITools.AddChild(this.mPropParent, this.mPropItem);
-						gameObject2.SetActive(true);
-						BattlePropItem controllerObj2 = BaseBehavior.GetControllerObj<BattlePropItem>(gameObject2);
-						controllerObj2.Refresh(keyValuePair2.Key, keyValuePair2.Value.ToString());
+						KeyValuePair<string, int> keyValuePair = enumerator.Current;
+						GameObject propObj = NGUITools.AddChild(this.mPropParent, this.mPropItem);
+						propObj.SetActive(true);
+						BattlePropItem propCtrl = BaseBehavior.GetControllerObj<BattlePropItem>(propObj);
+						propCtrl.Refresh(keyValuePair.Key, keyValuePair.Value.ToString());
 					}
 				}
 			}

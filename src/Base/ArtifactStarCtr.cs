@@ -118,45 +118,45 @@ namespace Base
 			ArtifactStarConfig artifactStarConfig = EidolonManager.GetInstance().GetArtifactStarConfig(info.id, info.star);
 			// A null config for star + 1 means the top star; gain text is then empty and the cost
 			// area switches to the max marker.
-			ArtifactStarConfig artifactStarConfig2 = EidolonManager.GetInstance().GetArtifactStarConfig(info.id, info.star + 1);
+			ArtifactStarConfig nextStarConfig = EidolonManager.GetInstance().GetArtifactStarConfig(info.id, info.star + 1);
 			// Rows are made once and reused on later refreshes, so the table never grows.
 			if (this.listProp[0] == null)
 			{
-				this.listProp[0] = ShowPropItemNext.Create(this.propItem, this.propParent, BattlePropEnum.attack.ToString(), artifactStarConfig.attack.ToString(), (artifactStarConfig2 != null) ? (artifactStarConfig2.attack - artifactStarConfig.attack).ToString() : string.Empty);
+				this.listProp[0] = ShowPropItemNext.Create(this.propItem, this.propParent, BattlePropEnum.attack.ToString(), artifactStarConfig.attack.ToString(), (nextStarConfig != null) ? (nextStarConfig.attack - artifactStarConfig.attack).ToString() : string.Empty);
 			}
 			else
 			{
-				this.listProp[0].Init(BattlePropEnum.attack.ToString(), artifactStarConfig.attack.ToString(), (artifactStarConfig2 != null) ? (artifactStarConfig2.attack - artifactStarConfig.attack).ToString() : string.Empty);
+				this.listProp[0].Init(BattlePropEnum.attack.ToString(), artifactStarConfig.attack.ToString(), (nextStarConfig != null) ? (nextStarConfig.attack - artifactStarConfig.attack).ToString() : string.Empty);
 			}
 			if (this.listProp[1] == null)
 			{
-				this.listProp[1] = ShowPropItemNext.Create(this.propItem, this.propParent, BattlePropEnum.hp.ToString(), artifactStarConfig.hp.ToString(), (artifactStarConfig2 != null) ? (artifactStarConfig2.hp - artifactStarConfig.hp).ToString() : string.Empty);
+				this.listProp[1] = ShowPropItemNext.Create(this.propItem, this.propParent, BattlePropEnum.hp.ToString(), artifactStarConfig.hp.ToString(), (nextStarConfig != null) ? (nextStarConfig.hp - artifactStarConfig.hp).ToString() : string.Empty);
 			}
 			else
 			{
-				this.listProp[1].Init(BattlePropEnum.hp.ToString(), artifactStarConfig.hp.ToString(), (artifactStarConfig2 != null) ? (artifactStarConfig2.hp - artifactStarConfig.hp).ToString() : string.Empty);
+				this.listProp[1].Init(BattlePropEnum.hp.ToString(), artifactStarConfig.hp.ToString(), (nextStarConfig != null) ? (nextStarConfig.hp - artifactStarConfig.hp).ToString() : string.Empty);
 			}
 			if (this.listProp[2] == null)
 			{
-				this.listProp[2] = ShowPropItemNext.Create(this.propItem, this.propParent, BattlePropEnum.armor.ToString(), artifactStarConfig.armor.ToString(), (artifactStarConfig2 != null) ? (artifactStarConfig2.armor - artifactStarConfig.armor).ToString() : string.Empty);
+				this.listProp[2] = ShowPropItemNext.Create(this.propItem, this.propParent, BattlePropEnum.armor.ToString(), artifactStarConfig.armor.ToString(), (nextStarConfig != null) ? (nextStarConfig.armor - artifactStarConfig.armor).ToString() : string.Empty);
 			}
 			else
 			{
-				this.listProp[2].Init(BattlePropEnum.armor.ToString(), artifactStarConfig.armor.ToString(), (artifactStarConfig2 != null) ? (artifactStarConfig2.armor - artifactStarConfig.armor).ToString() : string.Empty);
+				this.listProp[2].Init(BattlePropEnum.armor.ToString(), artifactStarConfig.armor.ToString(), (nextStarConfig != null) ? (nextStarConfig.armor - artifactStarConfig.armor).ToString() : string.Empty);
 			}
 			if (this.listProp[3] == null)
 			{
-				this.listProp[3] = ShowPropItemNext.Create(this.propItem, this.propParent, BattlePropEnum.magicArmor.ToString(), artifactStarConfig.magicArmor.ToString(), (artifactStarConfig2 != null) ? (artifactStarConfig2.magicArmor - artifactStarConfig.magicArmor).ToString() : string.Empty);
+				this.listProp[3] = ShowPropItemNext.Create(this.propItem, this.propParent, BattlePropEnum.magicArmor.ToString(), artifactStarConfig.magicArmor.ToString(), (nextStarConfig != null) ? (nextStarConfig.magicArmor - artifactStarConfig.magicArmor).ToString() : string.Empty);
 			}
 			else
 			{
-				this.listProp[3].Init(BattlePropEnum.magicArmor.ToString(), artifactStarConfig.magicArmor.ToString(), (artifactStarConfig2 != null) ? (artifactStarConfig2.magicArmor - artifactStarConfig.magicArmor).ToString() : string.Empty);
+				this.listProp[3].Init(BattlePropEnum.magicArmor.ToString(), artifactStarConfig.magicArmor.ToString(), (nextStarConfig != null) ? (nextStarConfig.magicArmor - artifactStarConfig.magicArmor).ToString() : string.Empty);
 			}
 			// The assist rate is shown on a scale of 1000; the next-star text is only the gain,
 			// with a leading plus sign.
 			this.conversionValue.text = BattleExtraProp.ConverseRate(artifactStarConfig.assistRate, 1000f);
-			this.conversionNext.text = ((artifactStarConfig2 != null) ? ("+" + BattleExtraProp.ConverseRate(artifactStarConfig2.assistRate - artifactStarConfig.assistRate, 1000f)) : string.Empty);
-			this.InitCost(artifactStarConfig2);
+			this.conversionNext.text = ((nextStarConfig != null) ? ("+" + BattleExtraProp.ConverseRate(nextStarConfig.assistRate - artifactStarConfig.assistRate, 1000f)) : string.Empty);
+			this.InitCost(nextStarConfig);
 		}
 
 		/// <summary>
@@ -209,7 +209,7 @@ namespace Base
 			{
 				this.costObj.SetActive(true);
 				this.maxObj.SetActive(false);
-				int num = 0;
+				int costItemCount = 0;
 				foreach (KnapsackItem knapsackItem in next.costInfo)
 				{
 					if (knapsackItem.GetItemType() == 1001)
@@ -218,7 +218,7 @@ namespace Base
 						// continue skips the increment, so coin does not take an item slot.
 						continue;
 					}
-					else if (num == 0)
+					else if (costItemCount == 0)
 					{
 						this.costIconView1.Refresh(knapsackItem.GetItemType(), false);
 						this.costItemLab1.text = KnapsackManager.GetInstance().GetItemNum(knapsackItem.GetItemType()) + "/" + knapsackItem.GetOffset();
@@ -246,16 +246,16 @@ namespace Base
 							this.costItemLab2.color = Color.white;
 						}
 					}
-					num++;
+					costItemCount++;
 				}
 				// Icons are shown to match the number of non-coin items, so slots from a previous
 				// star do not stay visible.
-				if (num == 0)
+				if (costItemCount == 0)
 				{
 					this.costIconView1.gameObject.SetActive(false);
 					this.costIconView2.gameObject.SetActive(false);
 				}
-				else if (num == 1)
+				else if (costItemCount == 1)
 				{
 					this.costIconView1.gameObject.SetActive(true);
 					this.costIconView2.gameObject.SetActive(false);

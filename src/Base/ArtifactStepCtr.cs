@@ -621,22 +621,22 @@ namespace Base
         /// <returns></returns>
         public Dictionary<int, int> GetStoneTotalExpMap()
         {
-            Dictionary<int, int> tmp = new Dictionary<int, int>();
+            Dictionary<int, int> expMap = new Dictionary<int, int>();
             // Total exp per stone type is owned count times exp per stone, e.g. 7 stones at 50
             // gives 350.
             foreach (KeyValuePair<int, int> item in costinfo)
             {
-                 int num= KnapsackManager.GetInstance().GetItemNum(item.Key);
-                int exp = num * item.Value;
-                tmp[item.Key] = exp;
+                 int stoneNum= KnapsackManager.GetInstance().GetItemNum(item.Key);
+                int exp = stoneNum * item.Value;
+                expMap[item.Key] = exp;
             }
-            return tmp;
+            return expMap;
         }
 
         public Dictionary<int, int> GetCostInfo()
         {
 
-            Dictionary<int, int> temp = new Dictionary<int, int>();
+            Dictionary<int, int> costMap = new Dictionary<int, int>();
             string str = GlobalConfig.GetInstance().GetGameValueByKey("artifactStepExpTypeInfo");
             JsonValue json = JsonUtility.ToObjectFromJS(str);
 
@@ -645,9 +645,9 @@ namespace Base
             {
                 int type = json.Get(i).Get("type").GetInt();
                 int exp = json.Get(i).Get("exp").GetInt();
-                temp[type] = exp;
+                costMap[type] = exp;
             }
-            return temp;
+            return costMap;
         }
     }
 }

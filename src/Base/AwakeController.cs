@@ -151,23 +151,23 @@ namespace Base
 			this.type = awakeType;
 			this.eiId_ = charactorId;
 
-			int a = 0;
+			int index = 0;
 			itemList_.Clear();
 			propList_.Clear();
 
-			// Row a pairs with the a-th enum value, so itemObj and propObj need at least as many
+			// Row index pairs with the index-th enum value, so itemObj and propObj need at least as many
 			// children as AwakeType has values, or indexing throws.
 			foreach (AwakeType key in Enum.GetValues(typeof(AwakeType)))
 			{
-				var item = BaseBehavior.GetControllerObj<AwakeItemController>(itemObj[a]);
-				item.Init(key, this, a, GetCurEidolonId());
+				var item = BaseBehavior.GetControllerObj<AwakeItemController>(itemObj[index]);
+				item.Init(key, this, index, GetCurEidolonId());
 				itemList_.Add(item);
 
-				var propItem = BaseBehavior.GetControllerObj<AwakePropInfoItemController>(propObj[a]);
+				var propItem = BaseBehavior.GetControllerObj<AwakePropInfoItemController>(propObj[index]);
 				propItem.Init(key, GetCurEidolonId());
 				propList_.Add(propItem);
 
-				a++;
+				index++;
 			}
 		}
 		/// <summary>

@@ -34,8 +34,8 @@ namespace Base
 			{
 				currentObj.SetActive(true);
 			}
-			string text = LanguageManager.GetInstance().GetText(type.ToString());
-			afterLabel.text = text + "+\t" + addNum;
+			string typeName = LanguageManager.GetInstance().GetText(type.ToString());
+			afterLabel.text = typeName + "+\t" + addNum;
 			beforeLabel.text = "LV." + level;
 		}
 	}

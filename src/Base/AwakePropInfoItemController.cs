@@ -45,13 +45,13 @@ namespace Base{
 		/// </summary>
 		private int GetAwakeNum(int level)
 		{
-			int num = 0;
+			int totalStreng = 0;
 			for (int i = 1; i <= level; i ++)
 			{
 				int streng = AwakeManager.GetInstance().GetAwakeCostMoney(i, (int)mType).GetStreng();
-				num += streng;
+				totalStreng += streng;
 			}
-			return num;
+			return totalStreng;
 		}
 
 		public void RefreshAwakeInfo(AwakeInfo awakeInfo, AwakeType awake, int eidolonId)

@@ -222,10 +222,10 @@ namespace Base
 			for (int i = 0; i < rankList.GetLength(); i++)
 			{
 				JsonValue data = rankList.Get(i);
-				GameObject temp = NGUITools.AddChild(mRightGrid.gameObject, mRightPreItem);
-				UILabel labelRank= temp.transform.Find("Rank").GetComponent<UILabel>();
-				UILabel labelName = temp.transform.Find("Name").GetComponent<UILabel>();
-				UILabel labelMaxScore = temp.transform.Find("Score").GetComponent<UILabel>();
+				GameObject rankItem = NGUITools.AddChild(mRightGrid.gameObject, mRightPreItem);
+				UILabel labelRank= rankItem.transform.Find("Rank").GetComponent<UILabel>();
+				UILabel labelName = rankItem.transform.Find("Name").GetComponent<UILabel>();
+				UILabel labelMaxScore = rankItem.transform.Find("Score").GetComponent<UILabel>();
 				
 				int index = i + 1;
 				string rankStr = string.Empty;
@@ -269,7 +269,7 @@ namespace Base
 				labelRank.text = rankStr;
 				labelName.text = data.Get("name").GetString();
 				labelMaxScore.text = data.Get("score").GetString();
-				temp.SetActive(true);
+				rankItem.SetActive(true);
 			}
 			
 			mRightGrid.repositionNow = true;

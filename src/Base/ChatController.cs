@@ -159,7 +159,7 @@ namespace Base
             mToLab = mBehavior.GetLabel("self_input_content1");
             mSayLab = mBehavior.GetLabel("self_input_content");
 
-            string tem = LanguageManager.GetInstance().GetText("chat_from_one_to_you");
+            string fromOneToYouText = LanguageManager.GetInstance().GetText("chat_from_one_to_you");
 
             labs = new BJLanguageTextPair[7];
             labs[0] = mBehavior.GetTextPair("dialog_label_chat_type_1");
@@ -325,9 +325,9 @@ namespace Base
         {
             mTempid = gpid;
             mTempName = toname;
-            string temp = string.Empty;
-            labs[4].label.text = temp;
-            input.defaultText = temp;
+            string emptyText = string.Empty;
+            labs[4].label.text = emptyText;
+            input.defaultText = emptyText;
             // Giving a recipient switches to the private channel and ticks its tab.
             SetTypePrivate(mPrivateBtn.gameObject);
             mPrivateBtn.gameObject.GetComponent<UIToggle>().value = true;
@@ -712,31 +712,31 @@ namespace Base
                 // At most 50 recent messages are shown. If the pool already holds more than 50
                 // items, the limit grows to the pool size so no pooled item goes unused. Example:
                 // a pool of 60 and a list of 80 shows the last 60.
-                int tem = 50;
-                if (mPreitemList.Count > tem)
+                int showLimit = 50;
+                if (mPreitemList.Count > showLimit)
                 {
-                    tem = mPreitemList.Count;
+                    showLimit = mPreitemList.Count;
                 }
-                if (chatTList.Count > tem)
+                if (chatTList.Count > showLimit)
                 {
-                    // Only the last `tem` entries are displayed. Example: 70 messages with tem =
+                    // Only the last `showLimit` entries are displayed. Example: 70 messages with showLimit =
                     // 50 start at index 20.
-                    int curt = chatTList.Count - tem;
+                    int curt = chatTList.Count - showLimit;
                     for (int i = curt; i < chatTList.Count; i++)
                     {
                         // Items already showing this message ID are reused as they are. Removing
                         // them from the pool keeps them from being rebound to another message
                         // further down.
-                        PreChatItemCtr tem1 = mPreitemList.Find(g => g.Id == chatTList[i].GetID());
-                        if (tem1 == null)
+                        PreChatItemCtr itemCtr = mPreitemList.Find(g => g.Id == chatTList[i].GetID());
+                        if (itemCtr == null)
                         {
                             unCreateList.Add(chatTList[i]);
                         }
                         else
                         {
-                            useList.Add(tem1);
-                            tem1.gameObject.SetActive(true);
-                            mPreitemList.Remove(tem1);
+                            useList.Add(itemCtr);
+                            itemCtr.gameObject.SetActive(true);
+                            mPreitemList.Remove(itemCtr);
                         }
                     }
 
@@ -761,9 +761,9 @@ namespace Base
                             GameObject go = GameObject.Instantiate(mPreChatItem);
                             go.SetActive(true);
                             go.transform.SetParent(msgTable.transform);
-                            PreChatItemCtr tem1 = BaseBehavior.GetControllerObj<PreChatItemCtr>(go);
-                            tem1.RefreshData(unCreateList[i], this);
-                            useList.Add(tem1);
+                            PreChatItemCtr itemCtr = BaseBehavior.GetControllerObj<PreChatItemCtr>(go);
+                            itemCtr.RefreshData(unCreateList[i], this);
+                            useList.Add(itemCtr);
                             yield return 0;
                         }
                     }
@@ -781,16 +781,16 @@ namespace Base
                 {
                     for (int i = 0; i < chatTList.Count; i++)
                     {
-                        PreChatItemCtr tem1 = mPreitemList.Find(g => g.Id == chatTList[i].GetID());
-                        if (tem1 == null)
+                        PreChatItemCtr itemCtr = mPreitemList.Find(g => g.Id == chatTList[i].GetID());
+                        if (itemCtr == null)
                         {
                             unCreateList.Add(chatTList[i]);
                         }
                         else
                         {
-                            useList.Add(tem1);
-                            tem1.gameObject.SetActive(true);
-                            mPreitemList.Remove(tem1);
+                            useList.Add(itemCtr);
+                            itemCtr.gameObject.SetActive(true);
+                            mPreitemList.Remove(itemCtr);
                         }
                     }
 
@@ -810,9 +810,9 @@ namespace Base
                             GameObject go = GameObject.Instantiate(mPreChatItem);
                             go.SetActive(true);
                             go.transform.SetParent(msgTable.transform);
-                            PreChatItemCtr tem1 = BaseBehavior.GetControllerObj<PreChatItemCtr>(go);
-                            tem1.RefreshData(unCreateList[i], this);
-                            useList.Add(tem1);
+                            PreChatItemCtr itemCtr = BaseBehavior.GetControllerObj<PreChatItemCtr>(go);
+                            itemCtr.RefreshData(unCreateList[i], this);
+                            useList.Add(itemCtr);
                             yield return 0;
                         }
                     }

@@ -30,17 +30,17 @@ namespace Base
 			
 		}
 		private void Init(){
-			int num = 1;
+			int faceIndex = 1;
 			while (true) {
 				// Sprite names run 101, 102, 103...; the first id with no sprite in the atlas ends
 				// the loop, so the atlas must hold a contiguous run starting at 101.
-				int i = 100 + num;
+				int i = 100 + faceIndex;
 				// Create returns null both for a missing sprite and as the stop signal; a gap in
 				// the numbering hides every later emoticon.
 				if (ChatFaceItemController.Create (parent.gameObject, item, i, this) == null) {
 					break;
 				}
-				num++;
+				faceIndex++;
 			}
 		}
 		public void Exit(){

@@ -148,8 +148,8 @@ namespace Base
 					// structured messages never offer translation.
 					JsonValue jst = json.Get ("t");
 					if (jst != null) {
-						int tt = jst.GetInt ();
-						switch (tt) {
+						int msgType = jst.GetInt ();
+						switch (msgType) {
 						case 1:
 							UIEventListener.Get (mBg.gameObject).onClick = OnToZone;
 							isShowTsBtn = false;
@@ -275,10 +275,10 @@ namespace Base
 			// main screen is created.
 			UIManager.GetInstance ().CloseAllUI (true, true);
 			NightmareCtrl.Create ();
-			JsonValue tem = json.Get ("teamInfo");
-			if (tem == null || tem.IsNull())
+			JsonValue teamInfoJson = json.Get ("teamInfo");
+			if (teamInfoJson == null || teamInfoJson.IsNull())
 				return;
-			NightmareTeamInfo teamInfo = new NightmareTeamInfo (tem);
+			NightmareTeamInfo teamInfo = new NightmareTeamInfo (teamInfoJson);
 			NightmareTeamReadyCtrl.Create (teamInfo);
 		}
 
@@ -374,11 +374,11 @@ namespace Base
 
 		void Translate()
 		{
-			string str1 = GetMsgStr ();
+			string msgStr = GetMsgStr ();
 			// "$" is removed, then each #...# emoticon code is cut one at a time; if nothing
 			// remains, the original text is stored as its own translation and no request is sent.
-			string str_face = str1.Replace ("$", string.Empty);
-			string strn = str1.Replace ("$", string.Empty);
+			string str_face = msgStr.Replace ("$", string.Empty);
+			string strn = msgStr.Replace ("$", string.Empty);
 			Regex reg_face = new Regex ("(\\#[0-9a-fA-F\\_]*\\#)");
 			foreach (Match m in reg_face.Matches(str_face)) {
 				strn = reg_face.Replace (strn, string.Empty, 1);

@@ -490,23 +490,23 @@ namespace Base
                 return;
             }
 
-            int num;
+            int count;
 
             // An empty count defaults to 1. For example, type 1001 with an empty count sends
             // rewardInfo [{"type":1001,"num":1}].
             if (knapsackNum.value == string.Empty)
             {
-                num = 1;
+                count = 1;
             }
             else
             {
-                num = int.Parse(knapsackNum.value);
+                count = int.Parse(knapsackNum.value);
             }
 
             int type = int.Parse(knapsackType.value);
 
             JsonValue reward = JsonValue.Array();
-            reward.Add(ToJsonValue(type, num));
+            reward.Add(ToJsonValue(type, count));
 
             // rewardInfo is an array of {type, num} entries, even for a single item.
             mParamMap[COMMAND_REWARDINFO] = reward;

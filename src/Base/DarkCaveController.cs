@@ -715,12 +715,12 @@ namespace Base
                 }
                 for (int i = 0; i < distanceCount; i++)
                 {
-                    int b = endFloor + 1 + i;
-                    if (b > DarkCaveManager.GetInstance().GeDarkCaveEndId())
+                    int upperFloor = endFloor + 1 + i;
+                    if (upperFloor > DarkCaveManager.GetInstance().GeDarkCaveEndId())
                     {
                         break;
                     }
-                    arr.Add(b);
+                    arr.Add(upperFloor);
                 }
             }
             else
@@ -728,22 +728,22 @@ namespace Base
                 arr.Add(endFloor);
                 for (int i = 0; i < distanceCount; i++)
                 {
-                    int a = endFloor - 1 - i;
-                    if (a <= 0)
+                    int lowerFloor = endFloor - 1 - i;
+                    if (lowerFloor <= 0)
                     {
-                        // Floor 1 is already in the list, as the last a counted down to it.
+                        // Floor 1 is already in the list, as the last lowerFloor counted down to it.
                         break;
                     }
-                    arr.Add(a);
+                    arr.Add(lowerFloor);
                 }
                 for (int j = 0; j < distanceCount; j++)
                 {
-                    int b = endFloor + 1 + j;
-                    if (b > DarkCaveManager.GetInstance().GeDarkCaveEndId())
+                    int upperFloor = endFloor + 1 + j;
+                    if (upperFloor > DarkCaveManager.GetInstance().GeDarkCaveEndId())
                     {
                         break;
                     }
-                    arr.Add(b);
+                    arr.Add(upperFloor);
                 }
             }
             arr.Sort();

@@ -755,16 +755,16 @@ namespace Base
         {
             string result = GlobalConfig.GetInstance().GetGameValueByKey("playerStrongholdReliveCostMoney");
             JsonValue json = JsonUtility.ToObjectFromJS(result);
-            int num = 0;
+            int costIndex = 0;
             if (hasBuyNum >= json.GetLength() - 1)
             {
-                num = json.GetLength() - 1;
+                costIndex = json.GetLength() - 1;
             }
             else
             {
-                num = hasBuyNum;
+                costIndex = hasBuyNum;
             }
-            return json.Get(num).GetInt();
+            return json.Get(costIndex).GetInt();
         }
         /// <summary>
         /// Saves the team only if it or the dragon changed. Teardown waits a frame in DestroyModel
@@ -925,9 +925,9 @@ namespace Base
 
         protected bool HasRoleInEmbattle()
         {
-            foreach (int flag in mRetEmbattles)
+            foreach (int unitId in mRetEmbattles)
             {
-                if (flag != 0)
+                if (unitId != 0)
                 {
                     return true;
                 }
