@@ -34,8 +34,7 @@ public class ABCache
         {
             return (T)Convert.ChangeType(mObjCache[assetName], (typeof(T)));
         }
-        T obj = mMiniABLoad.LoadObject<T>(assetName, extension);
-        return obj;
+        return mMiniABLoad.LoadObject<T>(assetName, extension);
     }
 
     public virtual IEnumerator LoadGameObjectAsync(string assetName)

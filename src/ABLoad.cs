@@ -639,8 +639,7 @@ public class BJABCache
             BJDebug.LogCR("error when CreateGoFromLoadedAB ");
             return null;
         }
-        var go = LoadAsset(ab, assetName);
-        return go;
+        return LoadAsset(ab, assetName);
     }
 
     private GameObject LoadAsset(AssetBundle ab, string assetName)

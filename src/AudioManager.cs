@@ -248,8 +248,7 @@ public class AudioManager : MonoBehaviour
 
     public AudioClip GetDefaultClip()
     {
-        AudioClip defaut = Resources.Load(AudioPath.defaultS) as AudioClip;
-        return defaut;
+        return Resources.Load(AudioPath.defaultS) as AudioClip;
     }
 
     public AudioSource PlaySoundEffect(string path)

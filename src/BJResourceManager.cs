@@ -307,8 +307,7 @@ public class BJABManager : MonoBehaviour
                 }
             }
 
-            AssetBundle ab= GetAssetBundleSync(url, abc, isEncrypt);
-            return ab;
+            return GetAssetBundleSync(url, abc, isEncrypt);
         }
         return null;
     }

@@ -1339,8 +1339,7 @@ namespace Base
         {
             try
             {
-                ActivityRewardData var = s_lst[id];
-                return var;
+                return s_lst[id];
             }
             catch 
             {

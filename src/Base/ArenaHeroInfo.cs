@@ -118,13 +118,11 @@ namespace Base
         {
             // Config values are parsed on every call; a missing or non-numeric value makes
             // int.Parse throw.
-            int maxCount = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("maxBattleCountOfArena"));
-            return maxCount;
+            return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("maxBattleCountOfArena"));
         }
 		public int GetMaxBuyBattleCount()
 		{
-			int maxCount = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("buyArenaCountMax"));
-			return maxCount;
+			return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("buyArenaCountMax"));
 		}
         /// <summary>
         /// 获取竞技场消耗钻石
@@ -151,8 +149,7 @@ namespace Base
         /// <returns></returns>
         public int GetCostRemoveCD()
         {
-            int maxCount = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("speedUpArenaBattleCdCostMoney"));
-            return maxCount;
+            return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("speedUpArenaBattleCdCostMoney"));
         }
 
         /// <summary>
@@ -161,8 +158,7 @@ namespace Base
         /// <returns></returns>
         public int GetArenaEndTime()
         {
-            int maxCount = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("arenaRewardTime"));
-            return maxCount;
+            return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("arenaRewardTime"));
         }
     }
 }

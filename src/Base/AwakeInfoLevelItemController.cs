@@ -24,8 +24,7 @@ namespace Base
 		{
 			var go = NGUITools.AddChild(parent, preItem);
 			go.SetActive(true);
-			var c = BaseBehavior.GetControllerObj<AwakeInfoLevelItemController>(go);
-			return c;
+			return BaseBehavior.GetControllerObj<AwakeInfoLevelItemController>(go);
 		}
 		public void RefreshText(AwakeType type, int level, int addNum, bool isFirst)
 		{

@@ -31,8 +31,7 @@ namespace Base
             GameObject obj= AssetBundleLoad.Instance.CreateGameObject("BuildShopDescDetail");
             NGUIUtility.SetParent(obj, FindObjBJUtility.panelParent.gameObject);
             obj.transform.position = parent.transform.position;
-            BuildShopDescTip b = BaseBehavior.GetControllerObj<BuildShopDescTip>(obj);
-            return b;
+            return BaseBehavior.GetControllerObj<BuildShopDescTip>(obj);
         }
 
         public void Init(UnitConfig config)

@@ -969,8 +969,7 @@ namespace Base
 
         public int GetChatMinLevelForWorld()//世界聊天最低等级
         {
-            int v = GlobalConfig.GetInstance().GetGameIntByKey("minChatPlayerLevel", 0);
-            return v;
+            return GlobalConfig.GetInstance().GetGameIntByKey("minChatPlayerLevel", 0);
         }
 
         public int GetChatMinLevelForCross()//跨服聊天最低等级
@@ -982,20 +981,17 @@ namespace Base
 
         public float GetChatSpaceTime()//聊天发送间隔
         {
-            float v = float.Parse(GlobalConfig.GetInstance().GetGameValueByKey("chatSpaceTime"));
-            return v;
+            return float.Parse(GlobalConfig.GetInstance().GetGameValueByKey("chatSpaceTime"));
         }
 
         public int GetCrossChatSpaceTime()//跨服聊天发送间隔
         {
-            int v = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("crossChatTipSpace"));
-            return v;
+            return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("crossChatTipSpace"));
         }
 
         public int GetCrossChatCost()//跨服聊天消耗钻石
         {
-            int v = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("crossChatCostMoney"));
-            return v;
+            return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("crossChatCostMoney"));
         }
 
         public void SetCanShow(bool isCan)

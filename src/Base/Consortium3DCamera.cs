@@ -38,8 +38,7 @@ namespace Base
 
         public static Consortium3DCamera Create(GameObject cameraObj)
         {
-            Consortium3DCamera c = cameraObj.GetControllerObj<Consortium3DCamera>();
-            return c;
+            return cameraObj.GetControllerObj<Consortium3DCamera>();
         }
 
         public void Init(Consortium3DController parentController)

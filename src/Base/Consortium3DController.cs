@@ -35,8 +35,7 @@ namespace Base
         public static Consortium3DController Create()
         {
             GameObject go = AssetBundleLoad.Instance.CreateGameObject(CONSORTIUM3D_PATH);
-            Consortium3DController c = go.GetControllerObj<Consortium3DController>();
-            return c;
+            return go.GetControllerObj<Consortium3DController>();
         }
 
         public void Init(ConsortiumController uiController)

@@ -34,8 +34,7 @@ namespace Base
         {
             GameObject go = AssetBundleLoad.Instance.CreateGameObject(MERCENARYNAME_PATH);
             NGUIUtility.SetParent(go, parent);
-            Consortium3DMercenary c = go.GetControllerObj<Consortium3DMercenary>();
-            return c;
+            return go.GetControllerObj<Consortium3DMercenary>();
         }
 
         public void ReadyFocus()

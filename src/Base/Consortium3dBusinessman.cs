@@ -50,8 +50,7 @@ namespace Base
         {
             GameObject go = AssetBundleLoad.Instance.CreateGameObject(BUSINESSNAME_PATH);
             NGUIUtility.SetParent(go, parent);
-            Consortium3dBusinessman c = go.GetControllerObj<Consortium3dBusinessman>();
-            return c;
+            return go.GetControllerObj<Consortium3dBusinessman>();
         }
 
         public void Init(int lv)
