@@ -129,17 +129,17 @@ namespace Base
         //================================
         void InitInfo()
         {
-            string str = string.Empty;
+            string bgSpriteName = string.Empty;
             switch (towerType_)
             {
                 case TowerImageType.firstImg:
-                    str = "bg_3_top";
+                    bgSpriteName = "bg_3_top";
                     break;
                 default:
-                    str = "bg_3_body";
+                    bgSpriteName = "bg_3_body";
                     break;
             }
-            imageSprite.spriteName = str;
+            imageSprite.spriteName = bgSpriteName;
             imageSprite.MakePixelPerfect();
             levelLabel.text = darkCaveId_ + LanguageManager.GetInstance().GetText(DarkCaveLanguageKey.dark_cave_cur_level_label.ToString());
             startBattleBtnLabel.text = LanguageManager.GetInstance().GetText(DarkCaveLanguageKey.dark_cave_start_battle.ToString());

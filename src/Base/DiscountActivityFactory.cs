@@ -70,17 +70,17 @@ namespace Base
         public void CreateDiscountRate(GameObject parent, int eventId)
         {
             // 计算折扣
-            float val = CalculateDiscount(eventId);
+            float quotiety = CalculateDiscount(eventId);
 
             // Only multipliers above 1.0x get an "X" badge. No event (0) and any discount (10 or
             // below) draw nothing.
-            if (val <= 10 || val == 0)
+            if (quotiety <= 10 || quotiety == 0)
             {
                 return;
             }
 
             // The integer division drops the fraction, so a quotiety of 15 (1.5x) is shown as 1.
-            DiscountXValController.Create(parent, (int)val / 10);
+            DiscountXValController.Create(parent, (int)quotiety / 10);
 
         }
 

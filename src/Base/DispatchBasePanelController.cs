@@ -152,7 +152,7 @@ namespace Base
             BJUtility.ClearChild(bottomTable_);
             bool isFirst = false;
             JsonValue vipOpenList = DispatchEidolonManager.GetInstance().GetVipOpenList(vipOpen);
-            int num = GetCanDispatchEidolonNum(vipOpenList);
+            int canDispatchNum = GetCanDispatchEidolonNum(vipOpenList);
 
             for (int i = 0; i < CREATE_DISPATCH_MAX_NUM; i++)
             {
@@ -161,7 +161,7 @@ namespace Base
                 GoldEidolonItemController itemC = BaseBehavior.GetControllerObj<GoldEidolonItemController>(item);
 
                 itemList[i] = itemC;
-                if (i + 1 > num)
+                if (i + 1 > canDispatchNum)
                 {
                     isFirst = false;
                 }
@@ -170,7 +170,7 @@ namespace Base
                     isFirst = true;
                 }
 
-                itemC.Init(json.Get(i), vipOpenList.Get(i).GetInt(), preStr, this,isFirst,num);
+                itemC.Init(json.Get(i), vipOpenList.Get(i).GetInt(), preStr, this,isFirst,canDispatchNum);
             }
             bottomTable_.GetComponent<UIGrid>().repositionNow = true;
         }
@@ -180,16 +180,16 @@ namespace Base
         /// </summary>
         private int GetCanDispatchEidolonNum(JsonValue listJson)
         {
-            int num = 0;
+            int count = 0;
             int vipLevel = VipManager.GetInstance().GetVipLevel();
             for (int i = 0; i < listJson.GetLength(); i++)
             {
                 if (vipLevel >= listJson.Get(i).GetInt())
                 {
-                    num += 1;
+                    count += 1;
                 }
             }
-            return num;
+            return count;
         }
 
         public void LoadGoodsMineInfo(short commandId)

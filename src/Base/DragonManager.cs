@@ -259,21 +259,21 @@ namespace Base
                     // partial totals.
                     return;
                 }
-                foreach (BattlePropEnum item2 in Enum.GetValues(typeof(BattlePropEnum)))
+                foreach (BattlePropEnum propType in Enum.GetValues(typeof(BattlePropEnum)))
                 {
-                    if((int)item2 < 50)
+                    if((int)propType < 50)
                     {
-                        if(dragonTrainConfig.GetNowPropMap().ContainsKey(item2.ToString()))
+                        if(dragonTrainConfig.GetNowPropMap().ContainsKey(propType.ToString()))
                         {
-                            int temp = 0;
-                            if(mAllDragonStrengthenPropMap.ContainsKey(item2.ToString()))
+                            int propValue = 0;
+                            if(mAllDragonStrengthenPropMap.ContainsKey(propType.ToString()))
                             {
-                                temp = mAllDragonStrengthenPropMap[item2.ToString()] + dragonTrainConfig.GetNowPropMap()[item2.ToString()];
+                                propValue = mAllDragonStrengthenPropMap[propType.ToString()] + dragonTrainConfig.GetNowPropMap()[propType.ToString()];
                             }else
                             {
-                                temp = dragonTrainConfig.GetNowPropMap()[item2.ToString()];
+                                propValue = dragonTrainConfig.GetNowPropMap()[propType.ToString()];
                             }
-                            mAllDragonStrengthenPropMap[item2.ToString()] = temp;
+                            mAllDragonStrengthenPropMap[propType.ToString()] = propValue;
                         }
                     }
                 }

@@ -480,18 +480,18 @@ namespace Base
                 {
                     string typeStr = System.Enum.GetName(typeof(BattlePropEnum), (int)prop);
 
-                    string val = string.Empty;
+                    string valueStr = string.Empty;
                     bool hasJT = false;
                     if (map.ContainsKey(prop.ToString()))
                     {
-                        val = map[prop.ToString()].ToString();
+                        valueStr = map[prop.ToString()].ToString();
                         if (extraMap != null && extraMap.ContainsKey(prop.ToString()))
                         {
-                            val += GetColorStr(GREEN, "  " + extraMap[prop.ToString()]);
+                            valueStr += GetColorStr(GREEN, "  " + extraMap[prop.ToString()]);
                             hasJT = true;
                         }
                     }
-                    if (val == string.Empty)
+                    if (valueStr == string.Empty)
                     {
                         if (mNowItemMap.ContainsKey((int)prop))
                         {
@@ -509,11 +509,11 @@ namespace Base
 
                     if (mNowItemMap.ContainsKey((int)prop))
                     {
-                        mNowItemMap[(int)prop].Refresh(prop, val);
+                        mNowItemMap[(int)prop].Refresh(prop, valueStr);
                     }
                     else
                     {
-                        mNowItemMap.Add((int)prop, BattlePropItemController.Create(mPrePropItem, parent.gameObject, prop, val.ToString(), false));
+                        mNowItemMap.Add((int)prop, BattlePropItemController.Create(mPrePropItem, parent.gameObject, prop, valueStr.ToString(), false));
                     }
                     if (hasJT)
                     {

@@ -142,11 +142,11 @@ namespace Base
             else if (SetNotif == true)
             {
                 JsonValue JLocalInformation = BJUtility.ReadJsonFromFile(CONFIG_DAY_PATH);
-                JsonValue JLocalInformation2 = new JsonValue();
+                JsonValue JNewInformation = new JsonValue();
                 // Any other keys in the day file are dropped by this rewrite.
-                JLocalInformation2.Add(CONFIG_DAY_PATH, JLocalInformation.Get(CONFIG_DAY_PATH));
-                JLocalInformation2.Add("Boo", 0);
-                BJUtility.WriteJsonToFile(JLocalInformation2, CONFIG_DAY_PATH);
+                JNewInformation.Add(CONFIG_DAY_PATH, JLocalInformation.Get(CONFIG_DAY_PATH));
+                JNewInformation.Add("Boo", 0);
+                BJUtility.WriteJsonToFile(JNewInformation, CONFIG_DAY_PATH);
                 EventNotificationCenter.GetInstance().Broadcast<int, bool>("notif_ui", 10054, false);
             }
         }

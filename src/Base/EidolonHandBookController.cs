@@ -555,17 +555,17 @@ namespace Base
         /// </summary>
         private void SetPos(GameObject parent, GameObject target)
         {
-            int num = parent.transform.childCount;
-            if (num % lineCount == 1)
+            int childCount = parent.transform.childCount;
+            if (childCount % lineCount == 1)
             {
-                int line = num / lineCount;
+                int line = childCount / lineCount;
                 target.transform.localPosition += line * addY1;
                 mListTable.repositionNow = true;
             }
             else
             {
                 var addV = isHandBookPanel ? AddX1 : AddX2;
-                target.transform.localPosition += parent.transform.GetChild(num - 2).localPosition + addV;
+                target.transform.localPosition += parent.transform.GetChild(childCount - 2).localPosition + addV;
             }
         }
 

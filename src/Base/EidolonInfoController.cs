@@ -145,8 +145,8 @@ namespace Base
             }
             if (!isTransition)
             {
-                string text = "Audio/sound_eidolon/player" + eidolonId + "Sound";
-                AudioManager.GetInstance().PlayEidolonMusic(text, true, false, null);
+                string soundPath = "Audio/sound_eidolon/player" + eidolonId + "Sound";
+                AudioManager.GetInstance().PlayEidolonMusic(soundPath, true, false, null);
             }
             if (isTransition)
             {
@@ -303,8 +303,8 @@ namespace Base
         /// </summary>
         public void SetEidolonModel()
         {
-            bool flag = this.mEidolonId == HeroManager.GetInstance().GetHeroInfo().GetCharactorId();
-            if (!flag)
+            bool isHero = this.mEidolonId == HeroManager.GetInstance().GetHeroInfo().GetCharactorId();
+            if (!isHero)
             {
                 GameManager.GetInstance().StartCoroutine(CharactorFactory.GetInstance().LoadCharactorAsync(this.mEidolonId, this.modelParentObj, new SystemDelegate.LoadGODelegate(this.OnModelLoadDone)));
             }

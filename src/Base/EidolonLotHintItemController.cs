@@ -203,7 +203,7 @@ namespace Base
                 }
             }
 
-            bool flag = true;
+            bool isFirst = true;
             foreach (int id in mEidolonList)
             {
                 GameObject item = NGUITools.AddChild(mItemParent, mItem);
@@ -213,10 +213,10 @@ namespace Base
                     BaseBehavior.GetControllerObj<EidolonLotIconItemController>(item);
 
                 // Only the first icon gets first = true, which marks it as the owner.
-                itemController.Init(id,flag);
-                if (flag)
+                itemController.Init(id,isFirst);
+                if (isFirst)
                 {
-                    flag = false;
+                    isFirst = false;
                 }
                 mItemList.Add(itemController);
 

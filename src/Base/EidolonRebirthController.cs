@@ -162,10 +162,10 @@ namespace Base
             mRuneReduceInfo = JsonUtility.ToObjectFromJS(GlobalConfig.GetInstance().GetGameValueByKey("eidolonRebornRuneReduceInfo"));
             // Each entry needs "type" and "exp". A duplicate type overwrites the earlier entry. An
             // "exp" of 0 would make the division in CountExpMaterial throw.
-            var temp = JsonUtility.ToObjectFromJS(GlobalConfig.GetInstance().GetGameValueByKey("eidolonExpTypeInfo"));
-            for (int i = 0; i < temp.GetLength(); ++i)
+            var expTypeInfo = JsonUtility.ToObjectFromJS(GlobalConfig.GetInstance().GetGameValueByKey("eidolonExpTypeInfo"));
+            for (int i = 0; i < expTypeInfo.GetLength(); ++i)
             {
-                mExpData[temp.Get(i).Get("type").GetInt()] = temp.Get(i).Get("exp").GetInt();
+                mExpData[expTypeInfo.Get(i).Get("type").GetInt()] = expTypeInfo.Get(i).Get("exp").GetInt();
             }
             mExpKeys = new int[mExpData.Count];
             mExpData.Keys.CopyTo(mExpKeys, 0);
@@ -177,9 +177,9 @@ namespace Base
                 {
                     if (mExpData[mExpKeys[j]] < mExpData[mExpKeys[j+1]])
                     {
-                        int temp2 = mExpKeys[j + 1];
+                        int swapKey = mExpKeys[j + 1];
                         mExpKeys[j + 1] = mExpKeys[j];
-                        mExpKeys[j] = temp2;
+                        mExpKeys[j] = swapKey;
                     }
                 }
             }

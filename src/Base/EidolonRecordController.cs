@@ -55,14 +55,14 @@ namespace Base
         {
             // With no logs, the empty-state label and background are shown and the loop below adds
             // nothing.
-            int num = EidolonGrappleManager.GetInstance().GetGrappleLogsInfoCount();
-            if( num == 0)
+            int logCount = EidolonGrappleManager.GetInstance().GetGrappleLogsInfoCount();
+            if( logCount == 0)
             {
                 noRecordLabel.gameObject.SetActive(true);
                 mNoApplySpriteBg.SetActive(true);
                 noRecordLabel.text = LanguageManager.GetInstance().GetText("arena_no_record_label");
             }
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < logCount; i++)
             {
                 // Each row is a clone of the hidden template; the template itself stays inactive
                 // so it is never shown as a row.

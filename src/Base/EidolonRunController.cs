@@ -143,11 +143,11 @@ namespace Base
             // The owner's old state is read before ProcessCurrency and before the new info is
             // stored. This lets the "refresh_hero_prop" broadcast compare before and after.
             EidolonInfo originInfo = null;
-            HeroInfo originInfo2 = null;
+            HeroInfo originHeroInfo = null;
 
             if (isHero)
             {
-                originInfo2 = HeroManager.GetInstance().GetHeroInfo();
+                originHeroInfo = HeroManager.GetInstance().GetHeroInfo();
             }
             else
             {
@@ -175,7 +175,7 @@ namespace Base
             else
             {
                 HeroInfo newInfo = new HeroInfo(jsonData);
-                EventNotificationCenter.GetInstance().Broadcast<JsonValue, JsonValue>("refresh_hero_prop", originInfo2.GetBattleJson(), newInfo.GetBattleJson());
+                EventNotificationCenter.GetInstance().Broadcast<JsonValue, JsonValue>("refresh_hero_prop", originHeroInfo.GetBattleJson(), newInfo.GetBattleJson());
                 HeroManager.GetInstance().HeroInfoPropChange(newInfo);
                 EventNotificationCenter.GetInstance().Broadcast("eidolon_tip_change");
                 EventNotificationCenter.GetInstance().Broadcast<int>("back_refresh_eidolonhandbook_panel", (newInfo.GetCharactorId()));

@@ -118,11 +118,11 @@ namespace Base
                 // Shown as "chapter-level", e.g. chapter 3, little level 5 gives "3-5".
                 string matPath = storyConfig_.GetChapterId().ToString() + "-" + storyConfig_.GetLittleLevelId().ToString();
                 matPathLabel_.text = matPath + " " + LanguageManager.GetInstance().GetText(storyConfig_.GetName());
-                string temp = storyConfig_.GetStoryId().ToString();
+                string storyIdStr = storyConfig_.GetStoryId().ToString();
                 // Only a single zero is prepended, so ids of three or fewer digits (for example
                 // 512 gives "0512") reach four digits and sort as text with longer ids.
-                if (temp.Length <= 3)
-                    temp = "0" + temp;
+                if (storyIdStr.Length <= 3)
+                    storyIdStr = "0" + storyIdStr;
                 // Story types other than 1 and 2 leave the type label and the object name
                 // untouched.
                 StoryType type = (StoryType)storyConfig_.GetStoryType();
@@ -132,7 +132,7 @@ namespace Base
                         matPathType_.text = string.Format(LanguageManager.GetInstance().GetText("get_path_story_normal"));
                         // Names starting with "b" sort normal levels after other-source rows ("a")
                         // and before hard levels ("c").
-                        behavior_.gameObject.name = "b" + temp;
+                        behavior_.gameObject.name = "b" + storyIdStr;
                         if (StoryUIManager.GetInstance().HasUnlockStory(storyConfig_.GetStoryId()))
                         {
                             // An unlocked level gets a name from 10000 minus its id, so higher ids
@@ -142,7 +142,7 @@ namespace Base
                         break;
                     case StoryType.difficulty:
                         matPathType_.text = string.Format(LanguageManager.GetInstance().GetText("get_path_story_difficul"));
-                        behavior_.gameObject.name = "c" + temp;
+                        behavior_.gameObject.name = "c" + storyIdStr;
                         if (StoryUIManager.GetInstance().HasUnlockStory(storyConfig_.GetStoryId()))
                         {
                             behavior_.gameObject.name = "c00" + string.Format("{0:0000}", 10000 - storyConfig_.GetStoryId());

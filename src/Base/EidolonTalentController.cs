@@ -180,14 +180,14 @@ namespace Base
                 {
                     SkillConfig sc = SkillManager.GetInstance().GetSkillMapByID(skill.GetSkillID());
 
-                    GameObject obj2 = NGUITools.AddChild(mItemParent, mSkillItem);
-                    obj2.SetActive(true);
+                    GameObject skillItemObj = NGUITools.AddChild(mItemParent, mSkillItem);
+                    skillItemObj.SetActive(true);
 
                     // Each new row is placed by unlock star before the next one is added, and that
                     // order decides where it lands in the grid.
-                    CheckSort(sc.GetUnlockStar(), obj2);
+                    CheckSort(sc.GetUnlockStar(), skillItemObj);
 
-                    EidolonTalentSkillItemController controller = BaseBehavior.GetControllerObj<EidolonTalentSkillItemController>(obj2);
+                    EidolonTalentSkillItemController controller = BaseBehavior.GetControllerObj<EidolonTalentSkillItemController>(skillItemObj);
                     controller.Init(mEidolonId, skill, this);
                     mSkillItemList.Add(controller);
                 }
@@ -204,11 +204,11 @@ namespace Base
                 }
                 else
                 {
-                    GameObject obj1 = NGUITools.AddChild(mItemParent, mItem);
-                    obj1.SetActive(true);
-                    CheckSort(giftInfo.GetStarLimit(), obj1);
+                    GameObject giftItemObj = NGUITools.AddChild(mItemParent, mItem);
+                    giftItemObj.SetActive(true);
+                    CheckSort(giftInfo.GetStarLimit(), giftItemObj);
 
-                    EidolonTalentItemController controller = BaseBehavior.GetControllerObj<EidolonTalentItemController>(obj1);
+                    EidolonTalentItemController controller = BaseBehavior.GetControllerObj<EidolonTalentItemController>(giftItemObj);
                     controller.Init(mEidolonId, giftInfo, this);
                     mItemList.Add(controller);
                 }

@@ -274,20 +274,20 @@ namespace Base
             this.mSkillNameLab.text = LanguageManager.GetInstance().GetText(this.mSkillConfig.GetName());
             this.mAddNatureLabel.text = LanguageManager.GetInstance().GetText("talent_next_level");
             this.RefreshNextSkillLv(false);
-            int num = 0;
+            int nextLv = 0;
             if (this.mIsHero)
             {
                 HeroInfo heroInfo = HeroManager.GetInstance().GetHeroInfo();
-                num = SkillManager.GetInstance().GetSkillNextLv(this.mSkill.GetSkillID(), heroInfo.GetLevel(), this.mSkill.GetLevel());
+                nextLv = SkillManager.GetInstance().GetSkillNextLv(this.mSkill.GetSkillID(), heroInfo.GetLevel(), this.mSkill.GetLevel());
             }
             else
             {
                 EidolonInfo eidolonInfoMapByEidolonID = EidolonManager.GetInstance().GetEidolonInfoMapByEidolonID(this.mEidolonId);
-                num = SkillManager.GetInstance().GetSkillNextLv(this.mSkill.GetSkillID(), eidolonInfoMapByEidolonID.GetLevel(), this.mSkill.GetLevel());
+                nextLv = SkillManager.GetInstance().GetSkillNextLv(this.mSkill.GetSkillID(), eidolonInfoMapByEidolonID.GetLevel(), this.mSkill.GetLevel());
             }
 
             Refresh_Coin();
-            this.mPromoteDisabledLabel.text = string.Format(LanguageManager.GetInstance().GetText("awake_item_level_label"), num);
+            this.mPromoteDisabledLabel.text = string.Format(LanguageManager.GetInstance().GetText("awake_item_level_label"), nextLv);
         }
 
         /// <summary>

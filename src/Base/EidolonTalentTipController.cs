@@ -107,8 +107,8 @@ namespace Base
                 this.mNameLabel.text = LanguageManager.GetInstance().GetText(this.mPropConfig.GetNmaeKey());
                 // The bonus value is formatted by gift type, which decides whether it reads as a
                 // rate or a flat number.
-                string text = BattleExtraProp.JudgeRate(this.mGiftInfo.GetCurLvStrengthen().ToString(), this.mGiftInfo.GetGiftType());
-                this.mPropGiftLabel.text = LanguageManager.GetInstance().GetText("battle_prop_" + name) + "+" + text;
+                string bonusText = BattleExtraProp.JudgeRate(this.mGiftInfo.GetCurLvStrengthen().ToString(), this.mGiftInfo.GetGiftType());
+                this.mPropGiftLabel.text = LanguageManager.GetInstance().GetText("battle_prop_" + name) + "+" + bonusText;
             }
         }
 

@@ -29,16 +29,16 @@ namespace Base {
 		// 加载布局
 		public Embattle3DController(LSharpBehavior behavior) {
 			mBehavior = behavior;
-			GameObject obj = mBehavior.GetCtrl(CONTAINER_NAME);
+			GameObject containerObj = mBehavior.GetCtrl(CONTAINER_NAME);
 			// The number of slots filled is the number of children, so a container with fewer than
 			// six children leaves the rest of embattlePosObj null.
-			int childCount = obj.transform.GetChildCount();
+			int childCount = containerObj.transform.GetChildCount();
 			for (int i = 0; i < childCount; ++i) {
-				GameObject temp = obj.transform.GetChild(i).gameObject;
+				GameObject posObj = containerObj.transform.GetChild(i).gameObject;
 				// Each child of the container must be named by its slot index, 0 to 5; a
 				// non-numeric name makes int.Parse throw, and an index of 6 or more is out of
 				// range.
-				embattlePosObj[int.Parse(temp.name)] = temp;
+				embattlePosObj[int.Parse(posObj.name)] = posObj;
 			}
 		}
 
@@ -232,21 +232,21 @@ namespace Base {
 		/// <param name="id">机器人或英雄Id</param>
 		/// <returns>roleObj</returns>
 		protected GameObject GetPlayer(int index, int id) {
-			GameObject obj = null;
+			GameObject roleObj = null;
 			if (id == 0) {
 				ClearRoleModle(index);
 			} else {
 				var isRobot = GlobalConfig.GetInstance().IsEidolonById(id);
 				// A robot id below 70000 loads no model here, yet the slot still records the id.
 				if (!isRobot) {
-					obj = CharactorFactory.GetInstance().LoadHero(id, mHeroEquipIdList, embattlePosObj[index]).gameObject;
+					roleObj = CharactorFactory.GetInstance().LoadHero(id, mHeroEquipIdList, embattlePosObj[index]).gameObject;
 				} else if (id >= 70000) {
 					// 加载超能机器人
-					obj = CharactorFactory.GetInstance().LoadCharactor(id, embattlePosObj[index]);
+					roleObj = CharactorFactory.GetInstance().LoadCharactor(id, embattlePosObj[index]);
 				}
-				PostCreatePlayer(obj, index, id);
+				PostCreatePlayer(roleObj, index, id);
 			}
-			return obj;
+			return roleObj;
 		}
 
 		/// <summary>

@@ -27,11 +27,11 @@ namespace Base {
 			// 满足条件的队伍解析
 			if (!matchTeam1.IsNull() && matchTeam1.GetLength() > 0) {
 				EmbattleAdviceTeamInfo tempTeam1 = new EmbattleAdviceTeamInfo();
-				List<int> temp = new List<int>();
+				List<int> team1Ids = new List<int>();
 				for (int i = 0; i < matchTeam1.GetLength(); i++) {
-					temp.Add(matchTeam1.Get(i).GetInt());
+					team1Ids.Add(matchTeam1.Get(i).GetInt());
 				}
-				tempTeam1.teamList = temp;
+				tempTeam1.teamList = team1Ids;
 				tempTeam1.teamNameKey = matchTeam1Name;
 				teams.Add(tempTeam1);
 
@@ -39,11 +39,11 @@ namespace Base {
 				// dropped; teams holds 0 to 2 entries.
 				if (!matchTeam2.IsNull() && matchTeam2.GetLength() > 0) {
 					EmbattleAdviceTeamInfo tempTeam2 = new EmbattleAdviceTeamInfo();
-					List<int> temp2 = new List<int>();
+					List<int> team2Ids = new List<int>();
 					for (int i = 0; i < matchTeam2.GetLength(); i++) {
-						temp2.Add(matchTeam2.Get(i).GetInt());
+						team2Ids.Add(matchTeam2.Get(i).GetInt());
 					}
-					tempTeam2.teamList = temp2;
+					tempTeam2.teamList = team2Ids;
 					tempTeam2.teamNameKey = matchTeam2Name;
 					teams.Add(tempTeam2);
 				}

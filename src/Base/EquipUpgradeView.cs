@@ -338,10 +338,10 @@ namespace Base {
 			int month = System.DateTime.Now.Month;
 			int day = System.DateTime.Now.Day;
 			System.DateTime jsTicksTime1 = new System.DateTime(1970, 1, 1, 8, 0, 0);
-			long ticks1 = new System.DateTime(2012, 1, 2).Ticks - new System.DateTime(2012, 1, 1).Ticks;
+			long oneDayTicks = new System.DateTime(2012, 1, 2).Ticks - new System.DateTime(2012, 1, 1).Ticks;
 			var t = new System.DateTime(year, month, day);
 			// A tick is 100 ns, so dividing by 10,000,000 gives seconds.
-			long ticks = (t.Ticks + ticks1 - jsTicksTime1.Ticks) / 10000000;
+			long ticks = (t.Ticks + oneDayTicks - jsTicksTime1.Ticks) / 10000000;
 			SessionManager.GetInstance().SetEquipUpgradeTipUnixTime(ticks);
 			SessionManager.GetInstance().Save();
 		}

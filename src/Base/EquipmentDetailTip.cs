@@ -300,16 +300,16 @@ namespace Base{
             if (HeroManager.GetInstance().GetHeroInfoById(mEquipId) != null) {
                 HeroEquipmentInfo equip = HeroManager.GetInstance().GetHeroInfoById(mEquipId);
                 Dictionary<string, HeroEquipmentInfo> infos = HeroManager.GetInstance().GetTotalEquipInfo();
-                int num = 0;
+                int replacementCount = 0;
                 foreach (HeroEquipmentInfo item in HeroManager.GetInstance().SortHeroEquipmentData(infos)) {
                     // Counts only other items, so the piece currently shown never counts as a
                     // replacement.
                     if (item.GetEquipmentCategroyInt() == equip.GetEquipmentCategroyInt() && item.GetId() != equip.GetId()) {
-                        num++;
+                        replacementCount++;
                         continue;
                     }
                 }
-                if (num == 0) {
+                if (replacementCount == 0) {
                     WeakTipController.Create(LanguageManager.GetInstance().GetText("none_equipment_to_dress"), true);
                     return;
                 }
@@ -319,7 +319,7 @@ namespace Base{
                     mRoot.End();
                 });
             } else {
-                int num = 0;
+                int replacementCount = 0;
                 MedalInfo info = MedalManager.GetInstance().GetMedalInfoById(mEquipId);
                 List<MedalInfo> list = MedalManager.GetInstance().GetMedalInBag();
                 foreach (MedalInfo item in list) {
@@ -328,11 +328,11 @@ namespace Base{
                         continue;
                     }
                     if (item.GetCategroyInt() == info.GetCategroyInt() && item.GetId() != info.GetId()) {
-                        num++;
+                        replacementCount++;
                         continue;
                     }
                 }
-                if (num == 0) {
+                if (replacementCount == 0) {
                     WeakTipController.Create(LanguageManager.GetInstance().GetText("none_equipment_to_dress"), true);
                     return;
                 }

@@ -64,19 +64,19 @@ namespace Base
             // GameConfigValues root is a list of key/value pairs; it is flattened into an object
             // so appRateRewardInfo can be read by key.
             JsonValue json = BJUtility.LoadJsonConfig("GameConfigValues").Get("root");
-            JsonValue val = new JsonValue();
+            JsonValue configMap = new JsonValue();
             for (int i = 0; i < json.GetLength(); i++)
             {
-                JsonValue val3 = json.Get(i);
-                val3.Get("key").GetString();
-                val3.Get("value").GetString();
-                val.Add(val3.Get("key").GetString(), val3.Get("value"));
+                JsonValue pair = json.Get(i);
+                pair.Get("key").GetString();
+                pair.Get("value").GetString();
+                configMap.Add(pair.Get("key").GetString(), pair.Get("value"));
             }
-            JsonValue val4 = val.Get("appRateRewardInfo");
+            JsonValue rewardInfoJson = configMap.Get("appRateRewardInfo");
             this.mRewardInfo = new RewardInfo();
             // The value is a JSON string held inside the config, so it is parsed a second time
             // into reward data.
-            this.mRewardInfo.InitRewardInfo(JsonUtility.ToObjectFromJS(val4.GetString()));
+            this.mRewardInfo.InitRewardInfo(JsonUtility.ToObjectFromJS(rewardInfoJson.GetString()));
         }
 
         /// <summary>

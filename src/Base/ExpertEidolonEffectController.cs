@@ -51,9 +51,9 @@ namespace Base
         /// </summary>
         private Vector3 ConvertWidgetToScale(int width, int height)
         {
-            float num = width * 1f / CONVERT_RATE;
-            float num2 = height * 1f / CONVERT_RATE;
-            return new Vector3(num, num2, num2);
+            float scaleX = width * 1f / CONVERT_RATE;
+            float scaleY = height * 1f / CONVERT_RATE;
+            return new Vector3(scaleX, scaleY, scaleY);
         }
     }
 }

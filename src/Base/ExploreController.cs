@@ -283,9 +283,9 @@ namespace Base
 				// 重置
 				BJDebug.LogCR("mCostInfo.GetNum():" + mCostInfo.GetNum());
 				
-				string text = LanguageManager.GetInstance().GetText("explore_cost");
-				string t2 = string.Format(@text,mCostInfo.GetNum());
-				BasicWidgetFactory.GetInstance().CreateConfirmDlg(ConfirmBuy, null, t2);	
+				string costFormat = LanguageManager.GetInstance().GetText("explore_cost");
+				string tip = string.Format(costFormat,mCostInfo.GetNum());
+				BasicWidgetFactory.GetInstance().CreateConfirmDlg(ConfirmBuy, null, tip);	
 			}
 			else
 			{

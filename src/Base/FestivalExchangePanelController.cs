@@ -109,12 +109,12 @@ namespace Base
             // 00:00:00 rather than going negative.
             if (mEndTime - GameManager.GetInstance().GetCurrentTime() > 0)
             {
-                var str = LanguageManager.GetInstance().GetText("remain_days_format");
-                var temp = mEndTime - GameManager.GetInstance().GetCurrentTime();
+                var dayFormat = LanguageManager.GetInstance().GetText("remain_days_format");
+                var remainSeconds = mEndTime - GameManager.GetInstance().GetCurrentTime();
                 // Days go to their own label and the clock shows only the rest, e.g. 90061 seconds
                 // gives 1 day and 01:01:01.
-                TimeSpan span = TimeSpan.FromSeconds(temp);
-                mEndTimeDayLab.text = string.Format( str, span.Days);
+                TimeSpan span = TimeSpan.FromSeconds(remainSeconds);
+                mEndTimeDayLab.text = string.Format( dayFormat, span.Days);
                 mEndTimeLab.text = string.Format("{0:D2}:{1:D2}:{2:D2}", span.Hours, span.Minutes, span.Seconds);
             }
             else

@@ -99,9 +99,9 @@ public class FishLSManager : IBaseManager{
 
 			for(int i=0;i<json.GetLength();i++)
 			{
-				var temp=json.Get(i);
+				var rankJson=json.Get(i);
 				var tempRankInfo=new CatchFishRankRewardInfo();
-				tempRankInfo.Init(temp);
+				tempRankInfo.Init(rankJson);
 
 				if(!catchFishRewardList.ContainsKey(tempRankInfo.type))
 				{
