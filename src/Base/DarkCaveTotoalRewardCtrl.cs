@@ -86,7 +86,7 @@ namespace Base
         void OnGetReward(GameObject go)
         {
             // The request carries no fields; the server knows which rewards are pending.
-            SocketNetCommand command = new SocketNetCommand(29005, OnGetRewardSuccess, OnGetRewardFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.DARK_CAVE_ON_GET_REWARD, OnGetRewardSuccess, OnGetRewardFail);
             SocketManager.GetInstance().Send(command);
         }
 

@@ -387,7 +387,7 @@ namespace Base
                 return;
             }
 
-            SocketNetCommand sendMsg = new SocketNetCommand(30002, BetOver);
+            SocketNetCommand sendMsg = new SocketNetCommand(NetProtocol.BATTLE_OF_HONOR_BET, BetOver);
             sendMsg.AddField("worldPvpCount", worldPvpCount);
             sendMsg.AddField("betGpId", betGpId);
             SocketManager.GetInstance().Send(sendMsg);
@@ -416,7 +416,7 @@ namespace Base
         {
             // Command 30005 fetches the fight log by the logId stored in BetInfo. That logId stays
             // 0 when the server sent no logId.
-            SocketNetCommand command = new SocketNetCommand(30005, CallBattleOver);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.BATTLE_OF_HONOR_CALL_BATTLE, CallBattleOver);
             command.AddField("logId", betInfo_.GetLogId());
             SocketManager.GetInstance().Send(command);
         }
@@ -603,7 +603,7 @@ namespace Base
 
         private void OnPalyRecord(GameObject go)
         {
-            SocketNetCommand command = new SocketNetCommand(30005, CallBattleOver);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.BATTLE_OF_HONOR_CALL_BATTLE, CallBattleOver);
             // The record keys its log as "log", read as a long, while BetInfo reads "logId".
             command.AddField("logId", json_.Get("log").GetLong());
             SocketManager.GetInstance().Send(command);

@@ -49,7 +49,7 @@ namespace Base {
         /// message on the client.
         /// </summary>
         public void OnClickDelete(GameObject go) {
-            SocketNetCommand command = new SocketNetCommand(0x6dc6, new SystemDelegate.NetDelegate(this.DeleteMessageSuccess));
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.DELETE_MESSAGE_BOARD_NEWS, new SystemDelegate.NetDelegate(this.DeleteMessageSuccess));
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             command.AddField("id", this.id_);
             SocketManager.GetInstance().Send(command);

@@ -148,7 +148,7 @@ namespace Base
         public void CancelDispatch()
         {
             // Asks the server to recall this creature; SuccessCancel runs on the reply.
-            SocketNetCommand command = new SocketNetCommand(21114, 
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_CANCEL_DISPATCH, 
                                             SuccessCancel);
             command.AddField("eidolonId", eidolonId_);
             SocketManager.GetInstance().Send(command);

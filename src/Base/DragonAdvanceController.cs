@@ -1108,7 +1108,7 @@ namespace Base
             befoJson = GetBattlePropJson();         //获得战斗属性信息
             this.mLastStep = mNowBLL.GetNowStarStepCount();
 
-            SocketNetCommand command = new SocketNetCommand(25053, AdvanceStarSuccess);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_ADVANCE_DRAGON, AdvanceStarSuccess);
             command.AddField("dragonId", mNowBLL.GetDragonId());
             SocketManager.GetInstance().Send(command);
         }

@@ -193,7 +193,7 @@ namespace Base
 
             // Request 25051 asks the server to summon (unlock) the dragon given by dragonId.
             // SussessSummonDragon runs when it answers.
-            SocketNetCommand sock = new SocketNetCommand(25051, SussessSummonDragon);
+            SocketNetCommand sock = new SocketNetCommand(NetProtocol.ON_SUMMON_DRAGON, SussessSummonDragon);
             sock.AddField("dragonId", mBLL.GetDragonId()); 
             SocketManager.GetInstance().Send(sock);
 
@@ -285,7 +285,7 @@ namespace Base
             if (mBLL.IsCanAdvance())
             {
                 // 进阶
-                SocketNetCommand sock = new SocketNetCommand(25053, SuccessAdvance);
+                SocketNetCommand sock = new SocketNetCommand(NetProtocol.ON_ADVANCE_DRAGON, SuccessAdvance);
                 sock.AddField("dragonId", mBLL.GetDragonId());
                 SocketManager.GetInstance().Send(sock);
 

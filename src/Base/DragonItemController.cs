@@ -155,7 +155,7 @@ namespace Base {
         // 解锁龙王
         private void OnUnlock()
         {
-            SocketNetCommand command = new SocketNetCommand(25051, SussessSummonDragon);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_SUMMON_DRAGON, SussessSummonDragon);
             command.AddField("dragonId", mBLL.GetDragonId());
             SocketManager.GetInstance().Send(command);
         }

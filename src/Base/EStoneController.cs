@@ -62,7 +62,7 @@ namespace Base
 
         public void Request()
         {
-            SocketNetCommand command = new SocketNetCommand(22507,
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_GET_STONE_SHOP_ITEM,
                 new SystemDelegate.NetDelegate(OnGetData));
             command.AddField("shopType", shopType);
             SocketManager.GetInstance().Send(command);
@@ -343,7 +343,7 @@ namespace Base
                     }
                 }
             }
-            SocketNetCommand command = new SocketNetCommand(22508, 
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_REFRESH_STONE_SHOP_ITEM, 
                 new SystemDelegate.NetDelegate(OnGetData), 
                 new SystemDelegate.NetDelegate(OnReFreshFaill));
             command.AddField("shopType", shopType);

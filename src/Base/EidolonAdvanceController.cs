@@ -1162,7 +1162,7 @@ namespace Base {
 			HeroManager.GetInstance().mOldAdvInfo = mOldHeroInfo;
 			// isCanAdvance is cleared before sending and restored only by this failure callback or
 			// by the success handler, so a second tap while the request is pending sends nothing.
-			SocketNetCommand command = new SocketNetCommand(25003, SuccessPromote, (json) => {
+			SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_HERO_PROMOTE, SuccessPromote, (json) => {
 				isCanAdvance = true;
 			});
 			command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
@@ -1203,7 +1203,7 @@ namespace Base {
 			// The failure callback restores isCanAdvance; on success it is restored only when the
 			// eidolon info panel opened afterwards is closed, so the button stays blocked until
 			// then.
-			SocketNetCommand command = new SocketNetCommand(21105, AdvanceStarSuccess, (json) => {
+			SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_EIDOLON_ADVANCESTAR, AdvanceStarSuccess, (json) => {
 				isCanAdvance = true;
 			});
 			command.AddField("eidolonId", mEidolonId);

@@ -291,7 +291,7 @@ namespace Base
                             // response decides the new state.
                             SocketNetCommand command = new SocketNetCommand(
                                                             mBehavior,
-                                                            21116,
+                                                            NetProtocol.WAREHOUSE_USE_MORE_EXPPOTION,
                                                             UseExpSuccess);
                             command.AddField("materials", materials);
                             command.AddField("eidolonId", mEidolonId);

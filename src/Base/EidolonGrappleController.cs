@@ -398,7 +398,7 @@ namespace Base
 		/// </summary>
 		private void SendGetOpponentsRequest()
 		{
-			SocketNetCommand cmd = new SocketNetCommand(28802, new SystemDelegate.NetDelegate(this.GetOpponentsSuccess), new SystemDelegate.NetDelegate(this.GetOpponentsFail));
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.GRAPPLE_ENEMYS_INFO, new SystemDelegate.NetDelegate(this.GetOpponentsSuccess), new SystemDelegate.NetDelegate(this.GetOpponentsFail));
 			SocketManager.GetInstance().Send(cmd);
 		}
 		
@@ -507,7 +507,7 @@ namespace Base
 		/// <param name="go">Go.</param>
 		private void OnBuyCountCommand(GameObject go)
 		{
-			SocketNetCommand cmd = new SocketNetCommand(28804, new SystemDelegate.NetDelegate(BuySuccess));
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.GRAPPLE_BUY_BATTLE_COUNT, new SystemDelegate.NetDelegate(BuySuccess));
 			SocketManager.GetInstance().Send(cmd);
 		}
 		

@@ -195,7 +195,7 @@ namespace Base
         public void SendLoadCommand(SystemDelegate.VoidDelegate fun = null)
         {
             funOk = fun;
-            SocketNetCommand cmd = new SocketNetCommand(28808, this.LoadSuccess);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.GRAPPLE_LOAD_INFO, this.LoadSuccess);
             cmd.AddField("count", GlobalConfig.GetInstance().GetArenaLogsShowCount());
             cmd.AddField("lastLogTime", GlobalConfig.GetInstance().GetArenaLastLogTime());
             cmd.SetIsConfigRequest(true);
@@ -229,7 +229,7 @@ namespace Base
             if (null != navData && GuideCondition.IsFulfil(navData.conditionConfig, false))
             {
                 GrappleInfo tempInfo = GetGrappleInfo();
-                SocketNetCommand cmd = new SocketNetCommand(28808, this.InitArenaGrappleInfo);
+                SocketNetCommand cmd = new SocketNetCommand(NetProtocol.GRAPPLE_LOAD_INFO, this.InitArenaGrappleInfo);
                 if (null == fun)
                 {
                     cmd.SetIsBlock(false);

@@ -44,7 +44,7 @@ namespace Base
 
             mRoot = mBehavior.gameObject.GetComponent<UIComponent>();
 
-            SocketNetCommand cmd = new SocketNetCommand(mBehavior, 28806, GetRankSuccess);
+            SocketNetCommand cmd = new SocketNetCommand(mBehavior, NetProtocol.GRAPPLE_LOAD_TOP_PLAYER, GetRankSuccess);
             cmd.AddField("start", 0);
             cmd.AddField("num", 50);
             SocketManager.GetInstance().Send(cmd);

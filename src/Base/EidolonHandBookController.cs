@@ -653,7 +653,7 @@ namespace Base
 		private void SaveEmbattleTeam()
 		{
             JsonValue jsonArray = GetTeamJson();
-			short id = 25103;
+			short id = NetProtocol.ON_SAVE_ATTACK_TEAM;
 			SocketNetCommand socketNetCommand = new SocketNetCommand(EmbattleManager.GetInstance().behavior, id, SuccessSaveEmbattleTeam, FailEmbattleTeam);
 			socketNetCommand.AddField("index", 0);
 			socketNetCommand.AddField("team", jsonArray);

@@ -277,7 +277,7 @@ namespace Base
 		/// </summary>
 		private void SendChangeEquip(UnityEngine.GameObject go)
         {
-			SocketNetCommand request = new SocketNetCommand(25024, SuccessChange, FailCE);
+			SocketNetCommand request = new SocketNetCommand(NetProtocol.ON_CHANGE_EQUIP, SuccessChange, FailCE);
 			request.AddField("charactorId1", getId);
 			request.AddField("charactorId2", config_.GetId());
 			SocketManager.GetInstance().Send(request);
@@ -336,7 +336,7 @@ namespace Base
 		{
               if (isAdvance)
               {
-                SocketNetCommand request = new SocketNetCommand(21101, SummonSussce);
+                SocketNetCommand request = new SocketNetCommand(NetProtocol.ON_EIDOLON_SUMMON, SummonSussce);
                 request.AddField("eidolonId", config_.GetId());
                 SocketManager.GetInstance().Send(request);
                }

@@ -473,7 +473,7 @@ namespace Base
         }
         private void RequestData()
         {
-            SocketNetCommand command = new SocketNetCommand(21117, SuccessRequest, Faill);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_EIDOLON_REBORN, SuccessRequest, Faill);
             var playerId = PlayerInfo.GetInstance().GetGpId();
             command.AddField("gpId", playerId);
             command.AddField("eidolonId", mEidolonId);

@@ -113,13 +113,13 @@ namespace Base
             mMixClick = true;
 
             EidolonInfo info = EidolonManager.GetInstance().GetEidolonInfoMapByEidolonID(mEidolonId);//界面对应的伙伴id
-            short commandName = 21123;
+            short commandName = NetProtocol.ON_EIDOLON_RUNE_UP;
             // When all runes already outrank the owner's level, the whole set is enhanced (21123).
             // Otherwise the runes are advanced (21124).
             if (mRuneCanUp) {
-                commandName = 21123;        //一键强化
+                commandName = NetProtocol.ON_EIDOLON_RUNE_UP;        //一键强化
             } else {
-                commandName = 21124;        //一键升阶
+                commandName = NetProtocol.ON_EIDOLON_QUICK_RUNE_UP;        //一键升阶
             }
 
             // The effect is hidden before sending, so a later success can turn it on again as a

@@ -549,7 +549,7 @@ namespace Base
             // success ShowInfo unlocks it after the effect.
             produceBtn.GetComponent<BoxCollider>().enabled = false;
             mLockSrcObj.SetActive(true);
-            SocketNetCommand command = new SocketNetCommand(21106, ProduceSuccess,ProduceFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_EIDOLON_ADVANCERUNE, ProduceSuccess,ProduceFail);
             // The hero path also sends GetEidolonId as the owner id.
             command.AddField("eidolonId", mRuneController.GetEidolonId());
             command.AddField("runeId", mRuneId);

@@ -402,7 +402,7 @@ namespace Base
                     {
                         // One request per item carries the number of levels to add; the server
                         // reply is handled per item.
-                        SocketNetCommand cmd = new SocketNetCommand(21125, skillItem.SkillLvUpSuccess);
+                        SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_SKILL_UPGROUND, skillItem.SkillLvUpSuccess);
                         cmd.AddField("eidolonId", mEidolonId);
                         cmd.AddField("skillId", skillItem.mSkill.GetSkillID());
                         cmd.AddField("num", up);
@@ -432,7 +432,7 @@ namespace Base
                     }
                     if (up != 0)
                     {
-                        SocketNetCommand cmd = new SocketNetCommand(21112, this.SuccessUpgrade);
+                        SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_UPGRADE_TALENT, this.SuccessUpgrade);
                         cmd.AddField("battlePropType", item.Value.GetGiftType());
                         cmd.AddField("eidolonId", mEidolonId);
                         cmd.AddField("num", up);

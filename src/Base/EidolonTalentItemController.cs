@@ -457,7 +457,7 @@ namespace Base
 			mIsClick = false;
 			// The request names the talent by its gift type and the owner by mEidolonId; num is
 			// the number of steps to apply at once.
-			SocketNetCommand socket = new SocketNetCommand(21112,UpgradeSuccess,UpgradeFail);
+			SocketNetCommand socket = new SocketNetCommand(NetProtocol.ON_UPGRADE_TALENT,UpgradeSuccess,UpgradeFail);
 			socket.AddField("battlePropType",mGiftInfo.GetGiftType());
 			socket.AddField("eidolonId",mEidolonId);
 			socket.AddField("num", num);

@@ -597,7 +597,7 @@ namespace Base
             this.mIsClick = false;
             // On an error reply, sending is allowed again and the pending count is cleared, so the
             // next hold starts from zero.
-            SocketNetCommand socketNetCommand = new SocketNetCommand(21125, UpgradeSuccess, delegate(JsonValue json)
+            SocketNetCommand socketNetCommand = new SocketNetCommand(NetProtocol.ON_SKILL_UPGROUND, UpgradeSuccess, delegate(JsonValue json)
             {
                 this.mIsClick = true;
                 this.mPressAddNum = 0;

@@ -125,7 +125,7 @@ namespace Base
 
             if (type == (int)TrialsType.ruinsStory)
             {
-                commandCode = 21232;
+                commandCode = NetProtocol.ON_RUINS_BOX_BATTLE_START;
                 int count = RuinsBoxManager.GetInstance().GetRuinsBoxMap().Count;
                 int levellimit = 0;
                 // Config ids are taken as 1..Count in order; a gap in the ids fails the lookup.
@@ -139,11 +139,11 @@ namespace Base
                 DisCountActivityFactory.GetInstance().CreateBannerMark(discountSiteFront,
                     (int)DisCountActivityConfig.DiscountActivityId.ruins);
                 sweepCost = RuinsBoxManager.GetInstance().GetRuinsBoxSweepCost();
-                sweepCode = 21234;
+                sweepCode = NetProtocol.ON_RUINS_BOX_SWEEP;
             }
             else if (type == (int)TrialsType.eneryStory)
             {
-                commandCode = 21242;
+                commandCode = NetProtocol.ON_ENERGY_STORY_BATTLE_START;
 
                 int count = EnergyStoryManager.GetInstance().GetEnergyMap().Count;
 
@@ -159,11 +159,11 @@ namespace Base
                 DisCountActivityFactory.GetInstance().CreateBannerMark(discountSiteFront,
                     (int)DisCountActivityConfig.DiscountActivityId.energy);
                 sweepCost = EnergyStoryManager.GetInstance().GetEneryStoryCost();
-                sweepCode = 21244;
+                sweepCode = NetProtocol.ON_ENERGY_STORY_SWEEP;
             }
             else
             {
-                commandCode = 21221;
+                commandCode = NetProtocol.ON_EIDOLON_STORY_BATTLE;
 
                 int count = EidolonStoryManager.GetInstance().GetDetailInfoMap().Count;
 
@@ -181,7 +181,7 @@ namespace Base
                 DisCountActivityFactory.GetInstance().CreateBannerMark(discountSiteFront,
                     (int)DisCountActivityConfig.DiscountActivityId.eidolon);
                 sweepCost = EidolonStoryManager.GetInstance().GetEidolonStoryCost();
-                sweepCode = 21223;
+                sweepCode = NetProtocol.ON_EIDOLON_STORY_SWEEP;
             }
 
             // Must run before InitCanGoDifficulty because the broadcast answer sets mEnough, which

@@ -303,7 +303,7 @@ namespace Base {
         }
 
         private void SendUseExpPotionCommand(int num, int eidolonId) {
-            SocketNetCommand cmd = new SocketNetCommand(mBehavior, 21111, UseExpPotion, UseExpPotionFail);
+            SocketNetCommand cmd = new SocketNetCommand(mBehavior, NetProtocol.WAREHOUSE_USE_EXPPOTION, UseExpPotion, UseExpPotionFail);
             cmd.AddField("materialType", mItemId);
             cmd.AddField("num", num);
             cmd.AddField("eidolonId", eidolonId);

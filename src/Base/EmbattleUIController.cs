@@ -395,7 +395,7 @@ namespace Base
         public void RefreshFihgtCapacityInfo()
         {
             JsonValue data = GetTeamJson();
-            short netKey = 25103;
+            short netKey = NetProtocol.ON_SAVE_ATTACK_TEAM;
             if (mEmbattleType != 0 &&
                 mEmbattleType != 3)
             {
@@ -404,7 +404,7 @@ namespace Base
             //飞艇换人组队信息
             else if (mEmbattleType == 3)
             {
-                netKey = 29103;
+                netKey = NetProtocol.ON_SAVE_ROB_TEAM;
             }
             SocketNetCommand netCommand = new SocketNetCommand(EmbattleManager.GetInstance().behavior, netKey,
                                         SuccessChangeTeam);
@@ -547,7 +547,7 @@ namespace Base
         private void SaveEmbattleTeam()
         {
             JsonValue data = GetTeamJson();
-            short netKey = 25103;
+            short netKey = NetProtocol.ON_SAVE_ATTACK_TEAM;
             if (mEmbattleType != 0 &&
                 mEmbattleType != 3)
             {
@@ -555,7 +555,7 @@ namespace Base
             }
             else if (mEmbattleType == 3)
             {
-                netKey = 29103;
+                netKey = NetProtocol.ON_SAVE_ROB_TEAM;
             }
             SocketNetCommand netCommand = new SocketNetCommand(EmbattleManager.GetInstance().behavior, netKey,
                                                     SuccessSaveEmbattleTeam);

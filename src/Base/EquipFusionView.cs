@@ -412,7 +412,7 @@ namespace Base{
             if (this.mFusionData.GetRoleId() != 0) {
                 GetMasterValue(this.mFusionData.GetRoleId());
             }
-            SocketNetCommand command = new SocketNetCommand(25008, SuccessFusion, DoFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_FUSION_EQUIPMENT, SuccessFusion, DoFail);
             command.AddField("id", mFusionData.GetCurEquipId());
             command.AddField("charactorId", mFusionData.GetRoleId());
             SocketManager.GetInstance().Send(command);
@@ -430,7 +430,7 @@ namespace Base{
         }
 
         public void OnFusionMedal() {
-            SocketNetCommand command = new SocketNetCommand(29810, SuccessFusionMedal, MedalErrorCode.OnFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_FUSION_ORNAMENT, SuccessFusionMedal, MedalErrorCode.OnFail);
             command.AddField("id", mFusionData.GetCurEquipId());
             command.AddField("charactorId", mFusionData.GetRoleId());
             SocketManager.GetInstance().Send(command);

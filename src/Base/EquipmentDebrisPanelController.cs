@@ -71,7 +71,7 @@ namespace Base {
            }
 
             HeroEquipmentConfig config = HeroManager.GetInstance().GetEquipmentByType(mEquipType);
-            SocketNetCommand cmd = new SocketNetCommand(25022, this.OnSuccess, this.OnFail);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_EQUIP_DEBIRS, this.OnSuccess, this.OnFail);
             cmd.AddField("suitId", config.GetSuitId());
             cmd.AddField("category", config.GetCategory());
             cmd.AddField("num", mBuyKnapsackItemNum);

@@ -215,7 +215,7 @@ namespace Base
                     return;
             }
             GetMasterValue(mRoleId);
-            SocketNetCommand cmd = new SocketNetCommand(25015,
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_EQUIP_ONEKEYINTENSIFY,
                     SuccessUpgrade, DoFail);
             cmd.AddField("charactorId", mRoleId);
             SocketManager.GetInstance().Send(cmd);
@@ -235,7 +235,7 @@ namespace Base
                 if (!GuideCondition.IsFulfil(stepData.conditionConfig, false))
                     return;
             }
-            SocketNetCommand cmd = new SocketNetCommand(25016,
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_EQUIP_ONEKEYUPGRADE,
                     SuccessUpgrade, DoFail);
             cmd.AddField("charactorId", mRoleId);
             SocketManager.GetInstance().Send(cmd);

@@ -717,7 +717,7 @@ namespace Base{
 				ids.Add (mSelectFashions [i]);
 			}
 			// The same handler receives both the success and failure callbacks.
-			SocketNetCommand cmd = new SocketNetCommand(25023 ,RecycleSuccess,RecycleSuccess);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_FASHION_REBORN ,RecycleSuccess,RecycleSuccess);
 			cmd.AddField ("gpId", PlayerInfo.GetInstance ().GetGpId());
 			cmd.AddField ("ids", ids);
 			SocketManager.GetInstance().Send(cmd);
@@ -728,7 +728,7 @@ namespace Base{
 			for (int i = 0; i < mSelectMedals.Count; i++) {
 				ids.Add (mSelectMedals [i].GetId());
 			}
-			SocketNetCommand cmd = new SocketNetCommand(29811 ,RecycleSuccess,RecycleSuccess);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_RECYCLE_ORNAMENT ,RecycleSuccess,RecycleSuccess);
 			cmd.AddField ("gpId", PlayerInfo.GetInstance ().GetGpId());
 			cmd.AddField ("ids", ids);
 			SocketManager.GetInstance().Send(cmd);
@@ -742,7 +742,7 @@ namespace Base{
 			for (int i = 0; i < mSelectEquips.Count; i++) {
 				ids.Add (mSelectEquips [i].GetId());
 			}
-			SocketNetCommand cmd = new SocketNetCommand(25019 ,RecycleSuccess,RecycleSuccess);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_EQUIP_REBORN ,RecycleSuccess,RecycleSuccess);
 			cmd.AddField ("gpId", PlayerInfo.GetInstance ().GetGpId());
 			cmd.AddField ("ids", ids);
 			SocketManager.GetInstance().Send(cmd);
@@ -754,7 +754,7 @@ namespace Base{
 			for (int i = 0; i < mSelectEquips.Count; i++) {
 				ids.Add (mSelectEquips [i].GetId());
 			}
-			SocketNetCommand cmd = new SocketNetCommand(25017 ,RecycleSuccess,RecycleSuccess);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_EQUIP_RECYCLE ,RecycleSuccess,RecycleSuccess);
 			cmd.AddField ("gpId", PlayerInfo.GetInstance ().GetGpId());
 			cmd.AddField ("ids", ids);
 			SocketManager.GetInstance().Send(cmd);

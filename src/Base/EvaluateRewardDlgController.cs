@@ -85,7 +85,7 @@ namespace Base
         /// </summary>
         protected void OnConfirm(GameObject go)
         {
-            SocketNetCommand command = new SocketNetCommand(0x4e2f, new SystemDelegate.NetDelegate(this.SuccessReward));
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_GET_EVALUATEREWARD, new SystemDelegate.NetDelegate(this.SuccessReward));
             SocketManager.GetInstance().Send(command);
         }
 

@@ -76,7 +76,7 @@ namespace Base
             ExploreAction exploreAction = (ExploreAction)mUIButton.Data;
             // The same handler is passed for success and failure, so the controller's CallDel
             // handles both.
-            SocketNetCommand command = new SocketNetCommand(28201, CallDel, CallDel);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.EXPLORE_ACTION, CallDel, CallDel);
             command.AddField("exploreType", ExploreData.exploreType);
             command.AddField("actionId", exploreAction.id);
             SocketManager.GetInstance().Send(command);

@@ -289,7 +289,7 @@ namespace Base
 			}
 			else
 			{
-				SocketNetCommand mCommand = new SocketNetCommand(28200, Call28200, Call28200);
+				SocketNetCommand mCommand = new SocketNetCommand(NetProtocol.EXPLORE_LOAD, Call28200, Call28200);
 				mCommand.AddField("exploreType",ExploreDataManager.instance.ExploreData.exploreType);
 				SocketManager.GetInstance().Send(mCommand);
 			}
@@ -300,7 +300,7 @@ namespace Base
 			
 			if(KnapsackManager.GetInstance().IsItemEnough(mCostInfo)){
 				
-				SocketNetCommand mCommand = new SocketNetCommand(28204, Call28204, Call28204);
+				SocketNetCommand mCommand = new SocketNetCommand(NetProtocol.EXPLORE_BUY, Call28204, Call28204);
 				SocketManager.GetInstance().Send(mCommand);		
 			}
 			else
@@ -333,7 +333,7 @@ namespace Base
 			else
 			{
 				//重置失败 请求探索事件
-				SocketNetCommand mCommand = new SocketNetCommand(28200, Call28200, Call28200);
+				SocketNetCommand mCommand = new SocketNetCommand(NetProtocol.EXPLORE_LOAD, Call28200, Call28200);
 				mCommand.AddField("exploreType",ExploreDataManager.instance.ExploreData.exploreType);
 				SocketManager.GetInstance().Send(mCommand);
 			}

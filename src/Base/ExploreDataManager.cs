@@ -73,7 +73,7 @@ namespace Base
 		
 		public void CallDel()
 	    {
-	        SocketNetCommand mCommand = new SocketNetCommand(28203, Call28203, Call28203);
+	        SocketNetCommand mCommand = new SocketNetCommand(NetProtocol.EXPLORE_STATE, Call28203, Call28203);
 	        SocketManager.GetInstance().Send(mCommand);
 	    }
 

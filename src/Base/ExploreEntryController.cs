@@ -91,7 +91,7 @@ namespace Base
             // handler can read it.
             ExploreDataManager.instance.SetSelectExploreClass(item);
             //发送，设置参数
-            SocketNetCommand command = new SocketNetCommand(28200, Call28200, Call28200);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.EXPLORE_LOAD, Call28200, Call28200);
             command.AddField("exploreType", item.exploreType);
             SocketManager.GetInstance().Send(command);
         }

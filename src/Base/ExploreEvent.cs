@@ -75,7 +75,7 @@ namespace Base
 		{
 			// Success and failure both go to CallAttack; the caller's delegate checks the result
 			// code.
-			SocketNetCommand mCommand = new SocketNetCommand(28201, CallAttack, CallAttack);
+			SocketNetCommand mCommand = new SocketNetCommand(NetProtocol.EXPLORE_ACTION, CallAttack, CallAttack);
 			mCommand.AddField("exploreType", ExploreDataManager.instance.ExploreData.exploreType);
 			mCommand.AddField("actionId", mExploreAction.id);
 			SocketManager.GetInstance().Send(mCommand);

@@ -65,7 +65,7 @@ namespace Base
             if (isbool)
             {
                 isbool = false;
-                SocketNetCommand command = new SocketNetCommand(28200, CallDel);
+                SocketNetCommand command = new SocketNetCommand(NetProtocol.EXPLORE_LOAD, CallDel);
                 command.AddField("exploreType", ExploreData.exploreType);
                 SocketManager.GetInstance().Send(command);
             }

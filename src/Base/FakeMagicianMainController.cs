@@ -148,7 +148,7 @@ public class FakeMagicianMainController {
 
     private void SendGetFakeMagicianInfo()
     {
-        SocketNetCommand command = new SocketNetCommand(mBehavior, 28700, GetFakeMagicianInfo, GetFakeMagicianInfoFail);
+        SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_FAKEMAGICIAN_GET_INFO, GetFakeMagicianInfo, GetFakeMagicianInfoFail);
         SocketManager.GetInstance().Send(command);
     }
 
@@ -188,7 +188,7 @@ public class FakeMagicianMainController {
 
     private void SendUseMagicCrystal()
     {
-        SocketNetCommand command = new SocketNetCommand(mBehavior, 28701, UseMagicCrystal, UseMagicCrystalFail);
+        SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_FAKEMAGICIAN_USE_MAGICCRYSTAL, UseMagicCrystal, UseMagicCrystalFail);
         SocketManager.GetInstance().Send(command);
     }
 
@@ -235,7 +235,7 @@ public class FakeMagicianMainController {
 
     private void SendMakeWish()
     {
-        SocketNetCommand command = new SocketNetCommand(mBehavior, 28702, MakeWish, MakeWishFail);
+        SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_FAKEMAGICIAN_MAKE_WISH, MakeWish, MakeWishFail);
         command.AddField("type", mWishType);
 
         SocketManager.GetInstance().Send(command);

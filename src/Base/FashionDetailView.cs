@@ -307,7 +307,7 @@ namespace Base
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("no_enough_mat"));
                 return;
             }
-            var cmd = new SocketNetCommand(25021, SuccessTrain, FailTrain);
+            var cmd = new SocketNetCommand(NetProtocol.ON_FASHION_TRAIN, SuccessTrain, FailTrain);
             cmd.AddField("fashionId", mData.GetFashionId());
             // isCostMoney is 1 only for cost type 1002 and 0 for every other type.
             cmd.AddField("isCostMoney", mCurCostType == 1002 ? 1 : 0);

@@ -157,7 +157,7 @@ namespace Base
 		private void OnDress(GameObject go)
 		{
 			ChangeDressStatus();
-			SocketNetCommand cmd = new SocketNetCommand(mBehavior,25020,SuccessOnDress,FailOnDress);
+			SocketNetCommand cmd = new SocketNetCommand(mBehavior,NetProtocol.ON_FASHION_DRESS,SuccessOnDress,FailOnDress);
 			cmd.AddField("fashionIds",ConvertJson());
 			SocketManager.GetInstance().Send(cmd);			
 		}

@@ -90,7 +90,7 @@ namespace Base
 
         private void OnAddFriend(GameObject noUse)
         {
-            SocketNetCommand command = new SocketNetCommand(22003, OnAddFriendSuccess, OnAddFriendFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_ASK_FOR_ADD_FRIEND, OnAddFriendSuccess, OnAddFriendFail);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             // The target id is sent as a string, as Create received it.
             command.AddField("fGpId", gpId);

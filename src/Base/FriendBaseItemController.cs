@@ -107,7 +107,7 @@ namespace Base
         {
             // Asks the server for a friendly battle against this entry's friend. The reply replays
             // that battle.
-            SocketNetCommand command = new SocketNetCommand(22009, SuccessFriendsPlay);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_FRIENDSPLAY_BATTLE, SuccessFriendsPlay);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             command.AddField("friendGpId", GetFriendItemUid());
             SocketManager.GetInstance().Send(command);

@@ -61,7 +61,7 @@ namespace Base
 		private void RemovePlayerFromBlackList(GameObject noUse)
 		{
 			SocketNetCommand command = new SocketNetCommand (
-				22016, OnSuccessRemoveBlack);
+				NetProtocol.ON_REMOVE_BLACKLIST, OnSuccessRemoveBlack);
 			command.AddField ("gpId", PlayerInfo.GetInstance().GetGpId());
 			command.AddField ("targetGpId", mInfo.uid.ToString());
 			SocketManager.GetInstance ().Send (command);
