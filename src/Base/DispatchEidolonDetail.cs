@@ -146,15 +146,13 @@ namespace Base
         public void GoldGainDetail()
         {
             gainDetailPR.text = LanguageManager.GetInstance().GetText("gold_gain_rate");
-            string str = string.Format(LanguageManager.GetInstance().GetText("gold_cur_get_vate_value_label"), mBLL.GetUnitInfo().GetExtraJson().Get("rate").GetInt());
-            gainDetailVal.text = str;
+            gainDetailVal.text = string.Format(LanguageManager.GetInstance().GetText("gold_cur_get_vate_value_label"), mBLL.GetUnitInfo().GetExtraJson().Get("rate").GetInt());
         }
 
         public void ShrineGainDetail()
         {
             gainDetailPR.text = LanguageManager.GetInstance().GetText("shrine_get_exp_text");
-            string str = DispatchEidolonManager.GetInstance().GetShrineEveryUnitsExp().ToString();
-            gainDetailVal.text = str;
+            gainDetailVal.text = DispatchEidolonManager.GetInstance().GetShrineEveryUnitsExp().ToString();
         }
 
         public void MacrotiaGainDetail()
@@ -162,9 +160,8 @@ namespace Base
             gainDetailPR.text = LanguageManager.GetInstance().GetText("Macrotia_cur_get_vate_label");
             // Integer division truncates: a rate of 25000 shows 2, and any rate below 10000 shows
             // 0.
-            string val = string.Format(LanguageManager.GetInstance().GetText("Macrotia_cur_get_vate_value_label"), 
+            gainDetailVal.text = string.Format(LanguageManager.GetInstance().GetText("Macrotia_cur_get_vate_value_label"), 
                 (mBLL.GetUnitInfo().GetExtraJson().Get("rate").GetInt() / 10000));
-            gainDetailVal.text = val;
         }
     }
 }

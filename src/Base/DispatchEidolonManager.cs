@@ -84,26 +84,22 @@ namespace Base
         /// </summary>
         public int GetMacrotiaMaxProduceNum()
         {
-            int nummm = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey(MACROTIA_MAX_NUM));
-            return nummm;
+            return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey(MACROTIA_MAX_NUM));
         }
 
         public int GetShrineEveryUnitsExp()
         {
-            int nummm = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("shrineExpPerUnit"));
-            return nummm;
+            return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("shrineExpPerUnit"));
         }
 
         public int GetShrineEveryTimeGetExp()
         {
-            int nummm = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("shrineUnitMin"));
-            return nummm;
+            return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("shrineUnitMin"));
         }
 
         public int GetShrineMaxTimeGetExp()
         {
-            int nummm = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("shrineUnitLimit"));
-            return nummm;
+            return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("shrineUnitLimit"));
         }
 
         /// <summary>

@@ -207,8 +207,7 @@ namespace Base{
 				return string.Empty;
 			}
 			int starNum = info.GetDragonStar();
-			string str = BJUtility.CreateStar(starNum, "csx|");
-			return str;
+			return BJUtility.CreateStar(starNum, "csx|");
 		}
 
 		public string GetEmptyStarStr() {
@@ -219,8 +218,7 @@ namespace Base{
 			// The empty stars fill the gap up to the global max. For example, max 5 and star 2
 			// gives 3 empty stars.
 			int starNum = GlobalConfig.GetInstance().GetDragonMaxStar() - info.GetDragonStar();
-			string str = BJUtility.CreateStar(starNum, "kxx|");
-			return str;
+			return BJUtility.CreateStar(starNum, "kxx|");
 		}
 
         public string GetNatureSpriteName() {
@@ -253,8 +251,7 @@ namespace Base{
         }
 
         public bool isTip() {
-            bool re = IsCanAdvance() || IsCanTrain();
-            return re;
+            return IsCanAdvance() || IsCanTrain();
 		}
 
 		/// <summary>

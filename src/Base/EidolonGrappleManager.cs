@@ -656,8 +656,7 @@ namespace Base
 
         public int GetFightingRewardTime()
         {
-            int jReturn = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("fightingRewardTime"));
-            return jReturn;
+            return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("fightingRewardTime"));
         }
 
         public int GetAddScoreFightingWinBase()

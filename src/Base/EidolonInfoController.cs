@@ -440,13 +440,11 @@ namespace Base
             {
                 if (this.mEidolonId == HeroManager.GetInstance().GetHeroInfo().GetCharactorId())
                 {
-                    HeroInfo heroInfo2 = HeroManager.GetInstance().GetHeroInfo();
-                    this.lvValLabel.text = heroInfo2.GetLevel().ToString();
+                    this.lvValLabel.text = HeroManager.GetInstance().GetHeroInfo().GetLevel().ToString();
                 }
                 else
                 {
-                    EidolonInfo eidolonInfoMapByEidolonID = EidolonManager.GetInstance().GetEidolonInfoMapByEidolonID(this.mEidolonId);
-                    this.lvValLabel.text = eidolonInfoMapByEidolonID.GetLevel().ToString();
+                    this.lvValLabel.text = EidolonManager.GetInstance().GetEidolonInfoMapByEidolonID(this.mEidolonId).GetLevel().ToString();
                 }
             }
             // Outside the advanced layout the star rank comes from the initial or config star; in
@@ -457,13 +455,11 @@ namespace Base
             }
             else if (this.mEidolonId == HeroManager.GetInstance().GetHeroInfo().GetCharactorId())
             {
-                HeroInfo heroInfo3 = HeroManager.GetInstance().GetHeroInfo();
-                this.SetEidolonStar(heroInfo3);
+                this.SetEidolonStar(HeroManager.GetInstance().GetHeroInfo());
             }
             else
             {
-                EidolonInfo eidolonInfoMapByEidolonID2 = EidolonManager.GetInstance().GetEidolonInfoMapByEidolonID(this.mEidolonId);
-                this.SetEidolonStar(eidolonInfoMapByEidolonID2);
+                this.SetEidolonStar(EidolonManager.GetInstance().GetEidolonInfoMapByEidolonID(this.mEidolonId));
             }
         }
 

@@ -155,8 +155,7 @@ namespace Base
             Dictionary<int, BattleSkill> skillList;
             if (mEidolonId == HeroManager.GetInstance().GetHeroInfo().GetCharactorId())
             {
-                HeroInfo heroInfo2 = HeroManager.GetInstance().GetHeroInfo();
-                skillList = heroInfo2.GetSkillList();
+                skillList = HeroManager.GetInstance().GetHeroInfo().GetSkillList();
             }
             else
             {

@@ -101,8 +101,7 @@ namespace Base
         public static string ConverseRate(float rate , float parm)
         {
             double temp = Math.Round(rate / parm * 100, 2);
-            string str = temp.ToString("G");
-            return str;
+            return temp.ToString("G");
         }
 
         /// <summary>

@@ -407,8 +407,7 @@ namespace Base {
 
 		public void OnReadMe(GameObject go) {
 			ExplainPanelController Action = ExplainPanelController.Create();
-			string text = LanguageManager.GetInstance().GetText("equip_upgrade_explain");
-			Action.Init(text);
+			Action.Init(LanguageManager.GetInstance().GetText("equip_upgrade_explain"));
 		}
 	}
 }

@@ -251,8 +251,7 @@ namespace Base
 					nickName = LanguageManager.GetInstance().GetText(roleName);
 				}
 				
-				string text = LanguageManager.GetInstance().GetText("equip_already_equip");
-				mMessageLab.text = string.Format(text, nickName);
+				mMessageLab.text = string.Format(LanguageManager.GetInstance().GetText("equip_already_equip"), nickName);
 			}	
 		}
 		

@@ -89,8 +89,7 @@ namespace Base
 
         public static FashionDetailView Create(GameObject go)
         {
-            var obj = BaseBehavior.GetControllerObj<FashionDetailView>(go);
-            return obj;
+            return BaseBehavior.GetControllerObj<FashionDetailView>(go);
         }
 
         /// <summary>

@@ -57,8 +57,7 @@ namespace Base
         public static FashionHandBookController Create()
         {
             var go = AssetBundleLoad.Instance.CreateGameObject(FASHION_HANDBOOK_PATH);
-            var obj = BaseBehavior.GetControllerObj<FashionHandBookController>(go);
-            return obj;
+            return BaseBehavior.GetControllerObj<FashionHandBookController>(go);
         }
 
         /// <summary>
