@@ -56,7 +56,7 @@ namespace Base
 
 		private IEnumerator EnterPanel(bool isEnter)
 		{
-			GameObject obj = this.mBehavior.gameObject;
+			GameObject panelObj = this.mBehavior.gameObject;
 			// Keeps the prefab's scale as the end value of the open tween.
 			Vector3 sca = mBehavior.gameObject.transform.localScale;
 
@@ -64,7 +64,7 @@ namespace Base
 			if(isEnter)
 			{
 				// Opens from zero height to the saved scale in 0.15 s.
-				obj.transform.localScale = new Vector3(1,0,1);
+				panelObj.transform.localScale = new Vector3(1,0,1);
 				parms = new TweenParms().Prop("localScale", sca).OnComplete(OnExit);
 			}
 			else
@@ -72,11 +72,11 @@ namespace Base
 				// Holds the popup for 1.1 s, then shrinks it back to zero height in 0.15 s, so it
 				// shows for about 1.25 s.
 				yield return new WaitForSeconds(1.1f);
-				obj.transform.localScale = new Vector3(1,1,1);
+				panelObj.transform.localScale = new Vector3(1,1,1);
 				parms = new TweenParms().Prop("localScale", new Vector3(1,0,1));
 			}
 			
-			HOTween.To(obj.transform, .15f, parms);
+			HOTween.To(panelObj.transform, .15f, parms);
 		}
 	}
 }

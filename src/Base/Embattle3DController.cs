@@ -201,7 +201,7 @@ namespace Base {
 		/// <param name="id">机器人或英雄Id</param>
 		/// <returns>roleObj</returns>
 		protected IEnumerator GetPlayerAsync(int index, int id, SystemDelegate.GoDelegate postDel = null) {
-			GameObject obj = null;
+			GameObject roleObj = null;
 			// An id of 0 means an empty slot; the callback still runs, with null.
 			if (id == 0) {
 				ClearRoleModle(index);
@@ -209,22 +209,22 @@ namespace Base {
 				var isRobot = GlobalConfig.GetInstance().IsEidolonById(id);
 				if (isRobot) {
 					yield return mBehavior.StartCoroutine(CharactorFactory.GetInstance().LoadCharactorAsync(id, embattlePosObj[index], delegate(GameObject go){
-						obj = go;
+						roleObj = go;
 					}));
 				} else {
 					yield return mBehavior.StartCoroutine(CharactorFactory.GetInstance().LoadHeroAsnyc(id, mHeroEquipIdList, embattlePosObj[index], delegate(GameObject go){
-						obj = go;
+						roleObj = go;
 					}));
 				}
 			}
-			// PostCreatePlayer runs even when obj is null; it checks for null itself.
-			PostCreatePlayer(obj, index, id);
+			// PostCreatePlayer runs even when roleObj is null; it checks for null itself.
+			PostCreatePlayer(roleObj, index, id);
 			// 新手引导点部分关闭点击
-			if (obj != null && GuideManager.Instance.IsGuiding()) {
-				obj.GetComponent<Collider>().enabled = false;
+			if (roleObj != null && GuideManager.Instance.IsGuiding()) {
+				roleObj.GetComponent<Collider>().enabled = false;
 			}
 			if (postDel != null)
-				postDel(obj);
+				postDel(roleObj);
 		}
 		/// <summary>
 		/// 获取队伍角色

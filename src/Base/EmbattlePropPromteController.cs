@@ -100,8 +100,8 @@ namespace Base
         /// </summary>
         public static string ConverseRate(float rate , float parm)
         {
-            double temp = Math.Round(rate / parm * 100, 2);
-            return temp.ToString("G");
+            double percent = Math.Round(rate / parm * 100, 2);
+            return percent.ToString("G");
         }
 
         /// <summary>
