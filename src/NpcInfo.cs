@@ -57,9 +57,9 @@ public class NpcInfo
 	/// </summary>
 	public Vector3 GetNpcPosOffset()
 	{
-		float num = this.rotation;
-		float x = 0.5f * Mathf.Sin(num * 3.14159274f / 180f);
-		float z = 0.5f * Mathf.Cos(num * 3.14159274f / 180f);
+		float angle = this.rotation;
+		float x = 0.5f * Mathf.Sin(angle * 3.14159274f / 180f);
+		float z = 0.5f * Mathf.Cos(angle * 3.14159274f / 180f);
 		return new Vector3(x, 0f, z);
 	}
 

@@ -176,15 +176,15 @@ public class NumberAnimEffect : MonoBehaviour
 		
 		// Linear progress. For example, from 100 adding 50 over 1 s, at 0.4 s it shows 120. The
 		// value may go slightly past the target until the next frame ends the count.
-		int num = (int)(startNum_ + addNum_ * fNum / changeTime);
+		int curNum = (int)(startNum_ + addNum_ * fNum / changeTime);
 
 		if (isUseMultiLabel)
 		{
-			SetMultiLabelContent(num);
+			SetMultiLabelContent(curNum);
 		}
 		else
 		{
-			targetLabel.text = prefix + GetNumStr(num);
+			targetLabel.text = prefix + GetNumStr(curNum);
 		}
 
 		// The count stops only after more than changeTime has passed, and OnEndPlaying then writes

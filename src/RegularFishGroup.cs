@@ -69,8 +69,8 @@ public class RegularFishGroup : FishGroup
 	{
 		GameObject preFish = preFishs[Random.Range(0, preFishs.Length)];
 
-		GameObject obj = BJUtility.BuildPrefab(preFish, transform);
+		GameObject fishObj = BJUtility.BuildPrefab(preFish, transform);
 
-		obj.transform.localPosition = pos;
+		fishObj.transform.localPosition = pos;
 	}
 }

@@ -382,8 +382,8 @@ public class ResourceManager : MonoBehaviour
         {
             if (remoteABConfig.path.StartsWith("precached"))
             {
-                string str = localResConfigKeyList.Find((s) => { return s == System.IO.Path.GetFileName(remoteABConfig.bundleName); });
-                if (string.IsNullOrEmpty(str))
+                string localBundleName = localResConfigKeyList.Find((s) => { return s == System.IO.Path.GetFileName(remoteABConfig.bundleName); });
+                if (string.IsNullOrEmpty(localBundleName))
                 {
                     upgradeList[remoteABConfig.path] = remoteABConfig;
                 }

@@ -728,8 +728,8 @@ public class RichDialogBaseNGUI : MonoBehaviour
 		}
 		// The index moves forward in both paths so it always equals the number of sprites used.
 		spriteI++;
-		GameObject obj = CreateNewObj();
-		UISprite new_sprite = obj.AddComponent<UISprite>();
+		GameObject spriteObj = CreateNewObj();
+		UISprite new_sprite = spriteObj.AddComponent<UISprite>();
 		InitUISpriteForThis(new_sprite);
 		spriteList.Add(new_sprite);
 		return new_sprite;
@@ -747,8 +747,8 @@ public class RichDialogBaseNGUI : MonoBehaviour
 			return label;
 		}
 		labelI++;
-		GameObject obj = CreateNewObj();
-		UILabel new_label = obj.AddComponent<UILabel>();
+		GameObject labelObj = CreateNewObj();
+		UILabel new_label = labelObj.AddComponent<UILabel>();
 		InitUILabelForThis(new_label);
 		labelList.Add(new_label);
 		return new_label;

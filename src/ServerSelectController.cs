@@ -100,14 +100,14 @@ public class ServerSelectController : MonoBehaviour
         }
         
         List<AreaServerInfo> serverInfoList = SessionManager.GetInstance().GetServers();
-        foreach (var temp in serverInfoList)
+        foreach (var server in serverInfoList)
         {
-            if (!itemNum.Contains((temp.GetOrder() - 1) / NUM_SERVER * NUM_SERVER + 1) && temp.GetIsAudit() == 0)
+            if (!itemNum.Contains((server.GetOrder() - 1) / NUM_SERVER * NUM_SERVER + 1) && server.GetIsAudit() == 0)
             {
-                itemNum.Add((temp.GetOrder() - 1) / NUM_SERVER * NUM_SERVER + 1);
+                itemNum.Add((server.GetOrder() - 1) / NUM_SERVER * NUM_SERVER + 1);
                 preLeftServerItem.name = numServer.ToString();
                 ServerItemController item = ServerItemController.Create(
-                   preLeftServerItem, serverareaGrid.gameObject, temp, LeftServerItemType.normalServer);
+                   preLeftServerItem, serverareaGrid.gameObject, server, LeftServerItemType.normalServer);
                 item.ShowServerAreaState();
       
                 item.actClick = OnServerArenItemCLick;

@@ -266,12 +266,12 @@ public class SkillManager : MonoBehaviour,IBaseManager
 		// role level when rows are ascending.
 		int iMax = skillMaxLvDic_ [skillID].Count;
 		int ii = 0;
-		foreach (int obj in skillMaxLvDic_[skillID].Values) {
+		foreach (int maxLv in skillMaxLvDic_[skillID].Values) {
 			ii++;
 			if (ii < iMax) {
 				continue;
 			}
-			return obj;
+			return maxLv;
 		}
 		return 0;
 	}

@@ -19,10 +19,10 @@ public class SkillPreviewManager
         // construction.
         JsonValue config = BJUtility.LoadJsonConfig(CONFIG_NAME).Get("root");
 
-        int num = config.GetLength();
+        int count = config.GetLength();
         SkillPreviewEvent prePSkillEvent = null;
         SkillPreviewEvent curEvent = null;
-        for ( int i = 0; i < num; ++i )
+        for ( int i = 0; i < count; ++i )
         {
             curEvent = new SkillPreviewEvent(config.Get(i));
             // Dictionary.Add throws on a duplicate charactorId, so every id in the config must be

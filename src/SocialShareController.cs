@@ -40,8 +40,8 @@ public class SocialShareController : UIComponent
 
     public static SocialShareController Create(Texture2D shareTex, string fileName, string defaultText)
     {
-        GameObject obj = Instantiate((GameObject)Resources.Load(GUI_PATH));
-        SocialShareController gc = obj.GetComponent<SocialShareController>();
+        GameObject shareObj = Instantiate((GameObject)Resources.Load(GUI_PATH));
+        SocialShareController gc = shareObj.GetComponent<SocialShareController>();
         gc.Init(shareTex, fileName, defaultText);
         return gc;
     }

@@ -170,19 +170,19 @@ public class StoryUIConfig
 	/// <returns></returns>
 	public int GetLittleLevelId()
 	{
-		int num = 0;
+		int littleLevelId = 0;
 		if (IsOrdinaryStory())
 		{
             // With an interval of 1000, normal storyId 3007 in chapter 3 gives 3007 % 3000 = 7.
-            num = storyId % (mChapterId * GlobalConfig.GetInstance().GetStoryInterval());
+            littleLevelId = storyId % (mChapterId * GlobalConfig.GetInstance().GetStoryInterval());
 		}
 		else
 		{
             // Difficult stages use an offset of 50 inside the chapter: storyId 3057 gives 3057 %
             // 3050 = 7.
-            num = storyId % (mChapterId * GlobalConfig.GetInstance().GetStoryInterval() + 50);
+            littleLevelId = storyId % (mChapterId * GlobalConfig.GetInstance().GetStoryInterval() + 50);
 		}
-		return num;
+		return littleLevelId;
 	}
 
 	/// <summary>

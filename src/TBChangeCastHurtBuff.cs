@@ -49,8 +49,8 @@ public class TBChangeCastHurtBuff : TBLogicBuff
     /// </summary>
     public override void MergeBuff(TBLogicBuff buff)
     {
-        bool flag = (value_ >= 0);
-        if ((buff.GetValue() > value_ && flag) || (buff.GetValue() < value_ && !flag))
+        bool isNonNegative = (value_ >= 0);
+        if ((buff.GetValue() > value_ && isNonNegative) || (buff.GetValue() < value_ && !isNonNegative))
         {
             value_ = buff.GetValue();
             lifeTurn_ = buff.GetLifeTurns();

@@ -9,8 +9,8 @@ public class TBChangeCureBuff : TBLogicBuff
 
     public override void MergeBuff(TBLogicBuff buff)
     {
-        bool flag = value_ >= 0;
-        if (buff.GetValue() > value_ && flag || buff.GetValue() < value_ && !flag)
+        bool isNonNegative = value_ >= 0;
+        if (buff.GetValue() > value_ && isNonNegative || buff.GetValue() < value_ && !isNonNegative)
         {
             value_ = buff.GetValue();
             lifeTurn_ = buff.GetLifeTurns();

@@ -14,9 +14,9 @@ public class TBChangeHurtBuff : TBLogicBuff
 
     public override void MergeBuff(TBLogicBuff buff)
     {
-        bool flag = value_ >= 0;
-        if((buff.GetValue() > value_ && flag ) || 
-            (buff.GetValue() < value_ && !flag))
+        bool isNonNegative = value_ >= 0;
+        if((buff.GetValue() > value_ && isNonNegative ) || 
+            (buff.GetValue() < value_ && !isNonNegative))
         {
             // Only the difference is applied so that unmounting the new value exactly undoes the
             // total.

@@ -39,8 +39,8 @@ public class TBChangePropBuff : TBLogicBuff
 
     public override void MergeBuff(TBLogicBuff buff)
     {
-        bool flag = value_ >= 0;
-        if (buff.GetValue() > value_ && flag || buff.GetValue() < value_ && !flag)
+        bool isNonNegative = value_ >= 0;
+        if (buff.GetValue() > value_ && isNonNegative || buff.GetValue() < value_ && !isNonNegative)
         {
             TBChangePropBuff propBuff = buff as TBChangePropBuff;
             if (propBuff != null)

@@ -467,34 +467,34 @@ public class TBFindTargetStrategy
 
   private static System.Collections.Generic.List<TBLogicAgent> SelectPosition(System.Collections.Generic.List<TBLogicAgent> allTeammate, FindTargetType type)
   {
-    int num1 = -1;
+    int posIndex = -1;
     switch (type)
     {
       case FindTargetType.teammate1:
-        num1 = 0;
+        posIndex = 0;
         break;
       case FindTargetType.teammate2:
-        num1 = 1;
+        posIndex = 1;
         break;
       case FindTargetType.teammate3:
-        num1 = 2;
+        posIndex = 2;
         break;
       case FindTargetType.teammate4:
-        num1 = 3;
+        posIndex = 3;
         break;
       case FindTargetType.teammate5:
-        num1 = 4;
+        posIndex = 4;
         break;
       case FindTargetType.teammate6:
-        num1 = 5;
+        posIndex = 5;
         break;
     }
     // Any type other than teammate1 to teammate6 gives an empty list, never null.
-    if (num1 == -1)
+    if (posIndex == -1)
       return new System.Collections.Generic.List<TBLogicAgent>();
     foreach (TBLogicAgent tbLogicAgent in allTeammate)
     {
-      if (tbLogicAgent.GetPosIndex() == num1)
+      if (tbLogicAgent.GetPosIndex() == posIndex)
       {
         System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = new System.Collections.Generic.List<TBLogicAgent>();
         tbLogicAgentList.Add(tbLogicAgent);
@@ -618,7 +618,7 @@ public class TBFindTargetStrategy
   protected TBLogicAgent FilterTargetWithHP(System.Collections.Generic.List<TBLogicAgent> list, bool isLossHp = false)
   {
     TBLogicAgent tbLogicAgent1 = null;
-    bool flag = false;
+    bool isBetter = false;
     foreach (TBLogicAgent tbLogicAgent2 in list)
     {
       if (tbLogicAgent1 == null)
@@ -630,8 +630,8 @@ public class TBFindTargetStrategy
         // With >= and <=, ties go to the later unit in the list. Without isLossHp the lowest
         // current HP wins, and with it the largest HP loss wins. For example, HP 30, 10, 10 gives
         // the third unit.
-        flag = isLossHp ? tbLogicAgent1.GetLossHp() <= tbLogicAgent2.GetLossHp() : tbLogicAgent1.GetInfo().GetHp() >= tbLogicAgent2.GetInfo().GetHp();
-        if (flag)
+        isBetter = isLossHp ? tbLogicAgent1.GetLossHp() <= tbLogicAgent2.GetLossHp() : tbLogicAgent1.GetInfo().GetHp() >= tbLogicAgent2.GetInfo().GetHp();
+        if (isBetter)
           tbLogicAgent1 = tbLogicAgent2;
       }
     }

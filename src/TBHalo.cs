@@ -104,20 +104,20 @@ public class TBHalo
     public int HandlerAgent(TBLogicAgent target)
     {
         int result = 0;
-        bool flag = mHaloTargetType == TBHalo.HaloTargetType.all;
-        if (!flag)
+        bool inScope = mHaloTargetType == TBHalo.HaloTargetType.all;
+        if (!inScope)
         {
             switch (mHaloTargetType)
             {
                 case TBHalo.HaloTargetType.teammate:
-                    flag = (mIsAttack == target.IsAttack());
+                    inScope = (mIsAttack == target.IsAttack());
                     break;
                 case TBHalo.HaloTargetType.enemy:
-                    flag = (mIsAttack != target.IsAttack());
+                    inScope = (mIsAttack != target.IsAttack());
                     break;
             }
         }
-        if (mHaloTargetType == TBHalo.HaloTargetType.all || flag)
+        if (mHaloTargetType == TBHalo.HaloTargetType.all || inScope)
         {
             result = value_;
             if (filterBuffCategory_ != BuffCategory.NONE && target.HasBuffCategory(filterBuffCategory_))

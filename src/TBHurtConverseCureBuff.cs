@@ -32,9 +32,9 @@ public class TBHurtConverseCureBuff : TBLogicBuff
 
     public override bool IsInvalid()
     {
-        bool flag = mCurCount >= mCount;
-        flag = (flag || base.IsInvalid());
-        return flag;
+        bool isInvalid = mCurCount >= mCount;
+        isInvalid = (isInvalid || base.IsInvalid());
+        return isInvalid;
     }
 
     /// <summary>

@@ -1114,10 +1114,10 @@ public class TBLogicBattle
 
     private void TestPrint(List<TBLogicAgent> agents)
     {
-        string temp = "can attack agents: --" + "\n";
+        string message = "can attack agents: --" + "\n";
         foreach (TBLogicAgent logicAgent in agents)
         {
-            temp = temp + logicAgent.ToString();
+            message = message + logicAgent.ToString();
         }
     }
 

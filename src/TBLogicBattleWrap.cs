@@ -182,9 +182,9 @@ public class TBLogicBattleWrap
 
         // Bit 1 marks a missing attack team and bit 2 a missing defend team; only the zero case,
         // with both present, builds a fight.
-        int flag = attackTeam == null ? 1 : 0;
-        flag += defendTeam == null ? 2 : 0;
-        switch (flag)
+        int missingTeams = attackTeam == null ? 1 : 0;
+        missingTeams += defendTeam == null ? 2 : 0;
+        switch (missingTeams)
         {
             case 0:
                 battle_ = new TBLogicBattle();

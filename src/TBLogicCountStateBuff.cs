@@ -60,8 +60,8 @@ public class TBLogicCountStateBuff : TBLogicBuff
 
     public override bool IsInvalid()
     {
-        bool flag = mCurCount >= mCount;
-        flag = (flag || base.IsInvalid());
-        return flag;
+        bool isInvalid = mCurCount >= mCount;
+        isInvalid = (isInvalid || base.IsInvalid());
+        return isInvalid;
     }
 }

@@ -175,14 +175,14 @@ public class TBLogicHeroAgent : TBLogicAgent
 
         BJDebug.Log("<size=30><color=red> 变身前属性 </color></size>" + GetInfo().ToString());
 
-        AgentInfo temp = null;
+        AgentInfo info = null;
 
         if (GetInfo().GetHp() <= 0)
         {
             // A dead hero swaps form but keeps HP at 0.
             realAgent_ = realAgent_.Equals(this) ? suitAgent_ : this;
-            temp = GetInfo();
-            temp.SetHp(0);
+            info = GetInfo();
+            info.SetHp(0);
         }
 
         else
@@ -191,15 +191,15 @@ public class TBLogicHeroAgent : TBLogicAgent
             // form's max HP 2000, HP becomes 1000, and it is at least 1 while alive.
             int percent = GetHpPercent();
             realAgent_ = realAgent_.Equals(this) ? suitAgent_ : this;
-            temp = GetInfo();
-            int maxHp = temp.GetMaxHp();
+            info = GetInfo();
+            int maxHp = info.GetMaxHp();
             int hp = 0;
             if (percent != 0)
             {
                 hp = (int)(maxHp * (percent * 1.0f / 1000.0f));
             }
             hp = hp > 0 ? hp : 1;
-            temp.SetHp(hp);
+            info.SetHp(hp);
 
             BJDebug.Log("<size=30><color=yellow> 变身后属性 </color></size>" + GetInfo().ToString());
         }

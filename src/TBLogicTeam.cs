@@ -187,15 +187,15 @@ public class TBLogicTeam
     /// <returns>The dead team mate.</returns>
     public int GetDeadTeamMateCount()
     {
-        int num = 0;
+        int count = 0;
         foreach (TBLogicAgent ag in members_)
         {
             if (ag.IsDead())
             {
-                num++;
+                count++;
             }
         }
-        return num;
+        return count;
     }
 
     /// <summary>
@@ -217,7 +217,7 @@ public class TBLogicTeam
         List<TBLogicSkill> list = new List<TBLogicSkill>();
         // The running best starts at 0, so only skills with priority 0 or higher are ever kept.
         // E.g. priorities 3, 5, 5 keep the two skills with 5.
-        int num = 0;
+        int maxPriority = 0;
         int skillPriority = 0;
 
         // These counts are computed once per call so every skill is scored against the same team
@@ -229,21 +229,21 @@ public class TBLogicTeam
         foreach (TBLogicSkill skill in skills)
         {
             skillPriority = GetSkillPriority(skill, deadNum, lessHpNum, hasDebuffNum);
-            if (num < skillPriority)
+            if (maxPriority < skillPriority)
             {
                 list.Clear();
-                num = skillPriority;
+                maxPriority = skillPriority;
                 list.Add(skill);
                 continue;
             }
-            if (num == skillPriority)
+            if (maxPriority == skillPriority)
             {
                 list.Add(skill);
             }
         }
 
-        // num never goes below 0, so this branch never clears anything.
-        if (num < 0)
+        // maxPriority never goes below 0, so this branch never clears anything.
+        if (maxPriority < 0)
         {
             list.Clear();
         }
@@ -261,27 +261,27 @@ public class TBLogicTeam
         {
             return null;
         }
-        List<TBLogicSkill> list2 = new List<TBLogicSkill>();
+        List<TBLogicSkill> fastestSkills = new List<TBLogicSkill>();
         // Ties keep every skill at the top speed. A speed of 0 or less never beats the starting 0,
         // so such skills are only kept on an exact 0 tie.
-        float num = 0f;
+        float maxSpeed = 0f;
         float currentSpeed = 0f;
         foreach (TBLogicSkill skill in skills)
         {
             currentSpeed = skill.GetAgent().GetCurrentSpeed();
-            if (num < currentSpeed)
+            if (maxSpeed < currentSpeed)
             {
-                list2.Clear();
-                num = currentSpeed;
-                list2.Add(skill);
+                fastestSkills.Clear();
+                maxSpeed = currentSpeed;
+                fastestSkills.Add(skill);
                 continue;
             }
-            if (num == currentSpeed)
+            if (maxSpeed == currentSpeed)
             {
-                list2.Add(skill);
+                fastestSkills.Add(skill);
             }
         }
-        return list2;
+        return fastestSkills;
     }
 
     public int GetSkillPriority(TBLogicSkill skill, int deadNum, int lessHpNum, int hasDebuffNum)
@@ -352,16 +352,16 @@ public class TBLogicTeam
     /// <returns>The less hp count.</returns>
     protected int GetLessHpCount()
     {
-        int num = 0;
+        int count = 0;
         foreach (TBLogicAgent ag in members_)
         {
             // Dead members are never counted as needing healing or cleansing.
             if (!ag.IsDead() && ag.IsLessCureHp())
             {
-                num++;
+                count++;
             }
         }
-        return num;
+        return count;
     }
 
     /// <summary>
@@ -371,15 +371,15 @@ public class TBLogicTeam
     /// <returns>The mount debuff agent count.</returns>
     protected int GetMountDebuffAgentCount()
     {
-        int num = 0;
+        int count = 0;
         foreach (TBLogicAgent ag in members_)
         {
             if (!ag.IsDead() && ag.HasDebuff())
             {
-                num++;
+                count++;
             }
         }
-        return num;
+        return count;
     }
 
     public bool IsAttack()

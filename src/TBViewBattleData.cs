@@ -106,10 +106,10 @@ public class TBViewBattleData: MonoBehaviour
 			parent = GetRowAnchor(father, frontAnchor, behandAnchor, position);//获取子节点 
 		}
 			
-		GameObject obj = NGUITools.AddChild(parent, preObj);
-		obj.transform.localPosition = GetViewAgentPos(agentProxy);
-		obj.SetActive(true);
-		return obj;
+		GameObject agentObj = NGUITools.AddChild(parent, preObj);
+		agentObj.transform.localPosition = GetViewAgentPos(agentProxy);
+		agentObj.SetActive(true);
+		return agentObj;
 	}
 
 	public GameObject GetTeamAnchorPosition(bool isAttack,bool isFront)
@@ -118,21 +118,21 @@ public class TBViewBattleData: MonoBehaviour
 		GameObject father = isSelfAttack ? attackAnchor : defendAnchor;		
 		// A new scene object is created on every call and is never destroyed here; the caller owns
 		// it.
-		GameObject tmp = new GameObject();
+		GameObject anchorObj = new GameObject();
 		if(isSelfAttack)
 		{
 			// Back row sits 3 units further along z for the attack side and 3 units back for the
 			// defend side, mirroring the two teams.
 			Vector3 pos = isFront? new Vector3(0,0,0) : new Vector3(0,0,3);
-			tmp.transform.position = father.transform.position + pos;
-			return tmp;
+			anchorObj.transform.position = father.transform.position + pos;
+			return anchorObj;
 
 		}
 		else
 		{
 			Vector3 pos = isFront? new Vector3(0,0,0) : new Vector3(0,0,-3);
-			tmp.transform.position = father.transform.position + pos;
-			return tmp;
+			anchorObj.transform.position = father.transform.position + pos;
+			return anchorObj;
 		}
 	}
 

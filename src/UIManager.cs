@@ -930,17 +930,17 @@ public class UIManager : MonoBehaviour {
 		//关闭其他已在显示的mask,只保留最上面的mask.
 		if(maskSortMap_.Count>1)
 		{
-			UIPanel temp=maskSortMap_.Values[0];
+			UIPanel topMask=maskSortMap_.Values[0];
 			
-			BJDebug.Log("depth is "+temp.depth);
+			BJDebug.Log("depth is "+topMask.depth);
 			
-			if(temp == panel)
+			if(topMask == panel)
 			{
 				panel.alpha=1f;
 				
-				UIPanel temp2=maskSortMap_.Values[1];
+				UIPanel nextMask=maskSortMap_.Values[1];
 				
-				StartCoroutine(DelayCloseUI(temp2));
+				StartCoroutine(DelayCloseUI(nextMask));
 			
 				BJDebug.Log("mask panel is top");
 			}else

@@ -142,19 +142,19 @@ public class UnitBoxController
 
 	public void HideRewardInfo()
 	{
-		UnityEngine.GameObject gameObject = FindObjBJUtility.FindChild(this.mUnitObj, "BuildNotifyPanel");
-		if (gameObject != null)
+		UnityEngine.GameObject notifyPanel = FindObjBJUtility.FindChild(this.mUnitObj, "BuildNotifyPanel");
+		if (notifyPanel != null)
 		{
-			gameObject.SetActive(false);
+			notifyPanel.SetActive(false);
 		}
 	}
 
 	public void ShowRewardInfo()
 	{
-		UnityEngine.GameObject gameObject = FindObjBJUtility.FindChild(this.mUnitObj, "BuildNotifyPanel");
-		if (gameObject != null)
+		UnityEngine.GameObject notifyPanel = FindObjBJUtility.FindChild(this.mUnitObj, "BuildNotifyPanel");
+		if (notifyPanel != null)
 		{
-			gameObject.SetActive(true);
+			notifyPanel.SetActive(true);
 		}
 	}
 
@@ -163,14 +163,14 @@ public class UnitBoxController
 		this.mNameObj = FindObjBJUtility.FindChild(this.mUnitObj, "nameSite");
 		if (this.mNameObj != null)
 		{
-			UnityEngine.GameObject gameObject = AssetBundleLoad.Instance.CreateGameObject("unit_infoView_obj");
-			NGUIUtility.SetParentToIdentity(gameObject, this.mNameObj);
-			UnityEngine.GameObject gameObject2 = FindObjBJUtility.FindChild(gameObject, "view_lab");
-			if (gameObject2 != null)
+			UnityEngine.GameObject infoViewObj = AssetBundleLoad.Instance.CreateGameObject("unit_infoView_obj");
+			NGUIUtility.SetParentToIdentity(infoViewObj, this.mNameObj);
+			UnityEngine.GameObject labelObj = FindObjBJUtility.FindChild(infoViewObj, "view_lab");
+			if (labelObj != null)
 			{
-				gameObject2.GetComponent<UILabel>().text = LanguageManager.GetInstance().GetText(this.mConfig.GetName());
+				labelObj.GetComponent<UILabel>().text = LanguageManager.GetInstance().GetText(this.mConfig.GetName());
 			}
-			this.mLockObj = FindObjBJUtility.FindChild(gameObject, "view_lock");
+			this.mLockObj = FindObjBJUtility.FindChild(infoViewObj, "view_lock");
 			this.HandleLock();
 		}
 	}

@@ -130,22 +130,22 @@ public class UnitConfig
 	/// </summary>
 	private void InitMapInfo(JsonValue data)
 	{
-		JsonValue jsonValue = JsonUtility.ToObjectFromJS(data.GetString());
-		int num = 0;
-		for (int i = jsonValue.GetLength(); i > 0; i--)
+		JsonValue mapJson = JsonUtility.ToObjectFromJS(data.GetString());
+		int row = 0;
+		for (int i = mapJson.GetLength(); i > 0; i--)
 		{
-			JsonValue jsonValue2 = jsonValue.Get(i - 1);
-			int[] array = new int[jsonValue2.GetLength()];
-			for (int j = 0; j < jsonValue2.GetLength(); j++)
+			JsonValue rowJson = mapJson.Get(i - 1);
+			int[] rowCells = new int[rowJson.GetLength()];
+			for (int j = 0; j < rowJson.GetLength(); j++)
 			{
-				array[j] = jsonValue2.Get(j).GetInt();
-				if (jsonValue2.Get(j).GetInt() == 1)
+				rowCells[j] = rowJson.Get(j).GetInt();
+				if (rowJson.Get(j).GetInt() == 1)
 				{
-					this.canPutList.Add(this.GetNodeId(num, j));
+					this.canPutList.Add(this.GetNodeId(row, j));
 				}
 			}
-			this.mMapInfo[num] = array;
-			num++;
+			this.mMapInfo[row] = rowCells;
+			row++;
 		}
 	}
 

@@ -43,35 +43,35 @@ public class UnitController : MonoBehaviour
 		{
 			unitType = UnitManager.GetInstance().GetUnitInfo(unitId).GetUnitType();
 		}
-		GameObject gameObject = AssetBundleLoad.Instance.CreateGameObject(unitType);
-		gameObject.name = unitId;
-		gameObject.transform.position = birthNode.transform.position;
-		gameObject.transform.rotation = birthNode.transform.rotation;
-		UnitController component = gameObject.GetComponent<UnitController>();
-		component.Init(unitId, unitType);
-		return component;
+		GameObject unitObj = AssetBundleLoad.Instance.CreateGameObject(unitType);
+		unitObj.name = unitId;
+		unitObj.transform.position = birthNode.transform.position;
+		unitObj.transform.rotation = birthNode.transform.rotation;
+		UnitController unit = unitObj.GetComponent<UnitController>();
+		unit.Init(unitId, unitType);
+		return unit;
 	}
 
 	public static UnitController CreateRayOutLand(Vector3 birthPos, string unitType)
 	{
-		GameObject gameObject = AssetBundleLoad.Instance.CreateGameObject(unitType);
-		gameObject.transform.position = birthPos;
+		GameObject unitObj = AssetBundleLoad.Instance.CreateGameObject(unitType);
+		unitObj.transform.position = birthPos;
 		// Buildings created outside a land get a fixed -40 degree yaw.
 		Quaternion rotation = Quaternion.Euler(0f, -40f, 0f);
-		gameObject.transform.rotation = rotation;
-		UnitController component = gameObject.GetComponent<UnitController>();
-		component.CreateInit(unitType);
-		return component;
+		unitObj.transform.rotation = rotation;
+		UnitController unit = unitObj.GetComponent<UnitController>();
+		unit.CreateInit(unitType);
+		return unit;
 	}
 
 	public static UnitController CreateRayInLand(GameObject node, UnitInfo tempInfo)
 	{
-		GameObject gameObject = AssetBundleLoad.Instance.CreateGameObject(tempInfo.GetUnitType());
-		UnitController component = gameObject.GetComponent<UnitController>();
-		component.CreateInit(tempInfo);
-		gameObject.transform.position = node.transform.position;
-		gameObject.transform.rotation = node.transform.rotation;
-		return component;
+		GameObject unitObj = AssetBundleLoad.Instance.CreateGameObject(tempInfo.GetUnitType());
+		UnitController unit = unitObj.GetComponent<UnitController>();
+		unit.CreateInit(tempInfo);
+		unitObj.transform.position = node.transform.position;
+		unitObj.transform.rotation = node.transform.rotation;
+		return unit;
 	}
 
 	private void Init(string unitId, string unitType)

@@ -75,15 +75,15 @@ public class UnitFactory : MonoBehaviour
 		{
 			return this.unitGoCache[name];
 		}
-		string text = this.unitMap[name];
-		if (this.containerMap.ContainsKey(text))
+		string containerName = this.unitMap[name];
+		if (this.containerMap.ContainsKey(containerName))
 		{
-			this.unitGoCache[name] = this.containerMap[text].GetPrefab(name);
+			this.unitGoCache[name] = this.containerMap[containerName].GetPrefab(name);
 			return this.unitGoCache[name];
 		}
-		GameObject gameObject = AssetBundleLoad.Instance.LoadObject<GameObject>(text, ".prefab");
-		this.containerMap[text] = gameObject.GetComponent<GoContainer>();
-		this.unitGoCache[name] = this.containerMap[text].GetPrefab(name);
+		GameObject containerGo = AssetBundleLoad.Instance.LoadObject<GameObject>(containerName, ".prefab");
+		this.containerMap[containerName] = containerGo.GetComponent<GoContainer>();
+		this.unitGoCache[name] = this.containerMap[containerName].GetPrefab(name);
 		return this.unitGoCache[name];
 	}
 

@@ -33,10 +33,10 @@ public class UnitNodePos : MonoBehaviour
         {
             foreach (var t in mapNavs)
             {
-                int num = BuildNodesToBytes(t, writer);
+                int nodeCount = BuildNodesToBytes(t, writer);
                 // Counts are kept per nav in the same order as mapNavs; reading relies on that
                 // order matching.
-                mapNodeCounts[i++] = num;
+                mapNodeCounts[i++] = nodeCount;
             }
             meshNodes = ms.ToArray();
         }

@@ -22,8 +22,8 @@ public class UnitUIMoveController : MonoBehaviour
     public static UnitUIMoveController Create(string unitId)
     {
         GameObject model = AssetBundleLoad.Instance.LoadObject<GameObject>("BottomMovePanel", ".prefab");
-        GameObject obj = NGUITools.AddChild(BasePanelController.GetInstance().GetBottomContainer(), model);
-        UnitUIMoveController ctrl = obj.GetComponent<UnitUIMoveController>();
+        GameObject panelObj = NGUITools.AddChild(BasePanelController.GetInstance().GetBottomContainer(), model);
+        UnitUIMoveController ctrl = panelObj.GetComponent<UnitUIMoveController>();
         ctrl.Init(unitId);
 
         return ctrl;
@@ -38,9 +38,9 @@ public class UnitUIMoveController : MonoBehaviour
     {
         UIGrid grid = gameObject.GetComponentInChildren<UIGrid>();
         List<GameObject> list = new List<GameObject>();
-        foreach (Transform obj in grid.gameObject.transform)
+        foreach (Transform child in grid.gameObject.transform)
         {
-            list.Add(obj.gameObject);
+            list.Add(child.gameObject);
         }
 
         return list;

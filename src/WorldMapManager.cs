@@ -397,10 +397,10 @@ public class WorldMapManager : MonoBehaviour
     /// </summary>
     void _CreateOneOtherPlayer(JsonValue infoJson, string gpId, Vector3 initPos)
     {
-        GameObject obj = NGUITools.AddChild(otherPlayerParent, preOtherPlayer);
-        obj.name = gpId;
-        obj.transform.position = initPos;
-        OtherPlayerController ctrl = obj.GetComponentInChildren<OtherPlayerController>();
+        GameObject playerObj = NGUITools.AddChild(otherPlayerParent, preOtherPlayer);
+        playerObj.name = gpId;
+        playerObj.transform.position = initPos;
+        OtherPlayerController ctrl = playerObj.GetComponentInChildren<OtherPlayerController>();
         ctrl.Init(new FriendInfo(infoJson).heroId);
         ctrl.InputPoint = initPos;
         _otherPlayerDic[gpId] = ctrl;
