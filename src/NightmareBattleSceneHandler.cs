@@ -108,7 +108,7 @@ public class NightmareBattleSceneHandler
         {
             JsonValue battleJson = WrapBattleJson();
             BaseBattleSceneHandler.WrapQuit(true);
-            SocketNetCommand netCommand = new SocketNetCommand(29724, OnQuitGameSuccess, OnQuitGameSuccess);
+            SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_SINGLE_END_CALL, OnQuitGameSuccess, OnQuitGameSuccess);
             netCommand.SetField(battleJson);
             SocketManager.GetInstance().Send(netCommand);
         }
@@ -192,7 +192,7 @@ public class NightmareBattleSceneHandler
         if (isWin && NightmareManager.GetInstance().RewardRemainCount > 0)
         {
             SocketNetCommand cmd = new SocketNetCommand(
-                 29721,
+                 NetProtocol.ON_NIGHTMARE_GET_REWARD,
                  OnGetRewardSuccess,
                  NightmareErrorCodeHelper.OnTips);
             SocketManager.GetInstance().Send(cmd);
@@ -230,7 +230,7 @@ public class NightmareBattleSceneHandler
     {
 
 
-        SocketNetCommand TeamCreatcommand = new SocketNetCommand(29700, OnCreateSuccess, NightmareErrorCodeHelper.OnTips);
+        SocketNetCommand TeamCreatcommand = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_CREATE_TEAM, OnCreateSuccess, NightmareErrorCodeHelper.OnTips);
         TeamCreatcommand.AddField("storyId", NightmareManager.GetInstance().mLastTeamBattleData.storyId);
         TeamCreatcommand.AddField("levelMin", NightmareManager.GetInstance().mLastTeamBattleData.levelMin);
         TeamCreatcommand.AddField("levelMax", NightmareManager.GetInstance().mLastTeamBattleData.levelMax);
@@ -275,7 +275,7 @@ public class NightmareBattleSceneHandler
         if (jsonV.GetLength() == 0 )
             return;
         SocketNetCommand callFriendCommand
-            = new SocketNetCommand(29710,
+            = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_SEND_INVITE_TO_FRIEND,
                (jsonD) => { return; }
                ,NightmareErrorCodeHelper.OnTips);
         callFriendCommand.AddField("fGpIds", jsonV);
@@ -314,7 +314,7 @@ public class NightmareBattleSceneHandler
         mTempChatInfo = info;
         // The same callback handles success and error so isCanSend is always reset.
         SocketNetCommand command = new SocketNetCommand(
-            23201,
+            NetProtocol.ON_SEND_CHAT,
             SendCallBack, SendCallBack);
         command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
         command.AddField("chat", info.ToJson());

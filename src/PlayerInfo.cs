@@ -314,7 +314,7 @@ public class PlayerInfo : MonoBehaviour, IBaseManager
     public void RefreshCoinPpInfo()
     {
         // Reply refreshes all three purchase counters through LoadSuccess.
-        SocketNetCommand net = new SocketNetCommand(21805, LoadSuccess);
+        SocketNetCommand net = new SocketNetCommand(NetProtocol.ON_LOAD_COIN_INFO, LoadSuccess);
         SocketManager.GetInstance().Send(net);
     }
 

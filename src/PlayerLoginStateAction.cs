@@ -8,7 +8,7 @@ public class PlayerLoginStateAction : StateAction {
         BJDebug.LogCG("[State] PlayerLogin");
         // Command 20002 is sent without the global id; LoginOver or LoginFail decides the next
         // step. The push-token registration starts at once and does not wait for the reply.
-        SocketNetCommand cmd = new SocketNetCommand(20002, LoginOver, LoginFail);
+        SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_LOGIN, LoginOver, LoginFail);
         cmd.UnAddGID();
         cmd.AddField("accountType", SessionManager.GetInstance().GetAccountType());
         cmd.AddField("loginId", SessionManager.GetInstance().GetLoginId());
@@ -128,7 +128,7 @@ public class PlayerLoginStateAction : StateAction {
         // The token is registered only when the platform returned a non-empty one. The request is
         // non-blocking and its reply is ignored.
         if (!(string.IsNullOrEmpty(pushToken))) {
-            SocketNetCommand cmd = new SocketNetCommand(308, SendTokenSuccess);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_UPDATE_PUSH_TOKEN, SendTokenSuccess);
             cmd.SetIsBlock(false);
             cmd.SetDoGlobalHandle(false);
             cmd.SetHost(PlatformMetaData.Instance.slbHost);

@@ -80,7 +80,7 @@ public class RegisterController : MonoBehaviour
 
     public void Bind(string account, string password)
     {
-        SocketNetCommand command = new SocketNetCommand(this, 402, BindSuccess,
+        SocketNetCommand command = new SocketNetCommand(this, NetProtocol.ON_BIND_LOGIN, BindSuccess,
             VelneViaSignUpFail);
         command.UnAddGID();
         command.SetHost(PlatformMetaData.Instance.slbHost);
@@ -112,7 +112,7 @@ public class RegisterController : MonoBehaviour
 
     public void VelneViaSignUp(string account, string password)
     {
-        SocketNetCommand command = new SocketNetCommand(this, 400, VelneViaSignUpSuccess,
+        SocketNetCommand command = new SocketNetCommand(this, NetProtocol.ON_KINGNET_SIGN_UP, VelneViaSignUpSuccess,
             VelneViaSignUpFail);
         command.UnAddGID();
         command.SetHost(PlatformMetaData.Instance.slbHost);

@@ -34,7 +34,7 @@ public class RuinsBoxBattleSceneHandler
     protected void OnBattleFinish()
     {
         // Only a success callback is given, so no panel is shown if the report fails.
-        SocketNetCommand cmd = new SocketNetCommand(21233,
+        SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_RUINS_BOX_BATTLE_END,
                                         OnBattleEndResponse);
         cmd.SetField(WrapStoryJson());
         SocketManager.GetInstance().Send(cmd);
@@ -70,7 +70,7 @@ public class RuinsBoxBattleSceneHandler
         // isQuit must be set before WrapStoryJson so the report marks the fight as quit.
         isQuit = true;
         JsonValue battleJson = WrapStoryJson();
-        SocketNetCommand netCommand = new SocketNetCommand(21233, OnQuitGameSuccess);
+        SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_RUINS_BOX_BATTLE_END, OnQuitGameSuccess);
         netCommand.SetField(battleJson);
         SocketManager.GetInstance().Send(netCommand);
     }

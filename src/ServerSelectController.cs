@@ -412,7 +412,7 @@ public class ServerSelectController : MonoBehaviour
     /// </summary>
     void GetServerList()
     {
-        SocketNetCommand networkCmd = new SocketNetCommand(300, GetServerSuccess, GetServerFail);
+        SocketNetCommand networkCmd = new SocketNetCommand(NetProtocol.ON_GET_SERVERS, GetServerSuccess, GetServerFail);
         networkCmd.SetHost(PlatformMetaData.Instance.slbHost);
         networkCmd.SetPort(PlatformMetaData.Instance.slbPort);
 

@@ -797,7 +797,7 @@ public class SessionManager : MonoBehaviour, IBaseManager {
     /// </summary>
     public void SendCreateRoleToServer()
     {
-        SocketNetCommand cmd = new SocketNetCommand(453, SendCreateRoleToServerSuccess);
+        SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_BENJIE_CREATE_ROLE, SendCreateRoleToServerSuccess);
         cmd.SetIsBlock(false);
         cmd.SetDoGlobalHandle(false);
         cmd.SetHost(PlatformMetaData.Instance.slbHost);

@@ -38,7 +38,7 @@ public class ShadowIsLandBattleSceneHandler
         isNormal_ = false;
         JsonValue battleJson = WrapShadowJson();
         BaseBattleSceneHandler.WrapQuit(true);
-        SocketNetCommand netCommand = new SocketNetCommand(28403, OnQuitGameSuccess);
+        SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.SHADOWISLAND_END_FIGHT, OnQuitGameSuccess);
         netCommand.SetField(battleJson);
         SocketManager.GetInstance().Send(netCommand);
     }

@@ -16,7 +16,7 @@ public class SimpleCallableHandler : NetCallableHandler
 		command_.spanTime = response.SpanTime;
 		// 20001 is the ping command; its round-trip time goes into the ping stats before any
 		// delay.
-		if (response.Code == 20001)
+		if (response.Code == NetProtocol.ON_GET_SAME_TIME)
 		{
 			NetPingManager.GetInstance().AddPing(command_.spanTime);
 		}
@@ -47,7 +47,7 @@ public class SimpleCallableHandler : NetCallableHandler
     {
 		// A span of -1 marks a timeout, so ping stats for 20001 get -1 rather than a time.
 		command_.spanTime = -1;
-		if (command_.GetCommandCode () == 20001)
+		if (command_.GetCommandCode () == NetProtocol.ON_GET_SAME_TIME)
 		{
 			NetPingManager.GetInstance().AddPing(command_.spanTime);
 		}

@@ -348,7 +348,7 @@ public class SocketManager : MonoBehaviour
 	public void SyncBasicData(JsonValue json)
 	{
 		// Sends command 20002 through the normal filtered path with no error callback.
-		SocketNetCommand cmmd = new SocketNetCommand(this, 20002, SyncBasicOver);
+		SocketNetCommand cmmd = new SocketNetCommand(this, NetProtocol.ON_LOGIN, SyncBasicOver);
 		
 		GetInstance().Send(cmmd);
 	}

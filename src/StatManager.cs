@@ -58,8 +58,8 @@ public class StatManager
 				// Only two battle end commands are reported; every other EndStoryBattle is dropped
 				// before reaching any channel.
 				int command = NetUtility.GetCommand(json);
-				if (!(command == 21202 ||
-			          command == 21209))
+				if (!(command == NetProtocol.ON_END_BATTLE ||
+			          command == NetProtocol.ON_END_SMALL_BATTLE))
 				{
 					return;
 				}
@@ -223,7 +223,7 @@ public class StatManager
 		{
 			// Non-blocking command 311 sent to slbHost:slbPort without the player id, so it also
 			// works before login; the reply is ignored.
-			SocketNetCommand sndCmd = new SocketNetCommand(311, OnSuccess);
+			SocketNetCommand sndCmd = new SocketNetCommand(NetProtocol.ON_STAT, OnSuccess);
 			sndCmd.SetIsBlock(false);
 			sndCmd.SetHost(PlatformMetaData.Instance.slbHost);
 			sndCmd.SetPort(PlatformMetaData.Instance.slbPort);

@@ -13,7 +13,7 @@ public class TestConnect : MonoBehaviour
 	protected virtual IEnumerator DelaySend()
 	{
 		yield return new WaitForSeconds(0.5f);
-		SocketNetCommand loadCommand = new SocketNetCommand(this,300, GetServerSuccess, GetServerFail);
+		SocketNetCommand loadCommand = new SocketNetCommand(this,NetProtocol.ON_GET_SERVERS, GetServerSuccess, GetServerFail);
 		loadCommand.SetIsBlock(false);
 		loadCommand.SetDoGlobalHandle(false);
 		loadCommand.SetHost(host);

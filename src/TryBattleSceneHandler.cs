@@ -72,7 +72,7 @@ public class TryBattleSceneHandler
     {
         // 21120 is the replay command; ReplaySuccess starts the battle from the reply's
         // battleParam.
-        SocketNetCommand command = new SocketNetCommand(21120, ReplaySuccess);
+        SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_ENDILON_BATTLE_PREVIEW, ReplaySuccess);
         command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
         command.AddField("eidolonId", id);
         SocketManager.GetInstance().Send(command);

@@ -204,7 +204,7 @@ public class UserLoginController : MonoBehaviour
     //登陆时候验证
     private void SendLoginCommand(string account,string password)
     {
-        SocketNetCommand networkCmd = new SocketNetCommand(401,LoginSeccuss,LoginFail);
+        SocketNetCommand networkCmd = new SocketNetCommand(NetProtocol.ON_KINGNET_LOGIN,LoginSeccuss,LoginFail);
 
         //不添加全局ID
         networkCmd.UnAddGID();
@@ -243,7 +243,7 @@ public class UserLoginController : MonoBehaviour
     public void OnQuickLogin(GameObject go)
     {
         QuickPlayerBuilder quickbuilder = new QuickPlayerBuilder();
-        SocketNetCommand networkCmd = new SocketNetCommand(450, QuickLoginSeccuss, QuickLoginFail);
+        SocketNetCommand networkCmd = new SocketNetCommand(NetProtocol.ON_QUICK_LOGIN, QuickLoginSeccuss, QuickLoginFail);
         networkCmd.UnAddGID();
 
         networkCmd.SetHost(PlatformMetaData.Instance.slbHost);

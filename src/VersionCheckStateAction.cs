@@ -9,7 +9,7 @@ public class VersionCheckStateAction : StateAction {
     }
     
     private void GetVersion() {
-        SocketNetCommand cmd = new SocketNetCommand(304, GetVersionSuccess, GetVersionFail);
+        SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_GET_VERSION, GetVersionSuccess, GetVersionFail);
         cmd.SetHost(PlatformMetaData.Instance.slbHost);
         cmd.SetPort(PlatformMetaData.Instance.slbPort);
         cmd.UnAddGID();
