@@ -202,8 +202,7 @@ public class RefEnv:MonoBehaviour
         if (wantType==null) {
             BJDebug.LogError(ClassName);
 		}
-		object o= GetMethod(wantType,".ctor",paramtype,parameters);
-		return o;
+		return GetMethod(wantType,".ctor",paramtype,parameters);
 	}
 
 
@@ -221,8 +220,7 @@ public class RefEnv:MonoBehaviour
             try
             {
                 ConstructorInfo wantConstructor = wantType.GetConstructor(paramType);
-                object oo = wantConstructor.Invoke(parameters);
-                return oo;
+                return wantConstructor.Invoke(parameters);
             }
             catch (Exception ex)
             {

@@ -103,8 +103,7 @@ public class StoryUIInfo
 
     public override string ToString()
     {
-        string str = mStoryId + "--" + mStarnum;
-        return str;
+        return mStoryId + "--" + mStarnum;
     }
 
     /// <summary>

@@ -30,8 +30,7 @@ public class TBAIBattleHandlerFactory
     {
         TBAINormalStrategy attackStrategy = new TBAINormalStrategy(battle, true);
         TBAIStrategy defendStrategy = new TBAINormalStrategy(battle, false);
-        TBAIHandler result = new TBAIHandler(battle, attackStrategy, defendStrategy);
-        return result;
+        return new TBAIHandler(battle, attackStrategy, defendStrategy);
     }
 
     protected static TBAIBattleHandlerFactory instance_ = null;

@@ -340,8 +340,7 @@ public class TBDPreviewPlayer : TBDBasePlayer
 
     protected JsonValue ParseState(string data)
     {
-        JsonValue result = JsonUtility.ToObjectFromJS(data);
-        return result;
+        return JsonUtility.ToObjectFromJS(data);
     }
 
     public int[] GetTargetIds(TBSkillEvent skillEvent)

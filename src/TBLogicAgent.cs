@@ -1256,9 +1256,7 @@ public class TBLogicAgent
 
 	public bool IsAvailable() 
 	{
-		bool value = curAttackAP_ >= maxAttackAP_;
-
-		return value;
+		return curAttackAP_ >= maxAttackAP_;
 	}
 
 	/**
@@ -1266,8 +1264,7 @@ public class TBLogicAgent
 	 */ 
 	public bool IsAvailableAnger()
 	{
-		bool value = curAnger_ >= recordAnger_;
-		return value;
+		return curAnger_ >= recordAnger_;
 	}
 	
 	public bool IsDead()

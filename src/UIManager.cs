@@ -34,8 +34,7 @@ public class UIManager : MonoBehaviour {
 		{
 			if( WorldMapManager.Instance!=null )
 			{
-				Camera temp=WorldMapManager.Instance.mainCamera;
-				return temp;
+				return WorldMapManager.Instance.mainCamera;
 			}
 			return null;
 		}

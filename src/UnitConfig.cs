@@ -162,8 +162,7 @@ public class UnitConfig
 	public int GetNodeId(int rowIndex, int colIndex)
 	{
 		// Node id = row_ * rowIndex + colIndex; with row_ 5, row 2, col 3 gives 13.
-		int num = this.row_ * rowIndex + colIndex;
-		return num;
+		return this.row_ * rowIndex + colIndex;
 	}
 
 	public Dictionary<int, int> GetUnlockMap()

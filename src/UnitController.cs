@@ -259,8 +259,7 @@ public class UnitController : MonoBehaviour
 
 	public UnitUIModel CreateBottomController()
 	{
-		UnitUIModel result = UnitUIModel.Create(this.unitId_);
-		return result;
+		return UnitUIModel.Create(this.unitId_);
 	}
 
 	public bool IsImmediateEnter()
