@@ -11,7 +11,7 @@ public class TBDDelayEffectItemPlayer : TBDEffectItemPlayer
 	public override IEnumerator ExecuteImpl(TBDSkillPlayer skillPlayer)
 	{
 		float curDelayTime = 0.0f;
-		float tmp = 0.0f;
+		float waitStartTime = 0.0f;
 		bool setPrevent = true;
 
 
@@ -33,9 +33,9 @@ public class TBDDelayEffectItemPlayer : TBDEffectItemPlayer
 			}
 
 			// Real time is measured so the wait is unaffected by Time.timeScale.
-			tmp = Time.realtimeSinceStartup;
+			waitStartTime = Time.realtimeSinceStartup;
 			yield return new WaitForFixedUpdate();
-			curDelayTime += Time.realtimeSinceStartup - tmp;
+			curDelayTime += Time.realtimeSinceStartup - waitStartTime;
 		}
 		Debug.Log(" curDelayTime " + curDelayTime + "is flag " + isTriggleRevive);
 
