@@ -228,10 +228,10 @@ public class SessionManager : MonoBehaviour, IBaseManager {
         JsonValue accountJsonData = JsonValue.Array();
         foreach(KeyValuePair<int, string> account in loginAccounts_)
         {
-            JsonValue account1 = JsonValue.Object();
-            account1.Add("key", account.Key);
-            account1.Add("value", account.Value);
-            accountJsonData.Add(account1);
+            JsonValue accountJson = JsonValue.Object();
+            accountJson.Add("key", account.Key);
+            accountJson.Add("value", account.Value);
+            accountJsonData.Add(accountJson);
         }
         jsonData.Add(SessionManager.JSON_USER_ACCOUNTS, accountJsonData);
         BJUtility.WriteJsonToFile(jsonData, CONFIG_PATH);

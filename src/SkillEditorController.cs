@@ -326,9 +326,9 @@ public class SkillEditorController : MonoBehaviour {
 		cmd.SetIsBlock(false);
 		cmd.SetHost(mHost);
 		cmd.SetPort(mPort);
-		JsonValue ids2 = JsonValue.Array();
-		ids2.Add(skillEvent);
-		cmd.AddField("ids", ids2);
+		JsonValue eventIds = JsonValue.Array();
+		eventIds.Add(skillEvent);
+		cmd.AddField("ids", eventIds);
 		SocketManager.GetInstance().Send(cmd);
     }
 

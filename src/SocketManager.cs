@@ -64,15 +64,15 @@ public class SocketManager : MonoBehaviour
 	/// </summary>
 	public void InitConfig ()
 	{	
-		TimeSpan ts1 = new TimeSpan(DateTime.Now.Ticks);
+		TimeSpan startTime = new TimeSpan(DateTime.Now.Ticks);
 
 		Init();
 		
-		TimeSpan ts2 = new TimeSpan(DateTime.Now.Ticks);
+		TimeSpan endTime = new TimeSpan(DateTime.Now.Ticks);
 		
-		TimeSpan ts3 = ts2.Subtract(ts1).Duration();
+		TimeSpan duration = endTime.Subtract(startTime).Duration();
 
-		string consumeTime = ts3.TotalSeconds.ToString();
+		string consumeTime = duration.TotalSeconds.ToString();
 
 		BJDebug.Log(GetType().Name+" : "+consumeTime);
 	}

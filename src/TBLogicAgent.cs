@@ -548,10 +548,10 @@ public class TBLogicAgent
                         skill.SetIsLastEvent(canRevived && delayed);
 					}
 
-					TBSkillEvent skillEvent2 = skill.DoCast();  
-					if (skillEvent2 != null && !isRevived)
+					TBSkillEvent deadSkillEvent = skill.DoCast();  
+					if (deadSkillEvent != null && !isRevived)
 					{
-						skillEvent2.SetDeadSkillEvent(true);
+						deadSkillEvent.SetDeadSkillEvent(true);
 					}
 				}
 			}
@@ -572,12 +572,12 @@ public class TBLogicAgent
             {
                 battle_.AddKillAgent(GetInfo().GetCharactorId());
 
-                TBSkillEvent skillEvent2 = new TBSkillEvent(realAgent_.GetId(), TBEventType.kill, realAgent_.GetInfo().GetCharactorId());
+                TBSkillEvent killEvent = new TBSkillEvent(realAgent_.GetId(), TBEventType.kill, realAgent_.GetInfo().GetCharactorId());
                 TBLogicTeam logicTeam = GetTeam();
                 // This is the last kill when every teammate counts as dead.
                 bool isLastKill = logicTeam.GetTeamMateCount() - logicTeam.GetDeadTeamMateCount() == 0;
-                skillEvent2.SetLastKill(isLastKill);
-                battle_.SendEvent(skillEvent2, true, true && delayed); // 发送KILL标记下一次事件产生	
+                killEvent.SetLastKill(isLastKill);
+                battle_.SendEvent(killEvent, true, true && delayed); // 发送KILL标记下一次事件产生	
             }
         }
 	}

@@ -548,8 +548,8 @@ public class TBSkillEvent
     //深拷贝
     public TBSkillEvent Copy()
     {
-        JsonValue data1 = this.ToJson();
-        TBSkillEvent skill = TBSkillEvent.GetSkillEventByJson(data1);
+        JsonValue json = this.ToJson();
+        TBSkillEvent skill = TBSkillEvent.GetSkillEventByJson(json);
         return skill;
     }
 

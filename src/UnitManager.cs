@@ -94,10 +94,10 @@ public class UnitManager : MonoBehaviour
             landCanPutMap_[item.GetLandType()] = item.GetCanPutList();
         }
 
-        JsonValue js2 = BJUtility.LoadJsonConfig(UNIT_CONFIG_NAME).Get("root");
-        for (int i = 0; i < js2.GetLength(); ++i)
+        JsonValue unitJs = BJUtility.LoadJsonConfig(UNIT_CONFIG_NAME).Get("root");
+        for (int i = 0; i < unitJs.GetLength(); ++i)
         {
-            UnitConfig item = new UnitConfig(js2.Get(i));
+            UnitConfig item = new UnitConfig(unitJs.Get(i));
             unitMap_[item.GetUnitType()] = item;
         }
 
