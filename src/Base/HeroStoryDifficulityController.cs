@@ -315,7 +315,7 @@ namespace Base
 
             // The checks run on the client first; the server can still refuse and answers through
             // BattleFail.
-            var netCommand = new SocketNetCommand(21211, BattleSuccess, BattleFail);
+            var netCommand = new SocketNetCommand(NetProtocol.ON_CHALLENGE_BATTLA, BattleSuccess, BattleFail);
             netCommand.AddField("id", mHeroStoryInfo.menuId);//type
             netCommand.AddField("storyId", mStoryDetailconfig.GetId());
             netCommand.AddField("storyIndex", mIndex);

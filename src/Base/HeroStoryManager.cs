@@ -295,7 +295,7 @@ namespace Base
             else
             {
                 mRequestStoryInfo = storyInfo;
-                SocketNetCommand command = new SocketNetCommand(mBehavior, 21213, GetSingleStoryInfo, GetSingleStoryInfoFail);
+                SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_GET_HEROSTORYINFO, GetSingleStoryInfo, GetSingleStoryInfoFail);
                 command.AddField("id", menuId);
                 SocketManager.GetInstance().Send(command);
             }
@@ -347,7 +347,7 @@ namespace Base
 
         public void SendGetHeroStoryInfoCommand()
         {
-            SocketNetCommand command = new SocketNetCommand(mBehavior, 21214, GetHeroStoryInfo, GetHeroStoryInfoFail);
+            SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_HEROSTORY_GET_INFO, GetHeroStoryInfo, GetHeroStoryInfoFail);
             SocketManager.GetInstance().Send(command);
         }
 

@@ -314,7 +314,7 @@ namespace Base
             }
             // Local state changes only in the success callback. Until the server answers,
             // lineupArtifact keeps its old value.
-            SocketNetCommand snc = new SocketNetCommand(30105, delegate(JsonValue json)
+            SocketNetCommand snc = new SocketNetCommand(NetProtocol.ARTIFACT_LINEUP, delegate(JsonValue json)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("b_w_lineup_success"),true);
                 EmbattleManager.GetInstance().lineupArtifact = str;

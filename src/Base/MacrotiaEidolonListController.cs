@@ -28,7 +28,7 @@ namespace Base
             maxDispatchNum_ = num;
             buildId_ = DispatchEidolonManager.GetInstance().GetCurUnitId();
             // Fixed command id used by this list when sending.
-            commandId_ = 25406;
+            commandId_ = NetProtocol.ON_SEND_OR_BACK_MACROTIA;
             RefreshDispatchNumText();
         }
 

@@ -104,7 +104,7 @@ namespace Base
             // Unlike the gold mine, at least one full box (have or max) is enough to claim.
             if (mUnit.GetRewardState() == RewardState.empty) return;
 
-            SocketNetCommand comm = new SocketNetCommand(mUnit, 25407, GainRewardSuccess);
+            SocketNetCommand comm = new SocketNetCommand(mUnit, NetProtocol.ON_MACROTIA_GET_COIN, GainRewardSuccess);
             comm.AddField("buildingId", mUnit.GetUnitId());
             SocketManager.GetInstance().Send(comm);
         }

@@ -29,7 +29,7 @@ namespace Base
 		
 		private void Init ()
 		{
-			commnadNum_ = 25407;
+			commnadNum_ = NetProtocol.ON_MACROTIA_GET_COIN;
 			buildId_ = DispatchEidolonManager.GetInstance().GetCurUnitId();
 			UnitController unit_controller = UnitViewManager.GetInstance().GetCurUnit();
 			// The panel's first data comes from the current unit's cached extra JSON, not from a

@@ -142,7 +142,7 @@ namespace Base
 		{
 			// Deletes a single mail, sent as a one-element id array; the local list changes only
 			// after the server confirms.
-			SocketNetCommand command = new SocketNetCommand (22104, OnSuccessDeleteMail, OnFailDeleteMail);
+			SocketNetCommand command = new SocketNetCommand (NetProtocol.ON_DELETE_MAIL, OnSuccessDeleteMail, OnFailDeleteMail);
 			command.AddField ("gpId", PlayerInfo.GetInstance ().GetGpId ());
 			JsonValue bList = JsonValue.Array ();
 			bList.Add (mailInfo_.mailId);
@@ -303,7 +303,7 @@ namespace Base
 				return;
 			}
 
-			SocketNetCommand command = new SocketNetCommand (22106, GetGifSucceed, GetGifFail);		
+			SocketNetCommand command = new SocketNetCommand (NetProtocol.ON_GET_GIFT, GetGifSucceed, GetGifFail);		
 			command.AddField ("gpId", PlayerInfo.GetInstance ().GetGpId ());
 			command.AddField ("msgId", mailInfo_.mailId);			
 			SocketManager.GetInstance ().Send (command);

@@ -119,7 +119,7 @@ namespace Base
 				return;
 			}
 			
-			SocketNetCommand command = new SocketNetCommand (22106, GetGifSucceed, GetGifFail);		
+			SocketNetCommand command = new SocketNetCommand (NetProtocol.ON_GET_GIFT, GetGifSucceed, GetGifFail);		
 			command.AddField ("gpId", PlayerInfo.GetInstance ().GetGpId ());
 			command.AddField ("msgId", mailInfo_.mailId);	
 			
@@ -129,7 +129,7 @@ namespace Base
 		public void SendDeleteMail (GameObject go)
 		{
 
-			SocketNetCommand command = new SocketNetCommand (22104, OnSuccessDeleteMail, OnFailDeleteMail);
+			SocketNetCommand command = new SocketNetCommand (NetProtocol.ON_DELETE_MAIL, OnSuccessDeleteMail, OnFailDeleteMail);
 			command.AddField ("gpId", PlayerInfo.GetInstance ().GetGpId ());
 			JsonValue bList = JsonValue.Array ();
 			bList.Add (mailInfo_.mailId);

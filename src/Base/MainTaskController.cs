@@ -297,7 +297,7 @@ namespace Base
                 // Blocks repeat sends until the reply; both success and failure clear it.
                 getProtect = true;
 
-                SocketNetCommand mCommand = new SocketNetCommand(mBehavior, 27002, OnGetSuccess, (json) => { getProtect = false; });
+                SocketNetCommand mCommand = new SocketNetCommand(mBehavior, NetProtocol.ON_GET_MAINTASK_REWARD, OnGetSuccess, (json) => { getProtect = false; });
                 mCommand.AddField("id", MainTaskManager.GetInstance().GetCurrentTaskId());
                 SocketManager.GetInstance().Send(mCommand);
             }

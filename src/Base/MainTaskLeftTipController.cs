@@ -166,7 +166,7 @@ namespace Base
 
                         // Guarded like the panel's claim: a repeat click is ignored until the
                         // reply arrives.
-                        SocketNetCommand mCommand = new SocketNetCommand(mBehavior, 27002, OnGetSuccess, (json) => { getProtect = false; });
+                        SocketNetCommand mCommand = new SocketNetCommand(mBehavior, NetProtocol.ON_GET_MAINTASK_REWARD, OnGetSuccess, (json) => { getProtect = false; });
                         mCommand.AddField("id", MainTaskManager.GetInstance().GetCurrentTaskId());
                         SocketManager.GetInstance().Send(mCommand);
                     }

@@ -294,7 +294,7 @@ namespace Base
 			if(!this.getProtect)
 			{
 				this.getProtect = true;
-				SocketNetCommand cmd = new SocketNetCommand(this.mBehavior, 27002, this.OnGetSuccess, delegate(JsonValue json)
+				SocketNetCommand cmd = new SocketNetCommand(this.mBehavior, NetProtocol.ON_GET_MAINTASK_REWARD, this.OnGetSuccess, delegate(JsonValue json)
 				                                            {
 					this.getProtect = false;
 				});
@@ -326,7 +326,7 @@ namespace Base
 							if(!getProtect)
 							{
                                 getProtect = true;
-                                SocketNetCommand cmd = new SocketNetCommand(mBehavior, 27002,
+                                SocketNetCommand cmd = new SocketNetCommand(mBehavior, NetProtocol.ON_GET_MAINTASK_REWARD,
                                     OnGetSuccess, delegate(JsonValue json)
                                     {
                                         getProtect = false;
@@ -371,7 +371,7 @@ namespace Base
 							if(!getProtect)
 							{
                                 getProtect = true;
-                                SocketNetCommand cmd = new SocketNetCommand(mBehavior, 27002,
+                                SocketNetCommand cmd = new SocketNetCommand(mBehavior, NetProtocol.ON_GET_MAINTASK_REWARD,
                                     OnGetSuccess, delegate(JsonValue json)
                                     {
                                         getProtect = false;
@@ -440,7 +440,7 @@ namespace Base
 			{
 				// A finished daily task is claimed from the server; otherwise the player is guided
 				// to it.
-				SocketNetCommand cmd = new SocketNetCommand(22603, GetSucceed, GetFail);
+				SocketNetCommand cmd = new SocketNetCommand(NetProtocol.GET_EVERYDAYTASK_REWARD, GetSucceed, GetFail);
 				cmd.AddField("taskId", DailyTaskManager.GetInstance().GetCurrentTaskConfig().GetTaskId());
 				SocketManager.GetInstance().Send(cmd);
 			}

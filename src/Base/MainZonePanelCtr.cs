@@ -494,7 +494,7 @@ namespace Base
             if (isCanAdd)
             {
                 isCanAdd = false;
-                SocketNetCommand netCommand = new SocketNetCommand(28103, SuccessAddMsg, FailAddMsg);
+                SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.LOAD_MESSAGE_BOARD_NEWS, SuccessAddMsg, FailAddMsg);
                 netCommand.AddField("targetGpId", mConfig.GetGpid());
                 // mbIndex is the offset to read from. It is the count already held, so the next
                 // page starts right after it.
@@ -584,7 +584,7 @@ namespace Base
                 if (isCanGo)
                 {
                     isCanGo = false;
-                    SocketNetCommand netCommand = new SocketNetCommand(28106, SuccessGoToZone, FailGoTo);
+                    SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.SHOW_PLAYER_EVENT_ID, SuccessGoToZone, FailGoTo);
                     netCommand.AddField("targetGpId", gpid);
                     // The first page of 20 messages comes with the profile data, and later pages
                     // use 28103 from this same offset.
@@ -733,7 +733,7 @@ namespace Base
             {
                 isCanSend = false;
                 mTempChatInfo = info;
-                SocketNetCommand netCommand = new SocketNetCommand(23201,
+                SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_SEND_CHAT,
                     SendCallBack, SendCallBack);
                 netCommand.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
                 netCommand.AddField("chat", info.ToJson());
@@ -800,7 +800,7 @@ namespace Base
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("player_info_has_praise_tip"), true);
                 return;
             }
-            SocketNetCommand netCommand = new SocketNetCommand(20012, OnPraiseSuccess);
+            SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_PRAISE_PLAYER, OnPraiseSuccess);
             netCommand.AddField("targetGpId", mConfig.GetGpid());
             SocketManager.GetInstance().Send(netCommand);
 
@@ -847,7 +847,7 @@ namespace Base
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("cant_send_mail_to_stranger"), true);
                 return;
             }
-            SocketNetCommand netCommand = new SocketNetCommand(28100, SuccessSendChat, FailSendChat);
+            SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ADD_MESSAGE_BOARD_NEWS, SuccessSendChat, FailSendChat);
             netCommand.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             netCommand.AddField("content", mChatInput.value);
             netCommand.AddField("targetGpId", mConfig.GetGpid());
@@ -925,7 +925,7 @@ namespace Base
             // server response merges into them.
             mPlayerList = new List<ShowPlayer>();
             ReadLogData(mState);
-            SocketNetCommand netCommand = new SocketNetCommand(28107, SuccessRequest, FailRequest);
+            SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.REQUEST_CONTROLLER_EVENT_ID, SuccessRequest, FailRequest);
             netCommand.AddField("count", 50);
             // Only logs newer than the last cached time are asked for. It is 0 when there is no
             // cache, which asks for the full recent history.
@@ -1163,7 +1163,7 @@ namespace Base
         {
 
             int exchangeCost = GlobalConfig.GetInstance().GetGameIntByKey("ringLevelMaterialIntimacy", 0);
-            SocketNetCommand netCmd = new SocketNetCommand(28110, delegate(JsonValue json)
+            SocketNetCommand netCmd = new SocketNetCommand(NetProtocol.ON_EXCHANGE_INTIMACY_MATERIAL, delegate(JsonValue json)
             {
                 RewardManager.GetInstance().ProcessCurrency(json, true, false);
                 // Local points drop only after the server confirms, by num times the cost. For
@@ -1177,7 +1177,7 @@ namespace Base
         }
         private void RequestIntimacy()
         {
-            SocketNetCommand netCmd = new SocketNetCommand(28116, OnSuccess, OnFail);
+            SocketNetCommand netCmd = new SocketNetCommand(NetProtocol.ON_INTIMACY_REQUEST, OnSuccess, OnFail);
             SocketManager.GetInstance().Send(netCmd);
         }
         private void OnSuccess(JsonValue json)
@@ -1206,7 +1206,7 @@ namespace Base
         {
             mPlayerList = new List<ShowPlayer>();
             ReadLogData((int)ZoneShowType.SHOW_FLOWER_RECORD);
-            SocketNetCommand netCommand = new SocketNetCommand(28108, SuccessRequest, FailRequest);
+            SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.REQUEST_FLOWER_DATA_EVENT_ID, SuccessRequest, FailRequest);
             netCommand.AddField("count", 50);
             netCommand.AddField("lastLogTime", mLastFlowerTime);
             netCommand.AddField("targetGpId", mConfig.GetGpid());
@@ -1231,7 +1231,7 @@ namespace Base
             {
                 return;
             }
-            SocketNetCommand netCommand = new SocketNetCommand(28109, SuccessSetSignture, FailSetSignture);
+            SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.SEND_SIGNTURE_EVENT_ID, SuccessSetSignture, FailSetSignture);
             netCommand.AddField("personalSign", mSigntureInput.value);
             SocketManager.GetInstance().Send(netCommand);
         }

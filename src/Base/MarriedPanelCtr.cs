@@ -145,7 +145,7 @@ namespace Base
 		
 		private void RequestIntimacy()
 		{
-			SocketNetCommand cmd = new SocketNetCommand(28116, OnIntimacySuccess, OnIntimacyFail);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_INTIMACY_REQUEST, OnIntimacySuccess, OnIntimacyFail);
 			SocketManager.GetInstance().Send(cmd);
 		}
 
@@ -308,7 +308,7 @@ namespace Base
 		
 		private void Divorce(GameObject go)
 		{
-			SocketNetCommand cmd = new SocketNetCommand(28117, OnSuccess, OnFail);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_DIVORCE, OnSuccess, OnFail);
 			SocketManager.GetInstance ().Send (cmd);
 		}
 		
@@ -328,7 +328,7 @@ namespace Base
 			// only after the server confirms.
 			if (PlayerInfo.GetInstance().TitleType_ != type)
 			{
-				SocketNetCommand cmd = new SocketNetCommand(20029, (JsonValue json)=>{
+				SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_SET_TITLE_TYPE, (JsonValue json)=>{
 					PlayerInfo.GetInstance().TitleType_ = type;
 				});
 				cmd.AddField("type", type);
@@ -344,7 +344,7 @@ namespace Base
 		void OnSendMoney(GameObject go)
 		{
 			if (MarriageManager.GetInstance().MoneyPacket > 0){
-				SocketNetCommand cmd = new SocketNetCommand(28119, (JsonValue json)=>
+				SocketNetCommand cmd = new SocketNetCommand(NetProtocol.GET_RED_PACKET, (JsonValue json)=>
 				 {
 					// MoneyPacket is reset on success and on failure alike, so a failed open never
 					// leaves the open button stuck.
@@ -421,7 +421,7 @@ namespace Base
 				}
 			}
 			
-			SocketNetCommand cmd = new SocketNetCommand(22611, SuccessGet, FailGet);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.GET_MARRIED_TASK_REWARD, SuccessGet, FailGet);
 			SocketManager.GetInstance().Send(cmd);
 		}
 		
@@ -455,7 +455,7 @@ namespace Base
 			if (isShow)
 			{
 				isShow = false;
-				SocketNetCommand cmd = new SocketNetCommand(20011, OnGetInfoSuccess, (JsonValue json) => isShow = true);
+				SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_GET_TARGET_EMBATTLEINFO_REQUEST, OnGetInfoSuccess, (JsonValue json) => isShow = true);
 				cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
 				cmd.AddField("targetGpId", MarriageManager.GetInstance().mCouple);
 				cmd.AddField("teamKey", "attackTeam");

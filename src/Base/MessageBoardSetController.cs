@@ -112,7 +112,7 @@ namespace  Base
         public void ClearAllMessage(GameObject go)
         {
             // Command 28101 clears every message on the board that belongs to this player's gpId.
-            SocketNetCommand command = new SocketNetCommand(28101, clearMessageSuccess, clearMessageFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.CLEAR_MESSAGE_BOARD_NEWS, clearMessageSuccess, clearMessageFail);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             SocketManager.GetInstance().Send(command);
         }
@@ -150,7 +150,7 @@ namespace  Base
         private void SendMessageSet()
         {
             // Command 28104 is sent with no failure callback, so a failed change shows no tip.
-            SocketNetCommand command = new SocketNetCommand(28104, SetMessageSuccess);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.SET_MESSAGE_BOARD_PERMISSION, SetMessageSuccess);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             command.AddField("messageBoardPermission", permissionType);
             SocketManager.GetInstance().Send(command);

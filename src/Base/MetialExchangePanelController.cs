@@ -89,7 +89,7 @@ namespace Base
         {
             this.mEventId = eventId;
             SocketNetCommand cmd = new SocketNetCommand(
-                23012,
+                NetProtocol.OTHER_ACTIVITY_GET_VENT_DETAILS,
                 new NetDelegate(this.RequestActDataSuccess),
                 new NetDelegate(this.RequestActDataFail)
             );
@@ -449,7 +449,7 @@ namespace Base
         private void GetActRewardBuyId(int id)
         {
             SocketNetCommand cmd = new SocketNetCommand(
-                23017,
+                NetProtocol.FESTIVAL_GET_REWARD,
                 new NetDelegate(this.OnSuccess),
                 new NetDelegate(this.OnFail));
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());

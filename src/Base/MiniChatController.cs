@@ -131,7 +131,7 @@ namespace Base
             {
                 lastRecvChatTime = GameManager.GetInstance().GetCurrentTime();
             }
-            SocketNetCommand sendData = new SocketNetCommand(23200, null);
+            SocketNetCommand sendData = new SocketNetCommand(NetProtocol.ON_GET_CHAT, null);
             sendData.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             sendData.AddField("lastRecvChatTime", lastRecvChatTime);
             sendData.SetIsBlock(false);

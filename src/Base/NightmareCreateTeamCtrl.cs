@@ -379,7 +379,7 @@ namespace Base
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("no_enough_player_level"), true);
                 return;
             }
-            SocketNetCommand command = new SocketNetCommand(29700, OnCreateSuccess, NightmareErrorCodeHelper.OnTips);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_CREATE_TEAM, OnCreateSuccess, NightmareErrorCodeHelper.OnTips);
             command.AddField("storyId", config.GetStoryId());
             command.AddField("levelMin", mMinLevelLimit);
             command.AddField("levelMax", mMaxLevelLimit);
@@ -438,7 +438,7 @@ namespace Base
             }
             isCanSend = false;
             mTempChatInfo = info;
-            SocketNetCommand command = new SocketNetCommand(23201, SendCallBack, SendCallBack);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_SEND_CHAT, SendCallBack, SendCallBack);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             command.AddField("chat", info.ToJson());
             SocketManager.GetInstance().Send(command);

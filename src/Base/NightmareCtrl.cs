@@ -82,7 +82,7 @@ namespace Base
 
         private void Buy(GameObject go)
         {
-            SocketNetCommand command = new SocketNetCommand(29723, OnBuySuccess, OnBuyFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_BUY_COUNT, OnBuySuccess, OnBuyFail);
             SocketManager.GetInstance().Send(command);
         }
 

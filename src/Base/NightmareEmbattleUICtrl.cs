@@ -179,7 +179,7 @@ namespace Base
 		{
 			yield return new WaitForSeconds(2);
 			SocketNetCommand command = new SocketNetCommand(EmbattleManager.GetInstance().behavior, 
-			                                                29720,
+			                                                NetProtocol.ON_NIGHTMARE_EMBATTLE_UPDATE,
 			                                                SuccessChangeTeam,
 			                                                (JsonValue json)=>{
 																NightmareErrorCodeHelper.OnTips(json);
@@ -197,7 +197,7 @@ namespace Base
 																}
 																else
 																{
-					                                                SocketNetCommand quitCommand = new SocketNetCommand(29704, 
+					                                                SocketNetCommand quitCommand = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_LEAVE_TEAM, 
 				                                                                                               successJson=>{
 																																embattleMeshObj.SetActive(false);
 																																eMbattleEffectObj.SetActive(false);
@@ -551,7 +551,7 @@ namespace Base
 			}
 			JsonValue teamAgentIds = agentIds;
 			SocketNetCommand into = new SocketNetCommand(EmbattleManager.GetInstance().behavior, 
-			                                             29720,
+			                                             NetProtocol.ON_NIGHTMARE_EMBATTLE_UPDATE,
 			                                             SuccessChangeTeam,
 			                                             (JsonValue json)=>{
 																NightmareErrorCodeHelper.OnTips(json);
@@ -572,7 +572,7 @@ namespace Base
 		{
 			JsonValue agentIds = GetTeamAgentIds();
 			SocketNetCommand into = new SocketNetCommand(EmbattleManager.GetInstance().behavior, 
-			                                             29720,
+			                                             NetProtocol.ON_NIGHTMARE_EMBATTLE_UPDATE,
 			                                             SuccessChangeTeam,
 			(JsonValue json)=>{
 				NightmareErrorCodeHelper.OnTips(json);
@@ -670,7 +670,7 @@ namespace Base
 
 		private void QuitTeam()
 		{
-			SocketNetCommand command = new SocketNetCommand(29704,
+			SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_LEAVE_TEAM,
 			                                                json=>{
 																embattleMeshObj.SetActive(false);
 																eMbattleEffectObj.SetActive(false);
@@ -705,7 +705,7 @@ namespace Base
 			}
 			else
 			{
-				SocketNetCommand command = new SocketNetCommand(29703,
+				SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_CHANGE_READY_STATE,
 				                                                OnReadySuccess,
 				                                                NightmareErrorCodeHelper.OnTips);
 				SocketManager.GetInstance().Send(command);
@@ -816,7 +816,7 @@ namespace Base
 				return ;
 			}
 			isFight = true;
-			SocketNetCommand into = new SocketNetCommand(29718,
+			SocketNetCommand into = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_START_BATTLE,
 			                                             OnBattleReqSuccess,
 			                                             (JsonValue json)=>{
 																		NightmareErrorCodeHelper.OnTips(json);

@@ -177,7 +177,7 @@ namespace Base
         /// </summary>
         private void CallFriend()
         {
-            SocketNetCommand cmd = new SocketNetCommand(29709, CallOver, NightmareErrorCodeHelper.OnTips);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_LOAD_CAN_INVITE_FRIEND, CallOver, NightmareErrorCodeHelper.OnTips);
             cmd.AddField("storyId", mStoryId);
             SocketManager.GetInstance().Send(cmd);
         }
@@ -262,7 +262,7 @@ namespace Base
             {
                 data.Add(v.GetFriendInfo().uid);
             }
-            SocketNetCommand cmd = new SocketNetCommand(29710, InviteOver, NightmareErrorCodeHelper.OnTips);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_SEND_INVITE_TO_FRIEND, InviteOver, NightmareErrorCodeHelper.OnTips);
             cmd.AddField("fGpIds", data);
             cmd.AddField("storyId", mStoryId);
             SocketManager.GetInstance().Send(cmd);

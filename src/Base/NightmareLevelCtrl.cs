@@ -123,7 +123,7 @@ namespace Base
 
         void Buy(GameObject go)
         {
-            SocketNetCommand cmd = new SocketNetCommand(29723, OnBuySuccess, OnBuyFail);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_BUY_COUNT, OnBuySuccess, OnBuyFail);
             SocketManager.GetInstance().Send(cmd);
         }
 

@@ -416,7 +416,7 @@ namespace Base
             isFight = true;
             // Marks the coming battle as solo so that team-battle handling is skipped.
             NightmareManager.GetInstance().isTeamBattle = false;
-            SocketNetCommand command = new SocketNetCommand(29722, OnBattleReqSuccess, (JsonValue json) =>
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_SINGLE_BATTLE, OnBattleReqSuccess, (JsonValue json) =>
             {
                 NightmareErrorCodeHelper.OnTips(json);
                 isFight = false;

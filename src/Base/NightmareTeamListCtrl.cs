@@ -104,7 +104,7 @@ namespace Base{
             CostDialogController.Create(content, count, Buy, 1002).SetAutoClose(true);
         }
         private void Buy(GameObject go){
-            SocketNetCommand command = new SocketNetCommand(29723, OnBuySuccess, OnBuyFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_BUY_COUNT, OnBuySuccess, OnBuyFail);
             SocketManager.GetInstance().Send(command);
         }
         private void OnBuySuccess(JsonValue json){
@@ -166,7 +166,7 @@ namespace Base{
             else{
                 arr.Add(mConfig.GetStoryId());
             }
-            SocketNetCommand command = new SocketNetCommand(29701, OnLoadTeamListSuccess, NightmareErrorCodeHelper.OnTips);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_LOAD_TEAM_LIST, OnLoadTeamListSuccess, NightmareErrorCodeHelper.OnTips);
             command.AddField("storyIds", arr);
             SocketManager.GetInstance().Send(command);
         }

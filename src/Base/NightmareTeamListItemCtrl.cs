@@ -116,7 +116,7 @@ namespace Base{
             // Cleared before the join request is sent; this flag is not set back anywhere else in
             // this file.
             NightmareManager.GetInstance().isTeamBattle = false;
-            SocketNetCommand command = new SocketNetCommand(29712, OnJoinSuccess, NightmareErrorCodeHelper.OnTips);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_JOIN_FLOOR, OnJoinSuccess, NightmareErrorCodeHelper.OnTips);
             command.AddField("teamId", mInfo.teamId_);
             command.AddField("storyId", mInfo.nightmareConfig_.GetStoryId());
             SocketManager.GetInstance().Send(command);

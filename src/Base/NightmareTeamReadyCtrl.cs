@@ -88,7 +88,7 @@ namespace Base{
             CostDialogController.Create(content, count, Buy, 1002).SetAutoClose(true);
         }
         private void Buy(GameObject go){
-            SocketNetCommand command = new SocketNetCommand(29723, OnBuySuccess, OnBuyFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_BUY_COUNT, OnBuySuccess, OnBuyFail);
             SocketManager.GetInstance().Send(command);
         }
         private void OnBuySuccess(JsonValue json){
@@ -181,7 +181,7 @@ namespace Base{
 
         private Timer mTeamTimer;
         private void TeamTimeDel(float t){
-        	SocketNetCommand command = new SocketNetCommand(29716, OnLoadTeamInfoSuccess, OnLoadTeamInfoFail);
+        	SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_LOAD_TEAM, OnLoadTeamInfoSuccess, OnLoadTeamInfoFail);
             SocketManager.GetInstance().Send(command);
         }
 
@@ -215,7 +215,7 @@ namespace Base{
             }
         }
         private void OnLeaveTeam(GameObject go = null){
-            SocketNetCommand command = new SocketNetCommand(29704, delegate(JsonValue json){
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_LEAVE_TEAM, delegate(JsonValue json){
                 mRoot.End();
             }, NightmareErrorCodeHelper.OnTips);
             SocketManager.GetInstance().Send(command);
@@ -226,7 +226,7 @@ namespace Base{
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("not_enough_player_for_embattle"), true);
                 return;
             }
-            SocketNetCommand command = new SocketNetCommand(29719, OnLoadEmbattleInfoSuccess, NightmareErrorCodeHelper.OnTips);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_IN_PREPARE_STATE, OnLoadEmbattleInfoSuccess, NightmareErrorCodeHelper.OnTips);
             SocketManager.GetInstance().Send(command);
         }
 

@@ -148,7 +148,7 @@ namespace Base
             if (mCurrentCostMoney <= KnapsackManager.GetInstance().GetItemNum(1002))
             {
                 // Request 22610 carries every task id on this panel in one call.
-                SocketNetCommand netCommand = new SocketNetCommand(22610, CallOver);
+                SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.OFFLINE_TASK_GET_REWARD, CallOver);
                 netCommand.AddField("taskIds", jsonArray);
                 SocketManager.GetInstance().Send(netCommand);
             }

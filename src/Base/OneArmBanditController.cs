@@ -151,7 +151,7 @@ namespace Base
         private void RequestActivityData(int eventId)
         {
             mEventId = eventId;
-            SocketNetCommand cmd = new SocketNetCommand(23012, RequestActDataSuccess, RequestActDataFail);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_VENT_DETAILS, RequestActDataSuccess, RequestActDataFail);
             cmd.AddField("holidayType", 1);
             cmd.AddField("eventId", mEventId);
             SocketManager.GetInstance().Send(cmd);
@@ -233,7 +233,7 @@ namespace Base
 
         private void OnPlay(GameObject go)
         {
-            SocketNetCommand cmd = new SocketNetCommand(23023, GetRewardSuccess, GetRewardFail);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ACTIVITY_SUMMER_ONE_ARM, GetRewardSuccess, GetRewardFail);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             cmd.AddField("holidayType", 1);
             cmd.AddField("eventId", mInfo.GetEventId());

@@ -97,7 +97,7 @@ namespace Base
         /// </summary>
         protected void RequestOpenActIdList()
         {
-            SocketNetCommand command = new SocketNetCommand(23011,
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_OPEN_EVENT_ID,
                 RequestActIdCallBack);
             command.AddField(HOLIDAY_TYPE_KEY, (int) mOActType);
             SocketManager.GetInstance().Send(command);

@@ -131,7 +131,7 @@ namespace Base
 
         public void SendBattleRequest()
         {
-            SocketNetCommand tSocket = new SocketNetCommand(28504, BattleRequestSucceed, BattleRequestFail);
+            SocketNetCommand tSocket = new SocketNetCommand(NetProtocol.PLUNDER_BATTLE_BEGIN, BattleRequestSucceed, BattleRequestFail);
             tSocket.AddField("role", mRole);
             tSocket.AddField("beGpId", mInfo.GetGpId());
             tSocket.AddField("convoyId", mInfo.GetConvoyId());

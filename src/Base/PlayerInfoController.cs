@@ -17,7 +17,7 @@ namespace Base
         {
             gpId_ = gpId;
             infoType_ = infoType;
-            SocketNetCommand command = new SocketNetCommand(20011, OnGetInfoSuccess, OnGetInfoFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_GET_TARGET_EMBATTLEINFO_REQUEST, OnGetInfoSuccess, OnGetInfoFail);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             command.AddField("targetGpId", gpId_);
             command.AddField("teamKey", "attackTeam");

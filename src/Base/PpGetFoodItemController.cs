@@ -153,7 +153,7 @@ namespace Base
 
         void GetReward(GameObject go)
         {
-            SocketNetCommand cmd = new SocketNetCommand(22607, Success, Fail);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_GET_TASK_FOOD_REWARD, Success, Fail);
             cmd.AddField("taskId", mTaskId);
             // The server is told whether this claim costs currency; that is true only in the
             // buy-back state.

@@ -215,7 +215,7 @@ namespace Base
         /// </summary>
         private void SendVoidCommand()
         {
-            SocketNetCommand command = new SocketNetCommand(20001, UpdateData);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_GET_SAME_TIME, UpdateData);
             command.SetBlockType(BlockType.no_mask);
             SocketManager.GetInstance().Send(command);
         }

@@ -448,7 +448,7 @@ namespace Base
         /// </summary>
         void OnChooseFollower(GameObject noUse)
         {
-            var netCmd = new SocketNetCommand(mBehavior, 20024, ChooseSuccess);
+            var netCmd = new SocketNetCommand(mBehavior, NetProtocol.ON_UP_FOLLOWER_ID, ChooseSuccess);
             JsonValue subJson = JsonValue.Array();
             toolInt = PlayerInfo.GetInstance().GetInterludeFollower() == eiId_ ? 0 : eiId_;
             subJson.Add(toolInt);

@@ -165,7 +165,7 @@ namespace Base
 				return;
 			}
 			
-			SocketNetCommand cmd = new SocketNetCommand(28111, OnSuccess, OnFaill);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_PROPOSE_REQUEST, OnSuccess, OnFaill);
 			cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
 			cmd.AddField("targetGpId", mProposeInfo.uid);
 			SocketManager.GetInstance ().Send (cmd);

@@ -334,7 +334,7 @@ namespace Base
         void GetInfo()
         {
             // The request sends the target player's gpId and asks for their "attackTeam" lineup.
-            SocketNetCommand cmd = new SocketNetCommand(20011, OnGetInfoSuccess);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_GET_TARGET_EMBATTLEINFO_REQUEST, OnGetInfoSuccess);
             cmd.AddField("targetGpId", mJson.Get("gpId").GetString());
             cmd.AddField("teamKey", "attackTeam");
             SocketManager.GetInstance().Send(cmd);

@@ -162,7 +162,7 @@ namespace Base
 		public void SendLoadRobMapCommand(SystemDelegate.VoidDelegate fun = null)
 		{
 			mFun = fun;
-			SocketNetCommand cmd = new SocketNetCommand(29106, LoadRobMapSuccess, LoadRobMapFail);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ROB_MAP_INFO, LoadRobMapSuccess, LoadRobMapFail);
 			SocketManager.GetInstance().Send(cmd);
 		}
 
