@@ -45,11 +45,11 @@ namespace Base
             // name.
             JsonValue jValue = config.GetCostJson().Get(0);
             costSprite.spriteName = jValue.Get("type").GetString();
-            int num = jValue.Get("num").GetInt();
-            costNumLabel.text = num.ToString();
+            int costNum = jValue.Get("num").GetInt();
+            costNumLabel.text = costNum.ToString();
             // A free option hides the cost icon and starts toggled on, so it is the default
             // choice.
-            if (num <= 0)
+            if (costNum <= 0)
             {
                 costSprite.gameObject.SetActive(false);
                 mBehaviour.gameObject.GetComponent<UIToggle>().startsActive = true;

@@ -148,8 +148,8 @@ namespace Base{
             else{
                 ownNumText_.text = LanguageManager.GetInstance().GetText("item_detail_info_have_num_label");
                 stoneLabel_.text =KnapsackManager.GetInstance().GetItemName(itemType);
-                int num = KnapsackManager.GetInstance().GetItemNum(itemType);
-                ownValueLabel_.text = num.ToString();
+                int ownNum = KnapsackManager.GetInstance().GetItemNum(itemType);
+                ownValueLabel_.text = ownNum.ToString();
 
             }
           
@@ -174,10 +174,10 @@ namespace Base{
         /// </summary>
         private int GetEidolonId(int stoneId)
         {
-            int xx = stoneId % 1000;
-            stoneId = stoneId - xx;
+            int lowDigits = stoneId % 1000;
+            stoneId = stoneId - lowDigits;
             stoneId = stoneId * 10;
-            return (stoneId + xx);
+            return (stoneId + lowDigits);
         }
 
         private void OnExitPanel(GameObject go){

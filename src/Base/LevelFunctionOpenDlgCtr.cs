@@ -101,9 +101,9 @@ namespace Base
 			// Title, icon name and content all show the same localized pathDesc text.
 			mIconName.text = string.Format(LanguageManager.GetInstance().GetText(mFunOpenConfig.pathDesc));
             mContext.text = string.Format(LanguageManager.GetInstance().GetText(mFunOpenConfig.pathDesc));
-            foreach (var temp in texts)
+            foreach (var textPair in texts)
             {
-                temp.Refresh();  
+                textPair.Refresh();  
             }
 
 

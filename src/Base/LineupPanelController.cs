@@ -1222,7 +1222,7 @@ namespace Base
             BJUtility.ClearChild(mPassiveSkillSiteTwo);
             Dictionary<int, BattleSkill> mskillsMap = new Dictionary<int, BattleSkill>();
             mskillsMap = HeroManager.GetInstance().GetHeroInfo().GetSkillList();
-            int num = 1;
+            int passiveSlot = 1;
             foreach (var one in mskillsMap.Values)
             {
                 if (one.IsMain())
@@ -1234,13 +1234,13 @@ namespace Base
                 }
                 if (one.IsAttached())
                 {
-                    if (num == 1)
+                    if (passiveSlot == 1)
                     {
                         SkillItemController ctrl = SkillItemController.Create(mPassiveSkillSiteOne, one);
                         ctrl.SetIconSize(130, 130);
                         AddSkillButtonScale(ctrl.GetObj(),mPassiveSkillSiteOne);
                         ctrl.HideLv();
-                        num++;
+                        passiveSlot++;
                     }
                     else
                     {
@@ -1267,7 +1267,7 @@ namespace Base
                 return;
             }
             EidolonInfo mInfo = EidolonManager.GetInstance().GetEidolonInfoMapByEidolonID(eidolonId_);
-            int num = 1;
+            int passiveSlot = 1;
             foreach (var one in mInfo.GetSkills().Values)
             {
                 if (one.IsMain())
@@ -1280,13 +1280,13 @@ namespace Base
 
                 if (one.IsAttached())
                 {
-                    if (num == 1)
+                    if (passiveSlot == 1)
                     {
                         SkillItemController ctrl = SkillItemController.Create(mPassiveSkillSiteOne, one);
                         ctrl.SetIconSize(130, 130);
                         AddSkillButtonScale(ctrl.GetObj(),mPassiveSkillSiteOne);
                         ctrl.HideLv();
-                        num++;
+                        passiveSlot++;
                     }
                     else
                     {

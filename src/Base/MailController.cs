@@ -651,12 +651,12 @@ namespace Base
 			}
 			else if (tempList.Count > 0 && mailList_.Exists(g=>g.mailId == mailDetialCtr.mailInfo_.mailId))
 			{
-				var temp = tempList.Find(g=>g.GetMailInfo().mailId == mailDetialCtr.mailInfo_.mailId);
-				if (temp != null)
+				var mailItem = tempList.Find(g=>g.GetMailInfo().mailId == mailDetialCtr.mailInfo_.mailId);
+				if (mailItem != null)
 				{
-					InitDetial(temp.GetMailInfo());
-					temp.gameObject.GetComponent<UIToggle>().value = true;
-					temp.gameObject.GetComponent<UIToggle>().Start();
+					InitDetial(mailItem.GetMailInfo());
+					mailItem.gameObject.GetComponent<UIToggle>().value = true;
+					mailItem.gameObject.GetComponent<UIToggle>().Start();
 				}
 			}
 		}

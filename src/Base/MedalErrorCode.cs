@@ -44,11 +44,11 @@ namespace Base
 
             if (mErrorCode.ContainsKey(sc))
             {
-                string text = mErrorCode[sc];
+                string key = mErrorCode[sc];
 
-                if (text != null)
+                if (key != null)
                 {
-                    WeakTipController.Create(LanguageManager.GetInstance().GetText(text), true);
+                    WeakTipController.Create(LanguageManager.GetInstance().GetText(key), true);
                 }
             }
         }

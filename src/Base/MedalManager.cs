@@ -943,12 +943,12 @@ namespace Base
         /// </summary>
         public void CostPieces()
         {
-            Dictionary<int, int> temp = new Dictionary<int, int>();
+            Dictionary<int, int> remaining = new Dictionary<int, int>();
             foreach(KeyValuePair<int,int> kv in curPiecesDic_)
             {
-                temp.Add(kv.Key, kv.Value - 1);
+                remaining.Add(kv.Key, kv.Value - 1);
             }
-            foreach (KeyValuePair<int, int> kv in temp)
+            foreach (KeyValuePair<int, int> kv in remaining)
             {
                 if (kv.Value > 0)
                 {

@@ -38,10 +38,10 @@ namespace Base {
         /// animation.
         /// </summary>
         public static MedalMaterialItem Create(GameObject prefab, GameObject parent, KnapsackItem k, SystemDelegate.IntDelegate callback) {
-            GameObject obj2 = UnityEngine.Object.Instantiate(prefab);
-            obj2.SetActive(true);
-            NGUIUtility.SetParent(obj2, parent);
-            MedalMaterialItem controllerObj = BaseBehavior.GetControllerObj<MedalMaterialItem>(obj2);
+            GameObject itemObj = UnityEngine.Object.Instantiate(prefab);
+            itemObj.SetActive(true);
+            NGUIUtility.SetParent(itemObj, parent);
+            MedalMaterialItem controllerObj = BaseBehavior.GetControllerObj<MedalMaterialItem>(itemObj);
             controllerObj.Init(k, callback, parent);
             return controllerObj;
         }

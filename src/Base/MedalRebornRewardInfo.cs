@@ -46,9 +46,9 @@ namespace Base {
             for (int i = 0; i < keys.Length; i++) {
                 for (int j = 0; j < (keys.Length - 1); j++) {
                     if (dictionary[keys[j]] < dictionary[keys[j + 1]]) {
-                        int num4 = keys[j + 1];
+                        int swapKey = keys[j + 1];
                         keys[j + 1] = keys[j];
-                        keys[j] = num4;
+                        keys[j] = swapKey;
                     }
                 }
             }
@@ -67,25 +67,25 @@ namespace Base {
         /// star costs 3 and 5 give 1+3+5 = 9 pieces of the medal's own id.
         /// </summary>
         private void GetStarReward() {
-            int num = 1;
-            int iD = this.mInfo.GetStar();
+            int pieceNum = 1;
+            int star = this.mInfo.GetStar();
             // Cleared so that a second call on the same instance does not add the star costs
             // twice. mLevelReward is cleared the same way in GetLevelReward.
             this.mStarReward.Clear();
-            if (iD != 0) {
-                for (int i = 1; i <= iD; i++) {
+            if (star != 0) {
+                for (int i = 1; i <= star; i++) {
                     MedalStarConfig config = MedalManager.GetInstance().GetStarConfigBuyIdAndStar(this.mInfo.GetMedalId(), i);
                     if (config != null) {
-                        num += config.GetCostOrnamentNum();
+                        pieceNum += config.GetCostOrnamentNum();
                         BJDebug.LogCG("-------------------------------------------------------" + Mathf.Max(config.GetCostInfo().GetCostItems().Count, 0));
                         EquipmentRecycleRewardInfo.AddReward(this.mStarReward, config.GetCostInfo().GetCostItems());
                     }
                 }
             }
-            List<KnapsackItem> list2 = new List<KnapsackItem>();
-            KnapsackItem item = KnapsackItem.Create(this.mInfo.GetMedalId(), num, 0);
-            list2.Add(item);
-            EquipmentRecycleRewardInfo.AddReward(this.mStarReward, list2);
+            List<KnapsackItem> source = new List<KnapsackItem>();
+            KnapsackItem item = KnapsackItem.Create(this.mInfo.GetMedalId(), pieceNum, 0);
+            source.Add(item);
+            EquipmentRecycleRewardInfo.AddReward(this.mStarReward, source);
         }
     }
 }

@@ -58,11 +58,11 @@ namespace Base {
         }
 
         public static MedalRobEnemyItem Create(GameObject prefab, GameObject parent, JsonValue json, SystemDelegate.VoidDelegate CallBack, int index, SystemDelegate.GoDelegate CloseCallBack) {
-            GameObject obj2 = UnityEngine.Object.Instantiate(prefab);
-            obj2.SetActive(true);
-            NGUIUtility.SetParent(obj2, parent);
-            MedalRobEnemyItem controllerObj = BaseBehavior.GetControllerObj<MedalRobEnemyItem>(obj2);
-            obj2.name = index + string.Empty;
+            GameObject itemObj = UnityEngine.Object.Instantiate(prefab);
+            itemObj.SetActive(true);
+            NGUIUtility.SetParent(itemObj, parent);
+            MedalRobEnemyItem controllerObj = BaseBehavior.GetControllerObj<MedalRobEnemyItem>(itemObj);
+            itemObj.name = index + string.Empty;
             controllerObj.Init(json, CallBack, CloseCallBack);
             return controllerObj;
         }
@@ -178,14 +178,14 @@ namespace Base {
         /// The quick battle screen can start another batch, or close the panel through ExitPanel.
         /// </summary>
         private void RobManyTimesOver(JsonValue json) {
-            int num = json.Get("realPillageNum").GetInt();
+            int realPillageNum = json.Get("realPillageNum").GetInt();
             MedalManager.GetInstance().SetOrnamentPillageAvailableCount(json.Get("ornamentPillageAvailableCount").GetInt());
             MedalManager.GetInstance().SetOrnamentPillageRecoverTime(json.Get("ornamentPillageRecoverTime").GetLong());
-            MedalManager.GetInstance().AddOrnamentPillageCount(num);
+            MedalManager.GetInstance().AddOrnamentPillageCount(realPillageNum);
             if (this.CallBack_ != null) {
                 this.CallBack_();
             }
-            QuickBattleController controller = QuickBattleController.Create(json, 0, num, 5, false);
+            QuickBattleController controller = QuickBattleController.Create(json, 0, realPillageNum, 5, false);
             controller.SetDelegate(new SystemDelegate.GoDelegate(this.OnRobManyTimes), new UIEventListener.VoidDelegate(this.ExitPanel));
         }
 

@@ -109,12 +109,12 @@ namespace Base
 				KnapsackItem knapsackItem = buyReward.GetItems()[0];
 				ItemPriceConfig itemPriceConfig = WarehouseManager.GetInstance().GetItemPriceConfig(knapsackItem.GetItemType());
 				// Falls back to quality 0 when the item has no price config.
-				int num = 0;
+				int quality = 0;
 				if (itemPriceConfig != null)
 				{
-					num = itemPriceConfig.GetQuality();
+					quality = itemPriceConfig.GetQuality();
 				}
-				this.buyClassLab.color = GlobalConfig.GetInstance().GetQualityColor(num);
+				this.buyClassLab.color = GlobalConfig.GetInstance().GetQualityColor(quality);
 				this.buyClassLab.text = KnapsackManager.GetInstance().GetItemName(knapsackItem.GetItemType());
 				this.buyValLab.text = "x" + knapsackItem.GetOffset().ToString();
 			}
@@ -350,10 +350,10 @@ namespace Base
          /// </summary>
          private int GetEidolonStoneId(int id)
 		{
-			int num = id % 1000;
-			id -= num;
+			int lowDigits = id % 1000;
+			id -= lowDigits;
 			id /= 10;
-			return id + num;
+			return id + lowDigits;
 		}
 
 	}

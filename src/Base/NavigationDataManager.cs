@@ -76,8 +76,8 @@ namespace Base
         /// </summary>
         private void TipState(List<KnapsackItem> costList, SystemDelegate.BoolDelegate callback)
         {
-            int num1 = 0;
-            int num2 = 0;
+            int costNum = 0;
+            int ownNum = 0;
 
             for (int i = 0; i < costList.Count; i++)
             {
@@ -86,15 +86,15 @@ namespace Base
                 {
                     continue;
                 }
-                num1 = costList[i].GetOffset();
-                num2 = KnapsackManager.GetInstance().GetItemNum(costList[i].GetItemType());
+                costNum = costList[i].GetOffset();
+                ownNum = KnapsackManager.GetInstance().GetItemNum(costList[i].GetItemType());
 
                 Dictionary<int, NavigationStepData> lstDataStep = NavigationDataManager.instance.GetNavPathLst();
                 foreach (int id in data.guideIds)
                 {
                     // The indexer throws KeyNotFoundException if a guideIds entry has no matching
                     // step config.
-                    if (GuideCondition.IsFulfil(lstDataStep[id].conditionConfig) && num2 < num1)
+                    if (GuideCondition.IsFulfil(lstDataStep[id].conditionConfig) && ownNum < costNum)
                     {
                         callback(true);
                         return;

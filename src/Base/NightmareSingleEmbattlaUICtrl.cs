@@ -347,12 +347,12 @@ namespace Base
 
         protected override bool CanHandlerRole(int unitId)
         {
-            bool flag = GlobalConfig.GetInstance().IsEidolonById(unitId);
-            if (!flag)
+            bool isEidolon = GlobalConfig.GetInstance().IsEidolonById(unitId);
+            if (!isEidolon)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText(tips[0]), true);
             }
-            return flag;
+            return isEidolon;
         }
 
         protected bool HaveChangeEmbattle()

@@ -227,9 +227,9 @@ namespace Base
                 // "(playname)" in the localized text is replaced with the player's name.
                 if(LanguageManager.GetInstance().GetText(chat.content).Contains("(playname)"))
                 {
-                    string temp = LanguageManager.GetInstance().GetText(chat.content);
-                    temp = temp.Replace("(playname)", PlayerInfo.GetInstance().GetName());
-                    leftChatContent.text = temp;
+                    string content = LanguageManager.GetInstance().GetText(chat.content);
+                    content = content.Replace("(playname)", PlayerInfo.GetInstance().GetName());
+                    leftChatContent.text = content;
                 }
                 else
                 {
@@ -253,9 +253,9 @@ namespace Base
                 }
                 if (LanguageManager.GetInstance().GetText(chat.content).Contains("(playname)"))
                 {
-                    string temp = LanguageManager.GetInstance().GetText(chat.content);
-                    temp = temp.Replace("(playname)", PlayerInfo.GetInstance().GetName());
-                    rightChatContent.text = temp;
+                    string content = LanguageManager.GetInstance().GetText(chat.content);
+                    content = content.Replace("(playname)", PlayerInfo.GetInstance().GetName());
+                    rightChatContent.text = content;
                 }
                 else
                 {

@@ -66,7 +66,7 @@ namespace Base
             else if (mState == 2)
             {
                 KnapsackItem item = KnapsackManager.GetInstance().GetPack().GetItem(1002);
-                int num = item.GetNum();
+                int ownNum = item.GetNum();
                 string text = string.Format(LanguageManager.GetInstance().GetText("PpGetFoodNeedCostTip"), mItemTitleLab.text);
                 int costNum = 0;
 
@@ -75,7 +75,7 @@ namespace Base
                 costNum = JsonUtility.ToObjectFromJS(GlobalConfig.GetInstance().GetGameValueByKey("dailyPpRewardCostInfo")).Get(0).Get("num").GetInt();
 
                 // When item 1002 is short, a tip is shown and no request is sent.
-                if (num < costNum)
+                if (ownNum < costNum)
                 {
                     WeakTipController.Create(GlobalConfig.GetKnapsackNotEnoughTip(item.GetItemType(), true), true);
 

@@ -151,8 +151,8 @@ namespace Base
                 if(key == id){
                     mObjDic [key].SetActive (true);
                     // Tab caption comes from the language key "knapsack_item_" plus the type id.
-                    string str = SUMMON_PARPER + id.ToString ();
-                    mObjDic [key].GetComponentInChildren<UILabel> ().text = LanguageManager.GetInstance ().GetText (str);
+                    string langKey = SUMMON_PARPER + id.ToString ();
+                    mObjDic [key].GetComponentInChildren<UILabel> ().text = LanguageManager.GetInstance ().GetText (langKey);
                     break;
                 }
                 mObjDic [key].SetActive (false);
@@ -257,9 +257,9 @@ namespace Base
                     // A default DateTime plus the seconds left is used only to format the
                     // remainder as mm:ss, e.g. 95 s shows "01:35".
                     dt = dt.AddSeconds(leftTime);
-                    string str = string.Empty;
-                    str = dt.ToString(DATEFORMATETWO);
-                    this.mNextRecoverDescLabel.Refresh(str);
+                    string timeText = string.Empty;
+                    timeText = dt.ToString(DATEFORMATETWO);
+                    this.mNextRecoverDescLabel.Refresh(timeText);
                     GlobalConfig.GetInstance().DecTime(Time.deltaTime, leftTime);
                 }
 				yield return new WaitForSeconds (1);

@@ -410,10 +410,10 @@ namespace Base
         }
         public void OnEvaluate(GameObject go)
         {
-            var go1 = AssetBundleLoad.Instance.CreateGameObject("SpriteForumPanel");
-            SpriteForumController SpriteForumController = BaseBehavior.GetControllerObj<SpriteForumController>(go1);
-            go1.SetActive(false);
-            SpriteForumController.Init(go1, EidolonManager.GetInstance().GetEidolonConfig(eiId_));
+            var panelObj = AssetBundleLoad.Instance.CreateGameObject("SpriteForumPanel");
+            SpriteForumController SpriteForumController = BaseBehavior.GetControllerObj<SpriteForumController>(panelObj);
+            panelObj.SetActive(false);
+            SpriteForumController.Init(panelObj, EidolonManager.GetInstance().GetEidolonConfig(eiId_));
         }
 
         /// <summary>

@@ -247,7 +247,7 @@ namespace Base
                     EidolonInfoTipHandler mInfoTipHandler = EidolonManager.GetInstance().GetTipHandler(id);
                     // The previous rune signature is kept so the icon is redrawn only when the
                     // runes change.
-                    string temp = this.tipString;
+                    string oldTipString = this.tipString;
                     if(mInfoTipHandler != null)
                     {
                         if(tipIcon != null)
@@ -258,7 +258,7 @@ namespace Base
                         // changed level, stars or runes.
                         info_ = EidolonManager.GetInstance().GetEidolonInfoMapByEidolonID(info_.GetEidolonID());
                         this.GetRuneString(info_);
-                        if (iconView_ && temp != this.tipString)
+                        if (iconView_ && oldTipString != this.tipString)
                         {
 
                             iconView_.Refresh(info_.GetEidolonID(), false);

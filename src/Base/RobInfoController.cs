@@ -244,9 +244,9 @@ namespace Base
                 item.SetOffset(getPercentResult);
 
 
-                GameObject temp = KnapsackItemController.Create(mRobRewardItem, mRobRewardParent, item, false, false);
+                GameObject rewardObj = KnapsackItemController.Create(mRobRewardItem, mRobRewardParent, item, false, false);
 
-                temp.SetActive(true);
+                rewardObj.SetActive(true);
             }
 
             mRobRewardParent.GetComponent<UIGrid>().enabled = true;
