@@ -267,8 +267,7 @@ namespace Base
         /// </summary>
         public int GetSystemMaxMailCount()
         {
-            int systemMaiCount = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("systemMsgMaxCount"));
-            return systemMaiCount;
+            return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("systemMsgMaxCount"));
         }
 
         /// <summary>
@@ -276,16 +275,14 @@ namespace Base
         /// </summary>
         public int GetPersonalMaxMailCount()
         {
-            int systemMaiCount = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("playerMsgMaxCount"));
-            return systemMaiCount;
+            return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("playerMsgMaxCount"));
         }
         /// <summary>
         /// 邮件最大存留天数
         /// </summary>
         public int GetMaxMailReserve()
         {
-            int maxDay = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("msgMaxReserveDay"));
-            return maxDay;
+            return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("msgMaxReserveDay"));
         }
         /// <summary>
         /// 获取未读的系统邮件数量

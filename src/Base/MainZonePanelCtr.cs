@@ -1249,8 +1249,7 @@ namespace Base
 
         public void OnPraiseSuccess(JsonValue jsonData)
         {
-            string temp = LanguageManager.GetInstance().GetText("MainZonePraise");
-            WeakTipController.Create(temp, true);
+            WeakTipController.Create(LanguageManager.GetInstance().GetText("MainZonePraise"), true);
 
             // Action index 3 holds the praise rewards. Stats are applied locally with no refetch.
             mConfig.MPopularityValue += WarehouseManager.GetInstance().GetZoneActions()[3].popularity;

@@ -529,44 +529,37 @@ namespace Base
 
 		public int GetPlayerConvoyMaxCount()
 		{
-			int num = GlobalConfig.GetInstance().GetGameIntByKey("playerConvoyMaxCount", 0);
-			return num;
+			return GlobalConfig.GetInstance().GetGameIntByKey("playerConvoyMaxCount", 0);
 		}
 
 		public int GetPlayerPillageMaxCount()
 		{
-			int num = GlobalConfig.GetInstance().GetGameIntByKey("playerPillageMaxCount", 0);
-			return num;
+			return GlobalConfig.GetInstance().GetGameIntByKey("playerPillageMaxCount", 0);
 		}
 
 		public int GetRefreshConvoyRewardCoinCost()
 		{
-			int num = GlobalConfig.GetInstance().GetGameIntByKey("refreshConvoyRewardMoneyCost", 0);
-			return num;
+			return GlobalConfig.GetInstance().GetGameIntByKey("refreshConvoyRewardMoneyCost", 0);
 		}
 
 		public int GetBuyConvoyRewardMoneyCost()
 		{
-			int num = GlobalConfig.GetInstance().GetGameIntByKey("buyConvoyRewardMoneyCost", 0);
-			return num;
+			return GlobalConfig.GetInstance().GetGameIntByKey("buyConvoyRewardMoneyCost", 0);
 		}
 
 		public int GetConvoyOnceNeedTime()
 		{
-			int num = GlobalConfig.GetInstance().GetGameIntByKey("convoyOnceNeedTime", 0);
-			return num;
+			return GlobalConfig.GetInstance().GetGameIntByKey("convoyOnceNeedTime", 0);
 		}
 
 		public int GetPillageConvoyRewardPercent()
 		{
-			int num = GlobalConfig.GetInstance().GetGameIntByKey("pillageConvoyRewardPercent", 0);
-			return num;
+			return GlobalConfig.GetInstance().GetGameIntByKey("pillageConvoyRewardPercent", 0);
 		}
 
 		public int GetSpeedUpRevConvoyRewardTimeMoneyCost()
 		{
-			int num = GlobalConfig.GetInstance().GetGameIntByKey("speedUpRevConvoyRewardTimeMoneyCost", 0);
-			return num;
+			return GlobalConfig.GetInstance().GetGameIntByKey("speedUpRevConvoyRewardTimeMoneyCost", 0);
 		}
 
 		/// <summary>
@@ -591,8 +584,7 @@ namespace Base
 
 		public int GetSpeedUpRevConvoyRewardTimeUnit()
 		{
-			int num = GlobalConfig.GetInstance().GetGameIntByKey("speedUpRevConvoyRewardTimeUnit", 0);
-			return num;
+			return GlobalConfig.GetInstance().GetGameIntByKey("speedUpRevConvoyRewardTimeUnit", 0);
 		}
 
 		public JsonValue LoadRobRecord()
