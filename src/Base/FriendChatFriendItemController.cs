@@ -288,7 +288,7 @@ namespace Base
             // that a tip is shown and nothing is sent.
             if (FriendManager.GetInstance().GetRecePpNum() <= 30)
             {
-                SocketNetCommand net = new SocketNetCommand(22012, SuccessGet);
+                SocketNetCommand net = new SocketNetCommand(NetProtocol.ON_FRIEND_VITALITY_GET, SuccessGet);
                 net.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
                 net.AddField("friendGpId", mData.gpId);
                 SocketManager.GetInstance().Send(net);
@@ -318,7 +318,7 @@ namespace Base
 
         public void OnSendV(GameObject obj)
         {
-            SocketNetCommand net = new SocketNetCommand(22010, SuccessSend);
+            SocketNetCommand net = new SocketNetCommand(NetProtocol.ON_FRIEND_VITALITY_SEND, SuccessSend);
             net.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             net.AddField("friendGpId", mData.gpId);
             SocketManager.GetInstance().Send(net);

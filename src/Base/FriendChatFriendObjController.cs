@@ -220,7 +220,7 @@ namespace Base
         {
             // Message poll with no callback and no blocking; the answer is expected to come back
             // through the refresh_chat_after_fetch event.
-            SocketNetCommand net = new SocketNetCommand(23200, null);
+            SocketNetCommand net = new SocketNetCommand(NetProtocol.ON_GET_CHAT, null);
             net.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             net.SetIsBlock(false);
             SocketManager.GetInstance().Send(net);

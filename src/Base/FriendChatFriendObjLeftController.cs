@@ -130,7 +130,7 @@ namespace Base
 
                 //已婚，拿伴侣信息
                 int mCoupleId = MarriageManager.GetInstance().mCouple;
-                SocketNetCommand netViewTarget = new SocketNetCommand(20011, (jsonData) =>
+                SocketNetCommand netViewTarget = new SocketNetCommand(NetProtocol.ON_GET_TARGET_EMBATTLEINFO_REQUEST, (jsonData) =>
                 {
                     JsonValue targetInfo = jsonData.Get("targetInfo");
                     coupleData = new FriendData(targetInfo);
@@ -474,7 +474,7 @@ namespace Base
                 return;
             }
 
-            SocketNetCommand netCommand = new SocketNetCommand(mBehavior, 20021, GetTimeSuccess);
+            SocketNetCommand netCommand = new SocketNetCommand(mBehavior, NetProtocol.ON_GET_STRANGER_TIME, GetTimeSuccess);
 
             JsonValue targetGpIds = JsonValue.Array();
             foreach (string gpId in gpIdList)
@@ -545,7 +545,7 @@ namespace Base
             // a tip is shown and nothing is sent.
             if (FriendManager.GetInstance().GetRecePpNum() <= FriendManager.GetInstance().GetFriendRecePpMaxCount())
             {
-                SocketNetCommand command = new SocketNetCommand(22013, SuccessGetAll);
+                SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_FRIEND_VITALITY_GET_ALL, SuccessGetAll);
                 command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
                 SocketManager.GetInstance().Send(command);
             }
@@ -594,7 +594,7 @@ namespace Base
 
         public void OnSendAll(GameObject go)
         {
-            SocketNetCommand command = new SocketNetCommand(22011, SuccessSendAll);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_FRIEND_VITALITY_SEND_ALL, SuccessSendAll);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             SocketManager.GetInstance().Send(command);
         }

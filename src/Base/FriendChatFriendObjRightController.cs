@@ -509,7 +509,7 @@ namespace Base
         /// <param name="g"></param>
         private void DeleteFriend(GameObject g)
         {
-            SocketNetCommand command = new SocketNetCommand(22006, OnGetDeleteFriendMsg);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_DELETE_FRIEND_RELATION, OnGetDeleteFriendMsg);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             command.AddField("id", mData.gpId);
             SocketManager.GetInstance().Send(command);
@@ -607,7 +607,7 @@ namespace Base
             gpIdCache = mData.gpId;
             dataCache = mData;
             tempChatInfo = chatinfo;
-            SocketNetCommand command = new SocketNetCommand(23201, SendSuccess,SendFailed);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_SEND_CHAT, SendSuccess,SendFailed);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             command.AddField("chat",chatinfo.ToJson());
             SocketManager.GetInstance().Send(command);
@@ -670,7 +670,7 @@ namespace Base
         /// </summary>
         private void ToFightWithFriend()
         {
-            SocketNetCommand command = new SocketNetCommand(mBehavior,22009,SuccessFriendsPlay);
+            SocketNetCommand command = new SocketNetCommand(mBehavior,NetProtocol.ON_FRIENDSPLAY_BATTLE,SuccessFriendsPlay);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             command.AddField("friendGpId", mData.gpId);
             SocketManager.GetInstance().Send(command);

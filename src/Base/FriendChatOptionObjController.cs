@@ -143,7 +143,7 @@ namespace Base
 
         private void RefreshRight()
         {
-            SocketNetCommand command = new SocketNetCommand(mBehavior, 22014, LoadFriendBackList);
+            SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_LOAD_FRIEND_BLACKLIST_REQUEST, LoadFriendBackList);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             SocketManager.GetInstance().Send(command);
         }
@@ -205,7 +205,7 @@ namespace Base
         {
             // Always sends both limits together, so changing one control also sends the other
             // control's current value.
-            SocketNetCommand command = new SocketNetCommand(22017, ConfirmSuccess);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_ADD_FRIEND_LIMIT, ConfirmSuccess);
             //记录类型
             command.AddField("type", 0);
             //等级限制

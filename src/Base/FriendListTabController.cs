@@ -75,7 +75,7 @@ namespace Base
             // The check uses "<=", so a request is still sent when the count equals the maximum.
             if (FriendManager.GetInstance().GetRecePpNum() <= FriendManager.GetInstance().GetFriendRecePpMaxCount())
             {
-                SocketNetCommand command = new SocketNetCommand(22013, SuccessGetAll);
+                SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_FRIEND_VITALITY_GET_ALL, SuccessGetAll);
                 command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
                 SocketManager.GetInstance().Send(command);
             }
@@ -135,7 +135,7 @@ namespace Base
 
         public void OnSendAll(GameObject go)
         {
-            SocketNetCommand command = new SocketNetCommand(22011, SuccessSendAll);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_FRIEND_VITALITY_SEND_ALL, SuccessSendAll);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             SocketManager.GetInstance().Send(command);
         }

@@ -88,7 +88,7 @@ namespace Base
             }
             else
             {
-                SocketNetCommand command = new SocketNetCommand(22004, OnAgreeSuccess, OnAgreeFail);
+                SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_AGREE_FRIEND_REQUEST, OnAgreeSuccess, OnAgreeFail);
                 // The server takes an array of ids; only this one uid is sent here.
                 JsonValue jsonValue = JsonValue.Array();
                 jsonValue.Add(friendInfo_.uid);
@@ -100,7 +100,7 @@ namespace Base
 
         public void OnRefuse(GameObject go)
         {
-            SocketNetCommand command = new SocketNetCommand(22005, OnRefuseSuccess);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_REFUSE_FRIEND_REQUEST, OnRefuseSuccess);
             JsonValue jsonValue = JsonValue.Array();
             jsonValue.Add(friendInfo_.uid);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());

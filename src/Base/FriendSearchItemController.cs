@@ -68,7 +68,7 @@ namespace Base
 
         public void OnRemoveBlackList(GameObject go)
         {
-            SocketNetCommand command = new SocketNetCommand(22016, OnSuccessRemoveBlack, OnFailRemoveBlack);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_REMOVE_BLACKLIST, OnSuccessRemoveBlack, OnFailRemoveBlack);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             command.AddField("targetGpId", friendInfo_.uid);
             SocketManager.GetInstance().Send(command);

@@ -69,7 +69,7 @@ namespace Base
              // The tab is turned back on in both the success and the failure callback; both must
              // run, or it stays off.
              infoController_.EnableTab(false);
-             SocketNetCommand command = new SocketNetCommand(22008, OnGetRecommendFriends, OnGetRecommendFriendsFail);
+             SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_LOAD_PUSH_FRIEND_LIST, OnGetRecommendFriends, OnGetRecommendFriendsFail);
              command.AddField("gpId", PlayerInfo.GetInstance().GetGpId()); 
              SocketManager.GetInstance().Send(command);
          }
@@ -105,7 +105,7 @@ namespace Base
         #region Player operation with friend recommend.
         public void OnSearch(GameObject go)
         {
-            SocketNetCommand command = new SocketNetCommand(22007, OnSearchFriendMsg, OnSearchFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_SEARCH_FRIEND_BYNAME, OnSearchFriendMsg, OnSearchFail);
             command.AddField("name", searchInput);
             // Asks for at most as many results as the friend limit.
             command.AddField("topN", FriendManager.GetInstance().GetFriendMaxCount());

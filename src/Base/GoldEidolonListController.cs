@@ -30,7 +30,7 @@ namespace Base
          buildId_=DispatchEidolonManager.GetInstance().GetCurUnitId();		// 可以通过管理类获得当前Unit的id
 
          // 金矿派造精灵的请求id
-         commandId_=25403;
+         commandId_=NetProtocol.ON_SEND_OR_BACK;
          RefreshDispatchNumText();  // 分配数据
       }
 

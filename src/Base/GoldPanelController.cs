@@ -38,7 +38,7 @@ namespace Base
       
       public override void InitStart(string str)
       {
-         commnadNum_=25404;	// 此界面的请求id
+         commnadNum_=NetProtocol.ON_GOLD_GET_COIN;	// 此界面的请求id
          titleStr_="GoldPanel_title";	// 设置标题的值
 			// Building type id for the gold mine, needed by the base panel and set before
 			// base.InitStart.

@@ -77,7 +77,7 @@ namespace Base
             // Collecting is allowed only at the cap; a partly filled mine ignores the tap.
             if (mUnit.GetRewardState() != RewardState.max) return;
 
-            SocketNetCommand comm = new SocketNetCommand(mUnit, 25404, GainRewardSuccess);
+            SocketNetCommand comm = new SocketNetCommand(mUnit, NetProtocol.ON_GOLD_GET_COIN, GainRewardSuccess);
             comm.AddField("buildingId", mUnit.GetUnitId());
             SocketManager.GetInstance().Send(comm);
         }

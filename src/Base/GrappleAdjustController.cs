@@ -15,7 +15,7 @@ namespace Base
         private const int DEFEND_TEAM = 1;
         private const string GUI_PATH = "grappleAdjustPanel";
         private const int EMBATTLE_MAX_NUM = 6;
-        private const short GRAPPLE_ADJUST_CMD = 28807;
+        private const short GRAPPLE_ADJUST_CMD = NetProtocol.GRAPPLE_EM_BATTLE;
 
         protected GrappleAdjustController grappleController;
         private List<GrappleAdjustTeamController> teamList = new List<GrappleAdjustTeamController>();

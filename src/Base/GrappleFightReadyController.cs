@@ -180,7 +180,7 @@ namespace Base
         void ChangeTeam(JsonValue jsonArray)
         {
             GrappleInfo grappleInfo = EidolonGrappleManager.GetInstance().GetGrappleInfo();
-            SocketNetCommand command = new SocketNetCommand(28807, ChangeSucess);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.GRAPPLE_EM_BATTLE, ChangeSucess);
             command.AddField("teams", jsonArray);
             command.AddField("buffIds", GetBuffIdsJson(grappleInfo.GetAttackBuffs()));
             command.AddField("dragonId", grappleInfo.GetAttackDragonId());
@@ -334,7 +334,7 @@ namespace Base
         /// </summary>
         private void OnSendChallege(GameObject go)
         {
-            SocketNetCommand command = new SocketNetCommand(mBehavior, 28801, BattleSuccess);
+            SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.GRAPPLE_BATTLE_START, BattleSuccess);
             command.AddField("enemyKey", targetJson.Get("enemyKey").GetString());
             SocketManager.GetInstance().Send(command);
         }

@@ -1031,7 +1031,7 @@ namespace Base
             }
 
             if (GuideDataManager.GetInstance().GetCurStepData() != null
-                && GuideDataManager.GetInstance().GetCurStepData().action != 20010 // 因为这种情况，要兼容 20019 未起名,如果是其他消息，比如点击X；需在屏蔽遮罩的位置做调整添加。
+                && GuideDataManager.GetInstance().GetCurStepData().action != NetProtocol.GUIDE_END // 因为这种情况，要兼容 20019 未起名,如果是其他消息，比如点击X；需在屏蔽遮罩的位置做调整添加。
                 && GuideDataManager.GetInstance().GetCurStepData().action == action)
             {
 

@@ -134,14 +134,14 @@ namespace Base
                 string[] ids = id.Split(',');
                 for (int i = 0; i < ids.Length; i++)
                 {
-                    SocketNetCommand command = new SocketNetCommand(20010, null);
+                    SocketNetCommand command = new SocketNetCommand(NetProtocol.GUIDE_END, null);
                     command.AddField("guideId", int.Parse(ids[i]));
                     SocketManager.GetInstance().Send(command);
                 }
             }
             else
             {
-                SocketNetCommand command = new SocketNetCommand(20010, null);
+                SocketNetCommand command = new SocketNetCommand(NetProtocol.GUIDE_END, null);
                 command.AddField("guideId", int.Parse(id));
                 SocketManager.GetInstance().Send(command);
             }
@@ -177,7 +177,7 @@ namespace Base
                     OnPostClickStep();
                     GuideDataManager.GetInstance().Clear();
                     GuideEnd(null);
-                    SocketNetCommand command = new SocketNetCommand(40, null);
+                    SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_CHEAT, null);
                     command.AddField("action", "endAllGuideTask");
                     SocketManager.GetInstance().Send(command);
                 }
@@ -717,7 +717,7 @@ namespace Base
             else
             {
                 SocketNetCommand command =
-                    new SocketNetCommand(GuideManager.Instance, 20010,
+                    new SocketNetCommand(GuideManager.Instance, NetProtocol.GUIDE_END,
                         GuideEnd);
                 mSendingTaskData = mGuideData.GetGuideTaskData();
                 if (mSendingTaskData != null)

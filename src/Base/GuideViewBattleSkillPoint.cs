@@ -102,7 +102,7 @@ namespace Base
             }
             else
             {
-                SocketNetCommand command = new SocketNetCommand(GuideManager.Instance, 20010, GuideEnd);
+                SocketNetCommand command = new SocketNetCommand(GuideManager.Instance, NetProtocol.GUIDE_END, GuideEnd);
                 command.AddField("guideId", mStepData.id);
                 SocketManager.GetInstance().Send(command);
             }

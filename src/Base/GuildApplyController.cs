@@ -142,7 +142,7 @@ namespace Base
                 return;
             }
 
-            GuildNetCommand command = new GuildNetCommand(mBehavior, 23308, OnRefuseAllCallBack);
+            GuildNetCommand command = new GuildNetCommand(mBehavior, NetProtocol.ON_ALL_REFUSE_JOIN_GUILD, OnRefuseAllCallBack);
             command.SendCommand();
         }
 
@@ -198,7 +198,7 @@ namespace Base
         // get info from server
         protected void GetGuildApplicantListFromServer()
         {
-            GuildNetCommand command = new GuildNetCommand(mBehavior, 23314, OnGetListSuccess);
+            GuildNetCommand command = new GuildNetCommand(mBehavior, NetProtocol.ON_GET_GUILD_APPLICANT_LIST, OnGetListSuccess);
             command.SendCommand();
         }
 
@@ -316,7 +316,7 @@ namespace Base
                 // first reply, the reply acts on the later applicant.
                 mSelectInfo = controller.GetInfo();
                 string applyId = mSelectInfo.GetId();
-                GuildNetCommand command = new GuildNetCommand(mBehavior, 23306, OnAgreeSuccess, OnAgreeFail);
+                GuildNetCommand command = new GuildNetCommand(mBehavior, NetProtocol.ON_AGREE_JOIN_GUILD, OnAgreeSuccess, OnAgreeFail);
                 command.GetCommand().AddField("applyGpId", applyId);
                 command.SendCommand();
             }
@@ -332,7 +332,7 @@ namespace Base
 
                 // The same handler is used for success and failure, so the row is removed locally
                 // either way.
-                GuildNetCommand deleteClickCommand = new GuildNetCommand(mBehavior, 23307, OnRefuseCallBack, OnRefuseCallBack);
+                GuildNetCommand deleteClickCommand = new GuildNetCommand(mBehavior, NetProtocol.ON_REFUSE_JOIN_GUILD, OnRefuseCallBack, OnRefuseCallBack);
                 deleteClickCommand.GetCommand().AddField("applyGpId", applyId);
                 deleteClickCommand.SendCommand();
             }

@@ -198,7 +198,7 @@ namespace Base
             }
 
             //发送消息
-            SocketNetCommand command = new SocketNetCommand(23353, ConfirmSuffect);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_GET_GUILD_APPLY_LIMIT, ConfirmSuffect);
             command.AddField("type", mLimitType);
             command.AddField("combat", mLimitPower);
             SocketManager.GetInstance().Send(command);

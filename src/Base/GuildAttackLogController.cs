@@ -62,7 +62,7 @@ namespace Base
         private void SendGetCityBattleLogCommand(string cityId)
         {
             SocketNetCommand command = new SocketNetCommand(
-                mBehavior, 23346, SendGetCityBattleLog, SendGetCityBattleLogFail);
+                mBehavior, NetProtocol.ON_GUILD_FIGHT_GET_CITY_BATTLE_INFO, SendGetCityBattleLog, SendGetCityBattleLogFail);
 
             command.AddField("cityId", cityId);
 

@@ -55,7 +55,7 @@ namespace Base
         private void SendGetGuildFightBadgeRankInfo()
         {
             SocketNetCommand command = new SocketNetCommand(
-                mBehavior, 23344, GetGuildFightBadgeRankInfo, GetGuildFightBadgeRankInfoFail);
+                mBehavior, NetProtocol.ON_GUILD_FIGHT_GET_BADGE_RANK_INFO, GetGuildFightBadgeRankInfo, GetGuildFightBadgeRankInfoFail);
 
             SocketManager.GetInstance().Send(command);
         }

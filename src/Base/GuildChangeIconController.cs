@@ -103,7 +103,7 @@ namespace Base{
 		{
 			// Sends whatever id was last picked, 0 included when nothing matched and nothing was
 			// clicked.
-			SocketNetCommand command = new SocketNetCommand (23315, ChangeSuccess);
+			SocketNetCommand command = new SocketNetCommand (NetProtocol.ON_CHANGE_GUILD_LOGO, ChangeSuccess);
 			command.AddField ("logo", curCheckIconId);
 			SocketManager.GetInstance ().Send (command);
 		}

@@ -269,7 +269,7 @@ namespace Base
         private void OnConfirmAutoSetMember(GameObject go)
         {
             // 23341 is the command number the server uses for auto-assigning defenders.
-            SocketNetCommand command = new SocketNetCommand(mBehavior, 23341, AutoSetMemberSuccess, AutoSetMemberFail);
+            SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_FIGHT_AUTO_SET_ALL_DEFENCE_TEAM, AutoSetMemberSuccess, AutoSetMemberFail);
             SocketManager.GetInstance().Send(command);
         }
 

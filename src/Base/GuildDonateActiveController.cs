@@ -62,7 +62,7 @@ public class GuildDonateActiveController
 		if (!mCanGain) {
 			GuildDonateActiveRewardController.Create(mBoxId);
 		} else {
-			SocketNetCommand command = new SocketNetCommand (23348, GainSuccess);
+			SocketNetCommand command = new SocketNetCommand (NetProtocol.ON_GET_GUILD_DONATE_BOX, GainSuccess);
 			command.AddField ("id", mBoxId);
 			SocketManager.GetInstance ().Send (command);
 		}

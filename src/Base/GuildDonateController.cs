@@ -271,7 +271,7 @@ namespace Base
             {
                 mLastGetGuildLogUnixTime = json.Get("updateLogTime").GetInt();
             }
-            GuildNetCommand command = new GuildNetCommand(mBehavior, 23313, GetMyGuildLog, GetLogFail);
+            GuildNetCommand command = new GuildNetCommand(mBehavior, NetProtocol.ON_GET_GUILD_LOG, GetMyGuildLog, GetLogFail);
             NetCommand netCommand = command.GetCommand();
             netCommand.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             int currentTime = (int)GameManager.GetInstance().GetCurrentTime();

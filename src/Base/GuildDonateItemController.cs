@@ -167,7 +167,7 @@ namespace Base
 
         private void OnYesCallBack()
         {
-            GuildNetCommand command = new GuildNetCommand(mBehavior, 23322, OnDonateSuccess, OnDonateFail);
+            GuildNetCommand command = new GuildNetCommand(mBehavior, NetProtocol.ON_GUILD_DONATE, OnDonateSuccess, OnDonateFail);
             NetCommand netCommand = command.GetCommand();
             netCommand.AddField("devoteId", mGuildDonateInfo.GetDonateId());
             command.SendCommand();

@@ -94,7 +94,7 @@ namespace Base
 
         public void GetGuildLandOccupyInfo()
         {
-            GuildNetCommand cmd = new GuildNetCommand(mBehavior, 21518, OnGetGuildLandOccupyInfoSuccess);
+            GuildNetCommand cmd = new GuildNetCommand(mBehavior, NetProtocol.ON_GUILD_OCCUPY_INFO, OnGetGuildLandOccupyInfoSuccess);
             cmd.SendCommand();
         }
 

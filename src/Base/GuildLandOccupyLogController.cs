@@ -58,7 +58,7 @@ namespace Base
             {
                 lastTime = info.mLastTime;
             }
-            SocketNetCommand cmd = new SocketNetCommand(mBehavior, 21507, Complete, Fail);
+            SocketNetCommand cmd = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_OCCUPY_LOG, Complete, Fail);
             cmd.AddField("chapterId", mChapterId);
             cmd.AddField("lastTime", lastTime);
             SocketManager.GetInstance().Send(cmd);

@@ -60,7 +60,7 @@ namespace Base
 
         private void OnPlay(GameObject go)
         {
-            SocketNetCommand cmd = new SocketNetCommand(mBehavior, 21508, OnReplay);
+            SocketNetCommand cmd = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_OCCUPY_LOG_DETAIL, OnReplay);
             cmd.AddField("id", mlog.id);
             SocketManager.GetInstance().Send(cmd);
         }

@@ -132,7 +132,7 @@ namespace Base
 			// A player in neither team has no order to change.
 			if(IsAttack == -1)
 			return;
-			SocketNetCommand netCommand = new SocketNetCommand(21513, ChangeOver, ChangeFail);
+			SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_CHANGE_TEAM_LIST, ChangeOver, ChangeFail);
 			netCommand.AddField ("roomId", mRoomId);
 			netCommand.AddField ("chapterId", mChapterId);
 			netCommand.AddField ("teamGpIds", GetTeamGpIds());
@@ -323,7 +323,7 @@ namespace Base
 		/// </summary>
 		public void GetGuildLandOccupyInfo(int isJoinIn = 0)
 		{
-			SocketNetCommand netCommand = new SocketNetCommand(mBehavior, 21509, OnGetGuildLandOccupyInfoSuccess, OnGetGuildLandOccupyInfoFail);
+			SocketNetCommand netCommand = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_OCCUPY_PART, OnGetGuildLandOccupyInfoSuccess, OnGetGuildLandOccupyInfoFail);
 			netCommand.AddField ("chapterId", mChapterId);
 			netCommand.AddField ("isJoinIn", isJoinIn);
 			SocketManager.GetInstance().Send(netCommand);
@@ -419,7 +419,7 @@ namespace Base
 			{
 				return;
 			}
-			SocketNetCommand netCommand = new SocketNetCommand(mBehavior, 21504, OnGetPollGuildLandOccupyInfoSuccess, OnGetPollGuildLandOccupyInfoFail);
+			SocketNetCommand netCommand = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_OCCUPY_PART_POOL, OnGetPollGuildLandOccupyInfoSuccess, OnGetPollGuildLandOccupyInfoFail);
 			netCommand.AddField ("chapterId", mChapterId);
 			netCommand.AddField("roomId", mRoomId);
 			SocketManager.GetInstance().Send(netCommand);
@@ -743,7 +743,7 @@ namespace Base
 				return;
 			}
 
-			SocketNetCommand netCommand = new SocketNetCommand(mBehavior, 21506, OnGetGuildLandOccupyExitSuccess, OnGetGuildLandOccupyExitFail);
+			SocketNetCommand netCommand = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_OCCUPY_EXIT, OnGetGuildLandOccupyExitSuccess, OnGetGuildLandOccupyExitFail);
 			netCommand.AddField("roomId", mRoomId);
 			SocketManager.GetInstance().Send(netCommand);
 		}
@@ -1062,7 +1062,7 @@ namespace Base
 		
 		public void GuildGiveBattle(GameObject go)
 		{
-			SocketNetCommand netCommand = new SocketNetCommand(mBehavior, 21505, OnGuildGiveBattleSuccess, OnGuildGiveBattleFail);
+			SocketNetCommand netCommand = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_OCCUPY_BATTLE, OnGuildGiveBattleSuccess, OnGuildGiveBattleFail);
 			netCommand.AddField ("roomId", mRoomId);
 			netCommand.AddField ("chapterId", mChapterId);
 			netCommand.AddField ("societyId", mLordSocietyId);
@@ -1156,7 +1156,7 @@ namespace Base
 				BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(GlobalConfig.GetKnapsackNotEnoughTip(1002, true)), true);
 				return;
 			}
-			SocketNetCommand netCommand = new SocketNetCommand(21511, RemoveCDTimeSuccess, RemoveCDTimeFail);
+			SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_GUILD_OCCUPY_REMOVE_CD_TIME, RemoveCDTimeSuccess, RemoveCDTimeFail);
 			SocketManager.GetInstance().Send(netCommand);
 		}
 		
@@ -1206,7 +1206,7 @@ namespace Base
 		
 		public void GuildGiveRetreat(GameObject go)
 		{
-			SocketNetCommand netCommand = new SocketNetCommand(mBehavior, 21510, OnGuildGiveRetreatSuccess, OnGuildGiveRetreatFail);
+			SocketNetCommand netCommand = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_OCCUPY_RETREAT, OnGuildGiveRetreatSuccess, OnGuildGiveRetreatFail);
             SocketManager.GetInstance().Send(netCommand);	
 		}
 

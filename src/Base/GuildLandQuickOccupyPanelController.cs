@@ -296,7 +296,7 @@ namespace Base
 
         private void SendOccupyCommond()
         {
-            SocketNetCommand nc = new SocketNetCommand(21518, SendOccupySuccess);
+            SocketNetCommand nc = new SocketNetCommand(NetProtocol.ON_GUILD_OCCUPY_INFO, SendOccupySuccess);
             SocketManager.GetInstance().Send(nc);
         }
 

@@ -186,7 +186,7 @@ namespace Base
 
         private void SendGetLickDemonInfo()
         {
-            SocketNetCommand netCommand = new SocketNetCommand(mBehavior, 23329, GetLockDemonInfo, GetLockDemonInfoFail);
+            SocketNetCommand netCommand = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_GET_LOCKDEMON_INFO, GetLockDemonInfo, GetLockDemonInfoFail);
             SocketManager.GetInstance().Send(netCommand);
         }
         private void GetLockDemonInfo(JsonValue jsonValue)
@@ -201,7 +201,7 @@ namespace Base
 
         private void SendJoinLickDemon()
         {
-            SocketNetCommand netCommand = new SocketNetCommand(mBehavior, 23330, JoinLockDemon, JoinLockDemonFail);
+            SocketNetCommand netCommand = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_JOIN_LOCKDEMON, JoinLockDemon, JoinLockDemonFail);
             SocketManager.GetInstance().Send(netCommand);
         }
         private void JoinLockDemon(JsonValue jsonValue)
@@ -216,7 +216,7 @@ namespace Base
 
         private void SendCallMemberCommand()
         {
-            SocketNetCommand netCommand = new SocketNetCommand(mBehavior, 23331, CallMember, CallMemberFail);
+            SocketNetCommand netCommand = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_LOCKDEMON_CALL_MEMEBER, CallMember, CallMemberFail);
             SocketManager.GetInstance().Send(netCommand);
         }
         private void CallMember(JsonValue jsonValue)

@@ -101,7 +101,7 @@ namespace Base
                 lastGetGuildLogUnixTime_ = jsonValue.Get("updateLogTime").GetInt();
             }
 
-            GuildNetCommand netCommand = new GuildNetCommand(behavior_, 23313,  GetMyGuildLog, GetLogFail);
+            GuildNetCommand netCommand = new GuildNetCommand(behavior_, NetProtocol.ON_GET_GUILD_LOG,  GetMyGuildLog, GetLogFail);
             NetCommand command = netCommand.GetCommand();
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             // The current time is taken before the request is built but stored only after the old

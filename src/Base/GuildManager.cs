@@ -841,7 +841,7 @@ namespace Base {
         }
 
         public void GetGuildInfoFromServer(bool isMask = true) {
-            GuildNetCommand guildInfoCommand = new GuildNetCommand(mBehavior, 23304, OnGetGuildInfoSuccess, OnGetGuildInfoFail);
+            GuildNetCommand guildInfoCommand = new GuildNetCommand(mBehavior, NetProtocol.ON_GET_MY_GUILD, OnGetGuildInfoSuccess, OnGetGuildInfoFail);
             guildInfoCommand.GetCommand().SetBlockType(BlockType.no_mask);
             guildInfoCommand.SendCommand();
         }
@@ -913,7 +913,7 @@ namespace Base {
         }
 
         public void GetGuildApplicantListFromServer() {
-            GuildNetCommand command = new GuildNetCommand(mBehavior, 23314, OnGetListSuccess, null);
+            GuildNetCommand command = new GuildNetCommand(mBehavior, NetProtocol.ON_GET_GUILD_APPLICANT_LIST, OnGetListSuccess, null);
             command.GetCommand().SetIsBlock(false);
             command.SendCommand();
         }
@@ -932,7 +932,7 @@ namespace Base {
 
         public void GetGuildTaskInfo(SystemDelegate.VoidDelegate fun = null) {
             funOk = fun;
-            GuildNetCommand command = new GuildNetCommand(mBehavior, 22605, OnGetGuildTaskInfoSuccess, null);
+            GuildNetCommand command = new GuildNetCommand(mBehavior, NetProtocol.ON_GUILD_TASK_INFP, OnGetGuildTaskInfoSuccess, null);
             command.GetCommand().SetIsBlock(false);
             command.SendCommand();
         }
@@ -1005,7 +1005,7 @@ namespace Base {
 
         public void GetGuildSkillInfo(SystemDelegate.VoidDelegate del = null) {
             skillPanelDel = del;
-            GuildNetCommand command = new GuildNetCommand(mBehavior, 23349, OnGetGuildSkillInfoSuccess, OnGetGuildSkillInfoFail);
+            GuildNetCommand command = new GuildNetCommand(mBehavior, NetProtocol.ON_GET_GUILD_SKILL_INFO, OnGetGuildSkillInfoSuccess, OnGetGuildSkillInfoFail);
             command.SendCommand();
         }
 
@@ -1115,7 +1115,7 @@ namespace Base {
         }
 
         public void SendQuitGuildCommand(SystemDelegate.NetDelegate successFunc, SystemDelegate.NetDelegate failFunc) {
-            GuildNetCommand quitGuildCommand = new GuildNetCommand(mBehavior, 23309, successFunc, failFunc);
+            GuildNetCommand quitGuildCommand = new GuildNetCommand(mBehavior, NetProtocol.ON_QUIT_GUILD, successFunc, failFunc);
             quitGuildCommand.SendCommand();
         }
 
@@ -1216,7 +1216,7 @@ namespace Base {
         }
 
         protected void SendGetFakeMagicianInfo() {
-            SocketNetCommand command = new SocketNetCommand(mBehavior, 28700, GetFakeMagicianInfo, GetFakeMagicianInfoFail);
+            SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_FAKEMAGICIAN_GET_INFO, GetFakeMagicianInfo, GetFakeMagicianInfoFail);
             SocketManager.GetInstance().Send(command);
         }
 
@@ -1244,7 +1244,7 @@ namespace Base {
         }
 
         public void SendAgreeJoinGuildCommand(GuildApplicantInfo applicantInfo, SystemDelegate.NetDelegate successFunc, SystemDelegate.NetDelegate failFunc) {
-            SocketNetCommand command = new SocketNetCommand(mBehavior, 23306, successFunc, failFunc);
+            SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_AGREE_JOIN_GUILD, successFunc, failFunc);
             command.AddField("gpld", PlayerInfo.GetInstance().GetGpId());
             command.AddField("societyId", GetInstance().GetGuildInfo().GetGuildId().ToString());
             command.AddField("applyGpId", applicantInfo.GetId());
@@ -1252,7 +1252,7 @@ namespace Base {
         }
 
         public void SendRefuseJoinGuildCommand(GuildApplicantInfo applicantInfo, SystemDelegate.NetDelegate successFunc, SystemDelegate.NetDelegate failFunc) {
-            SocketNetCommand command = new SocketNetCommand(mBehavior, 23307, successFunc, failFunc);
+            SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_REFUSE_JOIN_GUILD, successFunc, failFunc);
             command.AddField("gpld", PlayerInfo.GetInstance().GetGpId());
             command.AddField("societyId", GetInstance().GetGuildInfo().GetGuildId().ToString());
             command.AddField("applyGpId", applicantInfo.GetId());
@@ -1633,7 +1633,7 @@ namespace Base {
                 mLastGetPointLogUnixTime = jsonValue.Get("updateLogTime").GetInt();
             }
 
-            SocketNetCommand command = new SocketNetCommand(23401, PointRequenceSuccess);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_GET_MINE_GUILD_POINT, PointRequenceSuccess);
             command.AddField("lastBeInvadeLogTime", mLastGetPointLogUnixTime);
             SocketManager.GetInstance().Send(command);
         }

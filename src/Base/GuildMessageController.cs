@@ -68,7 +68,7 @@ namespace Base
         public void SendGetGuildMsgCommand()
         {
 			// 23321 is the command id for this request; both callbacks are bound to mBehavior.
-			SocketNetCommand command = new SocketNetCommand(mBehavior, 23321,
+			SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_GET_MSG,
                                                             OnGetGuildMsg, OnGetGuildMsgFail);
             SocketManager.GetInstance().Send(command);
         }

@@ -126,7 +126,7 @@ namespace Base
             denotationAttackRequest = NetProtocol.ON_BATTLE_GUILD_POINT_BOSS,
             gpHelpRecordInfoRequest = 23417,
             revengeResultRequest = NetProtocol.ON_GUILD_POINT_BACK_PLAY,
-            Guild_Point_Init = 23401
+            Guild_Point_Init = NetProtocol.ON_GET_MINE_GUILD_POINT
         }
     }
 }

@@ -531,7 +531,7 @@ namespace Base
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("knapsack_item_1002_not_enough_tip"),true);
                 return;
             }
-            SocketNetCommand snc = new SocketNetCommand(23406,InvadeImmediatelySuccess,PointError);
+            SocketNetCommand snc = new SocketNetCommand(NetProtocol.ON_GUILD_POINT_INVADE_IMMEDIATELY,InvadeImmediatelySuccess,PointError);
             snc.AddField("targetGpId", mPointConfig.GetPlayerInfoJo().Get("gpId").ToString());
             snc.AddField("id",mPointConfig.GetId());
             SocketManager.GetInstance().Send(snc);
@@ -543,13 +543,13 @@ namespace Base
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("knapsack_item_1002_not_enough_tip"), true);
                 return;
             }
-            SocketNetCommand snc = new SocketNetCommand(23408, RecoverImmediatelySuccess, PointError);
+            SocketNetCommand snc = new SocketNetCommand(NetProtocol.ON_GUILD_POINT_RECOVER_IMMEDIATELY, RecoverImmediatelySuccess, PointError);
             snc.AddField("id", mPointConfig.GetId());
             SocketManager.GetInstance().Send(snc);
         }
         private void OnGain(GameObject go)
         {
-            SocketNetCommand snc = new SocketNetCommand(23409, GainSuccess, PointError);
+            SocketNetCommand snc = new SocketNetCommand(NetProtocol.ON_GUILD_POINT_GAIN, GainSuccess, PointError);
             snc.AddField("id", mPointConfig.GetId());
             SocketManager.GetInstance().Send(snc);
         }
@@ -669,7 +669,7 @@ namespace Base
             }
             else
             {
-                SocketNetCommand snc = new SocketNetCommand(23416, RefreshPointSuccess);
+                SocketNetCommand snc = new SocketNetCommand(NetProtocol.ON_GUILD_POINT_REFRESH_SINGLE, RefreshPointSuccess);
                 OnExit(null);
             }
         }

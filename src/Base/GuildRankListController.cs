@@ -73,7 +73,7 @@ namespace Base
 
         protected void SendGetApplyGuildListCommand()
         {
-            GuildNetCommand cmd = new GuildNetCommand(mBehavior, 23347, OnGetApplyGuildList);
+            GuildNetCommand cmd = new GuildNetCommand(mBehavior, NetProtocol.ON_GET_GUILD_RANK_LIST, OnGetApplyGuildList);
             cmd.SendCommand();
         }
 

@@ -113,7 +113,7 @@ public class GuildRightInfoController
 	/// </summary>
 	void KickOutGuild()
 	{
-		SocketNetCommand command = new SocketNetCommand(behavior_, 23310,
+		SocketNetCommand command = new SocketNetCommand(behavior_, NetProtocol.ON_KICK_OUT_GUILD,
 			OnKickOutGuild, OnKickOutGuildFail);
 		command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
 		command.AddField("sGpId", memberInfo_.GetId());
@@ -174,18 +174,18 @@ public class GuildRightInfoController
 	/// </summary>
 	void SendSetMemberDutyCommand(GuildDuty guildDuty)
 	{
-		short command = 23312;
+		short command = NetProtocol.ON_APPOINTED_MEMBER;
 		if (guildDuty == GuildDuty.GUILD_DUTY_MEMBER)
 		{
-			command = 23312;
+			command = NetProtocol.ON_APPOINTED_MEMBER;
 		}
 		else if (guildDuty == GuildDuty.GUILD_DUTY_PRESIDENT)
 		{
-			command = 23317;
+			command = NetProtocol.ON_ASSIGN_PRESIDENT;
 		}
 		else if (guildDuty == GuildDuty.GUILD_DUTY_VICEPRESIDENT)
 		{
-			command = 23311;
+			command = NetProtocol.ON_APPOINTED_VICE_PRESIDENT;
 		}
 
 		// Remembered so the success callback knows which local update to apply.

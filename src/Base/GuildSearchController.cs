@@ -39,7 +39,7 @@ namespace Base
 
         protected void SendGetApplyGuildListCommand()
         {
-            SocketNetCommand cmd = new SocketNetCommand(mBehavior, 23347, OnGetApplyGuildList);
+            SocketNetCommand cmd = new SocketNetCommand(mBehavior, NetProtocol.ON_GET_GUILD_RANK_LIST, OnGetApplyGuildList);
             // Paging window: with mAddCount 200 the requests ask for start 0, 200, 400 and so on.
             cmd.AddField("start", mFromId);
             cmd.AddField("num", mAddCount);
@@ -60,7 +60,7 @@ namespace Base
 
         public void GetGuildRecommendList()
         {
-            GuildNetCommand cmd = new GuildNetCommand(mBehavior, 23303, OnGetListSuccess);
+            GuildNetCommand cmd = new GuildNetCommand(mBehavior, NetProtocol.ON_LOAD_GUILD_RECOMMEND_LIST_INFO, OnGetListSuccess);
             cmd.SendCommand();
         }
 
@@ -143,7 +143,7 @@ namespace Base
                 return;
             }
 
-            GuildNetCommand cmd = new GuildNetCommand(mBehavior, 23302, OnSearchGuildByName, OnSearchGuildByNameFail);
+            GuildNetCommand cmd = new GuildNetCommand(mBehavior, NetProtocol.ON_SEARCH_GUILD_BYNAME, OnSearchGuildByName, OnSearchGuildByNameFail);
             NetCommand realCmd = cmd.GetCommand();
             realCmd.AddField("name", findInput.value);
             cmd.SendCommand();

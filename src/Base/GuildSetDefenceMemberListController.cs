@@ -189,7 +189,7 @@ namespace Base
 				return;
 			}
 			
-			SocketNetCommand command = new SocketNetCommand(mBehavior, 23340
+			SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_FIGHT_SET_DEFENCE_TEAM
 				, SetDefMember, SetDefMemberFail);
 			
 			command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());

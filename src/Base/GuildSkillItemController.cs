@@ -529,7 +529,7 @@ namespace Base
                 if (mMoneyEnough && mDevoteEnough)
                 {
                     var netSkin = new GuildNetCommand(
-                        mBehavior, 23350, OnGetGuildSkillSkillSuccess,
+                        mBehavior, NetProtocol.ON_GET_GUILD_SKILL_LEVEL, OnGetGuildSkillSkillSuccess,
                         OnGetGuildSkillSkillFail);
                     netSkin.GetCommand().AddField("skillId", mFiveConfig.GetId());
                     netSkin.SendCommand();
@@ -623,7 +623,7 @@ namespace Base
                 if (isSend)
                 {
                     var netSkin = new GuildNetCommand(
-                        mBehavior, 23351, OnGetGuildSkillSuccess,
+                        mBehavior, NetProtocol.ON_GET_GUILD_SKILL_UP_LEVEL, OnGetGuildSkillSuccess,
                         OnGetGuildSkillFail);
                     netSkin.GetCommand().AddField("skillId", mFiveConfig.GetId());
                     netSkin.SendCommand();

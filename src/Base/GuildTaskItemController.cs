@@ -159,7 +159,7 @@ public class GuildTaskItemController
 
     public void SendGetAchievementReward()
     {
-        GuildNetCommand cmd = new GuildNetCommand(mBehavior, 22606, GetSucceed, null);
+        GuildNetCommand cmd = new GuildNetCommand(mBehavior, NetProtocol.ON_GET_GUILD_TASK_REWARD, GetSucceed, null);
         cmd.GetCommand().AddField("taskId", mConfig.GetTaskId());
         cmd.SendCommand();
     }

@@ -94,7 +94,7 @@ public class GuildWorshipIncentiveController
 
     private void SendGetBaseInfo()
     {
-        SocketNetCommand cmd = new SocketNetCommand(mBehavior, 23324,
+        SocketNetCommand cmd = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_GET_WORSHIPINCENTIIVE_INFO,
             GetBaseInfo, GetBaseInfoFail);
         SocketManager.GetInstance().Send(cmd);
     }
@@ -146,7 +146,7 @@ public class GuildWorshipIncentiveController
 
     private void SendIncentive(string targetGpid)
     {
-        SocketNetCommand cmd = new SocketNetCommand (mBehavior, 23326, WorshipOrIncentive, IncentiveFail);
+        SocketNetCommand cmd = new SocketNetCommand (mBehavior, NetProtocol.ON_GUILD_INCENTIVE, WorshipOrIncentive, IncentiveFail);
 		cmd.AddField ("targetGpId", targetGpid);
         SocketManager.GetInstance().Send(cmd);
     }
@@ -158,7 +158,7 @@ public class GuildWorshipIncentiveController
 
     private void SendWorship(string targetGpid)
     {
-        SocketNetCommand cmd = new SocketNetCommand (mBehavior, 23325, WorshipOrIncentive, WorshipFail);
+        SocketNetCommand cmd = new SocketNetCommand (mBehavior, NetProtocol.ON_GUILD_WORSHIP, WorshipOrIncentive, WorshipFail);
         cmd.AddField ("targetGpId", targetGpid);
         SocketManager.GetInstance().Send(cmd);
     }

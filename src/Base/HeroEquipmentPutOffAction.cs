@@ -138,7 +138,7 @@ namespace Base {
 			{
 				GetMasterValue(mRoleId);
 				GetHeroinfo();
-				SocketNetCommand command = new SocketNetCommand(29802, new SystemDelegate.NetDelegate(SuccessAutoPutOn));
+				SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_DRESS_ORNAMENT, new SystemDelegate.NetDelegate(SuccessAutoPutOn));
 				command.AddField("ids", mEquipArray);
 				command.AddField("charactorId", mRoleId);
 				SocketManager.GetInstance().Send(command);
@@ -251,7 +251,7 @@ namespace Base {
 
 				JsonValue ids = JsonValue.Array();
 				ids.Add(medal.GetId());
-				SocketNetCommand command = new SocketNetCommand(29802, new SystemDelegate.NetDelegate(SuccessPutOn));
+				SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_DRESS_ORNAMENT, new SystemDelegate.NetDelegate(SuccessPutOn));
 				command.AddField("ids", ids);
 				command.AddField("charactorId", mRoleId);
 				SocketManager.GetInstance().Send(command);

@@ -287,7 +287,7 @@ namespace Base
                 return;
             }
             //发送
-            SocketNetCommand send = new SocketNetCommand(29903, SuccessUse, FailUse);
+            SocketNetCommand send = new SocketNetCommand(NetProtocol.HERO_HONOR_USER_ID, SuccessUse, FailUse);
              
             // mSendId is kept so that SuccessUse records exactly what was sent.
             mSendId = mCurData.GetId() == HeroManager.GetInstance().MUseHonorId ? 0 : mCurData.GetId();
@@ -337,7 +337,7 @@ namespace Base
         /// </summary>
         private void RequestProgress()
         {
-            SocketNetCommand send = new SocketNetCommand(29901, SuccessRequess);
+            SocketNetCommand send = new SocketNetCommand(NetProtocol.QEQUEST_HONOR_PROGRESS, SuccessRequess);
             send.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             SocketManager.GetInstance().Send(send);
         }
