@@ -276,15 +276,15 @@ namespace Base
 		{
 			string breakStr = mDataJson.Get("txt").GetString();
 			string content_id = breakStr.Replace("$",string.Empty);
-			string tempTxt = breakStr.Replace("$",string.Empty);
+			string plainText = breakStr.Replace("$",string.Empty);
 				
 			Regex reg = new Regex(@"(\#[0-9a-fA-F\_]*\#)");
 			foreach (Match mat in reg.Matches(content_id)) 
 			{		
-				tempTxt = reg.Replace(tempTxt, string.Empty, 1);
+				plainText = reg.Replace(plainText, string.Empty, 1);
 			}
 				
-			if(string.IsNullOrEmpty(tempTxt))
+			if(string.IsNullOrEmpty(plainText))
 			{
 				isShowTs = true;				
 					

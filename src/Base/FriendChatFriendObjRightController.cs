@@ -283,18 +283,18 @@ namespace Base
             // 92 is taken as a single-line bubble height, and only the extra height raises the
             // bubble. For example, height 130 puts it at y = 38 and moves the others up by 38 + 6
             // + 92 = 136.
-            int tmpHeight = curCtrl.height - 92;
+            int extraHeight = curCtrl.height - 92;
             
-            if (tmpHeight < 0)
-                tmpHeight = 0;
+            if (extraHeight < 0)
+                extraHeight = 0;
 
-            Vector3 tmpV3 = curCtrl.transform.localPosition;
-            tmpV3.y = tmpHeight;
-            curCtrl.transform.localPosition = tmpV3;
+            Vector3 localPos = curCtrl.transform.localPosition;
+            localPos.y = extraHeight;
+            curCtrl.transform.localPosition = localPos;
 
-            tmpHeight += DIALOG_ITEM_SPACE + 92;
+            extraHeight += DIALOG_ITEM_SPACE + 92;
 
-            AllDialogItemMoveUp(tmpHeight, isSend);
+            AllDialogItemMoveUp(extraHeight, isSend);
             scroller.ResetPosition();
         }
 
@@ -304,16 +304,16 @@ namespace Base
         /// </summary>
         private void AllDialogItemMoveUp(int offset, bool isSend)
         {
-            Vector3 tmpV3 = new Vector3(0, offset, 0);
+            Vector3 offsetV3 = new Vector3(0, offset, 0);
             int leftCount = isSend ? leftIndex : leftIndex - 1;
             int rightCount = isSend ? rightIndex - 1 : rightIndex;
             for (int i = 0; i < leftCount; i++)
             {
-                leftList[i].transform.localPosition += tmpV3;
+                leftList[i].transform.localPosition += offsetV3;
             }
             for (int i = 0; i < rightCount; i++)
             {
-                rightList[i].transform.localPosition += tmpV3;
+                rightList[i].transform.localPosition += offsetV3;
             }
         }
 
@@ -338,13 +338,13 @@ namespace Base
         /// <param name="ctrl"></param>
         private void SetAPosForDialog(FriendChatFriendDialogController ctrl)
         {
-            int tmpHeight = ctrl.height - 92;
-            if (tmpHeight < 0)
-                tmpHeight = 0;
-            Vector3 tmpV3 = ctrl.transform.localPosition;
-            tmpV3.y = currentInputPosY + tmpHeight;
-            ctrl.transform.localPosition = tmpV3;
-            currentInputPosY += tmpHeight + DIALOG_ITEM_SPACE + 92;
+            int extraHeight = ctrl.height - 92;
+            if (extraHeight < 0)
+                extraHeight = 0;
+            Vector3 localPos = ctrl.transform.localPosition;
+            localPos.y = currentInputPosY + extraHeight;
+            ctrl.transform.localPosition = localPos;
+            currentInputPosY += extraHeight + DIALOG_ITEM_SPACE + 92;
         }
         /// <summary>
         /// 创建或者获取聊天右侧的item控件

@@ -150,13 +150,13 @@ namespace Base
 
         private void LoadFriendBackList(JsonValue jsonValue)
         {
-            List<FriendInfo> tmpList = FriendManager.ParseFriendList(jsonValue.Get("blacklistInfo"));
+            List<FriendInfo> blackFriends = FriendManager.ParseFriendList(jsonValue.Get("blacklistInfo"));
             // The pool is refilled from index 0 on each load, and the remaining entries are hidden
             // by DisableUselessObj.
             itemIndex = 0;
-            foreach (var tmpFriendInfo in tmpList)
+            foreach (var friendInfo in blackFriends)
             {
-                GetOrCreateItem(tmpFriendInfo);
+                GetOrCreateItem(friendInfo);
             }
             DisableUselessObj();
             itemGrid.Reposition();
@@ -247,15 +247,15 @@ namespace Base
                 isLeftUp = leftUp;
                 // The "normal" and "disabled" children are optional. The BoxCollider is not
                 // optional, because SetActive toggles it on every call.
-                Transform tmpTran = btn.Find("normal");
-                if (tmpTran != null)
+                Transform normalTran = btn.Find("normal");
+                if (normalTran != null)
                 {
-                    normalObj = tmpTran.gameObject;
+                    normalObj = normalTran.gameObject;
                 }
-                Transform tmpTran1 = btn.Find("disabled");
-                if (tmpTran1 != null)
+                Transform disabledTran = btn.Find("disabled");
+                if (disabledTran != null)
                 {
-                    disableObj = tmpTran1.gameObject;
+                    disableObj = disabledTran.gameObject;
                 }
                 UIEventListener.Get(btnObj.gameObject).onClick = OnOperate;
             }

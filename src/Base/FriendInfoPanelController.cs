@@ -97,9 +97,9 @@ namespace Base
 
             // Every text pair is refreshed once here so its captions show the current language
             // before Init runs.
-            foreach (var tmp in mTexts)
+            foreach (var textPair in mTexts)
             {
-                tmp.Refresh();
+                textPair.Refresh();
             }
         }
 

@@ -225,17 +225,17 @@ namespace Base
                 // removes one item.
                 while (infoList.Count > list.Count)
                 {
-                    bool flag = false;
+                    bool isStillFriend = false;
                     int key = infoList[index];
                     foreach (FriendInfo info in list)
                     {
                         if (info.uid == key)
                         {
-                            flag = true;
+                            isStillFriend = true;
                             break;
                         }
                     }
-                    if (!flag)
+                    if (!isStillFriend)
                     {
                         infoList.Remove(key);                        
                         allItemCtrl[key].Destroy();

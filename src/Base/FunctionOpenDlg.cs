@@ -132,10 +132,10 @@ namespace Base
 
             foreach (string str in strGuides)
             {
-                int temp = 0;
-                if (int.TryParse(str, out temp))
+                int taskId = 0;
+                if (int.TryParse(str, out taskId))
                 {
-                    GuideTaskData taskData = GuideDataManager.GetInstance().GetTaskDataConfig(temp);
+                    GuideTaskData taskData = GuideDataManager.GetInstance().GetTaskDataConfig(taskId);
                     if (taskData != null)
                     {
                         taskData.isEnd = true;

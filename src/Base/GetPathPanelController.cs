@@ -173,10 +173,10 @@ namespace Base
             {
                 this.itemObj.SetActive(true);
                 Dictionary<int, NavigationStepData> navPathLst = NavigationDataManager.instance.GetNavPathLst();
-                foreach (int item2 in navDataConfig.guideIds)
+                foreach (int guideId in navDataConfig.guideIds)
                 {
                     // Each guide id must have an entry in the path list, or the lookup throws.
-                    EidolonRuneMatGetItemController.Create(this.itemParent_, this.getItem_, item2, navPathLst[item2], this);
+                    EidolonRuneMatGetItemController.Create(this.itemParent_, this.getItem_, guideId, navPathLst[guideId], this);
                 }
                 this.itemParent_.GetComponent<UIGrid>().repositionNow = true;
             }

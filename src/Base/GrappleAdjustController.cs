@@ -372,15 +372,15 @@ namespace Base
         {
             // Turns a global slot index into the team, via index/6, and the position inside it,
             // via index%6.
-            int num = index % 6;
-            TeamItemController item = GetWhichTeamById(index).GetTeamItem(num);
+            int posInTeam = index % 6;
+            TeamItemController item = GetWhichTeamById(index).GetTeamItem(posInTeam);
             return item;
         }
 
         public GrappleAdjustTeamController GetWhichTeamById(int whichTeam)
         {
-            int num = whichTeam / 6;
-            return teamList[num];
+            int teamIndex = whichTeam / 6;
+            return teamList[teamIndex];
         }
 
         private void DownEmbattle(int id, int dragIndex)

@@ -310,15 +310,15 @@ namespace Base
 
         public bool IsCanEmBattle()
         {
-            int num = 0;
+            int inBattleCount = 0;
             for (int i = 0; i < itemArray.Length; i++)
             {
                 if(itemArray[i].IsHaveEidolonInBattle())
                 {
-                    num++;
+                    inBattleCount++;
                     // Returns false once three members are in the team, so a team can never be
                     // filled beyond three from here.
-                    if(num >= CAN_IN_BATTLE_NUM)
+                    if(inBattleCount >= CAN_IN_BATTLE_NUM)
                     {
                         return false;
                     }
@@ -329,15 +329,15 @@ namespace Base
 
         public bool isCanDownEmbattle()
         {
-            int num = 0;
+            int inBattleCount = 0;
             for (int i = 0; i < itemArray.Length; i++)
             {
                 if (itemArray[i].IsHaveEidolonInBattle())
                 {
-                    num++;
+                    inBattleCount++;
                     // True only when at least two members are present, so removing one still
                     // leaves one in the team.
-                    if (num > 1)
+                    if (inBattleCount > 1)
                     {
                         return true;
                     }

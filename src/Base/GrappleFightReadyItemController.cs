@@ -33,13 +33,13 @@ namespace Base
             mItem = mBehavior.GetCtrl("icon_sprite");
             mItem.GetComponent<KnapsackIconView>().Refresh(id, false);
             mStarLab = mBehavior.GetLabel("star_lab");
-            string str = string.Empty;
+            string starText = string.Empty;
             // Writes one marker per star. A star count of 0 or less gives an empty label.
             for(int i = 0; i < star; ++i)
             {
-                str += "xx|";
+                starText += "xx|";
             }
-            mStarLab.text = str;
+            mStarLab.text = starText;
         }
     }
 }

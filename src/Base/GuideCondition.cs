@@ -80,11 +80,11 @@ namespace Base
         //通过maxlevel来判断
         public static bool IsExpect(int level, string buildingType, bool isTip)
         {
-            int result = GlobalConfig.GetInstance().GetHeroMaxLv();
+            int maxLevel = GlobalConfig.GetInstance().GetHeroMaxLv();
 
             // Without isTip this always returns true, so the max-level block applies only when
             // tips are requested.
-            if (level == result && isTip)
+            if (level == maxLevel && isTip)
             {
                 string resultStr = "building_" + buildingType + "_name";
                 string strBfter = string.Format(LanguageManager.GetInstance().GetText("building_Expect"), LanguageManager.GetInstance().GetText(resultStr));
@@ -97,8 +97,8 @@ namespace Base
         //通过主角等级来判断
         public static bool IsLevel(int level, bool isTip)
         {
-            int flag = HeroManager.GetInstance().GetLevel();
-            if (flag >= level)
+            int heroLevel = HeroManager.GetInstance().GetLevel();
+            if (heroLevel >= level)
             {
                 return true;
             }
@@ -139,8 +139,8 @@ namespace Base
             {
                 return true;
             }
-            bool flag = StoryUIManager.GetInstance().HasUnlockStory(storyId);
-            if (!flag && isTip)
+            bool isUnlocked = StoryUIManager.GetInstance().HasUnlockStory(storyId);
+            if (!isUnlocked && isTip)
             {
                 // Uses the config looked up with true for this story id to build the tip. The tip
                 // names the difficulty label, chapter, stage and story name.
@@ -159,23 +159,23 @@ namespace Base
                 string strgo = string.Format(LanguageManager.GetInstance().GetText("can_not_go_to_story_tip"), storyLevelName, easyConfig.GetChapterId(), easyConfig.GetLittleLevelId(), storyName);
                 BasicWidgetFactory.GetInstance().CreateWeakTip(strgo);
             }
-            return flag;
+            return isUnlocked;
         }
 
         //通过建筑名称来判断
         public static bool IsBuildingId(string buildingType, bool isTip)
         {
             // HasBuild is called before the empty check, so it runs even for an empty type.
-            bool flag = UnitManager.GetInstance().HasBuild(buildingType);
+            bool hasBuilding = UnitManager.GetInstance().HasBuild(buildingType);
             if (buildingType == string.Empty)
             {
                 return true;
             }
-            if (!flag && isTip)
+            if (!hasBuilding && isTip)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("building_not_have_tip"));
             }
-            return flag;
+            return hasBuilding;
         }
 
         //通过背包物品来判断
@@ -192,10 +192,10 @@ namespace Base
                 //伊顿
                 if (json.Get(i).Get("eidolonId").value_ != null)
                 {
-                    bool flag = json.Get(i).Get("num").GetInt() > 0 ? true : false;
+                    bool shouldHave = json.Get(i).Get("num").GetInt() > 0 ? true : false;
 
                     bool isHaveItem = EidolonManager.GetInstance().GetEidolonInfoMap().ContainsKey(json.Get(i).Get("eidolonId").GetInt());
-                    if (flag)
+                    if (shouldHave)
                     {
                         if (!isHaveItem)
                         {
@@ -212,10 +212,10 @@ namespace Base
                 }
                 else if (json.Get(i).Get("dragonId").value_ != null)
                 {
-                    bool flag = json.Get(i).Get("num").GetInt() > 0 ? true : false;
+                    bool shouldHave = json.Get(i).Get("num").GetInt() > 0 ? true : false;
 
                     bool isHaveItem = DragonManager.GetInstance().GetInfoById(json.Get(i).Get("dragonId").GetInt()) != null;
-                    if (flag)
+                    if (shouldHave)
                     {
                         if (!isHaveItem)
                         {

@@ -150,14 +150,14 @@ namespace Base
             {
                 if (mGuideData.picture == girlId.ToString())
                 {
-                    string str = "";
+                    string pictureName = "";
                     if (mGuideData.picture == PLAYER_HEAD_ID_KEY)
                     {
-                        str = PlayerInfo.GetInstance().GetIcon() + PLAYER_HALF_IMG_LAST_NAME;
+                        pictureName = PlayerInfo.GetInstance().GetIcon() + PLAYER_HALF_IMG_LAST_NAME;
                     }
                     else
                     {
-                        str = mGuideData.picture;
+                        pictureName = mGuideData.picture;
                     }
                     if (mTitleName != null)
                     {
@@ -165,7 +165,7 @@ namespace Base
                     }
                     // The texture is loaded by the picture string plus ".png". A null result is
                     // ignored by SetDialogPicture, so the prefab image stays.
-                    SetDialogPicture(AssetBundleLoad.Instance.LoadObject<Texture>(str, ".png"));
+                    SetDialogPicture(AssetBundleLoad.Instance.LoadObject<Texture>(pictureName, ".png"));
                 }
                 else
                 {

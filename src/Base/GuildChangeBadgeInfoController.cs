@@ -69,9 +69,9 @@ namespace Base{
 
 		// Fills 100 entries, all with the same id, so none of them equals curCheckIconId and
 		// nothing is checked at the start.
-		int num = 100;
+		int badgeCount = 100;
 		List<int> badgeList = new List<int> ();
-		for (int i = 0; i < num;i++) {
+		for (int i = 0; i < badgeCount;i++) {
 			badgeList.Add (810110);
 		}
 

@@ -37,10 +37,10 @@ namespace Base
             // The callback is registered before the load starts, so a reply that arrives
             // synchronously is not missed.
             GuildManager.GetInstance().AddUpdateInfoFunc(CallSuccess, true);
-            bool result = GuildManager.GetInstance().LoadGuidInfo();
+            bool isLoadStarted = GuildManager.GetInstance().LoadGuidInfo();
             // When no load is started, the callback is cleared so it cannot fire later, then
             // routing runs at once on the current data.
-            if (result == false)
+            if (isLoadStarted == false)
             {
                 GuildManager.GetInstance().AddUpdateInfoFunc(null, true);
                 CallSuccess();
@@ -53,8 +53,8 @@ namespace Base
         protected IEnumerator NextInit()
         {
             GuildManager.GetInstance().AddUpdateInfoFunc(CallSuccess, true);
-            bool ret = GuildManager.GetInstance().LoadGuidInfo();
-            if (ret == false)
+            bool isLoadStarted = GuildManager.GetInstance().LoadGuidInfo();
+            if (isLoadStarted == false)
             {
                 GuildManager.GetInstance().AddUpdateInfoFunc(null, true);
                 CallSuccess();

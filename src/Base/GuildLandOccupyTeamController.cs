@@ -567,7 +567,7 @@ namespace Base
 			BJDebug.LogCR("mOccupySocietyMembers.Count = " + mOccupySocietyMembers.Count);
 
 			
-			int index2 = 1;
+			int memberOrder = 1;
 			foreach(JsonValue j in mOccupySocietyMembers)
 			{
 				if(j == null) 
@@ -575,13 +575,13 @@ namespace Base
 				
 				if(j.Get("gpId").GetString() == PlayerInfo.GetInstance().GetGpId())
 				{
-					if(index2 == 1)
+					if(memberOrder == 1)
 					{
 						mIsCaptain = true;
 					}
 					break;
 				}
-				index2++;
+				memberOrder++;
 			}
 			
 			mCanOccupy = json.Get("canOccupy").GetInt() == 1 ? true : false;
@@ -651,27 +651,27 @@ namespace Base
 				mGuildShadowNameRightLabel.text = _occupySociety.Get("name").GetString();
 			}
 			
-			// Slot controllers are rebuilt in dictionary order. index1 is assumed to follow keys
+			// Slot controllers are rebuilt in dictionary order. lordIndex is assumed to follow keys
 			// 0-4 so that member i lands in slot i.
-			int index1 = 0;
+			int lordIndex = 0;
 			foreach (KeyValuePair<int, GameObject> item in mGuildShadowLeftList)
 			{
 				mGuildShadowLeftItemList.Add(item.Key,BaseBehavior.GetControllerObj<GuildLandOccupyTeamItemController>(item.Value));
-				mGuildShadowLeftItemList[item.Key].SetInfo(mLordMembers[index1]);
+				mGuildShadowLeftItemList[item.Key].SetInfo(mLordMembers[lordIndex]);
 				// Left slots can be dragged only by defenders (IsAttack 0).
 				if(IsAttack == 1){
 					mGuildShadowLeftItemList[item.Key].DisableDrag();
 				}else if(IsAttack == -1){
 					mGuildShadowLeftItemList[item.Key].DisableDrag();
 				}
-				index1++;
+				lordIndex++;
 			}
 
-			int index2_1 = 0;
+			int occupyIndex = 0;
 			foreach (KeyValuePair<int, GameObject> item in mGuildShadowRightList)
 			{
 				mGuildShadowRightItemList.Add(item.Key,BaseBehavior.GetControllerObj<GuildLandOccupyTeamItemController>(item.Value));
-				mGuildShadowRightItemList[item.Key].SetInfo(mOccupySocietyMembers[index2_1]);
+				mGuildShadowRightItemList[item.Key].SetInfo(mOccupySocietyMembers[occupyIndex]);
 				// Right slots can be dragged only by an attacker who is also the room host.
 				if(IsAttack == 1){
 					if(!IsRoomHost)
@@ -683,7 +683,7 @@ namespace Base
 				{
 					mGuildShadowRightItemList[item.Key].DisableDrag();
 				}
-				index2_1++;
+				occupyIndex++;
 			}
 
 			// Every response starts a new poll coroutine. Players outside the defending team poll
@@ -1266,8 +1266,8 @@ namespace Base
 			{
 				string name = i.ToString();
 				mGuildShadowLeftList.Add(i, mBehavior.GetCtrl(name));
-				string name1 = (5+i).ToString();
-				mGuildShadowRightList.Add(5+i, mBehavior.GetCtrl(name1));
+				string rightName = (5+i).ToString();
+				mGuildShadowRightList.Add(5+i, mBehavior.GetCtrl(rightName));
 			}
 			
 			mOccupationProgressTimingLabel = mBehavior.GetLabel("OccupationProgress_timing_label");

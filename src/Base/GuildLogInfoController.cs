@@ -106,10 +106,10 @@ namespace Base
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             // The current time is taken before the request is built but stored only after the old
             // value has been sent as lastLogTime, so the next fetch starts from this moment.
-            int temp = (int)GameManager.GetInstance().GetCurrentTime();
+            int requestTime = (int)GameManager.GetInstance().GetCurrentTime();
             command.AddField("lastLogTime", lastGetGuildLogUnixTime_);
             command.AddField("count", GuildManager.GetInstance().GetGuildConfig().guildLogContentMaxCount);
-            lastGetGuildLogUnixTime_ = temp;
+            lastGetGuildLogUnixTime_ = requestTime;
             netCommand.SendCommand();
         }
         private void GetMyGuildLog(JsonValue json)

@@ -562,14 +562,14 @@ namespace Base
         private void InvadeImmediatelySuccess(JsonValue json)
         {
             RewardManager.GetInstance().ProcessCurrency(json, true, false);
-            int num = GuildManager.GetInstance().GetGuildPointInvadeCount() - 1;
-            if(num < 0)
+            int count = GuildManager.GetInstance().GetGuildPointInvadeCount() - 1;
+            if(count < 0)
             {
-                num = 0;
+                count = 0;
             }
-            GuildManager.GetInstance().SetGuildPointInvadeCount(num);
-            num = GuildManager.GetInstance().GetGuildPointInvadeImmediatelyCount() + 1;
-            GuildManager.GetInstance().SetGuildPointInvadeImediatelyCount(num);
+            GuildManager.GetInstance().SetGuildPointInvadeCount(count);
+            count = GuildManager.GetInstance().GetGuildPointInvadeImmediatelyCount() + 1;
+            GuildManager.GetInstance().SetGuildPointInvadeImediatelyCount(count);
             GuildManager.GetInstance().AddGuildPointBattleRecord(json.Get("strongholdBattleLog"));
             RefreshPointSuccess(json);
         }
@@ -577,8 +577,8 @@ namespace Base
         {
             RewardManager.GetInstance().ProcessCurrency(json, true, false);
             
-            int num = GuildManager.GetInstance().GetGuildPointRecerveImmediatelyCount() + 1;
-            GuildManager.GetInstance().SetGuildPointRecerveImmediatelyCount(num);
+            int count = GuildManager.GetInstance().GetGuildPointRecerveImmediatelyCount() + 1;
+            GuildManager.GetInstance().SetGuildPointRecerveImmediatelyCount(count);
             GuildManager.GetInstance().AddGuildPointBattleRecord(json.Get("strongholdBattleLog"));
             RefreshPointSuccess(json);
         }

@@ -340,24 +340,24 @@ namespace Base
 		private string GetTimeLabLanguage(int time)
 		{
 			int timelyhude = time;
-			string str = string.Empty;
+			string timeText = string.Empty;
 			if (timelyhude > 2592000)
 			{
-				str = string.Format(LanguageManager.GetInstance().GetText("from_last_update_time_month"), timelyhude / 2592000); 
+				timeText = string.Format(LanguageManager.GetInstance().GetText("from_last_update_time_month"), timelyhude / 2592000); 
 			}
 			else if (timelyhude > 86400)
 			{
-				str = string.Format(LanguageManager.GetInstance().GetText("from_last_update_time_day"), timelyhude / 86400); 
+				timeText = string.Format(LanguageManager.GetInstance().GetText("from_last_update_time_day"), timelyhude / 86400); 
 			}
 			else if (timelyhude > 3600)
 			{
-				str = string.Format(LanguageManager.GetInstance().GetText("from_last_update_time_hour"), timelyhude / 3600); 
+				timeText = string.Format(LanguageManager.GetInstance().GetText("from_last_update_time_hour"), timelyhude / 3600); 
 			}
 			else
 			{
-				str = string.Format(LanguageManager.GetInstance().GetText("from_last_update_time_minute"), timelyhude / 60); 
+				timeText = string.Format(LanguageManager.GetInstance().GetText("from_last_update_time_minute"), timelyhude / 60); 
 			}
-			return str;
+			return timeText;
 		}
 	}
 }

@@ -145,19 +145,19 @@ namespace Base
         /// <returns></returns>
         public string SuitIsDressText()
         {
-            string result = string.Empty;
+            string textKey = string.Empty;
             if (!IsDressed())
             {
                 if (!IsCannotAutoPutOn())
                 {
-                    result = LanguageHeroInfoKey.hero_equipment_alreadyhave_label.ToString();
+                    textKey = LanguageHeroInfoKey.hero_equipment_alreadyhave_label.ToString();
                 }
                 else
                 {
-                    result = "suit_no_full";
+                    textKey = "suit_no_full";
                 }
             }
-            return LanguageManager.GetInstance().GetText(result);
+            return LanguageManager.GetInstance().GetText(textKey);
         }
 
         /// <summary>
