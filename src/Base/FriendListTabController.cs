@@ -194,8 +194,7 @@ namespace Base
             }
 
             // Only f1 is checked for null, so a null f2 with a non-null f1 throws here.
-            int returnVal = f1.fightPower.CompareTo(f2.fightPower);
-            return -returnVal;
+            return -f1.fightPower.CompareTo(f2.fightPower);
         }
 
         /// <summary>

@@ -373,8 +373,7 @@ namespace Base
             // Turns a global slot index into the team, via index/6, and the position inside it,
             // via index%6.
             int posInTeam = index % 6;
-            TeamItemController item = GetWhichTeamById(index).GetTeamItem(posInTeam);
-            return item;
+            return GetWhichTeamById(index).GetTeamItem(posInTeam);
         }
 
         public GrappleAdjustTeamController GetWhichTeamById(int whichTeam)

@@ -114,8 +114,7 @@ namespace Base
             SendGetOpponentsRequest();
             // The cooldown is set in seconds and starts when the request is sent, not when the
             // response arrives.
-            int temp = 3;
-            SetChallegeTime(temp);
+            SetChallegeTime(3);
         }
         /// <summary>
         /// 设置倒计时

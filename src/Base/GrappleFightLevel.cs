@@ -65,8 +65,7 @@ namespace Base
                 curLastScore = EidolonGrappleManager.GetInstance().GetFightLevelConfigById(curLastLv, curLastStep).GetScore() - 1;
             }
 
-            string res = score + "-" + curLastScore;
-            return res;
+            return score + "-" + curLastScore;
         }
     }
 }
