@@ -103,7 +103,7 @@ namespace Base
 			ShowStoreByType(tabType);
 		}
 
-		private StoreGiftBagContentController s;
+		private StoreGiftBagContentController mGiftBagContent;
 		private bool mIsWaitCloseEffect;
 
 		private void ShowStoreByType (GStoreType type)
@@ -119,9 +119,9 @@ namespace Base
 			case GStoreType.te_quan:
 			case GStoreType.mei_ri:
 			case GStoreType.mall:
-				s = StoreGiftBagContentController.Create(mContentParent, GetStoreData(mCurStoreType), mCurStoreType, this);
-				NGUIUtility.AdjustPanelDepth(s.GetGameObject(), mRoot.GetPanel().depth, true);
-				mCurContent = s;
+				mGiftBagContent = StoreGiftBagContentController.Create(mContentParent, GetStoreData(mCurStoreType), mCurStoreType, this);
+				NGUIUtility.AdjustPanelDepth(mGiftBagContent.GetGameObject(), mRoot.GetPanel().depth, true);
+				mCurContent = mGiftBagContent;
 
 				break;
 
@@ -173,7 +173,7 @@ namespace Base
 			{
 				mIsWaitCloseEffect = true;
 				mBehavior.StartCoroutine(DelayInit());
-				if(s.CloseItemEffect())
+				if(mGiftBagContent.CloseItemEffect())
 				{
 					mIsWaitCloseEffect = false;
 				}
