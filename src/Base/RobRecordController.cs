@@ -72,7 +72,7 @@ namespace Base
 				lastLogTime = oldJson.Get("lastLogTime").GetLong();
 			}
 			
-			SocketNetCommand cmd = new SocketNetCommand(mBehaviour, 29108, RecordSuccess);
+			SocketNetCommand cmd = new SocketNetCommand(mBehaviour, NetProtocol.ROB_RECORD_GET, RecordSuccess);
 			
 			cmd.AddField("lastLogTime", lastLogTime);
 			

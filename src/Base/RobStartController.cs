@@ -380,7 +380,7 @@ namespace Base
 			}
 			int defaultAttackIndex = EmbattleManager.GetInstance().GetEmbattleInfo().GetDefauleAttackTeam();
 			int dragonId = EmbattleManager.GetInstance().GetEmbattleInfo().GetDragonId(defaultAttackIndex);
-			SocketNetCommand cmd = new SocketNetCommand(29103, SaveRobSuccess);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_SAVE_ROB_TEAM, SaveRobSuccess);
 			cmd.AddField("team", mTeamJson);
 			if (dragonId != 0)
 			{
@@ -410,7 +410,7 @@ namespace Base
 
 		private void SendLoadRobStartRefreshCommand()
 		{
-			SocketNetCommand cmd = new SocketNetCommand(29102, LoadRobRefreshSuccess, LoadRobRefreshFail);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ROB_REFRESH_COMMAND, LoadRobRefreshSuccess, LoadRobRefreshFail);
 			SocketManager.GetInstance().Send(cmd);
 		}
 	
@@ -498,7 +498,7 @@ namespace Base
 		/// </summary>
 		private void SendLoadRobStartGoCommand()
 		{
-			SocketNetCommand cmd = new SocketNetCommand(mBehaviour, 29104, LoadRobGoSuccess, LoadRobGoFail);
+			SocketNetCommand cmd = new SocketNetCommand(mBehaviour, NetProtocol.ROB_START_GO_COMMAND, LoadRobGoSuccess, LoadRobGoFail);
 			cmd.AddField("team", RobManager.GetInstance().GetRobTeamInfo());
 			cmd.AddField("dragonId", RobManager.GetInstance().GetRobDragonId());
 			SocketManager.GetInstance().Send(cmd);

@@ -143,7 +143,7 @@ namespace Base
         /// </summary>
         void SendBugHighGetRewardCommand(GameObject go)
         {
-            SocketNetCommand command = new SocketNetCommand(29101,
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ROB_SELECT_BUY_COMMAND,
                                     LoadRobBuySuccess, LoadRobBuyFail);
             SocketManager.GetInstance().Send(command);
         }

@@ -264,7 +264,7 @@ namespace Base
 		/// </summary>
 		protected void ChangeBattleVal()
 		{
-			SocketNetCommand cmd = new SocketNetCommand (mBehavior, 28401, SuccessChangeBattleVal);
+			SocketNetCommand cmd = new SocketNetCommand (mBehavior, NetProtocol.SHADOWISLAND_UPDATE_EMBATTLE, SuccessChangeBattleVal);
 			cmd.AddField("team", GetTeamJson());
 			if (dragonCurId != 0)
 			{
@@ -734,7 +734,7 @@ namespace Base
 				WeakTipController.Create(LanguageManager.GetInstance().GetText(tips[1]), true);
 				return;
 			}
-			SocketNetCommand cmd = new SocketNetCommand (mBehavior, 28402, StartFightSucess, StartFightFail);
+			SocketNetCommand cmd = new SocketNetCommand (mBehavior, NetProtocol.SHADOWISLAND_BEGIN_FIGHT, StartFightSucess, StartFightFail);
 			cmd.AddField("team", GetTeamJson());
 			if (dragonCurId != 0)
 			{
@@ -924,7 +924,7 @@ namespace Base
 		{
 			// Sent without callbacks while the screen closes; the local copy is updated at once
 			// instead of waiting for a reply.
-			SocketNetCommand cmd = new SocketNetCommand (mBehavior, 28401, null, null);
+			SocketNetCommand cmd = new SocketNetCommand (mBehavior, NetProtocol.SHADOWISLAND_UPDATE_EMBATTLE, null, null);
 			cmd.AddField("team", GetTeamJson());
 			if (dragonCurId != 0)
 			{

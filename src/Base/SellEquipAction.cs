@@ -16,7 +16,7 @@ namespace Base
         public void OnSellEquipment()
         {
             // Message 28300 with isHeroEquipment = 1 marks these ids as hero equipment.
-            SocketNetCommand netCommand = new SocketNetCommand( 28300 ,  SellEquipmentSucceed );
+            SocketNetCommand netCommand = new SocketNetCommand( NetProtocol.SELL_WAREHOUSE_ORDINARY_ITEM ,  SellEquipmentSucceed );
             netCommand.AddField( "isHeroEquipment" , 1 );
             netCommand.AddField( "ids" , mIds );
             SocketManager.GetInstance().Send( netCommand );

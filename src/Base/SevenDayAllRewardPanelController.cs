@@ -145,7 +145,7 @@ namespace Base
 		/// <param name="go">Go.</param>
 		private void OnReceive(GameObject go)
 		{
-			SocketNetCommand cmd = new SocketNetCommand(27102,ReceiveSuccess);
+			SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ACTIVITY_NP_RECE_ALL_TASK,ReceiveSuccess);
 			SocketManager.GetInstance().Send(cmd);
 		}
 		

@@ -182,7 +182,7 @@ namespace Base
 
         private void SyncShadowIslandInfo()
         {
-            SocketNetCommand cmd = new SocketNetCommand(28400, LoadShadowIslandInfo);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.SHADOWISLAND_LOAD_INFO, LoadShadowIslandInfo);
             SocketManager.GetInstance().Send(cmd);
         }
 
@@ -351,7 +351,7 @@ namespace Base
 
         private void OnSendResetAddBtn(GameObject go)
         {
-            SocketNetCommand netCmd = new SocketNetCommand(28407, LoadResetAddInfo);
+            SocketNetCommand netCmd = new SocketNetCommand(NetProtocol.SHADOWISLAND_BUY_RESET, LoadResetAddInfo);
             SocketManager.GetInstance().Send(netCmd);
         }
 
@@ -575,7 +575,7 @@ namespace Base
 
         public void OpenChest()
         {
-            SocketNetCommand cmd = new SocketNetCommand(28404, OpenChestSuccess);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.SHADOWISLAND_OPEN_CHEST, OpenChestSuccess);
             cmd.AddField("id", mCurBoxId);
             SocketManager.GetInstance().Send(cmd);
         }
@@ -604,7 +604,7 @@ namespace Base
             }
            if (isCanGetAll)
            {
-               SocketNetCommand cmd = new SocketNetCommand(28410, SuccessGetAll);
+               SocketNetCommand cmd = new SocketNetCommand(NetProtocol.SHADOWISLAND_GET_ALL, SuccessGetAll);
                SocketManager.GetInstance().Send(cmd);
            }
            else
@@ -644,7 +644,7 @@ namespace Base
 
         private void OnSendReset()
         {
-            SocketNetCommand cmd = new SocketNetCommand(28405, ResetSuccess, ResetFail);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.SHADOWISLAND_RESET, ResetSuccess, ResetFail);
             SocketManager.GetInstance().Send(cmd);
         }
 
@@ -673,7 +673,7 @@ namespace Base
             }
             int dragonId = EmbattleManager.GetInstance().GetEmbattleInfo().GetAreaDefendDragonId();
             ShadowIslandManager.GetInstance().SetShadowInfoPlayerTeam(teamValue, dragonId);
-            SocketNetCommand cmd = new SocketNetCommand(mBehavior, 28401, null, null);
+            SocketNetCommand cmd = new SocketNetCommand(mBehavior, NetProtocol.SHADOWISLAND_UPDATE_EMBATTLE, null, null);
             // This team update is sent non-blocking with no callbacks. The screen reset below does
             // not wait for its reply.
             cmd.SetIsBlock(false);

@@ -81,7 +81,7 @@ namespace Base
 
         private void CallGetReward()
         {
-            var cmd = new SocketNetCommand(20026, CallOver);
+            var cmd = new SocketNetCommand(NetProtocol.ON_APP_SHARE_RECV_REWARD, CallOver);
             SocketManager.GetInstance().Send(cmd);
         }
 

@@ -32,7 +32,7 @@ namespace Base
             itemC_ = itemC;
             maxDispatchNum_ = num;
             buildId_ = DispatchEidolonManager.GetInstance().GetCurUnitId();
-            commandId_ = 25301;
+            commandId_ = NetProtocol.ON_SHRINE_SELECT;
             RefreshDispatchNumText();
         }
 

@@ -47,7 +47,7 @@ namespace Base
 
         void Init()
         {
-            commnadNum_ = 25302;
+            commnadNum_ = NetProtocol.ON_SHRINE_GAIN;
             buildId_=DispatchEidolonManager.GetInstance().GetCurUnitId();
             LoadDisInfo();
             everyExp_ = DispatchEidolonManager.GetInstance().GetShrineEveryUnitsExp();
@@ -189,7 +189,7 @@ namespace Base
         /// </summary>
         void ReDispatch(JsonValue jsonList)
         {
-                SocketNetCommand command = new SocketNetCommand(25301,
+                SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_SHRINE_SELECT,
                                                new SystemDelegate.NetDelegate(SendSuccess));
                 command.AddField("buildingId", buildId_);
                 command.AddField("eidolonIds", jsonList);

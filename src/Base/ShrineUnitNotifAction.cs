@@ -78,7 +78,7 @@ namespace Base
         {
             if (mUnit.GetRewardState() == RewardState.empty) return;
 
-            SocketNetCommand comm = new SocketNetCommand(mUnit, 25302, 
+            SocketNetCommand comm = new SocketNetCommand(mUnit, NetProtocol.ON_SHRINE_GAIN, 
                 GainRewardSuccess);
             comm.AddField("buildingId", mUnit.GetUnitId());
             SocketManager.GetInstance().Send(comm);

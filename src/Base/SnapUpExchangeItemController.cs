@@ -79,7 +79,7 @@ namespace Base
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("exchange_num_not_enought"),true);
                 return;
             }
-            SocketNetCommand cmd = new SocketNetCommand(23022, SuccessExchange, FailExchange);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_OTHER_EXCHANGE, SuccessExchange, FailExchange);
             cmd.AddField("holidayType", 1);
             cmd.AddField("eventId", 10);
             cmd.AddField("id", mData.id);

@@ -268,7 +268,7 @@ namespace Base
             // The on-sale item may have ended while the dialog was open.
             if(mCurGoodId == -1)
                 return;
-            SocketNetCommand cmd = new SocketNetCommand(23021,OnbuySuccess,OnbuyFail);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.SNAP_UP_BUY,OnbuySuccess,OnbuyFail);
             cmd.AddField("holidayType", 1);
             cmd.AddField("eventId", 10);
             cmd.AddField("rushPayId", mCurGoodId);
@@ -279,7 +279,7 @@ namespace Base
 
         void RequestActivityData()
         {
-            SocketNetCommand cmd = new SocketNetCommand(23012, RequestActDataSuccess, RequestActDataFail);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_VENT_DETAILS, RequestActDataSuccess, RequestActDataFail);
             cmd.AddField("holidayType", 1);
             cmd.AddField("eventId", 10);
             SocketManager.GetInstance().Send(cmd);

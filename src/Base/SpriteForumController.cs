@@ -79,7 +79,7 @@ namespace Base
 
         public void GetEidolonEvaluateList()
         {
-            SocketNetCommand getEvaluateCommand = new SocketNetCommand(502, OnGetEvaluateSuccess);
+            SocketNetCommand getEvaluateCommand = new SocketNetCommand(NetProtocol.ON_GET_EIDOLON_EVALUATE_LIST, OnGetEvaluateSuccess);
             getEvaluateCommand.SetHost(PlatformMetaData.Instance.slbHost);
             getEvaluateCommand.SetPort(PlatformMetaData.Instance.slbPort);
             getEvaluateCommand.UseSign();
@@ -194,7 +194,7 @@ namespace Base
 
         public void OnAddEidolonEvaluation()
         {
-            SocketNetCommand addEvaluationCommand = new SocketNetCommand(501, OnAddEvaluateSuccess, OnAddEvaluateFail);
+            SocketNetCommand addEvaluationCommand = new SocketNetCommand(NetProtocol.ON_ADD_EIDOLON_EVALUATE, OnAddEvaluateSuccess, OnAddEvaluateFail);
             addEvaluationCommand.SetHost(PlatformMetaData.Instance.slbHost);
             addEvaluationCommand.SetPort(PlatformMetaData.Instance.slbPort);
             addEvaluationCommand.UseSign();

@@ -149,7 +149,7 @@ namespace Base
                 BattleUI.BattlePanelController.isTrusteeship = true;
 
                 StoryUIManager.GetInstance().SetIsSmallOrBig(1);
-                SocketNetCommand socketNet = new SocketNetCommand(21201, BattleSuccess);
+                SocketNetCommand socketNet = new SocketNetCommand(NetProtocol.ON_START_BATTLE, BattleSuccess);
 
                 StoryUIConfig last = StoryUIManager.GetInstance().GetLastOpenStoryConfig(1);
 

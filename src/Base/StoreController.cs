@@ -285,7 +285,7 @@ namespace Base
         public void OnClickAffirmSellBtn(int type, int num)
         {
             // Command 28300 sells knapsack items; isHeroEquipment 0 marks these as plain items.
-            SocketNetCommand command = new SocketNetCommand(28300, SellItemSucceed, SellItemFail);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.SELL_WAREHOUSE_ORDINARY_ITEM, SellItemSucceed, SellItemFail);
             command.AddField("isHeroEquipment", 0);
             command.AddField("itemId", type);
             command.AddField("itemNum",num);

@@ -103,7 +103,7 @@ namespace Base
                 mAutoRefreshTimer = null;
             }
 
-            SendGetStoreItemInfoCommand(22500);
+            SendGetStoreItemInfoCommand(NetProtocol.ON_GET_STORE_ITEM_INFO);
 
             mBehavior.gameObject.SetActive(true);
         }
@@ -113,7 +113,7 @@ namespace Base
             StoreInfo storeInfo = StoreManager.GetInstance().GetStoreInfo(mStoreData.storeType);
             // Code 22502 (manual refresh) always goes to the server; 22500 uses cached data unless
             // nothing is cached or the cache asks for a refresh.
-            if (netCode == 22502 || storeInfo == null || storeInfo.shouldRefresh)
+            if (netCode == NetProtocol.ON_REFRESH_STORE_ITEM || storeInfo == null || storeInfo.shouldRefresh)
             {
                 SocketNetCommand command = new SocketNetCommand(mBehavior, netCode, GetStoreItemInfo, GetStoreItemInfoFail);
                 command.AddField("shopType", mStoreData.storeServerId);
@@ -161,7 +161,7 @@ namespace Base
             }
             else
             {
-                SendGetStoreItemInfoCommand(22502);
+                SendGetStoreItemInfoCommand(NetProtocol.ON_REFRESH_STORE_ITEM);
             }
         }
 
@@ -294,7 +294,7 @@ namespace Base
         {
             mAutoRefreshTimer.StopTimer();
             mAutoRefreshTimer = null;            
-            SendGetStoreItemInfoCommand(22500);
+            SendGetStoreItemInfoCommand(NetProtocol.ON_GET_STORE_ITEM_INFO);
         }
 
         void SetBtnState()

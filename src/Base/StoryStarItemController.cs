@@ -155,7 +155,7 @@ namespace Base
             {
                 parentC_.SwitchButtonOpen(false);
             }
-            SocketNetCommand cmd = new SocketNetCommand(21206, GetStarBoxSuccess);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_GET_STORY_STAR_AWARD, GetStarBoxSuccess);
             cmd.AddField("chapterId", mChatperId);
             cmd.AddField("storyType", mType);
             cmd.AddField("starNum", mStarNum);

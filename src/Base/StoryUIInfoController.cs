@@ -628,7 +628,7 @@ namespace Base
 
             if(mIsSmallOrNormal == 1)
             {
-                SocketNetCommand netCommand = new SocketNetCommand(21204,QuickBattleSuccess);
+                SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_QUICK_BATTLE,QuickBattleSuccess);
 
                 netCommand.AddField("storyId", mConfig.GetStoryId());
                 netCommand.AddField("num", count);
@@ -693,7 +693,7 @@ namespace Base
                 if (mIsSmallOrNormal == 1)
                 {
                     StoryUIManager.GetInstance().SetIsSmallOrBig(mIsSmallOrNormal);
-                    SocketNetCommand netCommand = new SocketNetCommand(21201, BattleSuccess, BattleFail);
+                    SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_START_BATTLE, BattleSuccess, BattleFail);
 
                     netCommand.AddField("storyId", mConfig.GetStoryId());
                     
@@ -892,7 +892,7 @@ namespace Base
         {
             if (mIsSmallOrNormal == 1)
             {
-                SocketNetCommand netCommand = new SocketNetCommand(21205,BuyBattleCountSuccess);
+                SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_BUY_BATTLE_COUNT,BuyBattleCountSuccess);
 
                 netCommand.AddField("storyId", mConfig.GetStoryId());
 

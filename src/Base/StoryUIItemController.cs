@@ -185,7 +185,7 @@ namespace Base
 
 		protected void SendRewardBoxCommand ()
 		{
-			SocketNetCommand cmd = new SocketNetCommand (21207, GetStoryBoxSuccess);
+			SocketNetCommand cmd = new SocketNetCommand (NetProtocol.ON_GET_STORY_AWARD, GetStoryBoxSuccess);
 			cmd.AddField ("storyId", mConfig.GetStoryId ());
 			SocketManager.GetInstance ().Send (cmd);
 		}

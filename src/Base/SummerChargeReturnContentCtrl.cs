@@ -76,7 +76,7 @@ namespace Base
         /// </summary>
         private void RequestEventData()
         {
-            SocketNetCommand command = new SocketNetCommand(23012, HandlerData);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_VENT_DETAILS, HandlerData);
             command.AddField("holidayType", (int) mOActType);
             command.AddField("eventId", aom);
             SocketManager.GetInstance().Send(command);

@@ -73,7 +73,7 @@ namespace Base
 
         private void RequestEventData()
         {
-            SocketNetCommand command = new SocketNetCommand(23012, HandlerData);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_VENT_DETAILS, HandlerData);
             command.AddField("holidayType", (int) mOActType);
             command.AddField("eventId", aom);
             SocketManager.GetInstance().Send(command);
@@ -226,7 +226,7 @@ namespace Base
         protected virtual void SendNormalGetReward(int targetIndex)
         {
             mCatchTargetIndex = targetIndex;
-            SocketNetCommand command = new SocketNetCommand(23013, GetRewardSuccess);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_REWARD, GetRewardSuccess);
             command.AddField("holidayType", (int) mOActType);
             command.AddField("eventId", this.mActData.eventId);
             command.AddField("targetIndex", targetIndex);

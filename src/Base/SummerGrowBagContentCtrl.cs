@@ -92,7 +92,7 @@ namespace Base
 
 		private void RequestEventData()
 		{
-			SocketNetCommand data=new SocketNetCommand(23012, HandlerData);
+			SocketNetCommand data=new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_VENT_DETAILS, HandlerData);
 			data.AddField("holidayType",(int)this.mOActType);
 			data.AddField("eventId",this.aom);
 			SocketManager.GetInstance().Send(data);
@@ -252,7 +252,7 @@ namespace Base
 				WeakTipController.Create(LanguageManager.GetInstance().GetText("grow_bg_has_end"),true);
 				return;
 			}
-			SocketNetCommand data=new SocketNetCommand(23013, BuyCallBack);
+			SocketNetCommand data=new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_REWARD, BuyCallBack);
 			data.AddField("holidayType",(int)mOActType);
 			data.AddField("eventId",aom);
 			data.AddField("isBuy",1);
@@ -264,7 +264,7 @@ namespace Base
 		{
 			// This id is kept so the shared 23013 reply can be matched to the clicked item.
 			mCatchReceivedId=id;
-			SocketNetCommand data=new SocketNetCommand(23013, ReceiveRewardCallBack);
+			SocketNetCommand data=new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_REWARD, ReceiveRewardCallBack);
 			data.AddField("holidayType",(int)mOActType);
 			data.AddField("eventId",aom);
 			// The same command as the purchase, with isBuy 0, claims the reward at targetIndex.

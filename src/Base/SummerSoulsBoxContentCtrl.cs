@@ -27,7 +27,7 @@ namespace Base
 
 		private void Init()
 		{
-			SocketNetCommand data = new SocketNetCommand(23012, HandlerData);
+			SocketNetCommand data = new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_VENT_DETAILS, HandlerData);
 			data.AddField("holidayType", (int)mOActType);
 			data.AddField("eventId", aom);
 			SocketManager.GetInstance().Send(data);

@@ -66,7 +66,7 @@ namespace Base
 		
 		private void RequestEventData()
 		{
-			SocketNetCommand data=new SocketNetCommand(23012, HandlerData);
+			SocketNetCommand data=new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_VENT_DETAILS, HandlerData);
 			data.AddField("holidayType",(int)this.mOActType);
 			data.AddField("eventId",this.aom);
 			SocketManager.GetInstance().Send(data);

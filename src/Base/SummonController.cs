@@ -205,7 +205,7 @@ namespace Base
      {
        EidolonManager.GetInstance().SetIsWaitLotTip(true);
        // Command 21110 is the draw request. Results arrive in OnGetResultFromSever.
-       SocketNetCommand command = new SocketNetCommand(21110, OnGetResultFromSever);
+       SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_SUMMONACTION, OnGetResultFromSever);
        command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
        command.AddField("type", inSummonType);
        command.AddField("isFree",isFree);

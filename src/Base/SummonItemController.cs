@@ -223,7 +223,7 @@ namespace Base
             }
 
             EidolonManager.GetInstance().SetIsWaitLotTip(true);
-            SocketNetCommand summon = new SocketNetCommand(21110, PumpSuccess);
+            SocketNetCommand summon = new SocketNetCommand(NetProtocol.ON_SUMMONACTION, PumpSuccess);
             // isExtend is 1 only when the summon supports extend and extend mode is on; otherwise
             // always 0.
             summon.AddField("isExtend", mIsCanExtend ? (mIsExtendMode ? 1 : 0) : 0);

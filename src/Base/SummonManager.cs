@@ -187,7 +187,7 @@ namespace Base
          
         public void LoadNetNotif()
         {
-            SocketNetCommand cmd = new SocketNetCommand(21109, OnSuccessGetSummonInfo);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_GET_SUMMONINFO, OnSuccessGetSummonInfo);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             cmd.SetBlockType(BlockType.no_mask);
             SocketManager.GetInstance().Send(cmd);

@@ -278,7 +278,7 @@ namespace Base
 
             // The reply fills SummonManager and builds the cards; no failure callback is passed
             // here, so OnFailGetSummonInfo is never reached from this request.
-            SocketNetCommand command = new SocketNetCommand(21109, OnSuccessGetSummonInfo);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_GET_SUMMONINFO, OnSuccessGetSummonInfo);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             SocketManager.GetInstance().Send(command);
         }

@@ -477,7 +477,7 @@ namespace Base
 			}
 			// 22604 is the request code for claiming an activity chest, and the chest id is sent
 			// with it.
-			SocketNetCommand command = new SocketNetCommand(22604, new SystemDelegate.NetDelegate(this.GetBoxSuccess));
+			SocketNetCommand command = new SocketNetCommand(NetProtocol.GET_EVERYBOX_REWARD, new SystemDelegate.NetDelegate(this.GetBoxSuccess));
 			command.AddField("id", mBoxId);
 			SocketManager.GetInstance().Send(command);
 		}

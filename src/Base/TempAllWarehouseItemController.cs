@@ -122,7 +122,7 @@ namespace Base
 		/// </summary>
 		public void OnClickSellBtn()
 		{
-			SocketNetCommand socketNetCommand = new SocketNetCommand(28301, SellTempItemSucceed);
+			SocketNetCommand socketNetCommand = new SocketNetCommand(NetProtocol.SELL_TEMP_ITEM, SellTempItemSucceed);
 			socketNetCommand.AddField("isHeroEquipment",isHeroEquipment_);
 			if(isHeroEquipment_ == 1)
 			{
@@ -182,7 +182,7 @@ namespace Base
 		
 		public void SingleTempToNormal()
 		{
-			SocketNetCommand socketNetCommand = new SocketNetCommand(28302, SingleTempToNormalSucceed);
+			SocketNetCommand socketNetCommand = new SocketNetCommand(NetProtocol.SINGLE_TEMP_TO_NORMAL, SingleTempToNormalSucceed);
 			socketNetCommand.AddField("isHeroEquipment",isHeroEquipment_);
 			if(isHeroEquipment_ == 1)
 			{

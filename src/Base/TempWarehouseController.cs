@@ -140,7 +140,7 @@ namespace Base
 		
 		public void OnAllTempSell(GameObject go)
 		{
-			SocketNetCommand socketNetCommand = new SocketNetCommand(28304, AllTempSellSucceed);
+			SocketNetCommand socketNetCommand = new SocketNetCommand(NetProtocol.ALL_TEMP_ITEM_SELL, AllTempSellSucceed);
 			SocketManager.GetInstance().Send(socketNetCommand);
 		}
 		
@@ -180,7 +180,7 @@ namespace Base
 		
 		public void AllTempPut()
 		{
-			SocketNetCommand socketNetCommand = new SocketNetCommand(28303, AllTempPutSucceed);
+			SocketNetCommand socketNetCommand = new SocketNetCommand(NetProtocol.ALL_TEMP_TO_NORMAL, AllTempPutSucceed);
 			SocketManager.GetInstance().Send(socketNetCommand);
 		}
 		

@@ -145,7 +145,7 @@ namespace Base
 		{
 			// Request 23015 answers with the player data, the ranks and the chest data, which are
 			// all handled by RefreshInfo.
-			SocketNetCommand command = new SocketNetCommand (mBehavior, 23015, RefreshInfo);
+			SocketNetCommand command = new SocketNetCommand (mBehavior, NetProtocol.TIME_LIMIT_ON_INIT_PANEL_INFO, RefreshInfo);
 			SocketManager.GetInstance ().Send (command);
 		}
 
@@ -391,7 +391,7 @@ namespace Base
 			if (isCanClick)
 			{
 				isCanClick = false;
-				SocketNetCommand command = new SocketNetCommand (23020, delegate(JsonValue json){
+				SocketNetCommand command = new SocketNetCommand (NetProtocol.TIME_LIMIT_ON_GET_BOX, delegate(JsonValue json){
                     // The claimed score is recorded locally before the redraw, so RefreshBox shows
                     // this chest as claimed without another info request.
                     TimeLimitWarriorManager.GetInstance().receivedBoxScore.Add(boxScore);
@@ -584,7 +584,7 @@ namespace Base
 			if (TimeLimitWarriorManager.GetInstance ().IsActiveOpen ())
 			{
 				index = 0;
-				SocketNetCommand command = new SocketNetCommand (mBehavior, 23014, RefreshRewardInfo, RefreshRewardFail);
+				SocketNetCommand command = new SocketNetCommand (mBehavior, NetProtocol.TIME_LIMIT_ON_BUY_OPRATION, RefreshRewardInfo, RefreshRewardFail);
 				command.AddField ("num", 1);
 				command.AddField ("isFree", 1);
 				SocketManager.GetInstance().Send (command);
@@ -602,7 +602,7 @@ namespace Base
 			if (KnapsackManager.GetInstance().IsDiamondEnough(GlobalConfig.GetInstance().newEidolonEvent1CostInfo))
 				{
 					index = 1;
-					SocketNetCommand command = new SocketNetCommand(mBehavior, 23014, RefreshRewardInfo, RefreshRewardFail);
+					SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.TIME_LIMIT_ON_BUY_OPRATION, RefreshRewardInfo, RefreshRewardFail);
 					command.AddField("num", 1);
 					command.AddField("isFree", 0);
 					SocketManager.GetInstance().Send (command);
@@ -625,7 +625,7 @@ namespace Base
 			if (KnapsackManager.GetInstance().IsDiamondEnough(GlobalConfig.GetInstance().newEidolonEvent10CostInfo))
 				{
 					index = 2;
-					SocketNetCommand command = new SocketNetCommand(mBehavior, 23014, RefreshRewardInfo, RefreshRewardFail);
+					SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.TIME_LIMIT_ON_BUY_OPRATION, RefreshRewardInfo, RefreshRewardFail);
 					command.AddField("num", 10);
 					command.AddField("isFree", 0);
 					SocketManager.GetInstance().Send (command);
@@ -779,7 +779,7 @@ namespace Base
 					return;
 				}
 
-				SocketNetCommand command = new SocketNetCommand (mBehavior, 23014, RefreshRewardInfo, RefreshRewardFail);
+				SocketNetCommand command = new SocketNetCommand (mBehavior, NetProtocol.TIME_LIMIT_ON_BUY_OPRATION, RefreshRewardInfo, RefreshRewardFail);
 				command.AddField ("num", summonTime);
 				command.AddField ("isFree", freeTime);
 				SocketManager.GetInstance().Send (command);

@@ -160,7 +160,7 @@ namespace Base
 		private void CallJoinTeam()
 		{
 			NightmareManager.GetInstance().isTeamBattle = false;
-			SocketNetCommand command = new SocketNetCommand(29712, JoinOver, JoinFail);
+			SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_NIGHTMARE_JOIN_FLOOR, JoinOver, JoinFail);
 			command.AddField("teamId", teamId_);
 			command.AddField("storyId", storyId_);
 			SocketManager.GetInstance().Send(command);

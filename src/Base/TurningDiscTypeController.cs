@@ -253,7 +253,7 @@ namespace Base
             EidolonManager.GetInstance().SetIsWaitLotTip(true);
             mLockCollider.SetActive(true);
             mBeginBtn.GetComponent<Animation>().Play();
-            SocketNetCommand sendData = new SocketNetCommand(23013, DrawSuccesss,Faill);
+            SocketNetCommand sendData = new SocketNetCommand(NetProtocol.OTHER_ACTIVITY_GET_REWARD, DrawSuccesss,Faill);
             sendData.AddField("holidayType", 1);
             sendData.AddField("eventId", 3);
             SocketManager.GetInstance().Send(sendData);

@@ -457,7 +457,7 @@ namespace Base
             }
             // Command 21807 buys the gift for the selected level. On success the level is added to
             // the bought list and the button goes gray.
-            SocketNetCommand net = new SocketNetCommand(21807, BuySucceed, BuyFaile);
+            SocketNetCommand net = new SocketNetCommand(NetProtocol.ON_BUY_VIP_GIFT, BuySucceed, BuyFaile);
             net.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             net.AddField("buyVipLevel", mSelectedLevel);
             SocketManager.GetInstance().Send(net);

@@ -94,7 +94,7 @@ namespace Base
 
         public void OnShowEmbattle(GameObject go)//阵容界面
         {
-            SocketNetCommand command = new SocketNetCommand(20011, OnGetInfoSuccess);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_GET_TARGET_EMBATTLEINFO_REQUEST, OnGetInfoSuccess);
             command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             command.AddField("targetGpId", VisitManager.GetInstance().GetTarGetGpId());
             command.AddField("teamKey", "arenaDefendTeam");

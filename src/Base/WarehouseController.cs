@@ -1731,7 +1731,7 @@ namespace Base
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("honorId_inexistence"));
                 return;
             }
-            SocketNetCommand cmd = new SocketNetCommand(29902, (JsonValue json) =>
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.UNLOCK_HONOR_USE_ITEM, (JsonValue json) =>
             {
                 RewardManager.GetInstance().ProcessCurrency(json);
                 JsonValue serOpenHonorIds = json.Get("honors");
@@ -1778,7 +1778,7 @@ namespace Base
         private void OnUsegiftItem(int itemType, int selectIndex, int num)
         {
             // Request 20027 uses Success for both replies; Success reads "sc" to tell them apart.
-            SocketNetCommand cmd = new SocketNetCommand(20027, Success, Success);
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_GIFT_BOX_ITEM, Success, Success);
             cmd.AddField("itemType", itemType);
             cmd.AddField("num", num);
 

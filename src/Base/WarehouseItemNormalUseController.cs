@@ -220,7 +220,7 @@ namespace Base
         {
             // Request 20016 sends the item type and chosen count; the dialog stays open until the
             // reply arrives.
-            SocketNetCommand cmd = new SocketNetCommand(20016,
+            SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_USE_PPPOTION,
                 UseItemSucceed, UseItemFail);
             cmd.AddField("materialType", mType);
             cmd.AddField("num", mBuyKnapsackItemNum);

@@ -179,7 +179,7 @@ namespace Base
         private void SendGuideTaskFinish(GuideTaskData guideTask)
         {
             // Command 20010 with the guide id; the reply is ignored and no input mask is shown.
-            SocketNetCommand tempCmd = new SocketNetCommand(GuideManager.Instance, 20010, delegate(JsonValue json) { });
+            SocketNetCommand tempCmd = new SocketNetCommand(GuideManager.Instance, NetProtocol.GUIDE_END, delegate(JsonValue json) { });
             tempCmd.SetBlockType(BlockType.no_mask);
             tempCmd.AddField("guideId", guideTask.id);
             SocketManager.GetInstance().Send(tempCmd);

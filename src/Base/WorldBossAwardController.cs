@@ -113,7 +113,7 @@ namespace Base
 
 		private void OnOneKeyGet(GameObject go)
 		{
-			var netCommand = new SocketNetCommand(28907, GetSuccess);
+			var netCommand = new SocketNetCommand(NetProtocol.ON_ONE_KEY_RECEIVE_REWARD, GetSuccess);
 			// Claims everything on the current tab; 2 means personal damage and 1 means server
 			// kills.
 			netCommand.AddField("type",rankType==RewardType.Preson_Hurt?2:1);
@@ -283,7 +283,7 @@ namespace Base
 
 		public void SendGetRankList()
 		{
-			SocketNetCommand netCommand = new SocketNetCommand(mBehavior, 28905, SetRankList);
+			SocketNetCommand netCommand = new SocketNetCommand(mBehavior, NetProtocol.ON_WORLD_BOSS_PVE_RANKLIST, SetRankList);
 			netCommand.AddField("gpId",PlayerInfo.GetInstance().GetGpId());
 			netCommand.AddField("index",mEInfo.GetId());
 			SocketManager.GetInstance().Send(netCommand);

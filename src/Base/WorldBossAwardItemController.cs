@@ -113,7 +113,7 @@ namespace Base
             temp_SendIng = true;
             // The id and reward type sent identify the tier to the server; GetReward or GetFail
             // runs when the reply arrives.
-            SocketNetCommand sendCommand = new SocketNetCommand(mBehavior, 28906, GetReward, GetFail);
+            SocketNetCommand sendCommand = new SocketNetCommand(mBehavior, NetProtocol.ON_WORLD_BOSS_PVE_RECEIVE_REWARD, GetReward, GetFail);
             sendCommand.AddField("id", mId);
             sendCommand.AddField("type", mRewardType);
             SocketManager.GetInstance().Send(sendCommand);

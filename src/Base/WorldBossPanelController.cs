@@ -178,7 +178,7 @@ namespace Base
         public void SendGetRankList()
         {
             // Rank data is requested only once a boss is selected.
-            var cmd = new SocketNetCommand(mBehaviour, 28905, SetRankList);
+            var cmd = new SocketNetCommand(mBehaviour, NetProtocol.ON_WORLD_BOSS_PVE_RANKLIST, SetRankList);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             if (mEInfo_ == null)
             {
@@ -361,7 +361,7 @@ namespace Base
 
         private void OnBuyCountCommand(GameObject go)
         {
-            var cmd = new SocketNetCommand(28903, BuySuccess, BuyFail);
+            var cmd = new SocketNetCommand(NetProtocol.ON_WORLD_BOSS_PVE_BUY_CHALLENGE_COUNT, BuySuccess, BuyFail);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             cmd.AddField("index", mEInfo_.GetId());
             SocketManager.GetInstance().Send(cmd);
@@ -453,7 +453,7 @@ namespace Base
 
         private void OnBuyInspireCountCommand(GameObject go)
         {
-            var cmd = new SocketNetCommand(28904, BuyInspireSuccess, BuyInspireFail);
+            var cmd = new SocketNetCommand(NetProtocol.ON_WORLD_BOSS_PVE_BUY_INSPIRE_COUNT, BuyInspireSuccess, BuyInspireFail);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             SocketManager.GetInstance().Send(cmd);
         }
@@ -508,7 +508,7 @@ namespace Base
                 if (this.isClickChallenge)
                 {
                     this.isClickChallenge = false;
-                    var cmd = new SocketNetCommand(28902, ChallengeSuccess, ChallengeFail);
+                    var cmd = new SocketNetCommand(NetProtocol.ON_WORLD_BOSS_PVE_CHALLENGE_START, ChallengeSuccess, ChallengeFail);
                     cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
                     SocketManager.GetInstance().Send(cmd);
                 }
@@ -619,7 +619,7 @@ namespace Base
 
         public void SendLoadInfoCommand()
         {
-            var cmd = new SocketNetCommand(28901, LoadInfoSuccess);
+            var cmd = new SocketNetCommand(NetProtocol.ON_WORLD_BOSS_PVE_LOADINFO, LoadInfoSuccess);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             if (mEInfo_ == null)
             {
@@ -630,7 +630,7 @@ namespace Base
         }
         public void SendFirst()
         {
-            var cmd = new SocketNetCommand(28901, LoadFirst);
+            var cmd = new SocketNetCommand(NetProtocol.ON_WORLD_BOSS_PVE_LOADINFO, LoadFirst);
             cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
             // The first query asks for index 1 only to learn curBossIndex. The list is built after
             // the reply arrives.

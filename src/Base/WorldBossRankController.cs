@@ -210,7 +210,7 @@ namespace Base
 		{
 			// Request 28905 carries the player id and the boss config id as "index"; the answer is
 			// handled by SetRankList.
-			SocketNetCommand BossRankCmd = new SocketNetCommand (this.mBehavior, 28905, new SystemDelegate.NetDelegate (this.SetRankList));
+			SocketNetCommand BossRankCmd = new SocketNetCommand (this.mBehavior, NetProtocol.ON_WORLD_BOSS_PVE_RANKLIST, new SystemDelegate.NetDelegate (this.SetRankList));
 			BossRankCmd.AddField ("gpId", PlayerInfo.GetInstance ().GetGpId ());
 			BossRankCmd.AddField ("index", this.mEInfo.GetId ());
 			SocketManager.GetInstance ().Send (BossRankCmd);

@@ -321,7 +321,7 @@ namespace Base
                 return ;
             }
 
-            SocketNetCommand command = new SocketNetCommand(22102,
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_SEND_MAIL,
                                             new SystemDelegate.NetDelegate(OnSuccessSendMail),
                                             new SystemDelegate.NetDelegate(OnFailSendMail));
             

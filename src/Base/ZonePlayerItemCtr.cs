@@ -98,7 +98,7 @@ namespace Base{
             }
             else
             {
-                SocketNetCommand getInfoCom = new SocketNetCommand(28106, SuccessOpen, FailOpen);
+                SocketNetCommand getInfoCom = new SocketNetCommand(NetProtocol.SHOW_PLAYER_EVENT_ID, SuccessOpen, FailOpen);
                 getInfoCom.AddField("targetGpId", mPlayer.GetGpid());
                 // Index and page size 0 are sent with the profile request.
                 getInfoCom.AddField("mbIndex", 0);

@@ -126,7 +126,7 @@ namespace Base
 
         private void SendGetCityRemainBadgeNumCommand(string cityId)
         {
-            SocketNetCommand command = new SocketNetCommand(mBehavior, 23345,
+            SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_FIGHT_GET_CITY_BADGE_INFO,
                                                                  SendGetCityRemainBadgeNum,
                                                                  SendGetCityRemainBadgeNumFail);
             command.AddField("cityId", cityId);
@@ -149,7 +149,7 @@ namespace Base
         // request player battle team info
         private void SendGetPlayerTeamInfo(string gpid)
         {
-            SocketNetCommand command = new SocketNetCommand(mBehavior, 20011,
+            SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_GET_TARGET_EMBATTLEINFO_REQUEST,
                                                                     GetPlayerTeamInfo,
                                                                     GetPlayerTeamInfoFail);
             command.AddField("targetGpId", gpid);
@@ -245,7 +245,7 @@ namespace Base
 
         private void AttackCity()
         {
-            SocketNetCommand command = new SocketNetCommand(mBehavior, 23342,
+            SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_FIGHT_BEGIN_FIGHT,
                                                                     OnBeginAttackCity,
                                                                     OnBeginAttackCityFail);
             command.AddField("targetCityId", mCityInfo.cityId);

@@ -95,7 +95,7 @@ namespace Base
         // send
         private void SendGetGuildFightInfo()
         {
-            GuildNetCommand command = new GuildNetCommand(mBehavior, 23338, GetGuildFightInfo,GetGuildFightInfoFail);
+            GuildNetCommand command = new GuildNetCommand(mBehavior, NetProtocol.ON_GUILD_GET_GUILDFIGHT_INFO, GetGuildFightInfo,GetGuildFightInfoFail);
             NetCommand rawCommand = command.GetCommand();
             command.SendCommand();
         }
@@ -268,7 +268,7 @@ namespace Base
 
         private void OnSignUp(GameObject go)
         {
-            SocketNetCommand command = new SocketNetCommand(mBehavior, 23339, SignUp, SignUpFail);
+            SocketNetCommand command = new SocketNetCommand(mBehavior, NetProtocol.ON_GUILD_FIGHT_SIGN, SignUp, SignUpFail);
             SocketManager.GetInstance().Send(command);
         }
 
