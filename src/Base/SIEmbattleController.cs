@@ -541,14 +541,14 @@ namespace Base
 			int childcount = root.GetChildCount();
 			for (int i = 0; i < childcount; ++i)
 			{
-				Transform temp = root.GetChild(i);
-				if (temp.gameObject.name.Equals("own_obj"))
+				Transform child = root.GetChild(i);
+				if (child.gameObject.name.Equals("own_obj"))
 				{
-					tempOwn = temp.gameObject;
+					tempOwn = child.gameObject;
 				}
-				else if (temp.gameObject.name.Equals(SI_3D_EMBATTLE_PATH))
+				else if (child.gameObject.name.Equals(SI_3D_EMBATTLE_PATH))
 				{
-					tempEnemy = temp.gameObject;
+					tempEnemy = child.gameObject;
 				}
 			}
 			mHandler = modelObject.GetComponent<EmbattleHandler>();
@@ -673,12 +673,12 @@ namespace Base
 					mAllIconCtrls[i].SetCallback(OnSelectItem);
 				}
 				SetIconState(mAllIconCtrls[i], true);
-				foreach (int num in mRetEmbattles)
+				foreach (int retCharId in mRetEmbattles)
 				{
-					if (num == charId)
+					if (retCharId == charId)
 					{
 						state = '0';
-						mSelectItemIndexs[num] = i;
+						mSelectItemIndexs[retCharId] = i;
 						SetIconState(mAllIconCtrls[i], false);
 						break;
 					}
@@ -771,11 +771,11 @@ namespace Base
 			ShadowIslandManager.GetInstance().playerHpRemain.Clear();
 			for (int i =0;i < playerHpInfo.GetLength();++i)
 			{
-				JsonValue temp = playerHpInfo.Get(i);
-				int charId = temp.Get("charactorId").GetInt();
+				JsonValue hpInfo = playerHpInfo.Get(i);
+				int charId = hpInfo.Get("charactorId").GetInt();
 				// Integer health divided as floats. For example, hp 300 and maxHp 1200 give 0.25.
 				// A maxHp of 0 gives NaN or Infinity.
-				float hpPercent = temp.Get("hp").GetInt() / (float)temp.Get("maxHp").GetInt();
+				float hpPercent = hpInfo.Get("hp").GetInt() / (float)hpInfo.Get("maxHp").GetInt();
 				ShadowIslandManager.GetInstance().playerHpRemain[charId] = hpPercent;
 			}
 			// Energy is read from the same "playerHpInfo" array, using its mp and maxMp fields.
@@ -783,15 +783,15 @@ namespace Base
 			ShadowIslandManager.GetInstance().playerAngerRemain.Clear();
 			for (int i =0;i < playerAngerInfo.GetLength();++i)
 			{
-				JsonValue temp = playerAngerInfo.Get(i);
-				int charId = temp.Get("charactorId").GetInt();
+				JsonValue angerInfo = playerAngerInfo.Get(i);
+				int charId = angerInfo.Get("charactorId").GetInt();
 				// Only logs when maxMp is 0; the division below still runs and gives NaN or
 				// Infinity.
-				if (temp.Get("maxMp").GetFloat() == 0)
+				if (angerInfo.Get("maxMp").GetFloat() == 0)
 				{
 					Debug.LogError("anger-------------maxMp==0");
 				}
-				float angerPercent = temp.Get("mp").GetFloat() / temp.Get("maxMp").GetFloat();
+				float angerPercent = angerInfo.Get("mp").GetFloat() / angerInfo.Get("maxMp").GetFloat();
 				ShadowIslandManager.GetInstance().playerAngerRemain[charId] = angerPercent;
 			}
 
@@ -910,9 +910,9 @@ namespace Base
 		
 		protected bool HasRoleInEmbattle()
 		{
-			foreach (int num in mRetEmbattles)
+			foreach (int retCharId in mRetEmbattles)
 			{
-				if (num != 0)
+				if (retCharId != 0)
 				{
 					return true;
 				}

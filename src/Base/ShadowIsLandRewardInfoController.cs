@@ -90,7 +90,7 @@ namespace Base
             RewardManager.GetInstance().ProcessCurrency(jsonValue);
             // Opening a chest moves the client to the next stage without a server sync.
             ShadowIslandManager.GetInstance().IncCheckPoint();
-            int num = 0;
+            int rewardCount = 0;
             for (int i = 0; i < itemJV.GetLength(); i++)
             {
                 JsonValue jv = itemJV.Get(i);
@@ -105,19 +105,19 @@ namespace Base
                     mDiamonAddLabel.text = "+" + jv.Get("num").GetInt();
                     continue;
                 }
-                num++;
+                rewardCount++;
                 ShowReward(type,jv.Get("num").GetInt());
             }
             // Pads the panel with empty slots up to 5. For example, 2 rewards give 3 empty slots.
             // Empty slots have item id 0 and ignore clicks.
-            for (int i = num; i < rewardItemPreShowNum; i++)
+            for (int i = rewardCount; i < rewardItemPreShowNum; i++)
             {
                 ShowReward(0,0);
             }
             mGrid.Reposition();
             // The scroll position is reset only when there are more than 5 items to scroll
             // through.
-            if (num > rewardItemPreShowNum)
+            if (rewardCount > rewardItemPreShowNum)
             {
                 mScrollView.ResetPosition();
             }

@@ -174,10 +174,10 @@ namespace Base
                 }
                 else
                 {
-                    int temp = KnapsackManager.GetInstance().GetItemNum(v.GetItemType()) / v.GetOffset();
-                    if (iMax > temp)
+                    int affordNum = KnapsackManager.GetInstance().GetItemNum(v.GetItemType()) / v.GetOffset();
+                    if (iMax > affordNum)
                     {
-                        iMax = temp;
+                        iMax = affordNum;
                     }
                 }
                 i++;

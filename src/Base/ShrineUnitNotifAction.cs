@@ -108,10 +108,10 @@ namespace Base
             RewardInfo info2 = new RewardInfo(jsonData);
             RewardManager.GetInstance().ProcessCurrency(info2, true, false);
 
-            JsonValue temp = new JsonValue();
-            temp.Add("shrineInfos", jsonData.Get("shrineInfos"));
+            JsonValue extraInfo = new JsonValue();
+            extraInfo.Add("shrineInfos", jsonData.Get("shrineInfos"));
             OnUnitStateChange((int)RewardState.empty);
-            mUnit.SetUnitExtraInfo(temp);
+            mUnit.SetUnitExtraInfo(extraInfo);
         }
 
         private void TipRewardAndRefreshEidolonData()

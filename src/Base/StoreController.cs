@@ -636,7 +636,7 @@ namespace Base
             // Indexes 5, 6 and 7 are checked by hand instead of through GetStoreDataFromType,
             // which has no case for them: 5 and 7 by navigation config ids, and 6 always counts as
             // open.
-            int num = 0;
+            int openCount = 0;
             int max = (int)StoreType.MaxCount;
             for (int i = 0; i < max; ++i)
             {
@@ -644,25 +644,25 @@ namespace Base
                 {
                     NavigationStepData data = NavigationDataManager.instance.GetNavPathConfig(10093);
                     if (GuideCondition.IsFulfil(data.conditionConfig))
-                    { num++; }
+                    { openCount++; }
                 }
                 else if (i == 6)
                 {
-                    ++num;
+                    ++openCount;
                 }
                 else if (i == 7)
                 {
                     //处理传奇黑市一个特殊case，服务器那边限制需要一个号啥也不做 才能开启，所以这里只能写死了;
                     NavigationStepData data = NavigationDataManager.instance.GetNavPathConfig(10053);
                     if (GuideCondition.IsFulfil(data.conditionConfig))
-                    { num++; }
+                    { openCount++; }
                 }
                 else if (GetStoreDataFromType((StoreType)(i)).isShopOpened)
                 {
-                    ++num;
+                    ++openCount;
                 }
             }
-            return num;
+            return openCount;
         }
         #region Listeners
 

@@ -452,15 +452,15 @@ namespace Base
 
         private void LoadHsStoreConfig()
         {
-            JsonValue temp = BJUtility.LoadJsonConfig(HS_STORE_SHOP_CONFIG).Get("root");
+            JsonValue configRoot = BJUtility.LoadJsonConfig(HS_STORE_SHOP_CONFIG).Get("root");
 
-            for (int i = 0; i < temp.GetLength(); i++)
+            for (int i = 0; i < configRoot.GetLength(); i++)
             {
-                HSshopType st = (HSshopType)temp.Get(i).Get("shopType").GetInt();
-                int index = temp.Get(i).Get("itemIndex").GetInt();
+                HSshopType st = (HSshopType)configRoot.Get(i).Get("shopType").GetInt();
+                int index = configRoot.Get(i).Get("itemIndex").GetInt();
                 if (!mHSstoreConfig.ContainsKey(st))
                     mHSstoreConfig[st] = new Dictionary<int, HSstoreItemInfo>();
-                mHSstoreConfig[st][index] = new HSstoreItemInfo(temp.Get(i)); 
+                mHSstoreConfig[st][index] = new HSstoreItemInfo(configRoot.Get(i)); 
             }
         }
 

@@ -140,10 +140,10 @@ namespace Base
                 return;
             }
             
-            int num = mStoreData.GetRefreshNeedCurrencyNumByCount(storeInfo.refreshedCount);
+            int refreshCost = mStoreData.GetRefreshNeedCurrencyNumByCount(storeInfo.refreshedCount);
             string res = LanguageManager.GetInstance().GetText("p_r_cen_refresh_store_label");
             res = string.Format(res, (maxNum - storeInfo.refreshedCount), maxNum);          
-            CostDialogController.Create(res, num, OnRefreshStoreItem, mStoreData.refreshNeedCurrencyType((int)(mStoreData.storeType))).SetAutoClose(true);
+            CostDialogController.Create(res, refreshCost, OnRefreshStoreItem, mStoreData.refreshNeedCurrencyType((int)(mStoreData.storeType))).SetAutoClose(true);
         }
 
         /// <summary>
@@ -153,9 +153,9 @@ namespace Base
         public void OnRefreshStoreItem(GameObject go)
         {
             StoreInfo storeInfo = StoreManager.GetInstance().GetStoreInfo(mStoreData.storeType);
-            int num = mStoreData.GetRefreshNeedCurrencyNumByCount(storeInfo.refreshedCount);
+            int refreshCost = mStoreData.GetRefreshNeedCurrencyNumByCount(storeInfo.refreshedCount);
             int curNum = Currency.GetCurCurrencyNumFromType(mStoreData.refreshNeedCurrencyType((int)mStoreData.storeType));
-            if (curNum < num)
+            if (curNum < refreshCost)
             {
                 Currency.CreateNoEnoughCurrencyTip(mStoreData.refreshNeedCurrencyType((int)mStoreData.storeType));
             }

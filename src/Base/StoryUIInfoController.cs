@@ -417,12 +417,12 @@ namespace Base
             {
                 return;
             }
-            int num = 0;
+            int shownCount = 0;
             foreach (KnapsackItem itemInfo in preDropItem)
             {
-                // This guard can never fire inside the foreach, because num counts the items being
+                // This guard can never fire inside the foreach, because shownCount counts the items being
                 // iterated.
-                if (num >= preDropItem.Count)
+                if (shownCount >= preDropItem.Count)
                 {
                     break;
                 }
@@ -436,7 +436,7 @@ namespace Base
                 itemObj.SetActive(true);
                 KnapsackItemController itemctrl = BaseBehavior.GetControllerObj<KnapsackItemController>(itemObj);
                 itemctrl.Refresh(itemInfo, false, false);
-                num++;
+                shownCount++;
             }
             mRewardContainer.repositionNow = true;
         }
@@ -761,7 +761,7 @@ namespace Base
         //检查是否解锁
         public bool CheckCanBattle(int battleCount = 1, bool isSweeping = false)
         {
-            bool flag = false;
+            bool canBattle = false;
             // The index stays 2 if stamina is short, but that path uses the stamina tip instead of
             // mTips.
             int storyIndex = 2;
@@ -774,14 +774,14 @@ namespace Base
                 mNeedCount = mConfig.GetCostPp() * battleCount; //消耗
             }
 
-            flag = KnapsackManager.GetInstance().IsPpEnough(mNeedCount);    //体力足够
-            if (flag)
+            canBattle = KnapsackManager.GetInstance().IsPpEnough(mNeedCount);    //体力足够
+            if (canBattle)
             {
                 // Unlimited stages skip the count check. Otherwise, at least battleCount attempts
                 // must remain, and battleCount must be positive.
-                flag = mNoLimite ? true : (battleCount > 0 && (mAvailableCount >= battleCount));
+                canBattle = mNoLimite ? true : (battleCount > 0 && (mAvailableCount >= battleCount));
                 storyIndex = 0;
-                if (!flag)
+                if (!canBattle)
                 {
                     BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageManager.GetInstance().GetText(mTips[storyIndex])), true);
                     if (mSweepingCtrl != null)
@@ -790,10 +790,10 @@ namespace Base
                     }
                 }
 
-                return flag;
+                return canBattle;
             }
 
-            if (!flag && mSweepingCtrl != null)
+            if (!canBattle && mSweepingCtrl != null)
             {
                 mSweepingCtrl.SetAutoClose();
             }
@@ -801,7 +801,7 @@ namespace Base
             // Stamina is item 1004, the same item shown in the consume label.
             BasicWidgetFactory.GetInstance().CreateWeakTip(GlobalConfig.GetKnapsackNotEnoughTip(1004, true), true);
 
-            return flag;
+            return canBattle;
 
         }
 
@@ -871,10 +871,10 @@ namespace Base
                 }
 
                 // The price depends on how many purchases have already been made.
-                int num = StoryUIManager.GetInstance().GetBuyCountCostNum(mStoryInfo.GetBuyCount());
+                int cost = StoryUIManager.GetInstance().GetBuyCountCostNum(mStoryInfo.GetBuyCount());
 
                 //钻石
-                if (!KnapsackManager.GetInstance().IsDiamondEnough(num))
+                if (!KnapsackManager.GetInstance().IsDiamondEnough(cost))
                 {
                     BasicWidgetFactory.GetInstance().CreateWeakTip(GlobalConfig.GetKnapsackNotEnoughTip(1002, true), true);
 
@@ -883,7 +883,7 @@ namespace Base
 
                 // Item 1002 is diamonds, which is also the currency used in the shortage tip
                 // above.
-                CostDialogController controller = CostDialogController.Create(LanguageManager.GetInstance().GetText("buy_battle_count_tip"), num, SendBuyBattleCount, 1002);
+                CostDialogController controller = CostDialogController.Create(LanguageManager.GetInstance().GetText("buy_battle_count_tip"), cost, SendBuyBattleCount, 1002);
                 controller.SetAutoClose(true);
             }
         }

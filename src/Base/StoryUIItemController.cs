@@ -282,18 +282,18 @@ namespace Base
 			}
 			// For type 2 stories the chapter unlock result replaces the hero level check, so the
 			// level limit is ignored there.
-			bool flag = mLimitHeroLevel <= HeroManager.GetInstance ().GetLevel ();
+			bool canClick = mLimitHeroLevel <= HeroManager.GetInstance ().GetLevel ();
 			int tipIndex = 0;
 			if (mConfig.GetStoryType() == 2) {
-				flag = StoryUIManager.GetInstance ().HasUnlockChapter (mConfig.GetChapterId (), 1, true);
+				canClick = StoryUIManager.GetInstance ().HasUnlockChapter (mConfig.GetChapterId (), 1, true);
 				// Tip index 0 shows the level message and 1 the chapter message, matching the
 				// order in mTipKey.
-				tipIndex = flag ? tipIndex : 1;
+				tipIndex = canClick ? tipIndex : 1;
 			}
-			if (!flag) {
+			if (!canClick) {
 				ShowTip (tipIndex);
 			}
-			return flag;
+			return canClick;
 		}
 
 		protected void ShowTip (int index)
@@ -313,13 +313,13 @@ namespace Base
 			// Returns the story that must be cleared first: the last type 1 story of this chapter,
 			// then the last type 2 story of the previous chapter, or an empty string when both are
 			// unlocked.
-			bool flag = StoryUIManager.GetInstance ().HasUnlockChapter (chapterId, 1, true);
-			if (!flag) {
+			bool isUnlocked = StoryUIManager.GetInstance ().HasUnlockChapter (chapterId, 1, true);
+			if (!isUnlocked) {
 				return StoryUIManager.GetInstance().GetLastStoryName(chapterId, 1);
 			}
 
-			flag = StoryUIManager.GetInstance ().HasUnlockChapter (chapterId - 1, 2, true);
-			if (!flag) {
+			isUnlocked = StoryUIManager.GetInstance ().HasUnlockChapter (chapterId - 1, 2, true);
+			if (!isUnlocked) {
 				return StoryUIManager.GetInstance().GetLastStoryName(chapterId - 1, 2);
 			}
 			return string.Empty;

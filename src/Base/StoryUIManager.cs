@@ -832,9 +832,9 @@ namespace Base
         {
             for (int i = 0; i < rewardJson.GetLength(); i++)
             {
-                int num = rewardJson.Get(i).Get("num").GetInt();
-                if (GetStoryDifficulityStarsCountByManager() >= num
-                    && !GetStoryDifficulityIsFetched(num))
+                int needStars = rewardJson.Get(i).Get("num").GetInt();
+                if (GetStoryDifficulityStarsCountByManager() >= needStars
+                    && !GetStoryDifficulityIsFetched(needStars))
                 {
                     return true;
                 }

@@ -93,15 +93,15 @@ namespace Base
         {
             // The node is clickable when its id is at or beyond the open story id, and only while
             // the open id differs from the unlocked id. Otherwise a tip is shown.
-            bool flag = ((mConfig.GetStoryId() >= StoryUIManager.GetInstance().GetOpenSmallStoryId()) && !(StoryUIManager.GetInstance().GetOpenSmallStoryId() == StoryUIManager.GetInstance().GetUnLockSmallStoryId()));
+            bool canClick = ((mConfig.GetStoryId() >= StoryUIManager.GetInstance().GetOpenSmallStoryId()) && !(StoryUIManager.GetInstance().GetOpenSmallStoryId() == StoryUIManager.GetInstance().GetUnLockSmallStoryId()));
 
-            if (!flag)
+            if (!canClick)
             {
                 ShowTip();
             }
 
            
-            return flag;
+            return canClick;
         }
 
         protected void ShowTip()

@@ -222,22 +222,22 @@ namespace Base {
                     // whenever GetNowLevel returned a nonzero level.
                     propMap = mConfigs[mNowMasterLevel].GetAllPropMap();
                 }
-                HeroSMStepItemController item1 = HeroSMStepItemController.Create(mMasterGird.gameObject, mSMStepPreItem);
-                item1.Refresh(propMap, GetColorLevel(mNowMasterLevel, string.Format(levelStr, mNowMasterLevel)), SMColor.WHITE);
+                HeroSMStepItemController firstRowItem = HeroSMStepItemController.Create(mMasterGird.gameObject, mSMStepPreItem);
+                firstRowItem.Refresh(propMap, GetColorLevel(mNowMasterLevel, string.Format(levelStr, mNowMasterLevel)), SMColor.WHITE);
 
                 // The second row shows the next level in GREEN_2. At max level it repeats the
                 // current level in white instead.
                 if (mNowMasterLevel == mMaxMasterLevel)
                 {
                     propMap = mConfigs[mNowMasterLevel].GetAllPropMap();
-                    HeroSMStepItemController item2 = HeroSMStepItemController.Create(mMasterGird.gameObject, mSMStepPreItem);
-                    item2.Refresh(propMap, GetColorLevel(mNowMasterLevel, string.Format(levelStr, mNowMasterLevel)), SMColor.WHITE);
+                    HeroSMStepItemController secondRowItem = HeroSMStepItemController.Create(mMasterGird.gameObject, mSMStepPreItem);
+                    secondRowItem.Refresh(propMap, GetColorLevel(mNowMasterLevel, string.Format(levelStr, mNowMasterLevel)), SMColor.WHITE);
                 }
                 else
                 {
                     propMap = mConfigs[mNowMasterLevel + 1].GetAllPropMap();
-                    HeroSMStepItemController item2 = HeroSMStepItemController.Create(mMasterGird.gameObject, mSMStepPreItem);
-                    item2.Refresh(propMap, GetColorLevel(mNowMasterLevel + 1, string.Format(levelStr, mNowMasterLevel + 1)), SMColor.GREEN_2);
+                    HeroSMStepItemController secondRowItem = HeroSMStepItemController.Create(mMasterGird.gameObject, mSMStepPreItem);
+                    secondRowItem.Refresh(propMap, GetColorLevel(mNowMasterLevel + 1, string.Format(levelStr, mNowMasterLevel + 1)), SMColor.GREEN_2);
                 }
                 mMasterGird.repositionNow = true;
              }

@@ -251,8 +251,8 @@ namespace Base
             summonReward.AddSummonReward();
             // An empty or null cost list means the draw was free, which starts the free-draw
             // cooldown locally.
-            bool temp = DecCashOrDiamond(summonReward.GetCostItems());
-            if (!temp)
+            bool isPaid = DecCashOrDiamond(summonReward.GetCostItems());
+            if (!isPaid)
             {
                 mSummon.StartFreeCD();
             }

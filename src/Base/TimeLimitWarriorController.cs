@@ -194,12 +194,12 @@ namespace Base
 			ranksLength = ranks.GetLength ();
 			for (int i = 0; i < ranksLength; i++)
 			{
-				JsonValue temp = ranks.Get (i);
+				JsonValue rankJson = ranks.Get (i);
 				GameObject go = NGUITools.AddChild (rightGrid.gameObject, rightPreItem);
 				UILabel rankLabel = go.transform.Find ("Rank").GetComponent<UILabel> ();
 				UILabel nameLabel = go.transform.Find ("Name").GetComponent<UILabel> ();
 				UILabel scoreLabel = go.transform.Find ("Score").GetComponent<UILabel> ();
-				int rank = temp.Get ("rank").GetInt();
+				int rank = rankJson.Get ("rank").GetInt();
 				string text = string.Empty;
 				if (rank == 1)
 				{
@@ -233,8 +233,8 @@ namespace Base
 				}
 				rankLabel.text = text;
 				// The area name comes before the player's name, separated by a space.
-				nameLabel.text = temp.Get ("areaName").GetString () + " " + temp.Get ("name").GetString ();
-				scoreLabel.text = temp.Get ("score").GetString();
+				nameLabel.text = rankJson.Get ("areaName").GetString () + " " + rankJson.Get ("name").GetString ();
+				scoreLabel.text = rankJson.Get ("score").GetString();
 				go.SetActive (true);
 			}
 			rightGrid.repositionNow = true;

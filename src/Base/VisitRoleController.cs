@@ -133,8 +133,8 @@ namespace Base
 
 		private void ShowEidolonStar()
 		{
-			int num = info_.GetStar ();
-			for (int i = 0; i < num; i++) {
+			int starCount = info_.GetStar ();
+			for (int i = 0; i < starCount; i++) {
 				GameObject obj = NGUITools.AddChild (starParent, preStar);
 				obj.SetActive (true);
 			}

@@ -573,8 +573,8 @@ namespace Base
                 {
                     if (mState != WarehouseState.ornament)
                     {
-                        int num = KnapsackManager.GetInstance().GetItemNum(item.GetItemType());
-                        if (num == 0 && !KnapsackManager.GetInstance().IsEquipmentKnapsack(item.GetItemType()))
+                        int itemNum = KnapsackManager.GetInstance().GetItemNum(item.GetItemType());
+                        if (itemNum == 0 && !KnapsackManager.GetInstance().IsEquipmentKnapsack(item.GetItemType()))
                         {
                             mTempItem.Add(item);
                         }
@@ -601,50 +601,50 @@ namespace Base
             // and change only its count.
             if (!mTempMultiEndless.isInited)
             {
-                int num = mWarehouseData.Count;
+                int cellCount = mWarehouseData.Count;
                 if (mState == WarehouseState.equipment)
                 {
-                    num += equipmentData_.Count;
+                    cellCount += equipmentData_.Count;
                 }
 
                 if (mState == WarehouseState.ornament)
                 {
-                    num += mMedalData_.Count;
+                    cellCount += mMedalData_.Count;
                 }
                 // Rows hold 5 cells. At least 20 cells (4 rows) are always shown; above that the
                 // count is rounded up to a full row. Examples: 12 gives 20, 20 stays 20, 23 gives
                 // 25.
-                if (num / 5 < 4)
+                if (cellCount / 5 < 4)
                 {
-                    num = 20;
+                    cellCount = 20;
                 }
-                else if (num % 5 != 0)
+                else if (cellCount % 5 != 0)
                 {
-                    num += (5 - (num % 5));
+                    cellCount += (5 - (cellCount % 5));
                 }
-                mTempMultiEndless.Init(OnInitItem, num, mPreItem);
+                mTempMultiEndless.Init(OnInitItem, cellCount, mPreItem);
             }
             else
             {
-                int num = mWarehouseData.Count;
+                int cellCount = mWarehouseData.Count;
                 if (mState == WarehouseState.equipment)
                 {
-                    num += equipmentData_.Count;
+                    cellCount += equipmentData_.Count;
                 }
 
                 if (mState == WarehouseState.ornament)
                 {
-                    num += mMedalData_.Count;
+                    cellCount += mMedalData_.Count;
                 }
-                if (num / 5 < 4)
+                if (cellCount / 5 < 4)
                 {
-                    num = 20;
+                    cellCount = 20;
                 }
-                else if (num % 5 != 0)
+                else if (cellCount % 5 != 0)
                 {
-                    num += (5 - (num % 5));
+                    cellCount += (5 - (cellCount % 5));
                 }
-                mTempMultiEndless.RefreshTotalCount(num);
+                mTempMultiEndless.RefreshTotalCount(cellCount);
                 mTempMultiEndless.Refresh(true);
             }
 
@@ -663,8 +663,8 @@ namespace Base
             {
                 return true;
             }
-            int num = item.GetNum();
-            if (num == 0)
+            int itemNum = item.GetNum();
+            if (itemNum == 0)
             {
                 return true;
             }

@@ -78,14 +78,14 @@ namespace Base
             {
                 for (int i = 0; i < datas.Count; ++i)
                 {
-                    GuideTaskData temp = datas[i];
-                    if (!this.mGuideTaskConfigMap.ContainsKey(temp.id))
+                    GuideTaskData taskConfig = datas[i];
+                    if (!this.mGuideTaskConfigMap.ContainsKey(taskConfig.id))
                     {
-                        this.mGuideTaskConfigMap.Add(temp.id, temp);
+                        this.mGuideTaskConfigMap.Add(taskConfig.id, taskConfig);
                     }	
                     else
                     {
-                        BJDebug.LogWarning( "config exception multiple id:"+temp.id );
+                        BJDebug.LogWarning( "config exception multiple id:"+taskConfig.id );
                     }
                 }
             }
@@ -96,11 +96,11 @@ namespace Base
             {
                 for (int i = 0; i < steps.Count; ++i)
                 {
-                    GuideWeakStepData temp = steps[i];
+                    GuideWeakStepData stepConfig = steps[i];
                     // Steps whose task id is not configured are dropped.
-                    if (mGuideTaskConfigMap.ContainsKey(temp.id))
+                    if (mGuideTaskConfigMap.ContainsKey(stepConfig.id))
                     {
-                        mGuideTaskConfigMap[temp.id].Add(temp.step, temp);
+                        mGuideTaskConfigMap[stepConfig.id].Add(stepConfig.step, stepConfig);
                     }
                 }
             }
@@ -366,22 +366,22 @@ namespace Base
         private void DoGuideTaskInMain(GuideTaskData taskData)
         {
             GuideStepData[] stepArray = taskData.GetStepArray();
-            foreach (GuideWeakStepData temp in stepArray)
+            foreach (GuideWeakStepData stepData in stepArray)
             {
-                if (mMainPointMap.ContainsKey(temp))
+                if (mMainPointMap.ContainsKey(stepData))
                 {
                     continue;
                 }
-                WeakGuidePoint point = GetPointForPath(temp.path);
+                WeakGuidePoint point = GetPointForPath(stepData.path);
                 if (point != null)
                 {
                     continue;
                 }
-                GameObject targetObj = FindObjBJUtility.Find(temp.path, false);
+                GameObject targetObj = FindObjBJUtility.Find(stepData.path, false);
                 if (targetObj != null && targetObj.active)
                 {
-                    WeakGuidePoint guidePoint = WeakGuidePoint.Create(targetObj, temp);
-                    mMainPointMap[temp] = guidePoint;
+                    WeakGuidePoint guidePoint = WeakGuidePoint.Create(targetObj, stepData);
+                    mMainPointMap[stepData] = guidePoint;
                     SetGuiding(guidePoint);
                 }
             }

@@ -707,7 +707,7 @@ namespace Base
                         // example, remainHp 620 and totalHp 1000 give 0.620, which becomes 62.0.
                         decimal count = (totalHp == 0) ? 0 : remainHp / decimal.Parse(totalHp.ToString());
                         count = decimal.Round(count,3)*100;
-                        string temp = string.Empty;
+                        string fillText = string.Empty;
 
                         mDi.gameObject.SetActive(true);
 
@@ -724,8 +724,8 @@ namespace Base
                             this.mDi.spriteName = "xuetiao_03";
                             // Slider value is the fill within the current band: (count - 75) / 25.
                             // For example, 87.5 percent gives 0.5 on the top bar.
-                            temp = ((count-75)/25).ToString();
-                            mBlood.GetComponent<UISlider>().value = float.Parse(temp);
+                            fillText = ((count-75)/25).ToString();
+                            mBlood.GetComponent<UISlider>().value = float.Parse(fillText);
                         }
                         else if(count<=75&&count>50)
                         {
@@ -735,8 +735,8 @@ namespace Base
                             this.mDi.spriteName = "xuetiao_02";
                             // For 62.0 percent this gives (62.0 - 50) / 25 = 0.48 on the third
                             // bar.
-                            temp = ((count - 50) / 25).ToString();
-                            mBlood.GetComponent<UISlider>().value = float.Parse(temp);
+                            fillText = ((count - 50) / 25).ToString();
+                            mBlood.GetComponent<UISlider>().value = float.Parse(fillText);
 
                         }
                         else if(count<=50&&count>25)
@@ -745,21 +745,21 @@ namespace Base
                              xt_num.text = string.Format(LanguageManager.GetInstance().GetText("world_mul_num"),2);
                             this.mBloodFore.spriteName = "xuetiao_02";
                             this.mDi.spriteName = "xuetia_01";
-                            temp = ((count - 25) / 25).ToString();
-                            mBlood.GetComponent<UISlider>().value = float.Parse(temp);
+                            fillText = ((count - 25) / 25).ToString();
+                            mBlood.GetComponent<UISlider>().value = float.Parse(fillText);
                         }
                         else if (count > 0) {
                             xt_num.text = string.Empty;
                             this.mBloodFore.spriteName = "xuetia_01";
                             this.mDi.spriteName = "xuetia_0baitiao";
-                            temp = (count / 25).ToString();
-                            mBlood.GetComponent<UISlider>().value = float.Parse(temp);
+                            fillText = (count / 25).ToString();
+                            mBlood.GetComponent<UISlider>().value = float.Parse(fillText);
                             mDi.gameObject.SetActive(false);
                         } else {
                             mBossDead = true;
                             xt_num.text = string.Empty;
-                            temp = 0+string.Empty;
-                            mBlood.GetComponent<UISlider>().value = float.Parse(temp);
+                            fillText = 0+string.Empty;
+                            mBlood.GetComponent<UISlider>().value = float.Parse(fillText);
                             mDi.gameObject.SetActive(false);
                         }
                     }
