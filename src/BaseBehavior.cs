@@ -105,8 +105,7 @@ public class BaseBehavior : MonoBehaviour {
 	public static T GetControllerObj<T>(GameObject go) {
 		LSharpBehavior bh = go.GetComponent<LSharpBehavior>();
 		// Throws when go has no LSharpBehavior or the controller is not a T.
-		T obj = (T) (bh.GetController());
-		return obj;
+		return (T) (bh.GetController());
 	}
 	public object GetController() {
 		// Calling Start here lets callers get the controller before Unity has run Start; repeat

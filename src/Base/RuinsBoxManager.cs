@@ -93,8 +93,7 @@ namespace Base
         {
             // int.Parse throws if the global value is missing or not an integer; the same holds
             // for the two getters below.
-            int number = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("relicStoryBattleCountMax"));
-            return number;
+            return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("relicStoryBattleCountMax"));
         }
 
         /// <summary>
@@ -103,8 +102,7 @@ namespace Base
         /// <returns></returns>
         public int GetRuinsBoxOpenLevel()
         {
-            int level = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("ruinsStoryOpenLevel"));
-            return level;
+            return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("ruinsStoryOpenLevel"));
         }
 
         /// <summary>
@@ -113,8 +111,7 @@ namespace Base
         /// <returns></returns>
         public int GetRuinsBoxSweepCost()
         {
-            int cost = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("relicStorySweepCostMoney"));
-            return cost;
+            return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("relicStorySweepCostMoney"));
         }
     }
 }

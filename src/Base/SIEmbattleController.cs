@@ -188,8 +188,7 @@ namespace Base
 			// Disables every other panel while this screen is open; OnClose turns them back on.
 			UIManager.GetInstance().EnbaleAllPanel(false);
 			GameObject createObj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
-			SIEmbattleController ctrl = BaseBehavior.GetControllerObj<SIEmbattleController>(createObj);
-			return ctrl;
+			return BaseBehavior.GetControllerObj<SIEmbattleController>(createObj);
 		}
 
 		private void ShowORHideDragon(GameObject go)

@@ -46,8 +46,7 @@ namespace Base
         {
             var panelObj = AssetBundleLoad.Instance.CreateGameObject( "PreSellSomeEquipment_Panel" );
             NGUIUtility.SetParent(panelObj, FindObjBJUtility.panelParent.gameObject);
-            SellSomeEquipmentController soomController = BaseBehavior.GetControllerObj<SellSomeEquipmentController>( panelObj );
-            return soomController;
+            return BaseBehavior.GetControllerObj<SellSomeEquipmentController>( panelObj );
         }
 
         /// <summary>

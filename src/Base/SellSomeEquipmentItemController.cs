@@ -39,8 +39,7 @@ namespace Base
         {
             var itemObj = NGUITools.AddChild( parent , preObj );
             itemObj.SetActive( true );
-            SellSomeEquipmentItemController itemController = BaseBehavior.GetControllerObj<SellSomeEquipmentItemController>( itemObj );
-            return itemController;
+            return BaseBehavior.GetControllerObj<SellSomeEquipmentItemController>( itemObj );
         }
 
         /// <summary>

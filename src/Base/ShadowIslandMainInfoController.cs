@@ -176,8 +176,7 @@ namespace Base
         public static ShadowIslandMainInfoController Create()
         {
             GameObject go = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
-            ShadowIslandMainInfoController controller = BaseBehavior.GetControllerObj<ShadowIslandMainInfoController>(go);
-            return controller;
+            return BaseBehavior.GetControllerObj<ShadowIslandMainInfoController>(go);
         }
 
         private void SyncShadowIslandInfo()

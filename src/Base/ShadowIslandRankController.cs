@@ -45,8 +45,7 @@ namespace Base
         public static ShadowIslandRankController Create()
         {
             GameObject go = AssetBundleLoad.Instance.CreateGameObject(PANEL_NAME);
-            ShadowIslandRankController c = BaseBehavior.GetControllerObj<ShadowIslandRankController>(go);
-            return c;
+            return BaseBehavior.GetControllerObj<ShadowIslandRankController>(go);
         }
         /// <summary>
         /// 初始化模型

@@ -52,8 +52,7 @@ namespace Base
         {
             var go = AssetBundleLoad.Instance.LoadObject<GameObject>(goName, ".prefab");
             var goNew = NGUITools.AddChild(parent, go);
-            var ctrl = BaseBehavior.GetControllerObj<ShareController>(goNew);
-            return ctrl;
+            return BaseBehavior.GetControllerObj<ShareController>(goNew);
         }
 
         private void OnGoShare(GameObject go)

@@ -104,8 +104,7 @@ namespace Base
         {
             GameObject go = AssetBundleLoad.Instance.CreateGameObject(SHOP_EQUIP_PATH);
             NGUIUtility.SetParent(go, parent);
-            ShopEquipmentController controller = BaseBehavior.GetControllerObj<ShopEquipmentController>(go);
-            return controller;
+            return BaseBehavior.GetControllerObj<ShopEquipmentController>(go);
         }
 
         public void Hide()
@@ -172,8 +171,7 @@ namespace Base
         {
             GameObject go = NGUITools.AddChild(parent, obj);
             go.SetActive(true);
-            ShopEquipmentCostItem c = BaseBehavior.GetControllerObj<ShopEquipmentCostItem>(go);
-            return c;
+            return BaseBehavior.GetControllerObj<ShopEquipmentCostItem>(go);
         }
 
         public void Refresh(KnapsackItem item)

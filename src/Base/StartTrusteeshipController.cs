@@ -89,8 +89,7 @@ namespace Base
 
 
             GameObject gameObj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
-            StartTrusteeshipController controller = BaseBehavior.GetControllerObj<StartTrusteeshipController>(gameObj);
-            return controller;
+            return BaseBehavior.GetControllerObj<StartTrusteeshipController>(gameObj);
         }
 
         private void Init()

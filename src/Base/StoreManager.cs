@@ -328,8 +328,7 @@ namespace Base
         /// </summary>
         public Dictionary<int, DailyGiftConfig> GetCurDailyMallGfitBagConfigs(int storeType)
         {
-            Dictionary<int, DailyGiftConfig> dailyGiftBagConfigs = mDailyMallGiftBagConfigMaps[storeType];
-            return dailyGiftBagConfigs;                
+            return mDailyMallGiftBagConfigMaps[storeType];
         }
 
         /// <summary>

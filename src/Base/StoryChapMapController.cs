@@ -132,8 +132,7 @@ namespace Base
         {
             AssetBundleLoad instance = AssetBundleLoad.Instance;
             GameObject tmp = instance.CreateGameObject(GUI_PATH);
-            StoryChapMapController controller = BaseBehavior.GetControllerObj<StoryChapMapController>(tmp);
-            return controller;
+            return BaseBehavior.GetControllerObj<StoryChapMapController>(tmp);
         }
 
         protected void Init()

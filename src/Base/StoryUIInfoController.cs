@@ -177,8 +177,7 @@ namespace Base
         public static StoryUIInfoController Crate(GameObject parent = null)
         {
             GameObject uiInfoObj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
-            StoryUIInfoController ctrl = BaseBehavior.GetControllerObj<StoryUIInfoController>(uiInfoObj);
-            return ctrl;
+            return BaseBehavior.GetControllerObj<StoryUIInfoController>(uiInfoObj);
         }
 
         /// <summary>

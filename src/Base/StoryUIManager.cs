@@ -1296,8 +1296,7 @@ namespace Base
         }
         public JsonValue GetSpeedUpRevConvoyRewardTimeMoneyCost()
         {
-            JsonValue _jv = GlobalConfig.GetInstance().GetStoryStartRewardDifficulty();
-            return _jv;
+            return GlobalConfig.GetInstance().GetStoryStartRewardDifficulty();
         }
         #endregion
     }

@@ -27,8 +27,7 @@ namespace Base
         public static SuitIntroduceInfoController Create()
         {
             GameObject go = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
-            SuitIntroduceInfoController script = BaseBehavior.GetControllerObj<SuitIntroduceInfoController>(go);
-            return script;
+            return BaseBehavior.GetControllerObj<SuitIntroduceInfoController>(go);
         }
 
         private void NextFrame(GameObject go)

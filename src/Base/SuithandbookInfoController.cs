@@ -89,8 +89,7 @@ namespace Base
         public static SuithandbookInfoController Create()
         {
             GameObject go = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
-            SuithandbookInfoController script = BaseBehavior.GetControllerObj<SuithandbookInfoController>(go);
-            return script;
+            return BaseBehavior.GetControllerObj<SuithandbookInfoController>(go);
         }
 
         private void NextFrame(GameObject go)

@@ -57,8 +57,7 @@ namespace Base
 		public static TaskUIController Create()
 		{
 			GameObject taskObj = AssetBundleLoad.Instance.CreateGameObject(TASK_PANEL);
-			TaskUIController tui = BaseBehavior.GetControllerObj<TaskUIController>(taskObj);
-			return tui;
+			return BaseBehavior.GetControllerObj<TaskUIController>(taskObj);
 		}
 
 		private void InitModel()

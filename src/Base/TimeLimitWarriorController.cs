@@ -125,8 +125,7 @@ namespace Base
 		{		
 			GameObject itemPanel = AssetBundleLoad.Instance.CreateGameObject (ITEM_NAME);
 
-			TimeLimitWarriorController ctrl = BaseBehavior.GetControllerObj<TimeLimitWarriorController> (itemPanel);
-			return ctrl;
+			return BaseBehavior.GetControllerObj<TimeLimitWarriorController> (itemPanel);
 		}
 
 		/// <summary>

@@ -58,8 +58,7 @@ namespace Base
         public static TrusteeshipController Create()
         {
             GameObject storyUIPanel = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
-            TrusteeshipController blackAndWriteController = BaseBehavior.GetControllerObj<TrusteeshipController>(storyUIPanel);
-            return blackAndWriteController;
+            return BaseBehavior.GetControllerObj<TrusteeshipController>(storyUIPanel);
         }
         
         

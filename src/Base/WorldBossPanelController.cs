@@ -326,8 +326,7 @@ namespace Base
         {
             long currentTime = GameManager.GetInstance().GetCurrentTime() * 1000;
             DateTime time = BJUtility.ConvertToTimeSec(currentTime.ToString());
-            List<BossPVEConfig> sortList = new List<BossPVEConfig>();
-            return sortList;
+            return new List<BossPVEConfig>();
         }
         private void OnExit(GameObject go)
         { 
