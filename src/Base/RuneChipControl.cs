@@ -43,26 +43,26 @@ namespace Base
         /// </summary>
         public static RuneChipControl Create(GameObject parent, GameObject preObj = null)
         {
-            GameObject obj = null;
+            GameObject chipObj = null;
             //直接传入预制件
             if (preObj != null)
             {
-                obj = preObj;
+                chipObj = preObj;
             }
             else
             {
                 // 加载
-                obj = AssetBundleLoad.Instance.CreateGameObject(PATH);
+                chipObj = AssetBundleLoad.Instance.CreateGameObject(PATH);
             }
 
             if (parent != null)
             {
-                NGUIUtility.SetParent(obj, parent);
+                NGUIUtility.SetParent(chipObj, parent);
             }
 
-            BaseBehavior.Create(obj, "Base.RuneChipControl");
+            BaseBehavior.Create(chipObj, "Base.RuneChipControl");
 
-            RuneChipControl ctrlObj = BaseBehavior.GetControllerObj<RuneChipControl>(obj);
+            RuneChipControl ctrlObj = BaseBehavior.GetControllerObj<RuneChipControl>(chipObj);
             ctrlObj.InitStart();
 
             return ctrlObj;

@@ -36,11 +36,11 @@ namespace Base
 
         public static RunesLevelUpTipController Create(HeroInfo newInfo)
         {
-            GameObject obj = AssetBundleLoad.Instance.CreateGameObject(PATH);
+            GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(PATH);
 
-            RunesLevelUpTipController ctrObj = BaseBehavior.GetControllerObj<RunesLevelUpTipController>(obj);
+            RunesLevelUpTipController ctrObj = BaseBehavior.GetControllerObj<RunesLevelUpTipController>(panelObj);
 
-            NGUIUtility.SetParent(obj, UIManager.GetInstance().camera2D.gameObject);
+            NGUIUtility.SetParent(panelObj, UIManager.GetInstance().camera2D.gameObject);
 
             ctrObj.Refresh(newInfo);
             return ctrObj;
@@ -48,11 +48,11 @@ namespace Base
 
         public static RunesLevelUpTipController Create(EidolonInfo newInfo)
         {
-            GameObject obj = AssetBundleLoad.Instance.CreateGameObject(PATH);
+            GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(PATH);
 
-            RunesLevelUpTipController ctrObj = BaseBehavior.GetControllerObj<RunesLevelUpTipController>(obj);
+            RunesLevelUpTipController ctrObj = BaseBehavior.GetControllerObj<RunesLevelUpTipController>(panelObj);
 
-            NGUIUtility.SetParent(obj, UIManager.GetInstance().camera2D.gameObject);
+            NGUIUtility.SetParent(panelObj, UIManager.GetInstance().camera2D.gameObject);
 
             ctrObj.Refresh(newInfo);
             return ctrObj;

@@ -34,9 +34,9 @@ namespace Base
 		
 		public static SevenDayAllRewardPanelController Create(GameObject parent,SystemDelegate.VoidDelegate recDel)
 		{
-			GameObject obj = AssetBundleLoad.Instance.CreateGameObject(PANEL_NAME);
-			NGUIUtility.SetParent(obj,parent);
-			SevenDayAllRewardPanelController controller = BaseBehavior.GetControllerObj<SevenDayAllRewardPanelController>(obj);
+			GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(PANEL_NAME);
+			NGUIUtility.SetParent(panelObj,parent);
+			SevenDayAllRewardPanelController controller = BaseBehavior.GetControllerObj<SevenDayAllRewardPanelController>(panelObj);
 			controller.Init(recDel);
 			return controller ;
 		}

@@ -60,8 +60,8 @@ namespace Base
 
         public static ShopBuyItemPanelController Create(int id)
         {
-            GameObject obj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
-            ShopBuyItemPanelController ctrl = BaseBehavior.GetControllerObj<ShopBuyItemPanelController>(obj);
+            GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
+            ShopBuyItemPanelController ctrl = BaseBehavior.GetControllerObj<ShopBuyItemPanelController>(panelObj);
             ctrl.Init(id);
             return ctrl;
         }
@@ -233,13 +233,13 @@ namespace Base
                     mData.GetCostInfo().GetCostItems().Count];
                 foreach (var v in mData.GetCostInfo().GetCostItems())
                 {
-                    GameObject obj = Object.Instantiate(mCostItem);
-                    NGUIUtility.SetParent(obj,mCostItemGrid);
-                    obj.SetActive(true);
-                    obj.GetComponent<KnapsackIconView>().Refresh(v.GetItemType(), false);
-                    obj.name = v.GetItemType().ToString();
-                    mCostItems[iTemp] = obj;
-                    UILabel lNum = obj.transform.Find("CostLab").GetComponent<UILabel>();
+                    GameObject costItemObj = Object.Instantiate(mCostItem);
+                    NGUIUtility.SetParent(costItemObj,mCostItemGrid);
+                    costItemObj.SetActive(true);
+                    costItemObj.GetComponent<KnapsackIconView>().Refresh(v.GetItemType(), false);
+                    costItemObj.name = v.GetItemType().ToString();
+                    mCostItems[iTemp] = costItemObj;
+                    UILabel lNum = costItemObj.transform.Find("CostLab").GetComponent<UILabel>();
                     // Label reads needed/owned, e.g. buying 3 at offset 5 with 12 owned shows
                     // "15/12".
                     lNum.text = mBuyItemNum * v.GetOffset() + "/" +

@@ -37,17 +37,17 @@ namespace Base
 
 		public static ShowItemsController Create(GameObject parent, List<KnapsackItem> itemDatas, string title = "")
 		{
-			GameObject obj;
+			GameObject panelObj;
 			if(parent == null)
 			{
-				obj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
+				panelObj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
 			}
 			else
 			{
 				GameObject preItem = AssetBundleLoad.Instance.LoadObject<GameObject>(GUI_PATH, ".prefab");
-				obj = NGUITools.AddChild(parent, preItem);
+				panelObj = NGUITools.AddChild(parent, preItem);
 			}
-			ShowItemsController contr = BaseBehavior.GetControllerObj<ShowItemsController>(obj);
+			ShowItemsController contr = BaseBehavior.GetControllerObj<ShowItemsController>(panelObj);
 			contr.Init(itemDatas, title);
 			return contr;
 		}

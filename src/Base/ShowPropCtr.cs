@@ -160,9 +160,9 @@ namespace Base
 
 		public static ShowPropItemNext Create(GameObject target, GameObject parent,string name,string nowV,string nextV)
 		{
-			GameObject obj = NGUITools.AddChild (parent, target);
-			obj.SetActive (true);
-			ShowPropItemNext c = BaseBehavior.GetControllerObj<ShowPropItemNext> (obj);
+			GameObject itemObj = NGUITools.AddChild (parent, target);
+			itemObj.SetActive (true);
+			ShowPropItemNext c = BaseBehavior.GetControllerObj<ShowPropItemNext> (itemObj);
 			c.Init (name, nowV, nextV);
 			return c;
 		}

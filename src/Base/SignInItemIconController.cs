@@ -103,8 +103,8 @@ namespace Base
         {
             // Only the first reward is shown, so an empty reward list throws here.
             item_ = config_.GetRewardInfo()[0];
-            var obj = AssetBundleLoad.Instance.LoadObject<UnityEngine.GameObject>("BaseNoNameKnapsackItem", ".prefab");
-            iconObj_ = KnapsackItemController.Create(obj, itemParent_, item_, false, false);
+            var itemPrefab = AssetBundleLoad.Instance.LoadObject<UnityEngine.GameObject>("BaseNoNameKnapsackItem", ".prefab");
+            iconObj_ = KnapsackItemController.Create(itemPrefab, itemParent_, item_, false, false);
 
             // Resets the highlight and the two today frames before the state-specific changes
             // below switch them on again.

@@ -50,8 +50,8 @@ namespace Base
         /// </summary>
         public static SnapUpExchangeItemController Create(SnapUpPanelController ctr, SnapUpExchangeInfo data, GameObject pre, GameObject parent)
         {
-            GameObject obj = NGUITools.AddChild(parent, pre);
-            SnapUpExchangeItemController crl = BaseBehavior.GetControllerObj<SnapUpExchangeItemController>(obj);
+            GameObject itemObj = NGUITools.AddChild(parent, pre);
+            SnapUpExchangeItemController crl = BaseBehavior.GetControllerObj<SnapUpExchangeItemController>(itemObj);
             crl.mParentCtr = ctr;
             crl.Init(data);
             return crl;

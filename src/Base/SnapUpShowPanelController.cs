@@ -29,8 +29,8 @@ namespace Base
 
         public static SnapUpShowPanelController Create(Dictionary<int, SnapUpGoodConfig> goodConfigs)
         {
-            GameObject obj = AssetBundleLoad.Instance.CreateGameObject(DEFAULT_PREFAB_NAME);
-            SnapUpShowPanelController ctr = BaseBehavior.GetControllerObj<SnapUpShowPanelController>(obj);
+            GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(DEFAULT_PREFAB_NAME);
+            SnapUpShowPanelController ctr = BaseBehavior.GetControllerObj<SnapUpShowPanelController>(panelObj);
             ctr.Init(goodConfigs);
             return ctr;
         }
@@ -50,12 +50,12 @@ namespace Base
             // here, not the soonest by time.
             foreach(KeyValuePair<int, SnapUpGoodConfig> data in mGoodConfigs)
             {
-                GameObject obj = NGUITools.AddChild(mGrid, mPregoodItem);
-                UILabel itemName = obj.transform.Find("goodItenName").GetComponent<UILabel>();
-                UILabel itemNum = obj.transform.Find("goodItenNum").GetComponent<UILabel>();
-                UILabel startTime = obj.transform.Find("goodItenStartTime").GetComponent<UILabel>();
-                GameObject grid = obj.transform.Find("grid_obj").gameObject;
-                GameObject nextTip = obj.transform.Find("NextGoodSprite").gameObject;
+                GameObject goodItemObj = NGUITools.AddChild(mGrid, mPregoodItem);
+                UILabel itemName = goodItemObj.transform.Find("goodItenName").GetComponent<UILabel>();
+                UILabel itemNum = goodItemObj.transform.Find("goodItenNum").GetComponent<UILabel>();
+                UILabel startTime = goodItemObj.transform.Find("goodItenStartTime").GetComponent<UILabel>();
+                GameObject grid = goodItemObj.transform.Find("grid_obj").gameObject;
+                GameObject nextTip = goodItemObj.transform.Find("NextGoodSprite").gameObject;
                 itemName.text = KnapsackManager.GetInstance().GetItemName(data.Value.goodItem.GetItemType());
                 itemNum.text = "x" + data.Value.goodNum;
                 KnapsackItemController.Create(mPreItem, grid, data.Value.goodItem, true, false);

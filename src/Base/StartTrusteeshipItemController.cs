@@ -56,8 +56,8 @@ namespace Base
         /// </summary>
         public static StartTrusteeshipItemController Create(GameObject preObj, GameObject parent,PPType type)
         {
-            GameObject tmp = NGUITools.AddChild(parent, preObj);
-            StartTrusteeshipItemController controller = BaseBehavior.GetControllerObj<StartTrusteeshipItemController>(tmp);
+            GameObject itemObj = NGUITools.AddChild(parent, preObj);
+            StartTrusteeshipItemController controller = BaseBehavior.GetControllerObj<StartTrusteeshipItemController>(itemObj);
             controller.Init(type);
             return controller;
         }

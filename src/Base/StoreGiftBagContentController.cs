@@ -37,9 +37,9 @@ namespace Base
 		public static StoreGiftBagContentController Create(GameObject parent, GiftBasicStore storeData, GStoreType shopType, GiftStoreController contr)
 		{
 			GameObject preItem = AssetBundleLoad.Instance.LoadObject<GameObject>(GUI_PATH, ".prefab");
-			GameObject obj = NGUITools.AddChild(parent, preItem);
-			obj.name = GUI_PATH;
-			StoreGiftBagContentController scontr = BaseBehavior.GetControllerObj<StoreGiftBagContentController>(obj);
+			GameObject contentObj = NGUITools.AddChild(parent, preItem);
+			contentObj.name = GUI_PATH;
+			StoreGiftBagContentController scontr = BaseBehavior.GetControllerObj<StoreGiftBagContentController>(contentObj);
 			scontr.mParentContr = contr;
 			scontr.Init (storeData, shopType);
 			return scontr;

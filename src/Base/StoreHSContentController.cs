@@ -78,9 +78,9 @@ namespace Base {
             HSshopType shopType = HSshopType.wo_liu) {
             GameObject preGui = AssetBundleLoad.Instance.LoadObject<GameObject>(GUI_PATH, ".prefab");
             var item = NGUITools.AddChild(parent, preGui);
-            var obj = BaseBehavior.GetControllerObj<StoreHSContentController>(item);
-            obj.Init(storeType, storeData, shopType);
-            return obj;
+            var controller = BaseBehavior.GetControllerObj<StoreHSContentController>(item);
+            controller.Init(storeType, storeData, shopType);
+            return controller;
         }
 
 

@@ -146,9 +146,9 @@ namespace Base
         /// </summary>
         public static StoreItemController Create(GameObject preItem, GameObject parent, StoreItemInfo info)
         {
-            GameObject obj = NGUITools.AddChild(parent, preItem);
-            obj.SetActive(true);
-            StoreItemController storeController = BaseBehavior.GetControllerObj<StoreItemController>(obj);
+            GameObject itemObj = NGUITools.AddChild(parent, preItem);
+            itemObj.SetActive(true);
+            StoreItemController storeController = BaseBehavior.GetControllerObj<StoreItemController>(itemObj);
             storeController.Init(info);
             return storeController;
         }

@@ -131,8 +131,8 @@ namespace Base
         public static StoryChapMapController Create()
         {
             AssetBundleLoad instance = AssetBundleLoad.Instance;
-            GameObject tmp = instance.CreateGameObject(GUI_PATH);
-            return BaseBehavior.GetControllerObj<StoryChapMapController>(tmp);
+            GameObject panelObj = instance.CreateGameObject(GUI_PATH);
+            return BaseBehavior.GetControllerObj<StoryChapMapController>(panelObj);
         }
 
         protected void Init()

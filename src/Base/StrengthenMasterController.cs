@@ -63,9 +63,9 @@ namespace Base {
         
 		public static StrengthenMasterController Create(){
 
-			GameObject obj = AssetBundleLoad.Instance.CreateGameObject(PATH);
+			GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(PATH);
 
-			StrengthenMasterController controller = BaseBehavior.GetControllerObj<StrengthenMasterController>(obj);
+			StrengthenMasterController controller = BaseBehavior.GetControllerObj<StrengthenMasterController>(panelObj);
             
 			return controller;
 		}

@@ -27,9 +27,9 @@ namespace Base
         /// </summary>
         public static SummonRewardItemController Create(GameObject preObj, GameObject parent, KnapsackItem kItem)
         {
-            var obj = NGUITools.AddChild(parent, preObj);
-            obj.SetActive(true);
-            var ctrl = BaseBehavior.GetControllerObj<SummonRewardItemController>(obj);
+            var itemObj = NGUITools.AddChild(parent, preObj);
+            itemObj.SetActive(true);
+            var ctrl = BaseBehavior.GetControllerObj<SummonRewardItemController>(itemObj);
             ctrl.Init(kItem);
             return ctrl;
         }

@@ -45,8 +45,8 @@ namespace Base
 
 		public static TimeLimitAddedController Create(RewardInfo reward)
 		{
-			GameObject obj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
-			TimeLimitAddedController h = BaseBehavior.GetControllerObj<TimeLimitAddedController>(obj);
+			GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
+			TimeLimitAddedController h = BaseBehavior.GetControllerObj<TimeLimitAddedController>(panelObj);
 			h.Init(reward);
 			return h;
 		}

@@ -42,10 +42,10 @@ namespace Base
 
 		public static GameObject Create(int rank,int score,string areas,string explain)
 		{
-			GameObject obj = AssetBundleLoad.Instance.CreateGameObject("TimeLimitExplainPanel");
-			TimeLimitExplainCtr pbc = BaseBehavior.GetControllerObj<TimeLimitExplainCtr>(obj);
+			GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject("TimeLimitExplainPanel");
+			TimeLimitExplainCtr pbc = BaseBehavior.GetControllerObj<TimeLimitExplainCtr>(panelObj);
 			pbc.Init(rank,score,areas,explain);
-			return obj;
+			return panelObj;
 		}
 		
 		private void Init(int rank,int score,string areas,string explain)

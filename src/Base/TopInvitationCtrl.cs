@@ -54,9 +54,9 @@ namespace Base
 
         public static TopInvitationCtrl Create(JsonValue json)
 		{
-            GameObject obj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
-			NGUIUtility.SetParent(obj, UIManager.GetInstance().GetUIAnchor().gameObject);
-			TopInvitationCtrl ctrl = BaseBehavior.GetControllerObj<TopInvitationCtrl>(obj);
+            GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
+			NGUIUtility.SetParent(panelObj, UIManager.GetInstance().GetUIAnchor().gameObject);
+			TopInvitationCtrl ctrl = BaseBehavior.GetControllerObj<TopInvitationCtrl>(panelObj);
             ctrl.Init(json); 
             return ctrl;
 		}

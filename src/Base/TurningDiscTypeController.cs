@@ -198,8 +198,8 @@ namespace Base
 
                     // Depends on the clone name and child path in the eidolon icon prefab; a
                     // different hierarchy throws here.
-                    GameObject obj = knapsackController.transform.Find("EidolonIconBg(Clone)").Find("Sprite").Find("Eidolon_BattleType_Obj").gameObject;
-                    obj.SetActive(false);
+                    GameObject battleTypeObj = knapsackController.transform.Find("EidolonIconBg(Clone)").Find("Sprite").Find("Eidolon_BattleType_Obj").gameObject;
+                    battleTypeObj.SetActive(false);
                 }
             }
             // The template is hidden only after every reward has been cloned from it.

@@ -173,9 +173,9 @@ namespace Base
             ClearSubItems();
             foreach (VipItemConfig item in VipManager.GetInstance().GetVipItemConfigs(vipLv))
             {
-                GameObject obj = NGUITools.AddChild(rightOneUIGrid.gameObject, vipListSubItemPre);
-                obj.SetActive(true);
-                VIPListSubItemController subItem = BaseBehavior.GetControllerObj<VIPListSubItemController>(obj);
+                GameObject subItemObj = NGUITools.AddChild(rightOneUIGrid.gameObject, vipListSubItemPre);
+                subItemObj.SetActive(true);
+                VIPListSubItemController subItem = BaseBehavior.GetControllerObj<VIPListSubItemController>(subItemObj);
                 subItem.Init(item, index);
                 listSubItems_.Add(subItem);
                 index++;

@@ -35,9 +35,9 @@ namespace Base
 
 		public static VisitEmbattleItemController Create(GameObject preObj,GameObject parent,int itemIndex)
 		{
-			GameObject obj = NGUITools.AddChild (parent, preObj);
-			obj.SetActive (true);
-			VisitEmbattleItemController controller = BaseBehavior.GetControllerObj<VisitEmbattleItemController> (obj);
+			GameObject itemObj = NGUITools.AddChild (parent, preObj);
+			itemObj.SetActive (true);
+			VisitEmbattleItemController controller = BaseBehavior.GetControllerObj<VisitEmbattleItemController> (itemObj);
 
 			return controller;
 		}

@@ -84,9 +84,9 @@ namespace Base
 			eidolonItemObj.SetActive (false);
 			Dictionary<int, EidolonInfo> eidolonMap = visitInfo_.GetEidolonInfoMap ();
 			foreach (EidolonInfo eidolon in eidolonMap.Values) {
-				GameObject obj = NGUITools.AddChild (eidolonItemParent, eidolonItemObj);
-				obj.SetActive (true);
-				VisitRoleEidolonItemController controller = BaseBehavior.GetControllerObj<VisitRoleEidolonItemController> (obj);
+				GameObject eidolonObj = NGUITools.AddChild (eidolonItemParent, eidolonItemObj);
+				eidolonObj.SetActive (true);
+				VisitRoleEidolonItemController controller = BaseBehavior.GetControllerObj<VisitRoleEidolonItemController> (eidolonObj);
 				controller.Init (eidolon);
 			}
 		}
@@ -135,8 +135,8 @@ namespace Base
 		{
 			int starCount = info_.GetStar ();
 			for (int i = 0; i < starCount; i++) {
-				GameObject obj = NGUITools.AddChild (starParent, preStar);
-				obj.SetActive (true);
+				GameObject starObj = NGUITools.AddChild (starParent, preStar);
+				starObj.SetActive (true);
 			}
 			starParent.GetComponent<UITable> ().Reposition ();
 		}

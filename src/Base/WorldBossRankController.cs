@@ -129,8 +129,8 @@ namespace Base
 		/// </summary>
 		public static WorldBossRankController Create (BossPVEConfig eInfo)
 		{
-			GameObject obj = AssetBundleLoad.Instance.CreateGameObject (WorldBossRankController.GUI_PATH);
-			WorldBossRankController controller = BaseBehavior.GetControllerObj<WorldBossRankController> (obj);
+			GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject (WorldBossRankController.GUI_PATH);
+			WorldBossRankController controller = BaseBehavior.GetControllerObj<WorldBossRankController> (panelObj);
 			controller.mEInfo = eInfo;
 			controller.mRewardConfig = new List<BossPVERewardConfig>();
 			// This list replaces the empty one created on the line above.

@@ -55,10 +55,10 @@ namespace Base
 
         public static GuildCityViewController Create(GuildCityInfo cityInfo)
         {
-            GameObject obj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
+            GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
             // The constructor runs inside GetControllerObj, so the widgets exist before Init fills
             // them.
-            GuildCityViewController c = BaseBehavior.GetControllerObj<GuildCityViewController>(obj);
+            GuildCityViewController c = BaseBehavior.GetControllerObj<GuildCityViewController>(panelObj);
             c.Init(cityInfo);
             return c;
         }

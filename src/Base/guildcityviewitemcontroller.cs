@@ -34,9 +34,9 @@ namespace Base
 
         public static GuildCityViewItemController Create(GameObject parent, GameObject preItem, JsonValue teamData)
         {
-            GameObject obj = NGUITools.AddChild(parent, preItem);
-            obj.SetActive(true);
-            GuildCityViewItemController c = BaseBehavior.GetControllerObj<GuildCityViewItemController>(obj);
+            GameObject itemObj = NGUITools.AddChild(parent, preItem);
+            itemObj.SetActive(true);
+            GuildCityViewItemController c = BaseBehavior.GetControllerObj<GuildCityViewItemController>(itemObj);
             c.Init(teamData);
             return c;
         }

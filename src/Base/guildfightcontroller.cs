@@ -67,8 +67,8 @@ namespace Base
 
         public static GuildFightController Create()
         {
-            GameObject obj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
-            GuildFightController c = BaseBehavior.GetControllerObj<GuildFightController>(obj);
+            GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
+            GuildFightController c = BaseBehavior.GetControllerObj<GuildFightController>(panelObj);
 
             // Init already ran in the constructor, so no data is passed in here.
             return c;

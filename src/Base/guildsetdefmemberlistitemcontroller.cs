@@ -33,9 +33,9 @@ namespace Base
 
         public static GuildSetDefMemberListItemController Create(GameObject parent, GameObject preItem, GuildCityDefenceMemberInfo cityDefMemInfo)
         {
-            GameObject obj = NGUITools.AddChild(parent, preItem);
-            obj.SetActive(true);
-            GuildSetDefMemberListItemController c = BaseBehavior.GetControllerObj<GuildSetDefMemberListItemController>(obj);
+            GameObject itemObj = NGUITools.AddChild(parent, preItem);
+            itemObj.SetActive(true);
+            GuildSetDefMemberListItemController c = BaseBehavior.GetControllerObj<GuildSetDefMemberListItemController>(itemObj);
             c.Init(cityDefMemInfo);
             return c;
         }
