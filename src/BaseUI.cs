@@ -9,12 +9,12 @@ public class BaseUI : BetterUI {
 	public GameObject GetCtrl(string name) {
 		// The entry under name must be a GameObject or the cast throws; a missing entry gives null
 		// plus a warning.
-		GameObject obj = (GameObject)this.Get(name);
+		GameObject ctrlObj = (GameObject)this.Get(name);
 		// Unity's bool conversion treats destroyed objects as missing too, here and in every check
 		// below.
-		if(obj == false)
+		if(ctrlObj == false)
 			BJDebug.LogWarning("GetCtrl Failed!! Name:" + name + ",transform.name:" + transform.name + ",m_lstData" + m_lstData.Count);
-		return obj;
+		return ctrlObj;
 	}
 	//Add object.
 	public void AddCtrl(GameObject obj) {
@@ -26,22 +26,22 @@ public class BaseUI : BetterUI {
 	/// warning is logged.
 	/// </summary>
 	public UILabel GetLabel(string name) {
-		GameObject obj = this.GetCtrl (name);
-		if (obj == false) {
+		GameObject ctrlObj = this.GetCtrl (name);
+		if (ctrlObj == false) {
 			return null;
 		}
-		UILabel label = obj.GetComponent<UILabel> ();
+		UILabel label = ctrlObj.GetComponent<UILabel> ();
 		if (label == false) {
 			BJDebug.LogWarning("GetLabel Failed!! Name:" + name);
 		}
 		return label;
 	}
     public UIHtml GetHtml(string name) {
-        GameObject obj = this.GetCtrl(name);
-        if (obj == false) {
+        GameObject ctrlObj = this.GetCtrl(name);
+        if (ctrlObj == false) {
             return null;
         }
-        UIHtml html = obj.GetComponent<UIHtml>();
+        UIHtml html = ctrlObj.GetComponent<UIHtml>();
         if (html == false) {
             BJDebug.LogWarning("GetHtml Failed!! Name:" + name);
         }
@@ -58,44 +58,44 @@ public class BaseUI : BetterUI {
     }
 
 	public UITexture GetTexture(string name){
-		GameObject obj = this.GetCtrl (name);
-		if (obj == false) {
+		GameObject ctrlObj = this.GetCtrl (name);
+		if (ctrlObj == false) {
 			return null;
 		}
-		UITexture sp = obj.GetComponent<UITexture> ();
+		UITexture sp = ctrlObj.GetComponent<UITexture> ();
 		if (sp == false) {
 			BJDebug.LogWarning("GetTexture Failed!! Name:" + name);
 		}
 		return sp;
 	}
     public UIInput GetUIInput(string name) {
-        GameObject obj = this.GetCtrl(name);
-        if (obj == false) {
+        GameObject ctrlObj = this.GetCtrl(name);
+        if (ctrlObj == false) {
             return null;
         }
-        UIInput input = obj.GetComponent<UIInput>();
+        UIInput input = ctrlObj.GetComponent<UIInput>();
         if (input == false) {
             BJDebug.LogWarning("UIInput Failed!! Name:" + name);
         }
         return input;
     }
     public UIWidget GetWidget(string name) {
-        GameObject obj = this.GetCtrl(name);
-        if (obj == false) {
+        GameObject ctrlObj = this.GetCtrl(name);
+        if (ctrlObj == false) {
            return null;
         }
-        UIWidget widget = obj.GetComponent<UIWidget>();
+        UIWidget widget = ctrlObj.GetComponent<UIWidget>();
         if (widget == false) {
             BJDebug.LogWarning("GetWidget Failed!! Name:" + name);
         }
         return widget;
     }
     public UISprite GetSprite(string name) {
-        GameObject obj = this.GetCtrl(name);
-        if (obj == false) {
+        GameObject ctrlObj = this.GetCtrl(name);
+        if (ctrlObj == false) {
             return null;
         }
-        UISprite sp = obj.GetComponent<UISprite>();
+        UISprite sp = ctrlObj.GetComponent<UISprite>();
         if (sp == false) {
             BJDebug.LogWarning("GetSprite Failed!! Name:" + name);
         }
@@ -136,11 +136,11 @@ public class BaseUI : BetterUI {
         return sprite;
     }
     public UIButton GetBtn(string name) {
-        GameObject obj = this.GetCtrl(name);
-        if (obj == false) {
+        GameObject ctrlObj = this.GetCtrl(name);
+        if (ctrlObj == false) {
             return null;
         }
-        UIButton btn = obj.GetComponent<UIButton>();
+        UIButton btn = ctrlObj.GetComponent<UIButton>();
         if (btn == false) {
             BJDebug.LogWarning("GetButton Failed!! Name:" + name);
         }
@@ -152,22 +152,22 @@ public class BaseUI : BetterUI {
         return (UIAtlas)this.Get(atlas);
     }
     public UIGrid GetGrid(string name) {
-        GameObject obj = this.GetCtrl(name);
-        if (obj == false) {
+        GameObject ctrlObj = this.GetCtrl(name);
+        if (ctrlObj == false) {
             return null;
         }
-        UIGrid grid = obj.GetComponent<UIGrid>();
+        UIGrid grid = ctrlObj.GetComponent<UIGrid>();
         if (grid == false) {
             BJDebug.LogWarning("GetGrid Failed!! Name:" + name);
         }
         return grid;
     }
     public UITable GetTabel(string name) {
-        GameObject obj = this.GetCtrl(name);
-        if (obj == false) {
+        GameObject ctrlObj = this.GetCtrl(name);
+        if (ctrlObj == false) {
             return null;
         }
-        UITable table = obj.GetComponent<UITable>();
+        UITable table = ctrlObj.GetComponent<UITable>();
         if (table == false) {
             BJDebug.LogWarning("GetTabel Failed!! Name:" + name);
         }
@@ -189,11 +189,11 @@ public class BaseUI : BetterUI {
 	 */
 	//--------------------------------------------------------------------------
 	public void ShowCtrl(string objname, bool state) {
-		GameObject obj = this.GetCtrl(objname);
-		if (obj == false) {
+		GameObject ctrlObj = this.GetCtrl(objname);
+		if (ctrlObj == false) {
 			return;
 		}
-		NGUITools.SetActive(obj, state);
+		NGUITools.SetActive(ctrlObj, state);
 	}
 	/**
 	 * Enable button.
@@ -229,11 +229,11 @@ public class BaseUI : BetterUI {
 	}
 
 	public UIButton GetButton(string name) {
-		GameObject obj = this.GetCtrl (name);
-		if (obj == false)
+		GameObject ctrlObj = this.GetCtrl (name);
+		if (ctrlObj == false)
 			return null;
 
-		UIButton btn = obj.GetComponent<UIButton> ();
+		UIButton btn = ctrlObj.GetComponent<UIButton> ();
 		if (btn == false)
 			BJDebug.LogWarning("GetLabel Failed!! Name:" + name);
 
@@ -241,11 +241,11 @@ public class BaseUI : BetterUI {
 	}
 	//--------------------------------------------------------------------------
 	public UISlider GetSlider(string name) {
-		GameObject obj = this.GetCtrl(name);
-		if(obj == false)
+		GameObject ctrlObj = this.GetCtrl(name);
+		if(ctrlObj == false)
 			return null;
 
-		UISlider slider = obj.GetComponent<UISlider>();
+		UISlider slider = ctrlObj.GetComponent<UISlider>();
 		if(slider == false)
 			BJDebug.LogWarning("GetSlider Failed!! Name:" + name);
 
@@ -253,11 +253,11 @@ public class BaseUI : BetterUI {
 	}
 	//--------------------------------------------------------------------------
 	public UIToggle GetCheck(string name) {
-		GameObject obj = this.GetCtrl(name);
-		if(obj == false)
+		GameObject ctrlObj = this.GetCtrl(name);
+		if(ctrlObj == false)
 			return null;
 		
-		UIToggle chk = obj.GetComponent<UIToggle>();
+		UIToggle chk = ctrlObj.GetComponent<UIToggle>();
 		if(chk == false)
 			BJDebug.LogWarning("GetCheck Failed!! Name:" + name);
 		
@@ -271,11 +271,11 @@ public class BaseUI : BetterUI {
 	 */
 	//--------------------------------------------------------------------------
 	public UIPanel GetPanel(string name) {
-		GameObject obj = this.GetCtrl(name);
-		if(obj == false) {
+		GameObject ctrlObj = this.GetCtrl(name);
+		if(ctrlObj == false) {
 			return null;
 		}
-		UIPanel panel = obj.GetComponent<UIPanel>();
+		UIPanel panel = ctrlObj.GetComponent<UIPanel>();
 		
 		if(panel == false) {
 			BJDebug.LogWarning("GetPanel Failed!! Name:" + name);
