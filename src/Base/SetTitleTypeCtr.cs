@@ -31,11 +31,11 @@ namespace Base
 		private bool isMarriage = false;
 
 		/// <summary>
-		/// The type confirmed by the server; tempT holds the requested type until the reply
+		/// The type confirmed by the server; requestedType holds the requested type until the reply
 		/// arrives.
 		/// </summary>
 		private int mTitleType;//已选择
-		private int tempT;
+		private int requestedType;
 		public SetTitleTypeCtr(LSharpBehavior behavior)
 		{
 			mBehavior = behavior;
@@ -163,7 +163,7 @@ namespace Base
 
 		private void SetTitleType(int t)
 		{
-			tempT = t;
+			requestedType = t;
 			SocketNetCommand command = new SocketNetCommand(SocketNetCommand.PROTOCAL.REQ_TITLE_TYPE,
 			                                                OnSuccess,
 			                                                OnFail);
@@ -185,7 +185,7 @@ namespace Base
 		/// </summary>
 		private void OnSuccess(JsonValue json)
 		{
-			mTitleType = tempT;
+			mTitleType = requestedType;
 			PlayerInfo.GetInstance().TitleType_ = mTitleType;
 			OnFail(null);
 		}

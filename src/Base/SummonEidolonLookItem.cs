@@ -30,7 +30,7 @@ namespace Base
         private GameObject mClassEidolonItemOut;
         private GameObject mClassEidolonIcon;
 
-        private List<int> temp = new List<int>();
+        private List<int> placedIds = new List<int>();
 
         public SummonEidolonLookItem(LSharpBehavior behavior)
         {
@@ -90,8 +90,8 @@ namespace Base
         }
 
         /// <summary>
-        /// temp collects the ids already placed in the main grid. In non-extend mode, an extend id
-        /// that is already there is skipped, so no icon appears twice. temp is cleared at the end
+        /// placedIds collects the ids already placed in the main grid. In non-extend mode, an extend id
+        /// that is already there is skipped, so no icon appears twice. placedIds is cleared at the end
         /// so a later call starts empty.
         /// </summary>
         private void RefreshEidolonLook(JsonValue eidolonJsonArray, bool isExtendMode =false, JsonValue extendJson = null, int limit = 0)
@@ -99,7 +99,7 @@ namespace Base
             for (int i = 0; i < eidolonJsonArray.GetLength(); i++)
             {
                 var item = SummonEidolonLookItemController.Create(mEidolonLookParent, mClassEidolonIcon, eidolonJsonArray.Get(i).GetInt());
-                temp.Add(eidolonJsonArray.Get(i).GetInt());
+                placedIds.Add(eidolonJsonArray.Get(i).GetInt());
             }
             // A null extendJson adds nothing, and both modes then show only the main list.
             if (extendJson != null)
@@ -114,10 +114,10 @@ namespace Base
                     }
                     else
                     {
-                        if (!temp.Contains(extendJson.Get(i).GetInt()))
+                        if (!placedIds.Contains(extendJson.Get(i).GetInt()))
                         {
                             var item = SummonEidolonLookItemController.Create(mEidolonLookParent, mClassEidolonIcon, extendJson.Get(i).GetInt());
-                            temp.Add(extendJson.Get(i).GetInt());
+                            placedIds.Add(extendJson.Get(i).GetInt());
                         } 
                     }
                     
@@ -150,7 +150,7 @@ namespace Base
                 mEidolonLookParent2.SetActive(false);
             }
 
-            temp.Clear();
+            placedIds.Clear();
         }
 
         /// <summary>
