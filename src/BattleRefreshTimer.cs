@@ -37,7 +37,7 @@ public class BattleRefreshTimer : MonoBehaviour {
 		}
 	
 		SocketNetCommand netCmd = new SocketNetCommand(this,
-		                                                20001,
+		                                                NetProtocol.ON_GET_SAME_TIME,
 		                                                OnSuccess, OnFail);
 		netCmd.SetIsBlock(false);
 		SocketManager.GetInstance().Send(netCmd);

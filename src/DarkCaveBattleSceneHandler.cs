@@ -43,7 +43,7 @@ public class DarkCaveBattleSceneHandler
         JsonValue sendJson = WrapStoryJson();
 
 
-        var command = new SocketNetCommand(29003, OnQuitGameSuccess);
+        var command = new SocketNetCommand(NetProtocol.DARK_CAVE_ON_BATTLE, OnQuitGameSuccess);
         command.AddField("caveId", mdarkCaveId);
         command.SetField(sendJson);
         SocketManager.GetInstance().Send(command);

@@ -69,7 +69,7 @@ public class FriendManager
 
     public void SendGetFriendBackListRequest()
     {
-        SocketNetCommand cmd = new SocketNetCommand(22014, LoadFriendBackList);
+        SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_LOAD_FRIEND_BLACKLIST_REQUEST, LoadFriendBackList);
         cmd.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
         SocketManager.GetInstance().Send(cmd);
     }
@@ -86,7 +86,7 @@ public class FriendManager
 
     public void SendAddBlackList(int gpId)
     {
-        SocketNetCommand cmd = new SocketNetCommand(22015, (JsonValue json) =>
+        SocketNetCommand cmd = new SocketNetCommand(NetProtocol.ON_ADD_FRIEND_BLACKLIST, (JsonValue json) =>
         {
             DeleteFriendByUid(gpId);
             SendGetFriendBackListRequest();

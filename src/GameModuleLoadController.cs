@@ -42,7 +42,7 @@ public class GameModuleLoadController : MonoBehaviour
 
     private void SendGetSeverConfigInfo()
     {
-        SocketNetCommand getServerConfigInfo = new SocketNetCommand(20017, GetServerConfigInfoSuccess, GetServerConfigInfoFail);
+        SocketNetCommand getServerConfigInfo = new SocketNetCommand(NetProtocol.ON_SYNC_CONFIG_HTTP, GetServerConfigInfoSuccess, GetServerConfigInfoFail);
 		getServerConfigInfo.SetDoGlobalHandle(false);
 		getServerConfigInfo.UnAddGID();
         SocketManager.GetInstance().Send(getServerConfigInfo);

@@ -351,7 +351,7 @@ public class HTSceneManager : MonoBehaviour
 	// 从后台恢复后同步基础数据
 	public void SyncBasicData()
 	{
-		SocketNetCommand sndCmd = new SocketNetCommand(this, 20002, SyncBasicOver);
+		SocketNetCommand sndCmd = new SocketNetCommand(this, NetProtocol.ON_LOGIN, SyncBasicOver);
 		sndCmd.SetIsConfigRequest(true);
 		SocketManager.GetInstance().Send(sndCmd);
 	}

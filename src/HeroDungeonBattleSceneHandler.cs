@@ -33,14 +33,14 @@ public class HeroDungeonBattleSceneHandler {
     protected void OnBattleFinish() {
         // The same command 21212 reports both a normal finish and an early quit. Only the isQuit
         // flag in battleResult tells them apart.
-        BattleHandleManager.GetInstance().SendFinishNetCommand(21212, WrapStoryJson());
+        BattleHandleManager.GetInstance().SendFinishNetCommand(NetProtocol.ON_CHALLENGE_BATTLA_END, WrapStoryJson());
     }
 
     protected void OnPauseQuit() {
         // Must be set before WrapStoryJson, because that flag is written into battleResult.
         isQuit = true;
         JsonValue param = WrapStoryJson();
-        var socketNetCommand = new SocketNetCommand(21212, OnQuitGameSuccess);
+        var socketNetCommand = new SocketNetCommand(NetProtocol.ON_CHALLENGE_BATTLA_END, OnQuitGameSuccess);
         socketNetCommand.SetField(param);
         SocketManager.GetInstance().Send(socketNetCommand);
     }

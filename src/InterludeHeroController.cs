@@ -38,7 +38,7 @@ public class InterludeHeroController : InterludeCharacterController
 
     void SendMyPosToServer()
     {
-        var cmd = new SocketNetCommand(20023, UpSuccess);
+        var cmd = new SocketNetCommand(NetProtocol.ON_UP_POS_TO_SERVER, UpSuccess);
         cmd.AddField("point", mapPos.ToString());
         cmd.SetBlockType(BlockType.no_mask);
         SocketManager.GetInstance().Send(cmd);
