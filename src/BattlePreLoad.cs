@@ -49,10 +49,10 @@ public class BattlePreLoad : MonoBehaviour {
 
 	System.Collections.IEnumerator YieldDestroy() {
 		yield return 0;
-		GameObject obj = FindObjBJUtility.FindChild(this.gameObject, objectName);
-		if (obj != null) {
-			GameObject.Destroy(obj);
-			obj=null;
+		GameObject childObj = FindObjBJUtility.FindChild(this.gameObject, objectName);
+		if (childObj != null) {
+			GameObject.Destroy(childObj);
+			childObj=null;
 			ApplicationManager.GetInstance().UnloadUnusedAssets();
 		}
 	}

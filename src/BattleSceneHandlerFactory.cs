@@ -227,8 +227,8 @@ public class BattleSceneHandlerFactory
     /// </summary>
     protected void CreateSceneHandler(string className)
     {
-        var obj = NGUITools.AddChild(mGameObject);
-        obj.name = className;
-        BaseBehavior.Create(obj, className);
+        var handlerObj = NGUITools.AddChild(mGameObject);
+        handlerObj.name = className;
+        BaseBehavior.Create(handlerObj, className);
     }
 }

@@ -25,11 +25,11 @@ public class BattleUtility
 			/**
 			 * 记录当前地图剧情
 			 */
-			string temp = "StoryMapSelectPanel";
+			string pagePath = "StoryMapSelectPanel";
 			// The page path is built by joining the map select panel and the story panel with a
 			// slash.
-			temp = temp + "/" + "StoryUIPanel";
-			jv.Add(temp);
+			pagePath = pagePath + "/" + "StoryUIPanel";
+			jv.Add(pagePath);
 
 			NavigationManager.Instance.OpenPage(jv);
 		}

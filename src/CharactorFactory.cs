@@ -562,7 +562,7 @@ public class CharactorFactory
             }
         }
 
-        JsonValue str = new JsonValue();
+        JsonValue modelConnectInfo = new JsonValue();
 
         for (int i = 0; i < mFashionData.GetLength(); ++i)
         {
@@ -577,11 +577,11 @@ public class CharactorFactory
                 {
                     return 0;
                 }
-                str = mFashionData.Get(i).Get("modelConnectInfo");
+                modelConnectInfo = mFashionData.Get(i).Get("modelConnectInfo");
             }
         }
 
-        return ParseModelInfo(str);
+        return ParseModelInfo(modelConnectInfo);
     }
 
     // 解析模型信息

@@ -9,9 +9,9 @@ public class CostItemController : MonoBehaviour {
 
 	// Use this for initialization
 	public static CostItemController Create(GameObject parent, RewardInfo rewardInfo){
-		GameObject obj = AssetBundleLoad.Instance.CreateGameObject ("CostItem");
-		NGUIUtility.SetParent (obj, parent);
-		CostItemController controller = obj.GetComponent<CostItemController> ();
+		GameObject itemObj = AssetBundleLoad.Instance.CreateGameObject ("CostItem");
+		NGUIUtility.SetParent (itemObj, parent);
+		CostItemController controller = itemObj.GetComponent<CostItemController> ();
 		controller.Init (rewardInfo);
 		return controller;
 	}

@@ -57,8 +57,8 @@ public class DragHandler : MonoBehaviour
 	/// </summary>
 	public static DragHandler Create()
 	{
-		GameObject obj = Instantiate(Resources.Load(BUILD_FINGER_PATH)) as GameObject;
-		DragHandler handler = obj.GetComponent<DragHandler>();
+		GameObject fingerObj = Instantiate(Resources.Load(BUILD_FINGER_PATH)) as GameObject;
+		DragHandler handler = fingerObj.GetComponent<DragHandler>();
 		return handler;
 	}
 }

@@ -206,16 +206,16 @@ public class DrawLandLineController : MonoBehaviour {
 
     public void CreateLine(MapLine line)
     {
-        GameObject obj = NGUITools.AddChild(mObjs, mLineObj);
+        GameObject lineObj = NGUITools.AddChild(mObjs, mLineObj);
         Vector3 startNodeV3 = landMapNav.transform.Find("node" + line.StartNode).gameObject.transform.position;
         Vector3 endNodeV3 = landMapNav.transform.Find("node" + line.EndNode).gameObject.transform.position;
-        obj.transform.position = (startNodeV3 + endNodeV3) / 2f;
+        lineObj.transform.position = (startNodeV3 + endNodeV3) / 2f;
         // Half a tile toward -z for bottom lines, +z for top lines.
         Vector3 vec = line.IsBottom ? new Vector3(0, 0, landMapNav.tileSize / 2f) : new Vector3(0, 0, -landMapNav.tileSize / 2f);
-        obj.transform.position = obj.transform.position - vec;
+        lineObj.transform.position = lineObj.transform.position - vec;
         // Length is in node units along the prefab's y scale.
-        obj.transform.localScale = new Vector3(0.05f, line.LineLength, 1f);   // 0.05f is line's width
-        obj.transform.rotation = mLineObj.transform.rotation;
+        lineObj.transform.localScale = new Vector3(0.05f, line.LineLength, 1f);   // 0.05f is line's width
+        lineObj.transform.rotation = mLineObj.transform.rotation;
     }
 
     public int GetNodeId(int rowIndex, int colIndex)

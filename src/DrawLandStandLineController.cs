@@ -180,14 +180,14 @@ public class DrawLandStandLineController : MonoBehaviour {
 
     public void CreateStandLine(MapLine standLine)
     {
-        GameObject obj = NGUITools.AddChild(mObjs, mStandObj);
+        GameObject lineObj = NGUITools.AddChild(mObjs, mStandObj);
         Vector3 startNodeV3 = landMapNav.transform.Find("node" + standLine.StartNode).gameObject.transform.position;
         Vector3 endNodeV3 = landMapNav.transform.Find("node" + standLine.EndNode).gameObject.transform.position;
-        obj.transform.position = (startNodeV3 + endNodeV3) / 2f;
+        lineObj.transform.position = (startNodeV3 + endNodeV3) / 2f;
         // Offsets half a tile on x: -x for IsBottom lines, +x otherwise.
         Vector3 vec = standLine.IsBottom ? new Vector3(landMapNav.tileSize / 2f, 0, 0) : new Vector3(-landMapNav.tileSize / 2f, 0, 0);
-        obj.transform.position = obj.transform.position - vec;
-        obj.transform.localScale = new Vector3(0.05f, standLine.LineLength, 1f);   // 0.05f is obj's width
-        obj.transform.rotation = mStandObj.transform.rotation;
+        lineObj.transform.position = lineObj.transform.position - vec;
+        lineObj.transform.localScale = new Vector3(0.05f, standLine.LineLength, 1f);   // 0.05f is lineObj's width
+        lineObj.transform.rotation = mStandObj.transform.rotation;
     }
 }

@@ -408,8 +408,8 @@ public class DungeonBattleSceneHandler
         {
             StoryUIConfig curConfig = StoryUIManager.GetInstance().GetConfig(mStoryId, true);
             int level = StoryUIManager.GetInstance().GetChapterLimitLevel(curConfig.GetChapterId() + 1);
-            string str = LanguageManager.GetInstance().GetText(mTipKey[index]);
-            string tip = string.Format(str, level);
+            string format = LanguageManager.GetInstance().GetText(mTipKey[index]);
+            string tip = string.Format(format, level);
             BasicWidgetFactory.GetInstance().CreateWeakTip(tip, true);
         }
         else

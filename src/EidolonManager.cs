@@ -240,8 +240,8 @@ public class EidolonManager : MonoBehaviour, IBaseManager{
 
     IEnumerator DelayInit(JsonValue json) {
         yield return new WaitForSeconds(1f);
-        GameObject obj = BasicWidgetFactory.GetInstance().CreateEidolonLotHintTip(json);
-        FindObjBJUtility.SetObjParent(obj, FindObjBJUtility.panelParent);
+        GameObject hintTip = BasicWidgetFactory.GetInstance().CreateEidolonLotHintTip(json);
+        FindObjBJUtility.SetObjParent(hintTip, FindObjBJUtility.panelParent);
     }
     /// <summary>
     /// Checks the flag once per frame. If the flag is never cleared, the pop-up is never shown.
@@ -250,8 +250,8 @@ public class EidolonManager : MonoBehaviour, IBaseManager{
         while(mIsWaitLotTip) {
             yield return 0;
         }
-        GameObject obj = BasicWidgetFactory.GetInstance().CreateEidolonLotHintTip(json);
-        FindObjBJUtility.SetObjParent(obj, FindObjBJUtility.panelParent);
+        GameObject hintTip = BasicWidgetFactory.GetInstance().CreateEidolonLotHintTip(json);
+        FindObjBJUtility.SetObjParent(hintTip, FindObjBJUtility.panelParent);
     }
 
     private void DoNetResponseDate(int[] retEmbattles) {
@@ -420,22 +420,22 @@ public class EidolonManager : MonoBehaviour, IBaseManager{
     /// fewest stars below max, then nature, then id. Returns null when nothing is owned.
     /// </summary>
     public EidolonInfo GetFirstEidolonIdAfterSort() {
-        string temp = string.Empty;
+        string minKey = string.Empty;
         EidolonInfo selectedInfo = null;
         foreach (EidolonInfo info in eidolonInfoMap_.Values) {
-            string str = string.Empty;
+            string sortKey = string.Empty;
             // The level gap is zero-padded to three digits so it compares as text in numeric
             // order. For example, gap 5 becomes "005", which sorts before "040".
-            str += string.Format("{0:000}", (GlobalConfig.GetInstance().GetEidolonMaxLevel() - info.GetLevel()));
+            sortKey += string.Format("{0:000}", (GlobalConfig.GetInstance().GetEidolonMaxLevel() - info.GetLevel()));
             // The star gap is not padded, so it orders correctly only while it stays a single
             // digit.
-            str += (GlobalConfig.GetInstance().GetEidolonMaxStar() - info.GetStar());
-            str += GetEidolonConfig(info.GetEidolonID()).GetNature().ToString();
-            str += info.GetEidolonID();
-            // An empty temp marks the first candidate. After that, only a strictly smaller key
+            sortKey += (GlobalConfig.GetInstance().GetEidolonMaxStar() - info.GetStar());
+            sortKey += GetEidolonConfig(info.GetEidolonID()).GetNature().ToString();
+            sortKey += info.GetEidolonID();
+            // An empty minKey marks the first candidate. After that, only a strictly smaller key
             // replaces the current pick, so ties keep the first one seen.
-            if (temp == string.Empty || string.Compare(str, temp) < 0) {
-                temp = str;
+            if (minKey == string.Empty || string.Compare(sortKey, minKey) < 0) {
+                minKey = sortKey;
                 selectedInfo = info;
             }
         }
@@ -897,7 +897,7 @@ public class EidolonManager : MonoBehaviour, IBaseManager{
     public string GetEidolonStoneFomat(int eidolonId_, bool isHandBook = false) {
         int key = GetStoneIdByEidolonId(eidolonId_);
         
-        string str = string.Empty;
+        string stoneText = string.Empty;
 
         int need = 0;
         int has = KnapsackManager.GetInstance().GetItemNum(key);
@@ -905,17 +905,17 @@ public class EidolonManager : MonoBehaviour, IBaseManager{
         
         if (eidolonInfo != null && !isHandBook) {
             
-            str = has + "/" + StoneFormat(eidolonInfo.GetNextKeyFormat());
+            stoneText = has + "/" + StoneFormat(eidolonInfo.GetNextKeyFormat());
         }
         else if(GetEidolonConfig(eidolonId_) != null && eidolonInfo != null){
             EidolonConfig eidolonConfig = GetEidolonConfig(eidolonId_);
-            str = has + "/" + StoneFormat(eidolonConfig.GetNextKeyFormat());
+            stoneText = has + "/" + StoneFormat(eidolonConfig.GetNextKeyFormat());
         }
         else {
             need = GetEidolonConfig(eidolonId_).GetNeedStone();
-            str = has + "/" + need;
+            stoneText = has + "/" + need;
         }
-        return str;
+        return stoneText;
     }
 
     public int GetEidolonHasStone(int eidolonId_) {
@@ -1218,8 +1218,8 @@ public class EidolonManager : MonoBehaviour, IBaseManager{
         if (allArtifactInfos.ContainsKey(artiUid)) {
             int oldAssistId = allArtifactInfos[artiUid].assistId;
             allArtifactInfos[artiUid].Init(json);
-            bool flag1 = oldAssistId != 0;
-            bool flag2 = allArtifactInfos[artiUid].assistId != 0;
+            bool hadAssist = oldAssistId != 0;
+            bool hasAssist = allArtifactInfos[artiUid].assistId != 0;
             // When the assisted eidolon changes, the old eidolon's link is cleared only if it
             // pointed at this artifact. The new eidolon then points here.
             if (oldAssistId != allArtifactInfos[artiUid].assistId) {
@@ -1227,11 +1227,11 @@ public class EidolonManager : MonoBehaviour, IBaseManager{
                     // The key is kept with an empty value, so GetAssistArtifactUid returns empty
                     // for it as well.
                     eidlolonToArtifactId[oldAssistId] = string.Empty;
-                    if (flag2) {
+                    if (hasAssist) {
                         eidlolonToArtifactId[allArtifactInfos[artiUid].assistId] = allArtifactInfos[artiUid].uid;
                     }
                 }
-                else if (flag2) {
+                else if (hasAssist) {
                     eidlolonToArtifactId[allArtifactInfos[artiUid].assistId] = allArtifactInfos[artiUid].uid;
                 }
             }

@@ -112,11 +112,11 @@ public class EmbattleHandler : MonoBehaviour
         if (ret)
         {
             Debug.DrawLine(ray.origin, hit.point, Color.red);
-            GameObject obj = hit.collider.gameObject;
+            GameObject hitObj = hit.collider.gameObject;
             // The marker moves only when the hit object changes. A miss clears the selection.
-            if (obj != select)
+            if (hitObj != select)
             {
-                ChangeSelect(obj);
+                ChangeSelect(hitObj);
             }    
         }
         else

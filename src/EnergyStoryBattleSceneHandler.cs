@@ -51,8 +51,8 @@ public class EnergyStoryBattleSceneHandler
     /// </summary>
     void OnBattleEndResponse(JsonValue json)
     {
-        int num1 = killAgentsJson.Get(0).GetLength(); //左边阵营
-        if (num1 == 0)
+        int leftKillCount = killAgentsJson.Get(0).GetLength(); //左边阵营
+        if (leftKillCount == 0)
         {
             HandlerLoss(json);
         }

@@ -55,9 +55,9 @@ public class FileZipUnZip
             DirFunction.DeleteFolder(dir);
             Directory.CreateDirectory(dir);
         }
-        Stream tmp = BytesToStream(bytes);
+        Stream stream = BytesToStream(bytes);
         Debug.Log("reading bytes ");
-        ZipFile zf = new ZipFile(tmp);
+        ZipFile zf = new ZipFile(stream);
         int index = 0;
         int count = 0;
         foreach (ZipEntry item in zf)

@@ -35,9 +35,9 @@ public class FishConfigManager {
             {
                 continue;
             }
-            FishSceneConfig temp = new FishSceneConfig();
-            temp.Init(fishScene);            
-            return temp;                      
+            FishSceneConfig config = new FishSceneConfig();
+            config.Init(fishScene);            
+            return config;                      
         }
         return null;
     }

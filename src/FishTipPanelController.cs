@@ -44,9 +44,9 @@ public class FishTipPanelController : UIComponent
 
     public static FishTipPanelController Create(int num1, int num2, panelType type)
     {
-        GameObject obj = Instantiate(Resources.Load(ITEM_PATH)) as GameObject;
+        GameObject panelObj = Instantiate(Resources.Load(ITEM_PATH)) as GameObject;
 
-        FishTipPanelController panel = obj.GetComponent<FishTipPanelController>();
+        FishTipPanelController panel = panelObj.GetComponent<FishTipPanelController>();
 
         panel.Init(num1, num2, type);
 
@@ -55,9 +55,9 @@ public class FishTipPanelController : UIComponent
 
     public static FishTipPanelController Create(SystemDelegate.VoidDelegate callBack, string content)
     {
-        GameObject obj = Instantiate(Resources.Load(ITEM_PATH)) as GameObject;
+        GameObject panelObj = Instantiate(Resources.Load(ITEM_PATH)) as GameObject;
 
-        FishTipPanelController panel = obj.GetComponent<FishTipPanelController>();
+        FishTipPanelController panel = panelObj.GetComponent<FishTipPanelController>();
 
         panel.Init(callBack, content);
 

@@ -13,9 +13,9 @@ public class GameBundleLoadController : MonoBehaviour
 	public static GameBundleLoadController Create()
     {
 		GameObject go = Resources.Load("GameBundleLoadPanel") as GameObject;
-		GameObject temp = GameObject.Instantiate(go);
+		GameObject panelObj = GameObject.Instantiate(go);
 
-		GameBundleLoadController loadController = temp.GetComponent<GameBundleLoadController>();
+		GameBundleLoadController loadController = panelObj.GetComponent<GameBundleLoadController>();
 
         loadController.Init();
 

@@ -6,9 +6,9 @@ public class GameBundleUnzipController : MonoBehaviour
     public static GameBundleUnzipController Create()
     {
 		GameObject go = Resources.Load("GameBundleUnzipPanel") as GameObject;
-		GameObject temp = GameObject.Instantiate(go);
+		GameObject panelObj = GameObject.Instantiate(go);
 
-		GameBundleUnzipController controller = temp.GetComponent<GameBundleUnzipController>();
+		GameBundleUnzipController controller = panelObj.GetComponent<GameBundleUnzipController>();
 
         controller.Init();
 

@@ -8,9 +8,9 @@ public class GameModuleLoadController : MonoBehaviour
 {
     public static GameModuleLoadController Create()
     {
-        GameObject temp = AssetBundleLoad.Instance.CreateGameObject("GameModuleLoadPanel");
+        GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject("GameModuleLoadPanel");
 
-        GameModuleLoadController controller = temp.GetComponent<GameModuleLoadController>();
+        GameModuleLoadController controller = panelObj.GetComponent<GameModuleLoadController>();
 
         controller.Init();
         return controller;

@@ -288,15 +288,15 @@ public class HeroEquipmentInfo
 	{
 		Dictionary<string, HeroEquipmentInfo> suitMap = HeroManager.GetInstance().GetSuitMap();
 		int suitId = this.equipmentConfig_.GetSuitId();
-		int num = 0;
+		int sameSuitCount = 0;
 		foreach (KeyValuePair<string, HeroEquipmentInfo> current in suitMap)
 		{
 			if (current.Value.GetEquipmentConfig().GetSuitId() == suitId)
 			{
-				num++;
+				sameSuitCount++;
 			}
 		}
-		string key = HeroSuitInfoConfig.GetSuitInfoByKey(suitId, num);
+		string key = HeroSuitInfoConfig.GetSuitInfoByKey(suitId, sameSuitCount);
 		return HeroManager.GetInstance().GetHeroSuitInfoByKey(key);
 	}
 

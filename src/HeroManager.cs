@@ -977,13 +977,13 @@ public class HeroManager : MonoBehaviour, IBaseManager {
 	/// Bag pieces of this equipment type.
 	/// </summary>
 	public int GetEquipNumByIntId(int equipmentId) {
-		int num = 0;
+		int count = 0;
 		foreach (HeroEquipmentInfo info in heroEquipmentData_.Values) {
 			if (info.GetEquipmentId() == equipmentId) {
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>

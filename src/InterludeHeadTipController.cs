@@ -23,19 +23,19 @@ public class InterludeHeadTipController : MonoBehaviour
     }
 
 	/// <summary>
-	/// parent2 must not be null. When no parent is given, the model needs a descendant named Mount.
+	/// tipParent must not be null. When no parent is given, the model needs a descendant named Mount.
 	/// That transform is recentred on X and Z, keeping its height, so the tag sits above the model.
 	/// </summary>
 	public static InterludeHeadTipController Create(GameObject preItem, GameObject model,int honorid = 0,string nameTxt = null,string funcTxt = null,Transform parent = null)
     {
         var go = GameObject.Instantiate(preItem);
-        var parent2 = parent;
+        var tipParent = parent;
         if (parent == null)
         {
-            parent2 = _Find(model.transform, "Mount");
+            tipParent = _Find(model.transform, "Mount");
         }
-        parent2.localPosition = new Vector3(0,parent2.localPosition.y,0);        
-        go.transform.parent = parent2;
+        tipParent.localPosition = new Vector3(0,tipParent.localPosition.y,0);        
+        go.transform.parent = tipParent;
         go.transform.localPosition = Vector3.zero;
         go.transform.localScale = new Vector3(0.0066f, 0.0066f, 0.0066f);
         go.transform.rotation = Quaternion.Euler(Vector3.zero);

@@ -699,19 +699,19 @@ public class InterludeManager : MonoBehaviour
         }
 
         InterludeOtherPlayerController ctrl = InterludeOtherPlayerController.Create(preOtherPlayer, characterParent, info.heroId);
-        GameObject obj = ctrl.gameObject;
-        obj.name = info.uid.ToString();
-        obj.tag = "Interlude";
+        GameObject playerObj = ctrl.gameObject;
+        playerObj.name = info.uid.ToString();
+        playerObj.tag = "Interlude";
 
-        InterludeHeadTipController headTip = InterludeHeadTipController.Create(headObj, obj, 0, info.nickName, info.mGuildName, ctrl.mount.transform);
+        InterludeHeadTipController headTip = InterludeHeadTipController.Create(headObj, playerObj, 0, info.nickName, info.mGuildName, ctrl.mount.transform);
         headTip.transform.localScale = new Vector3(0.99f, 0.99f, 0.99f);
-        _AddShadowForModel(obj, true);
+        _AddShadowForModel(playerObj, true);
 
         ctrl.mapPos = initPos;
         ctrl.headTip = headTip;
         ctrl.Update();
         ctrl.randomMove = isNeedRandom;
-        _SetLayerIncludeChild(obj.transform);
+        _SetLayerIncludeChild(playerObj.transform);
         ctrl.RefreshInfo(equipmentIds, follower, info);
 
         _otherPlayerDic[info.uid.ToString()] = ctrl;

@@ -11,8 +11,8 @@ public class KnapsackDataContainer
     private List<KnapsackItem> warehouseItemList_ = new List<KnapsackItem>();
     public bool IsItemEnough(KnapsackItem costItem)
     {
-        int num = GetItemNum(costItem.GetItemType());
-        if (costItem.GetNum() > num)
+        int ownedNum = GetItemNum(costItem.GetItemType());
+        if (costItem.GetNum() > ownedNum)
         {
             return false;
         }

@@ -153,8 +153,8 @@ public class KnapsackManager : MonoBehaviour, IBaseManager
         if (costItem == null)
             return true;
 
-        int num = GetItemNum(costItem.GetItemType());
-        if (costItem.GetOffset() > num)
+        int ownedNum = GetItemNum(costItem.GetItemType());
+        if (costItem.GetOffset() > ownedNum)
         {
             return false;
         }

@@ -6,13 +6,13 @@ public class LSharpBehavior:BaseUI {
 
 	public static  LSharpBehavior Load(Transform t ,string tagName,string className,bool isUpdate)
 	{
-		GameObject obj = UnityEngine.Object .Instantiate(AssetBundleLoad.Instance.LoadObject<GameObject>( tagName , ".prefab"));
-		obj.name = tagName;
-		obj.transform.parent = t;
-		obj.transform.localScale = Vector3.one;
-		obj.transform.localPosition = Vector3.zero;
+		GameObject behaviorObj = UnityEngine.Object .Instantiate(AssetBundleLoad.Instance.LoadObject<GameObject>( tagName , ".prefab"));
+		behaviorObj.name = tagName;
+		behaviorObj.transform.parent = t;
+		behaviorObj.transform.localScale = Vector3.one;
+		behaviorObj.transform.localPosition = Vector3.zero;
 
-		BaseBehavior.CreateByUpdate(obj,className,isUpdate);
+		BaseBehavior.CreateByUpdate(behaviorObj,className,isUpdate);
 		return null;
 	}
 }

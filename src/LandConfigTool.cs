@@ -121,8 +121,8 @@ public class LandConfigTool : MonoBehaviour {
 			if(!lineColMap_.ContainsKey(jungleIndex)){
 				colCount_ ++;
 				startlineObj_ = trans.gameObject;
-				GameObject obj = NGUITools.AddChild(lineObjs,preline);
-				lineColMap_[jungleIndex] = obj;
+				GameObject lineObj = NGUITools.AddChild(lineObjs,preline);
+				lineColMap_[jungleIndex] = lineObj;
 				lineColLenMap_[jungleIndex] = 1;
 				lineColPosMap_[jungleIndex] = trans.position;
 				StartAndEndPos startAndEnd = new StartAndEndPos();
@@ -223,8 +223,8 @@ public class LandConfigTool : MonoBehaviour {
 			int index = nodeId - beginIndex;
 			if(!lineRowMap_.ContainsKey(index)){
 				startRowLine_ = trans.gameObject;
-				GameObject obj = NGUITools.AddChild(lineObjs,preRowLine);
-				lineRowMap_[index] = obj;
+				GameObject rowLineObj = NGUITools.AddChild(lineObjs,preRowLine);
+				lineRowMap_[index] = rowLineObj;
 				int crtLineRowLen = 0;
 				int endValue = 0;
 				bool isNotInBreak = false;
@@ -393,16 +393,16 @@ public class LandConfigTool : MonoBehaviour {
 		mapData = "[";
 		int x = map.nodesXCount;
 		int y = map.nodesYCount;
-		int num = 0;
+		int nodeIndex = 0;
 		int[,] maps = new int[y,x];
 		for(int i = 0;i < y;i ++){
 			for(int j = 0;j < x;j ++){
-				if(str.Contains("node" + num.ToString())){
+				if(str.Contains("node" + nodeIndex.ToString())){
 					maps[y - i - 1,j] = 1;
 				}else{
 					maps[y - i - 1,j] = 0;
 				}
-				num++;
+				nodeIndex++;
 			}
 		}
 
@@ -431,9 +431,9 @@ public class LandConfigTool : MonoBehaviour {
 	/// </summary>
 	private void DataWriteToConfig(string jsonPath){
 		JsonValue res = new JsonValue();
-		JsonValue res2 = JsonValue.Array();
-		res2.Add(AddToJson(landType,landLevel,landMapNav.nodesXCount ,landMapNav.nodesYCount,mapData));
-		res.Add("root",res2);
+		JsonValue rootList = JsonValue.Array();
+		rootList.Add(AddToJson(landType,landLevel,landMapNav.nodesXCount ,landMapNav.nodesYCount,mapData));
+		res.Add("root",rootList);
 		Debug.Log(Application.dataPath + jsonPath);
 		BJUtility.WriteFile(Application.dataPath + jsonPath,JsonUtility.ToString(res));
 	}

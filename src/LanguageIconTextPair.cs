@@ -46,10 +46,10 @@ public class LanguageIconTextPair : MonoBehaviour {
 
     private GameObject CreateSprite(string txt)
     {
-        GameObject obj = NGUITools.AddChild(container.gameObject, preIcon.gameObject);
-        obj.SetActive(true);
+        GameObject spriteObj = NGUITools.AddChild(container.gameObject, preIcon.gameObject);
+        spriteObj.SetActive(true);
 
-        UISprite sprite = obj.GetComponent<UISprite>();
+        UISprite sprite = spriteObj.GetComponent<UISprite>();
         sprite.spriteName = txt;
 
         if (isMakePerfect)
@@ -57,19 +57,19 @@ public class LanguageIconTextPair : MonoBehaviour {
             sprite.MakePixelPerfect();
         }
 
-        return obj;
+        return spriteObj;
     }
 
     private GameObject CreateText(string txt)
     {
-        GameObject obj = NGUITools.AddChild(container.gameObject, preLabel.gameObject);
-        obj.SetActive(true);
+        GameObject labelObj = NGUITools.AddChild(container.gameObject, preLabel.gameObject);
+        labelObj.SetActive(true);
 
-        UILabel label = obj.GetComponent<UILabel>();
+        UILabel label = labelObj.GetComponent<UILabel>();
 
         label.text = txt;
 
-        return obj;
+        return labelObj;
     }
 
     private class InnerText

@@ -12,8 +12,8 @@ public class LoadingMaskLayerController : MonoBehaviour {
     public static LoadingMaskLayerController Create()
     {
         GameObject objPrefab =  (GameObject)Resources.Load("Prefab/LoadingMaskLayer");
-        GameObject obj = Instantiate(objPrefab);
-        LoadingMaskLayerController component = obj.GetComponent<LoadingMaskLayerController>();
+        GameObject layerObj = Instantiate(objPrefab);
+        LoadingMaskLayerController component = layerObj.GetComponent<LoadingMaskLayerController>();
         return component;
     }
 

@@ -90,9 +90,9 @@ public class MapCameraHandler : MonoBehaviour {
 	}
 
 	protected static void CreateMap() {
-		GameObject obj = AssetBundleLoad.Instance.LoadObject<GameObject>(MAP_OBJ, ".prefab");
-		obj = Instantiate(obj);
-		sInstance = obj.GetComponentInChildren<MapCameraHandler>();
+		GameObject mapObj = AssetBundleLoad.Instance.LoadObject<GameObject>(MAP_OBJ, ".prefab");
+		mapObj = Instantiate(mapObj);
+		sInstance = mapObj.GetComponentInChildren<MapCameraHandler>();
 	}
 
 	protected static void CreateMapAync(SystemDelegate.VoidDelegate complete) {

@@ -13,12 +13,12 @@ public class MaterialReplaceByShader{
     List<Renderer> rendererList = new List<Renderer>();
 
     public static MaterialReplaceByShader CreateMatToReplaced(GameObject go,Shader targetShader, Material matToReplaced){
-        MaterialReplaceByShader temp = new MaterialReplaceByShader ();
-        temp.targetShader = targetShader;
-        temp.matToReplaced = matToReplaced;
-        temp.go = go;
-        temp.ChangeShader ();
-        return temp;
+        MaterialReplaceByShader replacer = new MaterialReplaceByShader ();
+        replacer.targetShader = targetShader;
+        replacer.matToReplaced = matToReplaced;
+        replacer.go = go;
+        replacer.ChangeShader ();
+        return replacer;
     }
 	
     /// <summary>

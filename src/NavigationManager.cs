@@ -46,11 +46,11 @@ public class NavigationManager : MonoBehaviour
 		while (i < jsonPath.GetLength())
 		{
 			JsonValue curPath = jsonPath.Get(i);
-			string str = curPath.GetString();
-			this.mCode = this.GetCode(str);
-			string para = this.GetPara(str);
+			string stepStr = curPath.GetString();
+			this.mCode = this.GetCode(stepStr);
+			string para = this.GetPara(stepStr);
 			this.mPara = para;
-			string s = this.GetPath(str);
+			string s = this.GetPath(stepStr);
 			BJDebug.LogCG("Para:" + this.mPara);
 			BJDebug.LogCG("s:" + s);
 			go = FindObjBJUtility.Find(s, true);
@@ -103,17 +103,17 @@ public class NavigationManager : MonoBehaviour
 
 	public string GetPara(string str)
 	{
-		int num = str.LastIndexOf("(");
-		int num2 = str.LastIndexOf(")");
-		if (num != -1)
+		int openIndex = str.LastIndexOf("(");
+		int closeIndex = str.LastIndexOf(")");
+		if (openIndex != -1)
 		{
 			// Any text after the last ')' gives an empty parameter, and so does the "Clone" suffix
 			// Unity adds to instantiated objects.
-			if (num2 + 1 < str.Length)
+			if (closeIndex + 1 < str.Length)
 			{
 				return string.Empty;
 			}
-			str = str.Substring(num + 1, num2 - num - 1);
+			str = str.Substring(openIndex + 1, closeIndex - openIndex - 1);
 			if (str == "Clone")
 			{
 				return string.Empty;
@@ -125,14 +125,14 @@ public class NavigationManager : MonoBehaviour
 
 	public string GetPath(string str)
 	{
-		int num = str.IndexOf("(");
-		if (num == -1)
+		int endIndex = str.IndexOf("(");
+		if (endIndex == -1)
 		{
-			num = str.IndexOf(';');
+			endIndex = str.IndexOf(';');
 		}
-		if (num != -1)
+		if (endIndex != -1)
 		{
-			return str = str.Substring(0, num);
+			return str = str.Substring(0, endIndex);
 		}
 		return str;
 	}

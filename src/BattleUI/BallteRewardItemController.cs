@@ -32,9 +32,9 @@ namespace BattleUI
         {
             // The prefab is copied under parent and activated, because the template itself may be
             // hidden.
-            GameObject obj = NGUITools.AddChild(parent, preItem);
-            obj.SetActive(true);
-            var controller = BaseBehavior.GetControllerObj<BallteRewardItemController>(obj);
+            GameObject itemObj = NGUITools.AddChild(parent, preItem);
+            itemObj.SetActive(true);
+            var controller = BaseBehavior.GetControllerObj<BallteRewardItemController>(itemObj);
 
             return controller;
         }
@@ -44,9 +44,9 @@ namespace BattleUI
         /// </summary>
         public static BallteRewardItemController Create(GameObject preItem, GameObject parent,int id,int num,bool isEqui)
         {
-            GameObject obj = NGUITools.AddChild(parent, preItem);
-            obj.SetActive(true);
-            var controller = BaseBehavior.GetControllerObj<BallteRewardItemController>(obj);
+            GameObject itemObj = NGUITools.AddChild(parent, preItem);
+            itemObj.SetActive(true);
+            var controller = BaseBehavior.GetControllerObj<BallteRewardItemController>(itemObj);
             controller.Init(id,num,isEqui);
             return controller;
         }

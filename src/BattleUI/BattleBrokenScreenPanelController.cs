@@ -21,10 +21,10 @@ namespace BattleUI
         {
             // The prefab is created by name from the asset bundle and parented before the
             // controller runs Init.
-            GameObject obj = AssetBundleLoad.Instance.CreateGameObject(prefab);
-            NGUIUtility.SetParent(obj, UIManager.GetInstance().GetUIAnchor());
-            var controller = BaseBehavior.GetControllerObj<BattleBrokenScreenPanelController>(obj);
-            controller.Init(obj);
+            GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(prefab);
+            NGUIUtility.SetParent(panelObj, UIManager.GetInstance().GetUIAnchor());
+            var controller = BaseBehavior.GetControllerObj<BattleBrokenScreenPanelController>(panelObj);
+            controller.Init(panelObj);
 
           
             return controller;

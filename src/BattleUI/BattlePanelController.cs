@@ -236,12 +236,12 @@ namespace BattleUI
 		public static BattlePanelController Create()
 		{
 			BattlePanelController ctrl = null;	
-			GameObject obj = AssetBundleLoad.Instance.CreateGameObject("battle_panel");
+			GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject("battle_panel");
 
-			if (null != obj)
+			if (null != panelObj)
 			{
-				NGUIUtility.SetParent(obj, UIManager.GetInstance().GetUIAnchor());
-				ctrl = BaseBehavior.GetControllerObj<BattlePanelController>(obj);
+				NGUIUtility.SetParent(panelObj, UIManager.GetInstance().GetUIAnchor());
+				ctrl = BaseBehavior.GetControllerObj<BattlePanelController>(panelObj);
 			}
 			return ctrl;
 		}

@@ -42,8 +42,8 @@ public class BattlePausePanelController
 
     public static BattlePausePanelController Create(BattlePanelController ctl)
     {
-        GameObject obj = AssetBundleLoad.Instance.CreateGameObject("BattlePausePanel");
-        BattlePausePanelController ctroller = obj.GetControllerObj<BattlePausePanelController>();
+        GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject("BattlePausePanel");
+        BattlePausePanelController ctroller = panelObj.GetControllerObj<BattlePausePanelController>();
         ctroller.ctl_ = ctl;
         return ctroller;
     }

@@ -23,15 +23,15 @@ public class BattleSkillShowInfoController
     public static BattleSkillShowInfoController Create(MainSkillProxy mainSkill,GameObject position)
     {
         BattleSkillShowInfoController controller = null;
-        GameObject obj = AssetBundleLoad.Instance.CreateGameObject("SkillInfoPanel");
+        GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject("SkillInfoPanel");
         // If the prefab fails to load, controller stays null and the Init call below throws.
-        if (obj != null)
+        if (panelObj != null)
         {
-            NGUIUtility.SetParent(obj, UIManager.GetInstance().GetUIAnchor());
-            controller = obj.GetControllerObj<BattleSkillShowInfoController>();
+            NGUIUtility.SetParent(panelObj, UIManager.GetInstance().GetUIAnchor());
+            controller = panelObj.GetControllerObj<BattleSkillShowInfoController>();
             // Places the popup at the local position of the passed object, so both should share
             // the same parent space.
-            obj.transform.localPosition = position.transform.localPosition;
+            panelObj.transform.localPosition = position.transform.localPosition;
         }
         controller.Init(mainSkill);
         return controller;

@@ -27,10 +27,10 @@ public class DarkCaveWinPanelController : BaseBattleWinEndController
 
     public static DarkCaveWinPanelController Create()
     {
-        GameObject obj = AssetBundleLoad.Instance.CreateGameObject(DARK_CAVE_BATTLE_WIN_PATH);
-        NGUIUtility.SetParent(obj, UIManager.GetInstance().GetUIAnchor());
-        DarkCaveWinPanelController controller = obj.GetControllerObj<DarkCaveWinPanelController>();
-        controller.InitPanel(obj);
+        GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(DARK_CAVE_BATTLE_WIN_PATH);
+        NGUIUtility.SetParent(panelObj, UIManager.GetInstance().GetUIAnchor());
+        DarkCaveWinPanelController controller = panelObj.GetControllerObj<DarkCaveWinPanelController>();
+        controller.InitPanel(panelObj);
         return controller;
     }
 

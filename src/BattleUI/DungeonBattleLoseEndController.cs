@@ -59,19 +59,19 @@ public class DungeonBattleLoseEndController
     public static DungeonBattleLoseEndController Create()
     {
         mBattleType = -1;
-        GameObject obj = AssetBundleLoad.Instance.CreateGameObject(BATTLEEND_PATH);
-        NGUIUtility.SetParent(obj, UIManager.GetInstance().GetUIAnchor());
-        DungeonBattleLoseEndController controller = obj.GetControllerObj<DungeonBattleLoseEndController>();
+        GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(BATTLEEND_PATH);
+        NGUIUtility.SetParent(panelObj, UIManager.GetInstance().GetUIAnchor());
+        DungeonBattleLoseEndController controller = panelObj.GetControllerObj<DungeonBattleLoseEndController>();
         return controller;
     }
 
     public static DungeonBattleLoseEndController Create(BaseBattleSceneHandler handler, TBBattleType battleType)
     {
         mBattleType = (int)battleType;
-        GameObject obj = AssetBundleLoad.Instance.CreateGameObject(BATTLEEND_PATH);
-        NGUIUtility.SetParent(obj, UIManager.GetInstance().GetUIAnchor());
-        DungeonBattleLoseEndController controller = obj.GetControllerObj<DungeonBattleLoseEndController>();
-        controller.Init(obj, handler);
+        GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(BATTLEEND_PATH);
+        NGUIUtility.SetParent(panelObj, UIManager.GetInstance().GetUIAnchor());
+        DungeonBattleLoseEndController controller = panelObj.GetControllerObj<DungeonBattleLoseEndController>();
+        controller.Init(panelObj, handler);
         return controller;
     }
     public void Confirm()

@@ -19,10 +19,10 @@ namespace BattleUI
         }
         public static DungeonBattleWinEndController Create()
         {
-            GameObject obj = AssetBundleLoad.Instance.CreateGameObject(PATH);
-            NGUIUtility.SetParent(obj, UIManager.GetInstance().GetUIAnchor());
-            DungeonBattleWinEndController controller = obj.GetControllerObj<DungeonBattleWinEndController>();
-            controller.Init(obj);
+            GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(PATH);
+            NGUIUtility.SetParent(panelObj, UIManager.GetInstance().GetUIAnchor());
+            DungeonBattleWinEndController controller = panelObj.GetControllerObj<DungeonBattleWinEndController>();
+            controller.Init(panelObj);
             return controller;
         }
 
@@ -137,8 +137,8 @@ namespace BattleUI
             // Six fixed reward slots; a seventh non-coin reward would run past them.
             for (int i = 0; i < 6; i++)
             {
-                GameObject obj = mBehaviour.GetCtrl(string.Format("reward_item_{0}", i));
-                mRewardCtrls[i] = obj.GetControllerObj<KnapsackItemController>();
+                GameObject rewardObj = mBehaviour.GetCtrl(string.Format("reward_item_{0}", i));
+                mRewardCtrls[i] = rewardObj.GetControllerObj<KnapsackItemController>();
             }
             int rewardIndex = 0;
             bool isCoinRefresh = false;

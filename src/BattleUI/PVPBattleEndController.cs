@@ -137,10 +137,10 @@ namespace BattleUI
         /// </summary>
         public static PVPBattleEndController Create(PVPBattleSceneHandler handler)
         {
-            GameObject obj = AssetBundleLoad.Instance.CreateGameObject(PVPBATTLEEND_PATH);
-            NGUIUtility.SetParent(obj, UIManager.GetInstance().GetUIAnchor());
-            PVPBattleEndController controller = BaseBehavior.GetControllerObj<PVPBattleEndController>(obj);
-            controller.Init(obj, handler);
+            GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(PVPBATTLEEND_PATH);
+            NGUIUtility.SetParent(panelObj, UIManager.GetInstance().GetUIAnchor());
+            PVPBattleEndController controller = BaseBehavior.GetControllerObj<PVPBattleEndController>(panelObj);
+            controller.Init(panelObj, handler);
 
             return controller;
 		}

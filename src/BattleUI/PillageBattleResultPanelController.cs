@@ -76,11 +76,11 @@ namespace BattleUI
 
         public static PillageBattleResultPanelController Create(PillageBattleSceneHandler handler)
         {
-            GameObject obj = AssetBundleLoad.Instance.CreateGameObject(PILLAGE_BATTLEEND_PATH);
-            NGUIUtility.SetParent(obj, UIManager.GetInstance().GetUIAnchor());
+            GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(PILLAGE_BATTLEEND_PATH);
+            NGUIUtility.SetParent(panelObj, UIManager.GetInstance().GetUIAnchor());
 
             PillageBattleResultPanelController controller = 
-                BaseBehavior.GetControllerObj<PillageBattleResultPanelController>(obj);
+                BaseBehavior.GetControllerObj<PillageBattleResultPanelController>(panelObj);
 
             controller.RefreshUI(handler);
             // Background music is paused so the win or lose jingle plays alone; nothing in this
@@ -103,10 +103,10 @@ namespace BattleUI
 
             // The page path opens the guild panel and then its pillage sub-panel, so Back lands on
             // the pillage list.
-            JsonValue array = JsonValue.Array();
-            array.Add("ConsortiumPanel");
-            array.Add("ConsortiumPanel/go_pillage_obj");
-            NavigationManager.Instance.OpenPage(array);
+            JsonValue pagePath = JsonValue.Array();
+            pagePath.Add("ConsortiumPanel");
+            pagePath.Add("ConsortiumPanel/go_pillage_obj");
+            NavigationManager.Instance.OpenPage(pagePath);
         }
 
         public void OnCity(GameObject go)

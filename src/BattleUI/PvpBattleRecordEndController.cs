@@ -57,9 +57,9 @@ namespace BattleUI
 
 		public static PvpBattleRecordEndController Create(BaseBattleSceneHandler handler)
 		{
-			GameObject obj = AssetBundleLoad.Instance.CreateGameObject(PVPBATTLEEND_PATH);
-			NGUIUtility.SetParent(obj, UIManager.GetInstance().GetUIAnchor());
-			PvpBattleRecordEndController controller = BaseBehavior.GetControllerObj<PvpBattleRecordEndController>(obj);
+			GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(PVPBATTLEEND_PATH);
+			NGUIUtility.SetParent(panelObj, UIManager.GetInstance().GetUIAnchor());
+			PvpBattleRecordEndController controller = BaseBehavior.GetControllerObj<PvpBattleRecordEndController>(panelObj);
 			controller.Init(handler);
 
 			return controller;

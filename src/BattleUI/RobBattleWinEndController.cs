@@ -39,9 +39,9 @@ namespace BattleUI{
 
 		}
 		public static RobBattleWinEndController Create(){
-			GameObject obj = AssetBundleLoad.Instance.CreateGameObject (PANEL_NAME);
-			NGUIUtility.SetParent (obj, UIManager.GetInstance().GetUIAnchor ());
-			RobBattleWinEndController instance = LSharpBehavior.GetControllerObj<RobBattleWinEndController> (obj);
+			GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject (PANEL_NAME);
+			NGUIUtility.SetParent (panelObj, UIManager.GetInstance().GetUIAnchor ());
+			RobBattleWinEndController instance = LSharpBehavior.GetControllerObj<RobBattleWinEndController> (panelObj);
 			instance.Init ();
 			return instance;
 		}
@@ -152,8 +152,8 @@ namespace BattleUI{
 			BJDebug.Log ("===RefreshRewards: ");
 			// Six reward slots, reward_item_0 to reward_item_5, are looked up on every call.
 			for (int i = 0; i < 6; i++) {
-				GameObject g = mBehaviour.GetCtrl (string.Format ("reward_item_{0}", i));
-				mRewardCtrls[i] = LSharpBehavior.GetControllerObj<KnapsackItemController> (g);
+				GameObject rewardObj = mBehaviour.GetCtrl (string.Format ("reward_item_{0}", i));
+				mRewardCtrls[i] = LSharpBehavior.GetControllerObj<KnapsackItemController> (rewardObj);
 				BJDebug.Log ("===mRewardCtrls: ");
 			}
 

@@ -51,10 +51,10 @@ namespace BattleUI{
 
 		}
 		public static ShadowBattleWinEndController Create(ShadowIsLandBattleSceneHandler handler){
-			GameObject obj = AssetBundleLoad.Instance.CreateGameObject (BATTLEEND_PATH);
-			NGUIUtility.SetParent (obj, UIManager.GetInstance().GetUIAnchor ());
-			ShadowBattleWinEndController instance = LSharpBehavior.GetControllerObj<ShadowBattleWinEndController>(obj);
-			instance.Init (obj,handler);
+			GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject (BATTLEEND_PATH);
+			NGUIUtility.SetParent (panelObj, UIManager.GetInstance().GetUIAnchor ());
+			ShadowBattleWinEndController instance = LSharpBehavior.GetControllerObj<ShadowBattleWinEndController>(panelObj);
+			instance.Init (panelObj,handler);
 			return instance;
 		}
 		public virtual void OnBack(GameObject o){
@@ -67,10 +67,10 @@ namespace BattleUI{
 		/// </summary>
 		public virtual void OnConfirm(GameObject o){
 			if (mHandler != null) {
-				JsonValue p = JsonValue.Array ();
-				p.Add (ShadowIslandMainInfoController.GUI_PATH);
+				JsonValue pagePath = JsonValue.Array ();
+				pagePath.Add (ShadowIslandMainInfoController.GUI_PATH);
 				UIManager.GetInstance().CloseAllUI(false, true);
-				NavigationManager.Instance.OpenPage (p);
+				NavigationManager.Instance.OpenPage (pagePath);
 				CameraManager.GetInstance ().EnableAllCameras (false);
 				CameraManager.GetInstance ().GetCurCamera3D ().enabled = false;
 				AudioManager.GetInstance().ChangeToMainScenceMusic();
@@ -113,16 +113,16 @@ namespace BattleUI{
 			// Stars are shown only when "unlockStory" is present, and starNum has to be 3 or less
 			// or mStars overruns.
 			if (unLock != null && !unLock.IsNull ()) {
-				int num = unLock.Get ("starNum").GetInt ();
-				RefreshStar (num);
+				int starNum = unLock.Get ("starNum").GetInt ();
+				RefreshStar (starNum);
 			}
 			RefreshBattleMemberInfo (json);
 		}
 		protected void RefreshRewards(List<KnapsackItem> items){
 			bool isRefreshMoney = false;
 			for (int i = 0; i < 6; i++) {
-				GameObject g = mBehaviour.GetCtrl (string.Format ("reward_item_{0}", i));
-				mRewardCtrls[i] = LSharpBehavior.GetControllerObj<KnapsackItemController> (g);
+				GameObject rewardObj = mBehaviour.GetCtrl (string.Format ("reward_item_{0}", i));
+				mRewardCtrls[i] = LSharpBehavior.GetControllerObj<KnapsackItemController> (rewardObj);
 			}
 
 			int index = 0;

@@ -34,10 +34,10 @@ namespace BattleUI{
 		}
 
 		public static TBDPreviewController Create(SkillPreviewEvent pEvent,Action<TBSkillEvent> actBtnClick){
-			GameObject obj = AssetBundleLoad.Instance.CreateGameObject (GUI_PATH);
-			obj.transform.parent = UICamera.mainCamera.transform;
-			obj.transform.localScale = Vector3.one;
-			TBDPreviewController instance = LSharpBehavior.GetControllerObj<TBDPreviewController>(obj);
+			GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject (GUI_PATH);
+			panelObj.transform.parent = UICamera.mainCamera.transform;
+			panelObj.transform.localScale = Vector3.one;
+			TBDPreviewController instance = LSharpBehavior.GetControllerObj<TBDPreviewController>(panelObj);
 			instance.Init (pEvent,actBtnClick);
 			return instance;
 		}
@@ -103,23 +103,23 @@ namespace BattleUI{
 			string[] afterStates = pSkillEvent.GetAfterState();
 			int length = pSkillEvent.GetEventCount ();
 			TBSkillEvent[] result = new TBSkillEvent[length];
-			TBSkillEvent obj = null;
+			TBSkillEvent skillEvent = null;
 			int jImp = 0;
 			// Exactly four slots are read, and empty slots are skipped. The before and after
 			// states are indexed by the packed position jImp, not by i.
 			for (int i = 0; i < 4; i++) {
 				string eve = eventDatas [i];
 				if (!string.IsNullOrEmpty (eve)) {
-					obj = SkillPreviewEvent.ConvertEvent (eve);
+					skillEvent = SkillPreviewEvent.ConvertEvent (eve);
 					if (!string.IsNullOrEmpty(beforeStates [jImp])) {
-						obj.GetData().Add("beforeState",beforeStates [jImp]);
+						skillEvent.GetData().Add("beforeState",beforeStates [jImp]);
 					}
 					if (!string.IsNullOrEmpty(afterStates [jImp])) {
-						obj.GetData().Add("afterState",afterStates [jImp]);
+						skillEvent.GetData().Add("afterState",afterStates [jImp]);
 					}
 					// result has the length of GetEventCount; if that is larger than the non-empty
 					// slots, the tail stays null and the item's Init accepts null.
-					result [jImp] = obj;
+					result [jImp] = skillEvent;
 					jImp++;
 				}
 			}

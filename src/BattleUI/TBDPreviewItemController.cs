@@ -22,9 +22,9 @@ namespace BattleUI{
 			UIEventListener.Get(mGameObject).onClick = OnClickSkill;
 		}
 		public static TBDPreviewItemController Create(GameObject preItem,GameObject parent,TBSkillEvent skillEvent){
-			GameObject obj = NGUITools.AddChild (parent, preItem);
-			obj.SetActive (true);
-			TBDPreviewItemController instance = LSharpBehavior.GetControllerObj<TBDPreviewItemController>(obj);
+			GameObject itemObj = NGUITools.AddChild (parent, preItem);
+			itemObj.SetActive (true);
+			TBDPreviewItemController instance = LSharpBehavior.GetControllerObj<TBDPreviewItemController>(itemObj);
 			instance.Init (skillEvent);
 			return instance;
 		}

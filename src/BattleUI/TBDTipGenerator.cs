@@ -108,9 +108,9 @@ namespace BattleUI
                     {
                         if (skillEvent.IsAbsorb())
                         {
-                            string tipStr2 = LanguageManager.GetInstance().GetText("battle_absorb_tip");
-                            TipController tip2 = TipController.Create(tipGeneratorObj, preHurtTip, tipStr2);
-                            tip2.SetLabStyleIndex(4);
+                            string absorbTipStr = LanguageManager.GetInstance().GetText("battle_absorb_tip");
+                            TipController absorbTip = TipController.Create(tipGeneratorObj, preHurtTip, absorbTipStr);
+                            absorbTip.SetLabStyleIndex(4);
                         }
                         else
                         {
@@ -126,9 +126,9 @@ namespace BattleUI
 			if (agent.GetId() == eventInfo.target) {
                 if (skillEvent.IsAbsorb())
                 {
-                    string tipStr2 = LanguageManager.GetInstance().GetText("battle_absorb_tip");
-                    TipController tip2 = TipController.Create(tipGeneratorObj, preHurtTip, tipStr2);
-                    tip2.SetLabStyleIndex(4);
+                    string absorbTipStr = LanguageManager.GetInstance().GetText("battle_absorb_tip");
+                    TipController absorbTip = TipController.Create(tipGeneratorObj, preHurtTip, absorbTipStr);
+                    absorbTip.SetLabStyleIndex(4);
                 }
 
                 // Set per event and read later by SendTip, so queued numbers use the refrain flag

@@ -28,9 +28,9 @@ namespace BattleUI
 		{
 			GameObject upperParent = parent;
 			// The clone is made active because its prefab may be stored inactive.
-			GameObject obj = NGUITools.AddChild(upperParent, tipObj);
-			obj.SetActive(true);
-            TipBattlePkController comp = BaseBehavior.GetControllerObj<TipBattlePkController>(obj);
+			GameObject tipGo = NGUITools.AddChild(upperParent, tipObj);
+			tipGo.SetActive(true);
+            TipBattlePkController comp = BaseBehavior.GetControllerObj<TipBattlePkController>(tipGo);
 			comp.Init(attackSpeed,defendSpeed);
 			return comp;
 		}

@@ -41,9 +41,9 @@ namespace BattleUI
 			// Tips are always parented to the UI anchor; the given parent only supplies the world
 			// position to project.
 			upperParent = UIManager.GetInstance().GetUIAnchor ();
-			GameObject obj = NGUITools.AddChild(upperParent, tipObj);
-			obj.SetActive(true);
-			TipController comp = BaseBehavior.GetControllerObj<TipController>(obj);
+			GameObject tipGo = NGUITools.AddChild(upperParent, tipObj);
+			tipGo.SetActive(true);
+			TipController comp = BaseBehavior.GetControllerObj<TipController>(tipGo);
 			comp.Init(parent, content, isfrain);
 			return comp;
 		}
@@ -70,8 +70,8 @@ namespace BattleUI
 			// 把点point从世界坐标系转到屏幕坐标系，再从屏幕坐标系到到NGUI的世界坐标系
 			Camera mCamera = CameraManager.GetInstance().GetCurCamera3D();
 			Camera UICamera = CameraManager.GetInstance().camera2D;
-			Vector3 temp = mCamera.WorldToScreenPoint(point);
-			Vector3 v = UICamera.ScreenToWorldPoint(temp);
+			Vector3 screenPos = mCamera.WorldToScreenPoint(point);
+			Vector3 v = UICamera.ScreenToWorldPoint(screenPos);
 			// Z is zeroed so the tip lies flat on the UI plane whatever depth the 3D point had.
 			v.z = 0;
 			return v;

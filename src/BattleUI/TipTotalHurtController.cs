@@ -46,9 +46,9 @@ namespace BattleUI
 		
 		public static TipTotalHurtController Create(GameObject parent, GameObject tipObj, string content)
 		{
-			GameObject obj = NGUITools.AddChild(parent, tipObj);
-			obj.SetActive(true);
-            TipTotalHurtController comp = BaseBehavior.GetControllerObj<TipTotalHurtController>(obj);
+			GameObject tipGo = NGUITools.AddChild(parent, tipObj);
+			tipGo.SetActive(true);
+            TipTotalHurtController comp = BaseBehavior.GetControllerObj<TipTotalHurtController>(tipGo);
 			comp.Init(parent, content);
 
 
