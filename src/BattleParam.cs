@@ -135,8 +135,7 @@ public class BattleParam
         {
             return 0;
         }
-        double _rate = rate * 1.0 / PRECISION_FACTOR;
-        return _rate;
+        return rate * 1.0 / PRECISION_FACTOR;
     }
 
     /// <summary>

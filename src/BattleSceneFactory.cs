@@ -129,7 +129,6 @@ public class BattleSceneFactory
                 return "battle_story";
         }
         // Every type that only breaks out of the switch uses the table lookup with its chapterId.
-        var sceneName = LoadingDataManager.GetInstance().GetBattleSceneName((int)battleType, chapterId);
-        return sceneName;
+        return LoadingDataManager.GetInstance().GetBattleSceneName((int)battleType, chapterId);
     }
 }

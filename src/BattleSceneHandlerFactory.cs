@@ -197,7 +197,7 @@ public class BattleSceneHandlerFactory
         }
         else if (type == TBBattleType.medalPillageBattle)
         {
-            GameObject obj = AssetBundleLoad.Instance.CreateGameObject("MedalBattleEndObj");
+            AssetBundleLoad.Instance.CreateGameObject("MedalBattleEndObj");
             return;
         }
         else if (type == TBBattleType.battleOfHonor)

@@ -110,9 +110,7 @@ public class BattleSkill
     //格式化字符串
     public string GetKeyFormat()
     {
-        string str = string.Empty;
-        str = skillId_ + "_" + star_;
-        return str;
+        return skillId_ + "_" + star_;
     }
 
     public int GetStar()

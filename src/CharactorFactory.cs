@@ -588,9 +588,7 @@ public class CharactorFactory
     private int ParseModelInfo(JsonValue json)
 	{
 		JsonValue modelConnectInfo =JsonUtility.ToObjectFromJS(json.GetString());
-        int result = modelConnectInfo.Get(0).GetInt();
-
-        return result;
+        return modelConnectInfo.Get(0).GetInt();
 	}
 
     /// <summary>

@@ -65,8 +65,7 @@ public class DrawLandStandLineController : MonoBehaviour {
             {
                 // Walking down a column, node ids step by mapXCount.
                 int nodeId = GetNodeId(j, i);
-                int tmp = standLineData[i][j];
-                if (tmp == 1)
+                if (standLineData[i][j] == 1)
                 {
                     //开始竖线
                     if (state == GetLineDataState.normal)

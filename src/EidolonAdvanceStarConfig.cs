@@ -51,8 +51,7 @@ public class EidolonAdvanceStarConfig
     //格式化字符串
     public string GetKeyFormat()
     {
-        string str = eidolonId.ToString() + "_" + star.ToString();
-        return str;
+        return eidolonId.ToString() + "_" + star.ToString();
     }
 
     public int GetLevelLimit()

@@ -298,7 +298,6 @@ public class EidolonConfig
     public string GetNextKeyFormat()
     {
         // Key for the next quality tier, e.g. id 100 quality 2 gives "100_3".
-        string str = eidolonId.ToString() + "_" + (quality + 1).ToString();
-        return str;
+        return eidolonId.ToString() + "_" + (quality + 1).ToString();
     }
 }

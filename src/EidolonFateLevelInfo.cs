@@ -29,8 +29,7 @@ public class EidolonFateLevelInfo
         }
         if(strengthenInfo.Count>0)
         {
-            var array = strengthenInfo.Keys.ToArray();
-            firstKey = array[0];
+            firstKey = strengthenInfo.Keys.ToArray()[0];
         }
         
     }

@@ -199,8 +199,7 @@ public class EidolonGiftInfo
     public bool IsCanEnoughCoin()
     {
         // Compares the quantity of item 1001 with the cost of the next upgrade.
-        bool res = KnapsackManager.GetInstance().GetItem(1001).GetNum() >= GetNeedCostCoinNum() ? true : false;
-        return res;
+        return KnapsackManager.GetInstance().GetItem(1001).GetNum() >= GetNeedCostCoinNum() ? true : false;
     }
 
     /// <summary>

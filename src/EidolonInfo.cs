@@ -159,8 +159,7 @@ public class EidolonInfo
     public int GetQuality()
     {
         EidolonConfig eidolonConfig = EidolonManager.GetInstance().GetEidolonConfig(eidolonId_);
-        int eidolonQuality = eidolonConfig.GetQuality();
-        return eidolonQuality;
+        return eidolonConfig.GetQuality();
     }
 
     /// <summary>
@@ -203,8 +202,7 @@ public class EidolonInfo
     public int GetNature()
     {
         EidolonConfig eidolonConfig = EidolonManager.GetInstance().GetEidolonConfig(eidolonId_);
-        int eidolonNature = eidolonConfig.GetNature();
-        return eidolonNature;
+        return eidolonConfig.GetNature();
     }
 
     public int GetEidolonID()

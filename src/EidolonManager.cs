@@ -561,8 +561,7 @@ public class EidolonManager : MonoBehaviour, IBaseManager{
 
         // If the requested level is below every key, lastLevel stays 0. The lookup then needs a
         // row keyed at level 0.
-        EidolonLevelConfig eidolonLevelConfig = levelConfigDic[lastLevel];
-        return eidolonLevelConfig;
+        return levelConfigDic[lastLevel];
     }
 
     /// <summary>
@@ -921,8 +920,7 @@ public class EidolonManager : MonoBehaviour, IBaseManager{
     public int GetEidolonHasStone(int eidolonId_) {
         int key = GetStoneIdByEidolonId(eidolonId_);
 
-        int has = KnapsackManager.GetInstance().GetItemNum(key);
-        return has;
+        return KnapsackManager.GetInstance().GetItemNum(key);
     }
 
     public int GetEidolonNeedStone(int eidolonId_) {
@@ -991,8 +989,7 @@ public class EidolonManager : MonoBehaviour, IBaseManager{
     }
     
     public int GetCanSelectNatureLevel() {
-        int level = int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("canSelectNatureLevel"));
-        return level;
+        return int.Parse(GlobalConfig.GetInstance().GetGameValueByKey("canSelectNatureLevel"));
     }
     bool isCanAddExp = true;
     public bool GetCanAddExp() {

@@ -30,8 +30,7 @@ public class FileZipUnZip
 
     public Stream BytesToStream(byte[] bytes)
     {
-        Stream tmp = new MemoryStream(bytes);
-        return tmp;
+        return new MemoryStream(bytes);
     }
 
     private static bool IsInsideFolder(string baseDir, string path)
@@ -136,8 +135,7 @@ public class FileZipUnZip
             Directory.CreateDirectory(dir);
         }
         Debug.Log("reading bytes ");
-        Stream tmp = BytesToStream(bytes);
-        ZipFile zf = new ZipFile(tmp);
+        ZipFile zf = new ZipFile(BytesToStream(bytes));
         int index = 0;
         foreach (ZipEntry zipEntry in zf)
         {

@@ -191,8 +191,7 @@ public class KnapsackManager : MonoBehaviour, IBaseManager
     {
         if (typeId >= 800001 && typeId <= 809999)
         {
-            int equipNum = HeroManager.GetInstance().GetEquipNumByIntId(typeId);
-            return equipNum;
+            return HeroManager.GetInstance().GetEquipNumByIntId(typeId);
         }
 
         int count = pack_.GetItemNum(typeId);

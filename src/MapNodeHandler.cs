@@ -110,8 +110,7 @@ public class MapNodeHandler : MonoBehaviour {
 		if (isHit) {
 			//射线检测  
 			Debug.DrawLine(ray.origin,hit.point,Color.red);
-			GameObject obj = hit.collider.gameObject;
-			return obj.GetComponent<MapNodeHandler>();
+			return hit.collider.gameObject.GetComponent<MapNodeHandler>();
 		}
 		return null;
 	}

@@ -27,8 +27,7 @@ public class NavigationManager : MonoBehaviour
 		{
 			path = this.Path;
 		}
-		JsonValue mJsonPath = JsonUtility.ToObjectFromJS(path);
-		this.mJsonPath = mJsonPath;
+		this.mJsonPath = JsonUtility.ToObjectFromJS(path);
 		base.StartCoroutine(this.Execute());
 	}
 
