@@ -191,8 +191,8 @@ public class HeroEquipmentInfo
 			{
 				return i;
 			}
-			int upgradeExp2 = equipEnchantConfigs[i + 1].GetUpgradeExp();
-			if (this.enchantExp_ >= upgradeExp && this.enchantExp_ < upgradeExp2)
+			int nextUpgradeExp = equipEnchantConfigs[i + 1].GetUpgradeExp();
+			if (this.enchantExp_ >= upgradeExp && this.enchantExp_ < nextUpgradeExp)
 			{
 				return i;
 			}

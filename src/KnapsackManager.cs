@@ -487,27 +487,27 @@ public class KnapsackManager : MonoBehaviour, IBaseManager
     /// </summary>
     public int[] GetAwakeCoin()
     {
-        var awakeCoin1 = 0;
-        var awakeCoin2 = 0;
+        var primaryCoin = 0;
+        var seniorCoin = 0;
 
         if (pack_.GetItem(3004) == null)
         {
-            awakeCoin1 = 0;
+            primaryCoin = 0;
         }
         if (pack_.GetItem(3006) == null)
         {
-            awakeCoin2 = 0;
+            seniorCoin = 0;
         }
         if(pack_.GetItem(3004) != null)
         {
-            awakeCoin1 = pack_.GetItem(3004).GetNum();
+            primaryCoin = pack_.GetItem(3004).GetNum();
         }
         if(pack_.GetItem(3006) != null)
         {
-            awakeCoin2 = pack_.GetItem(3006).GetNum();
+            seniorCoin = pack_.GetItem(3006).GetNum();
         }
 
-        var awakeCoin = new int[] { awakeCoin1, awakeCoin2 };
+        var awakeCoin = new int[] { primaryCoin, seniorCoin };
 
         return awakeCoin;
     }

@@ -133,8 +133,8 @@ public class LandConfigTool : MonoBehaviour {
 				endLineObj_ = trans.gameObject;
 				Transform tr = lineColMap_[jungleIndex].transform;
 				tr.localScale += new Vector3(0,1,0);
-				Vector3 ls = tr.localScale;
-				tr.localScale = new Vector3(0.05f,ls.y,1);
+				Vector3 scale = tr.localScale;
+				tr.localScale = new Vector3(0.05f,scale.y,1);
 				tr.rotation = preline.transform.rotation;
 				tr.position = (startlineObj_.transform.position + endLineObj_.transform.position) / 2;
 				StartAndEndPos startAndEnd = new StartAndEndPos();
@@ -176,8 +176,8 @@ public class LandConfigTool : MonoBehaviour {
 				//如果高度大于之前，那么扩展高度，位置待改变，如果高度小于之前，直接截取
 				if(lastLen >= kvp.Value){
 					lineColMap_[kvp.Key].transform.localScale = new Vector3(0.1f,lastLen,1);
-					Vector3 ls2 = lineColMap_[kvp.Key].transform.position;
-					lineColMap_[kvp.Key].transform.position = new Vector3(lastPos.x,ls2.y,ls2.z);
+					Vector3 linePos = lineColMap_[kvp.Key].transform.position;
+					lineColMap_[kvp.Key].transform.position = new Vector3(lastPos.x,linePos.y,linePos.z);
 				}else{
 					lineColMap_[kvp.Key].transform.localScale = new Vector3(0.1f,kvp.Value,1);
 				}
@@ -198,8 +198,8 @@ public class LandConfigTool : MonoBehaviour {
 				int maxEndRow = Mathf.Max(crtEndIndex,lastEndIndex);
 				// Rows 2..5 merged with rows 1..4 give a length of 5 - 1 + 1 = 5 tiles.
 				lineColMap_[kvp.Key].transform.localScale = new Vector3(0.1f,maxEndRow - minStartRow + 1,1);
-				Vector3 ls = lineColMap_[kvp.Key].transform.position;
-				lineColMap_[kvp.Key].transform.position = new Vector3(((startPos + endPos)/2).x,ls.y,ls.z);
+				Vector3 linePos = lineColMap_[kvp.Key].transform.position;
+				lineColMap_[kvp.Key].transform.position = new Vector3(((startPos + endPos)/2).x,linePos.y,linePos.z);
 			}
 			lastLen = kvp.Value;
 			lastPos = lineColPosMap_[kvp.Key];
@@ -319,8 +319,8 @@ public class LandConfigTool : MonoBehaviour {
 				//如果高度大于之前，那么扩展高度，位置待改变，如果高度小于之前，直接截取
 				if(lastLen >= kvp.Value){
 					lineRowMap_[kvp.Key].transform.localScale = new Vector3(0.1f,lastLen,1);
-					Vector3 ls2 = lineRowMap_[kvp.Key].transform.position;
-					lineRowMap_[kvp.Key].transform.position = new Vector3(ls2.x,ls2.y,lastPos.z);
+					Vector3 linePos = lineRowMap_[kvp.Key].transform.position;
+					lineRowMap_[kvp.Key].transform.position = new Vector3(linePos.x,linePos.y,lastPos.z);
 				}else{
 					lineRowMap_[kvp.Key].transform.localScale = new Vector3(0.1f,kvp.Value,1);
 				}
@@ -340,8 +340,8 @@ public class LandConfigTool : MonoBehaviour {
 				int minStartRow = Mathf.Min(crtStartIndex,lastStartIndex);
 				int maxEndRow = Mathf.Max(crtEndIndex,lastEndIndex);
 				lineRowMap_[kvp.Key].transform.localScale = new Vector3(0.1f,maxEndRow - minStartRow + 1,1);
-				Vector3 ls = lineRowMap_[kvp.Key].transform.position;
-				lineRowMap_[kvp.Key].transform.position = new Vector3(ls.x,ls.y,((startPos + endPos)/2).z);
+				Vector3 linePos = lineRowMap_[kvp.Key].transform.position;
+				lineRowMap_[kvp.Key].transform.position = new Vector3(linePos.x,linePos.y,((startPos + endPos)/2).z);
 			}
 		}
 

@@ -189,13 +189,13 @@ namespace BattleUI
                 attackFight_.text = battleInfo.Get("attackBattleCombat").Get(0).GetString();
             }
 
-            KnapsackIconView kv = attackIconObj.GetComponent<KnapsackIconView>();
-            kv.Refresh(PlayerInfo.GetInstance().GetIcon(), false);
+            KnapsackIconView attackIconView = attackIconObj.GetComponent<KnapsackIconView>();
+            attackIconView.Refresh(PlayerInfo.GetInstance().GetIcon(), false);
 
             if (!battleInfo.Get("targetInfo").IsNull())
             {
-                KnapsackIconView kv2 = defenseIconObj.GetComponent<KnapsackIconView>();
-                kv2.Refresh(battleInfo.Get("targetInfo").Get("icon").GetInt(), false);
+                KnapsackIconView defenseIconView = defenseIconObj.GetComponent<KnapsackIconView>();
+                defenseIconView.Refresh(battleInfo.Get("targetInfo").Get("icon").GetInt(), false);
             }
 
             if (jsonData.Get("recordMode").GetInt() == 1

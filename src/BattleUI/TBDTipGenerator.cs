@@ -241,8 +241,8 @@ namespace BattleUI
 					}
 					for (int i = 0; i < kindIds.Count; i++) {
 						if (agent.GetId() == castAgentIds[i]) {
-							string tipString1 = LanguageManager.GetInstance().GetText("battle_buff_" + kindIds[i]);
-							TipController tip = TipController.Create(tipGeneratorObj, preHurtTip, tipString1);
+							string tipString = LanguageManager.GetInstance().GetText("battle_buff_" + kindIds[i]);
+							TipController tip = TipController.Create(tipGeneratorObj, preHurtTip, tipString);
 							tip.SetLabStyleIndex(4);
 						}
 					}
@@ -250,8 +250,8 @@ namespace BattleUI
 					kindIds.Clear();
 					castAgentIds.Clear();
 				} else if (agent.GetId() == castAgentId) {
-					string tipString2 = LanguageManager.GetInstance().GetText("battle_buff_" + kindId);
-					TipController tip = TipController.Create(tipGeneratorObj, preHurtTip, tipString2);
+					string tipString = LanguageManager.GetInstance().GetText("battle_buff_" + kindId);
+					TipController tip = TipController.Create(tipGeneratorObj, preHurtTip, tipString);
 					tip.SetLabStyleIndex(4);
 				}
 			} else if (agent.GetId() == castAgentId) {
