@@ -241,7 +241,7 @@ public class HeroEquipmentInfo
 	/// </summary>
 	public int GetEquipmentComBatValue()
 	{
-		return this.GetSuitId() * 100000 + this.GetStar() * 1000 + this.step_ * 10;
+		return this.GetSuitId() * SUIT_PARAM + this.GetStar() * STAR_PARAM + this.step_ * STEP_PARAM;
 	}
 
 	public HeroSuitConfig GetSuitConfig()
