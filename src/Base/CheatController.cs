@@ -277,15 +277,15 @@ namespace Base
             // Only the three listed status codes show a message; any other failure code is silent.
             int sc = json.Get("sc").GetInt();
 
-            if (sc == 8511)
+            if (sc == NetStatusCode.CDKEY_USELESS)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip("CDKey无效", true);
             }
-            else if (sc == 8512)
+            else if (sc == NetStatusCode.CDKEY_USEED)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip("CDKey已被使用", true);
             }
-            else if (sc == 8513)
+            else if (sc == NetStatusCode.CDKEY_ONLYONCE)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip("CDKey只能兑换一次", true);
             }

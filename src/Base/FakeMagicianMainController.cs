@@ -207,7 +207,7 @@ public class FakeMagicianMainController {
     private void UseMagicCrystalFail(JsonValue jsonValue)
     {
         int sc = jsonValue.Get("sc").GetInt();
-        if (sc == 8502)
+        if (sc == NetStatusCode.FAKEMAGICIAN_MP_MAX)
         {
             GuildCommonFunc.CreateWeakTipFromKey(FakeMagicianLanguageString.GetInstance().fakemagician_tip_magicmp_max);
         }

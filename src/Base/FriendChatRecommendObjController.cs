@@ -142,11 +142,11 @@ namespace Base
         private void OnSearchFail(JsonValue json)
         {
             int errorCode = json.Get("sc").GetInt();
-            if (errorCode == 2011)
+            if (errorCode == NetStatusCode.FRIEND_NO_FIND_BY_NAME)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageFriendKey.tip_friend_no_find_by_name.ToString()), true);
             }
-            else if (errorCode == 2018 || errorCode == 2019 || errorCode == 2020 || errorCode == 2017)
+            else if (errorCode == NetStatusCode.NO_LEVEL_TO_SEND || errorCode == NetStatusCode.BE_BLACK_LIST || errorCode == NetStatusCode.TARGET_IN_MY_BLACK_LIST || errorCode == NetStatusCode.NO_LEVEL_TO_ADD)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("chat_error_" + errorCode), true);
             }

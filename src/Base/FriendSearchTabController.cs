@@ -120,7 +120,7 @@ namespace Base
         private void OnSearchFail(JsonValue json)
         {
             int sc = json.Get("sc").GetInt();
-            if (sc == 2011)
+            if (sc == NetStatusCode.FRIEND_NO_FIND_BY_NAME)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageFriendKey.tip_friend_no_find_by_name.ToString()), true);
             }

@@ -217,7 +217,7 @@ public class GuildRightInfoController
 	{
 		// Server code 3006 gets its own tip; every other failure code shows the generic one.
 		int sc = json.Get("sc").GetInt();
-		if (sc == 3006)
+		if (sc == NetStatusCode.GUILD_VICELORD_NUM_FULL)
 		{
 			WeakTipController.Create(LanguageManager.GetInstance().GetText(GuildLanguageString.GetInstance().tip_guild_vicepresident_count_max), true);
 		}

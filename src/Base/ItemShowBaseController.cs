@@ -365,7 +365,7 @@ namespace Base
             int errorCode = json.Get("sc").GetInt();
             // Only code 3010 is handled: the player is told they are in no guild, and all UI is
             // closed. Any other error code is ignored silently.
-            if (errorCode == 3010)
+            if (errorCode == NetStatusCode.GUILD_ID_NOT_EXIST)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("has_not_in_any_guild"), true);
                 EventNotificationCenter.GetInstance().Broadcast<String>("leave_guild_recovery_3d_ui", String.Empty);

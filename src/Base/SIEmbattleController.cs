@@ -897,7 +897,7 @@ namespace Base
 			int sc = jsonValue.Get ("sc").GetInt ();
 			// Code 8308 shows its own message, "si_rank_settlement"; every other failure shows the
 			// general one.
-			if (sc== 8308) 
+			if (sc== NetStatusCode.SI_RANK_SETTLEMENT) 
 			{
 				WeakTipController.Create (LanguageManager.GetInstance ().GetText ("si_rank_settlement"), true);			
 			} 
