@@ -39,9 +39,9 @@ namespace Base
 
         public static FriendChatRecommendObjController Create(GameObject parent, FriendChatPanelController parentCtrl)
         {
-            GameObject obj = AssetBundleLoad.Instance.CreateGameObject(OBJ_NAME);
-            NGUIUtility.SetParent(obj, parent);
-            FriendChatRecommendObjController behavior = BaseBehavior.GetControllerObj<FriendChatRecommendObjController>(obj);
+            GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(OBJ_NAME);
+            NGUIUtility.SetParent(panelObj, parent);
+            FriendChatRecommendObjController behavior = BaseBehavior.GetControllerObj<FriendChatRecommendObjController>(panelObj);
             behavior.Init(parentCtrl);
             return behavior;
         }

@@ -30,8 +30,8 @@ namespace Base
 		/// </summary>
 		public static GuildLandOccupyTeamController Create(int chapterId)
 		{
-			GameObject obj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
-			GuildLandOccupyTeamController ctrl = BaseBehavior.GetControllerObj<GuildLandOccupyTeamController>(obj);
+			GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
+			GuildLandOccupyTeamController ctrl = BaseBehavior.GetControllerObj<GuildLandOccupyTeamController>(panelObj);
 			ctrl.Init(chapterId);
 			return ctrl;
 		}

@@ -941,15 +941,15 @@ namespace Base
 
 		protected void OnDragFinish()
 		{
-			float val = scrollView.horizontalScrollBar.value;
+			float scrollValue = scrollView.horizontalScrollBar.value;
 			// Exact 0 or 1 means the scroll bar sits at an end, so only the arrow pointing the
 			// other way is shown.
-			if (val == 0)
+			if (scrollValue == 0)
 			{
 				mRightDragObj.SetActive(true);
 				mLeftDragObj.SetActive(false);
 			}
-			else if (val == 1)
+			else if (scrollValue == 1)
 			{
 				mRightDragObj.SetActive(false);
 				mLeftDragObj.SetActive(true);

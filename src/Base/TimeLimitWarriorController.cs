@@ -199,24 +199,24 @@ namespace Base
 				UILabel nameLabel = go.transform.Find ("Name").GetComponent<UILabel> ();
 				UILabel scoreLabel = go.transform.Find ("Score").GetComponent<UILabel> ();
 				int rank = rankJson.Get ("rank").GetInt();
-				string text = string.Empty;
+				string rankStr = string.Empty;
 				if (rank == 1)
 				{
-					text = "1st.";
+					rankStr = "1st.";
 					rankLabel.color = firstColor;
 					nameLabel.color = firstColor;
 					scoreLabel.color = firstColor;
 				}
 				else if (rank == 2)
 				{
-					text = "2nd.";
+					rankStr = "2nd.";
 					rankLabel.color = secondColor;
 					nameLabel.color = secondColor;
 					scoreLabel.color = secondColor;
 				}
 				else if (rank == 3)
 				{
-					text = "3rd.";
+					rankStr = "3rd.";
 					rankLabel.color = thirdColor;
 					nameLabel.color = thirdColor;
 					scoreLabel.color = thirdColor;
@@ -225,12 +225,12 @@ namespace Base
 				{
 					// Every rank above 3 gets the "th" suffix, and each of the top three has its
 					// own colour.
-					text = rank + "th.";
+					rankStr = rank + "th.";
 					rankLabel.color = whiteColor;
 					nameLabel.color = whiteColor;
 					scoreLabel.color = whiteColor;
 				}
-				rankLabel.text = text;
+				rankLabel.text = rankStr;
 				// The area name comes before the player's name, separated by a space.
 				nameLabel.text = rankJson.Get ("areaName").GetString () + " " + rankJson.Get ("name").GetString ();
 				scoreLabel.text = rankJson.Get ("score").GetString();
