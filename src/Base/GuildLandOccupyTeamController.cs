@@ -815,8 +815,8 @@ namespace Base
 				mOccupationProgressTimingLabel.text = strTime;
 				// Fraction of the occupation span left: for example 1800 s left of a 60-minute
 				// span gives 0.5.
-				float tt = mProgressTime / float.Parse(( GlobalConfig.GetInstance().GetGameIntByKey("fullyOccupyTimeMinSpan", 0) * 60 ).ToString());
-				OccupationProgressSlider.value = tt;
+				float progressRatio = mProgressTime / float.Parse(( GlobalConfig.GetInstance().GetGameIntByKey("fullyOccupyTimeMinSpan", 0) * 60 ).ToString());
+				OccupationProgressSlider.value = progressRatio;
 				GlobalConfig.GetInstance().DecTime(Time.deltaTime, mProgressTime);			
 				yield return null;
 			}

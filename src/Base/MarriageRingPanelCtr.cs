@@ -233,9 +233,9 @@ namespace Base {
             // index by the same keys, so the key set must not grow.
             if (mRingPointItems.Count == 0) {
                 foreach (var id in MarriageManager.GetInstance().GetAllPointsLevel().Keys) {
-                    GameObject it = NGUITools.AddChild(mPointGrid.gameObject, mPointItem);
-                    it.SetActive(true);
-                    RingPointItemCtr ctr = BaseBehavior.GetControllerObj<RingPointItemCtr>(it);
+                    GameObject pointObj = NGUITools.AddChild(mPointGrid.gameObject, mPointItem);
+                    pointObj.SetActive(true);
+                    RingPointItemCtr ctr = BaseBehavior.GetControllerObj<RingPointItemCtr>(pointObj);
                     ctr.Init(id, this);
                     mRingPointItems[id] = ctr;
                 }
