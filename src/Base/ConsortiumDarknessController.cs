@@ -96,7 +96,7 @@ namespace Base
         public void SearchPillageObjFail(JsonValue json)
         {
             int sc = json.Get("sc").GetInt();
-            if (sc == 8411)
+            if (sc == NetStatusCode.PILLAGE_RECOVER_IS_NOT_OK)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("pillage_recover_isNotOk"), true);
             }

@@ -71,7 +71,7 @@ namespace Base
             // 2004 means one side has reached the friend limit. Comparing our own count with the
             // limit tells which side, and only when it is the other player's is the request
             // dropped.
-            if (error_code == 2004)
+            if (error_code == NetStatusCode.FRIEND_COUNT_TO_MAX)
             {
                 //如果是自己满了
                 if (FriendManager.GetInstance().GetFriendCount() >= FriendManager.GetInstance().GetFriendMaxCount())

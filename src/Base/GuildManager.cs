@@ -1099,7 +1099,7 @@ namespace Base {
 
         protected void OnModifyBulletinFail(JsonValue json) {
             int sc = json.Get("sc").GetInt();
-            if (sc == 3014) {
+            if (sc == NetStatusCode.GUILD_NOTICE_TOO_LONG) {
                 int maxLength = GetGuildConfig().guildAnnounceContentMaxCount;
                 string tip = string.Format(LanguageManager.GetInstance().GetText(GuildLanguageString.GetInstance().tip_guild_bulletin_too_long), maxLength);
                 WeakTipController.Create(tip, true);

@@ -567,7 +567,7 @@ namespace Base
         {
             // Code 3041 is shown with the same text as reaching the cap; other failure codes show
             // nothing.
-            if (json.Get("sc").GetInt() == 3041)
+            if (json.Get("sc").GetInt() == NetStatusCode.GUILD_SKILL_NOT_UP)
             {
                 BasicWidgetFactory.GetInstance()
                     .CreateWeakTip(
@@ -657,19 +657,19 @@ namespace Base
 
         private void OnGetGuildSkillFail(JsonValue json)
         {
-            if (json.Get("sc").GetInt() == 3042)
+            if (json.Get("sc").GetInt() == NetStatusCode.GUILD_SKILL_NOT_UP_UP)
             {
                 BasicWidgetFactory.GetInstance()
                     .CreateWeakTip(
                         LanguageManager.GetInstance().GetText("guild_skill_not_up_up"), true);
             }
-            else if (json.Get("sc").GetInt() == 3043)
+            else if (json.Get("sc").GetInt() == NetStatusCode.GUILD_SKILL_NOT_UP_CONDITION)
             {
                 BasicWidgetFactory.GetInstance()
                     .CreateWeakTip(
                         LanguageManager.GetInstance().GetText("guild_skill_not_up_condition"), true);
             }
-            else if (json.Get("sc").GetInt() == 3044)
+            else if (json.Get("sc").GetInt() == NetStatusCode.GUILD_SKILL_NOT_UP_MONEY)
             {
                 BasicWidgetFactory.GetInstance()
                     .CreateWeakTip(

@@ -474,7 +474,7 @@ namespace Base
         private void BuyStoreItemFail(JsonValue json)
         {
             int errorCode = json.Get("sc").GetInt();
-            if (errorCode == 3010)
+            if (errorCode == NetStatusCode.GUILD_ID_NOT_EXIST)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("has_not_in_any_guild"), true);
                 EventNotificationCenter.GetInstance().Broadcast<String>("leave_guild_recovery_3d_ui", String.Empty);

@@ -312,7 +312,7 @@ namespace Base
 		{
 			// Server code 4501 is treated as success: mail is marked received locally and the UI
 			// refreshed, but no rewards are processed.
-			if (json.Get("sc").GetInt() == 4501)
+			if (json.Get("sc").GetInt() == NetStatusCode.MAIL_HAS_NOT_EXIT)
 			{
 				SetRecvMailData();
 				OnUpdateMailUI();
@@ -469,7 +469,7 @@ namespace Base
 		{
 			// Server code 4501 is handled exactly like a successful delete: local data is pruned
 			// and the UI refreshed.
-			if (json.Get("sc").GetInt() == 4501)
+			if (json.Get("sc").GetInt() == NetStatusCode.MAIL_HAS_NOT_EXIT)
 			{
 				DeleteMailData();
 				selectMailIds_.Clear();

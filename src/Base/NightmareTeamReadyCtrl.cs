@@ -210,7 +210,7 @@ namespace Base{
             int sc = NetUtility.GetStatusCode(json);
             // These three status codes close the waiting room; any other failure only shows a tip
             // and polling goes on.
-            if(sc == 8932 || sc == 8931 || sc == 8935){
+            if(sc == NetStatusCode.NIGHTMARE_TEAM_NOT_EXIT || sc == NetStatusCode.NIGHTMARE_TEAM_TIME_OUT || sc == NetStatusCode.NIGHTMARE_NOT_JOIN_ANY_TEAM){
                 OnClose();
             }
         }

@@ -271,7 +271,7 @@ namespace Base
         {
             // Status 1104 offers a dialog that logs in again instead of showing an error; other
             // codes map to a "global_error_" text key.
-            if (json.Get("sc").GetInt() == 1104)
+            if (json.Get("sc").GetInt() == NetStatusCode.CREATE_PLAYER_EXISTS)
             {
                 BasicWidgetFactory.GetInstance().CreateInfoDlg(OnConfirmDlg, LanguageManager.GetInstance().GetText("have_registered_successfully"));
             }

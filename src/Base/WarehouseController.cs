@@ -1800,7 +1800,7 @@ namespace Base
         {
             RewardManager.GetInstance().ProcessCurrency(json);
 
-            if (json.Get("sc").GetInt() == 0)
+            if (json.Get("sc").GetInt() == NetStatusCode.SUCCESS)
             {
                 int id = json.Get("costInfo").Get(0).Get("type").GetInt();
                 RefreshItem(id);
