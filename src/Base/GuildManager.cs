@@ -956,9 +956,9 @@ namespace Base {
                 mGuildTaskInfo[info.GetGuildTask()] = info;
             }
 
-            JsonValue temp = json.Get("societyReceivedInfo");
-            for (int i = 0; i < temp.GetLength(); i++) {
-                mCompleteRewardDate.Add(temp.Get(i).GetInt());
+            JsonValue receivedInfo = json.Get("societyReceivedInfo");
+            for (int i = 0; i < receivedInfo.GetLength(); i++) {
+                mCompleteRewardDate.Add(receivedInfo.Get(i).GetInt());
             }
 
             // funOk is a single slot, so a second GetGuildTaskInfo before the reply replaces the
@@ -1016,10 +1016,10 @@ namespace Base {
             if (mGuildSkillSocietyInfo != null) {
                 mGuildSkillSocietyInfo.Clear();
             }
-            JsonValue temp = json.Get("memberSkillInfo");
-            for (int i = 0; i < temp.GetLength(); i++) {
+            JsonValue member = json.Get("memberSkillInfo");
+            for (int i = 0; i < member.GetLength(); i++) {
                 GuildSkillInfo info = new GuildSkillInfo();
-                info.InitMember(temp.Get(i));
+                info.InitMember(member.Get(i));
                 mGuildSkillMemberInfo[info.GetMemberSkillId()] = info;
             }
             JsonValue society = json.Get("societySkillInfo");
@@ -1478,11 +1478,11 @@ namespace Base {
         }
 
         public void SetPointInvadeTeam(JsonValue json) {
-            int[] temp = new int[json.GetLength()];
-            for (int i = 0; i < temp.Length; i++) {
-                temp[i] = json.Get(i).GetInt();
+            int[] team = new int[json.GetLength()];
+            for (int i = 0; i < team.Length; i++) {
+                team[i] = json.Get(i).GetInt();
             }
-            mInvadeTeam = temp;
+            mInvadeTeam = team;
         }
 
         public void SetPointInvadeTeamCombat(int val) {
@@ -1508,11 +1508,11 @@ namespace Base {
         }
 
         public void SetPointRecoverTeam(JsonValue json) {
-            int[] temp = new int[json.GetLength()];
-            for (int i = 0; i < temp.Length; i++) {
-                temp[i] = json.Get(i).GetInt();
+            int[] team = new int[json.GetLength()];
+            for (int i = 0; i < team.Length; i++) {
+                team[i] = json.Get(i).GetInt();
             }
-            mRecoverTeam = temp;
+            mRecoverTeam = team;
         }
 
         public void SetPointInvadeAgentHp(JsonValue json) {

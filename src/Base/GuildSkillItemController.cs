@@ -219,7 +219,7 @@ namespace Base
                 mLevelMax = 0;
             }
             
-            Dictionary<string, int> prop1 = null;
+            Dictionary<string, int> nowProp = null;
             var hasCurrentLevel = false;
             // Level 0 means the skill is not learned and has no level config, so "now" is shown as
             // 0 instead.
@@ -228,10 +228,10 @@ namespace Base
                 hasCurrentLevel = true;
                 var guildSkillConfig = GuildManager.GetInstance()
                     .GetGuildSkillLevelConfigByIdLevel(mFiveConfig.GetId(), mLevelNow);
-                prop1 = guildSkillConfig.GetStrengthenInfo();
+                nowProp = guildSkillConfig.GetStrengthenInfo();
             }
 
-            Dictionary<string, int> prop2 = null;
+            Dictionary<string, int> nextProp = null;
             var hasNextLevel = false;
             // Level configs are numbered 1..count; a next level exists only while the current
             // level is below count.
@@ -241,7 +241,7 @@ namespace Base
                 hasNextLevel = true;
                 var guildSkillConfig = GuildManager.GetInstance()
                     .GetGuildSkillLevelConfigByIdLevel(mFiveConfig.GetId(), mLevelNow + 1);
-                prop2 = guildSkillConfig.GetStrengthenInfo();
+                nextProp = guildSkillConfig.GetStrengthenInfo();
             }
 
             if (mType == GUILDSKILL)
@@ -255,13 +255,13 @@ namespace Base
                 var nextPropertyLabel = "gsm_skill_next_property_label" + mFiveConfig.GetId();
                 mGuildSkillItemName.text = LanguageManager.GetInstance().GetText(fiveConfig.GetSocietySkillName());
                 mGuildSkillItemNowVal.text = LanguageManager.GetInstance().GetText(fiveConfig.GetSocietySkillDesc());
-                if (hasCurrentLevel && prop1 != null)
+                if (hasCurrentLevel && nowProp != null)
                 {
-                    var keyList = prop1.Keys.ToArray();
+                    var keyList = nowProp.Keys.ToArray();
                     // Only the first stat in the strengthen dictionary is shown; a level granting
                     // several stats shows just one of them.
                     mGuildSkillItemNowVal.text = String.Format(
-                        LanguageManager.GetInstance().GetText(propertyLabel), BattleExtraProp.JudgeRate(prop1[keyList[0]],keyList[0]));
+                        LanguageManager.GetInstance().GetText(propertyLabel), BattleExtraProp.JudgeRate(nowProp[keyList[0]],keyList[0]));
                 }
                 else
                 {
@@ -274,11 +274,11 @@ namespace Base
                     mGuildSkillItemNext.gameObject.SetActive(true);
                     mGuildSkillItemNext.text =
                         LanguageManager.GetInstance().GetText("gsm_skill_next_level_label");
-                    if (prop2 != null)
+                    if (nextProp != null)
                     {
-                        var keyList = prop2.Keys.ToArray();
+                        var keyList = nextProp.Keys.ToArray();
                         mGuildSkillItemNextVal.text = 
-                            String.Format(LanguageManager.GetInstance().GetText(propertyLabel), BattleExtraProp.JudgeRate(prop2[keyList[0]], keyList[0]));
+                            String.Format(LanguageManager.GetInstance().GetText(propertyLabel), BattleExtraProp.JudgeRate(nextProp[keyList[0]], keyList[0]));
                     }
                     else
                     {

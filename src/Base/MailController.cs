@@ -595,12 +595,12 @@ namespace Base
 					}
 					else
 					{
-						MailItemController temp  = MailItemController.Create(gridObj_, itemObject_);
-						temp.SetIsSelectedStatus(false);
-						temp.index = i;
-						temp.InitMailItem(mailList_[i], this);
-						temp.SetName("mail_item" + i);
-						tempList.Add(temp);
+						MailItemController mailItem  = MailItemController.Create(gridObj_, itemObject_);
+						mailItem.SetIsSelectedStatus(false);
+						mailItem.index = i;
+						mailItem.InitMailItem(mailList_[i], this);
+						mailItem.SetName("mail_item" + i);
+						tempList.Add(mailItem);
 					}
 					i++;
 				}
@@ -616,12 +616,12 @@ namespace Base
 			{
 				for(int i = 0 ; i < mailList_.Count ; ++ i)
 				{
-					MailItemController temp  = MailItemController.Create(gridObj_, itemObject_);
-					temp.SetIsSelectedStatus(false);
-					temp.index = i;
-					temp.InitMailItem(mailList_[i], this);
-					temp.SetName(itemObject_.name + i);
-					tempList.Add(temp);
+					MailItemController mailItem  = MailItemController.Create(gridObj_, itemObject_);
+					mailItem.SetIsSelectedStatus(false);
+					mailItem.index = i;
+					mailItem.InitMailItem(mailList_[i], this);
+					mailItem.SetName(itemObject_.name + i);
+					tempList.Add(mailItem);
 				}
 			}
 			gridObj_.GetComponent<UIGrid>().repositionNow = true;

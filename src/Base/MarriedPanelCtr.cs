@@ -203,13 +203,13 @@ namespace Base
 			// but never adds or removes any.
 			foreach (var item in DailyTaskManager.GetInstance().GetMarriageTaskMap()) 
 			{
-				GameObject obj = NGUITools.AddChild (mItemParent, mTaskItem);
-				obj.SetActive (true);
-				MarriedTaskItemCtr c = new MarriedTaskItemCtr ();
-				c.Init (obj);
-				c.mTaskId = item.Key;
-				c.Refresh();
-				taskItems_.Add (c);
+				GameObject taskObj = NGUITools.AddChild (mItemParent, mTaskItem);
+				taskObj.SetActive (true);
+				MarriedTaskItemCtr taskItem = new MarriedTaskItemCtr ();
+				taskItem.Init (taskObj);
+				taskItem.mTaskId = item.Key;
+				taskItem.Refresh();
+				taskItems_.Add (taskItem);
 			}
 			
 			// repositionNow makes the UIGrid lay out the new children on its next update instead

@@ -50,8 +50,8 @@ namespace Base
 
         public static ProfileCreateController Create()
         {
-            GameObject obj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
-            ProfileCreateController ctrl = BaseBehavior.GetControllerObj<ProfileCreateController>(obj);
+            GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(GUI_PATH);
+            ProfileCreateController ctrl = BaseBehavior.GetControllerObj<ProfileCreateController>(panelObj);
             return ctrl;
         }
 
@@ -144,20 +144,20 @@ namespace Base
             {
                 if (jsonlv.Get(i).Get("charactorId").GetInt() == 1)
                 {
-                    JsonValue temp1 = jsonlv.Get(i).Get("fashions");
-                    for (int j = 0; j < temp1.GetLength(); j++)
+                    JsonValue fashions = jsonlv.Get(i).Get("fashions");
+                    for (int j = 0; j < fashions.GetLength(); j++)
                     {
-                        BJDebug.LogCG("---------------------" + temp1.Get(j).GetInt());
-                        zhanshiList.Add(temp1.Get(j).GetInt());
+                        BJDebug.LogCG("---------------------" + fashions.Get(j).GetInt());
+                        zhanshiList.Add(fashions.Get(j).GetInt());
                     }
                 }
                 else if (jsonlv.Get(i).Get("charactorId").GetInt() == 2)
                 {
-                    JsonValue temp2 = jsonlv.Get(i).Get("fashions");
-                    for (int k = 0; k < temp2.GetLength(); k++)
+                    JsonValue fashions = jsonlv.Get(i).Get("fashions");
+                    for (int k = 0; k < fashions.GetLength(); k++)
                     {
-                        BJDebug.LogCG("---------------------" + temp2.Get(k).GetInt());
-                        ccList.Add(temp2.Get(k).GetInt());
+                        BJDebug.LogCG("---------------------" + fashions.Get(k).GetInt());
+                        ccList.Add(fashions.Get(k).GetInt());
                     }
                 }
             }
@@ -283,13 +283,13 @@ namespace Base
 
         void OnConfirmDlg(GameObject go)
         {
-            SocketNetCommand cmd2 = new SocketNetCommand(NetProtocol.ON_LOGIN, LoginOver);
-            cmd2.UnAddGID();
-            cmd2.AddField("accountType", SessionManager.GetInstance().GetAccountType()); 
-            cmd2.AddField("loginId", SessionManager.GetInstance().GetLoginId());
-            cmd2.AddField("areaId", SessionManager.GetInstance().GetCurrentServerId());
-            cmd2.AddField("isUpdateMac", 1);
-            SocketManager.GetInstance().Send(cmd2);
+            SocketNetCommand loginCmd = new SocketNetCommand(NetProtocol.ON_LOGIN, LoginOver);
+            loginCmd.UnAddGID();
+            loginCmd.AddField("accountType", SessionManager.GetInstance().GetAccountType()); 
+            loginCmd.AddField("loginId", SessionManager.GetInstance().GetLoginId());
+            loginCmd.AddField("areaId", SessionManager.GetInstance().GetCurrentServerId());
+            loginCmd.AddField("isUpdateMac", 1);
+            SocketManager.GetInstance().Send(loginCmd);
         }
 
         void LoginOver(JsonValue jsonData)
