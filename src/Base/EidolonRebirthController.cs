@@ -630,14 +630,14 @@ namespace Base
             tween.from = 0f;
             tween.to = 1f;
             tween.duration = 1f;
-            EventDelegate d = new EventDelegate(delegate()
+            EventDelegate fadeEndDelegate = new EventDelegate(delegate()
             {
                 // isCreateItems stays true until the fade ends. A ProcessData call during the fade
                 // clears the flag, so this callback then only removes the tween.
                 isCreateItems = false;
                 UnityEngine.Object.Destroy(tween);
             });
-            tween.onFinished = new List<EventDelegate>(new EventDelegate[] { d });
+            tween.onFinished = new List<EventDelegate>(new EventDelegate[] { fadeEndDelegate });
             tween.PlayForward();
         }
         private IEnumerator Reposition()

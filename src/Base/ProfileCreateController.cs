@@ -166,22 +166,22 @@ namespace Base
             roleDesc.text = LanguageManager.GetInstance().GetText(descLan);
             // Clears the previous model before loading the new one so only one hero is shown.
             BJUtility.PurgeChildren(modelParent, false, false);
-            List<int> list = new List<int>();
+            List<int> fashionList = new List<int>();
             // Heroes other than 1 and 2 load with an empty outfit list.
             if (mCurChoseRoleId == 1)
             {
-                list = zhanshiList;
+                fashionList = zhanshiList;
             }
             else if (mCurChoseRoleId == 2)
             {
-                list = ccList;
+                fashionList = ccList;
             }
 
-            GameObject heroObj = CharactorFactory.GetInstance().LoadHero(mCurChoseRoleId, list, modelParent).gameObject;
+            GameObject heroObj = CharactorFactory.GetInstance().LoadHero(mCurChoseRoleId, fashionList, modelParent).gameObject;
             CharactorFactory.GetInstance().AdaptToUIShowOnlyAnim(heroObj, true, TBBattleAnimTrigger.victory);
             Shader shader = Shader.Find("player/player in battle");
-            Material m = AssetBundleLoad.Instance.LoadObject<Material>("new_profile_charactor", ".mat");
-            MaterialReplaceByShader.CreateMatToReplaced(heroObj, shader, m);
+            Material material = AssetBundleLoad.Instance.LoadObject<Material>("new_profile_charactor", ".mat");
+            MaterialReplaceByShader.CreateMatToReplaced(heroObj, shader, material);
             if (roleId == 2)
             {
                 // Hero 2 is tilted 5 degrees on X after loading.
