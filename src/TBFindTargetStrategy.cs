@@ -18,89 +18,89 @@ public class TBFindTargetStrategy
 
   public TBLogicAgent FindAttackTarget(TBLogicAgent agent)
   {
-    System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList = this.FindEnemys(agent);
-    if (tbLogicAgentList == null || tbLogicAgentList.Count == 0)
+    System.Collections.Generic.List<TBLogicAgent> enemys = this.FindEnemys(agent);
+    if (enemys == null || enemys.Count == 0)
       return null;
     // Forced-target effects override position. A unit from IsCollectFire is checked across the
     // whole list before any unit from IsSneer is checked.
-    foreach (TBLogicAgent tbLogicAgent2 in tbLogicAgentList)
+    foreach (TBLogicAgent enemy in enemys)
     {
-      if (tbLogicAgent2.IsCollectFire())
-        return tbLogicAgent2;
+      if (enemy.IsCollectFire())
+        return enemy;
     }
-    foreach (TBLogicAgent tbLogicAgent2 in tbLogicAgentList)
+    foreach (TBLogicAgent enemy in enemys)
     {
-      if (tbLogicAgent2.IsSneer())
-        return tbLogicAgent2;
+      if (enemy.IsSneer())
+        return enemy;
     }
     // Slots 0 to 2 and 3 to 5 are the two rows, and the same column sits 3 slots apart. For
     // example, slot 4 maps to column 1.
     int posIndex = agent.GetPosIndex();
     if (agent.GetPosIndex() > 2)
       posIndex -= 3;
-    TBLogicAgent tbLogicAgent3 = this.FilterTargetWithPos(tbLogicAgentList, posIndex);
-    if (tbLogicAgent3 != null)
-      return tbLogicAgent3;
+    TBLogicAgent firstRowTarget = this.FilterTargetWithPos(enemys, posIndex);
+    if (firstRowTarget != null)
+      return firstRowTarget;
     // On the first row, search the caster's column and then the nearer neighbour before the far
     // one. Only if that whole row is empty does the search move to the matching slots on the other
     // row.
     switch (posIndex)
     {
       case 0:
-        TBLogicAgent tbLogicAgent4 = this.FilterTargetWithPos(tbLogicAgentList, posIndex + 1);
-        if (tbLogicAgent4 != null)
-          return tbLogicAgent4;
-        TBLogicAgent tbLogicAgent5 = this.FilterTargetWithPos(tbLogicAgentList, posIndex + 2);
-        if (tbLogicAgent5 != null)
-          return tbLogicAgent5;
+        TBLogicAgent targetAt1From0 = this.FilterTargetWithPos(enemys, posIndex + 1);
+        if (targetAt1From0 != null)
+          return targetAt1From0;
+        TBLogicAgent targetAt2From0 = this.FilterTargetWithPos(enemys, posIndex + 2);
+        if (targetAt2From0 != null)
+          return targetAt2From0;
         break;
       case 1:
-        TBLogicAgent tbLogicAgent6 = this.FilterTargetWithPos(tbLogicAgentList, posIndex - 1);
-        if (tbLogicAgent6 != null)
-          return tbLogicAgent6;
-        TBLogicAgent tbLogicAgent7 = this.FilterTargetWithPos(tbLogicAgentList, posIndex + 1);
-        if (tbLogicAgent7 != null)
-          return tbLogicAgent7;
+        TBLogicAgent targetAt0From1 = this.FilterTargetWithPos(enemys, posIndex - 1);
+        if (targetAt0From1 != null)
+          return targetAt0From1;
+        TBLogicAgent targetAt2From1 = this.FilterTargetWithPos(enemys, posIndex + 1);
+        if (targetAt2From1 != null)
+          return targetAt2From1;
         break;
       case 2:
-        TBLogicAgent tbLogicAgent8 = this.FilterTargetWithPos(tbLogicAgentList, posIndex - 1);
-        if (tbLogicAgent8 != null)
-          return tbLogicAgent8;
-        TBLogicAgent tbLogicAgent9 = this.FilterTargetWithPos(tbLogicAgentList, posIndex - 2);
-        if (tbLogicAgent9 != null)
-          return tbLogicAgent9;
+        TBLogicAgent targetAt1From2 = this.FilterTargetWithPos(enemys, posIndex - 1);
+        if (targetAt1From2 != null)
+          return targetAt1From2;
+        TBLogicAgent targetAt0From2 = this.FilterTargetWithPos(enemys, posIndex - 2);
+        if (targetAt0From2 != null)
+          return targetAt0From2;
         break;
     }
-    // index1 is always 3 to 5 here, which is the second-row slot of the same column.
-    int index1 = posIndex + 3;
-    TBLogicAgent tbLogicAgent10 = this.FilterTargetWithPos(tbLogicAgentList, index1);
-    if (tbLogicAgent10 != null)
-      return tbLogicAgent10;
-    switch (index1)
+    // secondRowIndex is always 3 to 5 here, which is the second-row slot of the same column.
+    int secondRowIndex = posIndex + 3;
+    TBLogicAgent secondRowTarget = this.FilterTargetWithPos(enemys, secondRowIndex);
+    if (secondRowTarget != null)
+      return secondRowTarget;
+    switch (secondRowIndex)
     {
       case 3:
-        TBLogicAgent tbLogicAgent4 = this.FilterTargetWithPos(tbLogicAgentList, index1 + 1);
-        if (tbLogicAgent4 != null)
-          return tbLogicAgent4;
-        TBLogicAgent tbLogicAgent11 = this.FilterTargetWithPos(tbLogicAgentList, index1 + 2);
-        if (tbLogicAgent11 != null)
-          return tbLogicAgent11;
+        TBLogicAgent targetAt4From3 = this.FilterTargetWithPos(enemys, secondRowIndex + 1);
+        if (targetAt4From3 != null)
+          return targetAt4From3;
+        TBLogicAgent targetAt5From3 = this.FilterTargetWithPos(enemys, secondRowIndex + 2);
+        if (targetAt5From3 != null)
+          return targetAt5From3;
         break;
       case 4:
-        TBLogicAgent tbLogicAgent6 = this.FilterTargetWithPos(tbLogicAgentList, index1 - 1);
-        if (tbLogicAgent6 != null)
-          return tbLogicAgent6;
-        TBLogicAgent tbLogicAgent12 = this.FilterTargetWithPos(tbLogicAgentList, index1 + 1);
-        if (tbLogicAgent12 != null)
-          return tbLogicAgent12;
+        TBLogicAgent targetAt3From4 = this.FilterTargetWithPos(enemys, secondRowIndex - 1);
+        if (targetAt3From4 != null)
+          return targetAt3From4;
+        TBLogicAgent targetAt5From4 = this.FilterTargetWithPos(enemys, secondRowIndex + 1);
+        if (targetAt5From4 != null)
+          return targetAt5From4;
         break;
       case 5:
-        TBLogicAgent tbLogicAgent8 = this.FilterTargetWithPos(tbLogicAgentList, index1 - 1);
-        if (tbLogicAgent8 != null)
-          return tbLogicAgent8;
-        TBLogicAgent tbLogicAgent13 = this.FilterTargetWithPos(tbLogicAgentList, index1 - 2);
-        if (tbLogicAgent13 != null)
-          return tbLogicAgent13;
+        TBLogicAgent targetAt4From5 = this.FilterTargetWithPos(enemys, secondRowIndex - 1);
+        if (targetAt4From5 != null)
+          return targetAt4From5;
+        TBLogicAgent targetAt3From5 = this.FilterTargetWithPos(enemys, secondRowIndex - 2);
+        if (targetAt3From5 != null)
+          return targetAt3From5;
         break;
     }
     return null;
@@ -315,58 +315,58 @@ public class TBFindTargetStrategy
   protected System.Collections.Generic.List<TBLogicAgent> FilterTargetWithPos4(System.Collections.Generic.List<TBLogicAgent> allEnemys, bool isFront, int PosIndex)
   {
     int posIndex = PosIndex;
-    System.Collections.Generic.List<TBLogicAgent> targets1 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex);
-    if (targets1 != null)
-      return targets1;
+    System.Collections.Generic.List<TBLogicAgent> sameSlotTargets = this.FilterTargetWithPos2(allEnemys, isFront, posIndex);
+    if (sameSlotTargets != null)
+      return sameSlotTargets;
     switch (posIndex)
     {
       case 0:
-        System.Collections.Generic.List<TBLogicAgent> targets2 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 1);
-        if (targets2 != null)
-          return targets2;
-        System.Collections.Generic.List<TBLogicAgent> targets3 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 2);
-        if (targets3 != null)
-          return targets3;
+        System.Collections.Generic.List<TBLogicAgent> targetsAt1From0 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 1);
+        if (targetsAt1From0 != null)
+          return targetsAt1From0;
+        System.Collections.Generic.List<TBLogicAgent> targetsAt2From0 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 2);
+        if (targetsAt2From0 != null)
+          return targetsAt2From0;
         break;
       case 1:
-        System.Collections.Generic.List<TBLogicAgent> targets4 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 1);
-        if (targets4 != null)
-          return targets4;
-        System.Collections.Generic.List<TBLogicAgent> targets5 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 1);
-        if (targets5 != null)
-          return targets5;
+        System.Collections.Generic.List<TBLogicAgent> targetsAt0From1 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 1);
+        if (targetsAt0From1 != null)
+          return targetsAt0From1;
+        System.Collections.Generic.List<TBLogicAgent> targetsAt2From1 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 1);
+        if (targetsAt2From1 != null)
+          return targetsAt2From1;
         break;
       case 2:
-        System.Collections.Generic.List<TBLogicAgent> targets6 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 1);
-        if (targets6 != null)
-          return targets6;
-        System.Collections.Generic.List<TBLogicAgent> targets7 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 2);
-        if (targets7 != null)
-          return targets7;
+        System.Collections.Generic.List<TBLogicAgent> targetsAt1From2 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 1);
+        if (targetsAt1From2 != null)
+          return targetsAt1From2;
+        System.Collections.Generic.List<TBLogicAgent> targetsAt0From2 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 2);
+        if (targetsAt0From2 != null)
+          return targetsAt0From2;
         break;
       case 3:
-        System.Collections.Generic.List<TBLogicAgent> targets8 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 1);
-        if (targets8 != null)
-          return targets8;
-        System.Collections.Generic.List<TBLogicAgent> targets9 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 2);
-        if (targets9 != null)
-          return targets9;
+        System.Collections.Generic.List<TBLogicAgent> targetsAt4From3 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 1);
+        if (targetsAt4From3 != null)
+          return targetsAt4From3;
+        System.Collections.Generic.List<TBLogicAgent> targetsAt5From3 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 2);
+        if (targetsAt5From3 != null)
+          return targetsAt5From3;
         break;
       case 4:
-        System.Collections.Generic.List<TBLogicAgent> targets10 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 1);
-        if (targets10 != null)
-          return targets10;
-        System.Collections.Generic.List<TBLogicAgent> targets11 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 1);
-        if (targets11 != null)
-          return targets11;
+        System.Collections.Generic.List<TBLogicAgent> targetsAt3From4 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 1);
+        if (targetsAt3From4 != null)
+          return targetsAt3From4;
+        System.Collections.Generic.List<TBLogicAgent> targetsAt5From4 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex + 1);
+        if (targetsAt5From4 != null)
+          return targetsAt5From4;
         break;
       case 5:
-        System.Collections.Generic.List<TBLogicAgent> targets12 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 1);
-        if (targets12 != null)
-          return targets12;
-        System.Collections.Generic.List<TBLogicAgent> targets13 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 2);
-        if (targets13 != null)
-          return targets13;
+        System.Collections.Generic.List<TBLogicAgent> targetsAt4From5 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 1);
+        if (targetsAt4From5 != null)
+          return targetsAt4From5;
+        System.Collections.Generic.List<TBLogicAgent> targetsAt3From5 = this.FilterTargetWithPos2(allEnemys, isFront, posIndex - 2);
+        if (targetsAt3From5 != null)
+          return targetsAt3From5;
         break;
     }
     return null;
@@ -374,22 +374,22 @@ public class TBFindTargetStrategy
 
   protected System.Collections.Generic.List<TBLogicAgent> FindEnemys(TBLogicAgent agent, FindTargetType findType, int num)
   {
-    System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList1 = this.FindEnemys(agent);
+    System.Collections.Generic.List<TBLogicAgent> allEnemys = this.FindEnemys(agent);
     if (findType >= FindTargetType.enemyGobal && findType <= FindTargetType.enemyBehind)
     {
       // A request for at least as many targets as there are living enemies returns them all, with
       // no row preference applied.
-      if (num >= tbLogicAgentList1.Count)
-        return tbLogicAgentList1;
+      if (num >= allEnemys.Count)
+        return allEnemys;
       if (findType == FindTargetType.enemyGobal)
-        return this.FindGlobalEnemys(tbLogicAgentList1, num);
-      System.Collections.Generic.List<TBLogicAgent> targets = this.FilterTargetWithRow(tbLogicAgentList1, findType);
+        return this.FindGlobalEnemys(allEnemys, num);
+      System.Collections.Generic.List<TBLogicAgent> targets = this.FilterTargetWithRow(allEnemys, findType);
       if (num == 1)
       {
         int posIndex = agent.GetPosIndex();
         // A single-target skill ignores the row filter above. It aims by the caster's column
         // through FilterTargetWithPos3 and may return null if no enemy stands on either row.
-        return this.FilterTargetWithPos3(tbLogicAgentList1, findType, posIndex);
+        return this.FilterTargetWithPos3(allEnemys, findType, posIndex);
       }
       if (targets.Count > num)
         return this.FilterTargetsWithRandom(targets, num);
@@ -398,23 +398,23 @@ public class TBFindTargetStrategy
       if (targets.Count < num)
       {
         foreach (TBLogicAgent tbLogicAgent in targets)
-          tbLogicAgentList1.Remove(tbLogicAgent);
-        System.Collections.Generic.List<TBLogicAgent> collection = this.FilterTargetsWithRandom(tbLogicAgentList1, num - targets.Count);
+          allEnemys.Remove(tbLogicAgent);
+        System.Collections.Generic.List<TBLogicAgent> collection = this.FilterTargetsWithRandom(allEnemys, num - targets.Count);
         targets.AddRange(collection);
       }
       return targets;
     }
     if (findType == FindTargetType.enemyBehindRow || findType == FindTargetType.enemyFrontRow)
     {
-      System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList2 = this.FilterTargetWithRow(tbLogicAgentList1, findType);
+      System.Collections.Generic.List<TBLogicAgent> rowEnemys = this.FilterTargetWithRow(allEnemys, findType);
       // An empty row falls back to the whole living enemy team, so a row skill always hits someone
       // while anyone is alive.
-      if (tbLogicAgentList2.Count == 0)
-        tbLogicAgentList2 = tbLogicAgentList1;
-      return tbLogicAgentList2;
+      if (rowEnemys.Count == 0)
+        rowEnemys = allEnemys;
+      return rowEnemys;
     }
     if (findType == FindTargetType.enemyLowestHp)
-      return this.FilterTargetWithHP(tbLogicAgentList1, num, false);
+      return this.FilterTargetWithHP(allEnemys, num, false);
     // Any enemy type not handled above is a configuration error and gives null.
     BJDebug.LogError("skill findTarget Type config error");
     return null;
@@ -435,31 +435,31 @@ public class TBFindTargetStrategy
     }
     else if (findType > FindTargetType.self && findType <= FindTargetType.teammateLowestHp)
     {
-      System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList1 = this.FindTeamMates(agent);
+      System.Collections.Generic.List<TBLogicAgent> teamMates = this.FindTeamMates(agent);
       // When num covers all living allies, every one is returned. Otherwise only the teammate and
       // teammateLowestHp types pick a subset, and any other type in this range gives null.
-      if (tbLogicAgentList1.Count <= num)
-        tbLogicAgentList = tbLogicAgentList1;
+      if (teamMates.Count <= num)
+        tbLogicAgentList = teamMates;
       else if (findType == FindTargetType.teammate)
-        tbLogicAgentList = this.FilterTargetsWithRandom(tbLogicAgentList1, num);
+        tbLogicAgentList = this.FilterTargetsWithRandom(teamMates, num);
       else if (findType == FindTargetType.teammateLowestHp)
-        tbLogicAgentList = this.FilterTargetWithHP(tbLogicAgentList1, num, true);
+        tbLogicAgentList = this.FilterTargetWithHP(teamMates, num, true);
     }
     else
     {
       if (findType == FindTargetType.teammateBehindRow || findType == FindTargetType.teammateFrontRow)
       {
         System.Collections.Generic.List<TBLogicAgent> targets = this.FindTeamMates(agent);
-        System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList1 = this.FilterTargetWithRow(targets, findType);
+        System.Collections.Generic.List<TBLogicAgent> rowMates = this.FilterTargetWithRow(targets, findType);
         // An empty ally row falls back to all living allies.
-        if (tbLogicAgentList1.Count == 0)
-          tbLogicAgentList1 = targets;
-        return tbLogicAgentList1;
+        if (rowMates.Count == 0)
+          rowMates = targets;
+        return rowMates;
       }
       if (findType >= FindTargetType.teammate1 && findType <= FindTargetType.teammate6)
       {
-        System.Collections.Generic.List<TBLogicAgent> tbLogicAgentList1 = this.FindTeamMates(agent);
-        return TBFindTargetStrategy.SelectPosition(tbLogicAgentList1, findType);
+        System.Collections.Generic.List<TBLogicAgent> teamMates = this.FindTeamMates(agent);
+        return TBFindTargetStrategy.SelectPosition(teamMates, findType);
       }
     }
     return tbLogicAgentList;
@@ -532,12 +532,12 @@ public class TBFindTargetStrategy
 
   protected TBLogicAgent FilterTarget(System.Collections.Generic.List<TBLogicAgent> enemys, TBActionPlayer actionPlayer, int agentNature)
   {
-    TBLogicAgent tbLogicAgent1 = null;
-    foreach (TBLogicAgent tbLogicAgent2 in enemys)
+    TBLogicAgent pick = null;
+    foreach (TBLogicAgent candidate in enemys)
     {
-      if (tbLogicAgent1 == null)
+      if (pick == null)
       {
-        tbLogicAgent1 = tbLogicAgent2;
+        pick = candidate;
       }
       else
       {
@@ -546,14 +546,14 @@ public class TBFindTargetStrategy
         // candidate is never replaced by a non-matching one.
         if (agentNature != -1)
         {
-          if (agentNature == tbLogicAgent1.GetInfo().GetNature() || tbLogicAgent1.GetInfo().GetNature() == 0)
+          if (agentNature == pick.GetInfo().GetNature() || pick.GetInfo().GetNature() == 0)
           {
-            if (agentNature != tbLogicAgent2.GetInfo().GetNature() && tbLogicAgent2.GetInfo().GetNature() != 0)
+            if (agentNature != candidate.GetInfo().GetNature() && candidate.GetInfo().GetNature() != 0)
               continue;
           }
-          else if (agentNature == tbLogicAgent2.GetInfo().GetNature() || tbLogicAgent2.GetInfo().GetNature() == 0)
+          else if (agentNature == candidate.GetInfo().GetNature() || candidate.GetInfo().GetNature() == 0)
           {
-            tbLogicAgent1 = tbLogicAgent2;
+            pick = candidate;
             continue;
           }
         }
@@ -562,10 +562,10 @@ public class TBFindTargetStrategy
         // so a value of 0.6 gives 600 * 2 = 1200 and switches. One random value is drawn for each
         // candidate compared.
         if (BattleParam.GetInt(actionPlayer.GetRandValue() * 1.0 * 1000.0) * 2 > 1000)
-          tbLogicAgent1 = tbLogicAgent2;
+          pick = candidate;
       }
     }
-    return tbLogicAgent1;
+    return pick;
   }
 
   protected TBLogicAgent FilterTargetWithRandom(System.Collections.Generic.List<TBLogicAgent> enemys, TBActionPlayer actionPlayer)
@@ -617,25 +617,25 @@ public class TBFindTargetStrategy
 
   protected TBLogicAgent FilterTargetWithHP(System.Collections.Generic.List<TBLogicAgent> list, bool isLossHp = false)
   {
-    TBLogicAgent tbLogicAgent1 = null;
+    TBLogicAgent pick = null;
     bool isBetter = false;
-    foreach (TBLogicAgent tbLogicAgent2 in list)
+    foreach (TBLogicAgent candidate in list)
     {
-      if (tbLogicAgent1 == null)
+      if (pick == null)
       {
-        tbLogicAgent1 = tbLogicAgent2;
+        pick = candidate;
       }
       else
       {
         // With >= and <=, ties go to the later unit in the list. Without isLossHp the lowest
         // current HP wins, and with it the largest HP loss wins. For example, HP 30, 10, 10 gives
         // the third unit.
-        isBetter = isLossHp ? tbLogicAgent1.GetLossHp() <= tbLogicAgent2.GetLossHp() : tbLogicAgent1.GetInfo().GetHp() >= tbLogicAgent2.GetInfo().GetHp();
+        isBetter = isLossHp ? pick.GetLossHp() <= candidate.GetLossHp() : pick.GetInfo().GetHp() >= candidate.GetInfo().GetHp();
         if (isBetter)
-          tbLogicAgent1 = tbLogicAgent2;
+          pick = candidate;
       }
     }
-    return tbLogicAgent1;
+    return pick;
   }
 
   protected System.Collections.Generic.List<TBLogicAgent> FilterTargetWithHP(System.Collections.Generic.List<TBLogicAgent> list, int num, bool isLossHp = false)
