@@ -595,11 +595,11 @@ namespace Base
             }
 
             #region 庆典活动相关
-            JsonValue jsonValue2 = BJUtility.LoadJsonConfig(GAMECONFIGFESTIVALEVENT).Get("root");
-            for (int i = 0; i < jsonValue2.GetLength(); i++)
+            JsonValue festivalEventJson = BJUtility.LoadJsonConfig(GAMECONFIGFESTIVALEVENT).Get("root");
+            for (int i = 0; i < festivalEventJson.GetLength(); i++)
             {
                 FestivalEventRewardData festivalData = new FestivalEventRewardData();
-                festivalData.Init(jsonValue2.Get(i));
+                festivalData.Init(festivalEventJson.Get(i));
                 if(festivalData.festivalType ==1&& !festivalLoginList.ContainsKey(festivalData.taskId))
                     festivalLoginList[festivalData.taskId] = new List<string>();
                 if (festivalData.festivalType ==4)
@@ -629,11 +629,11 @@ namespace Base
                     festivalDic.Add(key, list);
                 }
             }
-            JsonValue jsonValue3 = BJUtility.LoadJsonConfig(GAMECONFIGFESTIVALEXCHANE).Get("root");
-            for (int i = 0; i < jsonValue3.GetLength(); i++)
+            JsonValue festivalExchangeJson = BJUtility.LoadJsonConfig(GAMECONFIGFESTIVALEXCHANE).Get("root");
+            for (int i = 0; i < festivalExchangeJson.GetLength(); i++)
             {
                 FestivalExchangeInfo item = new FestivalExchangeInfo();
-                item.Init(jsonValue3.Get(i));
+                item.Init(festivalExchangeJson.Get(i));
                 festivalExchangeData.Add(item);
                 festivalExchangeNum[item.id] = 0;
             }

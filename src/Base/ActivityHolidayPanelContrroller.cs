@@ -239,20 +239,20 @@ namespace Base
 			if ((mEndTime - GameManager.GetInstance().GetCurrentTime()) > 0)
 			{
 				long remainSeconds = mEndTime - GameManager.GetInstance().GetCurrentTime();
-				TimeSpan ts1 = TimeSpan.FromSeconds(remainSeconds);
-				mDaySprite.text = ts1.Days.ToString();
+				TimeSpan remainTime = TimeSpan.FromSeconds(remainSeconds);
+				mDaySprite.text = remainTime.Days.ToString();
 				string daysTip = LanguageManager.GetInstance().GetText("remain_days_format");
 
-				mEndTimeLab.text = string.Format("{0:D2}:{1:D2}:{2:D2}", ts1.Hours, ts1.Minutes, ts1.Seconds);
+				mEndTimeLab.text = string.Format("{0:D2}:{1:D2}:{2:D2}", remainTime.Hours, remainTime.Minutes, remainTime.Seconds);
 
 
 				if ((mPartEndTime - GameManager.GetInstance().GetCurrentTime()) > 0)
 				{
 					long partRemainSeconds = mPartEndTime - GameManager.GetInstance().GetCurrentTime();
-					TimeSpan ts2 = TimeSpan.FromSeconds(partRemainSeconds);
-					mPartDayLab.text = string.Format(daysTip, ts2.Days);
+					TimeSpan partRemainTime = TimeSpan.FromSeconds(partRemainSeconds);
+					mPartDayLab.text = string.Format(daysTip, partRemainTime.Days);
 
-					mPartEndLab.text = string.Format("{0:D2}:{1:D2}:{2:D2}", ts2.Hours, ts2.Minutes, ts2.Seconds);
+					mPartEndLab.text = string.Format("{0:D2}:{1:D2}:{2:D2}", partRemainTime.Hours, partRemainTime.Minutes, partRemainTime.Seconds);
 					mPartTitle.text = LanguageManager.GetInstance().GetText(TAB_NAME + mFestivalId.ToString() + "_" + mPartId.ToString());
 				}
 				else

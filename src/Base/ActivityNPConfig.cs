@@ -200,10 +200,10 @@ namespace Base
         /// </summary>
         public static int GetPassDay(long startTime, long endTime)
         {
-            DateTime time1 = ToDataTimeSec(startTime);
-            DateTime time2 = ToDataTimeSec(endTime);
-            DateTime t1 = new DateTime(time1.Year, time1.Month, time1.Day, 0, 0, 0);
-            return (time2 - t1).Days;
+            DateTime startDateTime = ToDataTimeSec(startTime);
+            DateTime endDateTime = ToDataTimeSec(endTime);
+            DateTime startMidnight = new DateTime(startDateTime.Year, startDateTime.Month, startDateTime.Day, 0, 0, 0);
+            return (endDateTime - startMidnight).Days;
         }
 
         public static DateTime ToDataTimeSec(long time)

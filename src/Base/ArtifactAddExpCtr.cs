@@ -73,15 +73,15 @@ namespace Base
         /// </summary>
         public void DestroyChid(GameObject parent)
         {
-            GameObject tempObj;
+            GameObject child;
             for (int i = 0; i < parent.transform.childCount; i++)
             {
-                tempObj = parent.transform.GetChild(i).gameObject;
+                child = parent.transform.GetChild(i).gameObject;
 
-                if (tempObj.activeSelf)
+                if (child.activeSelf)
                 {
-                    tempObj.SetActive(false);
-                    UnityEngine.Object.Destroy(tempObj);
+                    child.SetActive(false);
+                    UnityEngine.Object.Destroy(child);
                 }
             }
         }
@@ -219,10 +219,10 @@ namespace Base
                             mNextLevel = HeroManager.GetInstance().GetLevel();
                     }
 
-                    var info_ = EidolonManager.GetInstance().GetArtifactLevelConfig(_info.levelUpType, mNextLevel);
-                    var info1 = EidolonManager.GetInstance().GetArtifactLevelConfig(_info.levelUpType, mMyArtifactInfo.level);
+                    var nextLevelConfig = EidolonManager.GetInstance().GetArtifactLevelConfig(_info.levelUpType, mNextLevel);
+                    var currentLevelConfig = EidolonManager.GetInstance().GetArtifactLevelConfig(_info.levelUpType, mMyArtifactInfo.level);
                     // Experience still needed to reach the target level.
-                    mNextLevelNeedExpNum = info_.needExp - mMyArtifactInfo.exp;
+                    mNextLevelNeedExpNum = nextLevelConfig.needExp - mMyArtifactInfo.exp;
 
                     int itemNum = 0;
 
@@ -286,9 +286,9 @@ namespace Base
 
             mNextLevel = mMyArtifactInfo.level + 1;
             var _info = EidolonManager.GetInstance().GetArtifactConfigById(mMyArtifactInfo.id);
-            var info_ = EidolonManager.GetInstance().GetArtifactLevelConfig(_info.levelUpType, mNextLevel);
-            var info1 = EidolonManager.GetInstance().GetArtifactLevelConfig(_info.levelUpType, mMyArtifactInfo.level);
-            mNextLevelNeedExpNum = info_.needExp - mMyArtifactInfo.exp;
+            var nextLevelConfig = EidolonManager.GetInstance().GetArtifactLevelConfig(_info.levelUpType, mNextLevel);
+            var currentLevelConfig = EidolonManager.GetInstance().GetArtifactLevelConfig(_info.levelUpType, mMyArtifactInfo.level);
+            mNextLevelNeedExpNum = nextLevelConfig.needExp - mMyArtifactInfo.exp;
 
             int itemNum = 0;
 
@@ -336,8 +336,8 @@ namespace Base
             }
 
             
-                var mMyArtifactInfo1 = EidolonManager.GetInstance().GetArtifactInfo(mArtifactUid);
-                endLevel = mMyArtifactInfo1.level;
+                var artifactInfo = EidolonManager.GetInstance().GetArtifactInfo(mArtifactUid);
+                endLevel = artifactInfo.level;
                 // On a level change, the popup shows the gained levels and startLevel moves up, so
                 // the next gain is counted from here.
                 if( startLevel != endLevel )

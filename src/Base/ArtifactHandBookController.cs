@@ -232,14 +232,14 @@ namespace Base
             // forward and does not fully sort the ids.
             for (int i = 0; i < configs.Count - 1; i++)
             {
-                ArtifactConfig config1 = EidolonManager.GetInstance().GetArtifactConfigById(configs[i]);
-                ArtifactConfig config2 = EidolonManager.GetInstance().GetArtifactConfigById(configs[i + 1]);
+                ArtifactConfig currentConfig = EidolonManager.GetInstance().GetArtifactConfigById(configs[i]);
+                ArtifactConfig nextConfig = EidolonManager.GetInstance().GetArtifactConfigById(configs[i + 1]);
 
-                if (config1.levelUpType < config2.levelUpType)
+                if (currentConfig.levelUpType < nextConfig.levelUpType)
                 {
-                    int config = configs[i];
+                    int configId = configs[i];
                     configs[i] = configs[i + 1];
-                    configs[i + 1] = config;
+                    configs[i + 1] = configId;
                 }
             }
             summons.Clear();

@@ -443,14 +443,14 @@ namespace Base
 		private static int SortCompare(EidolonConfig AF1, EidolonConfig AF2)
 		{
 			int result = 0;
-			EidolonInfo config1 = EidolonManager.GetInstance().GetEidolonInfoMapByEidolonID(AF1.GetId());
-			EidolonInfo config2 = EidolonManager.GetInstance().GetEidolonInfoMapByEidolonID(AF2.GetId());
+			EidolonInfo info1 = EidolonManager.GetInstance().GetEidolonInfoMapByEidolonID(AF1.GetId());
+			EidolonInfo info2 = EidolonManager.GetInstance().GetEidolonInfoMapByEidolonID(AF2.GetId());
 			int haveAF1 = EidolonManager.GetInstance().GetEidolonHasStone(AF1.GetId());
 			int needAF1 = EidolonManager.GetInstance().GetEidolonNeedStone(AF1.GetId());
 			int haveAF2 = EidolonManager.GetInstance().GetEidolonHasStone(AF2.GetId());
 			int needAF2 = EidolonManager.GetInstance().GetEidolonNeedStone(AF2.GetId());
 
-			if (config1 == null && config2 == null)
+			if (info1 == null && info2 == null)
 			{
 				if (haveAF1 >= needAF1 && haveAF2 >= needAF2)
 				{
@@ -474,7 +474,7 @@ namespace Base
 				}
 				return result;
 			}
-			if (config1 == null && config2 != null)
+			if (info1 == null && info2 != null)
 			{
 				if (haveAF1 >= needAF1)
 				{
@@ -486,7 +486,7 @@ namespace Base
 				}
 				return result;
 			}
-			if (config2 == null && config1 != null)
+			if (info2 == null && info1 != null)
 			{
 				if (haveAF2 >= needAF2)
 				{
@@ -499,30 +499,30 @@ namespace Base
 				return result;
 			}
 			// Reached only when both infos are non-null, because every null case returned above;
-			// config1 and config2 are dereferenced here.
-			bool team1 = EmbattleManager.GetInstance().GetEmbattleInfo().GetAttackTeamsByAttackId(AF1.GetId());
-			bool team2 = EmbattleManager.GetInstance().GetEmbattleInfo().GetAttackTeamsByAttackId(AF2.GetId());
-			int battle1 = config1.GetBattleCombat();
-			int battle2 = config2.GetBattleCombat();
-			if (config1 != null && config2 != null)
+			// info1 and info2 are dereferenced here.
+			bool inTeam1 = EmbattleManager.GetInstance().GetEmbattleInfo().GetAttackTeamsByAttackId(AF1.GetId());
+			bool inTeam2 = EmbattleManager.GetInstance().GetEmbattleInfo().GetAttackTeamsByAttackId(AF2.GetId());
+			int combat1 = info1.GetBattleCombat();
+			int combat2 = info2.GetBattleCombat();
+			if (info1 != null && info2 != null)
 			{
-				if (team1 == team2)
+				if (inTeam1 == inTeam2)
 				{
-					if (battle1 > battle2)
+					if (combat1 > combat2)
 					{
 						result = -1;
 					}
-					if (battle2 > battle1)
+					if (combat2 > combat1)
 					{
 						result = 1;
 					}
 					return result;
 				}
-				else if (team1 && !team2)
+				else if (inTeam1 && !inTeam2)
 				{
 					result = -1;
 				}
-				if (team2 && !team1)
+				if (inTeam2 && !inTeam1)
 				{
 					result = 1;
 				}

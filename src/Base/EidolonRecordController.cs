@@ -367,48 +367,48 @@ namespace Base
             Dictionary<string,JsonValue> memberInfoDefDic = new Dictionary<string,JsonValue>();
             for (int i = 0; i < jsonParams.GetLength();i++ )
             {
-                JsonValue params0 = jsonParams.Get(i).Get("attacks").Get(0).Get("members");
+                JsonValue attackMembers = jsonParams.Get(i).Get("attacks").Get(0).Get("members");
                 JsonValue team = JsonValue.Array();
-                for (int j = 0; j < params0.GetLength(); j++) 
+                for (int j = 0; j < attackMembers.GetLength(); j++) 
                 {
-                    team.Add(params0.Get(j).Get("connectId").GetInt());
+                    team.Add(attackMembers.Get(j).Get("connectId").GetInt());
                     // A member is recorded once per side, keyed by connectId as a string; a member
                     // appearing in several rounds keeps the stats of its first appearance, while
                     // every round's team list still lists it.
-                    if (!memberInfoDic.ContainsKey(params0.Get(j).Get("connectId").GetString()))
+                    if (!memberInfoDic.ContainsKey(attackMembers.Get(j).Get("connectId").GetString()))
                     {
                         JsonValue info = new JsonValue();
-                        info.Add("icon", params0.Get(j).Get("connectId").GetInt());
-                        info.Add("star", params0.Get(j).Get("star").GetInt());
-                        info.Add("level", params0.Get(j).Get("level").GetInt());
+                        info.Add("icon", attackMembers.Get(j).Get("connectId").GetInt());
+                        info.Add("star", attackMembers.Get(j).Get("star").GetInt());
+                        info.Add("level", attackMembers.Get(j).Get("level").GetInt());
                         // The team's total combat power is split evenly across its members with
                         // integer division, so the remainder is dropped: a total of 1000 over 3
                         // members gives 333 each. An empty member list would divide by zero.
-                        info.Add("battleCombat", jsonParams.Get(i).Get("battleInfo").Get("attackBattleCombat").Get(0).GetInt() / params0.GetLength());
+                        info.Add("battleCombat", jsonParams.Get(i).Get("battleInfo").Get("attackBattleCombat").Get(0).GetInt() / attackMembers.GetLength());
 
-                        memberInfoDic.Add(params0.Get(j).Get("connectId").GetString(), info);
-                        memberInfoJ.Add(params0.Get(j).Get("connectId").GetString(), info);
+                        memberInfoDic.Add(attackMembers.Get(j).Get("connectId").GetString(), info);
+                        memberInfoJ.Add(attackMembers.Get(j).Get("connectId").GetString(), info);
                     }
                 }
                 teams.Add(team);
 
-                JsonValue params1 = jsonParams.Get(i).Get("defends").Get(0).Get("members");
+                JsonValue defendMembers = jsonParams.Get(i).Get("defends").Get(0).Get("members");
                 JsonValue defTeam = JsonValue.Array();
-                for (int k = 0; k < params1.GetLength();k++ )
+                for (int k = 0; k < defendMembers.GetLength();k++ )
                 {
-                    defTeam.Add(params1.Get(k).Get("connectId").GetInt());
-                    if (!memberInfoDefDic.ContainsKey(params1.Get(k).Get("connectId").GetString()))
+                    defTeam.Add(defendMembers.Get(k).Get("connectId").GetInt());
+                    if (!memberInfoDefDic.ContainsKey(defendMembers.Get(k).Get("connectId").GetString()))
                     {
                         JsonValue info = new JsonValue();
-                        info.Add("icon", params1.Get(k).Get("connectId").GetInt());
-                        info.Add("star", params1.Get(k).Get("star").GetInt());
-                        info.Add("level", params1.Get(k).Get("level").GetInt());
+                        info.Add("icon", defendMembers.Get(k).Get("connectId").GetInt());
+                        info.Add("star", defendMembers.Get(k).Get("star").GetInt());
+                        info.Add("level", defendMembers.Get(k).Get("level").GetInt());
                         // Same even split as the attack side, using the defend total and the
                         // defend member count.
-                        info.Add("battleCombat", jsonParams.Get(i).Get("battleInfo").Get("defendBattleCombat").Get(0).GetInt() / params1.GetLength());
+                        info.Add("battleCombat", jsonParams.Get(i).Get("battleInfo").Get("defendBattleCombat").Get(0).GetInt() / defendMembers.GetLength());
 
-                        memberInfoDefDic.Add(params1.Get(k).Get("connectId").GetString(), info);
-                        memberInfoDefJ.Add(params1.Get(k).Get("connectId").GetString(), info);
+                        memberInfoDefDic.Add(defendMembers.Get(k).Get("connectId").GetString(), info);
+                        memberInfoDefJ.Add(defendMembers.Get(k).Get("connectId").GetString(), info);
                     }
                 }
                 defTeams.Add(defTeam);

@@ -26,26 +26,26 @@ namespace Base {
 			teams = new List<EmbattleAdviceTeamInfo>();
 			// 满足条件的队伍解析
 			if (!matchTeam1.IsNull() && matchTeam1.GetLength() > 0) {
-				EmbattleAdviceTeamInfo tempTeam1 = new EmbattleAdviceTeamInfo();
+				EmbattleAdviceTeamInfo adviceTeam1 = new EmbattleAdviceTeamInfo();
 				List<int> team1Ids = new List<int>();
 				for (int i = 0; i < matchTeam1.GetLength(); i++) {
 					team1Ids.Add(matchTeam1.Get(i).GetInt());
 				}
-				tempTeam1.teamList = team1Ids;
-				tempTeam1.teamNameKey = matchTeam1Name;
-				teams.Add(tempTeam1);
+				adviceTeam1.teamList = team1Ids;
+				adviceTeam1.teamNameKey = matchTeam1Name;
+				teams.Add(adviceTeam1);
 
 				// The second team is read only when the first exists, so a lone matchTeam2 is
 				// dropped; teams holds 0 to 2 entries.
 				if (!matchTeam2.IsNull() && matchTeam2.GetLength() > 0) {
-					EmbattleAdviceTeamInfo tempTeam2 = new EmbattleAdviceTeamInfo();
+					EmbattleAdviceTeamInfo adviceTeam2 = new EmbattleAdviceTeamInfo();
 					List<int> team2Ids = new List<int>();
 					for (int i = 0; i < matchTeam2.GetLength(); i++) {
 						team2Ids.Add(matchTeam2.Get(i).GetInt());
 					}
-					tempTeam2.teamList = team2Ids;
-					tempTeam2.teamNameKey = matchTeam2Name;
-					teams.Add(tempTeam2);
+					adviceTeam2.teamList = team2Ids;
+					adviceTeam2.teamNameKey = matchTeam2Name;
+					teams.Add(adviceTeam2);
 				}
 			}
 		}

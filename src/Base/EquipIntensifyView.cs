@@ -99,9 +99,9 @@ namespace Base
 		/// </summary>
 		public static EquipIntensifyView Create(GameObject parent)
         {
-            GameObject obj = AssetBundleLoad.Instance.CreateGameObject(EQUIPINETNSIFY_VIEW_PATH);//"EquipIntensify_Detail_Obj"
-            NGUIUtility.SetParentToIdentity(obj, parent);
-			EquipIntensifyView ctrl = LSharpBehavior.GetControllerObj<EquipIntensifyView>(obj);
+            GameObject viewObj = AssetBundleLoad.Instance.CreateGameObject(EQUIPINETNSIFY_VIEW_PATH);//"EquipIntensify_Detail_Obj"
+            NGUIUtility.SetParentToIdentity(viewObj, parent);
+			EquipIntensifyView ctrl = LSharpBehavior.GetControllerObj<EquipIntensifyView>(viewObj);
 
             return ctrl;
         }
@@ -689,22 +689,22 @@ namespace Base
                 {
                     GameObject go = NGUITools.AddChild(mMedalPropGrid, mMedalPropItem);
                     go.SetActive(true);
-                    UILabel label1 = go.GetComponent<UILabel>();
-                    UILabel label2 = go.transform.Find("Cur_Prop").GetComponent<UILabel>();
-                    UILabel label3 = go.transform.Find("Next_Prop").GetComponent<UILabel>();
-                    label1.text = LanguageManager.GetInstance().GetText("battle_prop_" + pair.Key);
+                    UILabel propNameLabel = go.GetComponent<UILabel>();
+                    UILabel curPropLabel = go.transform.Find("Cur_Prop").GetComponent<UILabel>();
+                    UILabel nextPropLabel = go.transform.Find("Next_Prop").GetComponent<UILabel>();
+                    propNameLabel.text = LanguageManager.GetInstance().GetText("battle_prop_" + pair.Key);
                     if (BattleProp.IsShowRate(pair.Key))
                     {
-                        label2.text = BattleProp.PropValToRate(pair.Value);
+                        curPropLabel.text = BattleProp.PropValToRate(pair.Value);
                         // Looks up next-level values by the current level's keys. Every key in the
                         // current level config must also exist in the next one, or the lookup
                         // throws.
-                        label3.text = BattleProp.PropValToRate(nextProp[pair.Key]);
+                        nextPropLabel.text = BattleProp.PropValToRate(nextProp[pair.Key]);
                     }
                     else
                     {
-                        label2.text = pair.Value;
-                        label3.text = nextProp[pair.Key];
+                        curPropLabel.text = pair.Value;
+                        nextPropLabel.text = nextProp[pair.Key];
                     }
 
 

@@ -36,8 +36,8 @@ namespace Base
                 {
                     mExplorePanel_Arrow1.gameObject.SetActive(true);
                     mExplorePanel_Arrow2.gameObject.SetActive(false);
-                    ExploreAction item = ExploreDataManager.instance.GetExploreActionConfig(d.cmdlst[0]);
-                    Arrow1_Btn.Data = item;
+                    ExploreAction action = ExploreDataManager.instance.GetExploreActionConfig(d.cmdlst[0]);
+                    Arrow1_Btn.Data = action;
                 }
                 else
                 {
@@ -51,10 +51,10 @@ namespace Base
                 {
                     mExplorePanel_Arrow1.gameObject.SetActive(false);
                     mExplorePanel_Arrow2.gameObject.SetActive(true);
-                    ExploreAction item1 = ExploreDataManager.instance.GetExploreActionConfig(d.cmdlst[0]);
-                    ExploreAction item2 = ExploreDataManager.instance.GetExploreActionConfig(d.cmdlst[1]);
-                    Arrow2_Btn.Data = item1;
-                    Arrow2_Btn1.Data = item2;
+                    ExploreAction firstAction = ExploreDataManager.instance.GetExploreActionConfig(d.cmdlst[0]);
+                    ExploreAction secondAction = ExploreDataManager.instance.GetExploreActionConfig(d.cmdlst[1]);
+                    Arrow2_Btn.Data = firstAction;
+                    Arrow2_Btn1.Data = secondAction;
                 }
                 else
                 {

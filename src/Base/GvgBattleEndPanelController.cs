@@ -39,9 +39,9 @@ public class GvgBattleEndPanelController
 
     public static GvgBattleEndPanelController Create(GvgBattleSceneHandler handler, bool isAtkWin)
     {
-        GameObject obj = AssetBundleLoad.Instance.CreateGameObject(PVPBATTLEEND_PATH);
-        NGUIUtility.SetParent(obj, UIManager.GetInstance().GetUIAnchor());
-        GvgBattleEndPanelController cs = obj.GetControllerObj<GvgBattleEndPanelController>();
+        GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject(PVPBATTLEEND_PATH);
+        NGUIUtility.SetParent(panelObj, UIManager.GetInstance().GetUIAnchor());
+        GvgBattleEndPanelController cs = panelObj.GetControllerObj<GvgBattleEndPanelController>();
         cs.Init(isAtkWin);
         return cs;
     }
@@ -61,10 +61,10 @@ public class GvgBattleEndPanelController
         JsonValue battleEndData = TBBattleContext.GetInstance().GetBattleExtendData();
         BJUtility.PurgeChildren(mLeftGrid_, false, false);
         BJUtility.PurgeChildren(mRightGrid_, false, false);
-        GameObject parent1 = mLeftGrid_;
-        GameObject item1 = mLeftItem_;
-        GameObject parent2 = mRightGrid_;
-        GameObject item2 = mRightItem_;
+        GameObject attackParent = mLeftGrid_;
+        GameObject attackItem = mLeftItem_;
+        GameObject defendParent = mRightGrid_;
+        GameObject defendItem = mRightItem_;
         if (battleEndData.Get("isWin").IsNull() == false && battleEndData.Get("isWin").GetInt() > 0)
         {
             isAtkWin = true;
@@ -78,26 +78,26 @@ public class GvgBattleEndPanelController
         // so the player's side keeps one position.
         if (TBBattleContext.GetInstance().IsRevert() == true)
         {
-            parent1 = mRightGrid_;
-            item1 = mRightItem_;
-            parent2 = mLeftGrid_;
-            item2 = mLeftItem_;
+            attackParent = mRightGrid_;
+            attackItem = mRightItem_;
+            defendParent = mLeftGrid_;
+            defendItem = mLeftItem_;
         }
-        Debug.Log(parent1.name);
-        Debug.Log(parent2.name);
+        Debug.Log(attackParent.name);
+        Debug.Log(defendParent.name);
         for (int i = 0; i < battleEndData.Get("attacks").GetLength(); i++)
         {
 
             JsonValue data = battleEndData.Get("attacks").Get(i);
             // The skill arrays are indexed by member position and must be at least as long as the
             // matching team list.
-            GvgBattleEndItemController cs = GvgBattleEndItemController.Create(parent1, item1, data,TBBattleContext.GetInstance().GetAttacksSkill()[i]);
+            GvgBattleEndItemController cs = GvgBattleEndItemController.Create(attackParent, attackItem, data,TBBattleContext.GetInstance().GetAttacksSkill()[i]);
         }
 
         for (int i = 0; i < battleEndData.Get("defends").GetLength(); i++)
         {
             JsonValue data = battleEndData.Get("defends").Get(i);
-            GvgBattleEndItemController cs = GvgBattleEndItemController.Create(parent2, item2, data,TBBattleContext.GetInstance().GetDefendsSkill()[i]);
+            GvgBattleEndItemController cs = GvgBattleEndItemController.Create(defendParent, defendItem, data,TBBattleContext.GetInstance().GetDefendsSkill()[i]);
         }
         mLeftGrid_.GetComponent<UIGrid>().repositionNow = true;
         mRightGrid_.GetComponent<UIGrid>().repositionNow = true;

@@ -285,8 +285,8 @@ namespace Base
         private void ISCloseToggle()
         {
             bool isContractCondition = false;
-            var sectionData2 = NavigationDataManager.instance.GetNavPathConfig(10120);
-            if (!GuideCondition.IsFulfil(sectionData2.conditionConfig, isContractCondition))
+            var contractPath = NavigationDataManager.instance.GetNavPathConfig(10120);
+            if (!GuideCondition.IsFulfil(contractPath.conditionConfig, isContractCondition))
             {
                 isContractCondition = true;
                 contractCloseIcon.gameObject.SetActive(true);
@@ -302,8 +302,8 @@ namespace Base
             if (eiId_ == HeroManager.GetInstance().GetHeroInfo().GetCharactorId())
             {
                 bool IsUpStar = false; 
-                var sectionData3 = NavigationDataManager.instance.GetNavPathConfig(10121);
-                if (!GuideCondition.IsFulfil(sectionData3.conditionConfig, IsUpStar))
+                var risingStarPath = NavigationDataManager.instance.GetNavPathConfig(10121);
+                if (!GuideCondition.IsFulfil(risingStarPath.conditionConfig, IsUpStar))
                 {
                     IsUpStar = true;
                     risingCloseIcon.gameObject.SetActive(true);
@@ -368,10 +368,10 @@ namespace Base
         void SetCostItem(bool isAwake)
         {
 
-            Vector3 ves1 = new Vector3(0, 100, 0);
-            Vector3 ves0 = Vector3.zero;
-            mOtherCostItem.transform.localPosition = isAwake ? ves1 : ves0;
-            mAwakeCostItem.transform.localPosition = isAwake ? ves0 : ves1;
+            Vector3 raisedPos = new Vector3(0, 100, 0);
+            Vector3 originPos = Vector3.zero;
+            mOtherCostItem.transform.localPosition = isAwake ? raisedPos : originPos;
+            mAwakeCostItem.transform.localPosition = isAwake ? originPos : raisedPos;
         }
 
         //刷新小红点
@@ -489,9 +489,9 @@ namespace Base
         /// </summary>
         void OnRebirth(GameObject go)
         {
-            bool isSectionData8 = true;
-            var sectionData8 = NavigationDataManager.instance.GetNavPathConfig(10071);
-            if (!GuideCondition.IsFulfil(sectionData8.conditionConfig, isSectionData8))
+            bool isTip = true;
+            var rebirthPath = NavigationDataManager.instance.GetNavPathConfig(10071);
+            if (!GuideCondition.IsFulfil(rebirthPath.conditionConfig, isTip))
             {
                 return;
             }
@@ -728,9 +728,9 @@ namespace Base
             }
             btn_tip_icon.SetActive(false ); 
             evaluateObj.SetActive(false);
-            bool isSectionData5 = false;
-            var sectionData5 = NavigationDataManager.instance.GetNavPathConfig(10121);
-            if (!GuideCondition.IsFulfil(sectionData5.conditionConfig, isSectionData5))
+            bool isTip = false;
+            var risingStarPath = NavigationDataManager.instance.GetNavPathConfig(10121);
+            if (!GuideCondition.IsFulfil(risingStarPath.conditionConfig, isTip))
             {
                 risingCloseIcon.gameObject.SetActive(true);
                 risingStarBtn.GetComponent<UIToggle>().value = false;
@@ -870,9 +870,9 @@ namespace Base
         /// </summary>
         void OnClickContract(GameObject go)
         {
-            bool isSectionData1 = true;
-            var sectionData1 = NavigationDataManager.instance.GetNavPathConfig(10120);
-            if (!GuideCondition.IsFulfil(sectionData1.conditionConfig, isSectionData1))
+            bool isTip = true;
+            var contractPath = NavigationDataManager.instance.GetNavPathConfig(10120);
+            if (!GuideCondition.IsFulfil(contractPath.conditionConfig, isTip))
             {
                 return;
             }
@@ -999,9 +999,9 @@ namespace Base
             ISCloseToggle();
             if (eiId_ == HeroManager.GetInstance().GetHeroInfo().GetCharactorId())
             {
-                bool isSectionData6 = true;
-                var sectionData6 = NavigationDataManager.instance.GetNavPathConfig(10121);
-                if (!GuideCondition.IsFulfil(sectionData6.conditionConfig, isSectionData6))
+                bool isTip = true;
+                var risingStarPath = NavigationDataManager.instance.GetNavPathConfig(10121);
+                if (!GuideCondition.IsFulfil(risingStarPath.conditionConfig, isTip))
                 {
                     currentState = (int)PanelState.levelup;
                     RefreshTab();

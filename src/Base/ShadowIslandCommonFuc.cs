@@ -282,11 +282,11 @@ namespace Base
         /// </summary>
         public Vector3 WorldToUI(Vector3 point)
         {
-            Vector3 v = mCamera.WorldToScreenPoint(point);
-            Vector3 v2 = UICamera.currentCamera.ScreenToWorldPoint(v);
-            Vector3 v3 = v2;
-            v3.z = 0;
-            return v3;
+            Vector3 screenPoint = mCamera.WorldToScreenPoint(point);
+            Vector3 uiWorldPoint = UICamera.currentCamera.ScreenToWorldPoint(screenPoint);
+            Vector3 uiPoint = uiWorldPoint;
+            uiPoint.z = 0;
+            return uiPoint;
         }
         public void RefreshNature(int nature)
         {

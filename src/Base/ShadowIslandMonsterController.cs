@@ -183,11 +183,11 @@ namespace Base
             {
                 MaterialReplaceByShader.CreateMatToReplaced(go, shader, material);
             }
-            Shader shader2 = Shader.Find("Galrotra/Rim_Light");
-            Material material2 = AssetBundleLoad.Instance.LoadObject<Material>("gary_mat_test", ".mat");
-            if (material2 != null)
+            Shader rimLightShader = Shader.Find("Galrotra/Rim_Light");
+            Material rimLightMaterial = AssetBundleLoad.Instance.LoadObject<Material>("gary_mat_test", ".mat");
+            if (rimLightMaterial != null)
             {
-                MaterialReplaceByShader.CreateMatToReplaced(go, shader2, material2);
+                MaterialReplaceByShader.CreateMatToReplaced(go, rimLightShader, rimLightMaterial);
             }
             // Ties the model's render queue to the pedestal widget, using 2, so it draws correctly
             // against the NGUI layers.

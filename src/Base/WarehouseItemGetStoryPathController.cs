@@ -104,8 +104,8 @@ namespace Base
                 var tween = HOTween.To(mStoryPathContent.transform, 0.5f, new TweenParms()
                     .Prop("localScale", Vector3.one));
                 tween.Play();
-                var tween1 = HOTween.To(mBg, 0.5f,new TweenParms().Prop("color", new Color(1f,1f,1f,1f)));
-                tween1.Play();
+                var bgTween = HOTween.To(mBg, 0.5f,new TweenParms().Prop("color", new Color(1f,1f,1f,1f)));
+                bgTween.Play();
             }
             else
             {
@@ -123,8 +123,8 @@ namespace Base
                        }
                        
                    }));
-                var tween1 = HOTween.To(mBg, 0.5f, new TweenParms().Prop("color", new Color(1f, 1f, 1f, 0f)));
-                tween1.Play();
+                var bgTween = HOTween.To(mBg, 0.5f, new TweenParms().Prop("color", new Color(1f, 1f, 1f, 0f)));
+                bgTween.Play();
             }
         }
 
