@@ -166,31 +166,31 @@ public class RegisterController : MonoBehaviour
     public static void CreateVelneViaFailTip(JsonValue jsonValue)
     {
         int statusCode = jsonValue.Get("sc").GetInt();
-        if (statusCode == 1060)
+        if (statusCode == NetStatusCode.sign_up_fail_1)
         {
             BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageLoginFailKey.sign_up_fail_1 + string.Empty), true);
         }
-        else if (statusCode == 1061)
+        else if (statusCode == NetStatusCode.sign_up_fail_2)
         {
             BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageLoginFailKey.sign_up_fail_2 + string.Empty), true);
         }
-        else if (statusCode == 1062)
+        else if (statusCode == NetStatusCode.sign_up_fail_3)
         {
             BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageLoginFailKey.sign_up_fail_3 + string.Empty), true);
         }
-        else if (statusCode == 1063)
+        else if (statusCode == NetStatusCode.sign_up_fail_4)
         {
             BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageLoginFailKey.sign_up_fail_4 + string.Empty), true);
         }
-        else if (statusCode == 1064)
+        else if (statusCode == NetStatusCode.sign_up_fail_5)
         {
             BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageLoginFailKey.sign_up_fail_5 + string.Empty), true);
         }
-        else if (statusCode == 1065)
+        else if (statusCode == NetStatusCode.sign_up_fail_6)
         {
             BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageLoginFailKey.sign_up_fail_6 + string.Empty), true);
         }
-        else if (statusCode == 1066)
+        else if (statusCode == NetStatusCode.sign_up_fail_7)
         {
             BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageLoginFailKey.sign_up_fail_7 + string.Empty), true);
         }

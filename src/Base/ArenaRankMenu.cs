@@ -189,15 +189,15 @@ namespace Base
         private void OnAddFriendFail(JsonValue jsonData)
         {
             int sc = jsonData.Get("sc").GetInt();
-            if (sc == 2000)
+            if (sc == NetStatusCode.HAS_BEEN_FRIEND)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("has_been_friend"));
             }
-            if (sc == 2001)
+            if (sc == NetStatusCode.HAS_SEND_FRIEND_REQUEST)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("has_send_friend_request"));
             }
-            else if (sc == 2018||sc==2019||sc==2020||sc==2017)
+            else if (sc == NetStatusCode.NO_LEVEL_TO_SEND||sc==NetStatusCode.BE_BLACK_LIST||sc==NetStatusCode.TARGET_IN_MY_BLACK_LIST||sc==NetStatusCode.NO_LEVEL_TO_ADD)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("chat_error_" + sc));
             }

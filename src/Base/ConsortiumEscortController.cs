@@ -260,7 +260,7 @@ namespace Base
         {
             int sc = json.Get("sc").GetInt();
             // Only this status code shows the already-escorting tip.
-            if (sc == 8404)
+            if (sc == NetStatusCode.HAS_CONVOYING)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("has_convoying"), true);
             }
@@ -430,7 +430,7 @@ namespace Base
         {
             int sc = json.Get("sc").GetInt();
             // Only this status code shows the intercepted tip.
-            if (sc == 8410)
+            if (sc == NetStatusCode.OTHER_PLAYER_INTERCEPT)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("other_player_intercept"), true);
             }

@@ -544,34 +544,34 @@ namespace Base
         {
             // Each known error code shows its own tip. Unknown codes show nothing.
             int sc = json.Get("sc").GetInt();
-            if (sc==2000)
+            if (sc==NetStatusCode.HAS_BEEN_FRIEND)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageFriendKey.has_been_friend.ToString()), true);
             }
 
-            if (sc == 2004)
+            if (sc == NetStatusCode.FRIEND_COUNT_TO_MAX)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageFriendKey.tip_friend_fail_add_count_to_max.ToString()), true);
             }
 
-            if (sc == 2001)
+            if (sc == NetStatusCode.HAS_SEND_FRIEND_REQUEST)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageFriendKey.has_send_friend_request.ToString()), true);
             }
 
-            if (sc == 2009)
+            if (sc == NetStatusCode.CAN_NOT_ADD_SELF)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageFriendKey.can_not_ddd_self.ToString()), true);
             }
 
-            if (sc == 2012)
+            if (sc == NetStatusCode.HAS_FRIEND_REQUEST_TO_BE_PROCESSED)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("has_friend_request_toBe_processed"), true);
                 // A pending request exists, so the parent's friend data is refreshed as well.
                 parent.RefreshFriendData(0f);
             }
 
-            if (sc == 2018 || sc == 2019 || sc == 2020 || sc == 2017)
+            if (sc == NetStatusCode.NO_LEVEL_TO_SEND || sc == NetStatusCode.BE_BLACK_LIST || sc == NetStatusCode.TARGET_IN_MY_BLACK_LIST || sc == NetStatusCode.NO_LEVEL_TO_ADD)
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("chat_error_" + sc), true);
 
         }

@@ -56,7 +56,7 @@ namespace Base
         {
             int sc = json.Get("sc").GetInt();
             // Code 2004 means one side's friend list is full; the local count tells which side.
-            if (sc == 2004)
+            if (sc == NetStatusCode.FRIEND_COUNT_TO_MAX)
             {
                 if (FriendManager.GetInstance().GetFriendCount() >= FriendManager.GetInstance().GetFriendMaxCount())
                 {

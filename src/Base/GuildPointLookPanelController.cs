@@ -662,7 +662,7 @@ namespace Base
         /// </summary>
         private void PointError(JsonValue json)
         {
-            if (json.Get("sc").GetInt() == 3010)
+            if (json.Get("sc").GetInt() == NetStatusCode.GUILD_ID_NOT_EXIST)
             {
                 OnExit(null);
                 EventNotificationCenter.GetInstance().Broadcast<string>("guild_point_dongt_have", string.Empty);

@@ -305,7 +305,7 @@ namespace Base
         private void GetRewardFail(JsonValue json)
         {
             int sc = json.Get("sc").GetInt();
-            if (sc == 2800 || sc == 2801 || sc == 2802)
+            if (sc == NetStatusCode.EVENT_NO_EXISTED || sc == NetStatusCode.EVENT_FETCHED_ERROR || sc == NetStatusCode.EVENT_NO_RANK)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("activity_" + sc), true);
             }

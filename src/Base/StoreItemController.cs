@@ -417,7 +417,7 @@ namespace Base
         {
             // Code 3010 means the player is no longer in a guild; all UI is closed so no cached
             // guild data stays on screen.
-            if (json.Get("sc").GetInt() == 3010)
+            if (json.Get("sc").GetInt() == NetStatusCode.GUILD_ID_NOT_EXIST)
             {
                 //提示已经不在公会中
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("has_not_in_any_guild"), true);

@@ -361,7 +361,7 @@ namespace Base
             int sc = json.Get("sc").GetInt();
             //判断是否是由于 人名错误导致的
 
-            if(sc == 2011)
+            if(sc == NetStatusCode.FRIEND_NO_FIND_BY_NAME)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("mail_send_fail_name_tip"), true);       
             }
