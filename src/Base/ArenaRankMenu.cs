@@ -209,8 +209,8 @@ namespace Base
             {
                 return;
             }
-            string str = LanguageManager.GetInstance().GetText("chat_shield_player");
-            TalraTo.ConfirmDlg.CreateConfirm(OnClickConfirmBtn, null, string.Format(str, "\n"));
+            string confirmFormat = LanguageManager.GetInstance().GetText("chat_shield_player");
+            TalraTo.ConfirmDlg.CreateConfirm(OnClickConfirmBtn, null, string.Format(confirmFormat, "\n"));
         }
         private void OnClickConfirmBtn(GameObject go)
         {
@@ -226,8 +226,8 @@ namespace Base
             {
                 return;
             }
-            string str = string.Format(LanguageManager.GetInstance().GetText("building_Expect"), LanguageManager.GetInstance().GetText("friend_visit"));
-                BasicWidgetFactory.GetInstance().CreateWeakTip(str);
+            string tipText = string.Format(LanguageManager.GetInstance().GetText("building_Expect"), LanguageManager.GetInstance().GetText("friend_visit"));
+                BasicWidgetFactory.GetInstance().CreateWeakTip(tipText);
         }
 
         private Transform teamInfoPos_;

@@ -321,12 +321,12 @@ namespace Base{
             // list of fusion material medals of that id.
             if (this.mFusionData.GetCurMedalStarConfig() != null && this.mFusionData.GetNextMedalStarConfig().GetCostOrnamentNum() > 0) {
                 KnapsackItem item = KnapsackItem.Create(this.mFusionData.GetCurMedalStarConfig().GetId(), this.mFusionData.GetNextMedalStarConfig().GetCostOrnamentNum(), MedalManager.GetInstance().GetFusionMaterialMedalByMedalId(this.mFusionData.GetCurMedalStarConfig().GetId()).Count);
-                GameObject obj = KnapsackItemController.Create(mCostItem, costGrid, item, false, false);
-                KnapsackItemController itemCtrl = BaseBehavior.GetControllerObj<KnapsackItemController>(obj);
+                GameObject costObj = KnapsackItemController.Create(mCostItem, costGrid, item, false, false);
+                KnapsackItemController itemCtrl = BaseBehavior.GetControllerObj<KnapsackItemController>(costObj);
                 itemCtrl.SetColorKnapsackNum();
                 // Opens the get-path panel for the item and recolors the count when that panel
                 // closes, since the player may have gained items there.
-                UIEventListener.Get(obj).onClick = delegate (GameObject go) {
+                UIEventListener.Get(costObj).onClick = delegate (GameObject go) {
                     GetPathPanelController.Create(itemCtrl.GetItem().GetItemType()).SetExitCallBack(delegate {
                         itemCtrl.SetColorKnapsackNum();
                     });
@@ -339,10 +339,10 @@ namespace Base{
                 if(info.GetItemType() == 1001){
                     continue;
                 }
-                GameObject obj = KnapsackItemController.Create(mCostItem, costGrid, info, false, false);
-                KnapsackItemController itemCtrl = BaseBehavior.GetControllerObj<KnapsackItemController>(obj);
+                GameObject costObj = KnapsackItemController.Create(mCostItem, costGrid, info, false, false);
+                KnapsackItemController itemCtrl = BaseBehavior.GetControllerObj<KnapsackItemController>(costObj);
                 itemCtrl.SetColorNumFormatWithKnapsackNum();
-                UIEventListener.Get(obj).onClick = delegate (GameObject go) {
+                UIEventListener.Get(costObj).onClick = delegate (GameObject go) {
                     GetPathPanelController.Create(itemCtrl.GetItem().GetItemType()).SetExitCallBack(delegate {
                         itemCtrl.SetColorNumFormatWithKnapsackNum();
                     });

@@ -236,17 +236,17 @@ namespace Base
             {
                 // History is laid out in stored order, each bubble above the previous one, using
                 // the running currentInputPosY.
-                foreach (JsonValue tmpJson in dialogList)
+                foreach (JsonValue dialogJson in dialogList)
                 {
-                    if (tmpJson.Get("isSend").GetBoolean())
+                    if (dialogJson.Get("isSend").GetBoolean())
                     {
-                        FriendChatFriendDialogController tmpCtrl = GetOrCreateRightItem(tmpJson);
-                        SetAPosForDialog(tmpCtrl);
+                        FriendChatFriendDialogController dialogCtrl = GetOrCreateRightItem(dialogJson);
+                        SetAPosForDialog(dialogCtrl);
                     }
                     else
                     {
-                        FriendChatFriendDialogController tmpCtrl = GetOrCreateLeftItem(tmpJson);
-                        SetAPosForDialog(tmpCtrl);
+                        FriendChatFriendDialogController dialogCtrl = GetOrCreateLeftItem(dialogJson);
+                        SetAPosForDialog(dialogCtrl);
                     }
                 }
             }
@@ -355,19 +355,19 @@ namespace Base
         {
             if (rightIndex < rightList.Count)
             {
-                FriendChatFriendDialogController tmpCtrl = rightList[rightIndex++];
-                tmpCtrl.RefreshData(PlayerInfo.GetInstance().GetIcon(), PlayerInfo.GetInstance().GetName(), dialogJson);
-                tmpCtrl.SetActive(true);
-                return tmpCtrl;
+                FriendChatFriendDialogController dialogCtrl = rightList[rightIndex++];
+                dialogCtrl.RefreshData(PlayerInfo.GetInstance().GetIcon(), PlayerInfo.GetInstance().GetName(), dialogJson);
+                dialogCtrl.SetActive(true);
+                return dialogCtrl;
             }
             else
             {
                 // The index is advanced before Create, so it stays equal to the pool count after
                 // Add.
                 rightIndex++;
-                FriendChatFriendDialogController tmpCtrl = FriendChatFriendDialogController.Create(rightPreItem, rightPos, PlayerInfo.GetInstance().GetIcon(), PlayerInfo.GetInstance().GetName(), dialogJson, this);
-                rightList.Add(tmpCtrl);
-                return tmpCtrl;
+                FriendChatFriendDialogController dialogCtrl = FriendChatFriendDialogController.Create(rightPreItem, rightPos, PlayerInfo.GetInstance().GetIcon(), PlayerInfo.GetInstance().GetName(), dialogJson, this);
+                rightList.Add(dialogCtrl);
+                return dialogCtrl;
             }
         }
         /// <summary>
@@ -379,17 +379,17 @@ namespace Base
         {
             if (leftIndex < leftList.Count)
             {
-                FriendChatFriendDialogController tmpCtrl = leftList[leftIndex++];
-                tmpCtrl.RefreshData(mData.icon, mData.name, dialogJson);
-                tmpCtrl.SetActive(true);
-                return tmpCtrl;
+                FriendChatFriendDialogController dialogCtrl = leftList[leftIndex++];
+                dialogCtrl.RefreshData(mData.icon, mData.name, dialogJson);
+                dialogCtrl.SetActive(true);
+                return dialogCtrl;
             }
             else
             {
                 leftIndex++;
-                FriendChatFriendDialogController tmpCtrl = FriendChatFriendDialogController.Create(leftPreItem, leftPos, mData.icon, mData.name, dialogJson, this);
-                leftList.Add(tmpCtrl);
-                return tmpCtrl;
+                FriendChatFriendDialogController dialogCtrl = FriendChatFriendDialogController.Create(leftPreItem, leftPos, mData.icon, mData.name, dialogJson, this);
+                leftList.Add(dialogCtrl);
+                return dialogCtrl;
             }
         }
         /// <summary>

@@ -77,10 +77,10 @@ namespace Base
 
         public static GuildDonateItemController Create(GameObject parent, GameObject preItem, GuildDonateController donateCtrl, GuildDonateInfo info)
         {
-            GuildDonateItemController p = BaseBehavior.GetControllerObj<GuildDonateItemController>(preItem);
+            GuildDonateItemController itemCtrl = BaseBehavior.GetControllerObj<GuildDonateItemController>(preItem);
 
-            p.Init(donateCtrl, info);
-            return p;
+            itemCtrl.Init(donateCtrl, info);
+            return itemCtrl;
         }
 
         public GuildDonateInfo GetInfo()

@@ -226,8 +226,8 @@ namespace Base
                 mImediatelyCostObj.SetActive(true);
                 // The paid cost depends on how many paid invades were already used, so it is read
                 // again each time the buttons are set.
-                int num_1 = GuildManager.GetInstance().GetGuildPointInvadeImmediatelyCount();
-                mImmediatelyCost = GuildManager.GetInstance().GetGuildPointInvadeImmediatelyCost(num_1);
+                int usedCount = GuildManager.GetInstance().GetGuildPointInvadeImmediatelyCount();
+                mImmediatelyCost = GuildManager.GetInstance().GetGuildPointInvadeImmediatelyCost(usedCount);
             }
             else if(!pointConfig.IsMine() && pointConfig.IsSameGuild() && pointConfig.IsInvade())
             {
@@ -251,8 +251,8 @@ namespace Base
 
                     mRecoverImmediatelyBtn.SetActive(true);
                     mImediatelyCostObj.SetActive(true);
-                    int num_1 = GuildManager.GetInstance().GetGuildPointRecerveImmediatelyCount();
-                    mImmediatelyCost = GuildManager.GetInstance().GetGuildPointRecerveImmediatelyCost(num_1);
+                    int usedCount = GuildManager.GetInstance().GetGuildPointRecerveImmediatelyCount();
+                    mImmediatelyCost = GuildManager.GetInstance().GetGuildPointRecerveImmediatelyCost(usedCount);
                 }
                 else
                 {

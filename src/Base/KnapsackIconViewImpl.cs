@@ -282,15 +282,15 @@ namespace Base {
         /// </summary>
         protected void SearchAnotherAtlas(int itemType, string excludeAtlas)
         {
-            List<string> list = new List<string>();
+            List<string> atlasList = new List<string>();
             if (IsPlayerById(itemType))
-                list = IsGrayIcon(excludeAtlas) ? mPlayerGrayAtlasList : mPlayerAtlasList;
+                atlasList = IsGrayIcon(excludeAtlas) ? mPlayerGrayAtlasList : mPlayerAtlasList;
             else if (IsSmallIcon(excludeAtlas))
-                list = IsGrayIcon(excludeAtlas) ? mKnapsackGraySmallAtlasList : mKnapsackSmallAtlasList;
+                atlasList = IsGrayIcon(excludeAtlas) ? mKnapsackGraySmallAtlasList : mKnapsackSmallAtlasList;
             else
-                list = IsGrayIcon(excludeAtlas) ? mKnapsackGrayAtlasList : mKnapsackAtlasList;
+                atlasList = IsGrayIcon(excludeAtlas) ? mKnapsackGrayAtlasList : mKnapsackAtlasList;
 
-            foreach (string atlasName in list)
+            foreach (string atlasName in atlasList)
             {
                 if (excludeAtlas == atlasName)
                     continue;
@@ -318,11 +318,11 @@ namespace Base {
         
         public void RefreshHeroIconBorder()
         {//获取边框类型号
-            var tmpHeroInfo = HeroManager.GetInstance().GetHeroInfo();
-            if (tmpHeroInfo != null && mIconView.iconBg_ != null)
+            var heroInfo = HeroManager.GetInstance().GetHeroInfo();
+            if (heroInfo != null && mIconView.iconBg_ != null)
             {
-                mIconView.iconBg_.spriteName = EidolonTool.GetQualityName(tmpHeroInfo.GetRuneLv());
-                EidolonTool.CreateQualityPoint(mIconView.iconBg_, tmpHeroInfo.GetRuneLv());
+                mIconView.iconBg_.spriteName = EidolonTool.GetQualityName(heroInfo.GetRuneLv());
+                EidolonTool.CreateQualityPoint(mIconView.iconBg_, heroInfo.GetRuneLv());
             }
         }
 

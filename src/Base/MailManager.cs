@@ -786,12 +786,12 @@ namespace Base
                     }
                     else if (mailType == (int)MailInfo.MailType.SystemPushMarriageCouple)//求婚
                     {
-                        JsonValue getjson = JsonUtility.ToObjectFromJS(mailJson.Get("content").GetString());
-                        getjson.Add("type", 3021);
+                        JsonValue marriageJson = JsonUtility.ToObjectFromJS(mailJson.Get("content").GetString());
+                        marriageJson.Add("type", 3021);
                         // This appends without the fromGpId and type duplicate check that
                         // ReadMarriageJson and AddMarriageMsg use, then persists the queue at once
                         // so an unanswered proposal survives a restart.
-                        mMarryMaills.Add(getjson);
+                        mMarryMaills.Add(marriageJson);
                         WriteMarriageJsonToFile();
                         // isCanDo guards against starting a second WaitCreatMarriageBox coroutine.
                         // It is reset only when that coroutine ends.
@@ -803,11 +803,11 @@ namespace Base
                     }
                     else if (mailType == (int)MailInfo.MailType.SystemPushMarriageReplyCouple)//求婚返回
                     {
-                        JsonValue getjson = JsonUtility.ToObjectFromJS(mailJson.Get("content").GetString());
-                        getjson.Add("type", 3022);
-                        if (getjson.Get("isAccept").GetInt() == 1)
+                        JsonValue marriageJson = JsonUtility.ToObjectFromJS(mailJson.Get("content").GetString());
+                        marriageJson.Add("type", 3022);
+                        if (marriageJson.Get("isAccept").GetInt() == 1)
                         {
-                            PlayerInfo.GetInstance().CoupleName_ = getjson.Get("fromName").GetString();
+                            PlayerInfo.GetInstance().CoupleName_ = marriageJson.Get("fromName").GetString();
                             MarriageManager.GetInstance().isMarried = true;
                             // The marriage time is set only once. A repeated acceptance push keeps
                             // the first createTime.
@@ -815,12 +815,12 @@ namespace Base
                             {
                                 MarriageManager.GetInstance().mMarriedTime = mailInfo.createTime;
                             }
-                            MarriageManager.GetInstance().mCouple = getjson.Get("fromGpId").GetInt();
+                            MarriageManager.GetInstance().mCouple = marriageJson.Get("fromGpId").GetInt();
                             // SendType 1 asks the server for title 1 after marriage. SendType 0 is
                             // used on divorce.
                             SendType(1);
                         }
-                        mMarryMaills.Add(getjson);
+                        mMarryMaills.Add(marriageJson);
                         WriteMarriageJsonToFile();
                         if (isCanDo)
                         {
@@ -837,9 +837,9 @@ namespace Base
                         MarriageManager.GetInstance().isMarried = false;
                         SendType(0);
                         PlayerInfo.GetInstance().CoupleName_ = string.Empty;
-                        JsonValue getjson = JsonUtility.ToObjectFromJS(mailJson.Get("content").GetString());
-                        getjson.Add("type", 3023);
-                        mMarryMaills.Add(getjson);
+                        JsonValue marriageJson = JsonUtility.ToObjectFromJS(mailJson.Get("content").GetString());
+                        marriageJson.Add("type", 3023);
+                        mMarryMaills.Add(marriageJson);
                         WriteMarriageJsonToFile();
                         if (isCanDo)
                         {
