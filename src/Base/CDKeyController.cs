@@ -100,15 +100,15 @@ namespace Base
             // Only status codes 8511, 8512 and 8513 produce a tip. Any other failure code shows
             // nothing.
             int sc = json.Get("sc").GetInt();
-            if (sc == 8511)
+            if (sc == NetStatusCode.CDKEY_USELESS)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("cdkey_useless"), true);
             }
-            else if (sc == 8512)
+            else if (sc == NetStatusCode.CDKEY_USEED)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("cdkey_used"), true);
             }
-            else if (sc == 8513)
+            else if (sc == NetStatusCode.CDKEY_ONLYONCE)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("cdkey_only_once"), true);
             }

@@ -59,30 +59,30 @@ namespace Base
         private void OnAddFriendFail(JsonValue json)
         {
             int error_code = json.Get("sc").GetInt();
-            if (error_code == 2000)
+            if (error_code == NetStatusCode.HAS_BEEN_FRIEND)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageFriendKey.has_been_friend.ToString()), true);
             }
-            if (error_code == 2004)
+            if (error_code == NetStatusCode.FRIEND_COUNT_TO_MAX)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageFriendKey.tip_friend_fail_add_count_to_max.ToString()), true);
             }
-            if (error_code == 2001)
+            if (error_code == NetStatusCode.HAS_SEND_FRIEND_REQUEST)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageFriendKey.has_send_friend_request.ToString()), true);
             }
-            if (error_code == 2009)
+            if (error_code == NetStatusCode.CAN_NOT_ADD_SELF)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageFriendKey.can_not_ddd_self.ToString()), true);
             }
 
-            if (error_code == 2012)
+            if (error_code == NetStatusCode.HAS_FRIEND_REQUEST_TO_BE_PROCESSED)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("has_friend_request_toBe_processed"), true);
             }
             // These four codes share one text pattern, for example 2018 gives the key
             // "chat_error_2018".
-            if (error_code == 2018 || error_code == 2019 || error_code == 2020 || error_code == 2017)
+            if (error_code == NetStatusCode.NO_LEVEL_TO_SEND || error_code == NetStatusCode.BE_BLACK_LIST || error_code == NetStatusCode.TARGET_IN_MY_BLACK_LIST || error_code == NetStatusCode.NO_LEVEL_TO_ADD)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("chat_error_" + error_code), true);
             }

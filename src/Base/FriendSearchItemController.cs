@@ -123,34 +123,34 @@ namespace Base
         private void OnAddFriendFail(JsonValue json)
         {
             int sc = json.Get("sc").GetInt();
-            if (sc == 2000)
+            if (sc == NetStatusCode.HAS_BEEN_FRIEND)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageFriendKey.has_been_friend.ToString()), true);
             }
-            if (sc == 2004)
+            if (sc == NetStatusCode.FRIEND_COUNT_TO_MAX)
             {
 
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageFriendKey.tip_friend_fail_add_count_to_max.ToString()), true);
             }
-            if (sc == 2001)
+            if (sc == NetStatusCode.HAS_SEND_FRIEND_REQUEST)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageFriendKey.has_send_friend_request.ToString()), true);
             }
-            if (sc == 2009)
+            if (sc == NetStatusCode.CAN_NOT_ADD_SELF)
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText(LanguageFriendKey.can_not_ddd_self.ToString()), true);
             }
             // The other player has already sent a request, so the request list is fetched again.
-            if (sc == 2012)//有人向你发送请求
+            if (sc == NetStatusCode.HAS_FRIEND_REQUEST_TO_BE_PROCESSED)//有人向你发送请求
             {
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("has_friend_request_toBe_processed"), true);
                 FriendManager.GetInstance().SendGetFriendRequest();
             }
 
-            if (sc == 2018
-                || sc == 2019
-                || sc == 2020
-                || sc == 2017)
+            if (sc == NetStatusCode.NO_LEVEL_TO_SEND
+                || sc == NetStatusCode.BE_BLACK_LIST
+                || sc == NetStatusCode.TARGET_IN_MY_BLACK_LIST
+                || sc == NetStatusCode.NO_LEVEL_TO_ADD)
             {
                 // These codes use the language keys "chat_error_" plus the code, for example
                 // "chat_error_2018".

@@ -383,7 +383,7 @@ namespace Base
 			// Status 3044 is handled like the wealth shortfall above: the guild info is fetched
 			// again so the panel shows the values the server has. Any other failure only
 			// re-enables the button.
-			if (json.Get("sc").GetInt() == 3044)
+			if (json.Get("sc").GetInt() == NetStatusCode.GUILD_SKILL_NOT_UP_MONEY)
 			{
 				WeakTipController.Create(LanguageManager.GetInstance().GetText("guild_skill_not_up_money"), true);
 				GuildManager.GetInstance().AddUpdateInfoFunc(Init, true);

@@ -312,7 +312,7 @@ namespace Base
 		{
 			// Only status 3010 closes the panel and broadcasts; other error codes leave the panel
 			// open with no action here.
-			if (json.Get("sc").GetInt() == 3010)
+			if (json.Get("sc").GetInt() == NetStatusCode.GUILD_ID_NOT_EXIST)
 			{
 				OnExit(null);
 				EventNotificationCenter.GetInstance().Broadcast<string> ("guild_point_dongt_have",string.Empty);

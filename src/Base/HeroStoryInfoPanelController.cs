@@ -478,7 +478,7 @@ namespace Base
 
 		void QuickBattleDone (JsonValue json)
 		{
-			if (json.Get ("sc").GetInt () == 0) {
+			if (json.Get ("sc").GetInt () == NetStatusCode.SUCCESS) {
 				RewardManager.GetInstance ().ProcessCurrency (json, false, false);
 
 				// Only one result panel exists at a time; OnExitSweepPanel clears the reference so

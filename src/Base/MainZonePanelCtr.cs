@@ -743,7 +743,7 @@ namespace Base
         void SendCallBack(JsonValue jsonData)
         {
             int respondType = jsonData.Get("sc").GetInt();
-            if (respondType == 0)
+            if (respondType == NetStatusCode.SUCCESS)
             {
                 //分享消息发送时间延迟
                 GameManager.GetInstance().mMsgCanSenTime = GameManager.GetInstance().GetCurrentTime() + 60;

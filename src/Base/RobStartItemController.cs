@@ -166,15 +166,15 @@ namespace Base
         {
             // Each server status code maps to its own tip; any other code shows nothing.
             int statusCode = jsonData.Get("sc").GetInt();
-            if (statusCode == 8620)
+            if (statusCode == NetStatusCode.ROB_CONVOYED_COUNT_IS_NULL)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("rob_convoyed_count_is_null"), true);
             }
-            if (statusCode == 8621)
+            if (statusCode == NetStatusCode.ROB_LAST_NOT_COMPELETE)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("rob_last_not_compelete"), true);
             }
-            if (statusCode == 8622)
+            if (statusCode == NetStatusCode.ROB_MAX_TYPE)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("rob_max_type"), true);
             }

@@ -213,7 +213,7 @@ namespace Base
 			
 			// Server code 3010 means the player is no longer in a guild; the 3D UI is told to
 			// recover.
-			if (json.Get("sc").GetInt() == 3010)
+			if (json.Get("sc").GetInt() == NetStatusCode.GUILD_ID_NOT_EXIST)
 			{
 				BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("has_not_in_any_guild"), true);
 				EventNotificationCenter.GetInstance().Broadcast<string>("leave_guild_recovery_3d_ui", string.Empty);
