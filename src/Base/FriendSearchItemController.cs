@@ -33,9 +33,9 @@ namespace Base
         /// </summary>
         public static FriendSearchItemController Create(GameObject parent, GameObject preItem, FriendBlackListTabController blackListCtr,FriendInfo info)
         {
-            GameObject obj = NGUITools.AddChild(parent, preItem);
-            obj.SetActive(true);
-            FriendSearchItemController controller = BaseBehavior.GetControllerObj<FriendSearchItemController>(obj);
+            GameObject itemObj = NGUITools.AddChild(parent, preItem);
+            itemObj.SetActive(true);
+            FriendSearchItemController controller = BaseBehavior.GetControllerObj<FriendSearchItemController>(itemObj);
             controller.mBlackListCtr = blackListCtr;
             // tabController_ stays null here, so the add callbacks, which call AddFriendFinish,
             // must not run for block-list rows.
@@ -49,9 +49,9 @@ namespace Base
         /// </summary>
         public static FriendSearchItemController Create(GameObject parent, GameObject preItem, FriendSearchTabController tabController, FriendInfo info)
         {
-            GameObject obj = NGUITools.AddChild(parent, preItem);
-            obj.SetActive(true);
-            FriendSearchItemController controller = BaseBehavior.GetControllerObj<FriendSearchItemController>(obj);
+            GameObject itemObj = NGUITools.AddChild(parent, preItem);
+            itemObj.SetActive(true);
+            FriendSearchItemController controller = BaseBehavior.GetControllerObj<FriendSearchItemController>(itemObj);
             controller.Init(tabController, info);
             return controller;
         }

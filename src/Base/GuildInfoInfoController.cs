@@ -333,9 +333,9 @@ namespace Base
 		/// </summary>
 		public static GuildInfoInfoController Create()
 		{
-			GameObject obj = AssetBundleLoad.Instance.CreateGameObject (GUI_PATH);
+			GameObject panelObj = AssetBundleLoad.Instance.CreateGameObject (GUI_PATH);
 
-			GuildInfoInfoController ctrl = BaseBehavior.GetControllerObj<GuildInfoInfoController>(obj);
+			GuildInfoInfoController ctrl = BaseBehavior.GetControllerObj<GuildInfoInfoController>(panelObj);
 
 			ctrl.Init();
 
@@ -412,7 +412,7 @@ namespace Base
 		/// </summary>
 		protected void EnterPanel(bool isEnter)
 		{
-			GameObject[] obj = new GameObject[2] 
+			GameObject[] barObjs = new GameObject[2] 
 			{ 
 				mGuildTopObj, 
 				mGuildDownObj 
@@ -463,9 +463,9 @@ namespace Base
 				EnterInfoObj(isEnter);
 			}
 
-			for(int i = 0; i < obj.Length; ++i) 
+			for(int i = 0; i < barObjs.Length; ++i) 
 			{
-				HOTween.To(obj[i].transform, 0.5f, parms[i]);
+				HOTween.To(barObjs[i].transform, 0.5f, parms[i]);
 			}
 		}
 
@@ -475,7 +475,7 @@ namespace Base
 		/// </summary>
 		public void EnterInfoObj(bool isEnter)
 		{
-			GameObject[] obj = new GameObject[2] 
+			GameObject[] infoObjs = new GameObject[2] 
 			{ 
 				mInfoLeftObj, 
 				mInfoRightObj 
@@ -514,9 +514,9 @@ namespace Base
 				parms[1] = new TweenParms().Prop("localPosition",position[1]);
 			}
 
-			for(int i = 0; i < obj.Length; ++i) 
+			for(int i = 0; i < infoObjs.Length; ++i) 
 			{
-				HOTween.To(obj[i].transform, 0.5f, parms[i]);
+				HOTween.To(infoObjs[i].transform, 0.5f, parms[i]);
 			}
 		}
 		

@@ -177,10 +177,10 @@ namespace Base
 					continue;
 				}
 				mEidolonCount++;
-				GameObject obj = NGUITools.AddChild (mEidolonPosObj[i],mEidolonItem);
-				obj.transform.localPosition = new Vector3(0,0,0);
-				obj.SetActive (true);
-				ArenaEidolonItem item = obj.GetControllerObj<ArenaEidolonItem>();
+				GameObject eidolonObj = NGUITools.AddChild (mEidolonPosObj[i],mEidolonItem);
+				eidolonObj.transform.localPosition = new Vector3(0,0,0);
+				eidolonObj.SetActive (true);
+				ArenaEidolonItem item = eidolonObj.GetControllerObj<ArenaEidolonItem>();
 				item.Init (equips[i]);
 			}
 			// The template is kept in the scene only as a clone source and is hidden once the
@@ -199,8 +199,8 @@ namespace Base
 			// instance.
 			for (int i = 0;i < rewardInfo.GetItems().Count;i++)
 			{
-				GameObject obj = NGUITools.AddChild (mRewardParent,mRewardItem);
-				KnapsackItemController item = obj.GetControllerObj<KnapsackItemController>();
+				GameObject rewardObj = NGUITools.AddChild (mRewardParent,mRewardItem);
+				KnapsackItemController item = rewardObj.GetControllerObj<KnapsackItemController>();
 				item.Refresh(rewardInfo.GetItems()[i],false,false);
 				item.RefreshSmallAtlas();
 			}

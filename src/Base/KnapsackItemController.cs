@@ -60,32 +60,32 @@ namespace Base {
 		public static GameObject Create(GameObject preItem, GameObject parent, KnapsackItem item,bool hideBattleType=false,bool hideQuality=false) 
 		{
 			preItem.SetActive(true);
-			GameObject obj = NGUITools.AddChild(parent,preItem);
-			obj.SetActive(true);
-			KnapsackItemController controller = obj.GetControllerObj<KnapsackItemController>();
+			GameObject itemObj = NGUITools.AddChild(parent,preItem);
+			itemObj.SetActive(true);
+			KnapsackItemController controller = itemObj.GetControllerObj<KnapsackItemController>();
 			preItem.SetActive(false);
 			controller.Refresh(item,hideBattleType,hideQuality);
-			return obj;
+			return itemObj;
 		}
 		// only for Refresh KnapsackPanel's reward, it will createItem every refresh
 		// so the item object will create every time, the preItem we do not care!
 		public static GameObject CreateButDontCarePreItem(GameObject preItem, GameObject parent, KnapsackItem item) {
-			GameObject obj = NGUITools.AddChild(parent, preItem);
-			KnapsackItemController controller = obj.GetControllerObj<KnapsackItemController> ();
+			GameObject itemObj = NGUITools.AddChild(parent, preItem);
+			KnapsackItemController controller = itemObj.GetControllerObj<KnapsackItemController> ();
 			controller.Refresh (item);
-			return obj;
+			return itemObj;
 		}
 
 		public static GameObject CreateOnlyIcon(GameObject parent, KnapsackItem item) {
 			// 这里容易发错,UI预设的根节点最好最设置成UIPanel
-			GameObject obj = AssetBundleLoad.Instance.CreateGameObject("BaseKnapsackItem");
-			NGUIUtility.SetParent (obj, parent);
-			obj.SetActive(true);
-			KnapsackItemController controller = obj.GetControllerObj<KnapsackItemController> ();
+			GameObject itemObj = AssetBundleLoad.Instance.CreateGameObject("BaseKnapsackItem");
+			NGUIUtility.SetParent (itemObj, parent);
+			itemObj.SetActive(true);
+			KnapsackItemController controller = itemObj.GetControllerObj<KnapsackItemController> ();
 			controller.InitOnlyIcon ();
 			controller.Refresh (item, true);
 			controller.RefreshSize (parent);
-			return obj;
+			return itemObj;
 		}
 
 		public static GameObject CreateByShop(GameObject parent, KnapsackItem item) {

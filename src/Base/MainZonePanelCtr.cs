@@ -742,8 +742,8 @@ namespace Base
         }
         void SendCallBack(JsonValue jsonData)
         {
-            int respondType = jsonData.Get("sc").GetInt();
-            if (respondType == NetStatusCode.SUCCESS)
+            int statusCode = jsonData.Get("sc").GetInt();
+            if (statusCode == NetStatusCode.SUCCESS)
             {
                 //分享消息发送时间延迟
                 GameManager.GetInstance().mMsgCanSenTime = GameManager.GetInstance().GetCurrentTime() + 60;
