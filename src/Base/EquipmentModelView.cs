@@ -256,20 +256,20 @@ namespace Base
                 // other is stored as the new hero info.
                 HeroPropWeakTipAction.Create(HeroManager.GetInstance().GetHeroInfo(), new HeroInfo(json));
 
-                HeroInfo tempInfo = new HeroInfo(json);
-                EventNotificationCenter.GetInstance().Broadcast<JsonValue, JsonValue>("refresh_hero_prop", mOldHeroInfo.GetBattleJson(), tempInfo.GetBattleJson());
-                HeroManager.GetInstance().HeroInfoPropChange(tempInfo);
+                HeroInfo newHeroInfo = new HeroInfo(json);
+                EventNotificationCenter.GetInstance().Broadcast<JsonValue, JsonValue>("refresh_hero_prop", mOldHeroInfo.GetBattleJson(), newHeroInfo.GetBattleJson());
+                HeroManager.GetInstance().HeroInfoPropChange(newHeroInfo);
                 HeroManager.GetInstance().InitHeroEquipData(json.Get("hero").Get("suit"));
             }
             else
             {
-                EidolonInfo tempInfo = new EidolonInfo();
-                tempInfo.Init(json.Get("eidolon"));
-                EventNotificationCenter.GetInstance().Broadcast<JsonValue, JsonValue>("refresh_hero_prop", mOldEidolonInfo.GetBattleProp().GetPropJson(), tempInfo.GetBattleProp().GetPropJson());
+                EidolonInfo newEidolonInfo = new EidolonInfo();
+                newEidolonInfo.Init(json.Get("eidolon"));
+                EventNotificationCenter.GetInstance().Broadcast<JsonValue, JsonValue>("refresh_hero_prop", mOldEidolonInfo.GetBattleProp().GetPropJson(), newEidolonInfo.GetBattleProp().GetPropJson());
 
-                EidolonManager.GetInstance().ChangeEidolonInfo(tempInfo);
+                EidolonManager.GetInstance().ChangeEidolonInfo(newEidolonInfo);
                 HeroManager.GetInstance().RefreshEidolonEquipData(json.Get("eidolon"));
-                EventNotificationCenter.GetInstance().Broadcast<int>("back_refresh_eidolonhandbook_panel", tempInfo.GetEidolonID());
+                EventNotificationCenter.GetInstance().Broadcast<int>("back_refresh_eidolonhandbook_panel", newEidolonInfo.GetEidolonID());
 
             }
 
@@ -311,11 +311,11 @@ namespace Base
             bg.gameObject.SetActive(true);
 
             //检查开启等级
-            int condition1 = GlobalConfig.GetInstance().equipOpenLevel;
+            int openLevel = GlobalConfig.GetInstance().equipOpenLevel;
             // Below the equipment unlock level, nothing is equipped and medals are not considered.
-            if (condition1 > HeroManager.GetInstance().GetLevel())
+            if (openLevel > HeroManager.GetInstance().GetLevel())
             {
-                WeakTipController.Create(string.Format(LanguageManager.GetInstance().GetText("equip_sys_open_level"), condition1), true);
+                WeakTipController.Create(string.Format(LanguageManager.GetInstance().GetText("equip_sys_open_level"), openLevel), true);
                 return;
             }
 
@@ -354,13 +354,13 @@ namespace Base
 
             if (HeroManager.GetInstance().GetLevel() >= GlobalConfig.GetInstance().medalOpenLevel)
             {
-                HeroEquipmentPutOffAction action1 = new HeroEquipmentPutOffAction();
-                action1.InitAutoPutOnAction(medalList, mRoleId, () =>
+                HeroEquipmentPutOffAction medalAction = new HeroEquipmentPutOffAction();
+                medalAction.InitAutoPutOnAction(medalList, mRoleId, () =>
                 {
                     //刷新穿装备之后的样子
                     Refresh(mRoleId);
                 });
-                action1.AutoPutOnMedal();
+                medalAction.AutoPutOnMedal();
             }
         }
 

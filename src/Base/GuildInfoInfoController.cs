@@ -213,13 +213,13 @@ namespace Base
 
 			notifTip = behavior.GetCtrl("guild_apply_list_tip"); 
 			
-			GameObject tmpObject = behavior.GetCtrl(GuildInfoInfoController.MEMBER_LIST_OBJ);
+			GameObject listObj = behavior.GetCtrl(GuildInfoInfoController.MEMBER_LIST_OBJ);
 			
-			mMemberCtrl = BaseBehavior.GetControllerObj<GuildMemberController>(tmpObject);
+			mMemberCtrl = BaseBehavior.GetControllerObj<GuildMemberController>(listObj);
 			
-			tmpObject = behavior.GetCtrl(GuildInfoInfoController.APPLY_LIST_OBJ);
+			listObj = behavior.GetCtrl(GuildInfoInfoController.APPLY_LIST_OBJ);
 			
-			mApplyCtrl = BaseBehavior.GetControllerObj<GuildApplyController>(tmpObject);
+			mApplyCtrl = BaseBehavior.GetControllerObj<GuildApplyController>(listObj);
 			
 			mApplyBtn.Refresh();
 			

@@ -171,11 +171,11 @@ namespace Base {
 
 		public void RefreshIconView() {
 			string iconAtlas = string.Empty;
-			int tempItemType = mItem.GetItemType();
-			KnapsackGroup tempGroup = KnapsackManager.GetInstance().GetGroupId(tempItemType);
+			int itemType = mItem.GetItemType();
+			KnapsackGroup group = KnapsackManager.GetInstance().GetGroupId(itemType);
 			int groupId = 0;
-			if(tempGroup != null)
-				groupId = tempGroup.id;
+			if(group != null)
+				groupId = group.id;
 			switch(groupId) {
 			case 1001:
 				iconAtlas = GRAY_ATLAS;
@@ -230,22 +230,22 @@ namespace Base {
 		// 同上,如果背包中的数量小于合成数量,显示为红色
 		public void SetColorKnapsackNum()
 		{
-			string tempNum = mItem.GetNum().ToString();
+			string numText = mItem.GetNum().ToString();
 			if(mItem.GetNum() >= mItem.GetOffset())
-				tempNum = GetColorStr(WIHITE,tempNum);
+				numText = GetColorStr(WIHITE,numText);
 			else
-				tempNum = GetColorStr(RED,tempNum);
-			mNumTxt.text = string.Format("{0}/{1}",tempNum,mItem.GetOffset());
+				numText = GetColorStr(RED,numText);
+			mNumTxt.text = string.Format("{0}/{1}",numText,mItem.GetOffset());
 		}
 		// 同上,不过数量是knapsackManager中的数量
 		public void SetColorNumFormatWithKnapsackNum()
 		{
-			string tempNum = KnapsackManager.GetInstance().GetItemNum(mItem.GetItemType()).ToString();
+			string numText = KnapsackManager.GetInstance().GetItemNum(mItem.GetItemType()).ToString();
 			if(KnapsackManager.GetInstance().GetItemNum(mItem.GetItemType()) >= mItem.GetOffset())
-				tempNum = GetColorStr(WIHITE,tempNum);
+				numText = GetColorStr(WIHITE,numText);
 			else
-				tempNum = GetColorStr(RED,tempNum);
-			mNumTxt.text = string.Format("{0}/{1}",tempNum,mItem.GetOffset());
+				numText = GetColorStr(RED,numText);
+			mNumTxt.text = string.Format("{0}/{1}",numText,mItem.GetOffset());
 		}
 		
 		public static string GetColorStr(string color,string str)

@@ -515,11 +515,11 @@ namespace Base
         /// </summary>
         private void SuccessAddMsg(JsonValue json)
         {
-            var tempList = json.Get("messageList");
-            for (int i = 0; i < tempList.GetLength(); i++)
+            var messageList = json.Get("messageList");
+            for (int i = 0; i < messageList.GetLength(); i++)
             {
                 MessageInfo info = new MessageInfo();
-                info.Init(tempList.Get(i));
+                info.Init(messageList.Get(i));
                 mConfig.GetChatInfo().Add(info);
             }
             mMsgCount = mConfig.GetChatInfo().Count;
@@ -606,10 +606,10 @@ namespace Base
             var config = new MainZoneConfig(json);
             Init(config);
 
-            var tempFriend = new FriendInfo(json.Get("targetInfo"));
+            var friendInfo = new FriendInfo(json.Get("targetInfo"));
             // The friend info is stored after Init, so during Init mTempInfos does not yet hold
             // this gpId.
-            mTempInfos[config.GetGpid()] = tempFriend; ;
+            mTempInfos[config.GetGpid()] = friendInfo; ;
         }
 
         private void OnReturn(GameObject go)
@@ -1214,8 +1214,8 @@ namespace Base
         }
         private void InitEndless()
         {
-            int tempCount = mPlayerList.Count;
-            mTempMultiEndless.Init(OnInitPlayer, tempCount, mTempItem);
+            int playerCount = mPlayerList.Count;
+            mTempMultiEndless.Init(OnInitPlayer, playerCount, mTempItem);
         }
         private void OnInitPlayer(GameObject itemObj, int realIndex)
         {
