@@ -90,7 +90,7 @@ public class ModifyPassworldController : MonoBehaviour
 
     public void VelneViaSignUp(string account, string password, string rePassword,string newPassword)
     {
-        SocketNetCommand command = new SocketNetCommand(this, 460, VelneViaSignUpSuccess,
+        SocketNetCommand command = new SocketNetCommand(this, NetProtocol.ON_MODIFY_PASSWORD, VelneViaSignUpSuccess,
             VelneViaSignUpFail);
         command.UnAddGID();
         command.SetHost(PlatformMetaData.Instance.slbHost);
