@@ -83,7 +83,7 @@ namespace Base
         {
             // Command 21810 carries the code in the "code" field. The dialog stays open on both
             // success and failure.
-            SocketNetCommand command = new SocketNetCommand(21810, SuccessConvert, FailConvert);
+            SocketNetCommand command = new SocketNetCommand(NetProtocol.ON_CDKEY_CODE, SuccessConvert, FailConvert);
             command.AddField("code", code);
             SocketManager.GetInstance().Send(command);
         }

@@ -262,7 +262,7 @@ namespace Base
         {
             // The gift code is sent as entered; success and failure are reported by the two
             // handlers below.
-            SocketNetCommand netCommand = new SocketNetCommand(21810, SuccessConvert, FailConvert);
+            SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_CDKEY_CODE, SuccessConvert, FailConvert);
             netCommand.AddField("code", code);
             SocketManager.GetInstance().Send(netCommand);
         }
