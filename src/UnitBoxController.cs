@@ -66,7 +66,7 @@ public class UnitBoxController
 		UnityEngine.Vector3 vector = UnityEngine.Vector3.zero;
 		if (this.mRow % 2f != 0f)
 		{
-			vector += new UnityEngine.Vector3(0f, 0f, this.mConfig.GetRow() / 2);
+			vector += new UnityEngine.Vector3(0f, 0f, (float)(this.mConfig.GetRow() / 2));
 		}
 		else
 		{
@@ -74,7 +74,7 @@ public class UnitBoxController
 		}
 		if (this.mCol % 2f != 0f)
 		{
-			vector += new UnityEngine.Vector3(this.mConfig.GetCol() / 2, 0f, 0f);
+			vector += new UnityEngine.Vector3((float)(this.mConfig.GetCol() / 2), 0f, 0f);
 		}
 		else
 		{
