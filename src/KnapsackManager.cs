@@ -487,27 +487,27 @@ public class KnapsackManager : MonoBehaviour, IBaseManager
     /// </summary>
     public int[] GetAwakeCoin()
     {
-        var primaryCoin = 0;
-        var seniorCoin = 0;
+        var awakeCoinPrimary = 0;
+        var awakeCoinSenior = 0;
 
         if (pack_.GetItem(3004) == null)
         {
-            primaryCoin = 0;
+            awakeCoinPrimary = 0;
         }
         if (pack_.GetItem(3006) == null)
         {
-            seniorCoin = 0;
+            awakeCoinSenior = 0;
         }
         if(pack_.GetItem(3004) != null)
         {
-            primaryCoin = pack_.GetItem(3004).GetNum();
+            awakeCoinPrimary = pack_.GetItem(3004).GetNum();
         }
         if(pack_.GetItem(3006) != null)
         {
-            seniorCoin = pack_.GetItem(3006).GetNum();
+            awakeCoinSenior = pack_.GetItem(3006).GetNum();
         }
 
-        var awakeCoin = new int[] { primaryCoin, seniorCoin };
+        var awakeCoin = new int[] { awakeCoinPrimary, awakeCoinSenior };
 
         return awakeCoin;
     }
