@@ -31,11 +31,11 @@ namespace Base
 		private bool isMarriage = false;
 
 		/// <summary>
-		/// The type confirmed by the server; requestedType holds the requested type until the reply
+		/// The type confirmed by the server; mRequestedType holds the requested type until the reply
 		/// arrives.
 		/// </summary>
 		private int mTitleType;//已选择
-		private int requestedType;
+		private int mRequestedType;
 		public SetTitleTypeCtr(LSharpBehavior behavior)
 		{
 			mBehavior = behavior;
@@ -163,7 +163,7 @@ namespace Base
 
 		private void SetTitleType(int t)
 		{
-			requestedType = t;
+			mRequestedType = t;
 			SocketNetCommand command = new SocketNetCommand(SocketNetCommand.PROTOCAL.REQ_TITLE_TYPE,
 			                                                OnSuccess,
 			                                                OnFail);
@@ -185,7 +185,7 @@ namespace Base
 		/// </summary>
 		private void OnSuccess(JsonValue json)
 		{
-			mTitleType = requestedType;
+			mTitleType = mRequestedType;
 			PlayerInfo.GetInstance().TitleType_ = mTitleType;
 			OnFail(null);
 		}

@@ -29,7 +29,7 @@ namespace Base
         /// Guards against a second claim request while one is in flight; only the failure path
         /// clears it, so after a success the row stays locked.
         /// </summary>
-        bool isSending;
+        bool mIsSending;
         public WorldBossAwardItemController(LSharpBehavior behavior)
         {
             mBehavior = behavior;
@@ -106,11 +106,11 @@ namespace Base
         }
         public void SendGetReward(GameObject go)
         {
-            if (isSending)
+            if (mIsSending)
             {
                 return;
             }
-            isSending = true;
+            mIsSending = true;
             // The id and reward type sent identify the tier to the server; GetReward or GetFail
             // runs when the reply arrives.
             SocketNetCommand sendCommand = new SocketNetCommand(mBehavior, NetProtocol.ON_WORLD_BOSS_PVE_RECEIVE_REWARD, GetReward, GetFail);
@@ -120,7 +120,7 @@ namespace Base
         }
         void GetFail(JsonValue json)
         {
-            isSending = false;
+            mIsSending = false;
             RefreshBtn();
         }
         void RefreshBtn()
