@@ -27,7 +27,7 @@ namespace BJ
 			// For powers of two the top bits are scaled straight into range; otherwise draws are
 			// repeated while the bits fall in the last partial block, so no remainder is favoured.
 			if ((n & -n) == n) // i.e., n is a power of 2
-				return (int)((n * Next(31)) >> 31);
+				return (int)((n * (long)Next(31)) >> 31);
 			
 			long bits, val;
 			do
