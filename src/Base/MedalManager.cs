@@ -938,7 +938,7 @@ namespace Base
 
         /// <summary>
         /// Each gathered fragment count drops by 1, and entries that reach 0 are removed. The copy
-        /// into temp avoids changing the dictionary while it is enumerated. For example, {a:2, b:1}
+        /// into remaining avoids changing the dictionary while it is enumerated. For example, {a:2, b:1}
         /// becomes {a:1}.
         /// </summary>
         public void CostPieces()
