@@ -121,8 +121,8 @@ public class LandConfigTool : MonoBehaviour {
 			if(!lineColMap_.ContainsKey(jungleIndex)){
 				colCount_ ++;
 				startlineObj_ = trans.gameObject;
-				GameObject lineObj = NGUITools.AddChild(lineObjs,preline);
-				lineColMap_[jungleIndex] = lineObj;
+				GameObject colLineObj = NGUITools.AddChild(lineObjs,preline);
+				lineColMap_[jungleIndex] = colLineObj;
 				lineColLenMap_[jungleIndex] = 1;
 				lineColPosMap_[jungleIndex] = trans.position;
 				StartAndEndPos startAndEnd = new StartAndEndPos();
