@@ -123,7 +123,7 @@ namespace Base {
 			{
 				GetMasterValue(mRoleId);
 				GetHeroinfo();
-				SocketNetCommand command = new SocketNetCommand(HeroManager.GetInstance(), 25012, SuccessAutoPutOn);
+				SocketNetCommand command = new SocketNetCommand(HeroManager.GetInstance(), NetProtocol.ON_AUTO_PUTONEQUIPMENT, SuccessAutoPutOn);
 				command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
 				command.AddField("charactorId", mRoleId);
 				command.AddField("ids", mEquipArray);
@@ -238,7 +238,7 @@ namespace Base {
 			{
 				HeroEquipmentInfo equip = HeroManager.GetInstance().GetHeroInfoById(mInfoId);
 				
-				SocketNetCommand command = new SocketNetCommand( HeroManager.GetInstance(), 25001, SuccessPutOn);
+				SocketNetCommand command = new SocketNetCommand( HeroManager.GetInstance(), NetProtocol.ON_PUTON_EQUIPMENT, SuccessPutOn);
 				command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
 				command.AddField("charactorId", mRoleId);
 				command.AddField("fromCharactorId", HeroManager.GetInstance().FindRoleByEquip (equip.GetId()));
@@ -331,7 +331,7 @@ namespace Base {
 					return;
 				}
 
-				SocketNetCommand command = new SocketNetCommand(HeroManager.GetInstance(), 25002, SuccessGetOff);
+				SocketNetCommand command = new SocketNetCommand(HeroManager.GetInstance(), NetProtocol.ON_GETOFF_EQUIPMENT, SuccessGetOff);
 				command.AddField("gpId", PlayerInfo.GetInstance().GetGpId());
 				command.AddField("category", equip.GetEquipmentCategroyInt());
 				command.AddField("charactorId", mRoleId);
@@ -345,7 +345,7 @@ namespace Base {
 				{
 					return;
 				}
-				SocketNetCommand command = new SocketNetCommand(HeroManager.GetInstance(), 29803, SuccessGetOff);
+				SocketNetCommand command = new SocketNetCommand(HeroManager.GetInstance(), NetProtocol.ON_PUT_OFF_ORNAMENT, SuccessGetOff);
 				command.AddField("category", medal.GetCategroyInt());
 				command.AddField("charactorId", mRoleId);
 				SocketManager.GetInstance().Send(command);
