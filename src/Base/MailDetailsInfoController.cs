@@ -321,9 +321,9 @@ namespace Base
 		{
 			// Status 4501 reports the mail as gone and 4503 as already claimed; every failure
 			// still marks the mail claimed and closes the panel.
-			if (json.Get ("sc").GetInt () == 4501) {
+			if (json.Get ("sc").GetInt () == NetStatusCode.MAIL_HAS_NOT_EXIT) {
 				WeakTipController.Create (LanguageManager.GetInstance ().GetText ("Msg_Not_Exist"), true);
-			} else if (json.Get ("sc").GetInt () == 4503) {
+			} else if (json.Get ("sc").GetInt () == NetStatusCode.MAIL_REWARD_HAS_RECEIVED) {
 				WeakTipController.Create (LanguageManager.GetInstance ().GetText ("Reward_Has_Received"), true);
 			}
 			GetGif ();		
