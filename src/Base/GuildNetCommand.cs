@@ -55,7 +55,7 @@ namespace Base
                 BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("already_in_guild_tip"), true);
                 this.CreateGuildMainPanel();
             }
-            else if (data.Get("sc").GetInt() == -1)
+            else if (data.Get("sc").GetInt() == NetStatusCode.UNKNOW_ERROR)
             {
                 this.ExitGuildPanel();
             }
