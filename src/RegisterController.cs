@@ -95,7 +95,7 @@ public class RegisterController : MonoBehaviour
     private void BindSuccess(JsonValue jsonData)
     {
         SessionManager.GetInstance().AddData("galrotraUser", accountUIInput.value);
-        SessionManager.GetInstance().AddData("galrotraPassword", passwordUIInput.value);
+        SessionManager.GetInstance().AddData("galrotraPassword", string.Empty);
 
         BasicWidgetFactory.GetInstance().CreateWeakTip(LanguageManager.GetInstance().GetText("bind_success"), true);
 
@@ -127,7 +127,7 @@ public class RegisterController : MonoBehaviour
     private void VelneViaSignUpSuccess(JsonValue jsonData)
     {
         SessionManager.GetInstance().AddData("galrotraUser", accountUIInput.value);
-        SessionManager.GetInstance().AddData("galrotraPassword", passwordUIInput.value);
+        SessionManager.GetInstance().AddData("galrotraPassword", string.Empty);
 
         SessionManager.GetInstance().SetAccountType(1000);
         SessionManager.GetInstance().SetLoginId(jsonData.Get("uin").GetString());
