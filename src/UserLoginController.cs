@@ -221,7 +221,7 @@ public class UserLoginController : MonoBehaviour
     void LoginSeccuss(JsonValue jsonData)
     {
         SessionManager.GetInstance().AddData("galrotraUser", accountInput.value);
-        SessionManager.GetInstance().AddData("galrotraPassword", pswInput.value);
+        SessionManager.GetInstance().AddData("galrotraPassword", string.Empty);
 
         SessionManager.GetInstance().SetAccountType((int)AccountType.user);
         SessionManager.GetInstance().SetLoginId(jsonData.Get("uin").GetString());

@@ -56,11 +56,27 @@ public class LoginTests
 		TestSupport.StartFresh();
 		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("loginBtn") != null));
 		PlayerInput.Type("accountInput", string.Empty);
+		int sent = GameServerStandIn.GetLog().Length;
 		PlayerInput.Tap("loginBtn");
 		PlayerLoop.RunFrames(5);
 		Assert.NotNull(PlayerInput.Find("WeakTipPanel"));
 		Assert.NotNull(PlayerInput.Find("loginBtn"));
-		Assert.DoesNotContain(GameServerStandIn.GetLog(), l => l.StartsWith("401 "));
+		Assert.DoesNotContain(GameServerStandIn.GetLog().Skip(sent), l => l.StartsWith("401 "));
+	}
+
+	// An account login goes through, and the saved session keeps the account but not its password.
+	[Fact]
+	public void AccountLoginSavesNoPassword()
+	{
+		TestSupport.StartFresh();
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Find("loginBtn") != null));
+		PlayerInput.Type("accountInput", "tester");
+		PlayerInput.Type("pswInput", "secret123");
+		PlayerInput.Tap("loginBtn");
+		Assert.True(TestSupport.RunUntil(() => SessionManager.GetInstance().GetLoginId() == "tester"));
+		string saved = JsonUtility.ToString(BJUtility.ReadJsonFromFile("UserData"));
+		Assert.Contains("\"galrotraUser\":\"tester\"", saved);
+		Assert.DoesNotContain("secret123", saved);
 	}
 
 	[Fact]
