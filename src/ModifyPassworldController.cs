@@ -106,7 +106,7 @@ public class ModifyPassworldController : MonoBehaviour
     private void VelneViaSignUpSuccess(JsonValue jsonData)
     {
         SessionManager.GetInstance().AddData("galrotraUser", accountUIInput.value);
-        SessionManager.GetInstance().AddData("galrotraPassword", rePasswordUIInput.value);
+        SessionManager.GetInstance().AddData("galrotraPassword", string.Empty);
 
         SessionManager.GetInstance().SetAccountType(1000);
         SessionManager.GetInstance().SetLoginId(jsonData.Get("uin").GetString());
