@@ -129,6 +129,12 @@ public class PlatformMetaData : ScriptableObject
 	public string slbHost = "192.168.2.15";
 	public int slbPort = 2234;
 
+	/// <summary>
+	/// Account and password that PicUpload sends to the picture upload server.
+	/// </summary>
+	public string picUploadAccount;
+	public string picUploadPasswd;
+
 	// 是否为集成第三方SDK的时候
 	public bool IsThirdSDK()
 	{
