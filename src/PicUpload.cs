@@ -17,8 +17,8 @@ public class PicUpload : MonoBehaviour {
 	
 	const string PARAMNAME = "file";
 	
-	private const string account = "YOUR_ACCOUNT";
-	private const string passwd  = "YOUR_PASSWORD";
+	private string account { get { return PlatformMetaData.Instance.picUploadAccount; } }
+	private string passwd  { get { return PlatformMetaData.Instance.picUploadPasswd; } }
 	
 	/// <summary>
 	/// Only one success callback is held, so a second upload started before the first ends replaces
