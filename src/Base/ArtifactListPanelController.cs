@@ -205,7 +205,7 @@ namespace Base
             // being edited.
             if (mAssistId != 0)
             {
-                if (mAssistId != HeroManager.GetInstance().GetHeroInfo().GetCharactorId())
+                if (mAssistId == HeroManager.GetInstance().GetHeroInfo().GetCharactorId())
                 {
                     uIMultiEndlessList.Init(OnInitItem, list.Count, mArtifactItem);
                 }
