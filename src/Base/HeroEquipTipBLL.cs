@@ -282,7 +282,7 @@ namespace Base
 
         public void GetOffEquip(string equipId,bool isRefreshData=true)
         {
-            HeroEquipmentInfo info =null;
+            HeroEquipmentInfo info = HeroManager.GetInstance().GetHeroInfoById(equipId);
             mEquipTipData.RefreshDataByGetOffEquip(info);
             mEquipTipModel.InfoController.GetOffEquipment(info, isRefreshData);
         }
