@@ -32,13 +32,14 @@ namespace Base
             mCurrency = value.Get("currency").GetInt();
             mCurrencyType = value.Get("currencyType").GetInt();
             mIsBuy = value.Get("isBuy").GetInt();
-            // additioinProp starts empty, so this loop never runs and "data" adds no entries.
+            // Each property of "data" becomes one entry: its name and its value.
             if(!value.Get("data").IsNull())
             {
                 JsonValue data = value.Get("data");
-                for (int index = 0; index < additioinProp.Count; index++)
+                string[] keys = data.GetKeys();
+                for (int index = 0; index < keys.Length; index++)
                 {
-                    additioinProp[index] = new KeyValuePair<string, int>(data.Get(index).GetString(), data.Get(data.Get(index).GetString()).GetInt());
+                    additioinProp.Add(new KeyValuePair<string, int>(keys[index], data.Get(keys[index]).GetInt()));
                 }
             }
 

@@ -72,4 +72,12 @@ public class StoreJobTests : System.IDisposable
 		Assert.Equal("100", TestSupport.Text("item_detail_info_num_value"));
 		Assert.Single(GameServerStandIn.GetLog(), l => l.StartsWith("25201 "));
 	}
+
+	// A good sent with extra properties in its "data" keeps each one, name and value, for the item's detail.
+	[Fact]
+	public void StoreGoodKeepsItsExtraProperties()
+	{
+		var good = new Base.StoreItemInfo(JsonCSTool.JsonValue.Parse("{\"id\":3,\"type\":800101,\"num\":1,\"currency\":50,\"currencyType\":1,\"isBuy\":0,\"data\":{\"attack\":12,\"hp\":40}}"));
+		Assert.Equal(new[] { "attack:12", "hp:40" }, good.GetAdditonProp().Select(p => p.Key + ":" + p.Value));
+	}
 }
