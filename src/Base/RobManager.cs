@@ -595,8 +595,8 @@ namespace Base
 			
 			if (json != null)
 			{
-				// Returns only the "logInfo" array inside the "Log" root, not the whole file.
-				json = json.Get(LOG_ROOT).Get("logInfo");
+				// Returns the "Log" root: its "logInfo" array and its "lastLogTime".
+				json = json.Get(LOG_ROOT);
 			}
 			
 			return json;

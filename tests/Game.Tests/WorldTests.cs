@@ -122,5 +122,18 @@ namespace Game.Tests
             Assert.Equal(2, info.GetFishCount(7));
             Assert.Equal(10, info.GetScore());
         }
+
+        // A new batch of rob records goes in front of the stored ones, and the stored time is the next request's start.
+        [Fact]
+        public void RobRecordBatchKeepsStoredHistory()
+        {
+            PlayerInfo player = PlayerInfo.GetInstance() ?? new GameObject("PlayerInfo").AddComponent<PlayerInfo>();
+            player.SetGpId("rob" + System.Guid.NewGuid().ToString("N"));
+            RobManager manager = new RobManager(null);
+            manager.SaveRobRecord(Json("{\"tc\":100,\"logInfo\":[{\"id\":1}]}"));
+            manager.SaveRobRecord(Json("{\"tc\":200,\"logInfo\":[{\"id\":2}]}"));
+            Assert.Equal(200, manager.LoadRobRecord().Get("lastLogTime").GetLong());
+            Assert.Equal("[{\"id\":2},{\"id\":1}]", manager.LoadRobRecord().Get("logInfo").ToJson());
+        }
     }
 }
