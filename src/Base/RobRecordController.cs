@@ -87,7 +87,7 @@ namespace Base
 		private void RecordSuccess(JsonValue json)
 		{
 			RobManager.GetInstance().SaveRobRecord(json);
-			JsonValue logJson = RobManager.GetInstance().LoadRobRecord();
+			JsonValue logJson = RobManager.GetInstance().LoadRobRecord().Get("logInfo");
 			
 			if (logJson != null && !logJson.IsNull())
 			{
