@@ -117,8 +117,8 @@ namespace Base
 				NGUIUtility.SetParent(go, mModulesSite);
 			}
 
-            // The applicant list is requested only for the member and vice-president duty values.
-            if (GuildManager.GetInstance().GetPlayerGuildDuty() == GuildDuty.GUILD_DUTY_MEMBER 
+            // The applicant list is requested only for the president and vice-president duty values.
+            if (GuildManager.GetInstance().GetPlayerGuildDuty() == GuildDuty.GUILD_DUTY_PRESIDENT 
                 ||GuildManager.GetInstance().GetPlayerGuildDuty() == GuildDuty.GUILD_DUTY_VICEPRESIDENT)
             {
                 GuildManager.GetInstance().GetGuildApplicantListFromServer();

@@ -34,6 +34,19 @@ public class GuildJobTests
 		Assert.Equal(GuildCommonFunc.GetDutyStringFromDuty(GuildDuty.GUILD_DUTY_PRESIDENT), Text("pre_guild_item(Clone)/1/guild_member_duty_label"));
 	}
 
+	// The new guild's leader: its info (23304's detail) and then its main screen each ask for the applicants (23314).
+	[Fact]
+	public void TheLeadersMainScreenAsksForTheApplicants()
+	{
+		TestSupport.EnterMainScreen();
+		TestSupport.Tap(GuildBtn);
+		TestSupport.Tap("guild_createguild_btn");
+		Assert.True(TestSupport.RunUntil(() => PlayerInput.Type("guild_nameinput_input", "mine")));
+		int sent = TestSupport.Sent(NetProtocol.ON_GET_GUILD_APPLICANT_LIST);
+		TestSupport.Tap("guild_create_btn");
+		Assert.True(TestSupport.RunUntil(() => TestSupport.Sent(NetProtocol.ON_GET_GUILD_APPLICANT_LIST) == sent + 2));
+	}
+
 	// The harmless mistake: a name no guild has gets the server's not-found status, the code's no_suck_guild tip,
 	// and the guild list stays.
 	[Fact]
