@@ -8,8 +8,8 @@ namespace Base
 {
     /// <summary>
     /// Lists pending join requests two per row in an endless list and sends agree, refuse and
-    /// refuse-all requests. The selected applicant is held in mSelectInfo until its server reply
-    /// arrives.
+    /// refuse-all requests. Each reply puts the applicant its request was sent for in mSelectInfo
+    /// before acting on it.
     /// </summary>
     public class GuildApplyController
     {
@@ -312,11 +312,11 @@ namespace Base
             GuildApplyItemController controller = GetItemController(obj);
             if (controller != null)
             {
-                // mSelectInfo is overwritten on each click. If a second click lands before the
-                // first reply, the reply acts on the later applicant.
-                mSelectInfo = controller.GetInfo();
-                string applyId = mSelectInfo.GetId();
-                GuildNetCommand command = new GuildNetCommand(mBehavior, NetProtocol.ON_AGREE_JOIN_GUILD, OnAgreeSuccess, OnAgreeFail);
+                // The reply is handed the applicant of its own click, so a second click that
+                // lands before the first reply does not change which applicant it acts on.
+                GuildApplicantInfo info = controller.GetInfo();
+                string applyId = info.GetId();
+                GuildNetCommand command = new GuildNetCommand(mBehavior, NetProtocol.ON_AGREE_JOIN_GUILD, data => { mSelectInfo = info; OnAgreeSuccess(data); }, data => { mSelectInfo = info; OnAgreeFail(data); });
                 command.GetCommand().AddField("applyGpId", applyId);
                 command.SendCommand();
             }
@@ -327,12 +327,12 @@ namespace Base
             GuildApplyItemController controller = GetItemController(obj);
             if (controller != null)
             {
-                mSelectInfo = controller.GetInfo();
-                string applyId = mSelectInfo.GetId();
+                GuildApplicantInfo info = controller.GetInfo();
+                string applyId = info.GetId();
 
                 // The same handler is used for success and failure, so the row is removed locally
                 // either way.
-                GuildNetCommand deleteClickCommand = new GuildNetCommand(mBehavior, NetProtocol.ON_REFUSE_JOIN_GUILD, OnRefuseCallBack, OnRefuseCallBack);
+                GuildNetCommand deleteClickCommand = new GuildNetCommand(mBehavior, NetProtocol.ON_REFUSE_JOIN_GUILD, data => { mSelectInfo = info; OnRefuseCallBack(data); }, data => { mSelectInfo = info; OnRefuseCallBack(data); });
                 deleteClickCommand.GetCommand().AddField("applyGpId", applyId);
                 deleteClickCommand.SendCommand();
             }
