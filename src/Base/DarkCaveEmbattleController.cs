@@ -299,13 +299,13 @@ namespace Base
             {
                 dragonCurId = id;
                 dragonChange = true;
-                // The hero's nature comes from the selected dragon, so both the hero icon and the
-                // hero model are repainted.
+                // The hero's nature comes from the selected dragon, so the hero icon is repainted,
+                // and the hero model's plate when there is one.
+                int heroNature = DragonManager.GetInstance().GetConfigById(dragonCurId).GetNature();
+                SIEmbattleIconCtrl iconCtrl = GetIconCtrlById(HeroManager.GetInstance().GetHeroInfo().GetCharactorId());
+                iconCtrl.RefreshNature(heroNature);
                 if (heroCtrl != null)
                 {
-                    int heroNature = DragonManager.GetInstance().GetConfigById(dragonCurId).GetNature();
-                    SIEmbattleIconCtrl iconCtrl = GetIconCtrlById(HeroManager.GetInstance().GetHeroInfo().GetCharactorId());
-                    iconCtrl.RefreshNature(heroNature);
                     heroCtrl.RefreshNature(heroNature);
                 }
             }

@@ -153,4 +153,25 @@ public class WorldJobTests
 			TBBattleContext.ReleaseContext();
 		}
 	}
+
+	// The dark cave's team: a dragon picked for the hero gives the hero its nature, so the hero stays listed under that nature.
+	[Fact]
+	public void DarkCave_DragonPicked_HeroListedUnderItsNature()
+	{
+		TestSupport.EnterMainScreen();
+		try
+		{
+			TestSupport.Tap("container/10093/opbtn_container/PreBaseTitle_Btn");
+			TestSupport.Tap("tower_start_battle_btn");
+			TestSupport.Tap("key_embattle");
+			TestSupport.Tap("embattle_dragon_current_obj");
+			TestSupport.Tap("embattle_dragon_obj71001");
+			TestSupport.Tap("eidolon_nature_grid/nature_fire");
+			Assert.Contains("scrollview/container/010000101/level_label: 3", PlayerInput.Show());
+		}
+		finally
+		{
+			PlayerLoop.Reset();
+		}
+	}
 }
