@@ -57,8 +57,8 @@ public class EidolonPropAdditionManager {
         {
             var lastParam = eidolonPropAdditionData[natureType];
             // The timer restarts at the current time and lasts at least the new duration or the
-            // time already passed; e.g. 40s into a boost, a new 30s boost lasts 40s from now.
-            lastParam.durationTime = Mathf.Max((int)GameManager.GetInstance().GetCurrentTime() - lastParam.beginTime, param.durationTime);
+            // time still left; e.g. 40s into a 100s boost, a new 30s boost lasts 60s from now.
+            lastParam.durationTime = Mathf.Max(lastParam.beginTime + lastParam.durationTime - (int)GameManager.GetInstance().GetCurrentTime(), param.durationTime);
             if (percentIsReplaceOrAdd)
             {
                 lastParam.additionPercent = param.additionPercent;

@@ -113,4 +113,28 @@ public class HeroJobTests
 		Shows("base_eidolon_info_panel/eidolon_info_star_Label_icon", "bqx|bqx|");
 		Assert.Equal(heroStars + 1, TestSupport.Sent(25003));
 	}
+
+	// A boost registered again for its element keeps the time the first one has left when the new
+	// one is shorter: 40s into a 100s boost a 30s boost still holds 50s later.
+	[Fact]
+	public void EidolonBoostRegisteredAgainKeepsTimeLeft()
+	{
+		TestSupport.EnterMainScreen();
+		Base.EidolonPropAdditionManager boosts = Base.EidolonPropAdditionManager.GetInstance();
+		long start = GameManager.GetInstance().GetCurrentTime();
+		try
+		{
+			boosts.RegisterPropAddition(NatureType.nature_fire, 100, 0.5f);
+			GameManager.GetInstance().SetCurrentTime(start + 40);
+			boosts.RegisterPropAddition(NatureType.nature_fire, 30, 0.5f);
+			GameManager.GetInstance().SetCurrentTime(start + 90);
+			Assert.Equal(300, boosts.GetAdditionResult(70001, 200));
+		}
+		finally
+		{
+			GameManager.GetInstance().SetCurrentTime(start + 1000);
+			boosts.GetAdditionResult(70001, 200);
+			GameManager.GetInstance().SetCurrentTime(start);
+		}
+	}
 }
