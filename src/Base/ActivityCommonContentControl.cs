@@ -107,6 +107,9 @@ namespace Base
                 // On success (sc 0) the index is marked received and the reward applied. Any other
                 // code shows the text for the key "activity_<sc>".
                 mActData.receivedId.Add(mCatchTargetIndex);
+                ActivityRewardItemData itemData = mActData.FindDataByTargetIndex(mCatchTargetIndex);
+                itemData.recState = ActRecStateType.cantReceive_received;
+                mItemContrList[mActData.ItemLst.IndexOf(itemData)].Refresh(itemData);
                 RewardManager.GetInstance().ProcessCurrency(mInfo, true, false);
             }
             else
