@@ -94,13 +94,13 @@ namespace Base
 
         private void SuccessExchange(JsonValue json)
         {
+            RewardManager.GetInstance().ProcessCurrency(json, true, false);
             // Cost counts are refreshed before the local record is increased and the button state
             // recomputed.
             if (updataCurCostNum != null)
             {
                 updataCurCostNum();
             }
-            RewardManager.GetInstance().ProcessCurrency(json, true, false);
             // Counts successful exchanges for this id in the parent's shared record; a first
             // exchange starts the count at 1.
             if (mParentCtr.mExchangeRecord.ContainsKey(mData.id))
