@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Base
 {
     /// <summary>
-    /// Badge that shows the multiplier as a whole number, such as 2 for double.
+    /// Badge that shows the multiplier, such as 2 for double or 1.5.
     /// </summary>
     public class DiscountXValController
     {
@@ -28,7 +28,7 @@ namespace Base
 
 
 
-        public static DiscountXValController Create(GameObject parent,int val)
+        public static DiscountXValController Create(GameObject parent,float val)
         {
 
             // The parent's children are cleared, so only the newest multiplier badge stays
@@ -45,7 +45,7 @@ namespace Base
         }
 
 
-        public void Init(int val)
+        public void Init(float val)
         {
             valLab.text = val.ToString();
         }
