@@ -79,8 +79,8 @@ namespace Base
                 return;
             }
 
-            // The integer division drops the fraction, so a quotiety of 15 (1.5x) is shown as 1.
-            DiscountXValController.Create(parent, (int)quotiety / 10);
+            // The fraction is kept, so a quotiety of 15 (1.5x) is shown as 1.5, as in the banner.
+            DiscountXValController.Create(parent, quotiety / 10);
 
         }
 
