@@ -131,13 +131,13 @@ namespace Base
         }
 
         /// <summary>
-        /// Integer division drops any remainder, e.g. 250 gives 2. In Chinese a value of 2 uses a
-        /// dedicated text key in place of the digit.
+        /// The fraction is kept, e.g. 250 gives 2.5. In Chinese a value of 2 uses a dedicated text
+        /// key in place of the digit.
         /// </summary>
         private string GetMultValue(int value)
         {
             string str;
-            int MultValue = value / DISCOUNT_BASE_NUMBER;
+            float MultValue = value / (float)DISCOUNT_BASE_NUMBER;
             if (LanguageManager.GetInstance().IsChinese())
             {
                 if (MultValue ==2)
