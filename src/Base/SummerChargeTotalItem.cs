@@ -181,19 +181,19 @@ namespace Base
         /// </summary>
         protected void RefreshBtn()
         {
-            // Waiting-time and out-of-time states still show the claim button, so the click goes
-            // to the callback; states not listed leave the buttons as they were.
+            // Waiting-time and out-of-time states show the gray "not reached" button, so no claim
+            // is sent; states not listed leave the buttons as they were.
             switch (mData.recState)
             {
                 case ActRecStateType.cantReceive_noReach:
+                case ActRecStateType.cantReceive_waitTime:
+                case ActRecStateType.cantReceive_outTime:
                     ChangeBtnState(mUnDoneBtnObj);
                     break;
                 case ActRecStateType.cantReceive_received:
                     ChangeBtnState(mDoneBtnObj);
                     break;
                 case ActRecStateType.canReceive:
-                case ActRecStateType.cantReceive_waitTime:
-                case ActRecStateType.cantReceive_outTime:
                     ChangeBtnState(mAbleBtnObj);
                     break;
 				default:
@@ -230,12 +230,14 @@ namespace Base
             {
                 mUnDoneBtnObj.gameObject.SetActive(true);
                 // In the "not reached" state the clickable background is shown and the gray
-                // variant hidden, with its matching label.
-                mUnDoneBtnAbleObj.SetActive(true);
-                mUnDoneBtnUnAbleObj.SetActive(false);
+                // variant hidden, with its matching label; waiting-time and out-of-time show the
+                // gray variant and its label instead.
+                bool isGray = mData.recState != ActRecStateType.cantReceive_noReach;
+                mUnDoneBtnAbleObj.SetActive(!isGray);
+                mUnDoneBtnUnAbleObj.SetActive(isGray);
                 mUnDoneBtnLabel.text = LanguageManager.GetInstance().GetText("activity_cant_receive_btn");
-                mUnDoneGrayBtnLabel.gameObject.SetActive(false);
-                mUnDoneBtnLabel.gameObject.SetActive(true);
+                mUnDoneGrayBtnLabel.gameObject.SetActive(isGray);
+                mUnDoneBtnLabel.gameObject.SetActive(!isGray);
             }
             else
             {
