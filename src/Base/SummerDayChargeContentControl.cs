@@ -154,6 +154,7 @@ namespace Base
             SummerDayChargeFiveTitleLabel.text = string.Format(LanguageManager.GetInstance().GetText("SummerDayChargeFiveTitleLabel"), mConfig.GetTotalPayInfo().GetLength(), mConfig.GetDayCount());
             
             GetOtherReward(mConfig.GetExtraInfo());
+            mSummerDayChargeFiveBtnDone.SetActive(mConfig.GetEcvRecordList().Contains(mConfig.GetTotalPayInfo().GetLength() + 1));
 
             RefreshItemList();
         }
