@@ -71,16 +71,16 @@ namespace Base
         }
 
         /// <summary>
-        /// The height is taken from the main list count alone, so icons added from extendJson do
-        /// not change GetLookItemHeight.
+        /// The height is taken from the icons in the main grid, so extend ids added to it count
+        /// too; the second grid of extend mode does not change GetLookItemHeight.
         /// </summary>
         private void Init(int quality, JsonValue eidolonJsonArray, bool isExtendMode = false, JsonValue extendJson = null, int limit = 0)
         {
             mEidolonCount = eidolonJsonArray.GetLength();
-            CalculateLookItemHeight();
 
             RefreshStarStr(quality);
             RefreshEidolonLook(eidolonJsonArray, isExtendMode, extendJson, limit);
+            CalculateLookItemHeight();
         }
 
         private void RefreshStarStr(int quality)
@@ -118,6 +118,7 @@ namespace Base
                         {
                             var item = SummonEidolonLookItemController.Create(mEidolonLookParent, mClassEidolonIcon, extendJson.Get(i).GetInt());
                             placedIds.Add(extendJson.Get(i).GetInt());
+                            mEidolonCount++;
                         } 
                     }
                     
