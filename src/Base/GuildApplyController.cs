@@ -332,7 +332,8 @@ namespace Base
 
                 // The same handler is used for success and failure, so the row is removed locally
                 // either way.
-                GuildNetCommand deleteClickCommand = new GuildNetCommand(mBehavior, NetProtocol.ON_REFUSE_JOIN_GUILD, data => { mSelectInfo = info; OnRefuseCallBack(data); }, data => { mSelectInfo = info; OnRefuseCallBack(data); });
+                SystemDelegate.NetDelegate onRefuseReply = data => { mSelectInfo = info; OnRefuseCallBack(data); };
+                GuildNetCommand deleteClickCommand = new GuildNetCommand(mBehavior, NetProtocol.ON_REFUSE_JOIN_GUILD, onRefuseReply, onRefuseReply);
                 deleteClickCommand.GetCommand().AddField("applyGpId", applyId);
                 deleteClickCommand.SendCommand();
             }
