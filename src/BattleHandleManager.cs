@@ -147,16 +147,11 @@ public class BattleHandleManager : MonoBehaviour {
 			CallWinDele(json);
 		} else {
 			CallFailDele(json);
-			// On a loss all-finish delegates run twice, once in CallFailDele and again here.
 			SpeciaFailFun(json);
 		}
 	}
 
 	private void SpeciaFailFun(JsonValue json){
-		if(mAllFinishDele != null) {
-			mAllFinishDele();
-		}
-
 		if (TBBattleContext.GetInstance().GetBattleType() !=TBBattleType.heroAdvanceStarBattle) {
 			return;	
 						}

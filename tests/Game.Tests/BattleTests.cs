@@ -227,4 +227,31 @@ namespace Game.Tests
             Assert.False(agent.IsDeadNow());
         }
     }
+
+    [Collection("net")]
+    public class BattleEndTests
+    {
+        // The server's reply to a lost story battle runs the all-finish delegates once.
+        [Fact]
+        public void LostBattleReply_RunsAllFinishDelegatesOnce()
+        {
+            TestSupport.EnterMainScreen();
+            try
+            {
+                BattleHandleManager manager = new UnityEngine.GameObject("BattleHandleManager").AddComponent<BattleHandleManager>();
+                int finished = 0;
+                manager.AddAllFinishDele(() => finished++);
+                manager.SendFinishNetCommand(NetProtocol.ON_END_SMALL_BATTLE, JsonValue.Parse("{\"storyId\":101,\"battleResult\":{\"isWin\":0,\"isQuit\":0}}"));
+
+                Assert.True(TestSupport.RunUntil(() => finished > 0));
+                TestSupport.RunUntil(() => false, 300);
+                Assert.Equal(1, finished);
+            }
+            finally
+            {
+                UnityEngine.PlayerLoop.Reset();
+                TBBattleContext.ReleaseContext();
+            }
+        }
+    }
 }
