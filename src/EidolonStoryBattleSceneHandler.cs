@@ -92,6 +92,7 @@ public class EidolonStoryBattleSceneHandler
     JsonValue WrapStoryJson()
     {
         JsonValue json = JsonValue.Object();
+        json.Add("difficultyLevel", mStoryId);
 
         JsonValue battleResult = JsonValue.Object();
         BaseBattleSceneHandler.WrapBattleResult(battleResult, false, isQuit);
