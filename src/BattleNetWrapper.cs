@@ -85,8 +85,14 @@ public class BattleNetWrapper
 
     private void SendJsonFaild(JsonValue jsonData)
     {
-            // A failed request is sent again right away, with no limit and no delay.
-            SendJsonCommand();
+            // A failed request is sent again a second later, with no limit.
+            mMono.StartCoroutine(SendJsonCommandLater());
+    }
+
+    private IEnumerator SendJsonCommandLater()
+    {
+        yield return new WaitForSeconds(1f);
+        SendJsonCommand();
     }
 
     private JsonValue GetMemberArrJson()

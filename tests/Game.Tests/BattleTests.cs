@@ -253,5 +253,30 @@ namespace Game.Tests
                 TBBattleContext.ReleaseContext();
             }
         }
+
+        // A fighter detail request that the server fails is not sent again within the same half second.
+        [Fact]
+        public void FighterDetailRequestFailed_IsNotResentAtOnce()
+        {
+            TestSupport.EnterMainScreen();
+            try
+            {
+                int sent = TestSupport.Sent((short)CommandID.GET_SIMPLE_BATTLE_INFO);
+                BattleNetWrapper wrapper = new BattleNetWrapper();
+                SocketManager.GetInstance().StartCoroutine(wrapper.FetchDetailInfo(SocketManager.GetInstance(), JsonValue.Parse("{\"attacks\":[{\"members\":[]}],\"defends\":[{\"members\":[]}]}")));
+
+                Assert.True(TestSupport.RunUntil(() => TestSupport.Sent((short)CommandID.GET_SIMPLE_BATTLE_INFO) > sent));
+                for (int i = 0; i < 30; i++)
+                {
+                    UnityEngine.PlayerLoop.RunFrame();
+                    System.Threading.Thread.Sleep(5);
+                }
+                Assert.Equal(sent + 1, TestSupport.Sent((short)CommandID.GET_SIMPLE_BATTLE_INFO));
+            }
+            finally
+            {
+                UnityEngine.PlayerLoop.Reset();
+            }
+        }
     }
 }
