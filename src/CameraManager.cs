@@ -217,8 +217,8 @@ public class CameraManager : MonoBehaviour {
 
 	public void ClearMaskCamera()
 	{
-		mMaskCamera = null;
 		DestroyImmediate(mMaskCamera);
+		mMaskCamera = null;
 		mMaskNode = null; // 解除Camera引用
 	}
 } // end class

@@ -35,6 +35,31 @@ namespace Game.Tests
             }
         }
 
+        // A nightmare battle's handler clears the focus camera that the battle scene made: its camera is destroyed, not left drawing.
+        [Fact]
+        public void NightmareBattle_FocusCameraCleared_IsDestroyed()
+        {
+            TestSupport.EnterMainScreen();
+            var states = new System.Collections.Generic.List<int>();
+            EventNotificationCenter.GetInstance().AddListener<int, int>("battle_state_event", (state, result) => states.Add(state));
+            try
+            {
+                string a = BattleTests.Agent(0, 3000, 300, 100).Replace("\"isHero\":0", "\"isHero\":1");
+                JsonValue json = JsonValue.Parse(BattleTests.BattleJson(4343, a, BattleTests.Agent(0, 1200, 280, 110)));
+                json.Add("battleType", (int)TBBattleType.nightmareBattle);
+                HTSceneManager.GetInstance().LoadScene(new BattlePlayerScene(json, "battle_nightmare_water"));
+
+                Assert.True(TestSupport.RunUntil(() => states.Contains(0), 60000));
+                Camera camera3D = CameraManager.GetInstance().camera3D;
+                Assert.Equal(new[] { camera3D }, camera3D.GetComponentsInChildren<Camera>(true));
+            }
+            finally
+            {
+                PlayerLoop.Reset();
+                TBBattleContext.ReleaseContext();
+            }
+        }
+
         [Fact]
         public void SceneName_FixedBackdropsAndBossAnimIndex()
         {
