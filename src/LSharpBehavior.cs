@@ -12,7 +12,6 @@ public class LSharpBehavior:BaseUI {
 		behaviorObj.transform.localScale = Vector3.one;
 		behaviorObj.transform.localPosition = Vector3.zero;
 
-		BaseBehavior.CreateByUpdate(behaviorObj,className,isUpdate);
-		return null;
+		return BaseBehavior.CreateByUpdate(behaviorObj,className,isUpdate);
 	}
 }
