@@ -258,7 +258,7 @@ public class TBDPreviewPlayer : TBDBasePlayer
                 int offset = skillEvent.GetHpOffset();
                 if (offset != 0)
                 {
-                    offset = offset > 0 ? 1314 : -6;
+                    offset = offset > 0 ? 1 : -6;
                 }
                 skillEvent.SetHpOffset(offset);
 
