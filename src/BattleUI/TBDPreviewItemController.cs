@@ -34,10 +34,7 @@ namespace BattleUI{
 				return;
 			}
 			int skillId = skillEvent.GetEventId();
-			// The icon is set only for ids ending in 9; any other id keeps the template's sprite.
-			if (skillId % 10 == 9) {
-				IconUtility.SetSkillIcons (mIcon.gameObject, skillId, false);
-			}
+			IconUtility.SetSkillIcons (mIcon.gameObject, skillId, false);
 		}
 		private void OnClickSkill(GameObject go){
 		
