@@ -238,9 +238,8 @@ namespace Base {
                     jsonArray.Add(jsonElement);
                 }
 
-                // isFound stays true for every later chapter in the loop once a match is seen.
-                // Those later chapters then also get lastTime as their "tc".
-                if (isFound) {
+                // Only the matching chapter gets lastTime as its "tc"; the others keep their own.
+                if (jsonTemp.Get("chapterId").GetInt() == chapterId) {
                     saveFile.Add("tc", lastTime);
                 } else {
                     saveFile.Add("tc", jsonTemp.Get("tc").GetLong());
@@ -499,6 +498,9 @@ namespace Base {
 
         public void LoadGuildTaskConfig() {
             JsonValue tempJson = BJUtility.LoadJsonConfig(GUILD_TASK_CONFIG_PATH).Get("root");
+            if (mAllGuildTaskConfig == null) {
+                mAllGuildTaskConfig = new Dictionary<int, GuildTaskConfig>();
+            }
             for (int i = 0; i < tempJson.GetLength(); i++) {
                 GuildTaskConfig config = new GuildTaskConfig(tempJson.Get(i));
                 // Only the first config row for a task id is kept. This holds for the other table
@@ -525,6 +527,10 @@ namespace Base {
         public void LoadGuildSkillLevelConfig() {
             RootEntity<List<GuildSkillConfig>> rootEntity = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<GuildSkillConfig>>>(GUILD_SKILL_LEVEL_CONFIG_PATH);
             List<GuildSkillConfig> tempList = rootEntity.root;
+            mAllGuildSkillLevelIdCountConfig.Clear();
+            if (mAllGuildSkillLevelConfig == null) {
+                mAllGuildSkillLevelConfig = new Dictionary<int, GuildSkillConfig>();
+            }
             if (tempList != null) {
                 for (int i = 0; i < tempList.Count; i++) {
                     GuildSkillConfig config = tempList[i];
@@ -556,6 +562,9 @@ namespace Base {
         public void LoadGuildSkillUpConfig() {
             RootEntity<List<GuildSkillUpConfig>> rootEntity = DorberioDataManager.GetInstance().LoadConfig<RootEntity<List<GuildSkillUpConfig>>>(GUILD_SKILL_UPPER_CONFIG_PATH);
             List<GuildSkillUpConfig> tempList = rootEntity.root;
+            if (mAllGuildSkillUpConfig == null) {
+                mAllGuildSkillUpConfig = new Dictionary<int, GuildSkillUpConfig>();
+            }
             if (tempList != null) {
                 for (int i = 0; i < tempList.Count; i++) {
                     GuildSkillUpConfig config = tempList[i];
@@ -687,8 +696,8 @@ namespace Base {
         }
 
         /// <summary>
-        /// The task and skill tables are set to null here, so loading configs again after Clear
-        /// would dereference null.
+        /// The task and skill tables are set to null here; their loaders make them anew when
+        /// configs load again after Clear.
         /// </summary>
         protected void ClearAllConfig() {
             mGuildConfig = null;

@@ -59,4 +59,21 @@ public class GuildJobTests
 		Assert.Equal(LanguageManager.GetInstance().GetText(GuildLanguageString.GetInstance().no_suck_guild), Text("weaktip_text_label"));
 		Assert.NotNull(PlayerInput.Find("GuildPanel"));
 	}
+
+	// Each return from the background brings the player info again (20002), which reloads the skill level table:
+	// a skill's level count stays the table's rows.
+	[Fact]
+	public void SkillLevelCountStaysAfterThePlayerInfoComesAgain()
+	{
+		TestSupport.EnterMainScreen();
+		TestSupport.WriteConfig("GameConfigSocietySkillLevel", "{\"root\":[{\"id\":1,\"level\":1},{\"id\":1,\"level\":2}]}");
+		for (int i = 0; i < 2; i++)
+		{
+			int logins = TestSupport.Sent(NetProtocol.ON_LOGIN);
+			HTSceneManager.GetInstance().SyncBasicData();
+			Assert.True(TestSupport.RunUntil(() => TestSupport.Sent(NetProtocol.ON_LOGIN) == logins + 1));
+			Assert.True(TestSupport.RunUntil(() => !ExecutionManager.GetInstance().HasTask()));
+		}
+		Assert.Equal(2, GuildManager.GetInstance().GetGuildSkillLevelConfigByIdLevelCount(1));
+	}
 }
