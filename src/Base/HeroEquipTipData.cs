@@ -37,13 +37,18 @@ namespace Base
                 mEquipTipModel.HeroEquipInfo = HeroManager.GetInstance().GetHeroInfoById(equipId);
             }
 
-            // SuitMap is reset to null here, so SameCategoryDressedEquip and RefreshEquips throw
-            // until something assigns it again.
-            mEquipTipModel.SuitMap = null;
+            // SuitMap is the hero's worn pieces, which SameCategoryDressedEquip and RefreshEquips read.
+            mEquipTipModel.SuitMap = HeroManager.GetInstance().GetSuitMap();
             RefreshIsDressed();
             // Runs after HeroEquipInfo is set, and returns early for medals, whose EquipSuitIcons
             // stay all zero.
             RefreshEquipSuitIcons();
+            // The owned suit pieces and the auto-equip candidates are filled for equipment only.
+            if (mEquipTipModel.HeroEquipInfo != null)
+            {
+                RefreshEquips();
+                RefreshAutoPutOnEquips();
+            }
         }
         void RefreshEquips()
         {
@@ -187,8 +192,8 @@ namespace Base
             List<int> list = new List<int>();
             int index = 0;
             // Entries with a null value are empty slots and are skipped, so the list holds only
-            // equipment ids that are actually worn.
-            foreach (KeyValuePair<int, HeroEquipmentInfo> pair in HeroManager.GetInstance().GetEquipmentInfoById(role))
+            // equipment ids that are actually worn; a piece nobody wears (role 0) gives none.
+            foreach (KeyValuePair<int, HeroEquipmentInfo> pair in HeroManager.GetInstance().GetEquipmentInfoById(role) ?? new Dictionary<int, HeroEquipmentInfo>())
             {
                 if (pair.Value == null) continue;
                 list.Add(pair.Value.GetEquipmentId());

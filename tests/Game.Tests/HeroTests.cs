@@ -35,4 +35,15 @@ public class HeroTests
 			EventNotificationCenter.GetInstance().Cleanup();
 		}
 	}
+
+	// A bag piece's tip counts it among its suit's owned pieces, and nobody wears it.
+	[Fact]
+	public void EquipTipListsOwnedSuitPieces()
+	{
+		TestSupport.EnterMainScreen();
+		HeroEquipTipBLL tip = new HeroEquipTipBLL();
+		tip.RefreshData("e1");
+		Assert.Equal(new[] { 800101 }, tip.FindAlreadyHaveKnapsackEquips());
+		Assert.Empty(tip.FindDressedEquips());
+	}
 }
