@@ -30,14 +30,14 @@ namespace Base
 
 
         /// <summary>
-        /// Expects the template to carry a RoleChangeItemController component; the hero screen
-        /// instead creates items through BaseBehavior.
+        /// Expects the template to carry an LSharpBehavior for this controller, as the role-creation
+        /// screen's items do.
         /// </summary>
         public static RoleChangeItemController Create(GameObject preItem, GameObject parent, int iconId)
         {
             GameObject roleItemObj = NGUITools.AddChild(parent, preItem);
             roleItemObj.SetActive(true);
-            RoleChangeItemController ctrl = roleItemObj.GetComponent<RoleChangeItemController>();
+            RoleChangeItemController ctrl = BaseBehavior.GetControllerObj<RoleChangeItemController>(roleItemObj);
             ctrl.Init(iconId);
             return ctrl;
         }
