@@ -136,6 +136,11 @@ namespace Base
                 int tempMaxFreecount = jsonSummon.Get("maxFreeCount").GetInt();
                 int tempAvailableFreeCount = jsonSummon.Get("availableFreeCount").GetInt();
                 long tempCoolDonwTime = time + tempWaitFreeTime - GameManager.GetInstance().GetCurrentTime();
+                // A cooldown already over counts as 0 (a free draw ready); -1 marks no free-draw timer.
+                if (tempWaitFreeTime != -1 && tempCoolDonwTime < 0)
+                {
+                    tempCoolDonwTime = 0;
+                }
 
                 // Takes the smallest non-negative cooldown among summons that either have
                 // uncounted free draws or still have counted ones left.
