@@ -37,6 +37,7 @@ namespace Base {
         protected KnapsackIconView mIconView;
         protected EidolonBattleTypeCornerSign mCornerSign;
         protected CharactorIconBgController mCharactorIconBg;
+        protected ExpertEidolonEffectController mExpertEffect;
         protected bool mNeedCharactorEffect;
         protected bool mHideBattleType;
 
@@ -83,6 +84,7 @@ namespace Base {
                     // Hero icons clear children under the icon, removing badges left from an
                     // earlier item.
                     BJUtility.ClearChild(mIconView.icon_.gameObject);
+                    mExpertEffect = null;
                     RefreshHeroIconBorder();
                     break;
                 case 70001:
@@ -462,14 +464,17 @@ namespace Base {
             int itemId = mIconView.ConvertItemType();
             if (GlobalConfig.GetInstance().IsEidolonById(itemId))
             {
-                // Effects are added only from EXPERT_STAR quality up; each call creates a new
-                // effect object.
+                // Effects are added only from EXPERT_STAR quality up; the icon's one effect object
+                // is created once and reused.
                 int nature = EidolonManager.GetInstance().GetEidolonConfig(itemId).GetQuality();
                 if (nature < EXPERT_STAR)
                     return;
                 UISprite sprite = (UISprite)(mIconView.icon_);
-                ExpertEidolonEffectController expertEidolonEffectController = ExpertEidolonEffectController.Create(sprite.gameObject);
-                expertEidolonEffectController.Init(sprite);
+                if (mExpertEffect == null)
+                {
+                    mExpertEffect = ExpertEidolonEffectController.Create(sprite.gameObject);
+                }
+                mExpertEffect.Init(sprite);
             }
         }
 
@@ -483,8 +488,11 @@ namespace Base {
                 if (nature != DRAGON_NATURE)
                     return;
                 UISprite sprite = (UISprite)(mIconView.icon_);
-                ExpertEidolonEffectController expertEidolonEffectController = ExpertEidolonEffectController.Create(sprite.gameObject);
-                expertEidolonEffectController.Init(sprite);
+                if (mExpertEffect == null)
+                {
+                    mExpertEffect = ExpertEidolonEffectController.Create(sprite.gameObject);
+                }
+                mExpertEffect.Init(sprite);
             }
         }
     }
