@@ -121,12 +121,12 @@ namespace Base
                 EidolonInfo oldInfo = EidolonManager.GetInstance().GetEidolonInfoMapByEidolonID(pair.Key);
                 int oldExp = oldInfo.GetExp();
                 int newExp = pair.Value.GetExp() - oldExp;
-                // Entries whose exp went down are neither shown nor stored.
+                // Entries whose exp went down are stored but not shown.
                 if (newExp >= 0)
                 {
                     BasicWidgetFactory.GetInstance().CreateEidolonExpTip(newExp, pair.Key, false);
-                    EidolonManager.GetInstance().AddEidolonInfo(pair.Value);
                 }
+                EidolonManager.GetInstance().AddEidolonInfo(pair.Value);
             }
             changeInfoMap.Clear();
         }
