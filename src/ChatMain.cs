@@ -40,6 +40,11 @@ public class ChatMain : MonoBehaviour
         Destroy(instance.transform.parent.gameObject);
 	}
 
+	void OnDestroy()
+	{
+		EventNotificationCenter.GetInstance().RemoveListener("logout", DestorySelf);
+	}
+
     static public void Create()
     {
         if (instance == null)
