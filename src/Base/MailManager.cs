@@ -179,6 +179,7 @@ namespace Base
         {
             MonitorManager.GetInstance().Remove(this);
             ResetMail();
+            mMarryMaills.Clear();
             EventNotificationCenter.GetInstance().RemoveListener<int, JsonValue>("RESPONSE_EVENT", AppendMailInfo);
             EventNotificationCenter.GetInstance().RemoveListener<JsonValue>("fetch_player_info", SendGetMailDataRequest);
         }
@@ -864,8 +865,8 @@ namespace Base
         /// <summary>
         /// This polls once per second for at most about 22 rounds. Each round it shows the head of
         /// the queue only when no dialog is open (isCanCreateMarryBox) and a base panel is on top
-        /// of the UI stack. The queue empties only through the dialog callbacks. If items remain
-        /// when the loop times out, they wait until another marriage event restarts the coroutine.
+        /// of the UI stack. The queue empties only through the dialog callbacks and Clear. If items
+        /// remain when the loop times out, they wait until another marriage event restarts the coroutine.
         /// </summary>
         private IEnumerator WaitCreatMarriageBox()
         {
