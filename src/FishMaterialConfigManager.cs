@@ -35,8 +35,7 @@ public class FishMaterialConfigManager : MonoBehaviour
         // FishMaterialRewardConfig's Init or Load has an effect.
         JsonValue info = BJUtility.LoadJsonConfig(MATERIAL_CONFIG_PATH).Get("root");
 		FishMaterialRewardConfig mrc = new FishMaterialRewardConfig();
-        // Init zeroes all nine counters and writes them, replacing this player's saved material
-        // log.
+        // Init zeroes all nine counters and writes them into this player's saved material log.
         mrc.Init();
     }
 

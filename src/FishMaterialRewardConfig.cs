@@ -48,7 +48,7 @@ public class FishMaterialRewardConfig
 		
 
 	/// <summary>
-	/// Resets every count to zero and saves at once, overwriting the player's material log.
+	/// Resets every count to zero and saves at once, overwriting the nine named counts in the player's material log.
 	/// </summary>
 	public void Init()
 	{
@@ -92,11 +92,11 @@ public class FishMaterialRewardConfig
 	}
 
 	/// <summary>
-	/// Builds a fresh JsonValue each time, so resultJson matches only the most recent save.
+	/// Starts from the saved log, so resultJson holds the whole log as last saved.
 	/// </summary>
 	public void Save()
 	{
-        resultJson = new JsonValue();
+        resultJson = BJUtility.ReadJsonFromFile(GlobalConfig.GetMaterialLogPath(PlayerInfo.GetInstance().GetGpId())) ?? new JsonValue();
 		resultJson.Add("PetEgg",petEgg_);
 		resultJson.Add("AdvancedPetEgg",advancedPetEgg_);
 		resultJson.Add("PetFood",petFood_);
@@ -106,8 +106,8 @@ public class FishMaterialRewardConfig
 		resultJson.Add("TreasureMap2", treasureMap2_);
 		resultJson.Add("TreasureMap3", treasureMap3_);
 		resultJson.Add("TreasureMap4", treasureMap4_);
-		// Writes to the same per-player path the manager uses, so numeric-id entries there are
-		// replaced by these named keys.
+		// Writes to the same per-player path the manager uses; numeric-id entries there are kept
+		// beside these named keys.
 		BJUtility.WriteJsonToFile(resultJson,GlobalConfig.GetMaterialLogPath(PlayerInfo.GetInstance().GetGpId()));
 	}
 	

@@ -135,5 +135,20 @@ namespace Game.Tests
             Assert.Equal(200, manager.LoadRobRecord().Get("lastLogTime").GetLong());
             Assert.Equal("[{\"id\":2},{\"id\":1}]", manager.LoadRobRecord().Get("logInfo").ToJson());
         }
+
+        // A material counted by its item id stays in the log when the named counts are saved again.
+        [Fact]
+        public void FishMaterialAddedByIdKeptWhenCountsSaved()
+        {
+            PlayerInfo player = PlayerInfo.GetInstance() ?? new GameObject("PlayerInfo").AddComponent<PlayerInfo>();
+            player.SetGpId("fish" + System.Guid.NewGuid().ToString("N"));
+            GameObject managerObj = new GameObject("FishMaterialConfigManager");
+            FishMaterialConfigManager manager = managerObj.AddComponent<FishMaterialConfigManager>();
+            manager.InitConfig();
+            manager.AddMaterial(2101);
+            manager.InitConfig();
+            Assert.Equal(1, manager.GetMaterialCountByType(2101));
+            Object.Destroy(managerObj);
+        }
     }
 }
