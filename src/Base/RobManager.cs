@@ -211,8 +211,8 @@ namespace Base
 				info.InitRob(arr.Get(i), (json.Get("tc").GetInt() - arr.Get(i).Get("beginTime").GetInt()) / 60);
 
 				// Only the player's own convoy that has already started drives the countdown.
-				// Every other entry resets it to 0, so the result depends on entry order: an entry
-				// after the player's own clears its countdown.
+				// Entries up to the player's own reset it to 0; the ones after it leave it, so with
+				// no own convoy it is 0.
 				if (info.GetGpId() == PlayerInfo.GetInstance().GetGpId() && json.Get("tc").GetInt() >= arr.Get(i).Get("beginTime").GetInt())
 				{
 					mIsRobGo = true;
@@ -225,7 +225,7 @@ namespace Base
 					
 					InitTimer();
 				}
-				else
+				else if (!mRobPosition.ContainsKey(PlayerInfo.GetInstance().GetGpId()))
 				{
 					SettMyRobTime(0);
 				}
@@ -512,6 +512,7 @@ namespace Base
 			if (mMyRobTime <= 0)
 			{
 				mTimer.StopTimer();
+				mTimer = null;
 				mMyRobTime = 0;
 				return;
 			}
