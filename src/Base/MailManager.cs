@@ -976,13 +976,12 @@ namespace Base
             if (MarriageManager.GetInstance().isMarried)
             {
                 WeakTipController.Create(LanguageManager.GetInstance().GetText("propose_fail_for_married"), true);
-                // When already married, the head is removed here but the code still reads
-                // mMarryMaills[0] below for targetGpId. That is the next queued item, or an error
-                // if the queue is now empty.
+                // When already married, the head is dropped here and no answer is sent.
                 mMarryMaills.RemoveAt(0);
                 WriteMarriageJsonToFile();
                 isCanCreateMarryBox = true;
                 accept = 0;
+                return;
             }
 
             SocketNetCommand netCommand = new SocketNetCommand(NetProtocol.ON_DEAL_PROPOSE_REQUEST, OnSuccess, OnFaill);
