@@ -85,6 +85,7 @@ namespace Base {
                     // earlier item.
                     BJUtility.ClearChild(mIconView.icon_.gameObject);
                     mExpertEffect = null;
+                    mCharactorIconBg = null;
                     RefreshHeroIconBorder();
                     break;
                 case 70001:
