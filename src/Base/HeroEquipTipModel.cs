@@ -24,7 +24,7 @@ namespace Base
         List<string> mAutoPutOnEquips = new List<string>();
 
         /// <summary>
-        /// Starts empty but can be set to null, so readers must not assume it is non-null.
+        /// Starts empty; HeroEquipTipData.RefreshData sets it to the hero's worn pieces.
         /// </summary>
         Dictionary<string, HeroEquipmentInfo> mSuitMap = new Dictionary<string, HeroEquipmentInfo>();
 
