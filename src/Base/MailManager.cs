@@ -156,8 +156,8 @@ namespace Base
         }
 
         /// <summary>
-        /// This rewrites the whole queue each time, so the file always mirrors mMarryMaills after
-        /// every add or removal.
+        /// This rewrites the whole queue each time, so the file mirrors mMarryMaills after every
+        /// add or removal; Clear empties the queue on returning to login and leaves the file.
         /// </summary>
         public void WriteMarriageJsonToFile()
         {
